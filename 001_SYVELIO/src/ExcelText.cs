@@ -1,0 +1,219 @@
+using System;
+using System.Globalization;
+using Excel = Microsoft.Office.Interop.Excel;
+
+
+namespace SYVELIO
+{
+    /// <summary>
+    /// Static helpers that write euro text and apply cell and page formatting on Excel interop
+    /// objects.
+    /// </summary>
+    public static class ExcelText
+    {
+        /// <summary>
+        /// Returns "'" plus the value in de-DE "N2" format plus " €", e.g. "1234.5" becomes
+        /// "'1.234,50 €". The leading apostrophe makes Excel keep the cell as text.
+        /// </summary>
+        public static string WandleDoubleZuExcelString(string zahlalsstring)
+        {
+            CultureInfo MyCultureInfo = CultureInfo.CreateSpecificCulture("de-DE");
+            return "'" + Convert.ToDouble(Allgemein.NVL(zahlalsstring, "0")).ToString("N2", MyCultureInfo) + " €";
+        }
+        /// <summary>
+        /// Overload for text input. A comma is turned into a dot before parsing, so "12,5" and
+        /// "12.5" are meant to give the same number.
+        /// </summary>
+        public static string WandleZahlZuExcelEuro(string zahlalsstring)
+        {
+            // With the dot as separator, parsing depends on the current culture. Under de-DE a dot
+            // is a group separator, so "12.5" may parse as 125.
+            if (zahlalsstring.Contains(",")) { zahlalsstring = zahlalsstring.Replace(",", "."); }
+            double zDouble = Convert.ToDouble(zahlalsstring);
+            string test = "";
+
+            // The numeric value is passed back through NVL_Extrascharf as text. Only an empty
+            // result gives "'0 €".
+            if (Allgemein.NVL_Extrascharf(zDouble.ToString()) == "")
+            {
+                test = "'0 €";
+            }
+            else
+            {
+                // Example: 1234.5 gives "'1.234,50 €". Values are rounded to two decimals.
+                test = "'"+zDouble.ToString("N2", CultureInfo.CreateSpecificCulture("de-DE")) + " €";
+            }
+            return test;
+        }
+
+        /// <summary>
+        /// Overload for double input, with the same output format as the string version.
+        /// </summary>
+        public static string WandleZahlZuExcelEuro(double zahlalsstring)
+        {
+            string test = "";
+
+            if (Allgemein.NVL_Extrascharf(zahlalsstring.ToString()) == "")
+            {
+                test = "'0 €";
+            }
+            else
+            {
+                test = "'" + zahlalsstring.ToString("N2", CultureInfo.CreateSpecificCulture("de-DE")) + " €";
+            }
+
+            return test;
+        }
+        /// <summary>
+        /// Sets A4 portrait. Any failure, for example when no printer is available, is swallowed so
+        /// the export can go on.
+        /// </summary>
+        public static void FormatSeite_A4_hoch(Excel.Worksheet xlwsh)
+        {
+            try
+            {
+                xlwsh.PageSetup.PaperSize = Excel.XlPaperSize.xlPaperA4;
+                xlwsh.PageSetup.Orientation = Excel.XlPageOrientation.xlPortrait;
+            }
+            catch
+            {
+                //Trotzdem weiter
+            }
+        }
+
+        /// <summary>
+        /// Prozentsatz goes straight to PageSetup.Zoom. Errors, including values Excel rejects, are
+        /// ignored.
+        /// </summary>
+        public static void FormatSeite_Zoome(Excel.Worksheet xlwsh, int Prozentsatz)
+        {
+            try
+            {
+                xlwsh.PageSetup.Zoom = Prozentsatz;
+            }
+            catch
+            {
+                //Trotzdem weiter
+            }
+        }
+
+        /// <summary>
+        /// Applies a full set of formats to xlra and returns it. Only the fill colour is guarded: a
+        /// failure there shows a message and the remaining steps still run. Later failures throw to
+        /// the caller. xlwsh is not used.
+        /// </summary>
+        public static Excel.Range FormatZellen_Flexibel(bool MergenJaNein, int Zellenfarbe, int Zellenhöhe, int Schrifthöhe,
+            int Schriftfarbe, bool Fettschrift, Excel.XlHAlign AusrichtungHorizontal, Excel.XlVAlign AusrichtungVertikal,
+            Excel.Worksheet xlwsh, Excel.Range xlra)
+        {
+
+            try
+            {
+                // Zellenfarbe is an Excel palette index (ColorIndex), not an RGB value.
+                xlra.Interior.ColorIndex = Zellenfarbe;
+            }
+            catch (Exception ex)
+            {
+                MeldungsFenster.Zeigen("Fehler beim Formatieren der Excel-Vorlage; Zellfarbe konnte nicht gesetzt werden.\n\n" +
+                    ex);
+            }
+            xlra.RowHeight = Zellenhöhe;
+            // Font.Color takes an RGB value, unlike the palette index used for the fill.
+            xlra.Font.Color = Schriftfarbe;
+            xlra.HorizontalAlignment = AusrichtungHorizontal;
+            xlra.VerticalAlignment = AusrichtungVertikal;
+            xlra.Font.Bold = Fettschrift;
+            xlra.Font.Size = Schrifthöhe;
+            return xlra;
+
+        }
+        /// <summary>
+        /// The FormatZelle_* helpers all clear the cell first and set the text format "@", so later
+        /// writes are stored as text, not as numbers.
+        /// </summary>
+        public static Excel.Range FormatZelle_StandardNormalLinks(Excel.Worksheet xlwsh, xlsZellnavi szelle)
+        {
+            Excel.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
+            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignLeft;
+            xlra.NumberFormat = "@";
+            xlra.Font.Underline = false;
+            xlra.Font.Bold = false;
+            return xlra;
+        }
+        public static Excel.Range FormatZelle_StandardNormalLinks(Excel.Worksheet xlwsh, string szelle)
+        {
+            Excel.Range xlra = xlwsh.Range[szelle, szelle];
+            xlra.ClearContents();
+            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignLeft;
+            xlra.NumberFormat = "@";
+            xlra.Font.Underline = false;
+            xlra.Font.Bold = false;
+            return xlra;
+        }
+        public static Excel.Range FormatZelle_StandardFettLinks(Excel.Worksheet xlwsh, xlsZellnavi szelle)
+        {
+            Excel.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
+            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignLeft;
+            xlra.Font.Size = 10;
+            xlra.NumberFormat = "@";
+            xlra.Font.Bold = true;
+            return xlra;
+        }
+        public static Excel.Range FormatZelle_StandardFettLinks(Excel.Worksheet xlwsh, string szelle)
+        {
+            // Type.Missing as the second argument addresses only the cell or range given in
+            // szelle.
+            Excel.Range xlra = xlwsh.Range[szelle, Type.Missing]; xlra.ClearContents();
+            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignLeft;
+            xlra.Font.Size = 10;
+            xlra.NumberFormat = "@";
+            xlra.Font.Bold = true;
+            return xlra;
+        }
+        public static Excel.Range FormatZelle_StandardFettCenter(Excel.Worksheet xlwsh, xlsZellnavi szelle)
+        {
+            Excel.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
+            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
+            xlra.NumberFormat = "@";
+            xlra.Font.Bold = true;
+            return xlra;
+        }
+        public static Excel.Range FormatZelle_StandardFettRechts(Excel.Worksheet xlwsh, xlsZellnavi szelle)
+        {
+            Excel.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
+            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignRight;
+            xlra.NumberFormat = "@";
+            xlra.Font.Bold = true;
+            return xlra;
+        }
+
+        public static Excel.Range FormatZelle_StandardFettRechts(Excel.Worksheet xlwsh, string szelle)
+        {
+            Excel.Range xlra = xlwsh.Range[szelle, Type.Missing]; xlra.ClearContents();
+            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignRight;
+            xlra.NumberFormat = "@";
+            xlra.Font.Bold = true;
+            return xlra;
+        }
+        /// <summary>
+        /// Euro cells are text, so the values come from WandleZahlZuExcelEuro with its apostrophe
+        /// prefix.
+        /// </summary>
+        public static Excel.Range FormatZelle_EuroNormalRechts(Excel.Worksheet xlwsh, xlsZellnavi szelle)
+        {
+            Excel.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
+            xlra.NumberFormat = "@";
+            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignRight;
+            xlra.Font.Bold = false;
+            return xlra;
+        }
+        public static Excel.Range FormatZelle_EuroFettRechts(Excel.Worksheet xlwsh, xlsZellnavi szelle)
+        {
+            Excel.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
+            xlra.NumberFormat = "@";
+            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignRight;
+            xlra.Font.Bold = true;
+            return xlra;
+        }
+    }
+}

@@ -1,0 +1,865 @@
+using DevExpress.XtraReports.UI;
+using PRJ_Allgemein;
+using PRJ_Allgemein.dbData;
+using PRJ_Allgemein.dbData.deklaration;
+using System.Collections.Generic;
+
+namespace PRJ_RueckbauDIG_Bericht
+{
+   public partial class ReportAnlage3_KostenschaetzungStandard : DevExpress.XtraReports.UI.XtraReport , IReportAnlage3_Kostenschaetzung
+   {
+
+      #region "Kosten"
+
+      /// <summary>
+      /// Cell weights must stay equal per column across all rows, or printed columns misalign.
+      /// </summary>
+      private void InitializeComponentPart3()
+      {
+         this.xrTableCell6.Font = new DevExpress.Drawing.DXFont("Arial", 8F, DevExpress.Drawing.DXFontStyle.Bold);
+         this.xrTableCell6.Name = "xrTableCell6";
+         this.xrTableCell6.StylePriority.UseFont = false;
+         this.xrTableCell6.Text = "Stahl / Metalle";
+         this.xrTableCell6.Weight = 0.2821206600681053D;
+         // 
+         // xrTableCell7
+         // 
+         this.xrTableCell7.Dpi = 254F;
+         this.xrTableCell7.Font = new DevExpress.Drawing.DXFont("Arial", 8F, DevExpress.Drawing.DXFontStyle.Bold);
+         this.xrTableCell7.Multiline = true;
+         this.xrTableCell7.Name = "xrTableCell7";
+         this.xrTableCell7.StylePriority.UseFont = false;
+         this.xrTableCell7.Text = "Restabfall/\r\nsonst";
+         this.xrTableCell7.Weight = 0.28212071680959368D;
+         // 
+         // xrTableRow2
+         // 
+         this.xrTableRow2.Cells.AddRange(new DevExpress.XtraReports.UI.XRTableCell[] {
+            this.xrTableCell8,
+            this.xrTableCell9,
+            this.xrTableCell10,
+            this.xrTableCell11,
+            this.xrTableCell12,
+            this.xrTableCell13,
+            this.xrTableCell14});
+         this.xrTableRow2.Dpi = 254F;
+         this.xrTableRow2.Name = "xrTableRow2";
+         this.xrTableRow2.StylePriority.UseTextAlignment = false;
+         this.xrTableRow2.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
+         this.xrTableRow2.Weight = 0.5294117647058822D;
+         // 
+         // xrTableCell8
+         // 
+         this.xrTableCell8.Dpi = 254F;
+         this.xrTableCell8.Name = "xrTableCell8";
+         this.xrTableCell8.Weight = 0.34955064150449225D;
+         // 
+         // xrTableCell9
+         // 
+         this.xrTableCell9.Dpi = 254F;
+         this.xrTableCell9.Name = "xrTableCell9";
+         this.xrTableCell9.Weight = 0.79588338222134448D;
+         // 
+         // xrTableCell10
+         // 
+         this.xrTableCell10.Dpi = 254F;
+         this.xrTableCell10.Name = "xrTableCell10";
+         this.xrTableCell10.Text = "t/m³ BRI";
+         this.xrTableCell10.Weight = 0.28212062129425533D;
+         // 
+         // xrTableCell11
+         // 
+         this.xrTableCell11.Dpi = 254F;
+         this.xrTableCell11.Name = "xrTableCell11";
+         this.xrTableCell11.Text = "t/m³ BRI";
+         this.xrTableCell11.Weight = 0.28212064545827803D;
+         // 
+         // xrTableCell12
+         // 
+         this.xrTableCell12.Dpi = 254F;
+         this.xrTableCell12.Name = "xrTableCell12";
+         this.xrTableCell12.Text = "t/m³ BRI";
+         this.xrTableCell12.Weight = 0.28212062947528477D;
+         // 
+         // xrTableCell13
+         // 
+         this.xrTableCell13.Dpi = 254F;
+         this.xrTableCell13.Name = "xrTableCell13";
+         this.xrTableCell13.Text = "t/m³ BRI";
+         this.xrTableCell13.Weight = 0.2821206600681053D;
+         // 
+         // xrTableCell14
+         // 
+         this.xrTableCell14.Dpi = 254F;
+         this.xrTableCell14.Name = "xrTableCell14";
+         this.xrTableCell14.Text = "t/m³ BRI";
+         this.xrTableCell14.Weight = 0.28212071680959368D;
+         // 
+         // xrTableRow3
+         // 
+         this.xrTableRow3.Cells.AddRange(new DevExpress.XtraReports.UI.XRTableCell[] {
+            this.tcAuswahlMassivVor1918,
+            this.xrTableCell16,
+            this.xrTableCell17,
+            this.xrTableCell18,
+            this.xrTableCell19,
+            this.xrTableCell20,
+            this.xrTableCell21});
+         this.xrTableRow3.Dpi = 254F;
+         this.xrTableRow3.Name = "xrTableRow3";
+         this.xrTableRow3.Weight = 0.5294117647058822D;
+         // 
+         // tcAuswahlMassivVor1918
+         // 
+         this.tcAuswahlMassivVor1918.Dpi = 254F;
+         this.tcAuswahlMassivVor1918.Name = "tcAuswahlMassivVor1918";
+         this.tcAuswahlMassivVor1918.StylePriority.UseTextAlignment = false;
+         this.tcAuswahlMassivVor1918.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
+         this.tcAuswahlMassivVor1918.Weight = 0.34955061893387074D;
+         // 
+         // xrTableCell16
+         // 
+         this.xrTableCell16.Dpi = 254F;
+         this.xrTableCell16.Font = new DevExpress.Drawing.DXFont("Arial", 9F, DevExpress.Drawing.DXFontStyle.Bold);
+         this.xrTableCell16.Name = "xrTableCell16";
+         this.xrTableCell16.Padding = new DevExpress.XtraPrinting.PaddingInfo(10, 0, 0, 0, 254F);
+         this.xrTableCell16.StylePriority.UseFont = false;
+         this.xrTableCell16.StylePriority.UsePadding = false;
+         this.xrTableCell16.StylePriority.UseTextAlignment = false;
+         this.xrTableCell16.Text = "Massivbau vor 1918";
+         this.xrTableCell16.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
+         this.xrTableCell16.Weight = 0.79588340479196603D;
+         // 
+         // xrTableCell17
+         // 
+         this.xrTableCell17.Dpi = 254F;
+         this.xrTableCell17.Name = "xrTableCell17";
+         this.xrTableCell17.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell17.StylePriority.UsePadding = false;
+         this.xrTableCell17.StylePriority.UseTextAlignment = false;
+         this.xrTableCell17.Text = "0,125";
+         this.xrTableCell17.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell17.Weight = 0.2821206212942553D;
+         // 
+         // xrTableCell18
+         // 
+         this.xrTableCell18.Dpi = 254F;
+         this.xrTableCell18.Name = "xrTableCell18";
+         this.xrTableCell18.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell18.StylePriority.UsePadding = false;
+         this.xrTableCell18.StylePriority.UseTextAlignment = false;
+         this.xrTableCell18.Text = "0,214";
+         this.xrTableCell18.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell18.Weight = 0.28212064545827803D;
+         // 
+         // xrTableCell19
+         // 
+         this.xrTableCell19.Dpi = 254F;
+         this.xrTableCell19.Name = "xrTableCell19";
+         this.xrTableCell19.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell19.StylePriority.UsePadding = false;
+         this.xrTableCell19.StylePriority.UseTextAlignment = false;
+         this.xrTableCell19.Text = "0,008";
+         this.xrTableCell19.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell19.Weight = 0.28212062947528477D;
+         // 
+         // xrTableCell20
+         // 
+         this.xrTableCell20.Dpi = 254F;
+         this.xrTableCell20.Name = "xrTableCell20";
+         this.xrTableCell20.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell20.StylePriority.UsePadding = false;
+         this.xrTableCell20.StylePriority.UseTextAlignment = false;
+         this.xrTableCell20.Text = "0,007";
+         this.xrTableCell20.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell20.Weight = 0.2821206600681053D;
+         // 
+         // xrTableCell21
+         // 
+         this.xrTableCell21.Dpi = 254F;
+         this.xrTableCell21.Name = "xrTableCell21";
+         this.xrTableCell21.Weight = 0.28212071680959368D;
+         // 
+         // xrTableRow8
+         // 
+         this.xrTableRow8.Cells.AddRange(new DevExpress.XtraReports.UI.XRTableCell[] {
+            this.tcAuswahlMassiv1918_1948,
+            this.xrTableCell51,
+            this.xrTableCell52,
+            this.xrTableCell53,
+            this.xrTableCell54,
+            this.xrTableCell55,
+            this.xrTableCell56});
+         this.xrTableRow8.Dpi = 254F;
+         this.xrTableRow8.Name = "xrTableRow8";
+         this.xrTableRow8.Weight = 0.5294117647058822D;
+         // 
+         // tcAuswahlMassiv1918_1948
+         // 
+         this.tcAuswahlMassiv1918_1948.Dpi = 254F;
+         this.tcAuswahlMassiv1918_1948.Name = "tcAuswahlMassiv1918_1948";
+         this.tcAuswahlMassiv1918_1948.StylePriority.UseTextAlignment = false;
+         this.tcAuswahlMassiv1918_1948.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
+         this.tcAuswahlMassiv1918_1948.Weight = 0.34955061893387074D;
+         // 
+         // xrTableCell51
+         // 
+         this.xrTableCell51.Dpi = 254F;
+         this.xrTableCell51.Font = new DevExpress.Drawing.DXFont("Arial", 9F, DevExpress.Drawing.DXFontStyle.Bold);
+         this.xrTableCell51.Name = "xrTableCell51";
+         this.xrTableCell51.Padding = new DevExpress.XtraPrinting.PaddingInfo(10, 0, 0, 0, 254F);
+         this.xrTableCell51.StylePriority.UseFont = false;
+         this.xrTableCell51.StylePriority.UsePadding = false;
+         this.xrTableCell51.StylePriority.UseTextAlignment = false;
+         this.xrTableCell51.Text = "Massivbau 1918 - 1948";
+         this.xrTableCell51.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
+         this.xrTableCell51.Weight = 0.79588340479196603D;
+         // 
+         // xrTableCell52
+         // 
+         this.xrTableCell52.Dpi = 254F;
+         this.xrTableCell52.Name = "xrTableCell52";
+         this.xrTableCell52.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell52.StylePriority.UsePadding = false;
+         this.xrTableCell52.StylePriority.UseTextAlignment = false;
+         this.xrTableCell52.Text = "0,116";
+         this.xrTableCell52.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell52.Weight = 0.2821206212942553D;
+         // 
+         // xrTableCell53
+         // 
+         this.xrTableCell53.Dpi = 254F;
+         this.xrTableCell53.Name = "xrTableCell53";
+         this.xrTableCell53.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell53.StylePriority.UsePadding = false;
+         this.xrTableCell53.StylePriority.UseTextAlignment = false;
+         this.xrTableCell53.Text = "0,224";
+         this.xrTableCell53.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell53.Weight = 0.28212064545827803D;
+         // 
+         // xrTableCell54
+         // 
+         this.xrTableCell54.Dpi = 254F;
+         this.xrTableCell54.Name = "xrTableCell54";
+         this.xrTableCell54.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell54.StylePriority.UsePadding = false;
+         this.xrTableCell54.StylePriority.UseTextAlignment = false;
+         this.xrTableCell54.Text = "0,009";
+         this.xrTableCell54.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell54.Weight = 0.28212062947528477D;
+         // 
+         // xrTableCell55
+         // 
+         this.xrTableCell55.Dpi = 254F;
+         this.xrTableCell55.Name = "xrTableCell55";
+         this.xrTableCell55.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell55.StylePriority.UsePadding = false;
+         this.xrTableCell55.StylePriority.UseTextAlignment = false;
+         this.xrTableCell55.Text = "0,006";
+         this.xrTableCell55.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell55.Weight = 0.2821206600681053D;
+         // 
+         // xrTableCell56
+         // 
+         this.xrTableCell56.Dpi = 254F;
+         this.xrTableCell56.Name = "xrTableCell56";
+         this.xrTableCell56.Weight = 0.28212071680959368D;
+         // 
+         // xrTableRow9
+         // 
+         this.xrTableRow9.Cells.AddRange(new DevExpress.XtraReports.UI.XRTableCell[] {
+            this.tcAuswahlMassivAb1949,
+            this.xrTableCell58,
+            this.xrTableCell59,
+            this.xrTableCell60,
+            this.xrTableCell61,
+            this.xrTableCell62,
+            this.xrTableCell63});
+         this.xrTableRow9.Dpi = 254F;
+         this.xrTableRow9.Name = "xrTableRow9";
+         this.xrTableRow9.Weight = 0.5294117647058822D;
+         // 
+         // tcAuswahlMassivAb1949
+         // 
+         this.tcAuswahlMassivAb1949.Dpi = 254F;
+         this.tcAuswahlMassivAb1949.Name = "tcAuswahlMassivAb1949";
+         this.tcAuswahlMassivAb1949.StylePriority.UseTextAlignment = false;
+         this.tcAuswahlMassivAb1949.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
+         this.tcAuswahlMassivAb1949.Weight = 0.34955079949884272D;
+         // 
+         // xrTableCell58
+         // 
+         this.xrTableCell58.Dpi = 254F;
+         this.xrTableCell58.Font = new DevExpress.Drawing.DXFont("Arial", 9F, DevExpress.Drawing.DXFontStyle.Bold);
+         this.xrTableCell58.Name = "xrTableCell58";
+         this.xrTableCell58.Padding = new DevExpress.XtraPrinting.PaddingInfo(10, 0, 0, 0, 254F);
+         this.xrTableCell58.StylePriority.UseFont = false;
+         this.xrTableCell58.StylePriority.UsePadding = false;
+         this.xrTableCell58.StylePriority.UseTextAlignment = false;
+         this.xrTableCell58.Text = "Massivbau ab 1949";
+         this.xrTableCell58.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
+         this.xrTableCell58.Weight = 0.79588322422699409D;
+         // 
+         // xrTableCell59
+         // 
+         this.xrTableCell59.Dpi = 254F;
+         this.xrTableCell59.Name = "xrTableCell59";
+         this.xrTableCell59.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell59.StylePriority.UsePadding = false;
+         this.xrTableCell59.StylePriority.UseTextAlignment = false;
+         this.xrTableCell59.Text = "0,137";
+         this.xrTableCell59.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell59.Weight = 0.2821206212942553D;
+         // 
+         // xrTableCell60
+         // 
+         this.xrTableCell60.Dpi = 254F;
+         this.xrTableCell60.Name = "xrTableCell60";
+         this.xrTableCell60.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell60.StylePriority.UsePadding = false;
+         this.xrTableCell60.StylePriority.UseTextAlignment = false;
+         this.xrTableCell60.Text = "0,206";
+         this.xrTableCell60.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell60.Weight = 0.28212064545827803D;
+         // 
+         // xrTableCell61
+         // 
+         this.xrTableCell61.Dpi = 254F;
+         this.xrTableCell61.Name = "xrTableCell61";
+         this.xrTableCell61.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell61.StylePriority.UsePadding = false;
+         this.xrTableCell61.StylePriority.UseTextAlignment = false;
+         this.xrTableCell61.Text = "0,008";
+         this.xrTableCell61.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell61.Weight = 0.28212062947528477D;
+         // 
+         // xrTableCell62
+         // 
+         this.xrTableCell62.Dpi = 254F;
+         this.xrTableCell62.Name = "xrTableCell62";
+         this.xrTableCell62.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell62.StylePriority.UsePadding = false;
+         this.xrTableCell62.StylePriority.UseTextAlignment = false;
+         this.xrTableCell62.Text = "0,003";
+         this.xrTableCell62.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell62.Weight = 0.2821206600681053D;
+         // 
+         // xrTableCell63
+         // 
+         this.xrTableCell63.Dpi = 254F;
+         this.xrTableCell63.Name = "xrTableCell63";
+         this.xrTableCell63.Weight = 0.28212071680959368D;
+         // 
+         // xrTableRow7
+         // 
+         this.xrTableRow7.Cells.AddRange(new DevExpress.XtraReports.UI.XRTableCell[] {
+            this.tcAuswahlHolzFachwerk,
+            this.xrTableCell44,
+            this.xrTableCell45,
+            this.xrTableCell46,
+            this.xrTableCell47,
+            this.xrTableCell48,
+            this.xrTableCell49});
+         this.xrTableRow7.Dpi = 254F;
+         this.xrTableRow7.Name = "xrTableRow7";
+         this.xrTableRow7.Weight = 0.5294117647058822D;
+         // 
+         // tcAuswahlHolzFachwerk
+         // 
+         this.tcAuswahlHolzFachwerk.Dpi = 254F;
+         this.tcAuswahlHolzFachwerk.Name = "tcAuswahlHolzFachwerk";
+         this.tcAuswahlHolzFachwerk.StylePriority.UseTextAlignment = false;
+         this.tcAuswahlHolzFachwerk.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
+         this.tcAuswahlHolzFachwerk.Weight = 0.34955061893387079D;
+         // 
+         // xrTableCell44
+         // 
+         this.xrTableCell44.Dpi = 254F;
+         this.xrTableCell44.Font = new DevExpress.Drawing.DXFont("Arial", 9F, DevExpress.Drawing.DXFontStyle.Bold);
+         this.xrTableCell44.Name = "xrTableCell44";
+         this.xrTableCell44.Padding = new DevExpress.XtraPrinting.PaddingInfo(10, 0, 0, 0, 254F);
+         this.xrTableCell44.StylePriority.UseFont = false;
+         this.xrTableCell44.StylePriority.UsePadding = false;
+         this.xrTableCell44.StylePriority.UseTextAlignment = false;
+         this.xrTableCell44.Text = "Holz-Fachwerkhaus";
+         this.xrTableCell44.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
+         this.xrTableCell44.Weight = 0.79588340479196603D;
+         // 
+         // xrTableCell45
+         // 
+         this.xrTableCell45.Dpi = 254F;
+         this.xrTableCell45.Name = "xrTableCell45";
+         this.xrTableCell45.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell45.StylePriority.UsePadding = false;
+         this.xrTableCell45.StylePriority.UseTextAlignment = false;
+         this.xrTableCell45.Text = "0,036";
+         this.xrTableCell45.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell45.Weight = 0.2821206212942553D;
+         // 
+         // xrTableCell46
+         // 
+         this.xrTableCell46.Dpi = 254F;
+         this.xrTableCell46.Name = "xrTableCell46";
+         this.xrTableCell46.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell46.StylePriority.UsePadding = false;
+         this.xrTableCell46.StylePriority.UseTextAlignment = false;
+         this.xrTableCell46.Text = "0,238";
+         this.xrTableCell46.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell46.Weight = 0.28212064545827803D;
+         // 
+         // xrTableCell47
+         // 
+         this.xrTableCell47.Dpi = 254F;
+         this.xrTableCell47.Name = "xrTableCell47";
+         this.xrTableCell47.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell47.StylePriority.UsePadding = false;
+         this.xrTableCell47.StylePriority.UseTextAlignment = false;
+         this.xrTableCell47.Text = "0,028";
+         this.xrTableCell47.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell47.Weight = 0.28212062947528477D;
+         // 
+         // xrTableCell48
+         // 
+         this.xrTableCell48.Dpi = 254F;
+         this.xrTableCell48.Name = "xrTableCell48";
+         this.xrTableCell48.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell48.StylePriority.UsePadding = false;
+         this.xrTableCell48.StylePriority.UseTextAlignment = false;
+         this.xrTableCell48.Text = "0,003";
+         this.xrTableCell48.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell48.Weight = 0.2821206600681053D;
+         // 
+         // xrTableCell49
+         // 
+         this.xrTableCell49.Dpi = 254F;
+         this.xrTableCell49.Name = "xrTableCell49";
+         this.xrTableCell49.Weight = 0.28212071680959368D;
+         // 
+         // xrTableRow6
+         // 
+         this.xrTableRow6.Cells.AddRange(new DevExpress.XtraReports.UI.XRTableCell[] {
+            this.tcAuswahlStahlbetonSkelett,
+            this.xrTableCell37,
+            this.xrTableCell38,
+            this.xrTableCell39,
+            this.xrTableCell40,
+            this.xrTableCell41,
+            this.xrTableCell42});
+         this.xrTableRow6.Dpi = 254F;
+         this.xrTableRow6.Name = "xrTableRow6";
+         this.xrTableRow6.Weight = 0.5294117647058822D;
+         // 
+         // tcAuswahlStahlbetonSkelett
+         // 
+         this.tcAuswahlStahlbetonSkelett.Dpi = 254F;
+         this.tcAuswahlStahlbetonSkelett.Name = "tcAuswahlStahlbetonSkelett";
+         this.tcAuswahlStahlbetonSkelett.StylePriority.UseTextAlignment = false;
+         this.tcAuswahlStahlbetonSkelett.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
+         this.tcAuswahlStahlbetonSkelett.Weight = 0.34955061893387074D;
+         // 
+         // xrTableCell37
+         // 
+         this.xrTableCell37.Dpi = 254F;
+         this.xrTableCell37.Font = new DevExpress.Drawing.DXFont("Arial", 9F, DevExpress.Drawing.DXFontStyle.Bold);
+         this.xrTableCell37.Name = "xrTableCell37";
+         this.xrTableCell37.Padding = new DevExpress.XtraPrinting.PaddingInfo(10, 0, 0, 0, 254F);
+         this.xrTableCell37.StylePriority.UseFont = false;
+         this.xrTableCell37.StylePriority.UsePadding = false;
+         this.xrTableCell37.StylePriority.UseTextAlignment = false;
+         this.xrTableCell37.Text = "Stahlbeton-Skelettbau";
+         this.xrTableCell37.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
+         this.xrTableCell37.Weight = 0.79588340479196603D;
+         // 
+         // xrTableCell38
+         // 
+         this.xrTableCell38.Dpi = 254F;
+         this.xrTableCell38.Name = "xrTableCell38";
+         this.xrTableCell38.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell38.StylePriority.UsePadding = false;
+         this.xrTableCell38.StylePriority.UseTextAlignment = false;
+         this.xrTableCell38.Text = "0,230";
+         this.xrTableCell38.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell38.Weight = 0.2821206212942553D;
+         // 
+         // xrTableCell39
+         // 
+         this.xrTableCell39.Dpi = 254F;
+         this.xrTableCell39.Name = "xrTableCell39";
+         this.xrTableCell39.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell39.StylePriority.UsePadding = false;
+         this.xrTableCell39.StylePriority.UseTextAlignment = false;
+         this.xrTableCell39.Text = "0,006";
+         this.xrTableCell39.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell39.Weight = 0.28212064545827803D;
+         // 
+         // xrTableCell40
+         // 
+         this.xrTableCell40.Dpi = 254F;
+         this.xrTableCell40.Name = "xrTableCell40";
+         this.xrTableCell40.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell40.StylePriority.UsePadding = false;
+         this.xrTableCell40.StylePriority.UseTextAlignment = false;
+         this.xrTableCell40.Text = "0,004";
+         this.xrTableCell40.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell40.Weight = 0.28212062947528477D;
+         // 
+         // xrTableCell41
+         // 
+         this.xrTableCell41.Dpi = 254F;
+         this.xrTableCell41.Name = "xrTableCell41";
+         this.xrTableCell41.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell41.StylePriority.UsePadding = false;
+         this.xrTableCell41.StylePriority.UseTextAlignment = false;
+         this.xrTableCell41.Text = "0,002";
+         this.xrTableCell41.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell41.Weight = 0.2821206600681053D;
+         // 
+         // xrTableCell42
+         // 
+         this.xrTableCell42.Dpi = 254F;
+         this.xrTableCell42.Name = "xrTableCell42";
+         this.xrTableCell42.Weight = 0.28212071680959368D;
+         // 
+         // xrTableRow4
+         // 
+         this.xrTableRow4.Cells.AddRange(new DevExpress.XtraReports.UI.XRTableCell[] {
+            this.tcAuswahlMassivBeton,
+            this.xrTableCell23,
+            this.xrTableCell24,
+            this.xrTableCell25,
+            this.xrTableCell26,
+            this.xrTableCell27,
+            this.xrTableCell28});
+         this.xrTableRow4.Dpi = 254F;
+         this.xrTableRow4.Name = "xrTableRow4";
+         this.xrTableRow4.Weight = 0.5294117647058822D;
+         // 
+         // tcAuswahlMassivBeton
+         // 
+         this.tcAuswahlMassivBeton.Dpi = 254F;
+         this.tcAuswahlMassivBeton.Name = "tcAuswahlMassivBeton";
+         this.tcAuswahlMassivBeton.StylePriority.UseTextAlignment = false;
+         this.tcAuswahlMassivBeton.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
+         this.tcAuswahlMassivBeton.Weight = 0.34955079949884272D;
+         // 
+         // xrTableCell23
+         // 
+         this.xrTableCell23.Dpi = 254F;
+         this.xrTableCell23.Font = new DevExpress.Drawing.DXFont("Arial", 9F, DevExpress.Drawing.DXFontStyle.Bold);
+         this.xrTableCell23.Name = "xrTableCell23";
+         this.xrTableCell23.Padding = new DevExpress.XtraPrinting.PaddingInfo(10, 0, 0, 0, 254F);
+         this.xrTableCell23.StylePriority.UseFont = false;
+         this.xrTableCell23.StylePriority.UsePadding = false;
+         this.xrTableCell23.StylePriority.UseTextAlignment = false;
+         this.xrTableCell23.Text = "Beton-Massivbau";
+         this.xrTableCell23.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
+         this.xrTableCell23.Weight = 0.79588322422699409D;
+         // 
+         // xrTableCell24
+         // 
+         this.xrTableCell24.Dpi = 254F;
+         this.xrTableCell24.Name = "xrTableCell24";
+         this.xrTableCell24.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell24.StylePriority.UsePadding = false;
+         this.xrTableCell24.StylePriority.UseTextAlignment = false;
+         this.xrTableCell24.Text = "0,369";
+         this.xrTableCell24.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell24.Weight = 0.2821206212942553D;
+         // 
+         // xrTableCell25
+         // 
+         this.xrTableCell25.Dpi = 254F;
+         this.xrTableCell25.Name = "xrTableCell25";
+         this.xrTableCell25.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell25.StylePriority.UsePadding = false;
+         this.xrTableCell25.StylePriority.UseTextAlignment = false;
+         this.xrTableCell25.Text = "0,050";
+         this.xrTableCell25.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell25.Weight = 0.28212064545827803D;
+         // 
+         // xrTableCell26
+         // 
+         this.xrTableCell26.Dpi = 254F;
+         this.xrTableCell26.Name = "xrTableCell26";
+         this.xrTableCell26.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell26.StylePriority.UsePadding = false;
+         this.xrTableCell26.StylePriority.UseTextAlignment = false;
+         this.xrTableCell26.Text = "0,002";
+         this.xrTableCell26.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell26.Weight = 0.28212062947528477D;
+         // 
+         // xrTableCell27
+         // 
+         this.xrTableCell27.Dpi = 254F;
+         this.xrTableCell27.Name = "xrTableCell27";
+         this.xrTableCell27.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell27.StylePriority.UsePadding = false;
+         this.xrTableCell27.StylePriority.UseTextAlignment = false;
+         this.xrTableCell27.Text = "0,006";
+         this.xrTableCell27.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell27.Weight = 0.2821206600681053D;
+         // 
+         // xrTableCell28
+         // 
+         this.xrTableCell28.Dpi = 254F;
+         this.xrTableCell28.Name = "xrTableCell28";
+         this.xrTableCell28.Weight = 0.28212071680959368D;
+         // 
+         // xrTableRow5
+         // 
+         this.xrTableRow5.Cells.AddRange(new DevExpress.XtraReports.UI.XRTableCell[] {
+            this.tcAuswahlStahlFachwerk,
+            this.xrTableCell30,
+            this.xrTableCell31,
+            this.xrTableCell32,
+            this.xrTableCell33,
+            this.xrTableCell34,
+            this.xrTableCell35});
+         this.xrTableRow5.Dpi = 254F;
+         this.xrTableRow5.Name = "xrTableRow5";
+         this.xrTableRow5.Weight = 0.5294117647058822D;
+         // 
+         // tcAuswahlStahlFachwerk
+         // 
+         this.tcAuswahlStahlFachwerk.Dpi = 254F;
+         this.tcAuswahlStahlFachwerk.Name = "tcAuswahlStahlFachwerk";
+         this.tcAuswahlStahlFachwerk.StylePriority.UseTextAlignment = false;
+         this.tcAuswahlStahlFachwerk.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
+         this.tcAuswahlStahlFachwerk.Weight = 0.34955079949884272D;
+         // 
+         // xrTableCell30
+         // 
+         this.xrTableCell30.Dpi = 254F;
+         this.xrTableCell30.Font = new DevExpress.Drawing.DXFont("Arial", 9F, DevExpress.Drawing.DXFontStyle.Bold);
+         this.xrTableCell30.Name = "xrTableCell30";
+         this.xrTableCell30.Padding = new DevExpress.XtraPrinting.PaddingInfo(10, 0, 0, 0, 254F);
+         this.xrTableCell30.StylePriority.UseFont = false;
+         this.xrTableCell30.StylePriority.UsePadding = false;
+         this.xrTableCell30.StylePriority.UseTextAlignment = false;
+         this.xrTableCell30.Text = "Stahl-Fachwerk-Gebäude";
+         this.xrTableCell30.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
+         this.xrTableCell30.Weight = 0.79588322422699409D;
+         // 
+         // xrTableCell31
+         // 
+         this.xrTableCell31.Dpi = 254F;
+         this.xrTableCell31.Name = "xrTableCell31";
+         this.xrTableCell31.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell31.StylePriority.UsePadding = false;
+         this.xrTableCell31.StylePriority.UseTextAlignment = false;
+         this.xrTableCell31.Text = "0,077";
+         this.xrTableCell31.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell31.Weight = 0.2821206212942553D;
+         // 
+         // xrTableCell32
+         // 
+         this.xrTableCell32.Dpi = 254F;
+         this.xrTableCell32.Name = "xrTableCell32";
+         this.xrTableCell32.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell32.StylePriority.UsePadding = false;
+         this.xrTableCell32.StylePriority.UseTextAlignment = false;
+         this.xrTableCell32.Text = "0,023";
+         this.xrTableCell32.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell32.Weight = 0.28212064545827803D;
+         // 
+         // xrTableCell33
+         // 
+         this.xrTableCell33.Dpi = 254F;
+         this.xrTableCell33.Name = "xrTableCell33";
+         this.xrTableCell33.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell33.StylePriority.UsePadding = false;
+         this.xrTableCell33.StylePriority.UseTextAlignment = false;
+         this.xrTableCell33.Text = "0,009";
+         this.xrTableCell33.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell33.Weight = 0.28212062947528477D;
+         // 
+         // xrTableCell34
+         // 
+         this.xrTableCell34.Dpi = 254F;
+         this.xrTableCell34.Name = "xrTableCell34";
+         this.xrTableCell34.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 10, 0, 0, 254F);
+         this.xrTableCell34.StylePriority.UsePadding = false;
+         this.xrTableCell34.StylePriority.UseTextAlignment = false;
+         this.xrTableCell34.Text = "0,016";
+         this.xrTableCell34.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.xrTableCell34.Weight = 0.2821206600681053D;
+         // 
+         // xrTableCell35
+         // 
+         this.xrTableCell35.Dpi = 254F;
+         this.xrTableCell35.Name = "xrTableCell35";
+         this.xrTableCell35.Weight = 0.28212071680959368D;
+         // 
+         // lblBasiswerte
+         // 
+         this.lblBasiswerte.Dpi = 254F;
+         this.lblBasiswerte.LocationFloat = new DevExpress.Utils.PointFloat(0F, 65F);
+         this.lblBasiswerte.Name = "lblBasiswerte";
+         this.lblBasiswerte.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+         this.lblBasiswerte.SizeF = new System.Drawing.SizeF(1180F, 50F);
+         this.lblBasiswerte.StylePriority.UseTextAlignment = false;
+         this.lblBasiswerte.Text = "Basiswerte für die Mengeneinschätzung - Rohbau - über Wahl des Gebäudetyps";
+         this.lblBasiswerte.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
+         // 
+         // lblESKEntkerntUeberschrift
+         // 
+         this.lblESKEntkerntUeberschrift.BackColor = System.Drawing.Color.DarkGray;
+         this.lblESKEntkerntUeberschrift.Dpi = 254F;
+         this.lblESKEntkerntUeberschrift.Font = new DevExpress.Drawing.DXFont("Arial", 9F, DevExpress.Drawing.DXFontStyle.Bold);
+         this.lblESKEntkerntUeberschrift.LocationFloat = new DevExpress.Utils.PointFloat(0F, 0F);
+         this.lblESKEntkerntUeberschrift.Name = "lblESKEntkerntUeberschrift";
+         this.lblESKEntkerntUeberschrift.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+         this.lblESKEntkerntUeberschrift.SizeF = new System.Drawing.SizeF(1726F, 50F);
+         this.lblESKEntkerntUeberschrift.StylePriority.UseBackColor = false;
+         this.lblESKEntkerntUeberschrift.StylePriority.UseFont = false;
+         this.lblESKEntkerntUeberschrift.StylePriority.UseTextAlignment = false;
+         this.lblESKEntkerntUeberschrift.Text = "Entsorgungskosten entkerntes Gebäude - Rohbau -";
+         this.lblESKEntkerntUeberschrift.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
+         // 
+         // xrLabel1
+         // 
+         this.xrLabel1.Dpi = 254F;
+         this.xrLabel1.Font = new DevExpress.Drawing.DXFont("Arial", 7F);
+         this.xrLabel1.LocationFloat = new DevExpress.Utils.PointFloat(0F, 667.3541F);
+         this.xrLabel1.Name = "xrLabel1";
+         this.xrLabel1.Padding = new DevExpress.XtraPrinting.PaddingInfo(11, 0, 0, 0, 254F);
+         this.xrLabel1.SizeF = new System.Drawing.SizeF(96F, 80F);
+         this.xrLabel1.StylePriority.UseFont = false;
+         this.xrLabel1.StylePriority.UsePadding = false;
+         this.xrLabel1.StylePriority.UseTextAlignment = false;
+         this.xrLabel1.Text = "lfd. Nr.";
+         this.xrLabel1.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleLeft;
+         // 
+         // xrLabel10
+         // 
+         this.xrLabel10.Dpi = 254F;
+         this.xrLabel10.LocationFloat = new DevExpress.Utils.PointFloat(900F, 1167F);
+         this.xrLabel10.Name = "xrLabel10";
+         this.xrLabel10.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 29, 0, 0, 254F);
+         this.xrLabel10.SizeF = new System.Drawing.SizeF(601F, 50F);
+         this.xrLabel10.StylePriority.UsePadding = false;
+         this.xrLabel10.StylePriority.UseTextAlignment = false;
+         this.xrLabel10.Text = "Kosten Entsorgung - Rohbau - [€]";
+         this.xrLabel10.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         // 
+         // lblKostenEntsorgungRohbauDaten
+         // 
+         this.lblKostenEntsorgungRohbauDaten.Borders = DevExpress.XtraPrinting.BorderSide.All;
+         this.lblKostenEntsorgungRohbauDaten.CanGrow = false;
+         this.lblKostenEntsorgungRohbauDaten.Dpi = 254F;
+         this.lblKostenEntsorgungRohbauDaten.Font = new DevExpress.Drawing.DXFont("Arial", 10F, DevExpress.Drawing.DXFontStyle.Bold);
+         this.lblKostenEntsorgungRohbauDaten.LocationFloat = new DevExpress.Utils.PointFloat(1501F, 1167F);
+         this.lblKostenEntsorgungRohbauDaten.Name = "lblKostenEntsorgungRohbauDaten";
+         this.lblKostenEntsorgungRohbauDaten.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 10, 0, 0, 254F);
+         this.lblKostenEntsorgungRohbauDaten.SizeF = new System.Drawing.SizeF(224F, 50F);
+         this.lblKostenEntsorgungRohbauDaten.StylePriority.UseBorders = false;
+         this.lblKostenEntsorgungRohbauDaten.StylePriority.UseFont = false;
+         this.lblKostenEntsorgungRohbauDaten.StylePriority.UsePadding = false;
+         this.lblKostenEntsorgungRohbauDaten.StylePriority.UseTextAlignment = false;
+         this.lblKostenEntsorgungRohbauDaten.Text = "0 €";
+         this.lblKostenEntsorgungRohbauDaten.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.lblKostenEntsorgungRohbauDaten.BeforePrint += new DevExpress.XtraReports.UI.BeforePrintEventHandler(this.lblKostenEntsorgungRohbauDaten_BeforePrint);
+         // 
+         // pnlRBEntkernt
+         // 
+         this.pnlRBEntkernt.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] {
+            this.lblKostenRueckbauText,
+            this.lblKostenRueckbauDaten,
+            this.lblGesamtvolumenSummeText,
+            this.lblGesamtvolumenSummeDaten,
+            this.lblSummeUnten,
+            this.lblSummeOben,
+            this.lblMultiplikationUnten,
+            this.lblMultiplikationOben,
+            this.lblKostenBisGOKDaten,
+            this.lblKostenUnterGOKDaten,
+            this.lblEinheitskostenBisGOKDaten,
+            this.lblEinheitskostenUnterGOKDaten,
+            this.lblGesamtvolumenUnterGOKDaten,
+            this.lblGesamtvolumenBisGOKDaten,
+            this.lblKostenHeader,
+            this.lblRueckbaukostenEntkerntUnterBOK,
+            this.lblRueckbaukostenEntkerntBisBOK,
+            this.lblEinheitskostenHeader,
+            this.lblGesamtvolumenHeader,
+            this.lblRBEntkerntUeberschrift,
+            this.lblGOKErlaeuterung});
+         this.pnlRBEntkernt.Dpi = 254F;
+         this.pnlRBEntkernt.LocationFloat = new DevExpress.Utils.PointFloat(100F, 557F);
+         this.pnlRBEntkernt.Name = "pnlRBEntkernt";
+         this.pnlRBEntkernt.SizeF = new System.Drawing.SizeF(1726F, 370F);
+         // 
+         // lblKostenRueckbauText
+         // 
+         this.lblKostenRueckbauText.Dpi = 254F;
+         this.lblKostenRueckbauText.LocationFloat = new DevExpress.Utils.PointFloat(774.3668F, 299.9999F);
+         this.lblKostenRueckbauText.Name = "lblKostenRueckbauText";
+         this.lblKostenRueckbauText.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 29, 0, 0, 254F);
+         this.lblKostenRueckbauText.SizeF = new System.Drawing.SizeF(727.8826F, 50F);
+         this.lblKostenRueckbauText.StylePriority.UsePadding = false;
+         this.lblKostenRueckbauText.StylePriority.UseTextAlignment = false;
+         this.lblKostenRueckbauText.Text = "Kosten Rückbau - Rohbau - [€]";
+         this.lblKostenRueckbauText.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         // 
+         // lblKostenRueckbauDaten
+         // 
+         this.lblKostenRueckbauDaten.Borders = DevExpress.XtraPrinting.BorderSide.All;
+         this.lblKostenRueckbauDaten.CanGrow = false;
+         this.lblKostenRueckbauDaten.Dpi = 254F;
+         this.lblKostenRueckbauDaten.Font = new DevExpress.Drawing.DXFont("Arial", 10F, DevExpress.Drawing.DXFontStyle.Bold);
+         this.lblKostenRueckbauDaten.LocationFloat = new DevExpress.Utils.PointFloat(1504F, 299.9999F);
+         this.lblKostenRueckbauDaten.Name = "lblKostenRueckbauDaten";
+         this.lblKostenRueckbauDaten.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 11, 0, 0, 254F);
+         this.lblKostenRueckbauDaten.SizeF = new System.Drawing.SizeF(222F, 50F);
+         this.lblKostenRueckbauDaten.StylePriority.UseBorders = false;
+         this.lblKostenRueckbauDaten.StylePriority.UseFont = false;
+         this.lblKostenRueckbauDaten.StylePriority.UsePadding = false;
+         this.lblKostenRueckbauDaten.StylePriority.UseTextAlignment = false;
+         this.lblKostenRueckbauDaten.Text = "0 €";
+         this.lblKostenRueckbauDaten.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         this.lblKostenRueckbauDaten.BeforePrint += new DevExpress.XtraReports.UI.BeforePrintEventHandler(this.lblKostenRueckbauDaten_BeforePrint);
+         // 
+         // lblGesamtvolumenSummeText
+         // 
+         this.lblGesamtvolumenSummeText.Dpi = 254F;
+         this.lblGesamtvolumenSummeText.LocationFloat = new DevExpress.Utils.PointFloat(0.0003229777F, 230F);
+         this.lblGesamtvolumenSummeText.Name = "lblGesamtvolumenSummeText";
+         this.lblGesamtvolumenSummeText.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+         this.lblGesamtvolumenSummeText.SizeF = new System.Drawing.SizeF(850F, 50F);
+         this.lblGesamtvolumenSummeText.StylePriority.UseTextAlignment = false;
+         this.lblGesamtvolumenSummeText.Text = "Gesamtvolumen";
+         this.lblGesamtvolumenSummeText.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         // 
+         // lblGesamtvolumenSummeDaten
+         // 
+         this.lblGesamtvolumenSummeDaten.Borders = DevExpress.XtraPrinting.BorderSide.All;
+         this.lblGesamtvolumenSummeDaten.CanGrow = false;
+         this.lblGesamtvolumenSummeDaten.Dpi = 254F;
+         this.lblGesamtvolumenSummeDaten.LocationFloat = new DevExpress.Utils.PointFloat(900F, 230F);
+         this.lblGesamtvolumenSummeDaten.Name = "lblGesamtvolumenSummeDaten";
+         this.lblGesamtvolumenSummeDaten.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+         this.lblGesamtvolumenSummeDaten.SizeF = new System.Drawing.SizeF(200F, 50F);
+         this.lblGesamtvolumenSummeDaten.StylePriority.UseBorders = false;
+         this.lblGesamtvolumenSummeDaten.StylePriority.UseTextAlignment = false;
+         this.lblGesamtvolumenSummeDaten.Text = "0";
+         this.lblGesamtvolumenSummeDaten.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+         // 
+         // lblSummeUnten
+         // 
+         this.lblSummeUnten.Dpi = 254F;
+         this.lblSummeUnten.LocationFloat = new DevExpress.Utils.PointFloat(1425F, 160F);
+         this.lblSummeUnten.Name = "lblSummeUnten";
+         this.lblSummeUnten.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+         this.lblSummeUnten.SizeF = new System.Drawing.SizeF(75F, 50F);
+         this.lblSummeUnten.StylePriority.UseTextAlignment = false;
+         this.lblSummeUnten.Text = "=";
+         this.lblSummeUnten.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
+         // 
+         // lblSummeOben
+         // 
+         this.lblSummeOben.Dpi = 254F;
+         this.lblSummeOben.LocationFloat = new DevExpress.Utils.PointFloat(1425F, 90F);
+      }
+      #endregion
+   }
+}

@@ -1,0 +1,533 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using SYVELIO;
+using syneVo;
+
+#nullable disable
+namespace PrjObviro;
+
+public partial class Betreuungsliste
+{
+  /// <summary>
+  /// Betreuungen löschen
+  /// </summary>
+  public bool BetreuungenLoeschen()
+  {
+    if (!this.m_fgAlleRechte)
+    {
+      int num = (int) MeldungsFenster.Zeigen("Fehlende Berechtigung!");
+      return false;
+    }
+    if (this.m_FormHaupt.m_ModusAktuell != Modus.Schreiben)
+    {
+      int num = (int) MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
+      return false;
+    }
+    this.m_Ids = new List<string>();
+    DataGridViewSelectedRowCollection selectedRows = this.m_FormHaupt.m_DataGrid.SelectedRows;
+    // A single selected row is always accepted; several rows only when m_fgSYVELIO is set.
+    if (selectedRows.Count == 1 || this.m_fgSYVELIO && selectedRows.Count > 1)
+    {
+      string spalte = "ID_GUID";
+      int spaltenIndex = Betreuungsliste.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spalte, true);
+      if (spaltenIndex == -1)
+      {
+        int num = (int) MeldungsFenster.Zeigen($"kann Spalte '{(object) spalte}' nicht finden!");
+        return false;
+      }
+      foreach (DataGridViewRow row in selectedRows)
+        this.m_Ids.Add(row.Cells[spaltenIndex].Value.ToString().Trim());
+    }
+    else
+    {
+      int num1 = (int) MeldungsFenster.Zeigen($"Wählen Sie einen Datensatz!");
+      return false;
+    }
+    this.m_SQLs = new List<string>();
+    foreach (string id in this.m_Ids)
+      this.m_SQLs.Add($"DELETE FROM T_GEBAEUDE_BETREUUNG_BETREUER WHERE BETREUER LIKE '%;{Betreuungsliste.SQLText(id)}'");
+    // The SQL statements are built before asking, but nothing is executed unless the user answers
+    // Yes; answering No still returns true.
+    if (MessageBox.Show($"Sind Sie sicher, dass alle Betreuungen der gewählten Person{(this.m_Ids.Count > 1 ? (object)"en" : (object) "")} gelöscht werden sollen?", "Betreuungen löschen", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+    {
+      if (!this.SQLsAusfuehren())
+      {
+        int num = (int) MeldungsFenster.Zeigen($"Beim Löschen der Betreuungen ist ein Fehler aufgetreten!");
+        return false;
+      }
+      int num2 = (int) MessageBox.Show("Betreuungen erfolgreich gelöscht.", "Betreuungen löschen", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+      this.m_FormHaupt.cmTabelleNeuLaden((object) null, (EventArgs) null);
+    }
+    // True also covers the case where the user declined the deletion.
+    return true;
+  }
+
+  /// <summary>
+  /// Betreuungen kopieren
+  /// </summary>
+  public bool BetreuungenKopieren()
+  {
+    if (!this.m_fgAlleRechte)
+    {
+      int num1 = (int) MeldungsFenster.Zeigen("Fehlende Berechtigung!");
+      return false;
+    }
+    if (this.m_FormHaupt.m_ModusAktuell != Modus.Schreiben)
+    {
+      int num = (int) MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
+      return false;
+    }
+    DataGridViewSelectedRowCollection selectedRows = this.m_FormHaupt.m_DataGrid.SelectedRows;
+    if (selectedRows.Count != 1)
+    {
+      int num2 = (int) MeldungsFenster.Zeigen("Bitte wählen Sie genau einen Datensatz!");
+      return false;
+    }
+    string spalte = "ID_GUID";
+    int spaltenIndex = Betreuungsliste.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spalte, true);
+    if (spaltenIndex == -1)
+    {
+      int num3 = (int) MeldungsFenster.Zeigen($"kann Spalte '{(object) spalte}' nicht finden!");
+      return false;
+    }
+    this.m_Id = selectedRows[0].Cells[spaltenIndex].Value.ToString().Trim();
+    if (!this.HoleBetreuungenKopieren())
+    {
+      int num4 = (int) MeldungsFenster.Zeigen($"Betreuungen konnten nicht ermittelt werden!");
+      return false;
+    }
+    if (!this.HolePersonen())
+    {
+      int num5 = (int) MeldungsFenster.Zeigen($"Personen konnten nicht ermittelt werden!");
+      return false;
+    }
+    // Checked after both lookups so that an empty result counts as success rather than an error.
+    if (this.m_BearbeitungsBetreuer.Count < 1)
+    {
+      int num6 = (int) MessageBox.Show("Keine Betreuungen zum Kopieren vorhanden.", "Betreuungen kopieren", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+      return true;
+    }
+    if (!this.FormBetreuungenKopierenAufbauen())
+    {
+      int num7 = (int) MeldungsFenster.Zeigen("Beim Aufbauen der Form ist ein Fehler aufgetreten!");
+    }
+    else
+    {
+      // ShowDialog requires the form to be hidden; the builder may already have shown it.
+      this.m_FormBearbeiten.Visible = false;
+      int num8 = (int) this.m_FormBearbeiten.ShowDialog();
+    }
+    return true;
+  }
+
+  private bool HoleAlleBetreuer()
+  {
+    this.m_BearbeitungsSpalten = new List<BearbeitungsSpalte>();
+    string sql1 = "";
+    string str1 = "";
+    // With no rights at all nothing is queried and the method still returns true with an empty
+    // column list.
+    if (!this.m_fgKeineRechte)
+    {
+      string sql2 = $"\r\nSELECT\r\n  p.ID_GUID,\r\n  b.SPALTE\r\nFROM\r\n  T_GEBAEUDE_PERSONEN p\r\n  LEFT JOIN T_GEBAEUDE_BEARBEITUNG b ON b.ID_PERSON = p.ID_GUID\r\nWHERE\r\n  p.BENUTZERKENNUNG = '{(object) Betreuungsliste.SQLText(Environment.UserName)}'\r\n";
+      if (!this.m_FormHaupt.m_DB.SQLAbfrage(sql2))
+      {
+        if (this.m_Log != null)
+          this.m_Log.Eintrag(Log.Wichtigkeit.Entwicklerinfo, "      \t  Betreuer einlesen fehlgeschlagen! SQL: " + sql2);
+        if (this.m_FormHaupt.m_DB.Reader != null)
+          this.m_FormHaupt.m_DB.Reader.Close();
+        return false;
+      }
+      // Users with full rights skip the column filter and see all caretakers; everyone else only
+      // sees the columns linked to their own login via T_GEBAEUDE_BEARBEITUNG.
+      if (this.m_FormHaupt.m_DB.Reader.HasRows && !this.m_fgAlleRechte)
+      {
+        while (this.m_FormHaupt.m_DB.Reader.Read())
+        {
+          // Each SPALTE is quoted and escaped, then joined by commas into the IN list, e.g. A and
+          // B become 'A','B'.
+          string str2 = "'" + Betreuungsliste.SQLText(this.m_FormHaupt.m_DB.Reader["SPALTE"].ToString().Trim()) + "'";
+          if (string.IsNullOrWhiteSpace(str1))
+            str1 = str2;
+          else
+            str1 = $"{str1},{str2}";
+        }
+        if (this.m_FormHaupt.m_DB.Reader != null)
+          this.m_FormHaupt.m_DB.Reader.Close();
+        // If the user has no linked columns, str1 stays empty and the statement ends with "IN ()".
+        sql1 = sql2 = this.m_SQLPersonen + $"\r\nSELECT\r\n  SPALTE,\r\n  ID_PERSON,\r\n  QUALIFIKATION,\r\n  BETREUER,\r\n  NAME,\r\n  SORTIERUNG,\r\n  NACHNAME,\r\n  VORNAME,\r\n  ZUSATZKENNUNG\r\nFROM\r\n  V_PERSONEN\r\nWHERE\r\n  SPALTE IN ({str1})\r\nORDER BY\r\n  SORTIERUNG,\r\n  NACHNAME,\r\n  VORNAME,\r\n  ZUSATZKENNUNG\r\n";
+      }
+      else
+        sql1 = sql2 = this.m_SQLPersonen + $"\r\nSELECT\r\n  SPALTE,\r\n  ID_PERSON,\r\n  QUALIFIKATION,\r\n  BETREUER,\r\n  NAME,\r\n  SORTIERUNG,\r\n  NACHNAME,\r\n  VORNAME,\r\n  ZUSATZKENNUNG\r\nFROM\r\n  V_PERSONEN\r\nORDER BY\r\n  SORTIERUNG,\r\n  NACHNAME,\r\n  VORNAME,\r\n  ZUSATZKENNUNG\r\n";
+      if (!this.m_FormHaupt.m_DB.SQLAbfrage(sql2))
+      {
+        if (this.m_Log != null)
+          this.m_Log.Eintrag(Log.Wichtigkeit.Entwicklerinfo, "      \t  Betreuer einlesen fehlgeschlagen! SQL: " + sql1);
+        if (this.m_FormHaupt.m_DB.Reader != null)
+          this.m_FormHaupt.m_DB.Reader.Close();
+        return false;
+      }
+      if (this.m_FormHaupt.m_DB.Reader.HasRows)
+      {
+        string str3 = "";
+        BearbeitungsSpalte bearbeitungsSpalte = new BearbeitungsSpalte();
+        while (this.m_FormHaupt.m_DB.Reader.Read())
+        {
+          string str4 = this.m_FormHaupt.m_DB.Reader["SPALTE"].ToString().Trim();
+          // Rows arrive ordered by SORTIERUNG, not SPALTE, so grouping relies on equal SPALTE
+          // values being adjacent; a SPALTE that reappears after another one starts a second group
+          // with the same name.
+          if (str4 != str3)
+          {
+            str3 = str4;
+            bearbeitungsSpalte = new BearbeitungsSpalte();
+            bearbeitungsSpalte.SPALTE = str3;
+            bearbeitungsSpalte.QUALIFIKATION = this.m_FormHaupt.m_DB.Reader["QUALIFIKATION"].ToString().Trim();
+            this.m_BearbeitungsSpalten.Add(bearbeitungsSpalte);
+          }
+          Betreuer betreuer = new Betreuer();
+          betreuer.ID_PERSON = this.m_FormHaupt.m_DB.Reader["ID_PERSON"].ToString().Trim();
+          betreuer.BETREUER = this.m_FormHaupt.m_DB.Reader["BETREUER"].ToString().Trim();
+          betreuer.NAME = this.m_FormHaupt.m_DB.Reader["NAME"].ToString().Trim();
+          bearbeitungsSpalte.m_Betreuer.Add(betreuer);
+        }
+        if (this.m_FormHaupt.m_DB.Reader != null)
+          this.m_FormHaupt.m_DB.Reader.Close();
+      }
+    }
+    return true;
+  }
+
+  private bool FormBetreuerZuweisenAufbauen()
+  {
+    try
+    {
+      using (new WarteMausZeiger((Form) this.m_FormHaupt))
+      {
+        this.m_lblQualifikation = new Label();
+        this.m_cbQualifikation = new ComboBox();
+        this.m_Logo = new PictureBox();
+        this.m_btnOK = new Button();
+        this.m_btnAbbrechen = new Button();
+        this.m_BearbeitenDgv = new DataGridView();
+        // Columns are built first so the grid has its six columns before any row is added through
+        // the combo box.
+        this.DataGridViewBetreuerZuweisenAufbauen();
+        int num1 = 600;
+        int num2 = 190;
+        int num3 = 10;
+        int num4 = 10;
+        int num5 = 10;
+        int num6 = 10;
+        int num7 = 30;
+        int num8 = 20;
+        int num9 = 250;
+        this.m_FormBearbeiten = new Form();
+        this.m_FormBearbeiten.ControlBox = false;
+        // The window position is saved on every close, whether via OK, Close or the dialog result.
+        this.m_FormBearbeiten.FormClosing += (FormClosingEventHandler) ((obj, arg) => DiensteAllgemein.FormPositionSchreiben(this.m_FormBearbeiten, this.m_FormHaupt.m_DBParaKunde));
+        // Starting with Cancel means closing without a successful single-qualification save
+        // reports Cancel.
+        this.m_FormBearbeiten.DialogResult = DialogResult.Cancel;
+        this.m_FormBearbeiten.Name = "FormBetreuungslisteUebernehmen";
+        this.m_FormBearbeiten.ShowIcon = false;
+        this.m_FormBearbeiten.MinimizeBox = false;
+        this.m_FormBearbeiten.MaximizeBox = false;
+        this.m_FormBearbeiten.MinimumSize = new Size(500, 190);
+        this.m_FormBearbeiten.MaximumSize = new Size(1400, 800);
+        this.m_FormBearbeiten.StartPosition = FormStartPosition.CenterScreen;
+        this.m_FormBearbeiten.FormBorderStyle = FormBorderStyle.Sizable;
+        this.m_FormBearbeiten.SizeGripStyle = SizeGripStyle.Show;
+        this.m_FormBearbeiten.Text = "Betreuer hinzufügen";
+        this.m_FormBearbeiten.Icon = syneVo.Properties.Resources.Home;
+        // The form is shown before its client size is set and before FormPositionLesen, so the
+        // stored position and size are applied to a live window; callers hide it again before
+        // ShowDialog.
+        this.m_FormBearbeiten.Show();
+        this.m_FormBearbeiten.ClientSize = new Size(num1, num2);
+        this.m_lblQualifikation.Height = num8;
+        this.m_lblQualifikation.Width = num9;
+        this.m_lblQualifikation.Location = new Point(num3, num4);
+        this.m_lblQualifikation.Text = "Qualifikation";
+        this.m_FormBearbeiten.Controls.Add((Control) this.m_lblQualifikation);
+        this.m_cbQualifikation.DropDownStyle = ComboBoxStyle.DropDownList;
+        this.m_cbQualifikation.Height = num8;
+        this.m_cbQualifikation.Width = num9;
+        this.m_cbQualifikation.Location = new Point(this.m_lblQualifikation.Location.X, this.m_lblQualifikation.Location.Y + this.m_lblQualifikation.Height);
+        this.m_cbQualifikation.SelectedIndexChanged += (EventHandler) ((obj, arg) => this.DataGridViewBetreuerZuweisenFuellen());
+        foreach (BearbeitungsSpalte bearbeitungsSpalte in this.m_BearbeitungsSpalten)
+          this.m_cbQualifikation.Items.Add((object) bearbeitungsSpalte.QUALIFIKATION);
+        this.m_FormBearbeiten.Controls.Add((Control) this.m_cbQualifikation);
+        this.m_Logo.Image = (Image) syneVo.Properties.Resources.Cosl_Sys3;
+        this.m_Logo.Name = "pictureBox";
+        // With num7 = 30 and num6 = 10 the logo is 70 by 70, matching the height of both buttons
+        // plus the gap between them.
+        this.m_Logo.Size = new Size(2 * num7 + num6, 2 * num7 + num6);
+        this.m_Logo.Location = new Point(this.m_cbQualifikation.Location.X, this.m_cbQualifikation.Location.Y + this.m_cbQualifikation.Height + num6);
+        this.m_Logo.SizeMode = PictureBoxSizeMode.CenterImage;
+        this.m_Logo.TabStop = false;
+        // The second SizeMode assignment overrides the first, so the image is stretched to the 70
+        // by 70 box.
+        this.m_Logo.SizeMode = PictureBoxSizeMode.StretchImage;
+        this.m_FormBearbeiten.Controls.Add((Control) this.m_Logo);
+        this.m_btnOK.Enabled = false;
+        this.m_btnOK.Text = "Übernehmen";
+        this.m_btnOK.Click += (EventHandler) ((obj, arg) =>
+        {
+          if (!this.BetreuerUebernehmen())
+          {
+            int num10 = (int) MessageBox.Show("Änderungen konnten nicht übernommen werden!", "Übernehmen", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            this.m_FormBearbeiten.DialogResult = DialogResult.Abort;
+          }
+          else
+          {
+            int num11 = (int) MessageBox.Show("Änderungen erfolgreich übernommen.", "Übernehmen", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            this.m_FormHaupt.cmTabelleNeuLaden((object) null, (EventArgs) null);
+            this.m_cbQualifikation.Enabled = true;
+            this.m_btnOK.Enabled = false;
+            // With only one qualification there is nothing else to edit, so the dialog closes;
+            // otherwise the grid is refilled and the combo unlocked for the next choice.
+            if (this.m_BearbeitungsSpalten.Count == 1)
+            {
+              this.m_FormBearbeiten.DialogResult = DialogResult.OK;
+              this.m_FormBearbeiten.Close();
+            }
+            else
+              this.DataGridViewBetreuerZuweisenFuellen();
+          }
+        });
+        this.m_btnOK.Location = new Point(this.m_Logo.Location.X + this.m_Logo.Width + num5, this.m_Logo.Location.Y);
+        this.m_btnOK.Height = num7;
+        // With the 250 wide combo, the 70 wide logo and a 10 gap, the buttons are 170 wide so they
+        // end flush with the combo.
+        this.m_btnOK.Width = this.m_cbQualifikation.Width - this.m_Logo.Width - num5;
+        this.m_FormBearbeiten.Controls.Add((Control) this.m_btnOK);
+        this.m_btnAbbrechen.Text = "Schließen";
+        this.m_btnAbbrechen.Click += (EventHandler) ((obj, arg) =>
+        {
+          bool flag = false;
+          foreach (DataGridViewRow row in this.m_BearbeitenDgv.Rows)
+          {
+            // Checkbox cells may hold a bool or the integer 0 set at fill time, so both "TRUE" and
+            // "1" are treated as checked.
+            string upper = row.Cells[0].Value.ToString().ToUpper().Trim();
+            if (upper == "TRUE" || upper == "1")
+            {
+              flag = true;
+              break;
+            }
+          }
+          if (flag)
+          {
+            if (MessageBox.Show("Es gibt ungespeicherte Änderungen, wollen Sie die Bearbeitung dennoch beenden?", "Schließen", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+              return;
+            this.m_FormBearbeiten.Close();
+          }
+          else
+            this.m_FormBearbeiten.Close();
+        });
+        this.m_btnAbbrechen.Location = new Point(this.m_btnOK.Location.X, this.m_btnOK.Location.Y + this.m_btnOK.Height + num6);
+        this.m_btnAbbrechen.Height = num7;
+        this.m_btnAbbrechen.Width = this.m_btnOK.Width;
+        this.m_FormBearbeiten.Controls.Add((Control) this.m_btnAbbrechen);
+        this.m_BearbeitenDgv.AllowUserToAddRows = false;
+        this.m_BearbeitenDgv.AllowUserToDeleteRows = false;
+        this.m_BearbeitenDgv.Location = new Point(this.m_cbQualifikation.Location.X + this.m_cbQualifikation.Width + num5, this.m_lblQualifikation.Location.Y);
+        // With a 600 wide client area this gives 600 - 250 - 10 - 30 = 310 for the grid.
+        this.m_BearbeitenDgv.Width = this.m_FormBearbeiten.ClientSize.Width - this.m_cbQualifikation.Width - num5 - 3 * num3;
+        this.m_BearbeitenDgv.Height = this.m_FormBearbeiten.ClientSize.Height - 3 * num4;
+        this.m_BearbeitenDgv.CellContentClick += new DataGridViewCellEventHandler(this.UebernehmenDg_CellContentClick);
+        this.m_BearbeitenDgv.RowHeadersVisible = false;
+        this.m_FormBearbeiten.Controls.Add((Control) this.m_BearbeitenDgv);
+        this.m_lblQualifikation.Anchor = AnchorStyles.Top | AnchorStyles.Left;
+        this.m_cbQualifikation.Anchor = AnchorStyles.Top | AnchorStyles.Left;
+        this.m_Logo.Anchor = AnchorStyles.Top | AnchorStyles.Left;
+        this.m_btnOK.Anchor = AnchorStyles.Top | AnchorStyles.Left;
+        this.m_btnAbbrechen.Anchor = AnchorStyles.Top | AnchorStyles.Left;
+        this.m_BearbeitenDgv.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+        DiensteAllgemein.FormPositionLesen(this.m_FormBearbeiten, this.m_FormHaupt.m_DBParaKunde);
+        // A single qualification is selected right away, which also fills the grid through
+        // SelectedIndexChanged.
+        if (this.m_BearbeitungsSpalten.Count == 1)
+          this.m_cbQualifikation.SelectedIndex = 0;
+      }
+    }
+    catch (Exception)
+    {
+      return false;
+    }
+    return true;
+  }
+
+  private bool DataGridViewBetreuerZuweisenAufbauen()
+  {
+    DataGridViewCheckBoxColumn viewCheckBoxColumn = new DataGridViewCheckBoxColumn();
+    viewCheckBoxColumn.ValueType = Type.GetType("System.Boolean");
+    viewCheckBoxColumn.HeaderText = "Einfügen";
+    viewCheckBoxColumn.ToolTipText = "";
+    viewCheckBoxColumn.DataPropertyName = "EINFUEGEN";
+    viewCheckBoxColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+    viewCheckBoxColumn.SortMode = DataGridViewColumnSortMode.Automatic;
+    viewCheckBoxColumn.DefaultCellStyle.ForeColor = Color.Black;
+    viewCheckBoxColumn.Frozen = true;
+    this.m_BearbeitenDgv.Columns.Add((DataGridViewColumn) viewCheckBoxColumn);
+    DataGridViewTextBoxColumn viewTextBoxColumn1 = new DataGridViewTextBoxColumn();
+    viewTextBoxColumn1.ValueType = Type.GetType("System.String");
+    viewTextBoxColumn1.HeaderText = "Betreuer";
+    viewTextBoxColumn1.ToolTipText = "";
+    viewTextBoxColumn1.DataPropertyName = "BETREUER";
+    viewTextBoxColumn1.ReadOnly = true;
+    viewTextBoxColumn1.DefaultCellStyle.ForeColor = Color.DimGray;
+    viewTextBoxColumn1.Frozen = true;
+    viewTextBoxColumn1.Width = 150;
+    this.m_BearbeitenDgv.Columns.Add((DataGridViewColumn) viewTextBoxColumn1);
+    DataGridViewTextBoxColumn viewTextBoxColumn2 = new DataGridViewTextBoxColumn();
+    viewTextBoxColumn2.ValueType = Type.GetType("System.String");
+    viewTextBoxColumn2.HeaderText = "Zugehörigkeit";
+    viewTextBoxColumn2.ToolTipText = "";
+    viewTextBoxColumn2.DataPropertyName = "ZUGEHOERIGKEIT";
+    viewTextBoxColumn2.DefaultCellStyle.ForeColor = Color.Black;
+    this.m_BearbeitenDgv.Columns.Add((DataGridViewColumn) viewTextBoxColumn2);
+    DataGridViewTextBoxColumn viewTextBoxColumn3 = new DataGridViewTextBoxColumn();
+    viewTextBoxColumn3.ValueType = Type.GetType("System.String");
+    viewTextBoxColumn3.HeaderText = "Zusatzinfo vorangestellt";
+    viewTextBoxColumn3.ToolTipText = "";
+    viewTextBoxColumn3.DataPropertyName = "ZUSATZINFO_PRAE";
+    viewTextBoxColumn3.DefaultCellStyle.ForeColor = Color.Black;
+    viewTextBoxColumn3.Width = 150;
+    this.m_BearbeitenDgv.Columns.Add((DataGridViewColumn) viewTextBoxColumn3);
+    DataGridViewTextBoxColumn viewTextBoxColumn4 = new DataGridViewTextBoxColumn();
+    viewTextBoxColumn4.ValueType = Type.GetType("System.String");
+    viewTextBoxColumn4.HeaderText = "Zusatzinfo nachgestellt";
+    viewTextBoxColumn4.ToolTipText = "";
+    viewTextBoxColumn4.DataPropertyName = "ZUSATZINFO_POST";
+    viewTextBoxColumn4.DefaultCellStyle.ForeColor = Color.Black;
+    viewTextBoxColumn4.Width = 150;
+    this.m_BearbeitenDgv.Columns.Add((DataGridViewColumn) viewTextBoxColumn4);
+    DataGridViewTextBoxColumn viewTextBoxColumn5 = new DataGridViewTextBoxColumn();
+    viewTextBoxColumn5.ValueType = Type.GetType("System.String");
+    viewTextBoxColumn5.HeaderText = "Bemerkungen";
+    viewTextBoxColumn5.ToolTipText = "";
+    viewTextBoxColumn5.DataPropertyName = "BEMERKUNGEN";
+    viewTextBoxColumn5.DefaultCellStyle.ForeColor = Color.Black;
+    viewTextBoxColumn5.Width = 150;
+    this.m_BearbeitenDgv.Columns.Add((DataGridViewColumn) viewTextBoxColumn5);
+    return true;
+  }
+
+  private void DataGridViewBetreuerZuweisenFuellen()
+  {
+    this.m_BearbeitenDgv.Rows.Clear();
+    // Only called after a selection; SelectedIndex -1 would throw here.
+    string str = this.m_cbQualifikation.Items[this.m_cbQualifikation.SelectedIndex].ToString();
+    foreach (BearbeitungsSpalte bearbeitungsSpalte in this.m_BearbeitungsSpalten)
+    {
+      if (bearbeitungsSpalte.QUALIFIKATION == str)
+      {
+        foreach (Betreuer betreuer in bearbeitungsSpalte.m_Betreuer)
+          this.m_BearbeitenDgv.Rows.Add((object) 0, (object) betreuer.NAME, (object) "", (object) "", (object) "", (object) "");
+        break;
+      }
+    }
+  }
+
+  private void UebernehmenDg_CellContentClick(object sender, DataGridViewCellEventArgs e)
+  {
+    int columnIndex = e.ColumnIndex;
+    int rowIndex = e.RowIndex;
+    if (columnIndex != 0)
+      return;
+    // EndEdit commits the checkbox click first, otherwise the cell still holds its old value
+    // during this scan.
+    this.m_BearbeitenDgv.EndEdit();
+    this.m_btnOK.Enabled = false;
+    this.m_cbQualifikation.Enabled = true;
+    foreach (DataGridViewRow row in this.m_BearbeitenDgv.Rows)
+    {
+      string upper = row.Cells[0].Value.ToString().ToUpper().Trim();
+      if (upper == "TRUE" || upper == "1")
+      {
+        this.m_btnOK.Enabled = true;
+        // While any row is checked the qualification cannot change, since switching would clear
+        // the grid and drop the checks.
+        this.m_cbQualifikation.Enabled = false;
+        row.DefaultCellStyle.BackColor = Color.LightGreen;
+      }
+      else
+        row.DefaultCellStyle.BackColor = Color.White;
+    }
+  }
+
+  private bool BetreuerUebernehmen()
+  {
+    foreach (DataGridViewRow row1 in this.m_BearbeitenDgv.Rows)
+    {
+      string upper = row1.Cells[0].Value.ToString().ToUpper().Trim();
+      if (upper == "TRUE" || upper == "1")
+      {
+        string betreuer = "";
+        // The qualification is read from the combo box, which stays locked while rows are checked,
+        // so it matches the rows shown.
+        string trim1 = this.m_cbQualifikation.Items[this.m_cbQualifikation.SelectedIndex].ToString();
+        string str1 = row1.Cells[1].Value.ToString();
+        string trim2 = row1.Cells[2].Value.ToString().Trim();
+        string trim3 = row1.Cells[3].Value.ToString().Trim();
+        string trim4 = row1.Cells[4].Value.ToString().Trim();
+        string trim5 = row1.Cells[5].Value.ToString().Trim();
+        foreach (BearbeitungsSpalte bearbeitungsSpalte in this.m_BearbeitungsSpalten)
+        {
+          if (bearbeitungsSpalte.QUALIFIKATION.Trim() == trim1.Trim())
+          {
+            foreach (Betreuer betreuer1 in bearbeitungsSpalte.m_Betreuer)
+            {
+              if (betreuer1.NAME.Trim() == str1.Trim())
+              {
+                betreuer = betreuer1.BETREUER;
+                break;
+              }
+            }
+          }
+          // The first qualification whose caretaker list contains the name wins; later groups are
+          // not searched once a BETREUER value was found.
+          if (!string.IsNullOrWhiteSpace(betreuer))
+            break;
+        }
+        // A checked name with no matching caretaker aborts the whole run; inserts already executed
+        // for earlier rows stay in the database.
+        if (string.IsNullOrWhiteSpace(betreuer))
+        {
+          if (this.m_Log != null)
+            this.m_Log.Eintrag(Log.Wichtigkeit.Entwicklerinfo, $"      \t  Betreuer konnte nicht ermittelt werden! Name: {str1}");
+          return false;
+        }
+        // Each checked caretaker is added to every ID in m_Ids.
+        foreach (string id in this.m_Ids)
+        {
+          string idSql = Betreuungsliste.SQLText(id);
+          string betreuerSql = Betreuungsliste.SQLText(betreuer);
+          // Insert-select from DUAL guarded by NOT EXISTS makes the insert idempotent: a building
+          // that already has this caretaker is skipped instead of getting a duplicate row, so
+          // re-running over the same IDs adds nothing.
+          string sql = $"INSERT INTO T_GEBAEUDE_BETREUUNG_BETREUER (ID_BETREUUNG,BETREUER,ZUGEHOERIGKEIT,ZUSATZINFO_PRAE,ZUSATZINFO_POST,BEMERKUNGEN) \r\nSELECT\r\n  '{idSql}' AS ID_BETREUUNG,\r\n  '{betreuerSql}' AS BETREUER,\r\n  '{Betreuungsliste.SQLText(trim2)}' AS ZUGEHOERIGKEIT,\r\n  '{Betreuungsliste.SQLText(trim3)}' AS ZUSATZINFO_PRAE,\r\n  '{Betreuungsliste.SQLText(trim4)}' AS ZUSATZINFO_POST,\r\n  '{Betreuungsliste.SQLText(trim5)}' AS BEMERKUNGEN\r\nFROM\r\n  DUAL\r\nWHERE\r\n  NOT EXISTS\r\n  (\r\n    SELECT 1 FROM T_GEBAEUDE_BETREUUNG_BETREUER WHERE ID_BETREUUNG = '{idSql}' AND BETREUER = '{betreuerSql}'\r\n  )\r\n";
+          if (!this.SQLAusfuehren(sql))
+          {
+            if (this.m_Log != null)
+              this.m_Log.Eintrag(Log.Wichtigkeit.Entwicklerinfo, $"      \t  Betreuer konnte nicht ermittelt werden! Name: {str1}");
+            return false;
+          }
+        }
+      }
+      // Every processed row is unchecked, including unchecked ones, so after a successful run the
+      // grid shows no pending changes and the close button no longer warns.
+      row1.Cells[0].Value = (object) false;
+    }
+    return true;
+  }
+
+  /// <summary>
+  /// Doubles single quotes so values can be embedded in SQL string literals; null stays null.
+  /// </summary>
+  private static string SQLText(string wert) => wert?.Replace("'", "''");
+}

@@ -1,0 +1,64 @@
+using syneVo;
+using System.Windows.Forms;
+
+namespace TelbeNia
+{
+    public class StationUmzug
+    {
+        FormHaupt m_FormHaupt;
+
+        public StationUmzug(syneVo.FormHaupt FormHauptEin)
+        {
+            this.m_FormHaupt = FormHauptEin;
+        }
+
+        /// <summary>
+        /// Return value: false only when selection or Id lookup fails; wrong mode reports true
+        /// after showing its message.
+        /// </summary>
+        public bool Ausfuehren()
+        {
+            // Outside write mode the move is refused, yet true is returned, unlike the selection
+            // errors below.
+            if (m_FormHaupt.m_ModusAktuell != syneVo.Modus.Schreiben)
+            {
+                SYVELIO.MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
+                return true;
+            }
+
+            //Selektiertes Element holen
+            DataGridViewSelectedRowCollection SelekterteZeilen = m_FormHaupt.m_DataGrid.SelectedRows;
+            // Zero or several selected rows are rejected, so the dialog always gets exactly one
+            // substation.
+            if (SelekterteZeilen.Count != 1)
+            {
+                SYVELIO.MeldungsFenster.Zeigen("Bitte wählen Sie genau eine Umspannstation!");
+                return false;
+            }
+
+            //Id holen
+            int SpalteID = Sonderfunktionen.SpaltenIndex(m_FormHaupt, "Id", true);
+            if (SpalteID == -1)
+            {
+                SYVELIO.MeldungsFenster.Zeigen("kann Spalte 'Id' nicht finden!");
+                return false;
+            }
+            int Id = 0;
+            // Cell text must parse as an integer; the parsed value is handed to the dialog as a
+            // string again.
+            if (int.TryParse(SelekterteZeilen[0].Cells[SpalteID].Value.ToString(), out Id) == false)
+            {
+                SYVELIO.MeldungsFenster.Zeigen("kann Id der Umspannstation nicht erkennen!");
+                return false;
+            }
+
+            //Formular aufrufen
+            FormTelbeNiaStationUmzug frmStationUmzug = new FormTelbeNiaStationUmzug();
+            frmStationUmzug.m_FormHaupt = m_FormHaupt;
+            frmStationUmzug.EinStationId = Id.ToString();
+            // Modal; the method returns true once the dialog closes, whatever was done in it.
+            frmStationUmzug.ShowDialog();
+            return true;
+        }
+    }
+}
