@@ -1,0 +1,104 @@
+// Ersatz für den Oracle-Client (Oracle.ManagedDataAccess): OracleTransaction ist eine PostgreSQL-Transaktion (Npgsql).
+using System;
+using System.Data;
+using System.Data.Common;
+using Npgsql;
+
+namespace Oracle.ManagedDataAccess.Client
+{
+    public sealed class OracleTransaction : DbTransaction
+    {
+        private OracleConnection _verbindung;
+        private readonly IsolationLevel _stufe;
+
+        internal OracleTransaction(OracleConnection verbindung, NpgsqlTransaction pg, IsolationLevel stufe)
+        {
+            _verbindung = verbindung;
+            Pg = pg;
+            _stufe = stufe;
+        }
+
+        internal NpgsqlTransaction Pg { get; private set; }
+
+        public new OracleConnection Connection
+        {
+            get { return _verbindung; }
+        }
+
+        protected override DbConnection DbConnection
+        {
+            get { return _verbindung; }
+        }
+
+        public override IsolationLevel IsolationLevel
+        {
+            get { return _stufe; }
+        }
+
+        public override void Commit()
+        {
+            Beenden(true);
+        }
+
+        public override void Rollback()
+        {
+            Beenden(false);
+        }
+
+        private void Beenden(bool festschreiben)
+        {
+            if (Pg == null || Pg.Connection == null)
+            {
+                throw new InvalidOperationException("Die Transaktion ist bereits beendet.");
+            }
+            try
+            {
+                if (festschreiben)
+                {
+                    Pg.Commit();
+                }
+                else
+                {
+                    Pg.Rollback();
+                }
+            }
+            catch (NpgsqlException ex)
+            {
+                throw OracleException.Aus(ex, _verbindung.DataSource);
+            }
+            finally
+            {
+                Abmelden();
+            }
+        }
+
+        private void Abmelden()
+        {
+            if (_verbindung != null && _verbindung.LaufendeTransaktion == this)
+            {
+                _verbindung.LaufendeTransaktion = null;
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Pg != null)
+            {
+                // Eine nicht festgeschriebene Transaktion wird wie bei Oracle zurückgenommen.
+                if (Pg.Connection != null)
+                {
+                    try
+                    {
+                        Pg.Rollback();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+                Pg.Dispose();
+                Abmelden();
+            }
+            base.Dispose(disposing);
+        }
+    }
+}
