@@ -1,0 +1,1 @@
+namespace Microsoft.Office.Core { public enum MsoTriState { msoTrue = -1, msoFalse = 0, msoCTrue = 1, msoTriStateToggle = -3, msoTriStateMixed = -2 } }

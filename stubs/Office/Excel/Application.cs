@@ -1,0 +1,139 @@
+// Ersatz für Microsoft Office Excel (Microsoft.Office.Interop.Excel): Anwendung und Mappen-Sammlung.
+// Es gibt hier kein Excel: die Mappen werden mit ClosedXML gelesen und geschrieben; Sichtbarkeit,
+// Meldungen, Bildschirmaktualisierung und Berechnungsart sind einfache Eigenschaften.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ClosedXML.Excel;
+
+namespace Microsoft.Office.Interop.Excel
+{
+    public class Application
+    {
+        public Application()
+        {
+            Workbooks = new Workbooks(this);
+        }
+
+        public Workbooks Workbooks { get; }
+        public Application Parent => this;
+        public string Name => "Microsoft Excel";
+        public bool Visible { get; set; }
+        public bool DisplayAlerts { get; set; } = true;
+        public bool ScreenUpdating { get; set; } = true;
+        public bool Interactive { get; set; } = true;
+        public bool EnableEvents { get; set; } = true;
+        public bool UserControl { get; set; }
+        public bool DisplayStatusBar { get; set; } = true;
+        public dynamic StatusBar { get; set; } = false;
+        public bool CutCopyMode { get; set; }
+        public XlCalculation Calculation { get; set; } = XlCalculation.xlCalculationAutomatic;
+        public XlWindowState WindowState { get; set; } = XlWindowState.xlNormal;
+        public string ThousandsSeparator { get; set; } = ".";
+        public string DecimalSeparator { get; set; } = ",";
+        public bool UseSystemSeparators { get; set; } = true;
+        public int SheetsInNewWorkbook { get; set; } = 1;
+
+        internal Workbook _aktiveMappe;
+
+        public Workbook ActiveWorkbook => _aktiveMappe != null && Workbooks.Liste.Contains(_aktiveMappe) ? _aktiveMappe : Workbooks.Liste.LastOrDefault();
+        public dynamic ActiveSheet => ActiveWorkbook?.ActiveSheet;
+        public Sheets Sheets => ActiveWorkbook?.Sheets;
+        public Sheets Worksheets => ActiveWorkbook?.Worksheets;
+        public Range Cells => ((Worksheet)ActiveSheet).Cells;
+        public RangeAccessor Range => ((Worksheet)ActiveSheet).Range;
+
+        public void Calculate() { }
+
+        public double InchesToPoints(double Inches) => Inches * 72.0;
+        public double CentimetersToPoints(double Centimeters) => Centimeters * 72.0 / 2.54;
+
+        /// <summary>Beendet "Excel": alle Mappen werden ohne Speichern geschlossen.</summary>
+        public void Quit()
+        {
+            foreach (Workbook mappe in Workbooks.Liste.ToList())
+                mappe.Close(false);
+        }
+    }
+
+    public class Workbooks : IEnumerable
+    {
+        private readonly Application _app;
+        internal readonly List<Workbook> Liste = new List<Workbook>();
+        private int _neueNummer;
+
+        internal Workbooks(Application app) { _app = app; }
+
+        public Application Application => _app;
+        public Application Parent => _app;
+        public int Count => Liste.Count;
+
+        [System.Runtime.CompilerServices.IndexerName("_Default")]
+
+        public Workbook this[object Index]
+        {
+            get
+            {
+                if (Index is string name)
+                    return Liste.First(m => string.Equals(m.Name, name, StringComparison.OrdinalIgnoreCase));
+                return Liste[Convert.ToInt32(Index) - 1];
+            }
+        }
+
+        public Workbook get_Item(object Index) => this[Index];
+
+        public IEnumerator GetEnumerator() => Liste.ToList().GetEnumerator();
+
+        /// <summary>Öffnet die Datei (xlsx-Inhalt, auch unter anderem Namen) in den Speicher; die Datei bleibt frei.</summary>
+        public Workbook Open(string Filename, object UpdateLinks = null, object ReadOnly = null, object Format = null,
+            object Password = null, object WriteResPassword = null, object IgnoreReadOnlyRecommended = null,
+            object Origin = null, object Delimiter = null, object Editable = null, object Notify = null,
+            object Converter = null, object AddToMru = null, object Local = null, object CorruptLoad = null)
+        {
+            string pfad = Path.GetFullPath(Filename);
+            if (!File.Exists(pfad))
+                throw new FileNotFoundException("'" + Filename + "' wurde nicht gefunden.", pfad);
+            XLWorkbook xl;
+            string endung = Path.GetExtension(pfad).ToLowerInvariant();
+            if (endung == ".csv" || endung == ".txt")
+                xl = TextDatei.Lesen(pfad, Delimiter as string);
+            else
+                using (var strom = new FileStream(pfad, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    xl = new XLWorkbook(strom);
+            var mappe = new Workbook(_app, xl, pfad);
+            mappe.ReadOnly = ReadOnly is bool b && b;
+            Liste.Add(mappe);
+            _app._aktiveMappe = mappe;
+            return mappe;
+        }
+
+        /// <summary>Neue Mappe: ohne Vorlage (oder mit einer XlWBATemplate-Zahl) leer, mit einem Dateinamen als Kopie dieser Vorlage.</summary>
+        public Workbook Add(object Template = null)
+        {
+            _neueNummer++;
+            XLWorkbook xl;
+            if (Template is string vorlage && vorlage.Length > 0)
+            {
+                using (var strom = new FileStream(vorlage, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    xl = new XLWorkbook(strom);
+            }
+            else
+            {
+                xl = new XLWorkbook();
+                int anzahl = Template is XlWBATemplate || Template is int ? 1 : Math.Max(1, _app.SheetsInNewWorkbook);
+                for (int i = 1; i <= anzahl; i++) xl.Worksheets.Add("Tabelle" + i);
+            }
+            var mappe = new Workbook(_app, xl, null) { _name = "Mappe" + _neueNummer };
+            Liste.Add(mappe);
+            _app._aktiveMappe = mappe;
+            return mappe;
+        }
+
+        public void Close()
+        {
+            foreach (Workbook mappe in Liste.ToList()) mappe.Close(false);
+        }
+    }
+}

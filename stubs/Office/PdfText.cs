@@ -1,0 +1,105 @@
+// Ersatz für Microsoft Office: schreibt für den PDF-Export der Excel- und Word-Ersatzklassen
+// die Texte eines Dokuments mit PDFsharp in eine PDF-Datei (Schrift DejaVu aus dem System).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using PdfSharp.Drawing;
+using PdfSharp.Fonts;
+using PdfSharp.Pdf;
+
+namespace Microsoft.Office
+{
+    internal static class PdfText
+    {
+        private static readonly object Sperre = new object();
+
+        /// <summary>
+        /// Schreibt die Zeilen auf A4-Seiten (lange Zeilen umbrochen). Ein Eintrag "\f" beginnt eine neue Seite.
+        /// </summary>
+        internal static void Schreiben(string pdfPfad, IEnumerable<string> zeilen, bool querformat = false)
+        {
+            SchriftenEinrichten();
+            var dokument = new PdfDocument();
+            XFont schrift = new XFont("DejaVu Sans", 9);
+            PdfPage seite = null;
+            XGraphics g = null;
+            double y = 0, rand = 40, zeilenhoehe = 12;
+
+            void NeueSeite()
+            {
+                g?.Dispose();
+                seite = dokument.AddPage();
+                seite.Size = PdfSharp.PageSize.A4;
+                if (querformat) seite.Orientation = PdfSharp.PageOrientation.Landscape;
+                g = XGraphics.FromPdfPage(seite);
+                y = rand;
+            }
+
+            NeueSeite();
+            foreach (string zeile in zeilen)
+            {
+                if (zeile == "\f") { if (y > rand) NeueSeite(); continue; }
+                foreach (string teil in Umbrechen(g, schrift, zeile ?? "", seite.Width.Point - 2 * rand))
+                {
+                    if (y + zeilenhoehe > seite.Height.Point - rand) NeueSeite();
+                    g.DrawString(teil, schrift, XBrushes.Black, new XPoint(rand, y + 9));
+                    y += zeilenhoehe;
+                }
+            }
+            g?.Dispose();
+            string ordner = Path.GetDirectoryName(Path.GetFullPath(pdfPfad));
+            if (!string.IsNullOrEmpty(ordner)) Directory.CreateDirectory(ordner);
+            dokument.Save(pdfPfad);
+        }
+
+        private static IEnumerable<string> Umbrechen(XGraphics g, XFont schrift, string zeile, double breite)
+        {
+            zeile = zeile.Replace("\t", "    ").Replace("\r", "");
+            foreach (string absatz in zeile.Split('\n'))
+            {
+                string rest = absatz;
+                if (rest.Length == 0) { yield return ""; continue; }
+                while (rest.Length > 0)
+                {
+                    int n = rest.Length;
+                    while (n > 1 && g.MeasureString(rest.Substring(0, n), schrift).Width > breite)
+                    {
+                        int leer = rest.LastIndexOf(' ', n - 1, n - 1);
+                        n = leer > 0 ? leer : n - 1;
+                    }
+                    yield return rest.Substring(0, n);
+                    rest = rest.Substring(n).TrimStart(' ');
+                }
+            }
+        }
+
+        internal static void SchriftenEinrichten()
+        {
+            lock (Sperre)
+            {
+                if (GlobalFontSettings.FontResolver != null) return;
+                try { GlobalFontSettings.FontResolver = new DejaVuSchriften(); }
+                catch (InvalidOperationException) { }
+            }
+        }
+
+        /// <summary>Jede Schrift wird auf DejaVu Sans (fett/kursiv) aus /usr/share/fonts abgebildet.</summary>
+        private class DejaVuSchriften : IFontResolver
+        {
+            private const string Ordner = "/usr/share/fonts/truetype/dejavu/";
+
+            public FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)
+            {
+                string name = "DejaVuSans" + (isBold && isItalic ? "-BoldOblique" : isBold ? "-Bold" : isItalic ? "-Oblique" : "");
+                return new FontResolverInfo(name);
+            }
+
+            public byte[] GetFont(string faceName)
+            {
+                string pfad = Ordner + faceName + ".ttf";
+                if (!File.Exists(pfad)) pfad = Ordner + "DejaVuSans.ttf";
+                return File.ReadAllBytes(pfad);
+            }
+        }
+    }
+}
