@@ -172,10 +172,22 @@ namespace Microsoft.Office.Interop.Word
                         f == (int)WdSaveFormat.wdFormatUnicodeText ? System.Text.Encoding.Unicode : System.Text.Encoding.Default);
                     return;
             }
-            Paket.MainDocumentPart.Document.Save();
-            using (OpenXmlPackage kopie = Paket.SaveAs(pfad)) { }
+            File.WriteAllBytes(pfad, Inhalt());
             _pfad = pfad;
             Saved = true;
+        }
+
+        /// <summary>Schließt das Paket (schreibt es in den Speicherstrom), liest die Bytes und öffnet es wieder.</summary>
+        internal byte[] Inhalt()
+        {
+            int stelle = Markierung.Stelle;
+            Paket.MainDocumentPart.Document.Save();
+            Paket.Dispose();
+            byte[] bytes = _strom.ToArray();
+            _strom.Position = 0;
+            Paket = WordprocessingDocument.Open(_strom, true);
+            Markierung.Stelle = stelle;
+            return bytes;
         }
 
         public void Close(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument)
@@ -297,6 +309,18 @@ namespace Microsoft.Office.Interop.Word
         }
 
         private OpenXmlElement Vor => _amEnde ? _dok.EndeMarke : _vor;
+
+        /// <summary>Die Stelle als Nummer des Elements im Dokumentkörper (-1 = am Ende), damit sie ein Neuladen übersteht.</summary>
+        internal int Stelle
+        {
+            get => _amEnde || _vor == null ? -1 : _dok.Koerper.ChildElements.ToList().IndexOf(_vor);
+            set
+            {
+                _amEnde = value < 0;
+                _vor = value >= 0 && value < _dok.Koerper.ChildElements.Count ? _dok.Koerper.ChildElements[value] : null;
+                if (_vor == null) _amEnde = true;
+            }
+        }
 
         private void Einfuegen(OpenXmlElement element)
         {
