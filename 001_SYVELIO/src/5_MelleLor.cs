@@ -660,14 +660,42 @@ namespace SYVELIO
             Ohne,
             Information,
             Warnung,
-            Fehler
+            Fehler,
+            // Weitere Schreibweisen der Aufrufer, jeweils einer der Stufen oben gleich
+            Info = Information, INFO = Information, info = Information, Normal = Information, normal = Information,
+            Norm = Information, Standard = Information, Ausfuehrlich = Information, ausfuehrlich = Information,
+            Detailiert = Information, detailliert = Information, Debug = Information, DEBUG = Information,
+            DebugPlus = Information, Trace = Information, Alles = Information, alleEintraege = Information,
+            KOMPLETT = Information, Prozedur = Information, Protokoll = Information, Datei = Information, gp1 = Information,
+            Mittel = Warnung, MEDIUM = Warnung, WARN = Warnung,
+            FEHLER = Fehler, Minimal = Fehler, sHoch = Fehler
         }
 
         public enum Wichtigkeit
         {
             Information,
             Warnung,
-            Fehler
+            Fehler,
+            // Weitere Schreibweisen der Aufrufer, jeweils einer der Wichtigkeiten oben gleich
+            Info = Information, INFO = Information, info = Information, INFORMATION = Information, information = Information,
+            Informativ = Information, WichtigeInformation = Information, InformationSehrWichtig = Information,
+            MehrInformation = Information, Hinweis = Information, HINWEIS = Information, Nachricht = Information,
+            Meldung = Information, Mitteilung = Information, FreieMeldung = Information, KeineMeldung = Information,
+            Eintrag = Information, Startmeldung = Information, Anfangsmeldung = Information, Initialisierung = Information,
+            Normal = Information, normal = Information, Niedrig = Information, niedrig = Information, gering = Information,
+            Gering = Information, Klein = Information, K = Information, Schwach = Information, unkritisch = Information,
+            keine = Information, kKeine = Information, OK = Information, POSITIV = Information,
+            OK_Mit_Fortschrittsinformation = Information, DETAILS = Information, detailliert = Information,
+            TabellenDetails = Information, kompakt = Information, Liste1 = Information, DebugEbene1 = Information,
+            DEBUG = Information, Debug = Information, debug = Information, Verbose = Information, Entwicklerinfo = Information,
+            Immer = Information, ESSENTIELL = Information, Zeitungswichtig = Information, PRODOKOLL = Information,
+            g0 = Information, gf = Information,
+            WARNUNG = Warnung, warnung = Warnung, Mittel = Warnung, mittel = Warnung, MITTEL = Warnung, Medium = Warnung,
+            MittelDeb = Warnung, mittelHoch = Warnung, Wichtig = Warnung, wichtig = Warnung,
+            FEHLER = Fehler, fehler = Fehler, Error = Fehler, eFehler = Fehler, kError = Fehler, FehlerInFunktion = Fehler,
+            FehlerInXml = Fehler, FehlerGering = Fehler, Fehlerstufe2 = Fehler, Hoch = Fehler, hoch = Fehler,
+            Schwer = Fehler, schwer = Fehler, Schwerwiegend = Fehler, schwerwiegend = Fehler, Extrem = Fehler,
+            KRITISCH = Fehler, kritisch = Fehler
         }
 
 
@@ -908,6 +936,15 @@ namespace SYVELIO
                 _ereignis_Typ_Fehler = FehlerJaNein;
                 _meldung_Text = MeldungsText;
                 _meldung_insFenster = false;
+                _meldung_insProtokoll = true;
+                _ebene = 1;
+            }
+
+            public Ereignis(bool FehlerJaNein, string MeldungsText, bool SollMeldungInsMeldungsfenster)
+            {
+                _ereignis_Typ_Fehler = FehlerJaNein;
+                _meldung_Text = MeldungsText;
+                _meldung_insFenster = SollMeldungInsMeldungsfenster;
                 _meldung_insProtokoll = true;
                 _ebene = 1;
             }

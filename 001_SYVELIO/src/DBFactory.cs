@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Security;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using SYVELIOErweiterungen;
 
 namespace SYVELIO
 {

@@ -7,7 +7,6 @@ using System.Text;
 using System.Data.SQLite;
 using System.Data.OleDb;
 
-using Protokollieren;
 
 namespace SYVELIO
 {

@@ -19,5 +19,16 @@ namespace SYVELIO
         SpalteBereitsVorhanden = 64,
         ConstraintBereitsVorhanden = 128,
         KannTabelleWegenReferenzNichtLoeschen = 256,
+        // Weitere Schreibweisen der Aufrufer: keine zu übergehenden Fehler ...
+        Keine = None, keine_ = None, Nichts = None, Ok = None, Vorgabe = None, Meldung = None, KeineMeldung = None,
+        Protokoll = None, NichtProtokollieren = None, ohneProtokoll = None, AlleProtokolliert = None, Anfrage = None,
+        ProzessKritisch = None, Abbruch = None, Fehler = None, Warnung = None, Technisch = None, Laufzeit = None,
+        Vollstaendig = None, Sgn = None, FA_Import = None, UPDATE = None,
+        // ... oder die Fehler, die zur jeweiligen Anweisung gehören ...
+        CREATE_TABLE = TabelleVorhanden, Tabellennamenverletzung = TabelleVorhanden, CREATE_INDEX = IndexVorhanden,
+        Index_vorhanden = IndexVorhanden, DELETE_INDEX = IndexNichtVorhanden, INSERT = UniqueConstraintVerletzt,
+        DELETE = DatensatzGeloescht, keine_Zeilen_betroffen = DatensatzGeloescht, _1InReferenz = KannTabelleWegenReferenzNichtLoeschen,
+        // ... oder alle
+        Ignorieren = 511, Alle = 511,
     }
 }

@@ -150,7 +150,7 @@ namespace SYVELIO
 		/// </summary>
 		public static Komplex Polar(double Radius, double RiWi)
 		{
-			Komplex temp_Komplex = new Komplex((Radius * Math.Syvelio(RiWi)), (Radius * Math.Sin(RiWi)));
+			Komplex temp_Komplex = new Komplex((Radius * Math.Cos(RiWi)), (Radius * Math.Sin(RiWi)));
 			return temp_Komplex;
 		}
 

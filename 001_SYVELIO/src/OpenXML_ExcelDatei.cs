@@ -308,7 +308,7 @@ namespace SYVELIO
 
         public bool Set_FontOrientation(int zeile, uint drehwinkel)
         {
-            Row r = _sheetData.Elements<Row>().FirstOrDefault(x => (int)x.RowIndex == zeile);
+            Row r = _sheetData.Elements<Row>().FirstOrDefault(x => (int)x.RowIndex.Value == zeile);
 
             if (r != null)
             {
