@@ -33,7 +33,7 @@ namespace JetOleDb
             return l;
         }
 
-        internal static DataTable Tabellen(SQLiteConnection con, object[] r)
+        internal static DataTable Tabellen(SQLiteConnection con, object[] r, bool excel)
         {
             var t = new DataTable("Tables");
             t.Columns.Add("TABLE_CATALOG", typeof(string));
@@ -48,9 +48,11 @@ namespace JetOleDb
             string name = Einschraenkung(r, 2), typ = Einschraenkung(r, 3);
             foreach (var kv in TabellenListe(con))
             {
-                if (name != null && !string.Equals(name, kv.Key, StringComparison.OrdinalIgnoreCase)) continue;
+                if (name != null && !string.Equals(name.Trim('\''), kv.Key, StringComparison.OrdinalIgnoreCase)) continue;
                 if (typ != null && !string.Equals(typ, kv.Value, StringComparison.OrdinalIgnoreCase)) continue;
-                t.Rows.Add(DBNull.Value, DBNull.Value, kv.Key, kv.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
+                // Excel-Blätter mit Leer- oder Sonderzeichen nennt Jet in Hochkommas ('Blatt 1$')
+                string tn = excel && !Regex.IsMatch(kv.Key, @"^\w+\$$") ? "'" + kv.Key + "'" : kv.Key;
+                t.Rows.Add(DBNull.Value, DBNull.Value, tn, kv.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
             }
             return t;
         }

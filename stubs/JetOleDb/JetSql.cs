@@ -394,6 +394,11 @@ namespace JetOleDb
                 {
                     t.Text = "/";
                 }
+                else if (t.Art == TokArt.Klammername && t.Text.StartsWith("['") && t.Text.EndsWith("$']"))
+                {
+                    // Excel-Blatt, wie GetOleDbSchemaTable es nennt: ['Blatt 1$'] = [Blatt 1$]
+                    t.Text = "[" + t.Text.Substring(2, t.Text.Length - 4) + "]";
+                }
             }
 
             InKlauselUmsetzen(l, erg, anhangAlias);

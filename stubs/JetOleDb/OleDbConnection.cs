@@ -17,6 +17,7 @@ namespace JetOleDb
         private SQLiteConnection m_Innen;
         private readonly Dictionary<string, string> m_Anhaenge = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         internal OleDbTransaction m_Transaktion;
+        private bool m_Excel;
 
         public OleDbConnection()
         {
@@ -116,6 +117,7 @@ namespace JetOleDb
             if (erweitert.IndexOf("Excel", StringComparison.OrdinalIgnoreCase) >= 0)
             {
                 m_Innen = JetExcel.Oeffnen(pfad, erweitert);
+                m_Excel = true;
                 m_Innen.StateChange += InnenStatus;
                 JetFunktionen.Anmelden(m_Innen);
                 OnStateChange(new StateChangeEventArgs(ConnectionState.Closed, ConnectionState.Open));
@@ -126,6 +128,7 @@ namespace JetOleDb
                 throw OleDbException.Erzeuge(JetFehler.DateiFehlt(b.DataSource), JetFehler.E_FAIL);
             }
             JetDatei.PruefeFormat(pfad);
+            m_Excel = false;
             m_Innen = new SQLiteConnection(SQLiteVerbindungsString(pfad));
             try
             {
@@ -151,6 +154,8 @@ namespace JetOleDb
             sb.Pooling = false;
             sb.DefaultTimeout = 30;
             sb.BusyTimeout = 10000;
+            // Jet lässt mehrere Verbindungen gleichzeitig lesen und schreiben; bei SQLite leistet das der WAL-Modus.
+            sb.JournalMode = SQLiteJournalModeEnum.Wal;
             return sb.ConnectionString;
         }
 
@@ -253,7 +258,7 @@ namespace JetOleDb
         public DataTable GetOleDbSchemaTable(Guid schema, object[] restrictions)
         {
             PruefeOffen("GetOleDbSchemaTable");
-            if (schema == OleDbSchemaGuid.Tables) return JetSchema.Tabellen(m_Innen, restrictions);
+            if (schema == OleDbSchemaGuid.Tables) return JetSchema.Tabellen(m_Innen, restrictions, m_Excel);
             if (schema == OleDbSchemaGuid.Columns) return JetSchema.Spalten(m_Innen, restrictions);
             if (schema == OleDbSchemaGuid.Procedures) return JetSchema.Prozeduren();
             if (schema == OleDbSchemaGuid.Indexes) return JetSchema.Indizes(m_Innen, restrictions);
@@ -276,7 +281,7 @@ namespace JetOleDb
             object[] r = restrictionValues == null ? null : restrictionValues.Cast<object>().ToArray();
             switch ((collectionName ?? string.Empty).ToUpperInvariant())
             {
-                case "TABLES": return JetSchema.Tabellen(m_Innen, r);
+                case "TABLES": return JetSchema.Tabellen(m_Innen, r, m_Excel);
                 case "COLUMNS": return JetSchema.Spalten(m_Innen, r);
                 case "PROCEDURES": return JetSchema.Prozeduren();
                 case "INDEXES": return JetSchema.Indizes(m_Innen, r);
