@@ -1,6 +1,9 @@
 using SYVELIO;
 using SYVELIO.FdoDienste;
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
+using IGeometryFactory = NetTopologySuite.Geometries.GeometryFactory;
+using IPolygon = NetTopologySuite.Geometries.Polygon;
 using OSGeo.FDO.Commands.Feature;
 using OSGeo.FDO.Connections;
 using OSGeo.FDO.Expression;

@@ -10,7 +10,6 @@ using OSGeo.FDO.Expression;
 using OSGeo.FDO.Filter;
 using OSGeo.FDO.Connections;
 using OSGeo.FDO.Connections.Capabilities;
-using OSGeo.FDO.Schema;
 using System.IO;
 using System.Data;
 using System.Data.SQLite;

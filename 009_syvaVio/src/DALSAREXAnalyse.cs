@@ -11,7 +11,6 @@ using OSGeo.FDO.Connections;
 using OSGeo.FDO.Connections.Capabilities;
 using OSGeo.FDO.Commands;
 using OSGeo.FDO.Commands.Feature;
-using OSGeo.FDO.Common;
 using OSGeo.FDO.Geometry;
 using OSGeo.FDO.Expression;
 using OSGeo.FDO.Filter;
@@ -87,7 +86,7 @@ namespace syvaVio
 		//
 		//
 		//================================================================================
-		public DALSAREXAnalyse( FdoDienste.FdoProvider FdoProviderEin = FdoDienste.FdoProvider.FGF )
+		public DALSAREXAnalyse( FdoDienste.FdoProvider FdoProviderEin = FdoDienste.FdoProvider.SDF )
 		{
 			// The provider decides the source file extension (.sdf for FGF, otherwise .sqlite) and
 			// the schema name used for updates.
@@ -386,7 +385,7 @@ namespace syvaVio
 			// sqlite.
 			if( !Regex.IsMatch(m_SdfLesenPfad, ".sdf$|.sqlite$", RegexOptions.IgnoreCase) )
 			{
-				m_SdfLesenPfad += m_FdoProvider == FdoDienste.FdoProvider.FGF ? ".sdf" : ".sqlite";
+				m_SdfLesenPfad += m_FdoProvider == FdoDienste.FdoProvider.SDF ? ".sdf" : ".sqlite";
 			}
 
 
@@ -1495,7 +1494,7 @@ WHERE
 		{
 			var propertyValue = new PropertyValue();
 			// The schema name depends on the provider: CyraRia for FGF, Default otherwise.
-			var Schema = m_FdoProvider == FdoDienste.FdoProvider.FGF ? "CyraRia" : "Default";
+			var Schema = m_FdoProvider == FdoDienste.FdoProvider.SDF ? "CyraRia" : "Default";
 			
 			try 
 			{

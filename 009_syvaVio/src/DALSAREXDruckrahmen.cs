@@ -312,13 +312,13 @@ WHERE
                     this.EinMasstab = BlattrahmenInfoAus.Masstab;
                 }
 
-                GeoAPI.Geometries.IGeometryFactory instance = NetTopologySuite.NtsGeometryServices.Instance.CreateGeometryFactory();
+                NetTopologySuite.Geometries.GeometryFactory instance = NetTopologySuite.NtsGeometryServices.Instance.CreateGeometryFactory();
 
                 // All rings use the same sheet centre, world centre and scale, so the windows stay
                 // in place inside the sheet frame.
-                GeoAPI.Geometries.ILinearRing lr = umrBlattrahmen.LinearRingInWeltKoo(Mitte, this.EinKooMitte, this.EinMasstab);
+                NetTopologySuite.Geometries.LinearRing lr = umrBlattrahmen.LinearRingInWeltKoo(Mitte, this.EinKooMitte, this.EinMasstab);
 
-                List<GeoAPI.Geometries.ILinearRing> lrInseln = new List<GeoAPI.Geometries.ILinearRing>();
+                List<NetTopologySuite.Geometries.LinearRing> lrInseln = new List<NetTopologySuite.Geometries.LinearRing>();
                 foreach (var umringEin in colUmring)
                 {
                     lrInseln.Add(umringEin.LinearRingInWeltKoo(Mitte, this.EinKooMitte, this.EinMasstab));
@@ -326,7 +326,7 @@ WHERE
 
                 // The sheet frame is the shell and every print window becomes a hole, not only the
                 // largest one.
-                GeoAPI.Geometries.IPolygon polygon = instance.CreatePolygon(lr, lrInseln.ToArray());
+                NetTopologySuite.Geometries.Polygon polygon = instance.CreatePolygon(lr, lrInseln.ToArray());
 
                 BlattrahmenInfoAus.BlattrahmenWkt = polygon.AsText();
 
@@ -371,9 +371,9 @@ WHERE
             }
 
             /// <summary>Rechnet die Blattkoordinaten in Weltkoordinaten um</summary>
-            public GeoAPI.Geometries.ILinearRing LinearRingInWeltKoo(Punkt PMitteBlattEin, Punkt PMitteWeltEin, double MasstabEin)
+            public NetTopologySuite.Geometries.LinearRing LinearRingInWeltKoo(Punkt PMitteBlattEin, Punkt PMitteWeltEin, double MasstabEin)
             {
-                GeoAPI.Geometries.IGeometryFactory instance = NetTopologySuite.NtsGeometryServices.Instance.CreateGeometryFactory();
+                NetTopologySuite.Geometries.GeometryFactory instance = NetTopologySuite.NtsGeometryServices.Instance.CreateGeometryFactory();
 
                 // Angle 0 makes this a pure scaling with no rotation. Dividing by 1000 undoes the
                 // factor 1000 applied when the scale is derived.
@@ -381,7 +381,7 @@ WHERE
                 Komplex PB = new Komplex(PMitteBlattEin.x, PMitteBlattEin.y);
                 Komplex PW = new Komplex(PMitteWeltEin.x, PMitteWeltEin.y);
 
-                List<GeoAPI.Geometries.Coordinate> coords = new List<GeoAPI.Geometries.Coordinate>();
+                List<NetTopologySuite.Geometries.Coordinate> coords = new List<NetTopologySuite.Geometries.Coordinate>();
                 foreach (var item in this.m_PktListe)
                 {
                     Punkt pEin = item;
@@ -390,9 +390,9 @@ WHERE
                     // it onto the world centre. At scale 2000, a point 10 mm right of Mitte lands
                     // 20 units right of EinKooMitte.
                     Komplex z1 = ((z - PB) * Faktor) + PW;
-                    coords.Add(new GeoAPI.Geometries.Coordinate(z1.Real, z1.Imag));
+                    coords.Add(new NetTopologySuite.Geometries.Coordinate(z1.Real, z1.Imag));
                 }
-                GeoAPI.Geometries.ILinearRing lr = instance.CreateLinearRing(coords.ToArray());
+                NetTopologySuite.Geometries.LinearRing lr = instance.CreateLinearRing(coords.ToArray());
 
                 return lr;
             }
@@ -401,15 +401,15 @@ WHERE
             {
                 // NetTopologySuite rejects a point list that is not closed, so every stored ring
                 // must repeat its first point at the end.
-                GeoAPI.Geometries.IGeometryFactory instance = NetTopologySuite.NtsGeometryServices.Instance.CreateGeometryFactory();
-                List<GeoAPI.Geometries.Coordinate> coords = new List<GeoAPI.Geometries.Coordinate>();
+                NetTopologySuite.Geometries.GeometryFactory instance = NetTopologySuite.NtsGeometryServices.Instance.CreateGeometryFactory();
+                List<NetTopologySuite.Geometries.Coordinate> coords = new List<NetTopologySuite.Geometries.Coordinate>();
                 foreach (var item in this.m_PktListe)
                 {
-                    coords.Add(new GeoAPI.Geometries.Coordinate(item.x, item.y));
+                    coords.Add(new NetTopologySuite.Geometries.Coordinate(item.x, item.y));
                 }
-                GeoAPI.Geometries.ILinearRing ring = instance.CreateLinearRing(coords.ToArray());
+                NetTopologySuite.Geometries.LinearRing ring = instance.CreateLinearRing(coords.ToArray());
 
-                GeoAPI.Geometries.IPolygon polygon = instance.CreatePolygon(ring);
+                NetTopologySuite.Geometries.Polygon polygon = instance.CreatePolygon(ring);
 
                 return polygon.Area;
             }

@@ -16,7 +16,7 @@ namespace syvaVio
       public bool PufferBerechnen(string WKTEin, double PufferGröße, out string WKTAus)
          {
          // The distance is in the units of the coordinates; a negative distance shrinks polygons.
-         GeoAPI.Geometries.IGeometry GeoKlasse = new WKTReader().Read(WKTEin).Buffer(PufferGröße);
+         NetTopologySuite.Geometries.Geometry GeoKlasse = new WKTReader().Read(WKTEin).Buffer(PufferGröße);
 
          //  Nun noch rückkonvertieren ins WKT:
          WKTWriter Writer = new WKTWriter();
@@ -29,7 +29,7 @@ namespace syvaVio
       public bool PufferBerechnen(List<string> WKTFeldEin, double PufferGröße, out string WKTAus)
          {
          WKTReader Reader = new WKTReader();
-         GeoAPI.Geometries.IGeometry GeoKlasse = null;
+         NetTopologySuite.Geometries.Geometry GeoKlasse = null;
 
          // The list must not be empty, or GeoKlasse stays null and Buffer throws.
          for (int Ind = 0; Ind < WKTFeldEin.Count; Ind++)
@@ -40,12 +40,12 @@ namespace syvaVio
                }
             else
                {
-               GeoAPI.Geometries.IGeometry Temp = Reader.Read(WKTFeldEin[Ind]);
+               NetTopologySuite.Geometries.Geometry Temp = Reader.Read(WKTFeldEin[Ind]);
                // Geometries are merged one by one in list order before buffering once.
                GeoKlasse = GeoKlasse.Union(Temp);
                }
             }
-         GeoAPI.Geometries.IGeometry GeoKlasseVergr = GeoKlasse.Buffer(PufferGröße);
+         NetTopologySuite.Geometries.Geometry GeoKlasseVergr = GeoKlasse.Buffer(PufferGröße);
 
          //  Nun noch rückkonvertieren ins WKT:
          WKTWriter Writer = new WKTWriter();
@@ -59,10 +59,10 @@ namespace syvaVio
          {
          WKTReader Reader = new WKTReader();
 
-         GeoAPI.Geometries.IGeometry GeoKlasse1 = Reader.Read(WKTGeo1);
-         GeoAPI.Geometries.IGeometry GeoKlasse2 = Reader.Read(WKTGeo2);
+         NetTopologySuite.Geometries.Geometry GeoKlasse1 = Reader.Read(WKTGeo1);
+         NetTopologySuite.Geometries.Geometry GeoKlasse2 = Reader.Read(WKTGeo2);
 
-         GeoAPI.Geometries.IGeometry GeoKlasseAus = GeoKlasse1.Intersection(GeoKlasse2);
+         NetTopologySuite.Geometries.Geometry GeoKlasseAus = GeoKlasse1.Intersection(GeoKlasse2);
 
          //  Sind das Punkte bzw. Linien?
          if (System.Text.RegularExpressions.Regex.IsMatch(GeoKlasseAus.GeometryType, "Polygon", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
@@ -89,9 +89,9 @@ namespace syvaVio
          PZentroidAus = new SYVELIO.Punkt();
 
          WKTReader WKTReader = new WKTReader();
-         GeoAPI.Geometries.IGeometry GeoKlasse = WKTReader.Read(WKTGeoEin);
+         NetTopologySuite.Geometries.Geometry GeoKlasse = WKTReader.Read(WKTGeoEin);
          // For a concave polygon the centroid can lie outside it.
-         GeoAPI.Geometries.Coordinate CentPkt = NetTopologySuite.Algorithm.Centroid.GetCentroid(GeoKlasse);
+         NetTopologySuite.Geometries.Coordinate CentPkt = NetTopologySuite.Algorithm.Centroid.GetCentroid(GeoKlasse);
 
          PZentroidAus = new SYVELIO.Punkt(CentPkt.X, CentPkt.Y);
 

@@ -1117,7 +1117,7 @@ ORDER BY
 			if ( Kanten.ContainsKey( KInfo.ENumKante ) )
 			{
 				Geometrie =  Kanten[ KInfo.ENumKante ];
-				Geometrie.MinimalerAbstand( ZStandpunkt, ref KInfo.Abstand, ref KInfo.ZNaechsterKantenPunkt, ref KInfo.NaechsterKantenPunktInKante );
+				Geometrie.MinimalerAbstand( ZStandpunkt, out KInfo.Abstand, out KInfo.ZNaechsterKantenPunkt, out KInfo.NaechsterKantenPunktInKante );
 			}
 		}
 
@@ -1311,7 +1311,7 @@ ORDER BY
 			if ( Kanten.ContainsKey( KInfo.ENumKante ) )
 			{
 				Geometrie =  Kanten[ KInfo.ENumKante ];
-				Geometrie.MinimalerAbstand( ZStandpunkt, ref KInfo.Abstand, ref KInfo.ZNaechsterKantenPunkt, ref KInfo.NaechsterKantenPunktInKante );
+				Geometrie.MinimalerAbstand( ZStandpunkt, out KInfo.Abstand, out KInfo.ZNaechsterKantenPunkt, out KInfo.NaechsterKantenPunktInKante );
 			}
 		}
 
@@ -1350,7 +1350,7 @@ ORDER BY
 						Geometrie	= Kanten[ KInfo.ENumKante ];
 						// ST1 is the station of the snap point along the edge. It divides the
 						// vertices between the two new edges.
-						Geometrie.Station( KInfo.ZNaechsterKantenPunkt, ref ST1, ref Abstand );
+						Geometrie.Station( KInfo.ZNaechsterKantenPunkt, out ST1, out Abstand );
 					}
 
 					int ENumKante = ++m_ENumNext;
@@ -1366,7 +1366,7 @@ ORDER BY
 					foreach ( Komplex Koo in Geometrie.m_PunktFeld )
 					{
 						St = Ds = -1;
-						if ( !Geometrie.Station( Koo, ref St, ref Ds ) ) continue;
+						if ( !Geometrie.Station( Koo, out St, out Ds ) ) continue;
 						if ( St <= ST1 ) continue;
 						ListNeu2.Add( Koo );
 					}
@@ -1413,7 +1413,7 @@ ORDER BY
 					foreach ( Komplex Koo in Geometrie.m_PunktFeld )
 					{
 						St = Ds = -1;
-						if ( !Geometrie.Station( Koo, ref St, ref Ds ) ) continue;
+						if ( !Geometrie.Station( Koo, out St, out Ds ) ) continue;
 						if ( St >= ST1 ) continue;
 						ListNeu.Add( Koo );
 					}
@@ -1706,8 +1706,8 @@ ORDER BY
                     m_DbSIR3S.Reader.Close();
 
                     double s1 = 0.0, s2 = 0.0, s3 = 0.0, ds = 0.0;
-                    bpGeometrie.Station( ZStandpunkt1, ref s1, ref ds );
-                    bpGeometrie.Station( ZStandpunkt2, ref s2, ref ds );
+                    bpGeometrie.Station( ZStandpunkt1, out s1, out ds );
+                    bpGeometrie.Station( ZStandpunkt2, out s2, out ds );
 
                     if (  ( KInfo1.einbahnig == false)
                       || ( KInfo1.einbahnig == true && s2 > s1 ) )
@@ -1719,7 +1719,7 @@ ORDER BY
                          PfadGesamt.PunktListe.Add( ZStandpunkt1 );
                          foreach ( Komplex KPunkt in bpGeometrie.m_PunktFeld )
                          {
-                              bpGeometrie.Station( ZStandpunkt2, ref s3, ref ds );
+                              bpGeometrie.Station( ZStandpunkt2, out s3, out ds );
                               if ( s3 > s1 && s3 < s2 )
                                    PfadGesamt.PunktListe.Add( KPunkt );
                          }

@@ -86,7 +86,7 @@ namespace syvaVio
         #region Konstruktoren und Destruktor
 
 		public RÜVAufEinfuegen(SYVELIO.FdoDienste.FdoDienste.FdoProvider FdoProviderEin
-            = SYVELIO.FdoDienste.FdoDienste.FdoProvider.FALLBACK)
+            = SYVELIO.FdoDienste.FdoDienste.FdoProvider.Undefiniert)
         {
             // Defaults so that EinPunkt and EinFdoProp are not null unless the caller sets them
             // so. URL starts as a single space.

@@ -95,7 +95,7 @@ namespace syvaVio
 
         #region Konstruktoren und Destruktor
 
-		public RÜVAufLoeschen(SYVELIO.FdoDienste.FdoDienste.FdoProvider FdoProviderEin = SYVELIO.FdoDienste.FdoDienste.FdoProvider.FALLBACK)
+		public RÜVAufLoeschen(SYVELIO.FdoDienste.FdoDienste.FdoProvider FdoProviderEin = SYVELIO.FdoDienste.FdoDienste.FdoProvider.Undefiniert)
         {
             m_FdoProvider = FdoProviderEin;
         }

@@ -85,7 +85,7 @@ namespace syvaVio
         #region Konstruktoren und Destruktor
 
 		public RÜVAufVerschieben(SYVELIO.FdoDienste.FdoDienste.FdoProvider FdoProviderEin
-            = SYVELIO.FdoDienste.FdoDienste.FdoProvider.FALLBACK)
+            = SYVELIO.FdoDienste.FdoDienste.FdoProvider.Undefiniert)
         {
             EinPunkt = new Punkt();
 

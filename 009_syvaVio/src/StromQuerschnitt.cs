@@ -202,7 +202,7 @@ WHERE Master in ( {0} )", Allgemein.SQLStringListe( m_ENumFeld ) );
                 m_ENumFeld.Add( strDetail );
 
                 double dblRe = Convert.ToDouble( m_DBSQLite.Reader[ "X links unten" ], System.Globalization.CultureInfo.InvariantCulture.NumberFormat );
-                double dblHoch = Convert.ToDouble( m_DBSQLite.Reader[ "Y links unten" ], System.Globalization.CultureInfo.InvariantCulture.NumberFormat );
+                dblHoch = Convert.ToDouble( m_DBSQLite.Reader[ "Y links unten" ], System.Globalization.CultureInfo.InvariantCulture.NumberFormat );
                 PktFeld.Add( new Komplex( dblRe, dblHoch ) );
 
                 dblRe = Convert.ToDouble( m_DBSQLite.Reader[ "X links oben" ], System.Globalization.CultureInfo.InvariantCulture.NumberFormat );

@@ -9,13 +9,10 @@ using System.Data;
 using SYVELIO;
 
 using SYVELIO.FdoDienste;
-using OSGeo.FDO.Common;
 using OSGeo.FDO.Connections;
 using OSGeo.FDO.Expression;
-using OSGeo.FDO.Schema;
 using OSGeo.FDO.Commands;
 using OSGeo.FDO.Commands.Feature;
-using OSGeo.FDO.Commands.SpatialContext;
 using OSGeo.FDO.Geometry;
 
 namespace syvaVio
@@ -351,7 +348,7 @@ namespace syvaVio
       /// <summary>
       /// This provider is used only when the map geometry file is written.
       /// </summary>
-      private FdoDienste.FdoProvider m_FdoProvider = FdoDienste.FdoProvider.ogcsqlite;
+      private FdoDienste.FdoProvider m_FdoProvider = FdoDienste.FdoProvider.SQLite;
       private DBSQLite m_DbSIR3S = new DBSQLite();
 
       /// <summary>

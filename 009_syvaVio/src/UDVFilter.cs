@@ -1,5 +1,4 @@
 using SYVELIO;
-using OSGeo.FDO.Common;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;

@@ -3,30 +3,18 @@ using System.Collections.Generic;
 
 using System.Text;
 using System.Windows.Forms;
-using OSGeo.FDO.Commands.Schema;
-using OSGeo.FDO.Schema;
-using OSGeo.FDO.Commands.SpatialContext;
 using OSGeo.FDO.ClientServices;
 using OSGeo.FDO.Commands;
-using OSGeo.FDO.Commands.DataStore;
 using OSGeo.FDO.Commands.Feature;
 using OSGeo.FDO.Connections;
 using OSGeo.FDO.Connections.Capabilities;
 using OSGeo.FDO.Expression;
 using OSGeo.FDO.Filter;
 using OSGeo.FDO.Geometry;
-using OSGeo.FDO.Geometry.Validation;
-using OSGeo.FDO.Locking;
-using OSGeo.FDO.Raster;
-using OSGeo.FDO.Spatial;
-using OSGeo.FDO.Pvc;
-using OSGeo.FDO.Xml;
-using OSGeo.FDO.Common;
 using System.Data;
 using System.Linq;
-using Haltungsbestandsprotokoll.Ausgabedokument.Seite.Kopf;
+using static syvaVio.HaltungsbestandsProtokolle.Haltungsbestandsprotokoll.Ausgabedokument.Seite.Kopf;
 using System.Globalization;
-using Haltungsbestandsprotokoll.Ausgabedokument.Seite.ZustandTemplate;
 
 namespace syvaVio.HaltungsbestandsProtokolle
 {

@@ -19,7 +19,6 @@ using PdfSharp.Drawing;
 
 using SYVELIO;
 using syvaVio.HaltungsbestandsProtokolle;
-using syvaVio.TabellarischeGrafdartberechnungen;
 
 namespace syvaVio.HaltungsbestandsProtokolle
 {
@@ -43,7 +42,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
         {
             
 
-            Meldungsliste.Add(new Ereignis(false, "Haltung " + haltung.NUMMER, false, true));
+            Meldungsliste.Add(new Ereignis(false, "Haltung " + haltung.NUMMER, false, true, 1));
 
 
 
@@ -56,7 +55,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
 
             _dokument.Kopf_Puffer = 6;
 
-            Meldungsliste.Add(new Ereignis(false, "Stationen vor dem Entfernen der nicht anzuzeigenden Stationen:\r\n" + haltung.Zustände.Count.ToString(), false, true));
+            Meldungsliste.Add(new Ereignis(false, "Stationen vor dem Entfernen der nicht anzuzeigenden Stationen:\r\n" + haltung.Zustände.Count.ToString(), false, true, 1));
 
             //Nur anzuzeigende Zustände übernehmen
             List<HaltungUndInspektion.Zustand> SubSetDarzustellenderZustände = (from x in haltung.Zustände.Values
@@ -65,7 +64,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
             foreach (HaltungUndInspektion.Zustand z in SubSetDarzustellenderZustände)
                 haltung.Zustände.Remove(z.ID_GUID);
 
-            Meldungsliste.Add(new Ereignis(false, "Stationen nach dem Entfernen der nicht anzuzeigenden Stationen:\r\n" + haltung.Zustände.Count.ToString(), false, true));
+            Meldungsliste.Add(new Ereignis(false, "Stationen nach dem Entfernen der nicht anzuzeigenden Stationen:\r\n" + haltung.Zustände.Count.ToString(), false, true, 1));
 
 
             // With no condition to show, no PDF is written and the document is returned with
@@ -74,7 +73,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
             {
                 Meldungsliste.Add(new Ereignis(true, "Es gibt keine darzustellenen Stationen zu Haltung " +
                     haltung.NUMMER + "," +
-                    "\r\nInspektion " + haltung.ID_GUID_INSPEKTION, true, true));
+                    "\r\nInspektion " + haltung.ID_GUID_INSPEKTION, true, true, 1));
                 _dokument.Status_Extern = false;
                 return _dokument;
             }
@@ -189,7 +188,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 _dokument.PdfDatei.Delete();
             }
             catch (Exception e) {
-                Meldungsliste.Add(new Ereignis(true, "Fehler\r\n" + e, true, true));
+                Meldungsliste.Add(new Ereignis(true, "Fehler\r\n" + e, true, true, 1));
                 _dokument.Status_Extern = false;
                 return _dokument;
             }
@@ -220,7 +219,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                                  select x;
 
 
-            MeldungslistePdfIntern.Add(new Ereignis(false, "\r\n-----------------------------------\r\n Protokolle (pdfs) werden ggf. pro Haltung/Leitung gruppiert und zusammengefügt\r\n-----------------------------------\r\n", false, true));
+            MeldungslistePdfIntern.Add(new Ereignis(false, "\r\n-----------------------------------\r\n Protokolle (pdfs) werden ggf. pro Haltung/Leitung gruppiert und zusammengefügt\r\n-----------------------------------\r\n", false, true, 1));
             int lfd = 0;
             // "leer" marks that no group has started yet. A TrennerKennung that is itself "leer"
             // would be taken for the start.
@@ -244,7 +243,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 if (trennerAlt == "leer")
                 {
                     pdfPfadUndNamesUndNamesListe.Add(new FileInfo(PfadNameLetztesPdf));
-                    MeldungslistePdfIntern.Add(new Ereignis(false, "Starte mit Protokoll " + PfadNameLetztesPdf, false, true));
+                    MeldungslistePdfIntern.Add(new Ereignis(false, "Starte mit Protokoll " + PfadNameLetztesPdf, false, true, 1));
                     trennerAlt = a.TrennerKennung;
                     
                     //Zuerst alte Seiten entfernen
@@ -266,7 +265,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 {
                     if (a.TrennerKennung == trennerAlt)
                     {
-                        MeldungslistePdfIntern.Add(new Ereignis(false, "Weiteres Protokoll wird angefügt: " + PfadNameLetztesPdf, false, true));
+                        MeldungslistePdfIntern.Add(new Ereignis(false, "Weiteres Protokoll wird angefügt: " + PfadNameLetztesPdf, false, true, 1));
                         pdfdoktemp = PdfReader.Open(a.PdfDatei.FullName, PdfDocumentOpenMode.Import);
 
                         // Files merged into a group are deleted after the merge. Only the first
@@ -289,7 +288,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                         // file of that group. The later files of the group are already listed for
                         // deletion.
                         pdfdok.Save(PfadNameLetztesPdf2);
-                        MeldungslistePdfIntern.Add(new Ereignis(false, "Neues Protokoll wird begonnen: " + PfadNameLetztesPdf, false, true));
+                        MeldungslistePdfIntern.Add(new Ereignis(false, "Neues Protokoll wird begonnen: " + PfadNameLetztesPdf, false, true, 1));
 
                         //Neues Pdf anlegen, welches die nächsten Seiten zugwiesen bekommt
                         pdfdok = a.PdfDokument;
@@ -410,7 +409,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 }
                 catch (Exception e)
                 {
-                    Meldungsliste.Add(new Ereignis(true, "Fehler beim Einlesen des Parametersatzes!\r\n" + e, false, true));
+                    Meldungsliste.Add(new Ereignis(true, "Fehler beim Einlesen des Parametersatzes!\r\n" + e, false, true, 1));
                     _status = false;
                 }
                 
@@ -454,7 +453,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 }
                 catch (Exception e)
                 {
-                    Meldungsliste.Add(new Ereignis(true, "Fehler beim Übergeben der Spalten an den Parametersatz!\r\n" + e, false, true));
+                    Meldungsliste.Add(new Ereignis(true, "Fehler beim Übergeben der Spalten an den Parametersatz!\r\n" + e, false, true, 1));
                     _status = false;
                 }
             }
@@ -487,7 +486,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 }
                 catch (Exception e)
                 {
-                    Meldungsliste.Add(new Ereignis(true, "Fehler beim Übergeben der Kopfattribute an den Parametersatz!\r\n" + e, false, true));
+                    Meldungsliste.Add(new Ereignis(true, "Fehler beim Übergeben der Kopfattribute an den Parametersatz!\r\n" + e, false, true, 1));
                     _status = false;
                 }
 
@@ -645,9 +644,9 @@ namespace syvaVio.HaltungsbestandsProtokolle
                     string DisplayVarText = "Seite " + (this._seitenIndexAb0 + 1).ToString() + " von " + _ausdok.DokSeiten.Count().ToString();
 
                     //Die immer vorhandenen 3 Spalten der Fusszeile
-                    _xgraphic.DrawString(fz.AttributeFusszeile[0].Replace("Seite", DisplayVarText), new XFont(hBG.ParameterSatz.SEITE_TEXT_STIL, hBG.ParameterSatz.GRAFIK_TEXTHOEHE, XFontStyle.Regular), XBrushes.Gray, new XRect(_seitenrand.RandLinksPx, YBase, 1, 1), XStringFormats.TopLeft);
-                    _xgraphic.DrawString(fz.AttributeFusszeile[1].Replace("Seite", DisplayVarText), new XFont(hBG.ParameterSatz.SEITE_TEXT_STIL, hBG.ParameterSatz.GRAFIK_TEXTHOEHE, XFontStyle.Regular), XBrushes.Gray, new XRect(_seitenrand.RandLinksPx + XBase/2, YBase, 1, 1), XStringFormats.TopCenter);
-                    _xgraphic.DrawString(fz.AttributeFusszeile[2].Replace("Seite", DisplayVarText), new XFont(hBG.ParameterSatz.SEITE_TEXT_STIL, hBG.ParameterSatz.GRAFIK_TEXTHOEHE, XFontStyle.Regular), XBrushes.Gray, new XRect(_seitenrand.RandLinksPx + XBase, YBase, 1, 1), XStringFormats.TopRight);
+                    _xgraphic.DrawString(fz.AttributeFusszeile[0].Replace("Seite", DisplayVarText), new XFont(hBG.ParameterSatz.SEITE_TEXT_STIL, hBG.ParameterSatz.GRAFIK_TEXTHOEHE, XFontStyleEx.Regular), XBrushes.Gray, new XRect(_seitenrand.RandLinksPx, YBase, 1, 1), XStringFormats.TopLeft);
+                    _xgraphic.DrawString(fz.AttributeFusszeile[1].Replace("Seite", DisplayVarText), new XFont(hBG.ParameterSatz.SEITE_TEXT_STIL, hBG.ParameterSatz.GRAFIK_TEXTHOEHE, XFontStyleEx.Regular), XBrushes.Gray, new XRect(_seitenrand.RandLinksPx + XBase/2, YBase, 1, 1), XStringFormats.TopCenter);
+                    _xgraphic.DrawString(fz.AttributeFusszeile[2].Replace("Seite", DisplayVarText), new XFont(hBG.ParameterSatz.SEITE_TEXT_STIL, hBG.ParameterSatz.GRAFIK_TEXTHOEHE, XFontStyleEx.Regular), XBrushes.Gray, new XRect(_seitenrand.RandLinksPx + XBase, YBase, 1, 1), XStringFormats.TopRight);
                 }
 
 
@@ -1190,7 +1189,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                         // PositionNachKopf then reads .Y from null.
                         if (_kopfattribute.Count() == 0) {
                             this._status = false;
-                            this._ereignisliste.Add(new Ereignis(true, "Es gibt keine zu schreibenden Attribute im Dokumentenkopf", true, true));
+                            this._ereignisliste.Add(new Ereignis(true, "Es gibt keine zu schreibenden Attribute im Dokumentenkopf", true, true, 1));
                             return null;
                         }
 
@@ -1216,7 +1215,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
 
                             //zeichne Titelzeile
                             seite._xgraphic.DrawString(Titelzeile,
-                                                       new XFont(ps.SEITE_TEXT_STIL, ps.KOPF_TEXTHOEHE, XFontStyle.Bold),
+                                                       new XFont(ps.SEITE_TEXT_STIL, ps.KOPF_TEXTHOEHE, XFontStyleEx.Bold),
                                                        XBrushes.Black,
                                                        new XRect(start.X, start.Y, seite._pdfpage.Width, seite._pdfpage.Height),
                                                        XStringFormats.TopLeft);
@@ -1228,7 +1227,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                                     // The text is the dictionary key, so two equal "alias: value"
                                     // lines throw.
                                     kopfzeilen.Add(kopfattribut.FELDALIAS + ": " + kopfattribut.WERT, 
-                                        new Kopfzeile(new XFont(ps.SEITE_TEXT_STIL, ps.KOPF_TEXTHOEHE, XFontStyle.Regular), ps.KOPF_ABSTAND_DAVOR_PX));
+                                        new Kopfzeile(new XFont(ps.SEITE_TEXT_STIL, ps.KOPF_TEXTHOEHE, XFontStyleEx.Regular), ps.KOPF_ABSTAND_DAVOR_PX));
                                 }
                             }
                             // The header lines are split into two columns. From line laenge2 + 2
@@ -1485,7 +1484,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                     internal Dictionary<string, HaltungUndInspektion.Spalte> Textbreiten_Get(string FontName, double FontHeight, Dictionary<string, HaltungUndInspektion.Spalte> Spaltenvorlage)
                     {
                         double textbreite = 0;
-                        XFont fettSchrift = new XFont(FontName, FontHeight, XFontStyle.Bold);
+                        XFont fettSchrift = new XFont(FontName, FontHeight, XFontStyleEx.Bold);
                         foreach (HaltungUndInspektion.Spalte spalte in Spaltenvorlage.Values)
                         {
                             foreach (string wort in spalte.SPALTE_UEBERSCHRIFT.Split('-', '/', ' '))
@@ -1498,7 +1497,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                             }
                         }
 
-                        XFont normalSchrift = new XFont(FontName, FontHeight, XFontStyle.Regular);
+                        XFont normalSchrift = new XFont(FontName, FontHeight, XFontStyleEx.Regular);
                         double zellTextbreite = 0;
                         List<double> zellTextbreiten = new List<double>();
                         double maxTextbreite = 0;
@@ -1719,7 +1718,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 }
                 if (!this.Status)
                 {
-                    haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(true, "SQLite-Verbindung kann nicht hergestellt werden",false, true));
+                    haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(true, "SQLite-Verbindung kann nicht hergestellt werden",false, true, 1));
                     return false;
                 }
 
@@ -1727,7 +1726,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 SYVELIO.Datenbankfunktionen.SQLeicht EinSqlite = new SYVELIO.Datenbankfunktionen.SQLeicht(new FileInfo(EinSqlitePfad));
                 if (!EinSqlite.Status)
                 {
-                    haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(true, "SQLite-Verbindung konnte nicht hergestellt werden",false, true));
+                    haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(true, "SQLite-Verbindung konnte nicht hergestellt werden",false, true, 1));
                     return false;
                 }
 
@@ -1736,7 +1735,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
 
 
                 //InspektionsGuids, Reine SQlite-Version (mit Haltungs bzw Leitungs-Nummer anstelle Inspektions-IDs
-                haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(false, "Lese ID_GUIDs der aktuellen Inspektionen (Umweg zu den Inspektions-IDs über Haltung oder Leitungs-Nummer)", true, true));
+                haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(false, "Lese ID_GUIDs der aktuellen Inspektionen (Umweg zu den Inspektions-IDs über Haltung oder Leitungs-Nummer)", true, true, 1));
 
                 // ENums are turned into inspection GUIDs through the view of current inspections.
                 // Quotes are doubled by SqlText.
@@ -1747,7 +1746,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 {
                     haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(true, "Fehlende aktuelle Inspektion(en) zu Haltung(en) / Leitung(en) mit den ENums " +
                     String.Join("','", ENums) +
-                    "\r\n\r\nEs wird kein Protokoll zu dieser Haltung / Leitung erstellt.", true, true));
+                    "\r\n\r\nEs wird kein Protokoll zu dieser Haltung / Leitung erstellt.", true, true, 1));
                     Abbruchprüfung(gesamtprotokoll, haltungsbestandsprotokoll.ParameterSatz.Meldungsliste, false);
                     return false;
                 }
@@ -1767,7 +1766,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
 
 
 
-                haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(false, "DATEN > Inspektion(en) werden einlesen", true, true));
+                haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(false, "DATEN > Inspektion(en) werden einlesen", true, true, 1));
 
                 EinSqlite.Abfrage("Inspektionen", 
                     "SELECT * FROM \"RennoLix > Verwaltung > Haltungsbestandsprotokolle > SoFu > InspektionenHaltungenLeitungen > SQLite\" WHERE ID_GUID IN ('" + String.Join("','", InspektionsGuids.Select(g => SqlText(g))) + "')", 
@@ -1779,7 +1778,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 }
 
 
-                haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(false, "PARAMETRIERUNG > Parametersatz, Kopfattribute, Hz-Codes, Spalten werden einlesen", true, true));
+                haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(false, "PARAMETRIERUNG > Parametersatz, Kopfattribute, Hz-Codes, Spalten werden einlesen", true, true, 1));
 
                 EinSqlite.Abfrage("ParaSatz",
                     "SELECT * FROM \"RennoLix > Verwaltung > Haltungsbestandsprotokolle\" WHERE NAME = '" + SqlText(ParametersatzName) + "'",
@@ -1796,7 +1795,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                     "ID_GUID");
 
 
-                haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(false, "PARAMETRIERUNG > Rohdaten werden als Vorlage für ALLE Inspektionen in neue Instanz von Haltungsbestandsprotokoll umgespeichert", true,true));
+                haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(false, "PARAMETRIERUNG > Rohdaten werden als Vorlage für ALLE Inspektionen in neue Instanz von Haltungsbestandsprotokoll umgespeichert", true,true, 1));
                 haltungsbestandsprotokoll.ParameterSatz.SQLite_Übergebe_Protokolleigenschaften_an_Parametersatz(EinSqlite.AbfragenDict["ParaSatz"]);
                 Abbruchprüfung(gesamtprotokoll, haltungsbestandsprotokoll.ParameterSatz.Meldungsliste, haltungsbestandsprotokoll.ParameterSatz.Status);
                 haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Clear();
@@ -1848,7 +1847,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                                             "\r\n-----------------------------------\r\n" +
                                             "Inspektion " + id_guid_inspektion + " \r\n" +
                                             "-----------------------------------\r\n",
-                                            true, true));
+                                            true, true, 1));
 
                     ha.Datenzuweisen_HaltUndInsp(EinSqlite.AbfragenDict["Inspektionen"][id_guid_inspektion], id_guid_inspektion);
 
@@ -1857,7 +1856,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                     new Ereignis(
                     false,
                     "PARAMETRIERUNG > Kopfbereich > Parameter werden mit Inspektion " + id_guid_inspektion + " verknüpft",
-                    true, true));
+                    true, true, 1));
                     ha.ParasZuweisen_KopfAttribute(einzelprotokoll.ParameterSatz);
 
                     einzelprotokoll.Meldungsliste.AddRange(ha.Meldungsliste);
@@ -1881,8 +1880,8 @@ namespace syvaVio.HaltungsbestandsProtokolle
                         ha.SQLite_Zuweisung_Zustände(EinSqlite.AbfragenDict["Zustände_Insp_" + id_guid_inspektion]);
                     }
                     catch (Exception e) {
-                        einzelprotokoll.Meldungsliste.Add(new Ereignis(true, AbfrageMitBefehl, false, true));
-                        einzelprotokoll.Meldungsliste.Add(new Ereignis(true, e.ToString(), false, true));
+                        einzelprotokoll.Meldungsliste.Add(new Ereignis(true, AbfrageMitBefehl, false, true, 1));
+                        einzelprotokoll.Meldungsliste.Add(new Ereignis(true, e.ToString(), false, true, 1));
                     }
 
 
@@ -1890,7 +1889,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                     new Ereignis(
                     false,
                     "Protokoll zu Inspektion " + id_guid_inspektion + " wird geschrieben/pdf wird erstellt",
-                    true, true));
+                    true, true, 1));
                     alleausgabedokumente = einzelprotokoll.Schreiben(ha, pdfPfad, lfdnr);
                     alleausgabedokumenteListe.Add(alleausgabedokumente);
 
@@ -1939,17 +1938,17 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 if (schalter_HL_oder_I != "HL")
                 {
                     this._status = false;
-                    this.Meldungsliste.Add(new Ereignis(true, "Der Schalter HL oder I (Haltung(en)/Leitung(en) bzw Inspektion(en) war nicht korrekt gesetzt (Schalterwert war '" + schalter_HL_oder_I + "').",false,true));
+                    this.Meldungsliste.Add(new Ereignis(true, "Der Schalter HL oder I (Haltung(en)/Leitung(en) bzw Inspektion(en) war nicht korrekt gesetzt (Schalterwert war '" + schalter_HL_oder_I + "').",false,true, 1));
                     return null;
                 }
 
                 if (!File.Exists(einSqlitePfad))
                 {
                     _status = false;
-                    Meldungsliste.Add(new Ereignis(true, "Die Sqlite-Datei " + einSqlitePfad + " wurde nicht gefunden",false,true));
+                    Meldungsliste.Add(new Ereignis(true, "Die Sqlite-Datei " + einSqlitePfad + " wurde nicht gefunden",false,true, 1));
                     return null;
                 }
-                base.Meldungsliste.Add(new Ereignis(false, "Die Sqlite-Datei " + einSqlitePfad + " wurde gefunden",false,true));
+                base.Meldungsliste.Add(new Ereignis(false, "Die Sqlite-Datei " + einSqlitePfad + " wurde gefunden",false,true, 1));
 
 
                 FileInfo fileInfo = null;
@@ -1959,16 +1958,16 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 }
                 catch (Exception) { 
                     _status = false; 
-                    this.Meldungsliste.Add(new Ereignis(true, "Den Ordner " + fileInfo?.Directory?.ToString() + " zum Abspeichern der Logdatei gibt es nicht", false, true)); 
+                    this.Meldungsliste.Add(new Ereignis(true, "Den Ordner " + fileInfo?.Directory?.ToString() + " zum Abspeichern der Logdatei gibt es nicht", false, true, 1)); 
                     return null; 
                 }
                 if (!fileInfo.Directory.Exists)
                 {
                     _status = false;
-                    this.Meldungsliste.Add(new Ereignis(true, "Den Ordner " + fileInfo.Directory?.ToString() + " zum Abspeichern der Logdatei gibt es nicht", false, true));
+                    this.Meldungsliste.Add(new Ereignis(true, "Den Ordner " + fileInfo.Directory?.ToString() + " zum Abspeichern der Logdatei gibt es nicht", false, true, 1));
                     return null;
                 }
-                this.Meldungsliste.Add(new Ereignis(false, "Die Logdatei wird im Ordner " + fileInfo.Directory?.ToString() + " gespeichert", false, true));
+                this.Meldungsliste.Add(new Ereignis(false, "Die Logdatei wird im Ordner " + fileInfo.Directory?.ToString() + " gespeichert", false, true, 1));
                 try
                 {
                     fileInfo = new FileInfo(pdfPfad);
@@ -1979,10 +1978,10 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 if (!fileInfo.Directory.Exists)
                 {
                     _status = false;
-                    this.Meldungsliste.Add(new Ereignis(true, "Den Ordner " + fileInfo.Directory?.ToString() + " zum Abspeichern der Haltungsbestandsprotokolle gibt es nicht", false, true));
+                    this.Meldungsliste.Add(new Ereignis(true, "Den Ordner " + fileInfo.Directory?.ToString() + " zum Abspeichern der Haltungsbestandsprotokolle gibt es nicht", false, true, 1));
                     return null;
                 }
-                this.Meldungsliste.Add(new Ereignis(false, "Das Haltungsbestandsprotokoll wird im Ordner " + fileInfo.Directory?.ToString() + " gespeichert", false, true));
+                this.Meldungsliste.Add(new Ereignis(false, "Das Haltungsbestandsprotokoll wird im Ordner " + fileInfo.Directory?.ToString() + " gespeichert", false, true, 1));
 
 
                 PrüfeAnzahlEingelesenerObjekte(h_oder_I_dhHaltungLeitung_oder_Inspektion.Count(), "Haltungs-/Leitungsenums");
@@ -2021,12 +2020,12 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 if (z > 0)
                 {
                     _status = true;
-                    _ereignisliste.Add(new Ereignis(false, z.ToString() + " " + Objektart + " vorhanden \r\n",false,true));
+                    _ereignisliste.Add(new Ereignis(false, z.ToString() + " " + Objektart + " vorhanden \r\n",false,true, 1));
                 }
                 else
                 {
                     _status = false;
-                    _ereignisliste.Add(new Ereignis(true, "0 " + Objektart + " vorhanden!!",false,true));
+                    _ereignisliste.Add(new Ereignis(true, "0 " + Objektart + " vorhanden!!",false,true, 1));
                 }
 
                 

@@ -76,7 +76,7 @@ namespace syvaVio.LWL {
       string m_Knoten_Von;
       string m_Knoten_Nach;
 
-      public OptimalerPfad( FdoDienste.FdoProvider FdoProviderEin = FdoDienste.FdoProvider.UNKNOWN ) {
+      public OptimalerPfad( FdoDienste.FdoProvider FdoProviderEin = FdoDienste.FdoProvider.Undefiniert ) {
 
          AusStatus = "ok";
          m_FdoProvider = FdoProviderEin;
@@ -665,7 +665,7 @@ create table T_LWL_DIJKSTRA
             FgfGeometryFactory gf = new FgfGeometryFactory();
 
             // FDO Command erstellen
-            ISelect aCmd = (ISelect)dstConnection.CreateCommand( OSGeo.FDO.Commands.CommandType.Select );
+            ISelect aCmd = (ISelect)dstConnection.CreateCommand( OSGeo.FDO.Commands.CommandType.CommandType_Select );
 
             // wieder einen Filter, dass nur Polylines abgefragt werden (komplette Klassen sind per Envelope verfügbar)
             sSQL = string.Format( "CyraRia:{0}", "Polylinie" );
@@ -735,7 +735,7 @@ create table T_LWL_DIJKSTRA
          // zzgl. Properties fürs Update Statement
          try {
 
-            OSGeo.FDO.Commands.Feature.IUpdate UpdateCmd = (OSGeo.FDO.Commands.Feature.IUpdate)FdoVerb.CreateCommand( OSGeo.FDO.Commands.CommandType.Update );
+            OSGeo.FDO.Commands.Feature.IUpdate UpdateCmd = (OSGeo.FDO.Commands.Feature.IUpdate)FdoVerb.CreateCommand( OSGeo.FDO.Commands.CommandType.CommandType_Update );
             // The class name is qualified with the CyraRia schema, like the read in SDFSchreiben.
             UpdateCmd.SetFeatureClassName( "CyraRia:" + FeatureClassNameEin );
 

@@ -13,16 +13,10 @@ using OSGeo.FDO.Connections;
 using OSGeo.FDO.Commands.Feature;
 using OSGeo.FDO.Expression;
 using OSGeo.FDO.ClientServices;
-using OSGeo.FDO.Schema;
 using OSGeo.FDO.Commands;
-using OSGeo.FDO.Common;
 using OSGeo.FDO.Filter;
-using OSGeo.FDO.Commands.SpatialContext;
-using OSGeo.FDO.Commands.DataStore;
 using Autodesk.Fdo.Fdo.Utilities.BulkCopy;
-using OSGeo.FDO.Commands.Schema;
 using OSGeo.FDO.Geometry;
-using OSGeo.FDO.Expression.Functions;
 
 namespace syvaVio.MspAnschlussVerfolgen
 {

@@ -115,7 +115,7 @@ namespace syvaVio.Netzverfolgung
 
         #endregion
 
-        public Berechnung( FdoProvider FdoProviderEin = FdoProvider.NONE )
+        public Berechnung( FdoProvider FdoProviderEin = FdoProvider.Undefiniert )
         {
             EinNaechsteAbsperrMoeglichkeit = false;
             EinAnschlussleitungenIgnorieren = false;

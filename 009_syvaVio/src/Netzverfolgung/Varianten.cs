@@ -693,7 +693,7 @@ namespace syvaVio.Netzverfolgung
                 connection.ConnectionString = connString_AUS;
                 connection.Open();
 
-                ISelect selectCmd = (ISelect)connection.CreateCommand(CommandType.Select);
+                ISelect selectCmd = (ISelect)connection.CreateCommand(CommandType.CommandType_Select);
                 selectCmd.SetFeatureClassName("CyraRia:Symbol");
                 selectCmd.SetFilter(string.Format( "ENum = '{0}'", SqlText(EinENum)));
 
@@ -930,7 +930,7 @@ namespace syvaVio.Netzverfolgung
                             try
                             {
                                 // Features löschen           
-                                IDelete deleteCommand = (IDelete)fd.m_Connection.CreateCommand(CommandType.Delete);
+                                IDelete deleteCommand = (IDelete)fd.m_Connection.CreateCommand(CommandType.CommandType_Delete);
                                 deleteCommand.SetFeatureClassName("CyraRia:" + kl );                                
                                 deleteCommand.Execute();
 
@@ -1041,7 +1041,7 @@ namespace syvaVio.Netzverfolgung
                 Komplex k;
                 FgfGeometryFactory geometryFactory = new FgfGeometryFactory();
 
-                ISelect selectCmd = (ISelect)connectionDest.CreateCommand(CommandType.Select);
+                ISelect selectCmd = (ISelect)connectionDest.CreateCommand(CommandType.CommandType_Select);
                 string sqlStringName = string.Format("CyraRia:{0}", "Symbol");
                 selectCmd.SetFeatureClassName(sqlStringName);
 
@@ -1099,7 +1099,7 @@ namespace syvaVio.Netzverfolgung
                 conn.ConnectionString = sqlString;
                 conn.Open();
 
-                IUpdate updateCommand = (IUpdate)conn.CreateCommand(CommandType.Update);
+                IUpdate updateCommand = (IUpdate)conn.CreateCommand(CommandType.CommandType_Update);
                 updateCommand.SetFeatureClassName("CyraRia:Symbol");
                 updateCommand.SetFilter( Filter );
                 PropertyValueCollection updates = updateCommand.PropertyValues;
@@ -1116,7 +1116,7 @@ namespace syvaVio.Netzverfolgung
 
                 // The connection is closed on both paths so the SDF file is released for the next
                 // update.
-                if (conn != null && conn.ConnectionState == ConnectionState.Open)
+                if (conn != null && conn.ConnectionState == System.Data.ConnectionState.Open)
                 {
                     conn.Close();
                 }
@@ -1126,7 +1126,7 @@ namespace syvaVio.Netzverfolgung
             catch (Exception e)
             {
                 AusStatus = e.Message + "\n" + e.StackTrace;
-                if (conn != null && conn.ConnectionState == ConnectionState.Open)
+                if (conn != null && conn.ConnectionState == System.Data.ConnectionState.Open)
                 {
                     conn.Close();
                 }

@@ -135,7 +135,7 @@ namespace syvaVio.PowerFactory
         public string m_DGS_Mdb_Pfad;
         public string m_Szenarien_Db3_Pfad;
 
-		private FdoDienste.FdoProvider m_FdoProvider = FdoDienste.FdoProvider.FdoProvider_SQLite;
+		private FdoDienste.FdoProvider m_FdoProvider = FdoDienste.FdoProvider.SQLite;
 
 		private DB         m_DbDGS       = new DB();
 		private DBSQLite   m_DbSzenarien = new DBSQLite();

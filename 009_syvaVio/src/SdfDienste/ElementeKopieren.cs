@@ -1,18 +1,12 @@
 using System;
 using System.Windows.Forms;
-using MelleLor.Configuration;
 using OSGeo.FDO.Connections;
 using OSGeo.FDO.Connections.Capabilities;
 using OSGeo.FDO.Commands;
 using OSGeo.FDO.Filter;
-using OSGeo.FDO.Connections.Oracle;
 using OSGeo.FDO.Expression;
-using OSGeo.FDO.Schema;
-using OSGeo.FDO.Commands.Schema;
-using OSGeo.FDO.Common;
 using OSGeo.FDO.Commands.Feature;
 using syvaVio.SdfDienste;
-using syvaVio.FdoDienste;
 
 
 // hier kommen die Klassen für den Daten-Kopiervorgang zwischen SDF-Dateien innerhalb eines Basispaketes

@@ -10,7 +10,6 @@ using System.Text.RegularExpressions;
 using OSGeo.FDO.Geometry;
 using OSGeo.FDO.Connections;
 using OSGeo.FDO.Commands;
-using OSGeo.FDO.Expressions;
 using OSGeo.FDO.ClientServices;
 
 namespace syvaVio.TK_StörstellenSuchen

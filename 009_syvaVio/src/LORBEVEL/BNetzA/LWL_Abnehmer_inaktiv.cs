@@ -8,7 +8,8 @@ using System.Data;
 using System.Data.Common;
 using System.Windows.Forms;
 
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
 using NetTopologySuite.IO;
 using OSGeo.FDO.Expression;
 
@@ -100,7 +101,7 @@ namespace syvaVio.LORBEVEL.BNetzA
 			
 			//--- SDF-Dateien öffnen
 			//-----------------------
-			m_FdoDienste = new SYVELIO.FdoDienste.FdoDienste( SYVELIO.FdoDienste.FdoDienste.FdoProvider.ProviderSDF );
+			m_FdoDienste = new SYVELIO.FdoDienste.FdoDienste( SYVELIO.FdoDienste.FdoDienste.FdoProvider.SDF );
 			
 			if( ! SDFÖffnen( "LORBEVEL_ALK.sdf", out m_SDFALK ) ) { return false; }
 			if( ! SDFÖffnen( "LORBEVEL_STROM.sdf", out m_SDFStrom ) ) { return false; }

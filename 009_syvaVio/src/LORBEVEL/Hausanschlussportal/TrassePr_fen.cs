@@ -5,7 +5,10 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Text;
 using System.Text.RegularExpressions;
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
+using IGeometryFactory = NetTopologySuite.Geometries.GeometryFactory;
+using ILineString = NetTopologySuite.Geometries.LineString;
 using NetTopologySuite;
 using NetTopologySuite.IO;
 using OSGeo.FDO.Commands.Feature;
@@ -207,7 +210,7 @@ namespace syvaVio.LORBEVEL.Hausanschlussportal
         return false;
       }
 
-      m_FdoDienste = new SYVELIO.FdoDienste.FdoDienste(SYVELIO.FdoDienste.FdoDienste.FdoProvider.eFdoSdf ); 
+      m_FdoDienste = new SYVELIO.FdoDienste.FdoDienste(SYVELIO.FdoDienste.FdoDienste.FdoProvider.SDF ); 
 
       if (!SDFÖffnen("LORBEVEL_ALK.sdf", out m_SDFALK)) 
         return false;

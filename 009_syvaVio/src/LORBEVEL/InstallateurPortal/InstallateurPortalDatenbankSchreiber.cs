@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text.Json;
 using System.Xml.Serialization;
-using syvaVio.Datenbank;
 using Oracle.ManagedDataAccess.Client;
 
 namespace syvaVio.LORBEVEL.InstallateurPortal
