@@ -141,7 +141,7 @@ namespace Oracle.ManagedDataAccess.Client
                 {
                     return a.Befehl.ExecuteNonQuery();
                 }
-                // Ausgabewerte (OUT-Parameter, RETURNING ... INTO) kommen als Ergebniszeile zurück.
+                // Ausgabewerte (OUT-Parameter einer Prozedur) kommen als Ergebniszeile zurück.
                 int betroffen;
                 using (NpgsqlDataReader r = a.Befehl.ExecuteReader())
                 {
@@ -202,7 +202,8 @@ namespace Oracle.ManagedDataAccess.Client
             {
                 befehl.CommandTimeout = CommandTimeout;
             }
-            OracleTransaction t = _transaktion ?? _verbindung.LaufendeTransaktion;
+            // Wie bei ODP.NET läuft der Befehl in der offenen Transaktion der Verbindung.
+            OracleTransaction t = _verbindung.LaufendeTransaktion;
             if (t != null && t.Pg != null && t.Pg.Connection != null)
             {
                 befehl.Transaction = t.Pg;
@@ -267,10 +268,6 @@ namespace Oracle.ManagedDataAccess.Client
                     p = liste[k];
                 }
                 a.Befehl.Parameters.Add(PgParameter("p" + i, p));
-                if (u.Rueckgabeziele.Contains(i) && !a.Ausgaben.Contains(p))
-                {
-                    a.Ausgaben.Add(p);
-                }
             }
         }
 

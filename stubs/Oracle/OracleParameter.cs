@@ -42,7 +42,7 @@ namespace Oracle.ManagedDataAccess.Client
         Boolean = 134
     }
 
-    public sealed class OracleParameter : DbParameter, ICloneable
+    public sealed class OracleParameter : DbParameter, ICloneable, IDisposable
     {
         private string _name = "";
         private OracleDbType _oracleDbType = OracleDbType.Varchar2;
@@ -65,34 +65,10 @@ namespace Oracle.ManagedDataAccess.Client
             OracleDbType = oraType;
         }
 
-        public OracleParameter(string parameterName, OracleDbType oraType, ParameterDirection direction)
-            : this(parameterName, oraType)
-        {
-            Direction = direction;
-        }
-
-        public OracleParameter(string parameterName, OracleDbType oraType, int size)
+        public OracleParameter(string parameterName, OracleDbType oraType, int size, object val, ParameterDirection dir)
             : this(parameterName, oraType)
         {
             Size = size;
-        }
-
-        public OracleParameter(string parameterName, OracleDbType oraType, object obj, ParameterDirection direction)
-            : this(parameterName, oraType)
-        {
-            Value = obj;
-            Direction = direction;
-        }
-
-        public OracleParameter(string parameterName, OracleDbType oraType, int size, string srcColumn)
-            : this(parameterName, oraType, size)
-        {
-            SourceColumn = srcColumn;
-        }
-
-        public OracleParameter(string parameterName, OracleDbType oraType, int size, object val, ParameterDirection dir)
-            : this(parameterName, oraType, size)
-        {
             Value = val;
             Direction = dir;
         }
@@ -159,6 +135,12 @@ namespace Oracle.ManagedDataAccess.Client
         public object Clone()
         {
             return MemberwiseClone();
+        }
+
+        /// <summary>Gibt den Wert frei (bei ODP.NET die Puffer des Parameters).</summary>
+        public void Dispose()
+        {
+            _wert = null;
         }
 
         /// <summary>Der Name ohne führenden Doppelpunkt, wie er im SQL hinter ':' steht.</summary>
@@ -310,26 +292,6 @@ namespace Oracle.ManagedDataAccess.Client
         public OracleParameter Add(string name, OracleDbType dbType)
         {
             return Add(new OracleParameter(name, dbType));
-        }
-
-        public OracleParameter Add(string name, OracleDbType dbType, ParameterDirection direction)
-        {
-            return Add(new OracleParameter(name, dbType, direction));
-        }
-
-        public OracleParameter Add(string name, OracleDbType dbType, object val, ParameterDirection dir)
-        {
-            return Add(new OracleParameter(name, dbType, val, dir));
-        }
-
-        public OracleParameter Add(string name, OracleDbType dbType, int size)
-        {
-            return Add(new OracleParameter(name, dbType, size));
-        }
-
-        public OracleParameter Add(string name, OracleDbType dbType, int size, object val, ParameterDirection dir)
-        {
-            return Add(new OracleParameter(name, dbType, size, val, dir));
         }
 
         public override void AddRange(Array values)

@@ -1,7 +1,7 @@
 // Ersatz für den Oracle-Client (Oracle.ManagedDataAccess): schreibt die Oracle-Formen, die das Programm in seinem
 // SQL verwendet, in die PostgreSQL-Form um. Ein kleiner Zerleger in Wörter, Zeichen, Texte und Kommentare; Texte in
 // Hochkommas und Kommentare bleiben unberührt. Was sich als Funktion nachbilden lässt (TO_DATE, TRUNC, ADD_MONTHS,
-// TO_NUMBER, Datumsrechnung mit Tagen ...), steht als Hilfsfunktion im Schema oracle_kompat, das im search_path vor
+// TO_NUMBER, INSTR, Datumsrechnung mit Tagen, || mit NULL ...), steht als Hilfsfunktion im Schema oracle_kompat, das im search_path vor
 // pg_catalog liegt.
 using System;
 using System.Collections.Generic;
@@ -15,8 +15,6 @@ namespace Oracle.ManagedDataAccess.Client
         public string Sql;
         /// <summary>Die Namen der Platzhalter ":name" in der Reihenfolge ihres Auftretens; im SQL stehen sie als @p0, @p1 ...</summary>
         public readonly List<string> Platzhalter = new List<string>();
-        /// <summary>Die Stellen (Index in Platzhalter), die Ziel von RETURNING ... INTO sind.</summary>
-        public readonly HashSet<int> Rueckgabeziele = new HashSet<int>();
     }
 
     internal static class OracleSqlUmschreiber
@@ -76,7 +74,7 @@ CREATE OR REPLACE FUNCTION oracle_kompat.to_number(text) RETURNS numeric LANGUAG
 CREATE OR REPLACE FUNCTION oracle_kompat.to_number(numeric) RETURNS numeric LANGUAGE sql IMMUTABLE AS
   'SELECT $1';
 CREATE OR REPLACE FUNCTION oracle_kompat.to_char(numeric) RETURNS text LANGUAGE sql IMMUTABLE AS
-  'SELECT $1::text';
+  'SELECT trim_scale($1)::text';
 CREATE OR REPLACE FUNCTION oracle_kompat.to_char(double precision) RETURNS text LANGUAGE sql IMMUTABLE AS
   'SELECT $1::text';
 CREATE OR REPLACE FUNCTION oracle_kompat.to_char(text) RETURNS text LANGUAGE sql IMMUTABLE AS
@@ -93,11 +91,38 @@ CREATE OR REPLACE FUNCTION oracle_kompat.datum_minus_tage(timestamp, numeric) RE
   'SELECT ($1 - $2 * interval ''1 day'')::timestamp(0)';
 CREATE OR REPLACE FUNCTION oracle_kompat.datum_differenz(timestamp, timestamp) RETURNS numeric LANGUAGE sql IMMUTABLE AS
   'SELECT (extract(epoch FROM $1 OPERATOR(pg_catalog.-) $2) / 86400)::numeric';
-IF NOT EXISTS (SELECT 1 FROM pg_operator o JOIN pg_namespace n ON n.oid = o.oprnamespace
-               WHERE n.nspname = 'oracle_kompat' AND o.oprname = '+') THEN
+CREATE OR REPLACE FUNCTION oracle_kompat.instr(text, text) RETURNS integer LANGUAGE sql IMMUTABLE AS
+  'SELECT strpos($1, $2)';
+CREATE OR REPLACE FUNCTION oracle_kompat.instr(text, text, integer) RETURNS integer LANGUAGE sql IMMUTABLE AS
+  'SELECT CASE WHEN $3 > 0 THEN CASE WHEN strpos(substr($1, $3), $2) = 0 THEN 0 ELSE strpos(substr($1, $3), $2) + $3 - 1 END
+     WHEN strpos(reverse($1), reverse($2)) = 0 THEN 0
+     ELSE length($1) - strpos(reverse($1), reverse($2)) - length($2) + 2 END';
+CREATE OR REPLACE FUNCTION oracle_kompat.regexp_replace(text, text, text) RETURNS text LANGUAGE sql IMMUTABLE AS
+  'SELECT pg_catalog.regexp_replace($1, $2, $3, ''g'')';
+CREATE OR REPLACE FUNCTION oracle_kompat.verketten(text, text) RETURNS text LANGUAGE sql IMMUTABLE AS
+  'SELECT CASE WHEN $1 IS NULL AND $2 IS NULL THEN NULL ELSE concat($1, $2) END';
+CREATE OR REPLACE FUNCTION oracle_kompat.verketten(anynonarray, text) RETURNS text LANGUAGE sql STABLE AS
+  'SELECT CASE WHEN $1 IS NULL AND $2 IS NULL THEN NULL ELSE concat($1, $2) END';
+CREATE OR REPLACE FUNCTION oracle_kompat.verketten(text, anynonarray) RETURNS text LANGUAGE sql STABLE AS
+  'SELECT CASE WHEN $1 IS NULL AND $2 IS NULL THEN NULL ELSE concat($1, $2) END';
+IF to_regoperator('oracle_kompat.+(timestamp,numeric)') IS NULL THEN
   CREATE OPERATOR oracle_kompat.+ (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = oracle_kompat.datum_plus_tage);
+END IF;
+IF to_regoperator('oracle_kompat.-(timestamp,numeric)') IS NULL THEN
   CREATE OPERATOR oracle_kompat.- (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = oracle_kompat.datum_minus_tage);
+END IF;
+IF to_regoperator('oracle_kompat.-(timestamp,timestamp)') IS NULL THEN
   CREATE OPERATOR oracle_kompat.- (LEFTARG = timestamp, RIGHTARG = timestamp, FUNCTION = oracle_kompat.datum_differenz);
+END IF;
+-- Oracle: NULL || 'a' ergibt 'a'
+IF to_regoperator('oracle_kompat.||(text,text)') IS NULL THEN
+  CREATE OPERATOR oracle_kompat.|| (LEFTARG = text, RIGHTARG = text, FUNCTION = oracle_kompat.verketten);
+END IF;
+IF to_regoperator('oracle_kompat.||(anynonarray,text)') IS NULL THEN
+  CREATE OPERATOR oracle_kompat.|| (LEFTARG = anynonarray, RIGHTARG = text, FUNCTION = oracle_kompat.verketten);
+END IF;
+IF to_regoperator('oracle_kompat.||(text,anynonarray)') IS NULL THEN
+  CREATE OPERATOR oracle_kompat.|| (LEFTARG = text, RIGHTARG = anynonarray, FUNCTION = oracle_kompat.verketten);
 END IF;
 END
 $oracle$";
@@ -116,34 +141,84 @@ $oracle$";
         internal static Umgeschrieben Umschreiben(string sql)
         {
             Umgeschrieben u = new Umgeschrieben();
-            List<Token> tokens = Zerlegen(sql);
-            Tiefen(tokens);
+            List<Token> t = Zerlegen(sql);
+            PlSqlBlock(t);
+            t = InsertAll(t);
+            Tiefen(t);
+            string befehl = ErstesWort(t);
+            bool ddl = befehl == "CREATE" || befehl == "ALTER";
 
-            for (int i = 0; i < tokens.Count; i++)
+            // 1. Durchgang: Platzhalter, Namen und einzelne Wörter
+            for (int i = 0; i < t.Count; i++)
             {
-                Token t = tokens[i];
-                switch (t.Art)
+                Token k = t[i];
+                switch (k.Art)
                 {
                     case Art.Platzhalter:
-                        u.Platzhalter.Add(t.Text.Substring(1));
-                        t.Text = "@p" + (u.Platzhalter.Count - 1).ToString(CultureInfo.InvariantCulture);
+                        u.Platzhalter.Add(k.Text.Substring(1));
+                        k.Text = "@p" + (u.Platzhalter.Count - 1).ToString(CultureInfo.InvariantCulture);
                         break;
                     case Art.Bezeichner:
-                        t.Text = Bezeichner(t.Text);
+                        k.Text = Bezeichner(k.Text);
                         break;
                     case Art.Wort:
-                        Wort(tokens, i, u);
+                        Wort(t, i, ddl);
                         break;
                 }
             }
 
-            StringBuilder sb = new StringBuilder(sql.Length + 16);
-            foreach (Token t in tokens)
+            // 2. Durchgang: Formen über mehrere Wörter; von hinten, damit innere Ausdrücke zuerst umgeschrieben sind
+            for (int i = t.Count - 1; i >= 0; i--)
             {
-                sb.Append(t.Text);
+                if (t[i].Art != Art.Wort || t[i].Text == "")
+                {
+                    continue;
+                }
+                switch (t[i].Text.ToUpperInvariant())
+                {
+                    case "DECODE":
+                        Decode(t, i);
+                        break;
+                    case "LISTAGG":
+                        Listagg(t, i);
+                        break;
+                    case "CONNECT":
+                        ConnectByRownum(t, i);
+                        break;
+                }
+            }
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (t[i].Ist("ROWNUM"))
+                {
+                    Rownum(t, i);
+                }
+                else if (t[i].Ist("DUAL") && Vorher(t, i) != null && Vorher(t, i).Ist("FROM"))
+                {
+                    // SELECT ... FROM DUAL: PostgreSQL braucht kein FROM
+                    Vorher(t, i).Text = "";
+                    t[i].Text = "";
+                }
+                else if (t[i].IstZeichen("("))
+                {
+                    UnterabfrageOhneAlias(t, i);
+                }
+            }
+            if (ddl)
+            {
+                Ddl(t);
+            }
+            if (befehl == "MERGE")
+            {
+                MergeZiele(t);
+            }
+
+            StringBuilder sb = new StringBuilder(sql.Length + 16);
+            foreach (Token k in t)
+            {
+                sb.Append(k.Text);
             }
             u.Sql = sb.ToString().TrimEnd();
-            // Ein abschließendes ';' ist bei Oracle-SQL (ohne PL/SQL-Block) nicht erlaubt, bei PostgreSQL unschädlich.
             return u;
         }
 
@@ -154,7 +229,7 @@ $oracle$";
             return innen == innen.ToUpperInvariant() ? "\"" + innen.ToLowerInvariant() + "\"" : text;
         }
 
-        private static void Wort(List<Token> tokens, int i, Umgeschrieben u)
+        private static void Wort(List<Token> tokens, int i, bool ddl)
         {
             Token t = tokens[i];
             Token vor = Vorher(tokens, i);
@@ -183,6 +258,8 @@ $oracle$";
                     t.Text = "varchar";
                     break;
                 case "NUMBER":
+                case "FLOAT":
+                    // FLOAT ist bei Oracle eine NUMBER
                     t.Text = "numeric";
                     break;
                 case "DATE":
@@ -203,13 +280,557 @@ $oracle$";
                         t.Text = "";
                     }
                     break;
-                case "DUAL":
-                    if (vor != null && vor.Ist("FROM"))
+                case "ENABLE":
+                case "NOORDER":
+                case "NOCACHE":
+                    if (ddl)
                     {
-                        vor.Text = "";
                         t.Text = "";
                     }
                     break;
+                case "NOCYCLE":
+                    if (ddl)
+                    {
+                        t.Text = "NO CYCLE";
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>DECODE(a, s1, r1, ..., [sonst]) wird CASE; wie bei Oracle gilt NULL = NULL als Treffer.</summary>
+        private static void Decode(List<Token> t, int i)
+        {
+            int auf = NaechsterIndex(t, i);
+            if (auf < 0 || !t[auf].IstZeichen("("))
+            {
+                return;
+            }
+            int zu;
+            List<string> a = Argumente(t, auf, out zu);
+            if (zu < 0 || a.Count < 3)
+            {
+                return;
+            }
+            StringBuilder sb = new StringBuilder("CASE");
+            int k = 1;
+            for (; k + 1 < a.Count; k += 2)
+            {
+                sb.Append(" WHEN (").Append(a[0]).Append(") IS NOT DISTINCT FROM (").Append(a[k]).Append(") THEN ").Append(a[k + 1]);
+            }
+            if (k < a.Count)
+            {
+                sb.Append(" ELSE ").Append(a[k]);
+            }
+            sb.Append(" END");
+            Ersetzen(t, i, zu, sb.ToString());
+        }
+
+        /// <summary>LISTAGG(x, trenner) WITHIN GROUP (ORDER BY ...) wird string_agg(x, trenner ORDER BY ...).</summary>
+        private static void Listagg(List<Token> t, int i)
+        {
+            int auf = NaechsterIndex(t, i);
+            if (auf < 0 || !t[auf].IstZeichen("("))
+            {
+                return;
+            }
+            int zu;
+            List<string> a = Argumente(t, auf, out zu);
+            if (zu < 0 || a.Count < 1)
+            {
+                return;
+            }
+            int w = NaechsterIndex(t, zu);
+            int g = w < 0 ? -1 : NaechsterIndex(t, w);
+            int auf2 = g < 0 ? -1 : NaechsterIndex(t, g);
+            string ordnung = "";
+            int ende = zu;
+            if (w >= 0 && t[w].Ist("WITHIN") && g >= 0 && t[g].Ist("GROUP") && auf2 >= 0 && t[auf2].IstZeichen("("))
+            {
+                int zu2 = Schliessende(t, auf2);
+                if (zu2 < 0)
+                {
+                    return;
+                }
+                ordnung = " " + TextVon(t, auf2 + 1, zu2 - 1).Trim();
+                ende = zu2;
+            }
+            string trenner = a.Count > 1 ? a[1] : "''";
+            Ersetzen(t, i, ende, "string_agg((" + a[0] + ")::text, " + trenner + ordnung + ")");
+        }
+
+        /// <summary>
+        /// SELECT ROWNUM ... FROM DUAL CONNECT BY ROWNUM &lt;= n (eine Zahlenreihe) wird
+        /// SELECT oracle_rownum ... FROM generate_series(1, n) AS oracle_zeilen(oracle_rownum).
+        /// </summary>
+        private static void ConnectByRownum(List<Token> t, int i)
+        {
+            int by = NaechsterIndex(t, i);
+            int rn = by < 0 ? -1 : NaechsterIndex(t, by);
+            int op = rn < 0 ? -1 : NaechsterIndex(t, rn);
+            if (op < 0 || !t[by].Ist("BY") || !t[rn].Ist("ROWNUM") || !(t[op].IstZeichen("<=") || t[op].IstZeichen("<")))
+            {
+                return;
+            }
+            int tiefe = t[i].Tiefe;
+            int ende = op;
+            while (ende + 1 < t.Count && !(t[ende + 1].Tiefe < tiefe || t[ende + 1].Tiefe == tiefe && (t[ende + 1].IstZeichen(";") || IstKlauselEnde(t[ende + 1]))))
+            {
+                ende++;
+            }
+            string grenze = "(" + TextVon(t, op + 1, ende).Trim() + ")" + (t[op].IstZeichen("<") ? " - 1" : "");
+            int von = -1;
+            for (int k = i - 1; k >= 0 && t[k].Tiefe >= tiefe; k--)
+            {
+                if (t[k].Tiefe == tiefe && t[k].Ist("DUAL"))
+                {
+                    von = k;
+                    break;
+                }
+            }
+            if (von < 0)
+            {
+                return;
+            }
+            t[von].Text = "generate_series(1, " + grenze + ") AS oracle_zeilen(oracle_rownum)";
+            for (int k = von - 1; k >= 0 && t[k].Tiefe >= tiefe; k--)
+            {
+                if (t[k].Tiefe == tiefe && t[k].Ist("SELECT"))
+                {
+                    break;
+                }
+                if (t[k].Ist("ROWNUM"))
+                {
+                    t[k].Text = "oracle_rownum";
+                }
+            }
+            Ersetzen(t, i, ende, "");
+        }
+
+        private static bool IstKlauselEnde(Token k)
+        {
+            return k.Ist("UNION") || k.Ist("MINUS") || k.Ist("EXCEPT") || k.Ist("INTERSECT") || k.Ist("ORDER") || k.Ist("GROUP");
+        }
+
+        /// <summary>
+        /// WHERE ... ROWNUM = 1 / &lt; n / &lt;= n wird LIMIT am Ende der Abfrage; ROWNUM sonst (Spalte, Rechnung) wird
+        /// row_number() OVER ().
+        /// </summary>
+        private static void Rownum(List<Token> t, int i)
+        {
+            int tiefe = t[i].Tiefe;
+            int op = NaechsterIndex(t, i);
+            int zahl = op < 0 ? -1 : NaechsterIndex(t, op);
+            Token vor = Vorher(t, i);
+            bool bedingung = op >= 0 && zahl >= 0 && (t[op].IstZeichen("=") || t[op].IstZeichen("<") || t[op].IstZeichen("<="))
+                             && t[zahl].Art == Art.Zahl && vor != null && (vor.Ist("WHERE") || vor.Ist("AND"));
+            if (!bedingung)
+            {
+                t[i].Text = "row_number() OVER ()";
+                return;
+            }
+            long n = long.Parse(t[zahl].Text, CultureInfo.InvariantCulture);
+            long grenze = t[op].IstZeichen("=") ? Math.Min(n, 1) : t[op].IstZeichen("<") ? n - 1 : n;
+            Token danach = Nachher(t, zahl);
+            if (vor.Ist("AND"))
+            {
+                vor.Text = "";
+                Ersetzen(t, i, zahl, "");
+            }
+            else if (danach != null && danach.Ist("AND"))
+            {
+                Ersetzen(t, i, zahl, "");
+                danach.Text = "";
+            }
+            else
+            {
+                vor.Text = "";
+                Ersetzen(t, i, zahl, "");
+            }
+            // Ende dieser Abfrageebene: schließende Klammer der Ebene darüber oder Ende des Befehls
+            int ende = zahl;
+            while (ende + 1 < t.Count && t[ende + 1].Tiefe >= tiefe && !(t[ende + 1].Tiefe == tiefe && t[ende + 1].IstZeichen(";")))
+            {
+                ende++;
+            }
+            int letzter = ende;
+            while (letzter > zahl && (t[letzter].Art == Art.Leer || t[letzter].Text == ""))
+            {
+                letzter--;
+            }
+            t[letzter].Text += " LIMIT " + grenze.ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Eine Unterabfrage in FROM braucht bei PostgreSQL einen Namen: FROM (SELECT ...) bekommt einen.</summary>
+        private static void UnterabfrageOhneAlias(List<Token> t, int auf)
+        {
+            Token vor = Vorher(t, auf);
+            Token innen = Nachher(t, auf);
+            if (vor == null || innen == null || !(innen.Ist("SELECT") || innen.Ist("WITH")))
+            {
+                return;
+            }
+            bool vonTeil = vor.Ist("FROM") || vor.Ist("JOIN");
+            if (!vonTeil && vor.IstZeichen(","))
+            {
+                for (int k = auf - 1; k >= 0; k--)
+                {
+                    if (t[k].Tiefe < t[auf].Tiefe)
+                    {
+                        break;
+                    }
+                    if (t[k].Tiefe == t[auf].Tiefe && t[k].Art == Art.Wort)
+                    {
+                        string w = t[k].Text.ToUpperInvariant();
+                        if (w == "FROM")
+                        {
+                            vonTeil = true;
+                            break;
+                        }
+                        if (w == "SELECT" || w == "WHERE" || w == "SET" || w == "VALUES" || w == "BY" || w == "HAVING" || w == "ON")
+                        {
+                            break;
+                        }
+                    }
+                }
+            }
+            if (!vonTeil)
+            {
+                return;
+            }
+            int zu = Schliessende(t, auf);
+            if (zu < 0)
+            {
+                return;
+            }
+            Token danach = Nachher(t, zu);
+            if (danach != null && (danach.Art == Art.Bezeichner || danach.Art == Art.Wort && !IstSchluesselwort(danach.Text)))
+            {
+                return;
+            }
+            t[zu].Text += " oracle_unterabfrage" + auf.ToString(CultureInfo.InvariantCulture);
+        }
+
+        private static readonly HashSet<string> _schluesselwoerter = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "WHERE", "GROUP", "ORDER", "HAVING", "UNION", "MINUS", "EXCEPT", "INTERSECT", "CONNECT", "START", "JOIN", "LEFT",
+            "RIGHT", "INNER", "FULL", "CROSS", "NATURAL", "ON", "USING", "FETCH", "FOR", "WINDOW", "LIMIT", "OFFSET", "WHEN", "THEN"
+        };
+
+        private static bool IstSchluesselwort(string w)
+        {
+            return _schluesselwoerter.Contains(w);
+        }
+
+        /// <summary>
+        /// DDL nach SQL-Developer-Art: CREATE INDEX schema.name (PostgreSQL legt den Index im Schema der Tabelle an),
+        /// ... PRIMARY KEY (sp) USING INDEX (nimmt den gleichnamigen Index), MODIFY (sp NOT NULL), GLOBAL TEMPORARY TABLE.
+        /// </summary>
+        private static void Ddl(List<Token> t)
+        {
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (t[i].Ist("INDEX") && Vorher(t, i) != null && (Vorher(t, i).Ist("CREATE") || Vorher(t, i).Ist("UNIQUE")))
+                {
+                    int a = NaechsterIndex(t, i);
+                    int punkt = a < 0 ? -1 : NaechsterIndex(t, a);
+                    if (punkt >= 0 && t[punkt].IstZeichen("."))
+                    {
+                        Ersetzen(t, a, punkt, "");
+                    }
+                }
+                else if (t[i].Ist("USING") && NaechsterIndex(t, i) >= 0 && t[NaechsterIndex(t, i)].Ist("INDEX"))
+                {
+                    UsingIndex(t, i);
+                }
+                else if (t[i].Ist("MODIFY"))
+                {
+                    Modify(t, i);
+                }
+                else if (t[i].Ist("GLOBAL") && NaechsterIndex(t, i) >= 0 && t[NaechsterIndex(t, i)].Ist("TEMPORARY"))
+                {
+                    // Bei Oracle eine dauerhafte Tabelle mit Zeilen je Sitzung; hier eine gewöhnliche Tabelle
+                    Ersetzen(t, i, NaechsterIndex(t, i), "UNLOGGED");
+                }
+                else if (t[i].Ist("ON") && NaechsterIndex(t, i) >= 0 && t[NaechsterIndex(t, i)].Ist("COMMIT"))
+                {
+                    int c = NaechsterIndex(t, i);
+                    int art = NaechsterIndex(t, c);
+                    int rows = art < 0 ? -1 : NaechsterIndex(t, art);
+                    if (rows >= 0 && t[rows].Ist("ROWS"))
+                    {
+                        Ersetzen(t, i, rows, "");
+                    }
+                }
+            }
+        }
+
+        private static void UsingIndex(List<Token> t, int i)
+        {
+            int index = NaechsterIndex(t, i);
+            int nach = NaechsterIndex(t, index);
+            if (nach >= 0 && !t[nach].IstZeichen(";") && t[nach].Art == Art.Wort && !t[nach].Ist("ENABLE"))
+            {
+                return;
+            }
+            // ... CONSTRAINT name PRIMARY KEY|UNIQUE (spalten) USING INDEX
+            int zu = VorherIndex(t, i);
+            if (zu < 0 || !t[zu].IstZeichen(")"))
+            {
+                Ersetzen(t, i, index, "");
+                return;
+            }
+            int auf = zu;
+            while (auf > 0 && !(t[auf].IstZeichen("(") && t[auf].Tiefe == t[zu].Tiefe))
+            {
+                auf--;
+            }
+            int name = -1;
+            for (int k = auf - 1; k >= 0 && t[k].Tiefe == t[zu].Tiefe; k--)
+            {
+                if (t[k].Ist("CONSTRAINT"))
+                {
+                    name = NaechsterIndex(t, k);
+                    break;
+                }
+            }
+            if (name < 0)
+            {
+                Ersetzen(t, i, index, "");
+                return;
+            }
+            Ersetzen(t, auf, zu, "");
+            t[index].Text += " " + t[name].Text;
+        }
+
+        /// <summary>MODIFY (sp NOT NULL, sp2 NULL, sp3 typ) wird ALTER COLUMN sp SET NOT NULL, ... TYPE typ.</summary>
+        private static void Modify(List<Token> t, int i)
+        {
+            int auf = NaechsterIndex(t, i);
+            if (auf < 0 || !t[auf].IstZeichen("("))
+            {
+                return;
+            }
+            int zu;
+            List<string> teile = Argumente(t, auf, out zu);
+            if (zu < 0)
+            {
+                return;
+            }
+            List<string> neu = new List<string>();
+            foreach (string teil in teile)
+            {
+                string s = teil.Trim();
+                int leer = s.IndexOfAny(new[] { ' ', '\t', '\r', '\n' });
+                string spalte = leer < 0 ? s : s.Substring(0, leer);
+                string rest = leer < 0 ? "" : s.Substring(leer).Trim();
+                string restGross = rest.ToUpperInvariant();
+                if (restGross == "NOT NULL")
+                {
+                    neu.Add("ALTER COLUMN " + spalte + " SET NOT NULL");
+                }
+                else if (restGross == "NULL")
+                {
+                    neu.Add("ALTER COLUMN " + spalte + " DROP NOT NULL");
+                }
+                else
+                {
+                    neu.Add("ALTER COLUMN " + spalte + " TYPE " + rest);
+                }
+            }
+            Ersetzen(t, i, zu, string.Join(", ", neu));
+        }
+
+        /// <summary>MERGE: UPDATE SET ziel.spalte = ... wird UPDATE SET spalte = ... (PostgreSQL nimmt keinen Tabellennamen).</summary>
+        private static void MergeZiele(List<Token> t)
+        {
+            int into = -1;
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (t[i].Ist("INTO"))
+                {
+                    into = i;
+                    break;
+                }
+            }
+            int tabelle = into < 0 ? -1 : NaechsterIndex(t, into);
+            if (tabelle < 0)
+            {
+                return;
+            }
+            int k = tabelle;
+            while (NaechsterIndex(t, k) >= 0 && t[NaechsterIndex(t, k)].IstZeichen("."))
+            {
+                k = NaechsterIndex(t, NaechsterIndex(t, k));
+            }
+            int alias = NaechsterIndex(t, k);
+            string name = alias >= 0 && t[alias].Art == Art.Wort && !t[alias].Ist("USING") ? t[alias].Text : t[k].Text;
+            int tiefe = t[into].Tiefe;
+            bool imSet = false;
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (t[i].Tiefe != tiefe)
+                {
+                    continue;
+                }
+                if (t[i].Ist("SET"))
+                {
+                    imSet = true;
+                }
+                else if (t[i].Ist("WHEN") || t[i].Ist("WHERE"))
+                {
+                    imSet = false;
+                }
+                if (imSet && string.Equals(t[i].Text, name, StringComparison.OrdinalIgnoreCase) && t[i].Art == Art.Wort)
+                {
+                    Token vor = Vorher(t, i);
+                    int punkt = NaechsterIndex(t, i);
+                    if (vor != null && (vor.Ist("SET") || vor.IstZeichen(",")) && punkt >= 0 && t[punkt].IstZeichen("."))
+                    {
+                        Ersetzen(t, i, punkt, "");
+                    }
+                }
+            }
+        }
+
+        /// <summary>PL/SQL-Block BEGIN anweisung; anweisung; END; aus reinen SQL-Anweisungen: die Anweisungen als eine Folge.</summary>
+        private static void PlSqlBlock(List<Token> t)
+        {
+            int anfang = NaechsterIndex(t, -1);
+            if (anfang < 0 || !t[anfang].Ist("BEGIN"))
+            {
+                return;
+            }
+            int zweites = NaechsterIndex(t, anfang);
+            if (zweites < 0 || t[zweites].IstZeichen(";"))
+            {
+                return;   // BEGIN; ist ein Transaktionsbefehl
+            }
+            int letztes = VorherIndex(t, t.Count);
+            if (letztes >= 0 && t[letztes].IstZeichen(";"))
+            {
+                letztes = VorherIndex(t, letztes);
+            }
+            int end = letztes;
+            if (end < 0 || !t[end].Ist("END"))
+            {
+                return;
+            }
+            t[anfang].Text = "";
+            for (int k = end; k < t.Count; k++)
+            {
+                t[k].Text = t[k].Art == Art.Leer ? t[k].Text : "";
+            }
+        }
+
+        /// <summary>INSERT ALL INTO t VALUES (...) INTO t VALUES (...) SELECT * FROM DUAL wird eine Folge von INSERTs.</summary>
+        private static List<Token> InsertAll(List<Token> t)
+        {
+            int ins = NaechsterIndex(t, -1);
+            int all = ins < 0 ? -1 : NaechsterIndex(t, ins);
+            if (all < 0 || !t[ins].Ist("INSERT") || !t[all].Ist("ALL"))
+            {
+                return t;
+            }
+            Tiefen(t);
+            StringBuilder sb = new StringBuilder();
+            int i = NaechsterIndex(t, all);
+            while (i >= 0 && t[i].Ist("INTO"))
+            {
+                int ende = i;
+                while (ende + 1 < t.Count && !(t[ende + 1].Tiefe == 0 && (t[ende + 1].Ist("INTO") || t[ende + 1].Ist("SELECT"))))
+                {
+                    ende++;
+                }
+                sb.Append("INSERT ").Append(TextVon(t, i, ende).Trim()).Append(";\n");
+                i = NaechsterIndex(t, ende);
+            }
+            if (sb.Length == 0)
+            {
+                sb.Append("SELECT NULL WHERE false");
+            }
+            return Zerlegen(sb.ToString());
+        }
+
+        private static string ErstesWort(List<Token> t)
+        {
+            int i = NaechsterIndex(t, -1);
+            return i >= 0 && t[i].Art == Art.Wort ? t[i].Text.ToUpperInvariant() : "";
+        }
+
+        private static int NaechsterIndex(List<Token> t, int i)
+        {
+            for (int k = i + 1; k < t.Count; k++)
+            {
+                if (t[k].Art != Art.Leer && t[k].Text != "")
+                {
+                    return k;
+                }
+            }
+            return -1;
+        }
+
+        private static int VorherIndex(List<Token> t, int i)
+        {
+            for (int k = i - 1; k >= 0; k--)
+            {
+                if (t[k].Art != Art.Leer && t[k].Text != "")
+                {
+                    return k;
+                }
+            }
+            return -1;
+        }
+
+        private static int Schliessende(List<Token> t, int auf)
+        {
+            for (int k = auf + 1; k < t.Count; k++)
+            {
+                if (t[k].IstZeichen(")") && t[k].Tiefe == t[auf].Tiefe)
+                {
+                    return k;
+                }
+            }
+            return -1;
+        }
+
+        /// <summary>Die durch Kommas getrennten Argumente der Klammer ab auf (als umgeschriebener Text).</summary>
+        private static List<string> Argumente(List<Token> t, int auf, out int zu)
+        {
+            List<string> a = new List<string>();
+            zu = Schliessende(t, auf);
+            if (zu < 0)
+            {
+                return a;
+            }
+            int start = auf + 1;
+            for (int k = auf + 1; k <= zu; k++)
+            {
+                if (k == zu || t[k].IstZeichen(",") && t[k].Tiefe == t[auf].Tiefe + 1)
+                {
+                    a.Add(TextVon(t, start, k - 1).Trim());
+                    start = k + 1;
+                }
+            }
+            return a;
+        }
+
+        private static string TextVon(List<Token> t, int von, int bis)
+        {
+            StringBuilder sb = new StringBuilder();
+            for (int k = von; k <= bis && k < t.Count; k++)
+            {
+                sb.Append(t[k].Text);
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>Die Tokens von..bis werden durch einen Text ersetzt (im ersten Token; die Tiefen bleiben).</summary>
+        private static void Ersetzen(List<Token> t, int von, int bis, string text)
+        {
+            t[von].Text = text;
+            for (int k = von + 1; k <= bis; k++)
+            {
+                t[k].Text = "";
             }
         }
 

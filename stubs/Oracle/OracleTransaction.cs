@@ -45,6 +45,39 @@ namespace Oracle.ManagedDataAccess.Client
             Beenden(false);
         }
 
+        /// <summary>Setzt einen Sicherungspunkt, zu dem Rollback(name) zurückkehrt.</summary>
+        public void Save(string savepointName)
+        {
+            Sicherungspunkt("SAVEPOINT ", savepointName);
+        }
+
+        /// <summary>Nimmt die Arbeit nach dem Sicherungspunkt zurück; die Transaktion bleibt offen.</summary>
+        public void Rollback(string savepointName)
+        {
+            Sicherungspunkt("ROLLBACK TO SAVEPOINT ", savepointName);
+        }
+
+        private void Sicherungspunkt(string befehl, string name)
+        {
+            if (Pg == null || Pg.Connection == null)
+            {
+                throw new InvalidOperationException("Die Transaktion ist bereits beendet.");
+            }
+            using (NpgsqlCommand c = Pg.Connection.CreateCommand())
+            {
+                c.Transaction = Pg;
+                c.CommandText = befehl + OracleSqlUmschreiber.Name(name);
+                try
+                {
+                    c.ExecuteNonQuery();
+                }
+                catch (NpgsqlException ex)
+                {
+                    throw OracleException.Aus(ex, _verbindung.DataSource);
+                }
+            }
+        }
+
         private void Beenden(bool festschreiben)
         {
             if (Pg == null || Pg.Connection == null)
