@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.OleDb;
 using System.IO;
-using Excel = Microsoft.Office.Interop.Excel;
+using ExcelInterop = Microsoft.Office.Interop.Excel;
 
 namespace SYVELIO
 {
@@ -14,9 +14,9 @@ namespace SYVELIO
     {
         private FileInfo _exceldateiinfo;
 
-        private Excel.Application _applikation;
-        private Excel.Workbook _arbeitsbuch;
-        private Excel.Worksheet _aktuellesarbeitsblatt;
+        private ExcelInterop.Application _applikation;
+        private ExcelInterop.Workbook _arbeitsbuch;
+        private ExcelInterop.Worksheet _aktuellesarbeitsblatt;
 
         public FileInfo DateiInfo
         {
@@ -36,7 +36,7 @@ namespace SYVELIO
             {
                 // Starting Excel by CLSID avoids a compile-time ProgID lookup. The same call is
                 // repeated where the instance has to be recreated.
-                _applikation = (Excel.Application)Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                _applikation = (ExcelInterop.Application)Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
             }
             catch (Exception ex)
             {
@@ -46,19 +46,19 @@ namespace SYVELIO
 
         }
 
-        public Excel.Application Applikation
+        public ExcelInterop.Application Applikation
         {
             get { return _applikation; }
             set { _applikation = value; }
         }
 
-        public Excel.Workbook Arbeitsbuch
+        public ExcelInterop.Workbook Arbeitsbuch
         {
             get { return _arbeitsbuch; }
             set { _arbeitsbuch = value; }
         }
 
-        public Excel.Worksheet AktuellesArbeitsblatt
+        public ExcelInterop.Worksheet AktuellesArbeitsblatt
         {
             get { return _aktuellesarbeitsblatt; }
             set { _aktuellesarbeitsblatt = value; }
@@ -84,7 +84,7 @@ namespace SYVELIO
             get
             {
                 List<string> Namen = new List<string>();
-                foreach (Excel.Worksheet x in Arbeitsbuch.Worksheets) { Namen.Add(x.Name); }
+                foreach (ExcelInterop.Worksheet x in Arbeitsbuch.Worksheets) { Namen.Add(x.Name); }
                 return Namen;
             }
         }
@@ -128,7 +128,7 @@ namespace SYVELIO
             }
             catch(Exception)
             {
-                _applikation = (Excel.Application)Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                _applikation = (ExcelInterop.Application)Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
 
             }
             try
@@ -139,9 +139,9 @@ namespace SYVELIO
                 // Turns off alerts before SaveAs, so Excel does not block on an overwrite prompt.
                 _applikation.DisplayAlerts = false; //Suppresses alert messages
                 Arbeitsbuch.SaveAs(DateiInfo.FullName,
-                    Excel.XlFileFormat.xlXMLSpreadsheet,
+                    ExcelInterop.XlFileFormat.xlXMLSpreadsheet,
                     Type.Missing, Type.Missing, false, false,
-                    Excel.XlSaveAsAccessMode.xlNoChange,
+                    ExcelInterop.XlSaveAsAccessMode.xlNoChange,
                     Type.Missing, Type.Missing, Type.Missing,
                     Type.Missing, Type.Missing);
             }
@@ -185,7 +185,7 @@ namespace SYVELIO
                 _ereignisliste.Add(new Ereignis(true, "SYVELIO.ExcelDatei: _applikation.GetType() gescheitert\n\n" + err, false, true, 1));
                 try
                 {
-                    _applikation = (Excel.Application)Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    _applikation = (ExcelInterop.Application)Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
                     _ereignisliste.Add(new Ereignis(false, "SYVELIO.ExcelDatei: _applikation = new Xcl.Application() ausgeführt\n\n", false, true, 1));
 
                     Type typValueType = _applikation.GetType();
@@ -212,7 +212,7 @@ namespace SYVELIO
                     _ereignisliste.Add(new Ereignis(false, "SYVELIO.ExcelDatei: Arbeitsbuch = _applikation.Workbooks.Open(...); gestartet", false, true, 1));
                     // First attempt to open, without repair: read-write, no link updates, Windows
                     // format.
-                    _arbeitsbuch = (Excel.Workbook)_applikation.Workbooks.Open(DateiInfo.FullName, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "", true, false, 0, true, false, false);
+                    _arbeitsbuch = (ExcelInterop.Workbook)_applikation.Workbooks.Open(DateiInfo.FullName, 0, false, 5, "", "", true, ExcelInterop.XlPlatform.xlWindows, "", true, false, 0, true, false, false);
                     _ereignisliste.Add(new Ereignis(false, "SYVELIO.ExcelDatei: Arbeitsbuch = _applikation.Workbooks.Open(...); ausgeführt", false, true, 1));
                 }
                 catch (Exception err)
@@ -222,7 +222,7 @@ namespace SYVELIO
                     {
                         // Second attempt with xlRepairFile. If this also fails, the error reported
                         // is the one from the first attempt.
-                        _arbeitsbuch = (Excel.Workbook)_applikation.Workbooks.Open(DateiInfo.FullName, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "", true, false, 0, true, false, Excel.XlCorruptLoad.xlRepairFile);
+                        _arbeitsbuch = (ExcelInterop.Workbook)_applikation.Workbooks.Open(DateiInfo.FullName, 0, false, 5, "", "", true, ExcelInterop.XlPlatform.xlWindows, "", true, false, 0, true, false, ExcelInterop.XlCorruptLoad.xlRepairFile);
                     }
                     catch (Exception)
                     {
@@ -236,7 +236,7 @@ namespace SYVELIO
                 {
                     // Manual calculation keeps formulas from recalculating while placeholders and
                     // values are written.
-                    _arbeitsbuch.Application.Calculation = Excel.XlCalculation.xlCalculationManual;
+                    _arbeitsbuch.Application.Calculation = ExcelInterop.XlCalculation.xlCalculationManual;
 
                     // These separators apply to the whole Excel application, not only to this
                     // workbook.
@@ -268,7 +268,7 @@ namespace SYVELIO
         {
             try
             {
-                _arbeitsbuch.ExportAsFixedFormat(Excel.XlFixedFormatType.xlTypePDF, pdfdatei.FullName, Excel.XlFixedFormatQuality.xlQualityStandard, false, true, Type.Missing, Type.Missing, PdfAnzeigen, Type.Missing);
+                _arbeitsbuch.ExportAsFixedFormat(ExcelInterop.XlFixedFormatType.xlTypePDF, pdfdatei.FullName, ExcelInterop.XlFixedFormatQuality.xlQualityStandard, false, true, Type.Missing, Type.Missing, PdfAnzeigen, Type.Missing);
                 return true;
             }
             catch (Exception err)

@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using Excel = Microsoft.Office.Interop.Excel;
+using ExcelInterop = Microsoft.Office.Interop.Excel;
 
 
 namespace SYVELIO
@@ -68,12 +68,12 @@ namespace SYVELIO
         /// Sets A4 portrait. Any failure, for example when no printer is available, is swallowed so
         /// the export can go on.
         /// </summary>
-        public static void FormatSeite_A4_hoch(Excel.Worksheet xlwsh)
+        public static void FormatSeite_A4_hoch(ExcelInterop.Worksheet xlwsh)
         {
             try
             {
-                xlwsh.PageSetup.PaperSize = Excel.XlPaperSize.xlPaperA4;
-                xlwsh.PageSetup.Orientation = Excel.XlPageOrientation.xlPortrait;
+                xlwsh.PageSetup.PaperSize = ExcelInterop.XlPaperSize.xlPaperA4;
+                xlwsh.PageSetup.Orientation = ExcelInterop.XlPageOrientation.xlPortrait;
             }
             catch
             {
@@ -85,7 +85,7 @@ namespace SYVELIO
         /// Prozentsatz goes straight to PageSetup.Zoom. Errors, including values Excel rejects, are
         /// ignored.
         /// </summary>
-        public static void FormatSeite_Zoome(Excel.Worksheet xlwsh, int Prozentsatz)
+        public static void FormatSeite_Zoome(ExcelInterop.Worksheet xlwsh, int Prozentsatz)
         {
             try
             {
@@ -102,9 +102,9 @@ namespace SYVELIO
         /// failure there shows a message and the remaining steps still run. Later failures throw to
         /// the caller. xlwsh is not used.
         /// </summary>
-        public static Excel.Range FormatZellen_Flexibel(bool MergenJaNein, int Zellenfarbe, int Zellenhöhe, int Schrifthöhe,
-            int Schriftfarbe, bool Fettschrift, Excel.XlHAlign AusrichtungHorizontal, Excel.XlVAlign AusrichtungVertikal,
-            Excel.Worksheet xlwsh, Excel.Range xlra)
+        public static ExcelInterop.Range FormatZellen_Flexibel(bool MergenJaNein, int Zellenfarbe, int Zellenhöhe, int Schrifthöhe,
+            int Schriftfarbe, bool Fettschrift, ExcelInterop.XlHAlign AusrichtungHorizontal, ExcelInterop.XlVAlign AusrichtungVertikal,
+            ExcelInterop.Worksheet xlwsh, ExcelInterop.Range xlra)
         {
 
             try
@@ -131,66 +131,66 @@ namespace SYVELIO
         /// The FormatZelle_* helpers all clear the cell first and set the text format "@", so later
         /// writes are stored as text, not as numbers.
         /// </summary>
-        public static Excel.Range FormatZelle_StandardNormalLinks(Excel.Worksheet xlwsh, xlsZellnavi szelle)
+        public static ExcelInterop.Range FormatZelle_StandardNormalLinks(ExcelInterop.Worksheet xlwsh, xlsZellnavi szelle)
         {
-            Excel.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
-            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignLeft;
+            ExcelInterop.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
+            xlra.HorizontalAlignment = ExcelInterop.XlHAlign.xlHAlignLeft;
             xlra.NumberFormat = "@";
             xlra.Font.Underline = false;
             xlra.Font.Bold = false;
             return xlra;
         }
-        public static Excel.Range FormatZelle_StandardNormalLinks(Excel.Worksheet xlwsh, string szelle)
+        public static ExcelInterop.Range FormatZelle_StandardNormalLinks(ExcelInterop.Worksheet xlwsh, string szelle)
         {
-            Excel.Range xlra = xlwsh.Range[szelle, szelle];
+            ExcelInterop.Range xlra = xlwsh.Range[szelle, szelle];
             xlra.ClearContents();
-            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignLeft;
+            xlra.HorizontalAlignment = ExcelInterop.XlHAlign.xlHAlignLeft;
             xlra.NumberFormat = "@";
             xlra.Font.Underline = false;
             xlra.Font.Bold = false;
             return xlra;
         }
-        public static Excel.Range FormatZelle_StandardFettLinks(Excel.Worksheet xlwsh, xlsZellnavi szelle)
+        public static ExcelInterop.Range FormatZelle_StandardFettLinks(ExcelInterop.Worksheet xlwsh, xlsZellnavi szelle)
         {
-            Excel.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
-            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignLeft;
+            ExcelInterop.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
+            xlra.HorizontalAlignment = ExcelInterop.XlHAlign.xlHAlignLeft;
             xlra.Font.Size = 10;
             xlra.NumberFormat = "@";
             xlra.Font.Bold = true;
             return xlra;
         }
-        public static Excel.Range FormatZelle_StandardFettLinks(Excel.Worksheet xlwsh, string szelle)
+        public static ExcelInterop.Range FormatZelle_StandardFettLinks(ExcelInterop.Worksheet xlwsh, string szelle)
         {
             // Type.Missing as the second argument addresses only the cell or range given in
             // szelle.
-            Excel.Range xlra = xlwsh.Range[szelle, Type.Missing]; xlra.ClearContents();
-            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignLeft;
+            ExcelInterop.Range xlra = xlwsh.Range[szelle, Type.Missing]; xlra.ClearContents();
+            xlra.HorizontalAlignment = ExcelInterop.XlHAlign.xlHAlignLeft;
             xlra.Font.Size = 10;
             xlra.NumberFormat = "@";
             xlra.Font.Bold = true;
             return xlra;
         }
-        public static Excel.Range FormatZelle_StandardFettCenter(Excel.Worksheet xlwsh, xlsZellnavi szelle)
+        public static ExcelInterop.Range FormatZelle_StandardFettCenter(ExcelInterop.Worksheet xlwsh, xlsZellnavi szelle)
         {
-            Excel.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
-            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
+            ExcelInterop.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
+            xlra.HorizontalAlignment = ExcelInterop.XlHAlign.xlHAlignCenter;
             xlra.NumberFormat = "@";
             xlra.Font.Bold = true;
             return xlra;
         }
-        public static Excel.Range FormatZelle_StandardFettRechts(Excel.Worksheet xlwsh, xlsZellnavi szelle)
+        public static ExcelInterop.Range FormatZelle_StandardFettRechts(ExcelInterop.Worksheet xlwsh, xlsZellnavi szelle)
         {
-            Excel.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
-            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignRight;
+            ExcelInterop.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
+            xlra.HorizontalAlignment = ExcelInterop.XlHAlign.xlHAlignRight;
             xlra.NumberFormat = "@";
             xlra.Font.Bold = true;
             return xlra;
         }
 
-        public static Excel.Range FormatZelle_StandardFettRechts(Excel.Worksheet xlwsh, string szelle)
+        public static ExcelInterop.Range FormatZelle_StandardFettRechts(ExcelInterop.Worksheet xlwsh, string szelle)
         {
-            Excel.Range xlra = xlwsh.Range[szelle, Type.Missing]; xlra.ClearContents();
-            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignRight;
+            ExcelInterop.Range xlra = xlwsh.Range[szelle, Type.Missing]; xlra.ClearContents();
+            xlra.HorizontalAlignment = ExcelInterop.XlHAlign.xlHAlignRight;
             xlra.NumberFormat = "@";
             xlra.Font.Bold = true;
             return xlra;
@@ -199,20 +199,40 @@ namespace SYVELIO
         /// Euro cells are text, so the values come from WandleZahlZuExcelEuro with its apostrophe
         /// prefix.
         /// </summary>
-        public static Excel.Range FormatZelle_EuroNormalRechts(Excel.Worksheet xlwsh, xlsZellnavi szelle)
+        public static ExcelInterop.Range FormatZelle_EuroNormalRechts(ExcelInterop.Worksheet xlwsh, xlsZellnavi szelle)
         {
-            Excel.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
+            ExcelInterop.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
             xlra.NumberFormat = "@";
-            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignRight;
+            xlra.HorizontalAlignment = ExcelInterop.XlHAlign.xlHAlignRight;
             xlra.Font.Bold = false;
             return xlra;
         }
-        public static Excel.Range FormatZelle_EuroFettRechts(Excel.Worksheet xlwsh, xlsZellnavi szelle)
+        public static ExcelInterop.Range FormatZelle_EuroFettRechts(ExcelInterop.Worksheet xlwsh, xlsZellnavi szelle)
         {
-            Excel.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
+            ExcelInterop.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle]; xlra.ClearContents();
             xlra.NumberFormat = "@";
-            xlra.HorizontalAlignment = Excel.XlHAlign.xlHAlignRight;
+            xlra.HorizontalAlignment = ExcelInterop.XlHAlign.xlHAlignRight;
             xlra.Font.Bold = true;
+            return xlra;
+        }
+        /// <summary>
+        /// Euro, fett, rechts, mit einem Strich über der Zelle (Zwischensumme).
+        /// </summary>
+        public static ExcelInterop.Range FormatZelle_EuroFettRechtsObenstrich(ExcelInterop.Worksheet xlwsh, xlsZellnavi szelle)
+        {
+            ExcelInterop.Range xlra = FormatZelle_EuroFettRechts(xlwsh, szelle);
+            xlra.Borders[ExcelInterop.XlBordersIndex.xlEdgeTop].LineStyle = ExcelInterop.XlLineStyle.xlContinuous;
+            xlra.Borders[ExcelInterop.XlBordersIndex.xlEdgeTop].Weight = ExcelInterop.XlBorderWeight.xlThin;
+            return xlra;
+        }
+        /// <summary>
+        /// Euro, fett, rechts, mit dem doppelten Summenstrich unter der Zelle.
+        /// </summary>
+        public static ExcelInterop.Range FormatZelle_EuroFettRechtsSummenstrich(ExcelInterop.Worksheet xlwsh, xlsZellnavi szelle)
+        {
+            ExcelInterop.Range xlra = FormatZelle_EuroFettRechtsObenstrich(xlwsh, szelle);
+            xlra.Borders[ExcelInterop.XlBordersIndex.xlEdgeBottom].LineStyle = ExcelInterop.XlLineStyle.xlDouble;
+            xlra.Borders[ExcelInterop.XlBordersIndex.xlEdgeBottom].Weight = ExcelInterop.XlBorderWeight.xlThick;
             return xlra;
         }
     }
