@@ -121,8 +121,59 @@ namespace JetOleDb
         }
     }
 
+    /// <summary>Textvergleich wie Jet: ohne Groß-/Kleinschreibung, auch bei Umlauten (ersetzt NOCASE dieser Verbindung).</summary>
+    internal sealed class JetVergleich : SQLiteFunction
+    {
+        public override int Compare(string param1, string param2)
+        {
+            return string.Compare(param1, param2, CultureInfo.InvariantCulture, CompareOptions.IgnoreCase);
+        }
+    }
+
     internal static class JetFunktionen
     {
+        static readonly Dictionary<string, Regex> LikeMuster = new Dictionary<string, Regex>();
+
+        /// <summary>LIKE wie Jet über OLE DB (ANSI-92): % und _, [abc], [!abc]; ohne Groß-/Kleinschreibung, auch bei Umlauten.</summary>
+        static object Like(object[] a)
+        {
+            if (N(a, 0) || N(a, 1)) return null;
+            string muster = S(a, 0);
+            string esc = a.Length > 2 ? S(a, 2) : null;
+            string schluessel = muster + "\u0001" + esc;
+            Regex re;
+            lock (LikeMuster)
+            {
+                if (!LikeMuster.TryGetValue(schluessel, out re))
+                {
+                    var sb = new StringBuilder("^");
+                    for (int i = 0; i < muster.Length; i++)
+                    {
+                        char c = muster[i];
+                        if (esc != null && esc.Length == 1 && c == esc[0] && i + 1 < muster.Length) { sb.Append(Regex.Escape(muster[++i].ToString())); continue; }
+                        if (c == '%') sb.Append(".*");
+                        else if (c == '_') sb.Append('.');
+                        else if (c == '[')
+                        {
+                            int e = muster.IndexOf(']', i + 1);
+                            if (e < 0) { sb.Append("\\["); continue; }
+                            string inhalt = muster.Substring(i + 1, e - i - 1);
+                            bool nicht = inhalt.StartsWith("!") || inhalt.StartsWith("^");
+                            if (nicht) inhalt = inhalt.Substring(1);
+                            sb.Append('[').Append(nicht ? "^" : "").Append(inhalt.Replace("\\", "\\\\").Replace("[", "\\[")).Append(']');
+                            i = e;
+                        }
+                        else sb.Append(Regex.Escape(c.ToString()));
+                    }
+                    sb.Append('$');
+                    re = new Regex(sb.ToString(), RegexOptions.IgnoreCase | RegexOptions.CultureInvariant | RegexOptions.Singleline);
+                    if (LikeMuster.Count > 500) LikeMuster.Clear();
+                    LikeMuster[schluessel] = re;
+                }
+            }
+            return re.IsMatch(S(a, 1)) ? 1L : 0L;
+        }
+
         static object A(object[] a, int i) { return i < a.Length ? a[i] : null; }
         static string S(object[] a, int i) { return JetWerte.AlsText(A(a, i)); }
         static bool N(object[] a, int i) { return JetWerte.IstNull(A(a, i)); }
@@ -140,6 +191,9 @@ namespace JetOleDb
         {
             foreach (var f in Skalare) con.BindFunction(new SQLiteFunctionAttribute("JET_" + f.Key, -1, FunctionType.Scalar), new JetSkalar(f.Value));
             foreach (var f in Aggregate) con.BindFunction(new SQLiteFunctionAttribute("JET_" + f.Key, 1, FunctionType.Aggregate), new JetAggregat(f.Value));
+            con.BindFunction(new SQLiteFunctionAttribute("NOCASE", 0, FunctionType.Collation), new JetVergleich());
+            con.BindFunction(new SQLiteFunctionAttribute("like", 2, FunctionType.Scalar), new JetSkalar(Like));
+            con.BindFunction(new SQLiteFunctionAttribute("like", 3, FunctionType.Scalar), new JetSkalar(Like));
             con.BindFunction(new SQLiteFunctionAttribute("JET_CONCAT", -1, FunctionType.Scalar), new JetSkalar(a => string.Concat(a.Select(x => JetWerte.AlsText(x) ?? ""))));
         }
 
@@ -258,6 +312,7 @@ namespace JetOleDb
                 } },
             { "TIMESERIAL", a => new DateTime(1899, 12, 30).AddHours(L(a, 0)).AddMinutes(L(a, 1)).AddSeconds(L(a, 2)) },
             { "NOW", a => DateTime.Now },
+            { "GENGUID", a => Guid.NewGuid() },
             { "DATE", a => DateTime.Today },
             { "TIME", a => new DateTime(1899, 12, 30) + DateTime.Now.TimeOfDay },
             { "INT", a => N(a, 0) ? (object)null : Math.Floor(D(a, 0)) },

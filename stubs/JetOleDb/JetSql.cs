@@ -63,7 +63,7 @@ namespace JetOleDb
             "YEAR", "MONTH", "DAY", "HOUR", "MINUTE", "SECOND", "WEEKDAY", "DATEADD", "DATEDIFF", "DATEPART",
             "DATESERIAL", "TIMESERIAL", "DATEVALUE", "TIMEVALUE", "NOW", "DATE", "TIME", "INT", "FIX", "SGN", "SQR",
             "CHR", "CHRW", "ASC", "ASCW", "SPACE", "STRING", "STRCOMP", "SWITCH", "CHOOSE", "ISNUMERIC", "ISDATE",
-            "FIRST", "LAST", "STDEV", "STDEVP", "VAR", "VARP", "STRREVERSE", "MONTHNAME", "WEEKDAYNAME",
+            "FIRST", "LAST", "STDEV", "STDEVP", "VAR", "VARP", "STRREVERSE", "MONTHNAME", "WEEKDAYNAME", "GENGUID",
         };
 
         static readonly HashSet<string> KonkatGrenzen = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
@@ -755,6 +755,9 @@ namespace JetOleDb
             }
         }
 
+        /// <summary>Neue GUID in der Form "{XXXXXXXX-XXXX-XXXX-XXXX-XXXXXXXXXXXX}", nur mit SQLite-Mitteln.</summary>
+        const string GuidAusdruck = "('{' || upper(hex(randomblob(4))) || '-' || upper(hex(randomblob(2))) || '-4' || substr(upper(hex(randomblob(2))), 2) || '-' || substr('89AB', 1 + (abs(random()) % 4), 1) || substr(upper(hex(randomblob(2))), 2) || '-' || upper(hex(randomblob(6))) || '}')";
+
         sealed class SpaltenDef
         {
             public string Name;
@@ -799,7 +802,28 @@ namespace JetOleDb
                     int c = Naechstes(b, x + 1);
                     if (c >= 0 && (b[c].IstWort("COMPRESSION") || b[c].IstWort("COMP"))) { x = c; continue; }
                 }
-                if (k.IstWort("DEFAULT")) hatDefault = true;
+                if (k.IstWort("DEFAULT"))
+                {
+                    hatDefault = true;
+                    // SQLite nimmt als Vorgabe nur einen Ausdruck in Klammern; Jet schreibt "DEFAULT Now()" bzw. "DEFAULT GenGUID()"
+                    int f = Naechstes(b, x + 1);
+                    int fg = f >= 0 ? Naechstes(b, f + 1) : -1;
+                    if (f >= 0 && fg >= 0 && !b[f].IstGruppe && b[f].T.Art == TokArt.Name && b[fg].IstGruppe)
+                    {
+                        string ausdruck;
+                        switch (b[f].T.Text.ToUpperInvariant())
+                        {
+                            case "JET_NOW": ausdruck = "(strftime('%Y-%m-%d %H:%M:%S', 'now', 'localtime'))"; break;
+                            case "JET_DATE": ausdruck = "(strftime('%Y-%m-%d 00:00:00', 'now', 'localtime'))"; break;
+                            case "JET_GENGUID": ausdruck = GuidAusdruck; break;
+                            default: ausdruck = "(" + b[f].T.Text + b[fg].ToString() + ")"; break;
+                        }
+                        zusatz.Add(k);
+                        zusatz.Add(Knoten.Wort(" " + ausdruck));
+                        x = fg;
+                        continue;
+                    }
+                }
                 if (k.IstWort("COLLATE")) hatCollate = true;
                 if (k.IstWort("PRIMARY")) def.IstPk = true;
                 if (k.IstWort("UNIQUE")) def.Eindeutig = true;
