@@ -91,7 +91,7 @@ namespace DevExpress.XtraEditors.Controls
 
         public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft,
             ImageLocation imageLocation, Image image, KeyShortcut shortcut, SerializableAppearanceObject appearance,
-            string toolTip, object tag, object superTip, ToolTipAnchor toolTipAnchor)
+            string toolTip, object tag, object superTip, bool enableImageTransparency)
             : this(kind, caption)
         {
             Width = width;
@@ -109,7 +109,7 @@ namespace DevExpress.XtraEditors.Controls
             ImageLocation imageLocation, Image image, KeyShortcut shortcut, SerializableAppearanceObject appearance,
             SerializableAppearanceObject appearanceHovered, SerializableAppearanceObject appearancePressed,
             SerializableAppearanceObject appearanceDisabled, string toolTip, object tag, object superTip, ToolTipAnchor toolTipAnchor)
-            : this(kind, caption, width, enabled, visible, isLeft, imageLocation, image, shortcut, appearance, toolTip, tag, superTip, toolTipAnchor)
+            : this(kind, caption, width, enabled, visible, isLeft, imageLocation, image, shortcut, appearance, toolTip, tag, superTip, true)
         {
         }
 
@@ -318,8 +318,86 @@ namespace DevExpress.XtraEditors.Controls
         public override string ToString() => Value?.ToString() ?? string.Empty;
     }
 
-    public class ListBoxItemCollection : ComboBoxItemCollection
+    /// <summary>Einträge einer Liste (Grundlage der Liste mit Häkchen).</summary>
+    public class ListBoxItemCollection : IList
     {
+        protected readonly List<object> Eintraege = new List<object>();
+        private int _aktualisierung;
+
+        internal event EventHandler Geaendert;
+
+        public int Count => Eintraege.Count;
+        public object SyncRoot => this;
+        public bool IsSynchronized => false;
+        public bool IsReadOnly => false;
+        public bool IsFixedSize => false;
+
+        public object this[int index]
+        {
+            get { return Eintraege[index]; }
+            set { Eintraege[index] = Eintrag(value); Melden(); }
+        }
+
+        /// <summary>Wandelt einen hinzugefügten Wert in einen Eintrag der Liste.</summary>
+        protected virtual object Eintrag(object wert) => wert;
+
+        public int Add(object item)
+        {
+            Eintraege.Add(Eintrag(item));
+            Melden();
+            return Eintraege.Count - 1;
+        }
+
+        public void AddRange(object[] items)
+        {
+            foreach (var item in items)
+                Eintraege.Add(Eintrag(item));
+            Melden();
+        }
+
+        public void Insert(int index, object item)
+        {
+            Eintraege.Insert(index, Eintrag(item));
+            Melden();
+        }
+
+        public virtual void Remove(object item)
+        {
+            Eintraege.Remove(item);
+            Melden();
+        }
+
+        public void RemoveAt(int index)
+        {
+            Eintraege.RemoveAt(index);
+            Melden();
+        }
+
+        public void Clear()
+        {
+            Eintraege.Clear();
+            Melden();
+        }
+
+        public bool Contains(object item) => IndexOf(item) >= 0;
+        public virtual int IndexOf(object item) => Eintraege.IndexOf(item);
+        public void CopyTo(Array array, int index) => ((ICollection)Eintraege).CopyTo(array, index);
+        IEnumerator IEnumerable.GetEnumerator() => Eintraege.GetEnumerator();
+
+        public void BeginUpdate() => _aktualisierung++;
+
+        public void EndUpdate()
+        {
+            if (_aktualisierung > 0)
+                _aktualisierung--;
+            Melden();
+        }
+
+        internal void Melden()
+        {
+            if (_aktualisierung == 0)
+                Geaendert?.Invoke(this, EventArgs.Empty);
+        }
     }
 
     /// <summary>Eintrag einer Liste mit Häkchen.</summary>
@@ -367,46 +445,24 @@ namespace DevExpress.XtraEditors.Controls
         public override string ToString() => string.IsNullOrEmpty(Description) ? base.ToString() : Description;
     }
 
-    public class CheckedListBoxItemCollection : IList, IEnumerable<CheckedListBoxItem>
+    public class CheckedListBoxItemCollection : ListBoxItemCollection, IEnumerable<CheckedListBoxItem>
     {
-        private readonly List<CheckedListBoxItem> _eintraege = new List<CheckedListBoxItem>();
-        private int _aktualisierung;
-
-        internal event EventHandler Geaendert;
-
-        public int Count => _eintraege.Count;
-        public object SyncRoot => this;
-        public bool IsSynchronized => false;
-        public bool IsReadOnly => false;
-        public bool IsFixedSize => false;
-
-        public CheckedListBoxItem this[int index]
+        public new CheckedListBoxItem this[int index]
         {
-            get { return _eintraege[index]; }
-            set { _eintraege[index] = value; Melden(); }
+            get { return (CheckedListBoxItem)Eintraege[index]; }
+            set { Eintraege[index] = value; Melden(); }
         }
 
         public CheckedListBoxItem this[object value]
         {
-            get { return _eintraege.Find(e => Equals(e.Value, value)); }
+            get { return Liste.Find(e => Equals(e.Value, value)); }
         }
 
-        object IList.this[int index]
-        {
-            get { return _eintraege[index]; }
-            set { _eintraege[index] = Eintrag(value); Melden(); }
-        }
+        private List<CheckedListBoxItem> Liste => Eintraege.ConvertAll(e => (CheckedListBoxItem)e);
 
-        private static CheckedListBoxItem Eintrag(object wert)
+        protected override object Eintrag(object wert)
         {
             return wert as CheckedListBoxItem ?? new CheckedListBoxItem(wert);
-        }
-
-        public int Add(object value)
-        {
-            _eintraege.Add(Eintrag(value));
-            Melden();
-            return _eintraege.Count - 1;
         }
 
         public int Add(object value, bool isChecked) => Add(new CheckedListBoxItem(value, isChecked));
@@ -415,62 +471,29 @@ namespace DevExpress.XtraEditors.Controls
         public int Add(object value, string description) => Add(new CheckedListBoxItem(value, description));
         public int Add(object value, string description, CheckState checkState, bool enabled) => Add(new CheckedListBoxItem(value, description, checkState, enabled));
 
-        public void AddRange(CheckedListBoxItem[] items)
-        {
-            _eintraege.AddRange(items);
-            Melden();
-        }
+        public void AddRange(CheckedListBoxItem[] items) => AddRange((object[])items);
 
-        public void AddRange(object[] items)
-        {
-            foreach (var item in items)
-                _eintraege.Add(Eintrag(item));
-            Melden();
-        }
-
-        public void Insert(int index, object value)
-        {
-            _eintraege.Insert(index, Eintrag(value));
-            Melden();
-        }
-
-        public void Remove(object value)
+        public override void Remove(object value)
         {
             var eintrag = value as CheckedListBoxItem ?? this[value];
             if (eintrag != null)
-                _eintraege.Remove(eintrag);
-            Melden();
+                base.Remove(eintrag);
         }
 
-        public void RemoveAt(int index)
-        {
-            _eintraege.RemoveAt(index);
-            Melden();
-        }
-
-        public void Clear()
-        {
-            _eintraege.Clear();
-            Melden();
-        }
-
-        public bool Contains(object value) => IndexOf(value) >= 0;
-
-        public int IndexOf(object value)
+        public override int IndexOf(object value)
         {
             if (value is CheckedListBoxItem eintrag)
-                return _eintraege.IndexOf(eintrag);
-            return _eintraege.FindIndex(e => Equals(e.Value, value));
+                return Eintraege.IndexOf(eintrag);
+            return Liste.FindIndex(e => Equals(e.Value, value));
         }
 
-        public void CopyTo(Array array, int index) => ((ICollection)_eintraege).CopyTo(array, index);
-        public IEnumerator<CheckedListBoxItem> GetEnumerator() => _eintraege.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => _eintraege.GetEnumerator();
+        public new IEnumerator<CheckedListBoxItem> GetEnumerator() => Liste.GetEnumerator();
+        IEnumerator<CheckedListBoxItem> IEnumerable<CheckedListBoxItem>.GetEnumerator() => Liste.GetEnumerator();
 
         /// <summary>Die Werte der angehakten Einträge.</summary>
         public List<object> GetCheckedValues()
         {
-            return _eintraege.FindAll(e => e.CheckState == CheckState.Checked).ConvertAll(e => e.Value);
+            return Liste.FindAll(e => e.CheckState == CheckState.Checked).ConvertAll(e => e.Value);
         }
 
         public void CheckAll() => AlleSetzen(CheckState.Checked);
@@ -478,25 +501,10 @@ namespace DevExpress.XtraEditors.Controls
 
         private void AlleSetzen(CheckState zustand)
         {
-            foreach (var eintrag in _eintraege)
+            foreach (var eintrag in Liste)
                 if (eintrag.Enabled)
                     eintrag.CheckState = zustand;
             Melden();
-        }
-
-        public void BeginUpdate() => _aktualisierung++;
-
-        public void EndUpdate()
-        {
-            if (_aktualisierung > 0)
-                _aktualisierung--;
-            Melden();
-        }
-
-        internal void Melden()
-        {
-            if (_aktualisierung == 0)
-                Geaendert?.Invoke(this, EventArgs.Empty);
         }
     }
 }

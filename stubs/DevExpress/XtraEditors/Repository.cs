@@ -18,6 +18,7 @@ namespace DevExpress.XtraEditors.Repository
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging;
         public event CustomDisplayTextEventHandler CustomDisplayText;
+        public event EventHandler PropertiesChanged;
 
         public BaseEdit OwnerEdit { get; internal set; }
         public string Name { get; set; }
@@ -48,6 +49,12 @@ namespace DevExpress.XtraEditors.Repository
 
         public virtual void BeginInit() { }
         public virtual void EndInit() { OwnerEdit?.EinstellungenGeaendert(); }
+
+        /// <summary>Meldet geänderte Einstellungen (PropertiesChanged).</summary>
+        protected void OnPropertiesChanged()
+        {
+            PropertiesChanged?.Invoke(this, EventArgs.Empty);
+        }
         public void BeginUpdate() { }
         public void EndUpdate() { OwnerEdit?.EinstellungenGeaendert(); }
 
