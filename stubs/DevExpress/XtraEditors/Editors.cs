@@ -440,6 +440,23 @@ namespace DevExpress.XtraEditors
             Closed?.Invoke(this, EventArgs.Empty);
         }
 
+        private Form _popupForm;
+
+        /// <summary>Das Fenster der aufklappenden Auswahl, beim ersten Aufruf erzeugt (die Auswahl selbst zeigt das innere Steuerelement).</summary>
+        protected internal virtual Form GetPopupForm()
+        {
+            if (_popupForm == null || _popupForm.IsDisposed)
+                _popupForm = new Form { FormBorderStyle = FormBorderStyle.None, ShowInTaskbar = false, StartPosition = FormStartPosition.Manual };
+            return _popupForm;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _popupForm?.Dispose();
+            base.Dispose(disposing);
+        }
+
         public virtual void ShowPopup() { AufklappenMelden(); }
         public virtual void ClosePopup() { ZuklappenMelden(); }
         public virtual void CancelPopup() { ZuklappenMelden(); }
