@@ -114,7 +114,7 @@ namespace SYVELIO
         public DBFactory Klonen()
         {
             DBFactory kloneDBFactory = (DBFactory)this.MemberwiseClone();
-            kloneDBFactory.m_DbFactory = DbProviderFactories.GetFactory(this.Provider);
+            kloneDBFactory.m_DbFactory = this.Provider == "System.Data.OleDb" ? OleDbFactory.Instance : DbProviderFactories.GetFactory(this.Provider);
             kloneDBFactory.m_Rdr = null;
             kloneDBFactory.m_Transaktion = null;
             kloneDBFactory.m_Verbindung = null;
@@ -698,7 +698,8 @@ namespace SYVELIO
                         m_fgSQLiteFunktionenRegistriert = true;
                     }
                 }
-                m_DbFactory = DbProviderFactories.GetFactory(provider);
+                // Unter Mono liefert DbProviderFactories für "System.Data.OleDb" nur den nicht umgesetzten OleDb-Stub: hier der Access-Ersatz.
+                m_DbFactory = provider == "System.Data.OleDb" ? OleDbFactory.Instance : DbProviderFactories.GetFactory(provider);
                 m_Verbindung = m_DbFactory.CreateConnection();
                 bool isOracleConnection = m_Verbindung.GetType().FullName == "Oracle.DataAccess.Client.OracleConnection" ||
                                           m_Verbindung.GetType().FullName == "Oracle.ManagedDataAccess.Client.OracleConnection";

@@ -36,7 +36,7 @@ namespace SYVELIO
             {
                 // Starting Excel by CLSID avoids a compile-time ProgID lookup. The same call is
                 // repeated where the instance has to be recreated.
-                _applikation = (ExcelInterop.Application)Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                _applikation = new ExcelInterop.Application();
             }
             catch (Exception ex)
             {
@@ -128,7 +128,7 @@ namespace SYVELIO
             }
             catch(Exception)
             {
-                _applikation = (ExcelInterop.Application)Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                _applikation = new ExcelInterop.Application();
 
             }
             try
@@ -185,7 +185,7 @@ namespace SYVELIO
                 _ereignisliste.Add(new Ereignis(true, "SYVELIO.ExcelDatei: _applikation.GetType() gescheitert\n\n" + err, false, true, 1));
                 try
                 {
-                    _applikation = (ExcelInterop.Application)Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    _applikation = new ExcelInterop.Application();
                     _ereignisliste.Add(new Ereignis(false, "SYVELIO.ExcelDatei: _applikation = new Xcl.Application() ausgeführt\n\n", false, true, 1));
 
                     Type typValueType = _applikation.GetType();

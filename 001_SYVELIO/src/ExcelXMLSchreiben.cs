@@ -1089,7 +1089,7 @@ namespace SYVELIO
 				if (_excelInstalliert)
 				{
 					// ReSharper disable once SuspiciousTypeConversion.Global
-					Microsoft.Office.Interop.Excel.Application excelApp = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+					Microsoft.Office.Interop.Excel.Application excelApp = new Microsoft.Office.Interop.Excel.Application();
 					excelApp.Visible = true;
 					excelApp.Workbooks.Open(_ausExcelPfad, 0, false, 5, string.Empty, string.Empty, false, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, string.Empty, true, false, 0, true, false, false);
 

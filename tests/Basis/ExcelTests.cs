@@ -1,0 +1,82 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using SYVELIO;
+using Xunit;
+
+namespace Tests.Basis
+{
+    /// <summary>
+    /// Excel-Export von SYVELIO.ExcelXMLSchreiben (Excel-XML über CarlosAg, xlsx über DevExpress) aus einer DataTable.
+    /// </summary>
+    public class ExcelTests
+    {
+        private static DataTable Tabelle()
+        {
+            var dt = new DataTable("Messungen");
+            dt.Columns.Add("Ort", typeof(string));
+            dt.Columns.Add("Anzahl", typeof(int));
+            dt.Columns.Add("Wert", typeof(double));
+            dt.Rows.Add("Nord", 3, 1.5);
+            dt.Rows.Add("Süd", 7, 2.25);
+            return dt;
+        }
+
+        private static ExcelXMLSchreiben Schreiber(string name)
+        {
+            return new ExcelXMLSchreiben
+            {
+                DataTable = Tabelle(),
+                EinDateiName = name + "_" + Guid.NewGuid().ToString("N"),
+                EinTabellenBlattName = "Messungen",
+                EinMetadatenAusgeben = false,
+                EinExcelStarten = false,
+                EinDialogSpeichernUnter = false,
+            };
+        }
+
+        [Fact]
+        public void ExcelXmlAusDataTable()
+        {
+            var schreiber = Schreiber("xmlexport");
+            Assert.True(schreiber.ErzeugeExcelXml());
+            try
+            {
+                XNamespace ss = "urn:schemas-microsoft-com:office:spreadsheet";
+                var blatt = XDocument.Load(schreiber.AusExcelPfad).Descendants(ss + "Worksheet").Single();
+                Assert.Equal("Messungen", (string)blatt.Attribute(ss + "Name"));
+                var zeilen = blatt.Descendants(ss + "Row").Select(r => r.Elements(ss + "Cell").Select(c => c.Element(ss + "Data")).ToList()).ToList();
+                Assert.Equal(new[] { "Ort", "Anzahl", "Wert" }, zeilen[0].Select(d => d.Value));
+                Assert.Equal(new[] { "Süd", "7", "2.25" }, zeilen[2].Select(d => d.Value));
+                Assert.Equal("Number", (string)zeilen[2][2].Attribute(ss + "Type"));
+            }
+            finally
+            {
+                File.Delete(schreiber.AusExcelPfad);
+            }
+        }
+
+        [Fact]
+        public void XlsxAusDataTable()
+        {
+            var schreiber = Schreiber("xlsxexport");
+            Assert.True(schreiber.ErzeugeXlsx());
+            try
+            {
+                using (var mappe = new ClosedXML.Excel.XLWorkbook(schreiber.AusExcelPfad))
+                {
+                    var blatt = mappe.Worksheet(1);
+                    Assert.Equal("Ort", blatt.Cell(1, 1).GetString());
+                    Assert.Equal("Süd", blatt.Cell(3, 1).GetString());
+                    Assert.Equal(2.25, blatt.Cell(3, 3).GetDouble());
+                }
+            }
+            finally
+            {
+                File.Delete(schreiber.AusExcelPfad);
+            }
+        }
+    }
+}
