@@ -10,15 +10,19 @@ using ClosedXML.Excel;
 
 namespace Microsoft.Office.Interop.Excel
 {
-    public class Application
+    /// <summary>Wie im Original die Schnittstelle hinter Application; hier die Klasse mit allen Mitgliedern.</summary>
+    public class _Application
     {
-        public Application()
+        internal _Application()
         {
-            Workbooks = new Workbooks(this);
+            Workbooks = new Workbooks((Application)this);
         }
 
         public Workbooks Workbooks { get; }
-        public Application Parent => this;
+        public Application Parent => (Application)this;
+        public Application Application => (Application)this;
+        public string StandardFont { get; set; } = "Calibri";
+        public double StandardFontSize { get; set; } = 11;
         public string Name => "Microsoft Excel";
         public bool Visible { get; set; }
         public bool DisplayAlerts { get; set; } = true;
@@ -28,7 +32,22 @@ namespace Microsoft.Office.Interop.Excel
         public bool UserControl { get; set; }
         public bool DisplayStatusBar { get; set; } = true;
         public dynamic StatusBar { get; set; } = false;
-        public bool CutCopyMode { get; set; }
+        public bool IgnoreRemoteRequests { get; set; }
+        public bool DisplayFormulaBar { get; set; } = true;
+        public int MeasurementUnit { get; set; } = (int)XlMeasurementUnits.xlCentimeters;
+        public ErrorCheckingOptions ErrorCheckingOptions { get; } = new ErrorCheckingOptions();
+
+        internal Range _zwischenablage;
+
+        /// <summary>Ob kopierte Zellen in der Zwischenablage liegen; false leert sie.</summary>
+        public bool CutCopyMode
+        {
+            get => _zwischenablage != null;
+            set { if (!value) _zwischenablage = null; }
+        }
+
+        /// <summary>Das Fenster der aktiven Mappe (Fixieren, Ansicht, Gitternetz wirken auf ihr aktives Blatt).</summary>
+        public Window ActiveWindow => ActiveWorkbook?.Fenster;
         public XlCalculation Calculation { get; set; } = XlCalculation.xlCalculationAutomatic;
         public XlWindowState WindowState { get; set; } = XlWindowState.xlNormal;
         public string ThousandsSeparator { get; set; } = ".";
@@ -56,6 +75,59 @@ namespace Microsoft.Office.Interop.Excel
             foreach (Workbook mappe in Workbooks.Liste.ToList())
                 mappe.Close(false);
         }
+    }
+
+    public class Application : _Application
+    {
+        public Application() { }
+    }
+
+    public class ErrorCheckingOptions
+    {
+        public bool BackgroundChecking { get; set; } = true;
+        public bool NumberAsText { get; set; } = true;
+    }
+
+    /// <summary>Fenster einer Mappe: Zustand und Ansicht als Eigenschaften; Fixieren und Gitternetz gehen ins aktive Blatt.</summary>
+    public class Window
+    {
+        private readonly Workbook _mappe;
+
+        internal Window(Workbook mappe) { _mappe = mappe; }
+
+        private Worksheet Blatt => (Worksheet)_mappe.ActiveSheet;
+
+        public XlWindowState WindowState { get; set; } = XlWindowState.xlNormal;
+        public XlWindowView View { get; set; } = XlWindowView.xlNormalView;
+        public bool Visible { get; set; } = true;
+        public dynamic Caption { get; set; }
+        public int SplitRow { get; set; }
+        public int SplitColumn { get; set; }
+
+        public bool FreezePanes
+        {
+            get => Blatt.Xl.SheetView.SplitRow > 0 || Blatt.Xl.SheetView.SplitColumn > 0;
+            set
+            {
+                if (value) Blatt.Xl.SheetView.Freeze(SplitRow, SplitColumn);
+                else Blatt.Xl.SheetView.Freeze(0, 0);
+            }
+        }
+
+        public bool DisplayGridlines
+        {
+            get => Blatt.Xl.ShowGridLines;
+            set => Blatt.Xl.ShowGridLines = value;
+        }
+
+        public dynamic Zoom
+        {
+            get => Blatt.Xl.SheetView.ZoomScale;
+            set => Blatt.Xl.SheetView.ZoomScale = Convert.ToInt32(value);
+        }
+
+        public int ScrollRow { get; set; } = 1;
+        public int ScrollColumn { get; set; } = 1;
     }
 
     public class Workbooks : IEnumerable

@@ -122,4 +122,62 @@ namespace Microsoft.Office.Interop.Excel
     public enum XlYesNoGuess { xlGuess = 0, xlNo = 2, xlYes = 1 }
 
     public enum XlSortOrder { xlAscending = 1, xlDescending = 2 }
+
+    public enum XlReferenceStyle { xlA1 = 1, xlR1C1 = -4150 }
+
+    public enum Constants
+    {
+        xlAutomatic = -4105, xlBoth = 1, xlBottom = -4107, xlCenter = -4108, xlDistributed = -4117, xlGeneral = 1,
+        xlJustify = -4130, xlLeft = -4131, xlNone = -4142, xlRight = -4152, xlSolid = 1, xlTop = -4160,
+        xlThin = 2, xlMedium = -4138, xlThick = 4, xlHairline = 1, xlContinuous = 1
+    }
+
+    public enum XlRgbColor
+    {
+        rgbBlack = 0, rgbWhite = 16777215, rgbRed = 255, rgbGreen = 32768, rgbBlue = 16711680, rgbYellow = 65535,
+        rgbGray = 8421504, rgbLightGray = 13882323, rgbLightYellow = 14745599, rgbLightGreen = 9498256,
+        rgbLightBlue = 15128749, rgbOrange = 42495
+    }
+
+    public enum XlSheetType { xlChart = -4109, xlDialogSheet = -4116, xlExcel4IntlMacroSheet = 4, xlExcel4MacroSheet = 3, xlWorksheet = -4167 }
+
+    public enum XlWindowView { xlNormalView = 1, xlPageBreakPreview = 2, xlPageLayoutView = 3 }
+
+    public enum XlChartType
+    {
+        xlArea = 1, xlLine = 4, xlPie = 5, xlColumnClustered = 51, xlColumnStacked = 52, xlBarClustered = 57,
+        xlLineMarkers = 65, xlXYScatter = -4169
+    }
+
+    public enum XlDVType
+    {
+        xlValidateInputOnly = 0, xlValidateWholeNumber = 1, xlValidateDecimal = 2, xlValidateList = 3, xlValidateDate = 4,
+        xlValidateTime = 5, xlValidateTextLength = 6, xlValidateCustom = 7
+    }
+
+    public enum XlFormatConditionOperator
+    {
+        xlBetween = 1, xlNotBetween = 2, xlEqual = 3, xlNotEqual = 4, xlGreater = 5, xlLess = 6, xlGreaterEqual = 7, xlLessEqual = 8
+    }
+
+    public enum XlDVAlertStyle { xlValidAlertStop = 1, xlValidAlertWarning = 2, xlValidAlertInformation = 3 }
+
+    public enum XlSummaryRow { xlSummaryAbove = 0, xlSummaryBelow = 1 }
+
+    public enum XlSummaryColumn { xlSummaryOnLeft = -4131, xlSummaryOnRight = -4152 }
+
+    public enum XlAutoFilterOperator
+    {
+        xlAnd = 1, xlOr = 2, xlTop10Items = 3, xlBottom10Items = 4, xlTop10Percent = 5, xlBottom10Percent = 6, xlFilterValues = 7
+    }
+
+    public enum XlAxisType { xlCategory = 1, xlValue = 2, xlSeriesAxis = 3 }
+
+    public enum XlAxisGroup { xlPrimary = 1, xlSecondary = 2 }
+
+    public enum XlRowCol { xlRows = 1, xlColumns = 2 }
+
+    public enum XlChartLocation { xlLocationAsNewSheet = 1, xlLocationAsObject = 2, xlLocationAutomatic = 3 }
+
+    public enum XlMeasurementUnits { xlInches = 0, xlCentimeters = 1, xlMillimeters = 2 }
 }

@@ -2,6 +2,7 @@
 // Farben wie in Excel: Color ist ein OLE-Farbwert (Rot + Grün*256 + Blau*65536), ColorIndex ein Index der 56 Excel-Farben.
 using System;
 using System.Globalization;
+using System.Linq;
 using ClosedXML.Excel;
 
 namespace Microsoft.Office.Interop.Excel
@@ -10,6 +11,7 @@ namespace Microsoft.Office.Interop.Excel
     {
         internal static XLColor AusOle(object wert)
         {
+            if (wert is System.Drawing.Color farbe) return XLColor.FromColor(farbe);
             int ole = Convert.ToInt32(wert, CultureInfo.InvariantCulture);
             return XLColor.FromArgb(ole & 0xFF, (ole >> 8) & 0xFF, (ole >> 16) & 0xFF);
         }
@@ -37,30 +39,39 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 
+    /// <summary>Schrift eines Bereichs (Zellstil) oder eines Textteils (Characters, RichText).</summary>
     public class Font
     {
         private readonly Range _bereich;
+        private readonly Characters _zeichen;
 
         internal Font(Range bereich) { _bereich = bereich; }
+        internal Font(Characters zeichen) { _zeichen = zeichen; }
 
-        private IXLFont Lesen => _bereich.StilLesen.Font;
+        private IXLFontBase Lesen => _zeichen != null ? (IXLFontBase)_zeichen.Teil.FirstOrDefault() ?? _zeichen.Teil.First() : _bereich.StilLesen.Font;
+
+        private void Setzen(Action<IXLFontBase> setzen)
+        {
+            if (_zeichen != null) { foreach (IXLRichString teil in _zeichen.Teil.ToList()) setzen(teil); }
+            else _bereich.Stil(s => setzen(s.Font));
+        }
 
         public dynamic Bold
         {
             get => Lesen.Bold;
-            set { bool v = Convert.ToBoolean(value); _bereich.Stil(s => s.Font.Bold = v); }
+            set { bool v = Convert.ToBoolean(value); Setzen(f => f.Bold = v); }
         }
 
         public dynamic Italic
         {
             get => Lesen.Italic;
-            set { bool v = Convert.ToBoolean(value); _bereich.Stil(s => s.Font.Italic = v); }
+            set { bool v = Convert.ToBoolean(value); Setzen(f => f.Italic = v); }
         }
 
         public dynamic Strikethrough
         {
             get => Lesen.Strikethrough;
-            set { bool v = Convert.ToBoolean(value); _bereich.Stil(s => s.Font.Strikethrough = v); }
+            set { bool v = Convert.ToBoolean(value); Setzen(f => f.Strikethrough = v); }
         }
 
         /// <summary>true/false oder ein XlUnderlineStyle.</summary>
@@ -82,26 +93,40 @@ namespace Microsoft.Office.Interop.Excel
                         default: u = Convert.ToInt32(value) == 0 ? XLFontUnderlineValues.None : XLFontUnderlineValues.Single; break;
                     }
                 }
-                _bereich.Stil(s => s.Font.Underline = u);
+                Setzen(f => f.Underline = u);
             }
         }
 
         public dynamic Size
         {
             get => Lesen.FontSize;
-            set { double v = Convert.ToDouble(value); _bereich.Stil(s => s.Font.FontSize = v); }
+            set { double v = Convert.ToDouble(value); Setzen(f => f.FontSize = v); }
         }
 
         public dynamic Name
         {
             get => Lesen.FontName;
-            set { string v = Convert.ToString(value); _bereich.Stil(s => s.Font.FontName = v); }
+            set { string v = Convert.ToString(value); Setzen(f => f.FontName = v); }
         }
 
+        /// <summary>"Fett", "Kursiv", "Fett Kursiv", "Standard" (auch englisch); andere Texte ändern nichts.</summary>
+        public dynamic FontStyle
+        {
+            get => (Lesen.Bold ? "Bold" : "") + (Lesen.Bold && Lesen.Italic ? " " : "") + (Lesen.Italic ? "Italic" : "") + (!Lesen.Bold && !Lesen.Italic ? "Regular" : "");
+            set
+            {
+                string stil = Convert.ToString(value).ToLowerInvariant();
+                bool fett = stil.Contains("bold") || stil.Contains("fett"), kursiv = stil.Contains("italic") || stil.Contains("kursiv");
+                if (fett || kursiv || stil.Contains("regular") || stil.Contains("standard"))
+                    Setzen(f => { f.Bold = fett; f.Italic = kursiv; });
+            }
+        }
+
+        /// <summary>OLE-Farbwert (auch eine System.Drawing.Color).</summary>
         public dynamic Color
         {
             get => Farbe.ZuOle(Lesen.FontColor);
-            set { XLColor f = Farbe.AusOle(value); _bereich.Stil(s => s.Font.FontColor = f); }
+            set { XLColor f = Farbe.AusOle(value); Setzen(x => x.FontColor = f); }
         }
 
         public dynamic ColorIndex
@@ -111,25 +136,27 @@ namespace Microsoft.Office.Interop.Excel
             {
                 int i = Convert.ToInt32(value);
                 XLColor f = i > 0 ? Farbe.AusIndex(i) : XLColor.Black;
-                _bereich.Stil(s => s.Font.FontColor = f);
+                Setzen(x => x.FontColor = f);
             }
         }
 
         public dynamic Superscript
         {
             get => Lesen.VerticalAlignment == XLFontVerticalTextAlignmentValues.Superscript;
-            set { bool v = Convert.ToBoolean(value); _bereich.Stil(s => s.Font.VerticalAlignment = v ? XLFontVerticalTextAlignmentValues.Superscript : XLFontVerticalTextAlignmentValues.Baseline); }
+            set { bool v = Convert.ToBoolean(value); Setzen(f => f.VerticalAlignment = v ? XLFontVerticalTextAlignmentValues.Superscript : XLFontVerticalTextAlignmentValues.Baseline); }
         }
 
         public dynamic Subscript
         {
             get => Lesen.VerticalAlignment == XLFontVerticalTextAlignmentValues.Subscript;
-            set { bool v = Convert.ToBoolean(value); _bereich.Stil(s => s.Font.VerticalAlignment = v ? XLFontVerticalTextAlignmentValues.Subscript : XLFontVerticalTextAlignmentValues.Baseline); }
+            set { bool v = Convert.ToBoolean(value); Setzen(f => f.VerticalAlignment = v ? XLFontVerticalTextAlignmentValues.Subscript : XLFontVerticalTextAlignmentValues.Baseline); }
         }
     }
 
     public class Interior
     {
+        public dynamic PatternColorIndex { get; set; } = (int)XlColorIndex.xlColorIndexAutomatic;
+
         private readonly Range _bereich;
 
         internal Interior(Range bereich) { _bereich = bereich; }

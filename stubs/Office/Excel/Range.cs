@@ -10,7 +10,7 @@ using ClosedXML.Excel;
 
 namespace Microsoft.Office.Interop.Excel
 {
-    public class Range : IEnumerable
+    public partial class Range : IEnumerable
     {
         internal enum Art { Zellen, Zeilen, Spalten }
 
@@ -633,6 +633,4 @@ namespace Microsoft.Office.Interop.Excel
         public dynamic Select() { Blatt.Activate(); return true; }
         public dynamic Activate() { Blatt.Activate(); return true; }
     }
-
-    public enum XlReferenceStyle { xlA1 = 1, xlR1C1 = -4150 }
 }

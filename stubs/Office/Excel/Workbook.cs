@@ -12,7 +12,8 @@ using ClosedXML.Excel;
 
 namespace Microsoft.Office.Interop.Excel
 {
-    public class Workbook
+    /// <summary>Wie im Original die Schnittstelle hinter Workbook; hier die Klasse mit allen Mitgliedern.</summary>
+    public class _Workbook
     {
         private readonly Application _app;
         internal readonly XLWorkbook Xl;
@@ -21,13 +22,19 @@ namespace Microsoft.Office.Interop.Excel
         private readonly Dictionary<IXLWorksheet, Worksheet> _blaetter = new Dictionary<IXLWorksheet, Worksheet>();
         internal IXLWorksheet _aktivesBlatt;
 
-        internal Workbook(Application app, XLWorkbook xl, string pfad)
+        internal _Workbook(Application app, XLWorkbook xl, string pfad)
         {
             _app = app;
             Xl = xl;
             _pfad = pfad;
-            Sheets = new Sheets(this);
+            Sheets = new Sheets((Workbook)this);
         }
+
+        private Charts _diagramme;
+        public Charts Charts => _diagramme ?? (_diagramme = new Charts((Workbook)this));
+
+        private Window _fenster;
+        internal Window Fenster => _fenster ?? (_fenster = new Window((Workbook)this));
 
         public Application Application => _app;
         public Application Parent => _app;
@@ -42,7 +49,7 @@ namespace Microsoft.Office.Interop.Excel
         internal Worksheet Blatt(IXLWorksheet ws)
         {
             if (!_blaetter.TryGetValue(ws, out Worksheet blatt))
-                _blaetter[ws] = blatt = new Worksheet(this, ws);
+                _blaetter[ws] = blatt = new Worksheet((Workbook)this, ws);
             return blatt;
         }
 
@@ -56,7 +63,7 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        public void Activate() { _app._aktiveMappe = this; }
+        public void Activate() { _app._aktiveMappe = (Workbook)this; }
 
         public void Save()
         {
@@ -120,7 +127,7 @@ namespace Microsoft.Office.Interop.Excel
                 if (Filename is string name && name.Length > 0) SaveAs(name);
                 else Save();
             }
-            _app.Workbooks.Liste.Remove(this);
+            _app.Workbooks.Liste.Remove((Workbook)this);
         }
 
         /// <summary>PDF-Export: die Texte der benutzten Zellen jedes Blattes, Zeile für Zeile (Spalten durch Tabulator getrennt).</summary>
@@ -136,6 +143,11 @@ namespace Microsoft.Office.Interop.Excel
             }
             PdfText.Schreiben(System.IO.Path.GetFullPath((string)Filename), zeilen);
         }
+    }
+
+    public class Workbook : _Workbook
+    {
+        internal Workbook(Application app, XLWorkbook xl, string pfad) : base(app, xl, pfad) { }
     }
 
     /// <summary>Die Blätter einer Mappe (Index ab 1 oder Name).</summary>

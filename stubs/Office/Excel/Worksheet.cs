@@ -6,7 +6,8 @@ using ClosedXML.Excel;
 
 namespace Microsoft.Office.Interop.Excel
 {
-    public class Worksheet
+    /// <summary>Wie im Original die Schnittstelle hinter Worksheet; hier die Klasse mit allen Mitgliedern.</summary>
+    public partial class _Worksheet
     {
         internal const int MaxZeile = 1048576;
         internal const int MaxSpalte = 16384;
@@ -14,12 +15,14 @@ namespace Microsoft.Office.Interop.Excel
         private readonly Workbook _mappe;
         internal IXLWorksheet Xl;
 
-        internal Worksheet(Workbook mappe, IXLWorksheet ws)
+        internal _Worksheet(Workbook mappe, IXLWorksheet ws)
         {
             _mappe = mappe;
             Xl = ws;
             PageSetup = new PageSetup();
         }
+
+        private Worksheet Ich => (Worksheet)this;
 
         public Workbook Parent => _mappe;
         public Application Application => _mappe.Application;
@@ -42,9 +45,9 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>Alle Zellen des Blattes; [Zeile, Spalte] gibt eine Zelle.</summary>
-        public Range Cells => new Range(this, 1, 1, MaxZeile, MaxSpalte);
-        public Range Rows => new Range(this, 1, 1, MaxZeile, MaxSpalte, Interop.Excel.Range.Art.Zeilen);
-        public Range Columns => new Range(this, 1, 1, MaxZeile, MaxSpalte, Interop.Excel.Range.Art.Spalten);
+        public Range Cells => new Range(Ich, 1, 1, MaxZeile, MaxSpalte);
+        public Range Rows => new Range(Ich, 1, 1, MaxZeile, MaxSpalte, Interop.Excel.Range.Art.Zeilen);
+        public Range Columns => new Range(Ich, 1, 1, MaxZeile, MaxSpalte, Interop.Excel.Range.Art.Spalten);
 
         /// <summary>Range["A1"], Range["A1", "C5"], Range[zelle1, zelle2].</summary>
         public RangeAccessor Range => new RangeAccessor((a, b) => get_Range(a, b));
@@ -56,8 +59,8 @@ namespace Microsoft.Office.Interop.Excel
             get
             {
                 IXLRange benutzt = Xl.RangeUsed();
-                if (benutzt == null) return new Range(this, 1, 1, 1, 1);
-                return new Range(this, 1, 1, benutzt.RangeAddress.LastAddress.RowNumber, benutzt.RangeAddress.LastAddress.ColumnNumber);
+                if (benutzt == null) return new Range(Ich, 1, 1, 1, 1);
+                return new Range(Ich, 1, 1, benutzt.RangeAddress.LastAddress.RowNumber, benutzt.RangeAddress.LastAddress.ColumnNumber);
             }
         }
 
@@ -98,8 +101,16 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 
+    public class Worksheet : _Worksheet
+    {
+        internal Worksheet(Workbook mappe, IXLWorksheet ws) : base(mappe, ws) { }
+
+        /// <summary>Ein Blatt ohne Mappe (nur als Anfangswert einer Variablen brauchbar, wie im Original).</summary>
+        public Worksheet() : base(null, null) { }
+    }
+
     /// <summary>Seiteneinrichtung: Eigenschaften, die beim Speichern in die Datei übernommen werden.</summary>
-    public class PageSetup
+    public partial class PageSetup
     {
         public XlPaperSize PaperSize { get; set; } = XlPaperSize.xlPaperA4;
         public XlPageOrientation Orientation { get; set; } = XlPageOrientation.xlPortrait;

@@ -130,6 +130,15 @@ namespace Microsoft.Office.Interop.Word
 
         public void Activate() { _app._aktiv = this; }
 
+        public Paragraphs Paragraphs => new ParagraphsClass(this, Koerper);
+        public Tables Tables => new TablesClass(this, Koerper);
+        public Sections Sections => new SectionsClass(this);
+        public Bookmarks Bookmarks => new BookmarksClass(this);
+        public Range Content => new RangeClass(this, Koerper);
+
+        /// <summary>Range() ist der ganze Dokumentkörper (Start/End werden nicht ausgewertet).</summary>
+        public Range Range(ref object Start, ref object End) => Content;
+
         public void Save()
         {
             object name = _pfad ?? Path.Combine(Environment.CurrentDirectory, _name + ".docx"), fehlt = null;

@@ -41,6 +41,12 @@ namespace Microsoft.Office.Interop.Word
         string FullName { get; }
         string Name { get; }
         bool Saved { get; set; }
+        Paragraphs Paragraphs { get; }
+        Tables Tables { get; }
+        Sections Sections { get; }
+        Bookmarks Bookmarks { get; }
+        Range Content { get; }
+        Range Range([Optional] ref object Start, [Optional] ref object End);
         void Activate();
         void Save();
         void SaveAs([Optional] ref object FileName, [Optional] ref object FileFormat, [Optional] ref object LockComments,
@@ -72,5 +78,183 @@ namespace Microsoft.Office.Interop.Word
         void InsertFile(string FileName, [Optional] ref object Range, [Optional] ref object ConfirmConversions, [Optional] ref object Link, [Optional] ref object Attachment);
         void TypeText(string Text);
         void TypeParagraph();
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000007")]
+    public interface Range
+    {
+        string Text { get; set; }
+        Font Font { get; }
+        ParagraphFormat ParagraphFormat { get; }
+        Shading Shading { get; }
+        Tables Tables { get; }
+        Paragraphs Paragraphs { get; }
+        Document Document { get; }
+        void InsertAfter(string Text);
+        void InsertBefore(string Text);
+        void InsertParagraphAfter();
+        void Delete([Optional] ref object Unit, [Optional] ref object Count);
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000008")]
+    public interface Font
+    {
+        int Bold { get; set; }
+        int Italic { get; set; }
+        WdUnderline Underline { get; set; }
+        float Size { get; set; }
+        string Name { get; set; }
+        WdColor Color { get; set; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000009")]
+    public interface ParagraphFormat
+    {
+        float SpaceBefore { get; set; }
+        float SpaceAfter { get; set; }
+        WdParagraphAlignment Alignment { get; set; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D0000000A")]
+    public interface Shading
+    {
+        WdColor BackgroundPatternColor { get; set; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D0000000B")]
+    public interface Paragraphs : System.Collections.IEnumerable
+    {
+        int Count { get; }
+        Paragraph this[int Index] { get; }
+        Paragraph Add([Optional] ref object Range);
+        Paragraph First { get; }
+        Paragraph Last { get; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D0000000C")]
+    public interface Paragraph
+    {
+        Range Range { get; }
+        WdParagraphAlignment Alignment { get; set; }
+        float SpaceBefore { get; set; }
+        float SpaceAfter { get; set; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D0000000D")]
+    public interface Tables : System.Collections.IEnumerable
+    {
+        int Count { get; }
+        Table this[int Index] { get; }
+        Table Add(Range Range, int NumRows, int NumColumns, [Optional] ref object DefaultTableBehavior, [Optional] ref object AutoFitBehavior);
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D0000000E")]
+    public interface Table
+    {
+        Rows Rows { get; }
+        Columns Columns { get; }
+        Borders Borders { get; }
+        Range Range { get; }
+        Cell Cell(int Row, int Column);
+        void Delete();
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D0000000F")]
+    public interface Rows : System.Collections.IEnumerable
+    {
+        int Count { get; }
+        Row this[int Index] { get; }
+        float Height { get; set; }
+        Row Add([Optional] ref object BeforeRow);
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000010")]
+    public interface Row
+    {
+        Cells Cells { get; }
+        Range Range { get; }
+        float Height { get; set; }
+        int Index { get; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000011")]
+    public interface Columns
+    {
+        int Count { get; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000012")]
+    public interface Cells : System.Collections.IEnumerable
+    {
+        int Count { get; }
+        Cell this[int Index] { get; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000013")]
+    public interface Cell
+    {
+        Range Range { get; }
+        WdCellVerticalAlignment VerticalAlignment { get; set; }
+        Shading Shading { get; }
+        int RowIndex { get; }
+        int ColumnIndex { get; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000014")]
+    public interface Borders
+    {
+        WdLineStyle InsideLineStyle { get; set; }
+        WdLineWidth InsideLineWidth { get; set; }
+        WdLineStyle OutsideLineStyle { get; set; }
+        WdLineWidth OutsideLineWidth { get; set; }
+        int Enable { get; set; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000015")]
+    public interface Sections : System.Collections.IEnumerable
+    {
+        int Count { get; }
+        Section this[int Index] { get; }
+        Section First { get; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000016")]
+    public interface Section
+    {
+        HeadersFooters Headers { get; }
+        HeadersFooters Footers { get; }
+        Range Range { get; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000017")]
+    public interface HeadersFooters
+    {
+        int Count { get; }
+        HeaderFooter this[WdHeaderFooterIndex Index] { get; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000018")]
+    public interface HeaderFooter
+    {
+        Range Range { get; }
+        bool Exists { get; set; }
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D00000019")]
+    public interface Bookmarks : System.Collections.IEnumerable
+    {
+        int Count { get; }
+        [System.Runtime.CompilerServices.IndexerName("_Default")]
+        Bookmark this[object Index] { get; }
+        Bookmark Item(ref object Index);
+        bool Exists(string Name);
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D0000001A")]
+    public interface Bookmark
+    {
+        string Name { get; }
+        Range Range { get; }
+        void Delete();
     }
 }

@@ -1,0 +1,444 @@
+// Ersatz für Microsoft Office Excel (Microsoft.Office.Interop.Excel): Blatt-Zusätze (Index, Bilder, Seitenumbrüche,
+// Kopieren, Gliederung) und Diagramme. Diagramme gibt es nur so weit, wie der Code sie anlegt und wieder liest:
+// als Objekte im Speicher (ClosedXML schreibt keine Diagramme).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using ClosedXML.Excel;
+
+namespace Microsoft.Office.Interop.Excel
+{
+    public partial class _Worksheet
+    {
+        /// <summary>ws["A1"] bzw. ws["A1", "C3"]: der Bereich wie Range[..].</summary>
+        public Range this[object Cell1, object Cell2 = null] => get_Range(Cell1, Cell2);
+
+        private Shapes _formen;
+        public Shapes Shapes => _formen ?? (_formen = new Shapes((Worksheet)this));
+
+        public HPageBreaks HPageBreaks => new HPageBreaks((Worksheet)this);
+        public VPageBreaks VPageBreaks => new VPageBreaks((Worksheet)this);
+
+        public void ResetAllPageBreaks()
+        {
+            Xl.PageSetup.RowBreaks.Clear();
+            Xl.PageSetup.ColumnBreaks.Clear();
+        }
+
+        public Outline Outline => new Outline((Worksheet)this);
+
+        /// <summary>Kopiert das Blatt vor Before bzw. hinter After; die Kopie heißt "Name (2)" und wird aktiv.</summary>
+        public void Copy(object Before = null, object After = null)
+        {
+            int position = Before is Worksheet vor ? vor.Index : After is Worksheet nach ? nach.Index + 1 : Parent.Xl.Worksheets.Count + 1;
+            int n = 2;
+            string basis = Name.Length > 27 ? Name.Substring(0, 27) : Name;
+            while (Parent.Xl.Worksheets.Contains(basis + " (" + n + ")")) n++;
+            IXLWorksheet kopie = Xl.CopyTo(basis + " (" + n + ")", position);
+            Worksheet neu = Parent.Blatt(kopie);
+            PageSetup.KopierenNach(neu.PageSetup);
+            foreach (ChartObject diagramm in _diagramme) neu._diagramme.Add(diagramm.Kopie());
+            neu.Activate();
+            Parent.Saved = false;
+        }
+
+        public void Move(object Before = null, object After = null)
+        {
+            int position = Before is Worksheet vor ? vor.Index : After is Worksheet nach ? nach.Index + 1 : Parent.Xl.Worksheets.Count;
+            Xl.Position = Math.Min(position, Parent.Xl.Worksheets.Count);
+        }
+
+        internal readonly List<ChartObject> _diagramme = new List<ChartObject>();
+
+        /// <summary>Ohne Index die Sammlung der eingebetteten Diagramme, sonst das Diagramm (Index ab 1 oder Name).</summary>
+        public dynamic ChartObjects(object Index = null)
+        {
+            var sammlung = new ChartObjects((Worksheet)this);
+            if (Index == null || Index is System.Reflection.Missing) return sammlung;
+            return sammlung.Item(Index);
+        }
+    }
+
+    public class HPageBreaks : IEnumerable
+    {
+        private readonly Worksheet _blatt;
+
+        internal HPageBreaks(Worksheet blatt) { _blatt = blatt; }
+
+        public int Count => _blatt.Xl.PageSetup.RowBreaks.Count;
+
+        /// <summary>Manueller Umbruch über der Zeile des Bereichs Before.</summary>
+        public dynamic Add(object Before)
+        {
+            int zeile = ((Range)Before).Row;
+            if (!_blatt.Xl.PageSetup.RowBreaks.Contains(zeile - 1)) _blatt.Xl.PageSetup.AddHorizontalPageBreak(zeile - 1);
+            return true;
+        }
+
+        public IEnumerator GetEnumerator() => _blatt.Xl.PageSetup.RowBreaks.ToList().GetEnumerator();
+    }
+
+    public class VPageBreaks : IEnumerable
+    {
+        private readonly Worksheet _blatt;
+
+        internal VPageBreaks(Worksheet blatt) { _blatt = blatt; }
+
+        public int Count => _blatt.Xl.PageSetup.ColumnBreaks.Count;
+
+        public dynamic Add(object Before)
+        {
+            int spalte = ((Range)Before).Column;
+            if (!_blatt.Xl.PageSetup.ColumnBreaks.Contains(spalte - 1)) _blatt.Xl.PageSetup.AddVerticalPageBreak(spalte - 1);
+            return true;
+        }
+
+        public IEnumerator GetEnumerator() => _blatt.Xl.PageSetup.ColumnBreaks.ToList().GetEnumerator();
+    }
+
+    public class Outline
+    {
+        private readonly Worksheet _blatt;
+
+        internal Outline(Worksheet blatt) { _blatt = blatt; }
+
+        public XlSummaryRow SummaryRow
+        {
+            get => _blatt.Xl.Outline.SummaryVLocation == XLOutlineSummaryVLocation.Top ? XlSummaryRow.xlSummaryAbove : XlSummaryRow.xlSummaryBelow;
+            set => _blatt.Xl.Outline.SummaryVLocation = value == XlSummaryRow.xlSummaryAbove ? XLOutlineSummaryVLocation.Top : XLOutlineSummaryVLocation.Bottom;
+        }
+
+        public XlSummaryColumn SummaryColumn
+        {
+            get => _blatt.Xl.Outline.SummaryHLocation == XLOutlineSummaryHLocation.Left ? XlSummaryColumn.xlSummaryOnLeft : XlSummaryColumn.xlSummaryOnRight;
+            set => _blatt.Xl.Outline.SummaryHLocation = value == XlSummaryColumn.xlSummaryOnLeft ? XLOutlineSummaryHLocation.Left : XLOutlineSummaryHLocation.Right;
+        }
+
+        /// <summary>Zeigt Zeilen/Spalten bis zur Gliederungsebene; tiefere werden zugeklappt.</summary>
+        public dynamic ShowLevels(object RowLevels = null, object ColumnLevels = null)
+        {
+            if (RowLevels != null && !(RowLevels is System.Reflection.Missing))
+            {
+                int ebene = Convert.ToInt32(RowLevels);
+                _blatt.Xl.ExpandRows();
+                if (ebene > 0 && ebene < 8) _blatt.Xl.CollapseRows(ebene);
+            }
+            if (ColumnLevels != null && !(ColumnLevels is System.Reflection.Missing))
+            {
+                int ebene = Convert.ToInt32(ColumnLevels);
+                _blatt.Xl.ExpandColumns();
+                if (ebene > 0 && ebene < 8) _blatt.Xl.CollapseColumns(ebene);
+            }
+            return true;
+        }
+    }
+
+    /// <summary>Bilder eines Blattes (ClosedXML Pictures); AddPicture nimmt Punkte wie Excel.</summary>
+    public class Shapes : IEnumerable
+    {
+        private readonly Worksheet _blatt;
+
+        internal Shapes(Worksheet blatt) { _blatt = blatt; }
+
+        public int Count => _blatt.Xl.Pictures.Count;
+
+        private static int Pixel(float punkte) => (int)Math.Round(punkte * 96.0 / 72.0);
+
+        public Shape AddPicture(string Filename, Core.MsoTriState LinkToFile, Core.MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1)
+        {
+            ClosedXML.Excel.Drawings.IXLPicture bild = _blatt.Xl.AddPicture(Filename);
+            bild.MoveTo(Pixel(Left), Pixel(Top));
+            if (Width > 0 && Height > 0) bild.WithSize(Pixel(Width), Pixel(Height));
+            _blatt.Parent.Saved = false;
+            return new Shape(bild);
+        }
+
+        public Shape Item(object Index)
+        {
+            ClosedXML.Excel.Drawings.IXLPicture bild = Index is string name
+                ? _blatt.Xl.Pictures.FirstOrDefault(b => b.Name == name) ?? throw new ArgumentException("Die Form '" + name + "' gibt es auf dem Blatt '" + _blatt.Name + "' nicht.")
+                : _blatt.Xl.Pictures.ElementAt(Convert.ToInt32(Index) - 1);
+            return new Shape(bild);
+        }
+
+        public IEnumerator GetEnumerator() => _blatt.Xl.Pictures.Select(b => new Shape(b)).ToList().GetEnumerator();
+    }
+
+    public class Shape
+    {
+        private readonly ClosedXML.Excel.Drawings.IXLPicture _bild;
+
+        internal Shape(ClosedXML.Excel.Drawings.IXLPicture bild) { _bild = bild; }
+
+        public string Name { get => _bild.Name; set => _bild.Name = value; }
+        public float Left => _bild.Left * 72f / 96f;
+        public float Top => _bild.Top * 72f / 96f;
+        public float Width { get => _bild.Width * 72f / 96f; set => _bild.Width = (int)Math.Round(value * 96 / 72); }
+        public float Height { get => _bild.Height * 72f / 96f; set => _bild.Height = (int)Math.Round(value * 96 / 72); }
+
+        /// <summary>Bilder haben kein eingebettetes Steuerelement.</summary>
+        public OLEFormat OLEFormat => new OLEFormat();
+
+        /// <summary>Bilder haben keinen Text: der Zugriff wirft wie bei Excel-Formen ohne Text.</summary>
+        public TextFrame2 TextFrame2 => throw new InvalidOperationException("Die Form '" + Name + "' hat keinen Text.");
+
+        public dynamic Select(object Replace = null) => true;
+
+        public void Delete() { _bild.Delete(); }
+    }
+
+    /// <summary>Formular-Kontrollkästchen; Vorlagen-Steuerelemente liest ClosedXML nicht, daher liefert OLEFormat.Object null.</summary>
+    public class CheckBox
+    {
+        public dynamic Value { get; set; }
+        public string Caption { get; set; }
+    }
+
+    public class OLEFormat
+    {
+        public dynamic Object => null;
+    }
+
+    public class TextFrame2
+    {
+        public TextRange2 TextRange => new TextRange2();
+    }
+
+    public class TextRange2
+    {
+        public TextRange2Accessor Characters => new TextRange2Accessor();
+        public string Text { get; set; }
+    }
+
+    public class TextRange2Accessor
+    {
+        public TextRange2 this[int Start = -1, int Length = -1] => new TextRange2();
+    }
+
+    public class ChartObjects : IEnumerable
+    {
+        private readonly Worksheet _blatt;
+
+        internal ChartObjects(Worksheet blatt) { _blatt = blatt; }
+
+        public int Count => _blatt._diagramme.Count;
+
+        public ChartObject Add(double Left, double Top, double Width, double Height)
+        {
+            var neu = new ChartObject(_blatt, "Diagramm " + (_blatt._diagramme.Count + 1)) { Left = Left, Top = Top, Width = Width, Height = Height };
+            _blatt._diagramme.Add(neu);
+            return neu;
+        }
+
+        public ChartObject Item(object Index)
+        {
+            if (Index is string name) return _blatt._diagramme.First(d => d.Name == name);
+            int i = Convert.ToInt32(Index);
+            if (i < 1 || i > _blatt._diagramme.Count) throw new ArgumentException("Das Blatt '" + _blatt.Name + "' hat kein Diagramm " + i + ".");
+            return _blatt._diagramme[i - 1];
+        }
+
+        public IEnumerator GetEnumerator() => _blatt._diagramme.ToList().GetEnumerator();
+    }
+
+    public class ChartObject
+    {
+        internal ChartObject(Worksheet blatt, string name)
+        {
+            Name = name;
+            Chart = new Chart(blatt) { Parent = this };
+        }
+
+        public string Name { get; set; }
+        public Chart Chart { get; internal set; }
+        public double Left { get; set; }
+        public double Top { get; set; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+
+        public void Delete() { Chart.Blatt?._diagramme.Remove(this); }
+
+        internal ChartObject Kopie()
+        {
+            var kopie = (ChartObject)MemberwiseClone();
+            kopie.Chart = Chart.Kopie(kopie);
+            return kopie;
+        }
+    }
+
+    /// <summary>Diagramme der Mappe als eigene Blätter (Charts.Add); Location(xlLocationAsObject) bettet sie in ein Blatt ein.</summary>
+    public class Charts : IEnumerable
+    {
+        private readonly Workbook _mappe;
+        internal readonly List<Chart> Liste = new List<Chart>();
+
+        internal Charts(Workbook mappe) { _mappe = mappe; }
+
+        public int Count => Liste.Count;
+
+        public Chart Add(object Before = null, object After = null, object Count = null, object Type = null)
+        {
+            var neu = new Chart(null) { Mappe = _mappe };
+            Liste.Add(neu);
+            return neu;
+        }
+
+        public IEnumerator GetEnumerator() => Liste.ToList().GetEnumerator();
+    }
+
+    public class Chart
+    {
+        internal Worksheet Blatt;
+        internal Workbook Mappe;
+        private readonly Dictionary<string, Axis> _achsen = new Dictionary<string, Axis>();
+        internal List<Series> Reihen = new List<Series>();
+
+        internal Chart(Worksheet blatt)
+        {
+            Blatt = blatt;
+            Mappe = blatt?.Parent;
+        }
+
+        public dynamic Parent { get; internal set; }
+        public XlChartType ChartType { get; set; } = XlChartType.xlColumnClustered;
+        public bool HasTitle { get; set; }
+        public bool HasLegend { get; set; } = true;
+        public ChartTitle ChartTitle { get; private set; } = new ChartTitle();
+        public Range Quelle { get; private set; }
+        public XlRowCol PlotBy { get; private set; } = XlRowCol.xlColumns;
+
+        /// <summary>Legt die Datenreihen aus dem Bereich an (je Spalte bzw. Zeile eine; die erste Spalte/Zeile sind die Beschriftungen).</summary>
+        public void SetSourceData(Range Source, object PlotBy = null)
+        {
+            Quelle = Source;
+            this.PlotBy = PlotBy == null || PlotBy is System.Reflection.Missing ? XlRowCol.xlColumns : (XlRowCol)Convert.ToInt32(PlotBy);
+            Reihen = new List<Series>();
+            if (this.PlotBy == XlRowCol.xlColumns)
+                for (int s = Source.S1 + 1; s <= Source.S2; s++)
+                    Reihen.Add(new Series { Values = new Range(Source.Blatt, Source.Z1, s, Source.Z2, s).get_Address(External: true), XValues = new Range(Source.Blatt, Source.Z1, Source.S1, Source.Z2, Source.S1).get_Address() });
+            else
+                for (int z = Source.Z1 + 1; z <= Source.Z2; z++)
+                    Reihen.Add(new Series { Values = new Range(Source.Blatt, z, Source.S1, z, Source.S2).get_Address(), XValues = new Range(Source.Blatt, Source.Z1, Source.S1, Source.Z1, Source.S2).get_Address() });
+        }
+
+        /// <summary>xlLocationAsObject bettet das Diagramm in das Blatt Name ein.</summary>
+        public Chart Location(XlChartLocation Where, object Name = null)
+        {
+            if (Where == XlChartLocation.xlLocationAsObject && Mappe != null)
+            {
+                Worksheet ziel = Mappe.Sheets.get_Item(Name);
+                var objekt = new ChartObject(ziel, "Diagramm " + (ziel._diagramme.Count + 1));
+                objekt.Chart = this;
+                Parent = objekt;
+                Blatt = ziel;
+                ziel._diagramme.Add(objekt);
+                Mappe.Charts.Liste.Remove(this);
+            }
+            return this;
+        }
+
+        public dynamic Axes(object Type = null, XlAxisGroup AxisGroup = XlAxisGroup.xlPrimary)
+        {
+            string schluessel = Convert.ToString(Type, CultureInfo.InvariantCulture) + "/" + AxisGroup;
+            if (!_achsen.TryGetValue(schluessel, out Axis achse)) _achsen[schluessel] = achse = new Axis();
+            return achse;
+        }
+
+        /// <summary>Die Datenreihe Index (ab 1); fehlende Reihen werden angelegt.</summary>
+        public dynamic FullSeriesCollection(object Index = null)
+        {
+            if (Index == null || Index is System.Reflection.Missing) return Reihen;
+            int i = Convert.ToInt32(Index);
+            while (Reihen.Count < i) Reihen.Add(new Series());
+            return Reihen[i - 1];
+        }
+
+        public dynamic SeriesCollection(object Index = null) => FullSeriesCollection(Index);
+
+        public dynamic Select(object Replace = null) => true;
+
+        internal Chart Kopie(ChartObject neuesObjekt)
+        {
+            var kopie = (Chart)MemberwiseClone();
+            kopie.Parent = neuesObjekt;
+            kopie.Reihen = Reihen.Select(r => new Series { Name = r.Name, Values = r.Values, XValues = r.XValues }).ToList();
+            kopie.ChartTitle = new ChartTitle { Text = ChartTitle.Text };
+            return kopie;
+        }
+    }
+
+    public class ChartTitle
+    {
+        public string Text { get; set; } = "";
+        public dynamic Select(object Replace = null) => true;
+        public dynamic Delete() { Text = ""; return true; }
+    }
+
+    public class Series
+    {
+        internal bool Geloescht;
+
+        public dynamic Delete() { Geloescht = true; return true; }
+
+        public string Name { get; set; }
+        public dynamic Values { get; set; }
+        public dynamic XValues { get; set; }
+    }
+
+    public class Axis
+    {
+        public double MaximumScale { get; set; }
+        public double MinimumScale { get; set; }
+        public bool MaximumScaleIsAuto { get; set; } = true;
+        public bool MinimumScaleIsAuto { get; set; } = true;
+        public double MajorUnit { get; set; }
+        public double MinorUnit { get; set; }
+        public bool HasTitle { get; set; }
+    }
+
+    public partial class PageSetup
+    {
+        public Graphic LeftHeaderPicture { get; } = new Graphic();
+        public Graphic CenterHeaderPicture { get; } = new Graphic();
+        public Graphic RightHeaderPicture { get; } = new Graphic();
+        public Graphic LeftFooterPicture { get; } = new Graphic();
+        public Graphic CenterFooterPicture { get; } = new Graphic();
+        public Graphic RightFooterPicture { get; } = new Graphic();
+        public bool DifferentFirstPageHeaderFooter { get; set; }
+        public bool ScaleWithDocHeaderFooter { get; set; } = true;
+        public bool AlignMarginsHeaderFooter { get; set; } = true;
+        public Page FirstPage { get; } = new Page();
+
+        internal void KopierenNach(PageSetup ziel)
+        {
+            foreach (System.Reflection.PropertyInfo p in typeof(PageSetup).GetProperties().Where(p => p.CanWrite))
+                p.SetValue(ziel, p.GetValue(this));
+        }
+    }
+
+    /// <summary>Bild in Kopf-/Fußzeile: Eigenschaften (das Bild erscheint im Kopf-/Fußtext als &G).</summary>
+    public class Graphic
+    {
+        public string Filename { get; set; } = "";
+        public Core.MsoTriState LockAspectRatio { get; set; } = Core.MsoTriState.msoTrue;
+        public float Width { get; set; }
+        public float Height { get; set; }
+    }
+
+    public class Page
+    {
+        public HeaderFooter LeftHeader { get; } = new HeaderFooter();
+        public HeaderFooter CenterHeader { get; } = new HeaderFooter();
+        public HeaderFooter RightHeader { get; } = new HeaderFooter();
+        public HeaderFooter LeftFooter { get; } = new HeaderFooter();
+        public HeaderFooter CenterFooter { get; } = new HeaderFooter();
+        public HeaderFooter RightFooter { get; } = new HeaderFooter();
+    }
+
+    public class HeaderFooter
+    {
+        public string Text { get; set; } = "";
+    }
+}
