@@ -127,7 +127,20 @@ namespace JetOleDb
 
         public override object GetValue(int ordinal)
         {
-            object w = Mit(() => m_Innen.GetValue(ordinal));
+            object w;
+            try
+            {
+                w = Mit(() => m_Innen.GetValue(ordinal));
+            }
+            catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is InvalidCastException || ex is OverflowException)
+            {
+                // Text, den Jet beim Schreiben umgewandelt hätte (z.B. '31.12.2023' in einem Datumsfeld)
+                string roh;
+                try { roh = m_Innen.GetString(ordinal); } catch { throw ex; }
+                string typ = (m_Innen.GetDataTypeName(ordinal) ?? string.Empty).ToUpperInvariant();
+                if ((typ.StartsWith("DATE") || typ.StartsWith("TIME")) && JetWerte.AlsDatum(roh, out DateTime rd)) return rd;
+                return roh;
+            }
             if (w is long l)
             {
                 if (l >= int.MinValue && l <= int.MaxValue) return (int)l;
