@@ -28,6 +28,21 @@ namespace MigraDoc.Rendering
         }
     }
 
+    /// <summary>Renderer eines Dokuments in ein PDFsharp-PdfDocument; Save speichert dieses.</summary>
+    public class PdfDocumentRenderer
+    {
+        public PdfDocumentRenderer(bool unicode)
+        {
+        }
+
+        public PdfSharp.Pdf.PdfDocument PdfDocument { get; set; }
+
+        public void Save(string path)
+        {
+            PdfDocument.Save(path);
+        }
+    }
+
     public abstract class FormatInfo
     {
     }
