@@ -166,11 +166,17 @@ namespace Microsoft.Office.Interop.Excel
         public IEnumerator GetEnumerator() => _blatt.Xl.Pictures.Select(b => new Shape(b)).ToList().GetEnumerator();
     }
 
+    /// <summary>Eine Form: ein Bild des Blattes oder die Form eines Zellkommentars (nur dessen Text).</summary>
     public class Shape
     {
         private readonly ClosedXML.Excel.Drawings.IXLPicture _bild;
+        private readonly IXLComment _kommentar;
 
         internal Shape(ClosedXML.Excel.Drawings.IXLPicture bild) { _bild = bild; }
+        internal Shape(IXLComment kommentar) { _kommentar = kommentar; }
+
+        /// <summary>Der Text eines Kommentars; Bilder haben keinen.</summary>
+        public TextFrame TextFrame => _kommentar != null ? new TextFrame(_kommentar) : throw new InvalidOperationException("Die Form hat keinen Text.");
 
         public string Name { get => _bild.Name; set => _bild.Name = value; }
         public float Left => _bild.Left * 72f / 96f;
@@ -194,6 +200,20 @@ namespace Microsoft.Office.Interop.Excel
     {
         public dynamic Value { get; set; }
         public string Caption { get; set; }
+    }
+
+    public class TextFrame
+    {
+        private readonly IXLComment _kommentar;
+
+        internal TextFrame(IXLComment kommentar) { _kommentar = kommentar; }
+
+        public Characters Characters(object Start = null, object Length = null)
+        {
+            int start = Start == null || Start is System.Reflection.Missing ? 1 : Convert.ToInt32(Start);
+            int laenge = Length == null || Length is System.Reflection.Missing ? -1 : Convert.ToInt32(Length);
+            return new Characters(_kommentar, start, laenge);
+        }
     }
 
     public class OLEFormat
@@ -440,5 +460,6 @@ namespace Microsoft.Office.Interop.Excel
     public class HeaderFooter
     {
         public string Text { get; set; } = "";
+        public Graphic Picture { get; } = new Graphic();
     }
 }

@@ -363,6 +363,8 @@ namespace Microsoft.Office.Interop.Excel
             return _kommentar.Text;
         }
 
+        public Shape Shape => new Shape(_kommentar);
+
         public bool Visible
         {
             get => _kommentar.Visible;
@@ -472,7 +474,16 @@ namespace Microsoft.Office.Interop.Excel
     public class Characters
     {
         private readonly Range _bereich;
+        private readonly IXLComment _kommentar;
         private readonly int _start, _laenge;
+
+        /// <summary>Teil eines Kommentartextes (nur Text).</summary>
+        internal Characters(IXLComment kommentar, int start, int laenge)
+        {
+            _kommentar = kommentar;
+            _start = start;
+            _laenge = laenge;
+        }
 
         internal Characters(Range bereich, int start, int laenge)
         {
@@ -495,18 +506,25 @@ namespace Microsoft.Office.Interop.Excel
 
         public string Text
         {
-            get => Teil.Text;
+            get
+            {
+                if (_bereich != null) return Teil.Text;
+                string alt = _kommentar.Text;
+                int von = Math.Max(0, Math.Min(_start - 1, alt.Length));
+                return alt.Substring(von, _laenge < 0 ? alt.Length - von : Math.Min(_laenge, alt.Length - von));
+            }
             set
             {
-                IXLCell zelle = _bereich.Zelle;
-                string alt = zelle.GetString();
+                string alt = _bereich != null ? _bereich.Zelle.GetString() : _kommentar.Text;
                 int von = Math.Max(0, Math.Min(_start - 1, alt.Length));
                 int laenge = _laenge < 0 ? alt.Length - von : Math.Min(_laenge, alt.Length - von);
-                zelle.SetValue(alt.Substring(0, von) + value + alt.Substring(von + laenge));
+                string neu = alt.Substring(0, von) + value + alt.Substring(von + laenge);
+                if (_bereich != null) _bereich.Zelle.SetValue(neu);
+                else { _kommentar.ClearText(); _kommentar.AddText(neu); }
             }
         }
 
-        public int Count => Teil.Length;
+        public int Count => Text.Length;
 
         public Font Font => new Font(this);
 

@@ -161,15 +161,23 @@ namespace Microsoft.Office.Interop.Excel
             ziel.CenterHorizontally = CenterHorizontally;
             ziel.CenterVertically = CenterVertically;
             ziel.ShowGridlines = PrintGridlines;
-            KopfFuss(ziel.Header, LeftHeader, CenterHeader, RightHeader);
-            KopfFuss(ziel.Footer, LeftFooter, CenterFooter, RightFooter);
+            KopfFuss(ziel.Header, LeftHeader, CenterHeader, RightHeader, XLHFOccurrence.AllPages);
+            KopfFuss(ziel.Footer, LeftFooter, CenterFooter, RightFooter, XLHFOccurrence.AllPages);
+            ziel.DifferentFirstPageOnHF = DifferentFirstPageHeaderFooter;
+            ziel.ScaleHFWithDocument = ScaleWithDocHeaderFooter;
+            ziel.AlignHFWithMargins = AlignMarginsHeaderFooter;
+            if (DifferentFirstPageHeaderFooter)
+            {
+                KopfFuss(ziel.Header, FirstPage.LeftHeader.Text, FirstPage.CenterHeader.Text, FirstPage.RightHeader.Text, XLHFOccurrence.FirstPage);
+                KopfFuss(ziel.Footer, FirstPage.LeftFooter.Text, FirstPage.CenterFooter.Text, FirstPage.RightFooter.Text, XLHFOccurrence.FirstPage);
+            }
         }
 
-        private static void KopfFuss(IXLHeaderFooter hf, string links, string mitte, string rechts)
+        private static void KopfFuss(IXLHeaderFooter hf, string links, string mitte, string rechts, XLHFOccurrence seiten)
         {
-            if (!string.IsNullOrEmpty(links)) { hf.Left.Clear(); hf.Left.AddText(links); }
-            if (!string.IsNullOrEmpty(mitte)) { hf.Center.Clear(); hf.Center.AddText(mitte); }
-            if (!string.IsNullOrEmpty(rechts)) { hf.Right.Clear(); hf.Right.AddText(rechts); }
+            if (!string.IsNullOrEmpty(links)) { hf.Left.Clear(seiten); hf.Left.AddText(links, seiten); }
+            if (!string.IsNullOrEmpty(mitte)) { hf.Center.Clear(seiten); hf.Center.AddText(mitte, seiten); }
+            if (!string.IsNullOrEmpty(rechts)) { hf.Right.Clear(seiten); hf.Right.AddText(rechts, seiten); }
         }
     }
 
