@@ -235,5 +235,24 @@ namespace SYVELIO
             xlra.Borders[ExcelInterop.XlBordersIndex.xlEdgeBottom].Weight = ExcelInterop.XlBorderWeight.xlThick;
             return xlra;
         }
+        /// <summary>
+        /// Der Bereich von szelle bis szelle2 mit dünnem Außenrahmen, Text linksbündig.
+        /// </summary>
+        public static ExcelInterop.Range FormatZelle_StandardAussenrahmen(ExcelInterop.Worksheet xlwsh, xlsZellnavi szelle, xlsZellnavi szelle2)
+        {
+            ExcelInterop.Range xlra = xlwsh.Range[szelle.Zelle, szelle2.Zelle];
+            xlra.HorizontalAlignment = ExcelInterop.XlHAlign.xlHAlignLeft;
+            xlra.NumberFormat = "@";
+            xlra.BorderAround(ExcelInterop.XlLineStyle.xlContinuous, ExcelInterop.XlBorderWeight.xlThin);
+            return xlra;
+        }
+        /// <summary>
+        /// Stellt die ersten beiden Zeichen der Zelle hoch (Fußnotenzeichen wie "2)").
+        /// </summary>
+        public static void StelleZweiZeichenHoch(ExcelInterop.Worksheet xlwsh, xlsZellnavi szelle)
+        {
+            ExcelInterop.Range xlra = xlwsh.Range[szelle.Zelle, szelle.Zelle];
+            xlra.Characters[1, 2].Font.Superscript = true;
+        }
     }
 }
