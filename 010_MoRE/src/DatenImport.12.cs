@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.Common;
 using System.Data.Odbc;
 using System.Linq;
+using SYVELIO;
 using System.Windows.Forms;
 using Microsoft.VisualBasic.FileIO;
 

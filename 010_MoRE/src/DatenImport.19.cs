@@ -72,8 +72,8 @@ namespace MoRE
       {
         // Import aus CSV-Datei
         // Achtung: `Datei` stellt bei CSV-Dateien den Pfad der Datei ohne Dateiname dar!
-        bSQLOK = LiesCsvDatei(Datei: _importDatei,
-                              dicMetadaten: dicMetadatenkanten);
+        bSQLOK = LiesCsvDatei(dateiname: _importDatei,
+                              werteZuFeldern: dicMetadatenkanten);
       }
       else
       {
@@ -93,8 +93,8 @@ WHERE
                         ));
         // The sheet name and the Name column are translated for the current language. The WHERE
         // clause drops rows whose Name is empty before they reach the dictionary.
-        bSQLOK = LiesExcelTabellenblatt(SQLKommando: strSQL,
-                                        dicMetadaten: dicMetadatenkanten);
+        bSQLOK = LiesExcelTabellenblatt(sql: strSQL,
+                                        werteZuFeldern: dicMetadatenkanten);
       }
 
       if(!bSQLOK)

@@ -252,7 +252,7 @@ namespace MoRE
         }
 
         // Tabellen abfragen
-        System.Data.OleDb.OleDbConnection myOleDbConnection = (System.Data.OleDb.OleDbConnection)EinDBExcel.Verbindung;
+        OleDbConnection myOleDbConnection = (OleDbConnection)EinDBExcel.Verbindung;
         // The "TABLE" restriction returns worksheets and named ranges. Each is then matched by
         // name against the expected tables.
         System.Data.DataTable myDataTable = myOleDbConnection.GetOleDbSchemaTable( System.Data.OleDb.OleDbSchemaGuid.Tables,

@@ -28,7 +28,7 @@ namespace MoRE
       // the UPDATE or INSERT below.
       if (this.m_DBMS == DBMS.SQLite )
       {
-        ok = EinDB.SQLAktion("DELETE FROM t_temp_datenimport_klaeranlagen ", fehlerArt: SYVELIO.FehlerArten.Anfrage);
+        ok = EinDB.SQLAktion("DELETE FROM t_temp_datenimport_klaeranlagen ", fehlerArtZuIgnorieren: SYVELIO.FehlerArten.Anfrage);
         if (!ok)
         { AusStatus = EinDB.AusStatus; return false; }
       }
@@ -299,7 +299,7 @@ WHERE
       // On SQLite, leftover staging rows from an earlier run are removed first.
       if (this.m_DBMS == DBMS.SQLite)
       {
-        ok = EinDB.SQLAktion("DELETE FROM t_temp_datenimport_probenahmestellen ", fehlerArt: SYVELIO.FehlerArten.Anfrage );
+        ok = EinDB.SQLAktion("DELETE FROM t_temp_datenimport_probenahmestellen ", fehlerArtZuIgnorieren: SYVELIO.FehlerArten.Anfrage );
         if (!ok)
         { AusStatus = EinDB.AusStatus; return false; }
       }

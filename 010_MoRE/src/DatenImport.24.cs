@@ -8,7 +8,6 @@ using System.Data.Common;
 
 namespace MoRE
 {
-    using MoRE.Config;
 
     public partial class DatenImport: IDisposable
     {

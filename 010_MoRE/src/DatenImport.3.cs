@@ -9,9 +9,6 @@ namespace MoRE
   using System.Windows.Forms;
   using SYVELIO;
   using Microsoft.VisualBasic.FileIO;
-  using MoRE.Entities.Export;
-  using MoRE.Entities.Stammdaten;
-  using MoRE.Import;
 
   /// <summary>
   /// Klasse zum Import der Metadaten-Eingabe- und Eingangsdatensätze

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Npgsql;
 using NpgsqlTypes;
 using SYVELIO;
-using MoRE.Struktur;
 
 namespace MoRE
 	{

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.OleDb;
 using System.Data.Odbc;
 using System.Windows.Forms;
-using com.elredex.Log;
 using SYVELIO;
 using System.Linq;
 

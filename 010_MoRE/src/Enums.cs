@@ -13,7 +13,18 @@ namespace MoRE
         /// <summary>
         /// Das alte SQLITE / SPATIALITE
         /// </summary>
-        SQLite = 1
+        SQLite = 1,
+
+        /// <summary>
+        /// Weitere Namen, unter denen die Importteile die Datenbanktypen abfragen
+        /// </summary>
+        PostgreSQL = Postgres,
+
+        MySQL = 2,
+
+        Firebird = 3,
+
+        MOSS_Archiv = 4
     }
     
     /// <summary>
@@ -71,6 +82,41 @@ namespace MoRE
         /// <summary>
         /// KnotenZeitbezogen
         /// </summary>
-        KnotenZeitbezogen = 15
+        KnotenZeitbezogen = 15,
+
+        /// <summary>
+        /// Weitere Namen derselben Arten (Import und syneVo-Sonderfunktionen)
+        /// </summary>
+        Undefiniert = Keine,
+        Modellkonstanten = Modellkonstante,
+        Konstanten = Modellkonstante,
+        ModellkonstanteKKM = ModellkonstanteGewaessermodul,
+        ModellkonstantenKKM = ModellkonstanteGewaessermodul,
+        kkmMetadaten = ModellkonstanteGewaessermodul,
+        kkmmModellkonstante = ModellkonstanteGewaessermodul,
+        Flaeche = Raumbezogen,
+        Flaechenvariable = Raumbezogen,
+        EingangsdatenFlaeche = Raumbezogen,
+        FlaecheZeit = RaumZeitbezogen,
+        FlaechenvariableJahr = RaumZeitbezogen,
+        EingangsdatenFlaecheZeit = RaumZeitbezogen,
+        PunktquelleH = Punktbezogen,
+        Punktquellenvariable = Punktbezogen,
+        EingangsdatenPunktQuelle = Punktbezogen,
+        PunktquelleHZeit = PunktZeitbezogen,
+        PunktquellenvariableJahr = PunktZeitbezogen,
+        EingangsdatenPunktQuelleZeit = PunktZeitbezogen,
+        KanteTJ = Kantenbezogen,
+        KKm_KantenVariable = Kantenbezogen,
+        EingangsdatenKante = Kantenbezogen,
+        KanteTJZeit = KantenZeitbezogen,
+        kkmmVarJahrKante = KantenZeitbezogen,
+        EingangsdatenKanteZeit = KantenZeitbezogen,
+        KnotenTJ = Knotenbezogen,
+        KKm_KnotenVariable = Knotenbezogen,
+        EingangsdatenKnoten = Knotenbezogen,
+        KnotenTJZeit = KnotenZeitbezogen,
+        kkmmVarJahrKnoten = KnotenZeitbezogen,
+        EingangsdatenKnotenZeit = KnotenZeitbezogen
         }
 }

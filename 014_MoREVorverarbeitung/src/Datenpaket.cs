@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using VV;
+using static MoRE.Vorverarbeitung.VV;
 
 namespace MoRE.Vorverarbeitung
 {

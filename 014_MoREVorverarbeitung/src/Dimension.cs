@@ -1,5 +1,5 @@
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using Microsoft.Research.Science.Data;
 using Microsoft.Research.Science.Data.Imperative;
 using PostgreSQLCopyHelper;
@@ -255,7 +255,7 @@ namespace MoRE.Vorverarbeitung
             // no label was produced. Labels are written to the database only if at least one
             // exists. Entries stay null when Offset_Datentyp is neither "1" nor "2", or when it is
             // "1" and the unit is not years.
-            if (Allgemein.NVL(_sprungbezeichnungen.Max(), "") != "")
+            if (SYVELIO.Allgemein.NVL(_sprungbezeichnungen.Max(), "") != "")
             {
                 this._dbpg.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false, "Dimension " + this.Name + " hat Bezeichner für die Kanäle!", false, true, 1));
                 // Verwendung des Nugets COPY-Helper
@@ -284,7 +284,7 @@ namespace MoRE.Vorverarbeitung
             return true;
         }
 
-        public void nc_LeseWertearrayGesamt(DataSet nc)
+        public void nc_LeseWertearrayGesamt(Microsoft.Research.Science.Data.DataSet nc)
         {
             Dbpg.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Ü2", "nc_LeseWertearrayGesamt > Wertarray von " + Name + " wird eingelesen..."));
             Type datentyp, datenarray;

@@ -13,7 +13,7 @@ namespace MoRE.Vorverarbeitung
         private int _aggregierungsmethodeSchlüssel = 0;
 
         public Dimension DimEigenschaften { get; set; }
-        public Variable ScDatVariable { get; set; }
+        public Microsoft.Research.Science.Data.Variable ScDatVariable { get; set; }
         public double[] Wertarray_gesamt { get; set; }
 
         public int von_index { get; internal set; }
@@ -45,7 +45,7 @@ namespace MoRE.Vorverarbeitung
             {
                 // A null value becomes "0" through NVL and so maps to the unknown-method text; a
                 // non-numeric string throws here.
-                _aggregierungsmethodeSchlüssel = Convert.ToInt32(Allgemein.NVL(value, "0"));
+                _aggregierungsmethodeSchlüssel = Convert.ToInt32(SYVELIO.Allgemein.NVL(value, "0"));
             }
         }
         public int index { get; internal set; }
@@ -134,7 +134,7 @@ namespace MoRE.Vorverarbeitung
             var dic_table_content = new Dictionary<string, string>();
             dic_table_content.Add("-- DataSet ----", "Id -----TypeOfData ----- Dimensions");
 
-            foreach (Variable kvp in ScDatVariable.DataSet)
+            foreach (Microsoft.Research.Science.Data.Variable kvp in ScDatVariable.DataSet)
             {
                 // Variable names in a DataSet are used as keys; two variables with the same name
                 // would make Add throw.

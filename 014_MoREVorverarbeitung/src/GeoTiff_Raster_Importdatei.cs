@@ -12,7 +12,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using static MoRE.Vorverarbeitung.VV;
 using static MoRE.Vorverarbeitung.VV.Raster_Importdatei;
-using static MoRE.Vorverarbeitung.Raster_Variablenbereich;
+using static MoRE.Vorverarbeitung.VariablenbereichRaster;
 using Gem = OSGeo.GDAL.Gdal;
 using Grb = SYVELIO.Datenbankfunktionen;
 
@@ -48,7 +48,7 @@ namespace MoRE.Vorverarbeitung
 				SYVELIO.MeldungsFenster.Zeigen("Gdal-Funktionen konnten nicht registriert werden.\r\n - Gdal-Funktionen sind nur im 64-bit-Modus verfügbar!\r\n - wurde die Pfadvariable korrekt gesetzt bzw existiert der angegebene Pfad?" + ex);
 				return null;
 			}
-			Driver driver = Gdal.GetDriverByName("GTiff");
+			OSGeo.GDAL.Driver driver = Gdal.GetDriverByName("GTiff");
 			if (driver == null)
 			{
 				Console.WriteLine("Can't get driver.");
@@ -562,7 +562,7 @@ namespace MoRE.Vorverarbeitung
 				SYVELIO.MeldungsFenster.Zeigen("Gdal-Funktionen konnten nicht registriert werden.\r\n - Gdal-Funktionen sind nur im 64-bit-Modus verfügbar!\r\n - wurde die Pfadvariable korrekt gesetzt bzw existiert der angegebene Pfad?" + ex);
 				return false;
 			}
-			Driver driver = Gdal.GetDriverByName("GTiff");
+			OSGeo.GDAL.Driver driver = Gdal.GetDriverByName("GTiff");
 			if (driver == null)
 			{
 				Console.WriteLine("Can't get driver.");
@@ -843,7 +843,7 @@ namespace MoRE.Vorverarbeitung
 				SYVELIO.MeldungsFenster.Zeigen("Gdal-Funktionen konnten nicht registriert werden.\r\n - Gdal-Funktionen sind nur im 64-bit-Modus verfügbar!\r\n - wurde die Pfadvariable korrekt gesetzt bzw existiert der angegebene Pfad?" + ex);
 				return false;
 			}
-			Driver driver = Gdal.GetDriverByName("GTiff");
+			OSGeo.GDAL.Driver driver = Gdal.GetDriverByName("GTiff");
 			if (driver == null)
 			{
 				Console.WriteLine("Can't get driver.");

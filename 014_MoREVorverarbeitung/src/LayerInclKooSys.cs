@@ -4,8 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using VV;
-using WindowsFormsApp2;
+using static MoRE.Vorverarbeitung.VV;
 
 namespace MoRE.Vorverarbeitung
 {

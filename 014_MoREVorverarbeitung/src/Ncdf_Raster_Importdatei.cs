@@ -59,8 +59,8 @@ namespace MoRE.Vorverarbeitung
             {
                 string id_gu = Guid.NewGuid().ToString();
 
-                Tagliste.Add(Allgemein.TagErstellen(level: 2, k_id: 1, s_id: "", id_guid: id_gu, upper_id_guid: ID_Guid, p1name: d.Name, p2wert: ""));
-                Tagliste.Add(Allgemein.TagErstellen(level: 3, k_id: 7, s_id: "int", id_guid: Guid.NewGuid().ToString(), upper_id_guid: id_gu, p1name: "Arraygröße", p2wert: d.Length.ToString()));
+                Tagliste.Add(Allgemein.TagErstellen(ebene: 2, objekttyp: 1, datentyp: "", id_guid: id_gu, id_upper: ID_Guid, p1name: d.Name, p1wert: ""));
+                Tagliste.Add(Allgemein.TagErstellen(ebene: 3, objekttyp: 7, datentyp: "int", id_guid: Guid.NewGuid().ToString(), id_upper: id_gu, p1name: "Arraygröße", p1wert: d.Length.ToString()));
 
                 InsertDimensionen.Add(d.Name);
             }
@@ -72,20 +72,20 @@ namespace MoRE.Vorverarbeitung
                 if (!InsertDimensionen.Contains(var.Name))
                 {
                     string id_gu = Guid.NewGuid().ToString();
-                    Tagliste.Add(Allgemein.TagErstellen(level: 2, k_id: 2, s_id: "", id_guid: id_gu, upper_id_guid:ID_Guid, p1name: var.Name, p2wert: ""));
+                    Tagliste.Add(Allgemein.TagErstellen(ebene: 2, objekttyp: 2, datentyp: "", id_guid: id_gu, id_upper:ID_Guid, p1name: var.Name, p1wert: ""));
                     try
                     {
                         // Reading MissingValue can throw when the variable has none; the tag is
                         // then left out.
-                        Tagliste.Add(Allgemein.TagErstellen(level: 3, k_id: 7, s_id: "string", id_guid: Guid.NewGuid().ToString(), upper_id_guid: id_gu, p1name: "MissingValue", p2wert: var.MissingValue.ToString()));
+                        Tagliste.Add(Allgemein.TagErstellen(ebene: 3, objekttyp: 7, datentyp: "string", id_guid: Guid.NewGuid().ToString(), id_upper: id_gu, p1name: "MissingValue", p1wert: var.MissingValue.ToString()));
                     }
                     catch { }
-                    Tagliste.Add(Allgemein.TagErstellen(level: 3, k_id: 7, s_id: "string", id_guid: Guid.NewGuid().ToString(), upper_id_guid: id_gu, p1name: "Version", p2wert: var.Version.ToString()));
-                    Tagliste.Add(Allgemein.TagErstellen(level: 3, k_id: 7, s_id: "string", id_guid: Guid.NewGuid().ToString(), upper_id_guid: id_gu, p1name: "Rang", p2wert: var.Rank.ToString()));
-                    Tagliste.Add(Allgemein.TagErstellen(level: 3, k_id: 7, s_id: "int", id_guid: Guid.NewGuid().ToString(), upper_id_guid: id_gu, p1name: "ID", p2wert: var.ID.ToString()));
+                    Tagliste.Add(Allgemein.TagErstellen(ebene: 3, objekttyp: 7, datentyp: "string", id_guid: Guid.NewGuid().ToString(), id_upper: id_gu, p1name: "Version", p1wert: var.Version.ToString()));
+                    Tagliste.Add(Allgemein.TagErstellen(ebene: 3, objekttyp: 7, datentyp: "string", id_guid: Guid.NewGuid().ToString(), id_upper: id_gu, p1name: "Rang", p1wert: var.Rank.ToString()));
+                    Tagliste.Add(Allgemein.TagErstellen(ebene: 3, objekttyp: 7, datentyp: "int", id_guid: Guid.NewGuid().ToString(), id_upper: id_gu, p1name: "ID", p1wert: var.ID.ToString()));
                     foreach (KeyValuePair<string, object> md in var.Metadata)
                     {
-                        Tagliste.Add(Allgemein.TagErstellen(level: 3, k_id: 7, s_id: "", id_guid: Guid.NewGuid().ToString(), upper_id_guid: id_gu, p1name: md.Key, p2wert: md.Value.ToString()));
+                        Tagliste.Add(Allgemein.TagErstellen(ebene: 3, objekttyp: 7, datentyp: "", id_guid: Guid.NewGuid().ToString(), id_upper: id_gu, p1name: md.Key, p1wert: md.Value.ToString()));
                     }
                 }
                 /* INSERTSCRIPT mit den Kanalwerten */
@@ -123,7 +123,7 @@ namespace MoRE.Vorverarbeitung
             {
                 // Created with placeholder name and value, then overwritten with the metadata
                 // pair.
-                tag = Allgemein.TagErstellen(level: 2, k_id: 3, s_id: null, id_guid: Guid.NewGuid().ToString(), upper_id_guid: ID_Guid, p1name: "dummyname", p2wert: "dummywert");
+                tag = Allgemein.TagErstellen(ebene: 2, objekttyp: 3, datentyp: null, id_guid: Guid.NewGuid().ToString(), id_upper: ID_Guid, p1name: "dummyname", p1wert: "dummywert");
                 tag.set_NameundWert(md.Key, md.Value.ToString());
                 Tagliste.Add(tag);                
             }
@@ -435,11 +435,11 @@ namespace MoRE.Vorverarbeitung
                 Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false, "Neue Einheit = Unbekannt ", false, true, 2));
 
                 Console.WriteLine("neue Einheit ist unbekannt, alte Einheit ist Monat, Name des Zeitbereichs (aggregiert) ist : " + ImportPaket.zeitbereich_name);
-                index_start = d.Value.ErstelleInitialZeitbereich(start_index: index_start);
+                index_start = d.Value.ErstelleInitialZeitbereich(von: index_start);
 
                 d.Value.Bereiche.First().Value.bis_index = index_end;
-                start = d.Value.Kanäle_HoleNameZuIndex(index: index_start);
-                d.Value.Bereiche.First().Value.bis_name = d.Value.Kanäle_HoleNameZuIndex(index: index_end);
+                start = d.Value.Kanäle_HoleNameZuIndex(sprungindex: index_start);
+                d.Value.Bereiche.First().Value.bis_name = d.Value.Kanäle_HoleNameZuIndex(sprungindex: index_end);
                 Prot.Meldungsliste.Add(d.Value.Dbpg.Meldungsliste.Last());
             }
             else if (neu.IstMonat() && alt.IstTag())
@@ -456,7 +456,7 @@ namespace MoRE.Vorverarbeitung
                 // BeginneBereich failure ends the series early without a message.
                 while (index_start < index_end)
                 {
-                    start = d.Value.Kanäle_HoleNameZuIndex(index: index_start);
+                    start = d.Value.Kanäle_HoleNameZuIndex(sprungindex: index_start);
                     try
                     {
                         Startdatum = System.Convert.ToDateTime(start);
@@ -473,9 +473,9 @@ namespace MoRE.Vorverarbeitung
                     ende = geheXTageVor(Datum: Endedatum, v: -1);
                     try
                     {
-                        d.Value.Bereiche["Zeit " + (z - 1).ToString()].BeendeBereich(ende: ende, dim: d.Value);
+                        d.Value.Bereiche["Zeit " + (z - 1).ToString()].BeendeBereich(EnddatumAlsString: ende, d: d.Value);
                         d.Value.Bereiche.Add("Zeit " + z.ToString(), new Dimensionsbereich());
-                        index_start = d.Value.Bereiche["Zeit " + z.ToString()].BeginneBereich(datum: Endedatum, dim: d.Value);
+                        index_start = d.Value.Bereiche["Zeit " + z.ToString()].BeginneBereich(startDatumNächstesIntervall: Endedatum, d: d.Value);
                         z++;
                     }
                     catch
@@ -497,8 +497,8 @@ namespace MoRE.Vorverarbeitung
                     Dimensionsbereich db = new Dimensionsbereich();
                     db.von_index = prstat_index;
                     db.bis_index = prstat_index;
-                    db.von_name = d.Value.Kanäle_HoleNameZuIndex(index: db.von_index);
-                    db.bis_name = d.Value.Kanäle_HoleNameZuIndex(index: db.bis_index);
+                    db.von_name = d.Value.Kanäle_HoleNameZuIndex(sprungindex: db.von_index);
+                    db.bis_name = d.Value.Kanäle_HoleNameZuIndex(sprungindex: db.bis_index);
                     d.Value.Bereiche.Add("Zeit " + (prstat_index - index_start + 1).ToString(), db);
                 }
             }
@@ -516,8 +516,8 @@ namespace MoRE.Vorverarbeitung
                     Dimensionsbereich db = new Dimensionsbereich();
                     db.von_index = prstat_index;
                     db.bis_index = prstat_index;
-                    db.von_name = d.Value.Kanäle_HoleNameZuIndex(index: db.von_index);
-                    db.bis_name = d.Value.Kanäle_HoleNameZuIndex(index: db.bis_index);
+                    db.von_name = d.Value.Kanäle_HoleNameZuIndex(sprungindex: db.von_index);
+                    db.bis_name = d.Value.Kanäle_HoleNameZuIndex(sprungindex: db.bis_index);
                     d.Value.Bereiche.Add("Zeit " + (prstat_index - index_start + 1).ToString(), db);
                 }
             }
@@ -528,8 +528,8 @@ namespace MoRE.Vorverarbeitung
                 int erster_index = d.Value.ErstelleInitialZeitbereich(index_start);
 
                 d.Value.Bereiche.First().Value.bis_index = index_end;
-                start = d.Value.Kanäle_HoleNameZuIndex(index: erster_index);
-                d.Value.Bereiche.First().Value.bis_name = d.Value.Kanäle_HoleNameZuIndex(index: index_end);
+                start = d.Value.Kanäle_HoleNameZuIndex(sprungindex: erster_index);
+                d.Value.Bereiche.First().Value.bis_name = d.Value.Kanäle_HoleNameZuIndex(sprungindex: index_end);
                 Prot.Meldungsliste.Add(d.Value.Dbpg.Meldungsliste.Last());
                 // Expects range names that begin with the month number, so "01..." and "12..."
                 // mark January and December. Other name formats are rejected here.
@@ -558,7 +558,7 @@ namespace MoRE.Vorverarbeitung
                 int z = 2;
                 while (index_start < index_end)
                 {
-                    start = d.Value.Kanäle_HoleNameZuIndex(index: index_start);
+                    start = d.Value.Kanäle_HoleNameZuIndex(sprungindex: index_start);
                     try
                     {
                         Startdatum = System.Convert.ToDateTime(start);
@@ -575,9 +575,9 @@ namespace MoRE.Vorverarbeitung
                     ende = geheXTageVor(Datum: Endedatum, v: -1);
                     try
                     {
-                        d.Value.Bereiche["Zeit " + (z-1).ToString()].BeendeBereich(ende: ende, dim: d.Value);
+                        d.Value.Bereiche["Zeit " + (z-1).ToString()].BeendeBereich(EnddatumAlsString: ende, d: d.Value);
                         d.Value.Bereiche.Add("Zeit " + z.ToString(), new Dimensionsbereich());
-                        index_start = d.Value.Bereiche["Zeit " + z.ToString()].BeginneBereich(datum: Endedatum, dim: d.Value); 
+                        index_start = d.Value.Bereiche["Zeit " + z.ToString()].BeginneBereich(startDatumNächstesIntervall: Endedatum, d: d.Value); 
                         z++ ;
                     }
                     catch
@@ -668,12 +668,12 @@ namespace MoRE.Vorverarbeitung
                                 // 12 give Zeit 4 an offset of 3*12 = 36 channels.
                                 NeuerBereich.von_index = Dimensionsbereiche.Value.von_index + ((NummerEinfuegend - 1) * ImportPaket.wdh_intervall_templatekette);
                                 NeuerBereich.bis_index = Dimensionsbereiche.Value.bis_index + ((NummerEinfuegend - 1) * ImportPaket.wdh_intervall_templatekette);
-                                NeuerBereich.von_name = d.Value.Kanäle_HoleNameZuIndex(index: NeuerBereich.von_index);
-                                NeuerBereich.bis_name = d.Value.Kanäle_HoleNameZuIndex(index: NeuerBereich.bis_index);
+                                NeuerBereich.von_name = d.Value.Kanäle_HoleNameZuIndex(sprungindex: NeuerBereich.von_index);
+                                NeuerBereich.bis_name = d.Value.Kanäle_HoleNameZuIndex(sprungindex: NeuerBereich.bis_index);
 
                                 // Removed again after each range so the next Dbpg.Abfrage call
                                 // with this name can add it again.
-                                Dbpg.Abfrage(Abfragename: "MonatsbezeichnungenTemplatekette", Abfrage: "SELECT schluessel, wert FROM vv_basis.t_auswahlfelder WHERE thema = 'Import > Bereiche > Auflösung > Einheiten > Bezeichnungsmuster > Monat > " + (ImportPaket.wdh_intervall_benennungsmuster ?? "").Replace("'", "''") + "'", indexfeld: "schluessel");
+                                Dbpg.Abfrage(Name: "MonatsbezeichnungenTemplatekette", postgresScript: "SELECT schluessel, wert FROM vv_basis.t_auswahlfelder WHERE thema = 'Import > Bereiche > Auflösung > Einheiten > Bezeichnungsmuster > Monat > " + (ImportPaket.wdh_intervall_benennungsmuster ?? "").Replace("'", "''") + "'", NamePrimärschlüsselspalte: "schluessel");
 
                                 ErgänzteBereiche.Add("Zeit " + NummerEinfuegend.ToString(), NeuerBereich);
 
@@ -708,20 +708,20 @@ namespace MoRE.Vorverarbeitung
             {
                 // The query result is removed after naming, so a later call can register the same
                 // query name again.
-                Dbpg.Abfrage(Abfragename: "Monatsbezeichnungen", Abfrage: "SELECT schluessel, wert FROM vv_basis.t_auswahlfelder WHERE thema = 'Import > Bereiche > Auflösung > Einheiten > " +
-                            "Bezeichnungsmuster > Monat > " + (SYVELIO.Allgemein.NVL(ImportPaket.zeit_aggregierung_bezeichnungen, ImportPaket.wdh_intervall_benennungsmuster) ?? "").Replace("'", "''") + "'", indexfeld: "schluessel");
+                Dbpg.Abfrage(Name: "Monatsbezeichnungen", postgresScript: "SELECT schluessel, wert FROM vv_basis.t_auswahlfelder WHERE thema = 'Import > Bereiche > Auflösung > Einheiten > " +
+                            "Bezeichnungsmuster > Monat > " + (SYVELIO.Allgemein.NVL(ImportPaket.zeit_aggregierung_bezeichnungen, ImportPaket.wdh_intervall_benennungsmuster) ?? "").Replace("'", "''") + "'", NamePrimärschlüsselspalte: "schluessel");
                 foreach (KeyValuePair<string, Dimensionsbereich> ddd in d.Value.Bereiche)
-                    ddd.Value.ErstelleNameAusVariableMonatUndJahr(abfragedict: Dbpg.AbfragenDict["Monatsbezeichnungen"], neueeinheit: alt, bezeichnungsschluessel: null);
+                    ddd.Value.ErstelleNameAusVariableMonatUndJahr(dictionary: Dbpg.AbfragenDict["Monatsbezeichnungen"], zeiteinheit_neu: alt, bezeichnungsmuster: null);
 
                 Dbpg.AbfragenDict.Remove(key: "Monatsbezeichnungen");
                 Dbpg.Abfragen.Remove(key: "Monatsbezeichnungen");
             }
             if (neu.IstUnbekannt() && alt.IstMonat())
             {
-                Dbpg.Abfrage(Abfragename: "Monatsbezeichnungen", Abfrage: "SELECT schluessel, wert FROM vv_basis.t_auswahlfelder WHERE thema = 'Import > Bereiche > Auflösung > Einheiten > " +
-                            "Bezeichnungsmuster > Monat > jan, feb, ... dec'", indexfeld: "schluessel");
+                Dbpg.Abfrage(Name: "Monatsbezeichnungen", postgresScript: "SELECT schluessel, wert FROM vv_basis.t_auswahlfelder WHERE thema = 'Import > Bereiche > Auflösung > Einheiten > " +
+                            "Bezeichnungsmuster > Monat > jan, feb, ... dec'", NamePrimärschlüsselspalte: "schluessel");
                 foreach (KeyValuePair<string, Dimensionsbereich> ddd in d.Value.Bereiche)
-                    ddd.Value.ErstelleNameAusVariableMonatUndJahr(abfragedict: Dbpg.AbfragenDict["Monatsbezeichnungen"], neueeinheit: alt, bezeichnungsschluessel: null);
+                    ddd.Value.ErstelleNameAusVariableMonatUndJahr(dictionary: Dbpg.AbfragenDict["Monatsbezeichnungen"], zeiteinheit_neu: alt, bezeichnungsmuster: null);
 
                 Dbpg.AbfragenDict.Remove(key: "Monatsbezeichnungen");
                 Dbpg.Abfragen.Remove(key: "Monatsbezeichnungen");
@@ -731,7 +731,7 @@ namespace MoRE.Vorverarbeitung
                 Einheit _neu = neu;
                 if (alt.IstJahr()) _neu = alt;
                 foreach (KeyValuePair<string, Dimensionsbereich> ddd in d.Value.Bereiche)
-                    ddd.Value.ErstelleNameAusVariableMonatUndJahr(abfragedict: null, neueeinheit: _neu, bezeichnungsschluessel: ImportPaket.zeit_aggregierung_bezeichnungen);
+                    ddd.Value.ErstelleNameAusVariableMonatUndJahr(dictionary: null, zeiteinheit_neu: _neu, bezeichnungsmuster: ImportPaket.zeit_aggregierung_bezeichnungen);
             }
 
             foreach (Dimensionsbereich i in d.Value.Bereiche.Values)
@@ -842,7 +842,7 @@ namespace MoRE.Vorverarbeitung
             // Overrides the value read from the package with -9999 before any data are read.
             ImportPaket.ungueltiger_wert = -9999;
             ImportPaket.Variablenbereich_Raster.LesenVariablenbereichRaster(id_guid_variablenbereich: ImportPaket.id_guid_variablenbereich);
-            if (!ImportPaket.Variablenbereich_Raster.LeseBereichsvariablenRasterImportpaket(id_guid_variablenbereich: ImportPaket.id_guid_variablenbereich))
+            if (!ImportPaket.Variablenbereich_Raster.LeseBereichsvariablenRasterImportpaket(id_variablenbereich: ImportPaket.id_guid_variablenbereich))
             {
                 Prot.Meldungsliste.AddRange(ImportPaket.Dbpg.Meldungsliste);
                 return false;

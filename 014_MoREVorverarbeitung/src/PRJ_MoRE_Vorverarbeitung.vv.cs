@@ -23,14 +23,14 @@ namespace MoRE.Vorverarbeitung
             script = script.Replace("PH_ID_GUID", SqlText(id_guid_ergebnis));
             if (!Dbpg.Abfrage("featureattributwerte", script, "id_guid"))
             {
-                meldliste2.Add(new SYVELIO.Protokollierung.Ereignis(Wichtig: true, Text: "Fehler beim Lesen der Attribute und/oder der Formel.\r\nIst eine Formel eingetragen?"));
+                meldliste2.Add(new SYVELIO.Protokollierung.Ereignis(true, "Fehler beim Lesen der Attribute und/oder der Formel.\r\nIst eine Formel eingetragen?"));
                 meldliste2.AddRange(Dbpg.Meldungsliste);
                 return false;
             }
             //formel holen
             var formel = Dbpg.AbfragenDict["featureattributwerte"].First().Value["formel"];
             // Only a null formula is rejected here. An empty text goes on to evaluation.
-            if (formel == null) { meldliste2.Add(new SYVELIO.Protokollierung.Ereignis(Wichtig: true, Text: "Die Formel ist leer.\r\nEs kann keine Berechnung durchgeführt werden.")); return false; }
+            if (formel == null) { meldliste2.Add(new SYVELIO.Protokollierung.Ereignis(true, "Die Formel ist leer.\r\nEs kann keine Berechnung durchgeführt werden.")); return false; }
             var liste_features = new List<string>();
             foreach (var zeile in Dbpg.AbfragenDict["featureattributwerte"].Values)
             {
@@ -109,7 +109,7 @@ namespace MoRE.Vorverarbeitung
 
                 if(!erfolgreich)
                 {
-                    meldliste2.Add(new SYVELIO.Protokollierung.Ereignis(Wichtig: true,Text: "Fehler beim Berechnen der Formel \r\n" + formel_zeile+"\r\nbei Feature "+ f));
+                    meldliste2.Add(new SYVELIO.Protokollierung.Ereignis(true, "Fehler beim Berechnen der Formel \r\n" + formel_zeile+"\r\nbei Feature "+ f));
                     // The first feature that fails to evaluate stops the run before any UPDATE is
                     // executed, so stored values are never partly replaced.
                     return false;
@@ -120,12 +120,12 @@ namespace MoRE.Vorverarbeitung
                 scriptliste.Add("UPDATE vv_daten.t_verschneiderg_variablen SET wert = CAST('" + ergebnism + "' AS Double precision) WHERE id_upper = '" + SqlText(id_guid_ergebnis) + "' AND featureid = '"+SqlText(f)+"'");
             }
 
-            meldliste2.Add(new SYVELIO.Protokollierung.Ereignis(Wichtig: false, Text:"Formelauswertung beendet"));
+            meldliste2.Add(new SYVELIO.Protokollierung.Ereignis(false, "Formelauswertung beendet"));
 
             // All UPDATEs are collected first and sent together, only after every feature
             // evaluated without error.
             if (!Dbpg.ScripteAusführen(scriptliste)) { // für alle Feature die Neuberechnung der Formel einfügen
-                meldliste2.Add(new SYVELIO.Protokollierung.Ereignis(Wichtig: true, Text: "Fehler beim Speichern der Rechenergebnisse!"));
+                meldliste2.Add(new SYVELIO.Protokollierung.Ereignis(true, "Fehler beim Speichern der Rechenergebnisse!"));
                 meldliste2.AddRange(Dbpg.Meldungsliste);
                 Dbpg.VerbSchliessen();
                 Mdb.VerbSchliessen();
@@ -195,7 +195,7 @@ namespace MoRE.Vorverarbeitung
             // Connections are closed after this second script batch, whether it succeeds or fails.
             if (!Dbpg.ScripteAusführen(formelScripteTags))
             {
-                meldliste2.Add(new SYVELIO.Protokollierung.Ereignis(Wichtig: true, Text: "Fehler beim Ablegen der Entstehungsinformationen!"));
+                meldliste2.Add(new SYVELIO.Protokollierung.Ereignis(true, "Fehler beim Ablegen der Entstehungsinformationen!"));
                 meldliste2.AddRange(Dbpg.Meldungsliste);
                 Dbpg.VerbSchliessen();
                 Mdb.VerbSchliessen();
@@ -369,7 +369,7 @@ namespace MoRE.Vorverarbeitung
                 // The PH01 placeholder in the stored script is replaced by the quote-escaped id.
                 script = System.Text.RegularExpressions.Regex.Replace(script, "PH01", SqlText(Importdatei_ID));
                 if (!_dbpg.Abfrage("Importdatenpaket", script, "id_guid")) {
-                    _prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Fehler beim Lesen der Eigenschaften der Importdatei:\r\nKein Datensatz zu Id " + Importdatei_ID + " gefunden!", Fatal: true, Infoanhang: true));
+                    _prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Fehler beim Lesen der Eigenschaften der Importdatei:\r\nKein Datensatz zu Id " + Importdatei_ID + " gefunden!", true, true, 1));
                     _prot.Status = false;
                 }
                 else
@@ -385,7 +385,7 @@ namespace MoRE.Vorverarbeitung
                     if (!System.IO.File.Exists(_datei.FullName))
                     {
                         _prot.Status = false;
-                        _prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Datei " + _datei.FullName + " existiert nicht!", Fatal: true, Infoanhang: true));
+                        _prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Datei " + _datei.FullName + " existiert nicht!", true, true, 1));
                     }
                     // Without a stored output path, output goes to the directory of the import
                     // file.
@@ -415,7 +415,7 @@ namespace MoRE.Vorverarbeitung
                     {
                         GeoTiff_Raster_Importdatei _vv_gtiffimpdat = new GeoTiff_Raster_Importdatei("GTiffDimKanäleBez", Datei, Dbpg, MDB);
                         _vv_gtiffimpdat.ID_Guid = _id_guid;
-                        if (!_vv_gtiffimpdat.UDV_LeseDimensionen(UDV_EigeneDimensionenBeachten: true, EDReaderAktiv: false))
+                        if (!_vv_gtiffimpdat.UDV_LeseDimensionen(migrierteAttributemüssenvorhandensein: true, mitKanälen: false))
                         {
                             SYVELIO.MeldungsFenster.Zeigen("hier fehlt noch was");
                         }
@@ -425,7 +425,7 @@ namespace MoRE.Vorverarbeitung
                         var _vv_ncdfimpdat = new Ncdf_Raster_Importdatei(_mdb, _dbpg);
                         _vv_ncdfimpdat.Datei = Datei;
                         _vv_ncdfimpdat.ID_Guid = _id_guid;
-                        if (!_vv_ncdfimpdat.UDV_LeseDimensionen(UDV_EigeneDimensionenBeachten: true, EDReaderAktiv: false))
+                        if (!_vv_ncdfimpdat.UDV_LeseDimensionen(migrierteAttributemüssenvorhandensein: true, mitKanälen: false))
                         {
                             _prot.Meldungsliste.AddRange(_vv_ncdfimpdat.Prot.Meldungsliste);
                             _prot.Schreibe();

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using System.IO;
 
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 
 using NpgsqlTypes;
 using PostgreSQLCopyHelper;

@@ -1,14 +1,13 @@
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
-using SYVELIO.FilterDefinition;
-using SYVELIO.Protokollierung;
+using static SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Protokollierung;
 using OSGeo.OGR;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
-using VV;
+using static MoRE.Vorverarbeitung.VV;
 
 namespace MoRE.Vorverarbeitung
 {
@@ -131,7 +130,7 @@ namespace MoRE.Vorverarbeitung
             // missing Proj4 text is stored as an empty string.
             scht.Add("UPDATE vv_daten.t_imp_dateien SET quell_spatialref_proj4 = '" + (this.Layer.First().KooSys.Proj4Text ?? "").Replace("'", "''") + "' WHERE Id_guid = '" + this.ID_Guid + "'");
 
-            if (Allgemein.NVL(this.Layer.First().KooSys.SRID.ToString(), "") != "")
+            if (SYVELIO.Allgemein.NVL(this.Layer.First().KooSys.SRID.ToString(), "") != "")
             {
                 scht.Add("UPDATE vv_daten.t_imp_dateien SET srid = '" + this.Layer.First().KooSys.SRID.ToString() + "' WHERE id_guid = '" + this.ID_Guid + "' ");
             }
@@ -212,7 +211,7 @@ namespace MoRE.Vorverarbeitung
             // layer list, the first match by name is the one used.
             int idx_lyr = this.Layer.IndexOf(this.Layer.Where(x => x.OGR_Layer.GetName() == this.ImportPaket.layername).First());
             string sdf = this.ImportPaket.feldbereich_sql;
-            if (Allgemein.NVL(sdf, "").Trim() != "")
+            if (SYVELIO.Allgemein.NVL(sdf, "").Trim() != "")
             {
                 // GetFeatureCount(1) forces OGR to count the features even when that is slow, so
                 // the logged numbers are exact.
@@ -257,7 +256,7 @@ namespace MoRE.Vorverarbeitung
             }
 
             string sdf2 = this.ImportPaket.geobereich_kurzname;
-            if (Allgemein.NVL(this.ImportPaket.geobereich_kurzname, "").Trim() != "")
+            if (SYVELIO.Allgemein.NVL(this.ImportPaket.geobereich_kurzname, "").Trim() != "")
             {
                 Prot.Meldungsliste.Add(new Ereignis("Anzahl der Features im Feature-gefilterten-Layer:     " + this.Layer[idx_lyr].OGR_Layer.GetFeatureCount(1).ToString()));
                 Envelope ex = new Envelope();

@@ -5,12 +5,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Text.RegularExpressions;
 using SYVELIO;
-using MoreNrwVorverarbeitung.ClassesSupplement;
-using gIS = SYVELIO.GIS;
-using bridge01 = SYVELIO.GIS.C_as3351_osr_bridge;
-using MoRE.Plugins;
-using MoreNrwVorverarbeitung.Prozesse;
-using MoreNrwVorverarbeitung.Forms;
 
 namespace MoRE.Vorverarbeitung {
   public partial class VV{
@@ -107,7 +101,7 @@ namespace MoRE.Vorverarbeitung {
         return false;
       }
       meldlisteretour.Add(new Protokollierung.Ereignis(false, "Hole Endergebnis-pgRaster zu Datenpaket erfolgreich ausgeführt'"));
-      _ausgabepfad = Allgemein.NVL(Dbpg.AbfragenDict["letzterpgRasterDatenformatZuDatenpaket"].First().Value["ausgabepfad"], "");
+      _ausgabepfad = SYVELIO.Allgemein.NVL(Dbpg.AbfragenDict["letzterpgRasterDatenformatZuDatenpaket"].First().Value["ausgabepfad"], "");
       if (_ausgabepfad == "") {
         meldlisteretour.Add(new Protokollierung.Ereignis(true, "Das Datenpaket hat keinen gültigen Ausgabepfad.\r\nBitte tragen Sie beim Datenpakete einen Pfad zur Speicherung von Tiffdateien und des Protokolls ein."));
         _impdatr.Prot.Protokolldatei = new FileInfo("Protokoll_RasterNeuskaliert.txt");
@@ -204,7 +198,7 @@ namespace MoRE.Vorverarbeitung {
       }
 
       string formel = vVraster_Rasterrechner_1_Raster.formel;
-      if (Allgemein.NVL(formel, "") == "") {
+      if (SYVELIO.Allgemein.NVL(formel, "") == "") {
         meldlisteretour.Add(new Protokollierung.Ereignis(true, "Es wurde keine Formel eingegeben.\r\nDer Vorgang wird beendet."));
         return true;
       }
@@ -221,7 +215,7 @@ namespace MoRE.Vorverarbeitung {
         return false;
       }
       meldlisteretour.Add(new Protokollierung.Ereignis(false, "Hole Endergebnis-pgRaster zu Datenpaket erfolgreich ausgeführt'"));
-      _ausgabepfad = Allgemein.NVL(Dbpg.AbfragenDict["letzterpgRasterDatenformatZuDatenpaket"].First().Value["ausgabepfad"], "");
+      _ausgabepfad = SYVELIO.Allgemein.NVL(Dbpg.AbfragenDict["letzterpgRasterDatenformatZuDatenpaket"].First().Value["ausgabepfad"], "");
       if (_ausgabepfad == "") {
         meldlisteretour.Add(new Protokollierung.Ereignis(true, "Das Datenpaket hat keinen gültigen Ausgabepfad.\r\nBitte tragen Sie beim Datenpakete einen Pfad zur Speicherung von Tiffdateien und des Protokolls ein."));
         _impdatr.Prot.Protokolldatei = new FileInfo("Protokoll_RasterRechner1R.txt");

@@ -99,8 +99,8 @@ namespace MoRE.Vorverarbeitung
 
             // Erstellung Datenpaket für neuberechnetes Raster
             Raster_Datenpaket rasterdp_neu     = new Raster_Datenpaket(neuer_bezeichner, null, "", _dbpg, _mdb, iSrid_des_ersten_Datenpakets_und_des_zweiten_Datenpakets_und_des_neuen_Datenpakets,true);
-            Raster_Datenpaket rasterdp1        = new Raster_Datenpaket("Raster1", id_guid_datenpaket1, "", _dbpg, _mdb, iSrid_des_ersten_Datenpakets_und_des_zweiten_Datenpakets_und_des_neuen_Datenpakets);
-            Raster_Datenpaket rasterdp2        = new Raster_Datenpaket("Raster2", id_guid_datenpaket2, "", _dbpg, _mdb, iSrid_des_ersten_Datenpakets_und_des_zweiten_Datenpakets_und_des_neuen_Datenpakets);
+            Raster_Datenpaket rasterdp1        = new Raster_Datenpaket("Raster1", id_guid_datenpaket1, "", _dbpg, _mdb, iSrid_des_ersten_Datenpakets_und_des_zweiten_Datenpakets_und_des_neuen_Datenpakets, false);
+            Raster_Datenpaket rasterdp2        = new Raster_Datenpaket("Raster2", id_guid_datenpaket2, "", _dbpg, _mdb, iSrid_des_ersten_Datenpakets_und_des_zweiten_Datenpakets_und_des_neuen_Datenpakets, false);
 
             // Zurueck: Einheiten von den Eingangsdaten
             rasterdp1.Einheit = Dbpg.AbfragenDict["eingangsdateninfos"][id_guid_datenpaket1]["einheit"];
@@ -370,8 +370,8 @@ namespace MoRE.Vorverarbeitung
 
             // Erstellung Datenpaket für neuberechnetes Raster
             Raster_Datenpaket rasterdp_neu = new Raster_Datenpaket(neuer_bezeichner, null, "", _dbpg, _mdb, iSrid_des_ersten_Datenpakets_und_des_zweiten_Datenpakets_und_des_neuen_Datenpakets, true);
-            Raster_Datenpaket rasterdp1 = new Raster_Datenpaket("Raster1", id_guid_datenpaket1, "", _dbpg, _mdb, iSrid_des_ersten_Datenpakets_und_des_zweiten_Datenpakets_und_des_neuen_Datenpakets);
-            Raster_Datenpaket rasterdp2 = new Raster_Datenpaket("Raster2", id_guid_datenpaket2, "", _dbpg, _mdb, iSrid_des_ersten_Datenpakets_und_des_zweiten_Datenpakets_und_des_neuen_Datenpakets);
+            Raster_Datenpaket rasterdp1 = new Raster_Datenpaket("Raster1", id_guid_datenpaket1, "", _dbpg, _mdb, iSrid_des_ersten_Datenpakets_und_des_zweiten_Datenpakets_und_des_neuen_Datenpakets, false);
+            Raster_Datenpaket rasterdp2 = new Raster_Datenpaket("Raster2", id_guid_datenpaket2, "", _dbpg, _mdb, iSrid_des_ersten_Datenpakets_und_des_zweiten_Datenpakets_und_des_neuen_Datenpakets, false);
 
             // Zurueck: Einheiten von den Eingangsdaten
             rasterdp1.Einheit = Dbpg.AbfragenDict["eingangsdateninfos"][id_guid_datenpaket1]["einheit"];

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SYVELIO;
-using Allgemein;
+using static MoRE.Vorverarbeitung.Allgemein;
 using System.IO;
-using SYVELIO.Protokollierung;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Protokollierung;
+using static SYVELIO.Datenbankfunktionen;
 using System.Data;
 using System.Text.RegularExpressions;
 using System.Timers;
@@ -402,7 +402,7 @@ namespace MoRE.Vorverarbeitung
                     Scripte.Clear();
                     // Only the first layer's geometries are written, but the validity check below
                     // runs over every layer.
-                    Scripte.AddRange(shapedatei.Layer.First().Get_Scripte_WriteFeatureGeometries2PostGIS(shapedatei.Dbpg, shapedatei.PGGeometrietabelle));
+                    Scripte.AddRange(shapedatei.Layer.First().Get_Scripte_WriteFeatureGeometries2PostGIS(shapedatei.Dbpg, shapedatei.PGGeometrietabelle, ID_Guid, new Dictionary<string, string> { { "feldname_feature_id", "Feature ID" } }, new Dictionary<string, Allgemein.tag>()));
                     Dbpg.ScripteAusführen(Scripte);
                     Scripte.Clear();
 
@@ -538,7 +538,7 @@ namespace MoRE.Vorverarbeitung
                 {
                     try
                     {                        
-                        ncdfdatei = new VV.Ncdf_Raster_Importdatei(Bezeichner, Datei);
+                        ncdfdatei = new Ncdf_Raster_Importdatei(Bezeichner, Datei);
                     }
                     catch (Exception e)
                     {

@@ -44,7 +44,7 @@ namespace MoRE.Vorverarbeitung
                     // Channel names are taken from the description, not from variable metadata. If
                     // reading fails, the reader's messages are copied here first so that the
                     // written log shows why.
-                    if (importer.UDV_LeseDimensionen(lesenderkanal_name_ist_gleich_namen_description: true, leserekanal_metadaen_aus_variablen: false) == false)
+                    if (importer.UDV_LeseDimensionen(migrierteAttributemüssenvorhandensein: true, mitKanälen: false) == false)
                     {
                         Prot.Meldungsliste.AddRange(importer.Prot.Meldungsliste);
                         Prot.Schreibe();
@@ -83,7 +83,7 @@ namespace MoRE.Vorverarbeitung
                     var importer = new GeoTiff_Raster_Importdatei("DimensionskanaleTif",Datei,Dbpg,MDB);
                     importer.Datei = Datei;
                     importer.ID_Guid = ID_Guid;
-                    if (importer.UDV_LeseDimensionen(lesenderkanal_name_ist_gleich_namen_description: true, leserekanal_metadaen_aus_variablen: false) == false)
+                    if (importer.UDV_LeseDimensionen(migrierteAttributemüssenvorhandensein: true, mitKanälen: false) == false)
                     {
                         Prot.Meldungsliste.AddRange(importer.Prot.Meldungsliste);
                         Prot.Schreibe();

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
-using SYVELIO.Linqf;
-using DbTables;
+using static SYVELIO.Datenbankfunktionen;
 
 namespace MoRE.Vorverarbeitung
 {

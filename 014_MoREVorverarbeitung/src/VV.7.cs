@@ -7,12 +7,11 @@ using System.Text.RegularExpressions;
 using System.Collections.Concurrent;
 
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using static SYVELIO.Protokollierung;
 using static SYVELIO.Allgemein;
 using Npgsql;
 
-using SYVELIO.Properties;
 
 namespace MoRE.Vorverarbeitung
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using System.IO;
 using SYVELIO;
 using System.Text.RegularExpressions;
@@ -120,13 +120,6 @@ namespace MoRE.Vorverarbeitung
         public string TiffExportPfadAufPGServer { get { return _tiffExportPfadAufPGServer; } internal set { _tiffExportPfadAufPGServer = value; } }
         #region Unterprogramme
 
-        private static string SqlText(string wert)
-        {
-            // Doubles single quotes for SQL string literals; null stays null, and concatenating
-            // null yields an empty string.
-            return wert == null ? null : wert.Replace("'", "''");
-        }
-
         public void DatenquellenVerbinden(string Kunde)
         {     //“============================== Schritt 0 Verbindung zu Daten
 
@@ -228,9 +221,9 @@ namespace MoRE.Vorverarbeitung
                     _impdatr.LesenImportdateiAttributeAusUDV_RasterUndVektor(id_guid_datei);
                     try
                     {
-                        // The parameter name includes Allgemein.COSoderIWG, so each variant needs
+                        // The parameter name includes Allgemein.COSoderDALVIVAN, so each variant needs
                         // its own Zielpfad entry; a missing key throws and is reported here.
-                        _tiffExportPfadAufPGServer = _mdb.AbfragenDict["AllgParameter"]["Vorverarbeitung > Tiff > Zielpfad Dateien " + Allgemein.COSoderIWG + " > pgServer"]["Wert"];
+                        _tiffExportPfadAufPGServer = _mdb.AbfragenDict["AllgParameter"]["Vorverarbeitung > Tiff > Zielpfad Dateien " + Allgemein.COSoderDALVIVAN + " > pgServer"]["Wert"];
                     }
                     catch (Exception ex)
                     {
@@ -286,7 +279,7 @@ namespace MoRE.Vorverarbeitung
                     _impdatr = new Raster_Importdatei(_mdb, _dbpg);
                     try
                     {
-                        _tiffExportPfadAufPGServer = ((DBAllg)_mdb).AbfragenDict["AllgParameter"]["Vorverarbeitung > Tiff > Zielpfad Dateien " + Allgemein.COSoderIWG + " > pgServer"]["Wert"];
+                        _tiffExportPfadAufPGServer = ((DBAllg)_mdb).AbfragenDict["AllgParameter"]["Vorverarbeitung > Tiff > Zielpfad Dateien " + Allgemein.COSoderDALVIVAN + " > pgServer"]["Wert"];
                     }
                     catch (Exception ex)
                     {

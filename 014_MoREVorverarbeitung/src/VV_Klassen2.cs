@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using System.Windows.Forms;
-using VV;
+using static MoRE.Vorverarbeitung.VV;
 using static SYVELIO.Protokollierung;
 
 namespace MoRE.Vorverarbeitung
@@ -210,7 +210,7 @@ namespace MoRE.Vorverarbeitung
             {
                 Prot.Meldungsliste.Add(
                     new Ereignis(true, überschrift + "(von " + Id_Guid + ") > SRID und proj4 der geom-Spalte der Vektortabelle (" + _pggeometrietabelle.NameTabelle + ") konnte nicht eingelesen werden!)" +
-                    "\r\n-----------------" + fehlt + "\r\n-----------------", false, true));
+                    "\r\n-----------------" + fehlt + "\r\n-----------------", false, true, 1));
             }
             else
             {
@@ -223,7 +223,7 @@ namespace MoRE.Vorverarbeitung
                 {
                     Prot.Meldungsliste.Add(new Ereignis(true, überschrift + " > das SRID der geom-Spalte der Rastertabelle (" + _pggeometrietabelle.NameTabelle +
                                                               ") stimmt nicht dem SRID aus den Importpaketdetails!" +
-                                                              "\r\n(" + _pggeometrietabelle.SRID + " vs. " + srid_quelle_0_wenn_Zusatzinfo_fehlt + ")", false, true));
+                                                              "\r\n(" + _pggeometrietabelle.SRID + " vs. " + srid_quelle_0_wenn_Zusatzinfo_fehlt + ")", false, true, 1));
 
                     return false;
                 }
@@ -246,7 +246,7 @@ namespace MoRE.Vorverarbeitung
                                        "\r\n--------------------------------------------" +
                                        "\r\n" + string.Join("\r\n", scripte) +
                                        "\r\n--------------------------------------------" +
-                                       "\r\n" + Dbpg.Meldungsliste.Last().Meldung_Text, false, true)
+                                       "\r\n" + Dbpg.Meldungsliste.Last().Meldung_Text, false, true, 1)
                 );
                 return false;
             }
@@ -255,7 +255,7 @@ namespace MoRE.Vorverarbeitung
                 new Ereignis(false, überschrift + ") > INSERT into " + ZielVektorTransformation._pggeometrietabelle.NameKomplett + " erfolgreich!" +
                                     "\r\nSQL:" +
                                     "\r\n--------------------------------------------" +
-                                    "\r\n" + String.Join("\r\n", scripte), false, true)
+                                    "\r\n" + String.Join("\r\n", scripte), false, true, 1)
             );
 
             // Add throws if the target already has "GeomTransformiert", so each target can be

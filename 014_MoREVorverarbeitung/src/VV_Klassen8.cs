@@ -4,7 +4,7 @@ using System.Linq;
 using System.Data;
 using System.Windows.Forms;
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using static SYVELIO.Protokollierung;
 
 namespace MoRE.Vorverarbeitung

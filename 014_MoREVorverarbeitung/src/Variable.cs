@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Data;
 using Npgsql;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 
 namespace MoRE.Vorverarbeitung
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using OSGeo.GDAL;
 using OSGeo.OGR;
 using SYVELIO;
-using Ansi;
 using System.Data.Common;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;

@@ -150,6 +150,14 @@ namespace OSGeo.GDAL
             return Nativ.TextListe(Nativ.GDALGetMetadata(Handle, Nativ.U(pszDomain)));
         }
 
+        public string[] GetMetadataDomainList()
+        {
+            IntPtr liste = Nativ.GDALGetMetadataDomainList(Handle);
+            string[] werte = Nativ.TextListe(liste);
+            Nativ.CSLDestroy(liste);
+            return werte;
+        }
+
         public void FlushCache()
         {
             Nativ.GDALFlushCache(Handle);

@@ -108,6 +108,7 @@ namespace OSGeo
         [DllImport(Bib)] internal static extern int OGR_DS_GetLayerCount(IntPtr ds);
         [DllImport(Bib)] internal static extern IntPtr OGR_DS_GetLayer(IntPtr ds, int i);
         [DllImport(Bib)] internal static extern IntPtr OGR_L_GetName(IntPtr l);
+        [DllImport(Bib)] internal static extern int OGR_L_GetGeomType(IntPtr l);
         [DllImport(Bib)] internal static extern long OGR_L_GetFeatureCount(IntPtr l, int erzwingen);
         [DllImport(Bib)] internal static extern int OGR_L_GetExtent(IntPtr l, [Out] double[] umring, int erzwingen);
         [DllImport(Bib)] internal static extern int OGR_L_SetAttributeFilter(IntPtr l, byte[] filter);

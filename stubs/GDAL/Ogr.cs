@@ -133,6 +133,11 @@ namespace OSGeo.OGR
             return Nativ.Text(Nativ.OGR_L_GetName(Handle));
         }
 
+        public wkbGeometryType GetGeomType()
+        {
+            return (wkbGeometryType)Nativ.OGR_L_GetGeomType(Handle);
+        }
+
         public long GetFeatureCount(int force)
         {
             return Nativ.OGR_L_GetFeatureCount(Handle, force);

@@ -31,7 +31,7 @@ namespace MoRE.Rechenkern
         {
             if (this.m_logInfoEnabled)
             {
-                this.m_logger.Info("**************************** Start der Berechnung ****************************");
+                m_logger.Info("**************************** Start der Berechnung ****************************");
             }
             if (m_logDebugEnabled)
             {
@@ -365,9 +365,9 @@ namespace MoRE.Rechenkern
                                 // aus den Formeln-Tabellen abgearbeitet. Diese muessen RTL-Konform zur
                                 // Thema-Hierarchie implementiert in der Datenbank hinterlegt sein
                                 var ivAlleRechenschritte = from tmp1 in m_Rechenschritte
-                                                           where tmp1.Rechenweg == rwi.Rechenweg
-                                                           orderby tmp1.Thema
-                                                           select tmp1.FormelId;
+                                                           where tmp1.IdRechenweg == rwi.Id_Rechenweg
+                                                           orderby tmp1.Schritt
+                                                           select tmp1.IdFormel;
 
                                 // The substance list is rebuilt per path. A path without a
                                 // substance group runs once with the empty substance.
@@ -378,13 +378,13 @@ namespace MoRE.Rechenkern
                                     // Formelstoffe sortieren 
 
                                     var ivSortierteStoffe = from tmp3 in m_StoffgruppenKomplett
-                                                            where tmp3.Stoffgruppe == rwi.Stoffgruppe
+                                                            where tmp3.Stoffgrupe == rwi.Stoffgruppe
                                                             orderby tmp3.Stoff
                                                             select tmp3.Stoff;
 
                                     // pro Stoff 1x rechnen
                                     lstStoffe.AddRange(from tmp in ivSortierteStoffe
-                                                       where EinStoffe.Contains(tmp)
+                                                       where EinStoffFilter.Contains(tmp)
                                                        select tmp);
                                 }
                                 else
@@ -606,7 +606,7 @@ namespace MoRE.Rechenkern
                                                              and f.id_var = vg.id 
                                                              and t.id_flaeche_nach = {0} 
                                                              and vg.name = '{1}'"
-                                                        , longEinzugsgebietId, strVarName.Replace("'", "''"), m_DBMS == Rechenkern.DBMS.PostgreSQL ? "" : "[", m_DBMS == Rechenkern.DBMS.PostgreSQL ? "" : "]");
+                                                        , longEinzugsgebietId, strVarName.Replace("'", "''"), m_DBMS == DBMS.PostgreSQL ? "" : "[", m_DBMS == DBMS.PostgreSQL ? "" : "]");
 
                                                         // On a query failure the run ends without closing
                                                         // the reader and without rolling back the
@@ -667,7 +667,7 @@ namespace MoRE.Rechenkern
                                                              and f.id_var = vg.id 
                                                              and t.id_flaeche_von = {0} 
                                                              and vg.name = '{1}'"
-                                                           , longEinzugsgebietId, strVarName.Replace("'", "''"), m_DBMS == Rechenkern.DBMS.PostgreSQL ? "" : "[", m_DBMS == Rechenkern.DBMS.PostgreSQL ? "" : "]");
+                                                           , longEinzugsgebietId, strVarName.Replace("'", "''"), m_DBMS == DBMS.PostgreSQL ? "" : "[", m_DBMS == DBMS.PostgreSQL ? "" : "]");
 
                                                         if (!m_DB.SQLAbfrage(strSql))
                                                         {
@@ -1261,7 +1261,7 @@ namespace MoRE.Rechenkern
 
                     // alle bisher schon mal rein geschrieben Protokolldaten loeschen
                     strDummy = String.Format("DELETE FROM {1}ergebnisse.t_protokoll_details{2}" + "\r\n" +
-                                                  "WHERE id_rechenlauf = {0}", m_RechenlaufId, m_DBMS == Rechenkern.DBMS.PostgreSQL ? "" : "[", m_DBMS == Rechenkern.DBMS.PostgreSQL ? "" : "]");
+                                                  "WHERE id_rechenlauf = {0}", m_RechenlaufId, m_DBMS == DBMS.PostgreSQL ? "" : "[", m_DBMS == DBMS.PostgreSQL ? "" : "]");
                     if (!m_DB.SQLAktion(strDummy))
                         return false;
                     m_ProtokollSchritt = 1;
@@ -1284,7 +1284,7 @@ namespace MoRE.Rechenkern
                 // The same character quotes both sides of the table name: a double quote for
                 // SQLite and nothing otherwise. This differs from the bracket style used
                 // elsewhere.
-                strDummy = String.Format("DELETE FROM {1}ergebnisse.t_rechenlaeufe{1} WHERE id = {0}", EinBilanzzeitraumRechenlauf, m_DBMS == Rechenkern.DBMS.SQLite ? "\"" : string.Empty);
+                strDummy = String.Format("DELETE FROM {1}ergebnisse.t_rechenlaeufe{1} WHERE id = {0}", EinBilanzzeitraumRechenlauf, m_DBMS == DBMS.SQLite ? "\"" : string.Empty);
                 if (!m_DB.SQLAktion(strDummy))
                 {
                     AusStatus = m_DB.AusStatus;
@@ -1300,7 +1300,7 @@ namespace MoRE.Rechenkern
             // For SQLite the flag is written as '1' or '0'. Other systems get bool.ToString(),
             // which is "True" or "False".
             string strBzDummy = m_fgBilanzzeitraum.ToString();
-            if (m_DBMS == Rechenkern.DBMS.SQLite)
+            if (m_DBMS == DBMS.SQLite)
                 strBzDummy = m_fgBilanzzeitraum ? "\'1\'" : "\'0\'";
 
             strDummy = String.Format(
@@ -1347,7 +1347,7 @@ namespace MoRE.Rechenkern
                 // nachträglich die Rechenzeit in der db aktualisieren
                 strDummy = String.Format("UPDATE {2}ergebnisse.t_rechenlaeufe{3} SET rechenzeit = {0} WHERE id = {1}",
                         (int)(m_StoppUhr.ElapsedMilliseconds / 1000), m_RechenlaufId,
-                        m_DBMS == Rechenkern.DBMS.PostgreSQL ? "" : "[", m_DBMS == Rechenkern.DBMS.PostgreSQL ? "" : "]");
+                        m_DBMS == DBMS.PostgreSQL ? "" : "[", m_DBMS == DBMS.PostgreSQL ? "" : "]");
                 if (!m_DB.SQLAktion(strDummy))
                 {
                     AusStatus = m_DB.AusStatus;
@@ -1375,7 +1375,7 @@ namespace MoRE.Rechenkern
 
 
                 // bei SQLite die fehlerbehafteten Ergebnisse komplett löschen
-                if (m_DBMS == Rechenkern.DBMS.SQLite)
+                if (m_DBMS == DBMS.SQLite)
                 {
                     // On SQLite any saved results of a run with errors are deleted. A failure of
                     // this delete is not checked.

@@ -12,7 +12,6 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using iGreen.Controls.uControls.uLabelX;
 using DevExpress.XtraEditors;
 using System.Text;
-using DevExpress.XtraGrid.Views.Card;
 using NpgsqlTypes;
 using System.Net.Mail;
 using System.Reflection.Emit;

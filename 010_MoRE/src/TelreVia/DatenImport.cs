@@ -5,14 +5,12 @@ using System.Windows.Forms;
 using SYVELIO;
 using MelleLor;
 using Microsoft.VisualBasic;
-using TelreVia.Algorithmen.Klassifizierung;
-using TelreVia.Berechnungen;
 using DbCommand = System.Data.Common.DbCommand;
 
-namespace TelreVia
+namespace MoRE
 {
     /// <summary>
-    /// Import-Klasse für TelreVia-Daten
+    /// klasse zur überführung von Daten von EXCEL nach Datenbank (Gütemessungen)
     /// </summary>
     public partial class DatenImport : IDisposable
     {

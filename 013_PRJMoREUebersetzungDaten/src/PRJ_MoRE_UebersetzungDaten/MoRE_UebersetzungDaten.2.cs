@@ -6,12 +6,11 @@ using System.Data;
 using Npgsql;
 using NpgsqlTypes;
 using SYVELIO;
-using PRJ_alle_Methodensammlung_Mitaro;
 using System.Windows.Forms;
 using System.Data.Odbc;
 using System.Threading;
 using System.Runtime.CompilerServices;
-using PRJ_alle_Methodensammlung_Mitaro.Datenbanken;
+using static SYVELIO.Datenbankfunktionen;
 using Uebersetzung_Dokumentation;
 
 namespace PRJ_MoRE_UebersetzungDaten
@@ -389,7 +388,7 @@ namespace PRJ_MoRE_UebersetzungDaten
                                                                  "\n" +
                                                                  postgress.connPostgres.Database + "\r\n" +
                                                                  postgress.Meldungsliste.Last(),
-                        true, 2));
+                        true, true, 2));
                 InfoBoxVorbereitung.InfoText_aktualisieren(dmmy_sender, dmmy_e, "Übersetzung der Datenbank NICHT erfolgreich!!");
                 postgress.Schreibe();
                 return false;
@@ -413,7 +412,7 @@ namespace PRJ_MoRE_UebersetzungDaten
                                                                  "\n" +
                                                                  postgress.connPostgres.Database + "\r\n" +
                                                                  postgress.Meldungsliste.Last(),
-                        true, 2));
+                        true, true, 2));
                 InfoBoxVorbereitung.InfoText_aktualisieren(dmmy_sender, dmmy_e, "Übersetzung der Datenbank NICHT erfolgreich!!");
                 postgress.Schreibe();
                 return false;
@@ -441,13 +440,13 @@ namespace PRJ_MoRE_UebersetzungDaten
                                                                  "\n" +
                                                                  postgress.connPostgres.Database + "\r\n" +
                                                                  postgress.Meldungsliste.Last(),
-                        true, 2));
+                        true, true, 2));
                 InfoBoxVorbereitung.InfoText_aktualisieren(dmmy_sender, dmmy_e,"Übersetzung der Datenbank erfolgreich, Trigger sind aber nicht wieder aktiviert worden!!");
                 postgress.Schreibe();
                 return false;
             }
 
-            postgress.Meldungsliste.Add(new Protokollierung.Ereignis(false, "Übersetzung der Datenbank erfolgreich ausgeführt.", false, 2));
+            postgress.Meldungsliste.Add(new Protokollierung.Ereignis(false, "Übersetzung der Datenbank erfolgreich ausgeführt.", false, true, 2));
             InfoBoxVorbereitung.InfoText_aktualisieren(dmmy_sender, dmmy_e,"Übersetzung der Datenbank erfolgreich ausgeführt.");
             postgress.Schreibe();
             return true;

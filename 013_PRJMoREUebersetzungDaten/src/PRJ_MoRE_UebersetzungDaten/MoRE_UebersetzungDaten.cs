@@ -1,11 +1,10 @@
 using Npgsql;
 using NpgsqlTypes;
 using SYVELIO;
-using PRJ_alle_Methodensammlung_Mitaro;
 using System.Windows.Forms;
 using System.Data.Odbc;
 using System.Runtime.CompilerServices;
-using PRJ_alle_Methodensammlung_Mitaro.Datenbanken;
+using static SYVELIO.Datenbankfunktionen;
 using Uebersetzung_Dokumentation;
 
 namespace PRJ_MoRE_UebersetzungDaten

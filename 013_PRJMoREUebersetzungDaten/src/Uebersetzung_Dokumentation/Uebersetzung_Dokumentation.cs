@@ -10,7 +10,6 @@ using System.IO;
 using SYVELIO;
 
 using Excel = Microsoft.Office.Interop.Excel;
-using PRJ_alle_Methodensammlung_Mitaro;
 using PRJ_MoRE_UebersetzungDaten;
 
 namespace Uebersetzung_Dokumentation
