@@ -219,6 +219,8 @@ namespace JetOleDb
 
         static readonly Dictionary<string, Func<object[], object>> Skalare = new Dictionary<string, Func<object[], object>>
         {
+            { "PLUS", a => Rechnen(A(a, 0), A(a, 1), true) },
+            { "MINUS", a => Rechnen(A(a, 0), A(a, 1), false) },
             { "IIF", a => JetWerte.Wahr(A(a, 0)) ? A(a, 1) : A(a, 2) },
             { "NZ", a => !N(a, 0) ? A(a, 0) : a.Length > 1 ? A(a, 1) : "" },
             { "ISNULL", a => N(a, 0) ? -1L : 0L },
@@ -348,6 +350,40 @@ namespace JetOleDb
                     return i >= 1 && i < a.Length ? a[i] : null;
                 } },
         };
+
+        static readonly Regex DatumsText = new Regex(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d$");
+
+        static bool IstZahl(object o) { return o is long || o is double; }
+
+        /// <summary>+ und - wie Jet: Datum ± Tage, Datum - Datum = Tage, Text + Text = Verkettung, sonst Zahlen.</summary>
+        static object Rechnen(object x, object y, bool plus)
+        {
+            if (JetWerte.IstNull(x) || JetWerte.IstNull(y)) return null;
+            if (x is long lx && y is long ly) return plus ? lx + ly : lx - ly;
+            bool dx = x is string sx && DatumsText.IsMatch(sx);
+            bool dy = y is string sy && DatumsText.IsMatch(sy);
+            if (dx && !dy && JetWerte.AlsZahl(y, out double tage) && JetWerte.AlsDatum(x, out DateTime d1))
+            {
+                return d1.AddDays(plus ? tage : -tage);
+            }
+            if (dy && !dx && plus && JetWerte.AlsZahl(x, out double tage2) && JetWerte.AlsDatum(y, out DateTime d2))
+            {
+                return d2.AddDays(tage2);
+            }
+            if (dx && dy && !plus && JetWerte.AlsDatum(x, out DateTime a1) && JetWerte.AlsDatum(y, out DateTime a2))
+            {
+                return (a1 - a2).TotalDays;
+            }
+            if (plus && x is string t1 && y is string t2) return t1 + t2;
+            if (JetWerte.AlsZahl(x, out double zx) && JetWerte.AlsZahl(y, out double zy))
+            {
+                double z = plus ? zx + zy : zx - zy;
+                if (z == Math.Floor(z) && Math.Abs(z) < 9e15 && !(x is double) && !(y is double) && !(x is string sx2 && sx2.Contains(".")) && !(y is string sy2 && sy2.Contains("."))) return (long)z;
+                return z;
+            }
+            if (plus) return JetWerte.AlsText(x) + JetWerte.AlsText(y);
+            throw new InvalidOperationException("Datentypen in Kriterienausdruck unverträglich.");
+        }
 
         static int Wochentag(DateTime d, int ersterTag)
         {

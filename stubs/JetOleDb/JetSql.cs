@@ -373,6 +373,8 @@ namespace JetOleDb
                 if (t.Art == TokArt.Name && !nachPunkt && !vorPunkt)
                 {
                     string w = t.Text.ToUpperInvariant();
+                    // Left$, Mid$, Format$ … sind dieselben Funktionen mit Text als Ergebnis
+                    if (funktionsAufruf && w.Length > 1 && w.EndsWith("$") && Funktionen.Contains(w.TrimEnd('$'))) w = w.TrimEnd('$');
                     if (funktionsAufruf && Funktionen.Contains(w))
                     {
                         t.Text = "JET_" + w;
@@ -403,6 +405,7 @@ namespace JetOleDb
 
             InKlauselUmsetzen(l, erg, anhangAlias);
             TopUmsetzen(l);
+            PlusMinusUmsetzen(l);
             KonkatUmsetzen(l);
         }
 
@@ -482,7 +485,7 @@ namespace JetOleDb
                 int s = i + 1;
                 while (s < l.Count && !(!l[s].IstGruppe && l[s].T.Art == TokArt.Semikolon)) s++;
                 int letzt = Vorheriges(l, s - 1);
-                l.Insert(letzt + 1, new Knoten(new Tok(TokArt.Name, " LIMIT " + anzahl)));
+                l.InsertRange(letzt + 1, new[] { Knoten.Leer(), Knoten.Wort("LIMIT"), Knoten.Leer(), new Knoten(new Tok(TokArt.Zahl, anzahl)) });
             }
         }
 
@@ -522,6 +525,87 @@ namespace JetOleDb
                 ersatz.AddRange(vorn);
                 ersatz.Add(Knoten.Wort("JET_CONCAT"));
                 ersatz.Add(Knoten.Gruppe(kinder));
+                ersatz.AddRange(hinten);
+                l.RemoveRange(anfang, ende - anfang);
+                l.InsertRange(anfang, ersatz);
+                i = anfang + ersatz.Count - 1;
+            }
+        }
+
+        /// <summary>Ist k ein Operand (kein Operator, keine Grenze)? Danach ist + bzw. - zweistellig.</summary>
+        static bool IstOperand(Knoten k)
+        {
+            if (k.IstGruppe) return true;
+            switch (k.T.Art)
+            {
+                case TokArt.Name:
+                    return !KonkatGrenzen.Contains(k.T.Text);
+                case TokArt.Klammername:
+                case TokArt.Zahl:
+                case TokArt.Text:
+                case TokArt.Param:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        static bool IstPlusMinus(List<Knoten> l, int i)
+        {
+            if (!(l[i].IstOp("+") || l[i].IstOp("-"))) return false;
+            int v = Vorheriges(l, i - 1);
+            return v >= 0 && IstOperand(l[v]);
+        }
+
+        static bool IstPlusMinusGrenze(Knoten k)
+        {
+            return IstKonkatGrenze(k) || k.IstOp("&") || k.IstOp("||");
+        }
+
+        /// <summary>a + b - c → JET_MINUS(JET_PLUS(a, b), c): Jet rechnet mit Datum (+ Tage), verkettet Texte mit + und
+        /// rechnet sonst wie SQLite.</summary>
+        static void PlusMinusUmsetzen(List<Knoten> l)
+        {
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (!IstPlusMinus(l, i)) continue;
+                int anfang = i - 1;
+                while (anfang >= 0 && !IstPlusMinusGrenze(l[anfang])) anfang--;
+                anfang++;
+                var operanden = new List<List<Knoten>> { l.GetRange(anfang, i - anfang) };
+                var ops = new List<string>();
+                int ende = i;
+                var aktuell = (List<Knoten>)null;
+                while (ende < l.Count && !IstPlusMinusGrenze(l[ende]))
+                {
+                    if (IstPlusMinus(l, ende))
+                    {
+                        if (aktuell != null) operanden.Add(aktuell);
+                        ops.Add(l[ende].T.Text);
+                        aktuell = new List<Knoten>();
+                    }
+                    else aktuell.Add(l[ende]);
+                    ende++;
+                }
+                operanden.Add(aktuell);
+                if (operanden.Any(o => Beschnitten(o).Count == 0)) continue;
+                Knoten ausdruck = null;
+                var vorn = operanden[0].TakeWhile(x => x.IstLeer).ToList();
+                var letzter = operanden[operanden.Count - 1];
+                var hinten = letzter.AsEnumerable().Reverse().TakeWhile(x => x.IstLeer).Reverse().ToList();
+                List<Knoten> links = Beschnitten(operanden[0]);
+                for (int o = 0; o < ops.Count; o++)
+                {
+                    var kinder = new List<Knoten>();
+                    kinder.AddRange(links);
+                    kinder.Add(new Knoten(new Tok(TokArt.Komma, ", ")));
+                    kinder.AddRange(Beschnitten(operanden[o + 1]));
+                    ausdruck = Knoten.Gruppe(kinder);
+                    links = new List<Knoten> { Knoten.Wort(ops[o] == "+" ? "JET_PLUS" : "JET_MINUS"), ausdruck };
+                }
+                var ersatz = new List<Knoten>();
+                ersatz.AddRange(vorn);
+                ersatz.AddRange(links);
                 ersatz.AddRange(hinten);
                 l.RemoveRange(anfang, ende - anfang);
                 l.InsertRange(anfang, ersatz);
