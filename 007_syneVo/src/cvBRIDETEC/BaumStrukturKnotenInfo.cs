@@ -1,6 +1,4 @@
 #region using
-using cvBRIDETEC.Classes;
-using DevExpress.XtraBars;
 #endregion
 namespace cvBRIDETEC
 {

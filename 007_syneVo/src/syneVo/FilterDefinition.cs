@@ -6,6 +6,7 @@ using System.Data.Common;
 using System.Linq;
 using System.Text.RegularExpressions;
 using SYVELIO;
+using cvBRIDETEC;
 
 namespace syneVo
 {

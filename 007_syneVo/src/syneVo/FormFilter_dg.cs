@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Data.Common;
 
 using SYVELIO;
+using cvBRIDETEC;
 
 namespace syneVo
 {

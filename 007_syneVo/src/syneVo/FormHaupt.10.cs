@@ -13,6 +13,7 @@ using System.Windows.Forms;
 using SYVELIO;
 using log4net;
 using PropertyGridEx;
+using cvBRIDETEC;
 
 namespace syneVo
 {

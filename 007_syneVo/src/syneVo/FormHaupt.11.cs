@@ -16,12 +16,8 @@ using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using SYVELIO;
-using cvDolmetscher;
 using syneVo.Properties;
-using syvaVio.Datenstrukturen;
-using syvaVio.Modelle;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraReports.Parameters;
 using Ionic.Zip;
 using Microsoft.VisualBasic.CompilerServices;
 using MoRE;
@@ -31,6 +27,7 @@ using Newtonsoft.Json.Linq;
 using Oracle.ManagedDataAccess.Client;
 using PropertyGridEx;
 using PRJ_MoRE_UebersetzungDaten;
+using cvBRIDETEC;
 
 namespace syneVo
 {

@@ -22,16 +22,10 @@ using StringVerschluesselung;
 using System.Net.Mail;
 using System.Data.OleDb;
 using System.Data.SQLite;
-using Kont = MelleLor.TaskMDI;
 using System.Globalization;
-using DotSpatial.Projections;
 using System.Xml.Linq;
-using DevExpress.XtraReports.UI;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
-using DevExpress.XtraRichEdit.Commands;
-using DevExpress.XtraBars.Docking2010.Views.Tabbed;
-using DevExpress.XtraPrinting;
 
 namespace syneVo
 {

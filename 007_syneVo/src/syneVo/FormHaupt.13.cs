@@ -18,6 +18,7 @@ using SYVELIO;
 
 using DevExpress.XtraGrid.Columns;
 using Oracle.ManagedDataAccess.Client;
+using cvBRIDETEC;
 #endregion
 
 namespace syneVo

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using SYVELIO;
+using cvBRIDETEC;
 
 namespace syneVo
 {
@@ -28,7 +29,7 @@ namespace syneVo
 			{
 				SQL = "SELECT * FROM T_Sachdaten_Tabellen WHERE Id = '" + SqlZeichenkette(TabId) + "'";
 				if (m_DBPara.SQLAbfrage(SQL) == false) return false;
-				using (System.Data.OleDb.OleDbDataReader ODR = m_DBPara.Reader)
+				using (OleDbDataReader ODR = m_DBPara.Reader)
 				{
 					if (ODR.HasRows == false)
 					{
@@ -137,7 +138,7 @@ namespace syneVo
 				// Anzahl der Untertabellen ermitteln
 				SQL = "SELECT count(*) as Anzahl FROM T_Sachdaten_Tabellen WHERE MutterId = '" + SqlZeichenkette(TabInfo.Id) + "'";
 				if (m_DBPara.SQLAbfrage(SQL) == false) return false;
-				using (System.Data.OleDb.OleDbDataReader ODR = m_DBPara.Reader)
+				using (OleDbDataReader ODR = m_DBPara.Reader)
 				{
 					if (ODR.Read())
 					{
@@ -148,7 +149,7 @@ namespace syneVo
 				// nUTab adds the referenced subtables to the direct children counted above.
 				SQL = "SELECT count(*) as Anzahl FROM T_Untertabellen_Referenzen WHERE Id_MutterTabelle = '" + SqlZeichenkette(TabInfo.Id) + "'";
 				if (m_DBPara.SQLAbfrage(SQL) == false) return false;
-				using (System.Data.OleDb.OleDbDataReader ODR = m_DBPara.Reader)
+				using (OleDbDataReader ODR = m_DBPara.Reader)
 				{
 					if (ODR.Read())
 					{
@@ -161,7 +162,7 @@ namespace syneVo
 				string DBMS_Text = "";
 				SQL = "SELECT DBMS FROM T_Daten_Provider p, T_Daten_Quellen q WHERE p.Name = q.Provider AND q.Name = '" + SqlZeichenkette(TabInfo.DatenQuelle) + "'";
 				if (m_DBPara.SQLAbfrage(SQL) == false) return false;
-				using (System.Data.OleDb.OleDbDataReader ODR = m_DBPara.Reader)
+				using (OleDbDataReader ODR = m_DBPara.Reader)
 				{
 					if (ODR.Read())
 					{

@@ -14,12 +14,9 @@ using System.Windows.Forms;
 using System.Data.SQLite;
 using System.Collections.Generic;
 using System.Security.Principal;
-using DevExpress.XtraBars;
 using log4net;
 using System.Security.Policy;
 using System.Data.OleDb;
-using AxWMPLib;
-using iGreen.Controls.uControls.uLabelX;
 using System.Drawing.Drawing2D;
 using static System.Environment;
 using ADODB;
@@ -28,16 +25,10 @@ using System.Runtime.InteropServices.ComTypes;
 using Table = ADOX.Table;
 using System.Text.RegularExpressions;
 using System.Security.Cryptography;
-using DevExpress.XtraTreeList.Nodes;
-using DevExpress.XtraTreeList.ViewInfo;
-using DevExpress.XtraRichEdit.Import.Html;
-using DevExpress.Utils.DragDrop;
 using Control = System.Windows.Forms.Control;
 using DataTable = System.Data.DataTable;
 using DataColumn = System.Data.DataColumn;
-using Column = DevExpress.XtraTreeList.Columns.TreeListColumn;
 using System.Net.NetworkInformation;
-using DevExpress.Utils.VisualEffects;
 using System.Data.Common;
 
 namespace syneVo
@@ -482,12 +473,12 @@ namespace syneVo
             }
             m_DgvZeileInEigFen = null; //Dazu führen daß die DatagridViewRow neu erfasst wird und der TextBox der von der Schreib-Lesen-Ebene abhängigen Eigenschaft zugewiesen werden kann.
             m_BaumStrukturAufbauErzwingen = true;
-            EigFen_Fuellen(dataGridView1.CurrentRow);
+            EigFen_Fuellen(dataGridView1.CurrentRow, true);
         }
 
         private void StatusBasisVersion_Click(object sender, EventArgs e)
         {
-            SetzeVersion(m_fgBasisVersion ? Version.Normal : Version.Basis);
+            SetzeVersion(m_fgBasisVersion ? Version.Voll : Version.Basis);
             cmTabelleNeuLaden(null, null);
         }
 
@@ -506,7 +497,7 @@ namespace syneVo
             {
                 if (!FF.m_FilterDeaktivieren)
                 {
-                    DataGridFuellen("");
+                    DataGridFuellen("", false);
                 }
                 else
                 {
@@ -552,7 +543,7 @@ namespace syneVo
                 }
                 else
                 {
-                    DataGridFuellen("");
+                    DataGridFuellen("", false);
                 }
             }
         }

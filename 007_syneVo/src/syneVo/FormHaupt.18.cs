@@ -14,8 +14,6 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.Layout.ViewInfo;
-using DevExpress.XtraLayout;
 using DevExpress.Utils;
 
 using log4net;
@@ -454,7 +452,7 @@ namespace syneVo
                     {
                         // Any alignment value from vertical upward turns on vertical column
                         // headers.
-                        if (Ausrichtung >= Spaltenkopfausrichtung.vertikal)
+                        if (Ausrichtung >= Spaltenkopfausrichtung.VertikalLinks)
                         {
                             exp.SpaltenUeberschriftVertikal = true;
                         }
@@ -713,7 +711,7 @@ namespace syneVo
             return "'" + wert.AlsTextFuerSql() + "'";
         }
 
-        private string ErsetzeMutterId(string sql, string mutterIdWert, string mutterIdFeldTyp)
+        internal static string ErsetzeMutterId(string sql, string mutterIdWert, string mutterIdFeldTyp)
         {
             // The parent value is escaped before any branch, so the Guid and numeric branches also
             // get the escaped text.

@@ -10,6 +10,7 @@ namespace syneVo
     using System.Text.RegularExpressions;
     using System.IO;
     using System.Linq;
+    using cvBRIDETEC;
 
     /// <summary>
     /// Zeigt die Hauptbildschirmmaske des UDev

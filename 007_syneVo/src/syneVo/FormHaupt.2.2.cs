@@ -1,7 +1,6 @@
 #region Using Directives
 
 using DevExpress.XtraSplashScreen;
-using DevExpress.XtraRichEdit.API.Layout;
 using System;
 using System.Data.Common;
 using System.Windows.Forms;
@@ -12,12 +11,10 @@ using System.Data.SQLite;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors;
 using DevExpress.Utils;
-using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.Data.Filtering.Helpers;
 using System.Xml.Serialization;
 using PropertyGridEx;
 using Microsoft.Win32;
@@ -28,31 +25,18 @@ using Ionic.Zip;
 using System.DirectoryServices;
 using System.Data.OleDb;
 using System.DirectoryServices.AccountManagement;
-using MoRE_Rechenkern;
-using PRJ_MoRE_Vorverarbeitung;
 using StringVerschluesselung;
 using System.ComponentModel;
-using NLog.LayoutRenderers.Wrappers;
 using office = Microsoft.Office.Core;
-using DevExpress.XtraRichEdit.Utils;
-using DevExpress.XtraPrinting.Native;
-using DevExpress.XtraPrinting;
 using System.Runtime.Remoting.Messaging;
-using DevExpress.Printing.Core.Native;
-using DevExpress.XtraVerticalGrid;
 using syvaVio;
 using System.Drawing.Printing;
-using LanlaNix.UpdateChecker;
-using LanlaNix.IUpdateInfoService;
-using DevExpress.XtraRichEdit.Import.Html;
-using DevExpress.XtraRichEdit.Import.OpenXml;
+using static LanlaNix.UpdateChecker;
+using static LanlaNix.IUpdateInfoService;
 using Newtonsoft.Json;
 using static System.Windows.Forms.LinkLabel;
-using DevExpress.Utils.Filter.Internal;
-using DevExpress.Utils.Gesture;
 using PRJ_MoRE_UebersetzungDaten;
 using System.Net.Http;
-using DotSpatial.Projections;
 
 #endregion
 

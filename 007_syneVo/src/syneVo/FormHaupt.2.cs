@@ -132,6 +132,7 @@ namespace syneVo
       
 
       FarbschemaMenuErstellen();
+      ArchivMenuErstellen();
 
       // 27.03.2024 [27034502 - Postgre]
       OleDbDienste.GibJetOleDbProvider(out m_JetProvider);

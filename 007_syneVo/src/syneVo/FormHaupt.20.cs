@@ -3,11 +3,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraLayout;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraReports.UI;
-using DevExpress.XtraTreeList;
-using DevExpress.XtraTreeList.Nodes;
 using PropertyGridEx;
 using System;
 using System.Collections;
@@ -21,6 +16,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using cvBRIDETEC;
 
 namespace syneVo
 {

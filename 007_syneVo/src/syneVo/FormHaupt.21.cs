@@ -12,6 +12,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using QuataNia;
 using SYVELIO;
+using cvBRIDETEC;
 using Excel = Microsoft.Office.Interop.Excel;
 
 namespace syneVo

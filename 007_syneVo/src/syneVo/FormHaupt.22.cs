@@ -49,7 +49,7 @@ namespace syneVo
         // Only F3 alone or Ctrl+F3 search: Ctrl+F3 searches forwards and plain F3 backwards. Any
         // other modifier (Shift, Alt) runs no search, but the key is still marked handled.
         if ((e.Modifiers | Keys.Control) == Keys.Control)
-          this.NaechstenGleichenWertFokussieren(e.Modifiers == Keys.Control ? FormHaupt.Suchrichtung.Vorwärts : FormHaupt.Suchrichtung.Rückwärts, -1);
+          this.NaechstenGleichenWertFokussieren(e.Modifiers == Keys.Control ? FormHaupt.Suchrichtung.NachUnten : FormHaupt.Suchrichtung.NachOben, -1);
         e.Handled = true;
       }
       else if (e.KeyCode == Keys.R && e.Modifiers == Keys.Control && (this.bnErsetzen.Enabled || this.dataGridView1.CurrentCell.OwningColumn.Name == this._tagManager.SpaltenName) || e.KeyCode == Keys.H && e.Modifiers == Keys.Control && (this.bnErsetzen.Enabled || this.dataGridView1.CurrentCell.OwningColumn.Name == this._tagManager.SpaltenName))

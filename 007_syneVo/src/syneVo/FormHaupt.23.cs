@@ -6,13 +6,11 @@ using System.Data.SQLite;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using DevExpress.Data.Linq;
 using SYVELIO;
 using static SYVELIO.Allgemein;
 using ClosedXML.Excel;
 using Microsoft.Office.Interop.Word;
 using Application = Microsoft.Office.Interop.Word.Application;
-using Bookmark = Microsoft.Office.Interop.Word.Bookmark;
 using DataTable = System.Data.DataTable;
 
 namespace syneVo

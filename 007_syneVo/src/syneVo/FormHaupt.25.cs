@@ -14,6 +14,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using NetMQ;
 using NetMQ.Sockets;
 using Newtonsoft.Json.Linq;
+using cvBRIDETEC;
 using static System.Environment;
 using static System.String;
 

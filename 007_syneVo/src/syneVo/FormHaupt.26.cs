@@ -8,39 +8,25 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using cvUDV.LanlaNix_Antrag;
 using syneVo.Properties;
 using DevExpress.Export;
-using DevExpress.Printing;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraPdfViewer;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraRichEdit;
 using DevExpress.XtraSplashScreen;
-using DevExpress.XtraTreeList;
 using syneVo;
 using SYVELIO;
 using LanlaNix;
-using cvUDVallg;
-using DevExpress.XtraTreeList.Nodes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PRJ_MoRE_Vorverarbeitung;
+using cvBRIDETEC;
 using ErrorEventArgs = System.IO.ErrorEventArgs;
 
 namespace syneVo
 {
     public partial class FormHaupt: Form
     {
-        // Maskiert einen Wert für die Verwendung in einem SQL-Textliteral
-        private static string SqlText(object wert)
-        {
-            return wert == null ? string.Empty : wert.ToString().Replace("'", "''");
-        }
-
         public bool SpaltenanordnungLoeschen(Spaltenanordnung Anordnung)
         {
             // Clears the current layout before deleting so that no reference is kept to the layout
@@ -1009,7 +995,7 @@ namespace syneVo
             m_Spaltenkopfausrichtungen[m_TabellenInfo.Id] = spaltenkopfausrichtung;
             // Only horizontal and standard headers go back to automatic header height. For
             // vertical headers the height is left to other code.
-            if(spaltenkopfausrichtung == Spaltenkopfausrichtung.Horizontal || spaltenkopfausrichtung == Spaltenkopfausrichtung.Standard)
+            if(spaltenkopfausrichtung == Spaltenkopfausrichtung.Horizontal || spaltenkopfausrichtung == Spaltenkopfausrichtung.Undefiniert)
             {
                 m_DataGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             }

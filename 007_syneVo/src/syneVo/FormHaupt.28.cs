@@ -9,7 +9,6 @@ using StringVerschluesselung;
 
 using ADODB;
 
-using iGreen.Controls.uControls;
 
 using System.Drawing.Printing;
 
@@ -20,22 +19,11 @@ using ClosedXML.Excel;
 using DevExpress.Utils;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.BandedGrid;
-using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraEditors;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraReports.UI;
 using System.Windows.Forms.VisualStyles;
-using DevExpress.XtraTab;
-using DevExpress.XtraRichEdit;
-using DevExpress.Utils.Menu;
-using DevExpress.XtraBars;
-using DevExpress.Printing.ExportHelpers;
-using NLog;
 using log4net.Core;
 using System.Data.SqlTypes;
-using DevExpress.XtraLayout;
 using System.DirectoryServices.AccountManagement;
 using System.Security.AccessControl;
 using System.Security.Principal;
@@ -44,7 +32,6 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using MelleLor;
 using System.Security.Cryptography.X509Certificates;
-using DevExpress.XtraTreeList.Nodes;
 using static DevExpress.XtraEditors.Mask.MaskSettings;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -24,6 +24,7 @@ using DGVColumnSelector;
 using Newtonsoft.Json;
 using log4net;
 using Newtonsoft.Json.Converters;
+using cvBRIDETEC;
 
 namespace syneVo
 {

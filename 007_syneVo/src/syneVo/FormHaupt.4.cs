@@ -6,20 +6,12 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Security.Principal;
 using System.Windows.Forms;
-using cofrm;
 using SYVELIO;
-using SYVELIO.ErgebnisDaten;
-using SYVELIO.Grafiktools;
 using Ionic.Zip;
 using Microsoft.Office.Interop.Word;
 using Oracle.ManagedDataAccess.Client;
-using AxWMPLib;
 using DevExpress.XtraEditors;
-using syneVo.Controller;
-using DevExpress.XtraBars;
 using syvaVio;
-using syneVo.Exchange;
-using syneVo.MoRE.Export;
 
 namespace syneVo
 {

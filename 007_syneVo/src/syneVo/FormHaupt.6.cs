@@ -16,10 +16,9 @@ using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
 using SYVELIO;
 using syneVo.Properties;
-using syvaVio.Fachspezifisch;
-using MoRE_Rechenkern;
 using ADODB;
 using ADOX;
+using cvBRIDETEC;
 
 namespace syneVo
 {

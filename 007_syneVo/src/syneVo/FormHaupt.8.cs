@@ -18,16 +18,9 @@ namespace syneVo
     using DevExpress.XtraEditors; 
 	using DevExpress.XtraGrid;
 	using DevExpress.XtraGrid.Columns;
-	using DevExpress.XtraLayout;
-	using DevExpress.XtraLayout.Localization;
-    using DevExpress.XtraPdfViewer;
-	using DevExpress.XtraTreeList;
-    using DevExpress.XtraVerticalGrid;
-    using DevExpress.XtraRichEdit;
     using DevExpress.Data;
     using ClosedXML;
     using System.Linq;
-    using MathNet.Numerics.LinearAlgebra;
 
     public partial class FormHaupt : System.Windows.Forms.Form
 	{

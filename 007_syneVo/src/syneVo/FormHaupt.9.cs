@@ -13,11 +13,9 @@ using SYVELIO;
 using syneVo;
 using DevExpress.Data;
 using DevExpress.Utils;
-using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using DevExpress.XtraRichEdit.API.Native;
-using DevExpress.XtraVerticalGrid.Rows;
 using PropertyGridEx;
+using cvBRIDETEC;
 
 namespace syneVo
 {
@@ -1005,11 +1003,11 @@ ORDER BY
 							}
 							SetzeFilterStatus(ErzeugteFilterSql != string.Empty, pLabel);
 
-							var alignment = Spaltenkopfausrichtung.Center;
+							var alignment = Spaltenkopfausrichtung.Undefiniert;
 
-							// When no alignment is stored, or one below Bottom, the header height
+							// When no alignment is stored, or one below VertikalLinks, the header height
 							// is set to auto-size.
-							if (!m_Spaltenkopfausrichtungen.TryGetValue(m_TabellenInfo.Id, out alignment) || alignment < Spaltenkopfausrichtung.Bottom)
+							if (!m_Spaltenkopfausrichtungen.TryGetValue(m_TabellenInfo.Id, out alignment) || alignment < Spaltenkopfausrichtung.VertikalLinks)
 							{
 								m_DataGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
 							}

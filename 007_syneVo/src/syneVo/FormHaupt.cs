@@ -12,21 +12,11 @@ using System.Security.Principal;
 using System.Threading;
 using System.Windows.Forms;
 using syneVo.Properties;
-using CVU.Allgemein;
-using CVU.BDatenbank;
 using SYVELIO;
-using Datenbank;
-using EinstellungenIn;
-using FarbanzeigenIn;
-using Krypto;
-using FarbigeBaumStruktur;
-using StringSort;
 using System.Text.RegularExpressions;
 using DevExpress.XtraSplashScreen;
-using DotSpatial.Projections;
 using DevExpress.XtraEditors.Repository;
 using MoRE;
-using RoundedEdges;
 using StringVerschluesselung;
 using System.Net.Http;
 using System.Data.OleDb;
@@ -95,7 +85,7 @@ namespace syneVo
         /// looking at. It stays null until the grid has been built once.
         /// </summary>
         public string m_SQLDataGrid = null;      //Letztes SQLZeigeTabelle aus DataGridAufbauen() für den Export nach Excel
-        public DBMS m_DBMSHist = null;           //Datenbankhandle für die mit Recht gesetzt
+        public DBMS m_DBMSHist;                  //Datenbankhandle für die mit Recht gesetzt
         /// <summary>
         /// Records the transaction number under which the last load took place. It is zero until a
         /// load on such a source has happened.
@@ -109,7 +99,7 @@ namespace syneVo
 
         private Boolean m_tabellenCachen = false;
 
-        public DBMS m_DBMS = null;           //Datenbankhandle
+        public DBMS m_DBMS;                  //Datenbankhandle
         /// <summary>
         /// While this flag is set, searches over alternative data sources skip the primary data
         /// source, which otherwise would be queried again for every lookup.
@@ -188,20 +178,20 @@ namespace syneVo
         public int m_LoeStufeMax;   //Maximale Stufe bei  Filterbäumchen im BaumStruktur-Dialog laden
 
         //Einstellungsdateien
-        private Modus m_ModusLetzter = null;
+        private Modus m_ModusLetzter = Modus.Lesen;
         /// <summary>
         /// By its own rule this is set only by sleTabellenbaumSuchFeldAnzeigen(Modus); setting it
         /// elsewhere skips whatever that method keeps in step with the mode. m_ModusLetzter holds
         /// the previous mode.
         /// </summary>
-        public Modus m_ModusAktuell = null; // darf nur in sleTabellenbaumSuchFeldAnzeigen(Modus p_Modus) gesetzt werden.
+        public Modus m_ModusAktuell; // darf nur in sleTabellenbaumSuchFeldAnzeigen(Modus p_Modus) gesetzt werden.
 
         //Formulare für die Dokumentationsverwaltung
         private FormDokuVwg m_FormDoku = null;
         private FormDokuVwg m_FormReferenzDoku = null;
 
         //Datenbankhandle für die Dokumentationsverwaltung
-        public DBMS m_DBMSDoku = null;
+        public DBMS m_DBMSDoku;
         public Boolean m_fgDokuAlternativ = false;
 
         //Falls Fehler auftreten

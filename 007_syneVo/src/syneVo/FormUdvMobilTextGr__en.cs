@@ -2,7 +2,6 @@ using SYVELIO;
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using SYVELIODatenbankDienste;
 
 
 namespace syneVo

@@ -1,0 +1,321 @@
+-- Parameter-Datenbank von syneVo (syneVo.mdb): die Tabellen, die das Hauptfenster beim Laden, im Tabellenbaum,
+-- in der Tabelle, bei Filtern, Rechten, Farbschemata, Sonderfunktionen und Berichten liest, mit den Zeilen für den Start.
+-- Anmeldung: syneVo.exe.config setzt "Standardanwender" = Standard (Zeile in T_Vwg_Rechte).
+-- Anweisungen durch ";" am Zeilenende getrennt.
+
+CREATE TABLE T_Allgemeine_Parameter (
+  Name TEXT(255) PRIMARY KEY,
+  Wert MEMO,
+  Bemerkungen MEMO
+);
+
+CREATE TABLE T_Dolmetscher (
+  Kontext TEXT(255),
+  Deutsch MEMO,
+  Englisch MEMO
+);
+
+CREATE TABLE T_Sachdaten_Tabellen (
+  `Id` TEXT(255) PRIMARY KEY,
+  `Titel` TEXT(255),
+  `Bezeichner` TEXT(255),
+  `Bezeichner_Mz` TEXT(255),
+  `ObjektBezeichner` TEXT(255),
+  `Datenquelle` TEXT(255),
+  `Tabelle` TEXT(255),
+  `SQL` MEMO,
+  `SQL_Alternativ` MEMO,
+  `SQL_Neu` MEMO,
+  `SQL_Neu_Alternativ` MEMO,
+  `SQL_Neu_Nachbereitung` MEMO,
+  `MutterId` TEXT(255),
+  `MutterIdFeld` TEXT(255),
+  `SQL_MutterIdKlausel` MEMO,
+  `SchlüsselFeld` TEXT(255),
+  `BezeichnerFeld` TEXT(255),
+  `BezeichnerLangFeld` TEXT(255),
+  `BezeichnerPfadFeld` TEXT(255),
+  `DeskriptorFeld` TEXT(255),
+  `NurLesen` BIT DEFAULT 0,
+  `StartFilter` MEMO,
+  `DALSAREX_ENumFeld` TEXT(255),
+  `DALSAREX_FeatureClass` TEXT(255),
+  `DALSAREX_SDFName` TEXT(255),
+  `DALSAREX_RechtswertFeld` TEXT(255),
+  `DALSAREX_HochwertFeld` TEXT(255),
+  `DALSAREX_ToolTipFeld` TEXT(255),
+  `DALSAREX_LabelFeld` TEXT(255),
+  `DALSAREX_SQLiteExport` BIT DEFAULT 0,
+  `Datenquelle_Alternativ` TEXT(255),
+  `SQL_Neu_Nachbereitung_Alternativ` MEMO,
+  `Tabelle_Alternativ` TEXT(255),
+  `UTab_SortierIndex` LONG,
+  `DALSAREX_ENum2Feld` TEXT(255),
+  `Bemerkung` MEMO,
+  `TempTabelleErzeugen` BIT DEFAULT 0,
+  `SQLiteTabellenName` TEXT(255),
+  `alsUnterTabelleLoeschen` BIT DEFAULT 0,
+  `DALSAREX_LayernameFeld` TEXT(255),
+  `DokuAnhaengen` BIT DEFAULT 0,
+  `DALSAREX_Navigierbar` BIT DEFAULT 0,
+  `DALSAREX_Analysierbar` BIT DEFAULT 0,
+  `SQLVorLadenDerTabelle` MEMO,
+  `SQL_MutterIdKlausel_Alternativ` MEMO,
+  `DeskriptorName` TEXT(255),
+  `DeskriptorName1` TEXT(255),
+  `GeheZuTabelleFeld` TEXT(255),
+  `GeheZuDatensatzFeld` TEXT(255),
+  `GeheZuKontextmenuEintrag` TEXT(255),
+  `StartFarbschema` TEXT(255),
+  `FilterOrderBy` MEMO,
+  `FunktionNachDatensatzNeu` TEXT(255),
+  `App_Export` BIT DEFAULT 0,
+  `App_ExportBereiche` TEXT(255),
+  `App_GruppenName` TEXT(255),
+  `App_ObjektBezeichnung` TEXT(255),
+  `App_FormularName` TEXT(255),
+  `App_IdFeld` TEXT(255),
+  `App_ObjektFeld` TEXT(255),
+  `App_ObjektBezeichnungFeld` TEXT(255),
+  `App_ObjektTyp` TEXT(255),
+  `App_ObjektStruktur` TEXT(255),
+  `App_ObjektTrenner` TEXT(255),
+  `App_SQLnachImport` MEMO,
+  `App_BezeichnerSQL` MEMO,
+  `Historisierung_aktiv` BIT DEFAULT 0,
+  `Historisierung_Menue_anzeigen` BIT DEFAULT 0,
+  `Tabelle_Historisierung` TEXT(255),
+  `Datenquelle_Historisierung` TEXT(255),
+  `Tabelle_Archivierung` TEXT(255),
+  `Tabelle_Schnappschuss` TEXT(255),
+  `Schnappschuesse_erstellen` BIT DEFAULT 0,
+  `Schnappschuesse_aktuell_halten` BIT DEFAULT 0,
+  `WertArt_Schnappschuss` TEXT(255),
+  `SonderfunktionenVorHistorisierung` MEMO,
+  `SonderfunktionenNachHistorisierung` MEMO,
+  `SonderfunktionenVorLadenDerTabelle` MEMO,
+  `SonderfunktionenVorLadenDerTabelle_Intervall` LONG,
+  `StandardFarbschema` TEXT(255),
+  `Standardsonderfunktion` TEXT(255),
+  `DatensatzAnzeigeSQL` MEMO,
+  `mv_abhaengigkeiten` MEMO,
+  `mv_abhaengigkeiten_warnung` TEXT(255)
+);
+
+CREATE TABLE T_Sachdaten_Felder (
+  `Id` INTEGER PRIMARY KEY,
+  `TabellenId` TEXT(255),
+  `FeldName` TEXT(255),
+  `FeldTyp` TEXT(255),
+  `FeldGruppe` TEXT(255),
+  `FeldIndex` LONG DEFAULT 0,
+  `FeldAlias` TEXT(255),
+  `FeldBeschreibung` MEMO,
+  `Format` TEXT(255),
+  `fixiert` BIT DEFAULT 0,
+  `editierbar` BIT DEFAULT 0,
+  `sichtbar` BIT DEFAULT 0,
+  `NichtLeer` BIT DEFAULT 0,
+  `gruppierbar` BIT DEFAULT 0,
+  `AggregatFunktion` TEXT(255),
+  `Steuerelement` TEXT(255),
+  `Auswahl_SQL` MEMO,
+  `Auswahl_MutterIdKlausel` MEMO,
+  `Referenz_SQL` MEMO,
+  `Referenz_MutterIdKlausel` MEMO,
+  `Valid_SQL` MEMO,
+  `Valid_Meldung` TEXT(255),
+  `Update_SQL` MEMO,
+  `SuchIndex` LONG DEFAULT 0,
+  `Auswahl_SQL_Alternativ` MEMO,
+  `Referenz_SQL_Alternativ` MEMO,
+  `Valid_SQL_Alternativ` MEMO,
+  `Update_SQL_Alternativ` MEMO,
+  `Auswahl_MutterIdKlausel_Alternativ` MEMO,
+  `Referenz_MutterIdKlausel_Alternativ` MEMO,
+  `AutoRefresh` BIT DEFAULT 0,
+  `UnsichtbarBasisversion` BIT DEFAULT 0,
+  `Bemerkung` MEMO,
+  `IdKlausel` MEMO,
+  `IdKlausel_Alternativ` MEMO,
+  `UpdateMehrereSQLs` BIT DEFAULT 0,
+  `AbweichendeDatenquelle` TEXT(255),
+  `App_FeldAlias` TEXT(255),
+  `App_FeldGruppe` TEXT(255),
+  `App_FeldIndex` LONG DEFAULT 0,
+  `App_sichtbar` BIT DEFAULT 0,
+  `App_NichtLeer` BIT DEFAULT 0,
+  `App_PlatzhalterText` TEXT(255),
+  `App_Standardwert` TEXT(255),
+  `App_Steuerelement` TEXT(255),
+  `App_Anordnung` TEXT(255),
+  `App_AutomatischFuellen` TEXT(255),
+  `App_Zuordnung` TEXT(255),
+  `App_UeberschriftFormat` TEXT(255),
+  `App_UeberschriftGroesse` LONG DEFAULT 0,
+  `App_ZeilenumbruchZeichen` TEXT(255),
+  `App_Suchfeld` BIT DEFAULT 0,
+  `App_Barcodescanner` BIT DEFAULT 0
+);
+
+CREATE TABLE T_Sachdaten_Felder_Hierarchie (
+  Id INTEGER PRIMARY KEY,
+  TabellenId TEXT(255),
+  FeldName TEXT(255),
+  Name TEXT(255),
+  Stufe LONG,
+  SQL_Auswahl MEMO,
+  SQL_Auswahl_Alternativ MEMO,
+  SQL_Referenz MEMO,
+  SQL_Referenz_Alternativ MEMO
+);
+
+CREATE TABLE T_Sachdaten_Pruefungen (
+  Id INTEGER PRIMARY KEY,
+  TabellenId TEXT(255),
+  LfdeNr LONG,
+  Art TEXT(255),
+  Aktion TEXT(255),
+  Meldung MEMO,
+  `SQL` MEMO,
+  SQL_Alternativ MEMO
+);
+
+CREATE TABLE T_Untertabellen_Referenzen (
+  Id TEXT(255) PRIMARY KEY,
+  Id_Muttertabelle TEXT(255),
+  Id_Untertabelle TEXT(255),
+  UTab_SortierIndex LONG
+);
+
+CREATE TABLE T_Tabellen_Struktur (
+  Struktur TEXT(255) PRIMARY KEY,
+  Titel TEXT(255),
+  Tabelle TEXT(255),
+  Ausblenden BIT DEFAULT 0
+);
+
+CREATE TABLE T_Daten_Provider (
+  Name TEXT(255) PRIMARY KEY,
+  Provider TEXT(255),
+  VerbindungsString MEMO,
+  DBMS TEXT(255),
+  Bemerkungen MEMO
+);
+
+CREATE TABLE T_Daten_Quellen (
+  Name TEXT(255) PRIMARY KEY,
+  Provider TEXT(255),
+  Datenquelle MEMO,
+  Anmeldename TEXT(255),
+  Kennwort TEXT(255),
+  SQLNachVerbindung MEMO,
+  ist_aktualisierbar BIT DEFAULT 0,
+  Bemerkungen MEMO
+);
+
+CREATE TABLE T_Vwg_Rechte (
+  AnmeldeName TEXT(255) PRIMARY KEY,
+  BenutzerKlarname TEXT(255),
+  Bereich TEXT(255),
+  TabellenEinblenden MEMO,
+  TabellenAusblenden MEMO,
+  TabellenSchreiben MEMO,
+  TabellenLesen MEMO,
+  DokuVwgSchreiben MEMO,
+  StartTabelle TEXT(255),
+  App_Datenaustausch_aktiv BIT DEFAULT 0
+);
+
+CREATE TABLE T_Vwg_Rechte_Tabellen (
+  IdGuid TEXT(38) PRIMARY KEY,
+  AnmeldeName TEXT(255),
+  TabellenId TEXT(255),
+  DatensaetzeAnlegen BIT DEFAULT 0,
+  DatensaetzeLoeschen BIT DEFAULT 0
+);
+
+CREATE TABLE T_Vwg_Rechte_Tabellen_Felder (
+  IdTabelle TEXT(38),
+  Feld TEXT(255),
+  Editierbar TEXT(10),
+  Sichtbar TEXT(10),
+  Entfernen BIT DEFAULT 0
+);
+
+CREATE TABLE T_Vwg_Filter (
+  Id INTEGER PRIMARY KEY,
+  TabellenId TEXT(255),
+  Name TEXT(255),
+  `SQL` MEMO,
+  SQL_Alternativ MEMO
+);
+
+CREATE TABLE T_Vwg_Sonderfunktionen (
+  Id INTEGER PRIMARY KEY,
+  TabellenId TEXT(255),
+  Pfad TEXT(255),
+  FunktionsId TEXT(255),
+  Beschreibung MEMO,
+  Bemerkungen MEMO
+);
+
+CREATE TABLE T_Vwg_Berichte (
+  Id INTEGER PRIMARY KEY,
+  TabellenId TEXT(255),
+  Name TEXT(255),
+  Pfad MEMO,
+  Bemerkungen MEMO
+);
+
+CREATE TABLE T_Vwg_Farbschema (
+  Id INTEGER PRIMARY KEY,
+  SchemaId LONG,
+  SortierIndex LONG,
+  WertArt TEXT(255),
+  WertUnten TEXT(255),
+  WertUntenEinschliessen BIT DEFAULT 0,
+  WertOben TEXT(255),
+  WertObenEinschliessen BIT DEFAULT 0,
+  Farbe TEXT(255),
+  Bemerkung MEMO
+);
+
+CREATE TABLE T_Vwg_Farbschemata_Zuordnung (
+  Id INTEGER PRIMARY KEY,
+  FeldId LONG,
+  Pfad TEXT(255),
+  SchemaId LONG,
+  Art TEXT(255),
+  Beschreibung MEMO,
+  Bemerkungen MEMO
+);
+
+CREATE TABLE T_Vwg_Referenzdokumente_Verknuepfungen (
+  Id INTEGER PRIMARY KEY,
+  TabellenId TEXT(255),
+  DokuId LONG,
+  Bemerkungen MEMO
+);
+
+CREATE TABLE T_Mobil_Themen_Tabs_Udv (
+  id_thema LONG,
+  UdvTabId TEXT(255)
+);
+
+CREATE TABLE T_Vwg_DataGrid_Spalten (
+  AnmeldeName TEXT(255),
+  TabellenId TEXT(255),
+  FeldAlias TEXT(255),
+  Width DOUBLE,
+  DisplayIndex LONG,
+  Visible BIT DEFAULT 1
+);
+
+INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('Parameter > Version', '91', 'Version der Parameter-Datenbank (FormHaupt.m_ParameterVersionProgramm)');
+INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('Kunde > Name', 'syneVo', 'Name des Kunden (Fenstertitel, Ordner der Kundeneinstellungen)');
+INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('Kunde > Einstellungen > MdbErstellen', 'CREATE TABLE T_Vwg_DataGrid_Spalten ( AnmeldeName TEXT(255), TabellenId TEXT(255), FeldAlias TEXT(255), Width DOUBLE, DisplayIndex LONG, Visible BIT )#CREATE TABLE T_Form_Einstellungen ( AnmeldeName TEXT(255), FormName TEXT(255), ParaName TEXT(255), ParaWert TEXT(255) )', 'Tabellen der Datenbank mit den Kundeneinstellungen, durch # getrennt');
+INSERT INTO T_Vwg_Rechte (AnmeldeName, BenutzerKlarname, Bereich, TabellenEinblenden, TabellenAusblenden, TabellenSchreiben, TabellenLesen, DokuVwgSchreiben, StartTabelle, App_Datenaustausch_aktiv) VALUES ('Standard', 'Standardanwender', '', '', '', '', '', '', '', FALSE);
+INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS, Bemerkungen) VALUES ('Access', 'System.Data.OleDb', '^JetProvider;Data Source=^Datenquelle;Persist Security Info=False', 'Jet', 'Access-Datenbank (.mdb)');
+INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS, Bemerkungen) VALUES ('SQLite', 'System.Data.SQLite', 'Data Source=^Datenquelle', 'SQLite', 'SQLite-Datenbank');
+INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS, Bemerkungen) VALUES ('PostgreSQL', 'Npgsql', 'Host=127.0.0.1;Database=^Datenquelle;Username=^Anmeldename;Password=^Kennwort', 'Postgres', 'PostgreSQL');

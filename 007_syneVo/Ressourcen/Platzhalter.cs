@@ -1,0 +1,86 @@
+// Erzeugt .resources-Dateien mit leeren Platzhalterbildern für die Ressourcen, deren Originale (.resx, Bilder,
+// Symbole) fehlen. Aufruf: mono Platzhalter.exe <Ausgabe.resources> <Liste.txt>
+// Liste: je Zeile "Schlüssel<TAB>Typ[<TAB>Anzahl]" mit Typ Image, Icon, ImageListStreamer, Bytes, Bool, Enum:<Typ>,<Assembly-Pfad>:<Wert>
+using System;
+using System.Drawing;
+using System.IO;
+using System.Resources;
+using System.Windows.Forms;
+
+static class Platzhalter
+{
+    static byte[] LeeresIcon()
+    {
+        var ms = new MemoryStream();
+        var w = new BinaryWriter(ms);
+        w.Write((short)0); w.Write((short)1); w.Write((short)1);                 // ICONDIR
+        w.Write((byte)16); w.Write((byte)16); w.Write((byte)0); w.Write((byte)0); // ICONDIRENTRY
+        w.Write((short)1); w.Write((short)32);
+        int groesse = 40 + 16 * 16 * 4 + 16 * 4;
+        w.Write(groesse); w.Write(22);
+        w.Write(40); w.Write(16); w.Write(32); w.Write((short)1); w.Write((short)32); // BITMAPINFOHEADER
+        w.Write(0); w.Write(16 * 16 * 4); w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+        w.Write(new byte[16 * 16 * 4]);                                           // transparent
+        w.Write(new byte[16 * 4]);                                                // AND-Maske
+        w.Flush();
+        return ms.ToArray();
+    }
+
+    static int Main(string[] args)
+    {
+        using (var writer = new ResourceWriter(args[0]))
+        {
+            foreach (string zeile in File.ReadAllLines(args[1]))
+            {
+                if (zeile.Trim() == "" || zeile.StartsWith("#")) continue;
+                string[] t = zeile.Split('\t');
+                string schluessel = t[0], typ = t[1];
+                switch (typ)
+                {
+                    case "Image":
+                        writer.AddResource(schluessel, new Bitmap(16, 16));
+                        break;
+                    case "Icon":
+                        writer.AddResource(schluessel, new Icon(new MemoryStream(LeeresIcon())));
+                        break;
+                    case "ImageListStreamer":
+                        var liste = new ImageList { ImageSize = new Size(16, 16), ColorDepth = ColorDepth.Depth32Bit };
+                        int anzahl = t.Length > 2 ? int.Parse(t[2]) : 1;
+                        for (int i = 0; i < anzahl; i++) liste.Images.Add(new Bitmap(16, 16));
+                        var strom = liste.ImageStream;
+                        // Mono füllt Bildgröße und Bilder eines neuen ImageListStreamer erst beim Lesen: hier direkt setzen
+                        var bilder = new Image[anzahl];
+                        for (int i = 0; i < anzahl; i++) bilder[i] = new Bitmap(16, 16);
+                        var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                        var feldBilder = typeof(ImageListStreamer).GetField("images", flags);
+                        if (feldBilder != null)
+                        {
+                            feldBilder.SetValue(strom, bilder);
+                            typeof(ImageListStreamer).GetField("image_size", flags).SetValue(strom, new Size(16, 16));
+                            typeof(ImageListStreamer).GetField("back_color", flags).SetValue(strom, Color.Transparent);
+                        }
+                        writer.AddResource(schluessel, strom);
+                        break;
+                    case "Bytes":
+                        writer.AddResource(schluessel, new byte[0]);
+                        break;
+                    case "Bool":
+                        writer.AddResource(schluessel, (object)false);
+                        break;
+                    default:
+                        if (typ.StartsWith("Enum:"))
+                        {
+                            // Enum:<Typ>,<Assembly-Pfad>:<Wert>
+                            string[] e = typ.Substring(5).Split(new[] { ',' }, 2);
+                            string[] pw = e[1].Split(':');
+                            Type enumTyp = System.Reflection.Assembly.LoadFrom(pw[0]).GetType(e[0], true);
+                            writer.AddResource(schluessel, Enum.Parse(enumTyp, pw[1]));
+                            break;
+                        }
+                        throw new ArgumentException("unbekannter Typ " + typ);
+                }
+            }
+        }
+        return 0;
+    }
+}

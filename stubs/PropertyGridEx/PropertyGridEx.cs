@@ -1,0 +1,215 @@
+// Ersatz für PropertyGridEx (PropertyGrid mit einer Liste frei definierter Eigenschaften): PropertyGridEx, CustomProperty,
+// CustomPropertyCollection, CustomChoices, UICustomEventEditor. Die Eigenschaften werden dem WinForms-PropertyGrid über einen
+// ICustomTypeDescriptor gezeigt; Auswahllisten über einen TypeConverter, Schaltflächen über einen UITypeEditor.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing.Design;
+using System.Linq;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+
+namespace PropertyGridEx
+{
+    /// <summary>
+    /// PropertyGrid, das die Eigenschaften aus Item zeigt, sobald ShowCustomProperties gesetzt wird
+    /// </summary>
+    public class PropertyGridEx : PropertyGrid
+    {
+        private readonly CustomPropertyCollection _item = new CustomPropertyCollection();
+        private bool _showCustomProperties;
+
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public CustomPropertyCollection Item
+        {
+            get { return _item; }
+        }
+
+        /// <summary>
+        /// true: die Eigenschaften aus Item werden angezeigt (bei jedem Setzen neu aufgebaut)
+        /// </summary>
+        public bool ShowCustomProperties
+        {
+            get { return _showCustomProperties; }
+            set
+            {
+                _showCustomProperties = value;
+                if (value)
+                {
+                    SelectedObject = new CustomPropertyCollectionDescriptor(_item);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Die Werkzeugleiste des PropertyGrid
+        /// </summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public ToolStrip ToolStrip
+        {
+            get { return Controls.OfType<ToolStrip>().FirstOrDefault(); }
+        }
+    }
+
+    public class CustomPropertyCollection : List<CustomProperty>
+    {
+    }
+
+    /// <summary>
+    /// Auswahlliste einer Eigenschaft
+    /// </summary>
+    public class CustomChoices : ArrayList
+    {
+        public CustomChoices(ICollection werte) : base(werte)
+        {
+        }
+
+        public CustomChoices(IEnumerable<string> werte) : base(werte.ToList())
+        {
+        }
+    }
+
+    /// <summary>
+    /// Eine frei definierte Eigenschaft
+    /// </summary>
+    public class CustomProperty
+    {
+        public string Name { get; set; } = "";
+        public object Value { get; set; }
+        public string Category { get; set; } = "";
+        public string Description { get; set; } = "";
+        public bool IsReadOnly { get; set; }
+        public bool Visible { get; set; } = true;
+        public object Tag { get; set; }
+        public CustomChoices Choices { get; set; }
+        /// <summary>
+        /// Schaltfläche "..." der Eigenschaft; der Rückgabewert wird der neue Wert
+        /// </summary>
+        public UICustomEventEditor.OnClick OnClick { get; set; }
+
+        /// <summary>
+        /// Typ des Wertes (string, falls kein Wert gesetzt ist)
+        /// </summary>
+        public Type Type
+        {
+            get { return Value != null ? Value.GetType() : typeof(string); }
+        }
+
+        /// <summary>
+        /// PropertyDescriptor einer CustomProperty (wird den OnClick-Handlern als sender übergeben)
+        /// </summary>
+        public class CustomPropertyDescriptor : PropertyDescriptor
+        {
+            private readonly CustomProperty _property;
+
+            public CustomPropertyDescriptor(CustomProperty property, Attribute[] attribute) : base(property.Name, attribute)
+            {
+                _property = property;
+            }
+
+            public object CustomProperty
+            {
+                get { return _property; }
+            }
+
+            public override Type ComponentType { get { return typeof(CustomProperty); } }
+            public override bool IsReadOnly { get { return _property.IsReadOnly; } }
+            public override Type PropertyType { get { return _property.Type; } }
+            public override string Category { get { return _property.Category; } }
+            public override string Description { get { return _property.Description; } }
+            public override string DisplayName { get { return _property.Name; } }
+            public override bool IsBrowsable { get { return _property.Visible; } }
+            public override bool CanResetValue(object component) { return false; }
+            public override object GetValue(object component) { return _property.Value; }
+            public override void ResetValue(object component) { }
+            public override bool ShouldSerializeValue(object component) { return false; }
+
+            public override void SetValue(object component, object value)
+            {
+                _property.Value = value;
+                OnValueChanged(component, EventArgs.Empty);
+            }
+
+            public override TypeConverter Converter
+            {
+                get { return _property.Choices != null ? new AuswahlConverter(_property.Choices) : base.Converter; }
+            }
+
+            public override object GetEditor(Type editorBaseType)
+            {
+                if (editorBaseType == typeof(UITypeEditor) && _property.OnClick != null && !_property.IsReadOnly)
+                    return new UICustomEventEditor();
+                return base.GetEditor(editorBaseType);
+            }
+        }
+
+        /// <summary>
+        /// Auswahlliste als Standardwerte (freie Eingabe bleibt möglich)
+        /// </summary>
+        private class AuswahlConverter : StringConverter
+        {
+            private readonly CustomChoices _choices;
+
+            public AuswahlConverter(CustomChoices choices)
+            {
+                _choices = choices;
+            }
+
+            public override bool GetStandardValuesSupported(ITypeDescriptorContext context) { return true; }
+            public override bool GetStandardValuesExclusive(ITypeDescriptorContext context) { return false; }
+            public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context) { return new StandardValuesCollection(_choices); }
+        }
+    }
+
+    /// <summary>
+    /// Editor mit Schaltfläche "...", der den OnClick-Handler der Eigenschaft aufruft
+    /// </summary>
+    public class UICustomEventEditor : UITypeEditor
+    {
+        public delegate object OnClick(object sender, EventArgs e);
+
+        public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
+        {
+            return UITypeEditorEditStyle.Modal;
+        }
+
+        public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+        {
+            var descriptor = context?.PropertyDescriptor as CustomProperty.CustomPropertyDescriptor;
+            var property = descriptor?.CustomProperty as CustomProperty;
+            if (property?.OnClick == null) return value;
+            return property.OnClick(descriptor, EventArgs.Empty);
+        }
+    }
+
+    /// <summary>
+    /// Stellt die Eigenschaften der Sammlung dem PropertyGrid als Eigenschaften eines Objekts dar
+    /// </summary>
+    internal class CustomPropertyCollectionDescriptor : ICustomTypeDescriptor
+    {
+        private readonly CustomPropertyCollection _sammlung;
+
+        public CustomPropertyCollectionDescriptor(CustomPropertyCollection sammlung)
+        {
+            _sammlung = sammlung;
+        }
+
+        public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
+        {
+            return new PropertyDescriptorCollection(_sammlung.Where(p => p.Visible).Select(p => (PropertyDescriptor)new CustomProperty.CustomPropertyDescriptor(p, null)).ToArray());
+        }
+
+        public PropertyDescriptorCollection GetProperties() { return GetProperties(null); }
+        public AttributeCollection GetAttributes() { return AttributeCollection.Empty; }
+        public string GetClassName() { return null; }
+        public string GetComponentName() { return null; }
+        public TypeConverter GetConverter() { return new TypeConverter(); }
+        public EventDescriptor GetDefaultEvent() { return null; }
+        public PropertyDescriptor GetDefaultProperty() { return null; }
+        public object GetEditor(Type editorBaseType) { return null; }
+        public EventDescriptorCollection GetEvents(Attribute[] attributes) { return EventDescriptorCollection.Empty; }
+        public EventDescriptorCollection GetEvents() { return EventDescriptorCollection.Empty; }
+        public object GetPropertyOwner(PropertyDescriptor pd) { return this; }
+    }
+}
