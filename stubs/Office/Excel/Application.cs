@@ -168,13 +168,18 @@ namespace Microsoft.Office.Interop.Excel
             if (!File.Exists(pfad))
                 throw new FileNotFoundException("'" + Filename + "' wurde nicht gefunden.", pfad);
             XLWorkbook xl;
+            Dictionary<string, List<DiagrammXml>> diagramme = null;
             string endung = Path.GetExtension(pfad).ToLowerInvariant();
             if (endung == ".csv" || endung == ".txt")
                 xl = TextDatei.Lesen(pfad, Delimiter as string);
             else
-                using (var strom = new FileStream(pfad, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                    xl = new XLWorkbook(strom);
+            {
+                byte[] inhalt = Workbook.DateiLesen(pfad);
+                xl = new XLWorkbook(new MemoryStream(inhalt, false));
+                diagramme = DiagrammXml.Lesen(inhalt);
+            }
             var mappe = new Workbook(_app, xl, pfad);
+            if (diagramme != null) mappe.DiagrammeAnlegen(diagramme);
             mappe.ReadOnly = ReadOnly is bool b && b;
             Liste.Add(mappe);
             _app._aktiveMappe = mappe;
@@ -186,10 +191,12 @@ namespace Microsoft.Office.Interop.Excel
         {
             _neueNummer++;
             XLWorkbook xl;
+            Dictionary<string, List<DiagrammXml>> diagramme = null;
             if (Template is string vorlage && vorlage.Length > 0)
             {
-                using (var strom = new FileStream(vorlage, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                    xl = new XLWorkbook(strom);
+                byte[] inhalt = Workbook.DateiLesen(Path.GetFullPath(vorlage));
+                xl = new XLWorkbook(new MemoryStream(inhalt, false));
+                diagramme = DiagrammXml.Lesen(inhalt);
             }
             else
             {
@@ -198,6 +205,7 @@ namespace Microsoft.Office.Interop.Excel
                 for (int i = 1; i <= anzahl; i++) xl.Worksheets.Add("Tabelle" + i);
             }
             var mappe = new Workbook(_app, xl, null) { _name = "Mappe" + _neueNummer };
+            if (diagramme != null) mappe.DiagrammeAnlegen(diagramme);
             Liste.Add(mappe);
             _app._aktiveMappe = mappe;
             return mappe;

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Xml.Linq;
 using ClosedXML.Excel;
 
 namespace Microsoft.Office.Interop.Excel
@@ -39,7 +40,7 @@ namespace Microsoft.Office.Interop.Excel
             IXLWorksheet kopie = Xl.CopyTo(basis + " (" + n + ")", position);
             Worksheet neu = Parent.Blatt(kopie);
             PageSetup.KopierenNach(neu.PageSetup);
-            foreach (ChartObject diagramm in _diagramme) neu._diagramme.Add(diagramm.Kopie());
+            foreach (ChartObject diagramm in _diagramme) neu._diagramme.Add(diagramm.Kopie(neu));
             neu.Activate();
             Parent.Saved = false;
         }
@@ -280,10 +281,12 @@ namespace Microsoft.Office.Interop.Excel
 
         public void Delete() { Chart.Blatt?._diagramme.Remove(this); }
 
-        internal ChartObject Kopie()
+        internal DiagrammXml Vorlage => Chart.Vorlage;
+
+        internal ChartObject Kopie(Worksheet blatt)
         {
             var kopie = (ChartObject)MemberwiseClone();
-            kopie.Chart = Chart.Kopie(kopie);
+            kopie.Chart = Chart.Kopie(kopie, blatt);
             return kopie;
         }
     }
@@ -308,7 +311,7 @@ namespace Microsoft.Office.Interop.Excel
         public IEnumerator GetEnumerator() => Liste.ToList().GetEnumerator();
     }
 
-    public class Chart
+    public partial class Chart
     {
         internal Worksheet Blatt;
         internal Workbook Mappe;
@@ -319,13 +322,14 @@ namespace Microsoft.Office.Interop.Excel
         {
             Blatt = blatt;
             Mappe = blatt?.Parent;
+            ChartTitle = new ChartTitle(this);
         }
 
         public dynamic Parent { get; internal set; }
         public XlChartType ChartType { get; set; } = XlChartType.xlColumnClustered;
         public bool HasTitle { get; set; }
         public bool HasLegend { get; set; } = true;
-        public ChartTitle ChartTitle { get; private set; } = new ChartTitle();
+        public ChartTitle ChartTitle { get; private set; }
         public Range Quelle { get; private set; }
         public XlRowCol PlotBy { get; private set; } = XlRowCol.xlColumns;
 
@@ -362,7 +366,7 @@ namespace Microsoft.Office.Interop.Excel
         public dynamic Axes(object Type = null, XlAxisGroup AxisGroup = XlAxisGroup.xlPrimary)
         {
             string schluessel = Convert.ToString(Type, CultureInfo.InvariantCulture) + "/" + AxisGroup;
-            if (!_achsen.TryGetValue(schluessel, out Axis achse)) _achsen[schluessel] = achse = new Axis();
+            if (!_achsen.TryGetValue(schluessel, out Axis achse)) _achsen[schluessel] = achse = new Axis(AchsenXml(Type, AxisGroup));
             return achse;
         }
 
@@ -379,38 +383,154 @@ namespace Microsoft.Office.Interop.Excel
 
         public dynamic Select(object Replace = null) => true;
 
-        internal Chart Kopie(ChartObject neuesObjekt)
+        internal Chart Kopie(ChartObject neuesObjekt, Worksheet blatt)
         {
-            var kopie = (Chart)MemberwiseClone();
-            kopie.Parent = neuesObjekt;
-            kopie.Reihen = Reihen.Select(r => new Series { Name = r.Name, Values = r.Values, XValues = r.XValues }).ToList();
-            kopie.ChartTitle = new ChartTitle { Text = ChartTitle.Text };
+            var kopie = new Chart(blatt) { Parent = neuesObjekt, ChartType = ChartType, HasLegend = HasLegend, Quelle = Quelle, PlotBy = PlotBy };
+            if (Vorlage != null) kopie.AusVorlage(Vorlage.Kopie());
+            else
+            {
+                kopie.HasTitle = HasTitle;
+                kopie.ChartTitle.Text = ChartTitle.Text;
+                kopie.Reihen = Reihen.Select(r => new Series { Name = r.Name, Values = r.Values, XValues = r.XValues }).ToList();
+            }
             return kopie;
         }
     }
 
     public class ChartTitle
     {
+        private readonly Chart _diagramm;
+
+        internal ChartTitle(Chart diagramm) { _diagramm = diagramm; }
+
         public string Text { get; set; } = "";
         public dynamic Select(object Replace = null) => true;
-        public dynamic Delete() { Text = ""; return true; }
+
+        /// <summary>Entfernt den Titel (bei Vorlagen-Diagrammen auch aus dem XML).</summary>
+        public dynamic Delete()
+        {
+            Text = "";
+            _diagramm.HasTitle = false;
+            XElement diagramm = _diagramm.Vorlage?.Diagramm.Root.Element(DiagrammXml.C + "chart");
+            if (diagramm != null)
+            {
+                diagramm.Element(DiagrammXml.C + "title")?.Remove();
+                XElement geloescht = diagramm.Element(DiagrammXml.C + "autoTitleDeleted");
+                if (geloescht == null) diagramm.AddFirst(geloescht = new XElement(DiagrammXml.C + "autoTitleDeleted"));
+                geloescht.SetAttributeValue("val", "1");
+            }
+            return true;
+        }
     }
 
+    /// <summary>Eine Datenreihe; bei Vorlagen-Diagrammen schreiben Name, Values und XValues in deren XML.</summary>
     public class Series
     {
+        private readonly XElement _xml;
+        private string _name;
+        private object _werte, _xWerte;
+
+        public Series() { }
+        internal Series(XElement xml)
+        {
+            _xml = xml;
+            _name = xml.Element(DiagrammXml.C + "tx")?.Descendants().FirstOrDefault(e => e.Name.LocalName == "v" || e.Name.LocalName == "f")?.Value;
+            _werte = xml.Element(DiagrammXml.C + "val")?.Descendants(DiagrammXml.C + "f").FirstOrDefault()?.Value;
+            _xWerte = xml.Element(DiagrammXml.C + "cat")?.Descendants(DiagrammXml.C + "f").FirstOrDefault()?.Value;
+        }
+
         internal bool Geloescht;
 
-        public dynamic Delete() { Geloescht = true; return true; }
+        public dynamic Delete()
+        {
+            Geloescht = true;
+            _xml?.Remove();
+            return true;
+        }
 
-        public string Name { get; set; }
-        public dynamic Values { get; set; }
-        public dynamic XValues { get; set; }
+        public string Name
+        {
+            get => _name;
+            set
+            {
+                _name = value;
+                if (_xml == null) return;
+                _xml.Element(DiagrammXml.C + "tx")?.Remove();
+                var tx = new XElement(DiagrammXml.C + "tx", new XElement(DiagrammXml.C + "v", value ?? ""));
+                XElement vor = _xml.Element(DiagrammXml.C + "order") ?? _xml.Element(DiagrammXml.C + "idx");
+                if (vor != null) vor.AddAfterSelf(tx); else _xml.AddFirst(tx);
+            }
+        }
+
+        public dynamic Values
+        {
+            get => _werte;
+            set { _werte = value; Bezug("val", "numRef", value); }
+        }
+
+        public dynamic XValues
+        {
+            get => _xWerte;
+            set { _xWerte = value; Bezug("cat", "strRef", value); }
+        }
+
+        /// <summary>Ein Bezug wie "=Tabelle1!$A$1:$A$9" wird zur Formel der Reihe; der zwischengespeicherte Wert entfällt.</summary>
+        private void Bezug(string element, string refArt, object wert)
+        {
+            if (_xml == null || !(wert is string text)) return;
+            string formel = text.StartsWith("=") ? text.Substring(1) : text;
+            XElement teil = _xml.Element(DiagrammXml.C + element);
+            if (teil == null) return;
+            XElement bezug = teil.Elements().FirstOrDefault(e => e.Name.LocalName.EndsWith("Ref"));
+            if (bezug == null) teil.Add(bezug = new XElement(DiagrammXml.C + refArt));
+            bezug.Elements().Where(e => e.Name.LocalName.EndsWith("Cache")).Remove();
+            XElement f = bezug.Element(DiagrammXml.C + "f");
+            if (f == null) bezug.AddFirst(f = new XElement(DiagrammXml.C + "f"));
+            f.Value = formel;
+        }
     }
 
+    /// <summary>Achse; bei Vorlagen-Diagrammen schreiben die Grenzen in c:scaling.</summary>
     public class Axis
     {
-        public double MaximumScale { get; set; }
-        public double MinimumScale { get; set; }
+        private readonly XElement _xml;
+
+        internal Axis(XElement xml) { _xml = xml; }
+
+        private double? Grenze(string name)
+        {
+            string wert = _xml?.Element(DiagrammXml.C + "scaling")?.Element(DiagrammXml.C + name)?.Attribute("val")?.Value;
+            return double.TryParse(wert, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double d) ? d : (double?)null;
+        }
+
+        private void GrenzeSetzen(string name, double? wert)
+        {
+            XElement skala = _xml?.Element(DiagrammXml.C + "scaling");
+            if (skala == null) return;
+            skala.Element(DiagrammXml.C + name)?.Remove();
+            if (wert == null) return;
+            var neu = new XElement(DiagrammXml.C + name, new XAttribute("val", wert.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+            // Reihenfolge im Schema: logBase, orientation, max, min.
+            XElement orientierung = skala.Element(DiagrammXml.C + "orientation");
+            if (name == "min") { XElement max = skala.Element(DiagrammXml.C + "max"); if (max != null) max.AddAfterSelf(neu); else if (orientierung != null) orientierung.AddAfterSelf(neu); else skala.Add(neu); }
+            else if (orientierung != null) orientierung.AddAfterSelf(neu);
+            else skala.Add(neu);
+        }
+
+        private double _max, _min;
+
+        public double MaximumScale
+        {
+            get => Grenze("max") ?? _max;
+            set { _max = value; MaximumScaleIsAuto = false; GrenzeSetzen("max", value); }
+        }
+
+        public double MinimumScale
+        {
+            get => Grenze("min") ?? _min;
+            set { _min = value; MinimumScaleIsAuto = false; GrenzeSetzen("min", value); }
+        }
+
         public bool MaximumScaleIsAuto { get; set; } = true;
         public bool MinimumScaleIsAuto { get; set; } = true;
         public double MajorUnit { get; set; }

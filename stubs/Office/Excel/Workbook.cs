@@ -100,11 +100,7 @@ namespace Microsoft.Office.Interop.Excel
                     break;
                 default:
                     foreach (Worksheet blatt in _blaetter.Values) blatt.SeiteUebernehmen();
-                    using (var speicher = new MemoryStream())
-                    {
-                        Xl.SaveAs(speicher);
-                        File.WriteAllBytes(pfad, speicher.ToArray());
-                    }
+                    File.WriteAllBytes(pfad, Inhalt());
                     _pfad = pfad;
                     break;
             }
@@ -113,11 +109,52 @@ namespace Microsoft.Office.Interop.Excel
 
         public void SaveCopyAs(object Filename)
         {
+            File.WriteAllBytes(System.IO.Path.GetFullPath((string)Filename), Inhalt());
+        }
+
+        /// <summary>Die Mappe als xlsx (ClosedXML), mit den Diagrammen aus der Vorlage.</summary>
+        private byte[] Inhalt()
+        {
             using (var speicher = new MemoryStream())
             {
                 Xl.SaveAs(speicher);
-                File.WriteAllBytes(System.IO.Path.GetFullPath((string)Filename), speicher.ToArray());
+                DiagrammXml.Schreiben(speicher, this, Xl.Worksheets.Select(Blatt));
+                return speicher.ToArray();
             }
+        }
+
+        internal static byte[] DateiLesen(string pfad)
+        {
+            using (var datei = new FileStream(pfad, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (var speicher = new MemoryStream())
+            {
+                datei.CopyTo(speicher);
+                return speicher.ToArray();
+            }
+        }
+
+        /// <summary>Legt für die Diagramme der Vorlage die ChartObjects der Blätter an.</summary>
+        internal void DiagrammeAnlegen(Dictionary<string, List<DiagrammXml>> diagramme)
+        {
+            foreach (IXLWorksheet ws in Xl.Worksheets)
+            {
+                if (!diagramme.TryGetValue(ws.Name, out List<DiagrammXml> liste)) continue;
+                Worksheet blatt = Blatt(ws);
+                foreach (DiagrammXml d in liste)
+                {
+                    var objekt = new ChartObject(blatt, d.Name ?? "Diagramm " + (blatt._diagramme.Count + 1));
+                    objekt.Chart.AusVorlage(d);
+                    blatt._diagramme.Add(objekt);
+                }
+            }
+        }
+
+        /// <summary>Nach dem Umbenennen eines Blattes zeigen die Diagrammformeln auf den neuen Namen.</summary>
+        internal void BlattUmbenannt(string alt, string neu)
+        {
+            foreach (Worksheet blatt in _blaetter.Values)
+                foreach (ChartObject d in blatt._diagramme)
+                    d.Vorlage?.BlattUmbenennen(alt, neu);
         }
 
         public void Close(object SaveChanges = null, object Filename = null, object RouteWorkbook = null)

@@ -31,7 +31,13 @@ namespace Microsoft.Office.Interop.Excel
         public string Name
         {
             get => Xl.Name;
-            set { Xl.Name = value; _mappe.Saved = false; }
+            set
+            {
+                string alt = Xl.Name;
+                Xl.Name = value;
+                _mappe.BlattUmbenannt(alt, value);
+                _mappe.Saved = false;
+            }
         }
 
         public int Index => Xl.Position;
