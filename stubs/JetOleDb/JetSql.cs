@@ -979,7 +979,7 @@ namespace JetOleDb
                 var spalten = new List<string>();
                 var defs = new List<SpaltenDef>();
                 bool tabellenPk = false;
-                string pkSpalte = null;
+                string pkSpalte = null, pkKlausel = null;
                 foreach (var teil in NachKomma(l[g].Kinder))
                 {
                     var b = Beschnitten(teil);
@@ -995,7 +995,7 @@ namespace JetOleDb
                             if (grp != null)
                             {
                                 var sp = NachKomma(grp.Kinder);
-                                if (sp.Count == 1) pkSpalte = Entklammern(Schreibe(Beschnitten(sp[0])));
+                                if (sp.Count == 1) { pkSpalte = Entklammern(Schreibe(Beschnitten(sp[0]))); pkKlausel = s; }
                             }
                         }
                         spalten.Add(s);
@@ -1011,8 +1011,21 @@ namespace JetOleDb
                 for (int x = 0; x < defs.Count; x++)
                 {
                     var d = defs[x];
-                    if (!d.Zaehler || d.IstPk) continue;
-                    if (string.Equals(pkSpalte, d.Name, StringComparison.OrdinalIgnoreCase)) continue;
+                    if (!d.Zaehler) continue;
+                    int idx0 = spalten.IndexOf(d.Sql);
+                    if (d.IstPk)
+                    {
+                        // Zähler als Primärschlüssel: AUTOINCREMENT, damit Nummern nicht wieder vergeben werden (und FillSchema AutoIncrement sieht)
+                        spalten[idx0] = System.Text.RegularExpressions.Regex.Replace(d.Sql, @"\bPRIMARY\s+KEY\b(?!\s+AUTOINCREMENT)", "PRIMARY KEY AUTOINCREMENT", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                        continue;
+                    }
+                    if (string.Equals(pkSpalte, d.Name, StringComparison.OrdinalIgnoreCase))
+                    {
+                        // CONSTRAINT pk PRIMARY KEY (zaehler): SQLite kennt AUTOINCREMENT nur an der Spalte
+                        spalten.RemoveAll(sp => pkKlausel != null && sp == pkKlausel);
+                        spalten[spalten.IndexOf(d.Sql)] = d.Sql + " PRIMARY KEY AUTOINCREMENT";
+                        continue;
+                    }
                     if (!tabellenPk)
                     {
                         int idx = spalten.IndexOf(d.Sql);
