@@ -123,14 +123,19 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
+        /// <summary>Liest die Datei; eine Excel-97-2003-Datei (OLE/BIFF) kann der Ersatz nicht lesen und meldet das.</summary>
         internal static byte[] DateiLesen(string pfad)
         {
+            byte[] inhalt;
             using (var datei = new FileStream(pfad, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             using (var speicher = new MemoryStream())
             {
                 datei.CopyTo(speicher);
-                return speicher.ToArray();
+                inhalt = speicher.ToArray();
             }
+            if (inhalt.Length >= 4 && inhalt[0] == 0xD0 && inhalt[1] == 0xCF && inhalt[2] == 0x11 && inhalt[3] == 0xE0)
+                throw new NotSupportedException("'" + pfad + "' ist eine Excel-97-2003-Datei; ohne Excel lassen sich nur Dateien mit xlsx-Inhalt öffnen.");
+            return inhalt;
         }
 
         /// <summary>Legt für die Diagramme der Vorlage die ChartObjects der Blätter an.</summary>

@@ -105,6 +105,10 @@ namespace Microsoft.Office.Interop.Word
             var strom = new MemoryStream();
             using (var datei = new FileStream(pfad, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) datei.CopyTo(strom);
             strom.Position = 0;
+            byte[] kopf = new byte[4];
+            if (strom.Read(kopf, 0, 4) == 4 && kopf[0] == 0xD0 && kopf[1] == 0xCF && kopf[2] == 0x11 && kopf[3] == 0xE0)
+                throw new NotSupportedException("'" + pfad + "' ist ein Word-97-2003-Dokument; ohne Word lassen sich nur Dateien mit docx-Inhalt öffnen.");
+            strom.Position = 0;
             return strom;
         }
 
