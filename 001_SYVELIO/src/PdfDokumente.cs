@@ -74,7 +74,7 @@ namespace SYVELIO
                     // Erstellen Sie ein neues PDF-Dokument
                     PdfDocument newDocument = new PdfDocument();
                     // Komprimieren Sie das PDF-Dokument
-                    _pdfRenderer.PdfDocument.Options.FlateEncodeMode = PdfFlateEncodeMode.BestCompression;
+                    newDocument.Options.FlateEncodeMode = PdfFlateEncodeMode.BestCompression;
 
                     PdfPages pages = _pdfRenderer.PdfDocument.Pages;
                     int pagescounter = pages.Count;
@@ -83,6 +83,8 @@ namespace SYVELIO
                         PdfPage page = _pdfRenderer.PdfDocument.Pages[i];
                         newDocument.AddPage(page);
                     }
+                    // Ein im Modus Import geöffnetes Dokument lässt sich nicht speichern: gespeichert wird die neue Kopie.
+                    _pdfRenderer.PdfDocument = newDocument;
                     _pdfRenderer.Save(filename);
                 }
             }
