@@ -24,9 +24,9 @@ namespace MoRE.Vorverarbeitung
         // Vektorspezifisches
         private Vektor_Importdatei _impdatv;
 
-        public VV(string r_fuer_raster_oder_v_fuer_vektor)
+        public VV(string parAnwendung)
         {
-            _rasterodervektor = r_fuer_raster_oder_v_fuer_vektor;
+            _rasterodervektor = parAnwendung;
             // Ausführbare Programmdateien für Vorverarbeitung an die Path-Variable anhängen (für Hydro nötig)
             Assembly assemb = Assembly.GetExecutingAssembly();
             string assembpfad = Path.GetDirectoryName(assemb.Location);
@@ -264,7 +264,7 @@ namespace MoRE.Vorverarbeitung
         /// Overload without a file ID: only the import objects are created and no attributes are
         /// read from the UDV, so ImportDateiR/ImportDateiV hold no file data yet.
         /// </summary>
-        public bool Instanziiere(string Protokolldateiname)
+        public bool Instanziiere(string parWerkzeug)
         {
             //“============================== Schritt 0 Verbindung zu Daten...
             DatenquellenVerbinden("ZENTERIX");
@@ -291,7 +291,7 @@ namespace MoRE.Vorverarbeitung
                     _impdatv = new Vektor_Importdatei(_mdb, _dbpg);
                     return true;
                 case "Ergebnis":
-                    _proto.Protokolldatei = new FileInfo(Directory.GetCurrentDirectory() + @"\Protokolle\" + Protokolldateiname + ".txt");
+                    _proto.Protokolldatei = new FileInfo(Directory.GetCurrentDirectory() + @"\Protokolle\" + parWerkzeug + ".txt");
                     return _proto.Status;
             }
             return false;
