@@ -142,6 +142,12 @@ namespace MigraDoc.DocumentObjectModel
     {
         internal readonly List<Section> Abschnitte = new List<Section>();
 
+        // Wer ein Dokument anlegt, misst und zeichnet gleich Text mit PDFsharp: dafür braucht es Schriften.
+        static Document()
+        {
+            MigraDoc.Rendering.Schriften.Einrichten();
+        }
+
         public string Comment { get; set; }
 
         public Section AddSection()
@@ -175,7 +181,7 @@ namespace MigraDoc.DocumentObjectModel.Tables
 
     public class Cell : DocumentObject
     {
-        internal readonly List<Paragraph> Absaetze = new List<Paragraph>();
+        internal List<Paragraph> Absaetze = new List<Paragraph>();
         public ParagraphFormat Format { get; internal set; } = new ParagraphFormat();
         public Borders Borders { get; internal set; } = new Borders();
         public int MergeRight { get; set; }
@@ -192,7 +198,7 @@ namespace MigraDoc.DocumentObjectModel.Tables
             var k = (Cell)MemberwiseClone();
             k.Format = Format.Kopie();
             k.Borders = Borders.Kopie();
-            k.Absaetze.Clear();
+            k.Absaetze = new List<Paragraph>();
             foreach (var p in Absaetze)
                 k.Absaetze.Add(new Paragraph(p.Text));
             return k;

@@ -228,7 +228,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
             string PfadNameLetztesPdf2 = PfadNameLetztesPdf;
             // Both documents are opened from the first file after sorting. The first branch
             // empties pdfdok and fills it again with pdfdoktemp's pages.
-            PdfDocument pdfdok = PdfReader.Open(PfadNameLetztesPdf, PdfDocumentOpenMode.Import);
+            PdfDocument pdfdok = PdfReader.Open(PfadNameLetztesPdf, PdfDocumentOpenMode.Modify);
             PdfDocument pdfdoktemp = PdfReader.Open(PfadNameLetztesPdf, PdfDocumentOpenMode.Import);
             List<string> PdfListeZuLöschen = new List<string>();
             PdfPage eineSeite;

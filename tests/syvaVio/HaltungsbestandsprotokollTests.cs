@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
+using syvaVio.HaltungsbestandsProtokolle;
+using Xunit;
+
+namespace Tests.syvaVio
+{
+    /// <summary>
+    /// Haltungsbestandsprotokoll (Kanal) aus einer SQLite-Datenbank: Parametersatz, Spalten, Kopfattribute,
+    /// Inspektion mit Zuständen → PDF; das PDF wird wieder gelesen (PDFsharp, Text mit pdftotext).
+    /// </summary>
+    public class HaltungsbestandsprotokollTests
+    {
+        private const string Basis = "RennoLix > Verwaltung > Haltungsbestandsprotokolle";
+
+        private static void DatenbankAnlegen(string db, int anzahlZustaende)
+        {
+            var sql = new List<string>
+            {
+                "CREATE TABLE [" + Basis + " > SoFu > aktuelleInspektionen] (ENUM TEXT, ID_GUID TEXT)",
+                "INSERT INTO [" + Basis + " > SoFu > aktuelleInspektionen] VALUES ('4711', 'INSP-1')",
+                "CREATE TABLE [" + Basis + " > SoFu > InspektionenHaltungenLeitungen > SQLite] (ID_GUID TEXT, HALTUNGSNUMMER TEXT, HI101_INSPEKTIONSRICHTUNG TEXT, SO_NUMMER TEXT, SU_NUMMER TEXT, HI104_INSPEKTIONSDATUM TEXT, ENUM TEXT, LAYERNAME TEXT, STRASSE TEXT)",
+                "INSERT INTO [" + Basis + " > SoFu > InspektionenHaltungenLeitungen > SQLite] VALUES ('INSP-1', 'H-4711', 'in Fließrichtung', 'S-10', 'S-11', '03.05.2021 00:00:00', '4711', 'Kanal', 'Lindenstraße')",
+                "CREATE TABLE [" + Basis + "] (ID_GUID TEXT, Name TEXT, Bemerkungen TEXT, Bereichsbreite TEXT, [Kopf Zeilenabstand (px)] INTEGER, [Seitenrand links (px)] INTEGER, [Seitenrand oben (px)] INTEGER, [Seitenrand rechts (px)] INTEGER, [Seitenrand unten (px)] INTEGER, [Station: Anzahl Dezimalstellen] INTEGER, [Text einrücken] REAL, [Text Fußzeile] TEXT, [Text Inhalt] TEXT, [Text Stil] TEXT, [Texthöhe (px)] REAL, [Texthöhe Kopf (px)] REAL, [Überschriften] TEXT)",
+                "INSERT INTO [" + Basis + "] VALUES ('PARA-1', 'Standard', '', '20', 4, 40, 40, 40, 40, 2, 0, '{Erstellt_Am} {Bestandsprotokoll} {Seite}', '', 'Arial', 8, 9, '')",
+                "CREATE TABLE [" + Basis + " > Kopfattribute] (ID_GUID TEXT, ID_PARA TEXT, [FeldName Oracle] TEXT, [Bezeichnung in HBG] TEXT, [Anzeige in HBG] TEXT, Reihenfolge TEXT)",
+                "INSERT INTO [" + Basis + " > Kopfattribute] VALUES ('K1', 'PARA-1', 'HALTUNGSNUMMER', 'Haltung', 'JA', '1'), ('K2', 'PARA-1', 'STRASSE', 'Straße', 'JA', '2'), ('K3', 'PARA-1', 'LAYERNAME', 'Layer', 'NEIN', '3')",
+                "CREATE TABLE [" + Basis + " > SoFu > Spalten] (ID_GUID TEXT, ID_PARA TEXT, SPALTE_UEBERSCHRIFT TEXT, REIHENFOLGE INTEGER, SPALTE_INHALT1 TEXT, SPALTE_INHALT2 TEXT, SPALTE_INHALT3 TEXT, SPALTE_INHALT4 TEXT, SPALTE_INHALT5 TEXT, SPALTE_INHALT6 TEXT)",
+                "INSERT INTO [" + Basis + " > SoFu > Spalten] VALUES ('S1', 'PARA-1', 'Station', 1, 'HZ001_STATION', '', '', '', '', ''), ('S2', 'PARA-1', 'Kode', 2, 'KODE_GESAMT', '', '', '', '', ''), ('S3', 'PARA-1', 'Lage', 3, 'POSITION_VON_BIS_GRAFISCH', '', '', '', '', ''), ('S4', 'PARA-1', 'Beschreibung', 4, 'HAUPTKODE_TEXT', 'CHARAKTERISIERUNG1_TEXT', '', '', '', '')",
+                "CREATE TABLE [_UDV:T_Allgemeine_Parameter] (Name TEXT, Wert TEXT)",
+                "INSERT INTO [_UDV:T_Allgemeine_Parameter] VALUES ('RennoLix > Haltungsbestandsprotokolle > Zustände SQLite', 'SELECT * FROM T_Zustaende hz WHERE 1 = 1 ^MutterIdKlausel ORDER BY hz.HZ001_STATION')",
+                @"CREATE TABLE T_Zustaende (ID_GUID TEXT, ID_HALTUNGSINSPEKTION TEXT, HZ001_STATION REAL, KODE_GESAMT TEXT, HAUPTKODE_TEXT TEXT, CHARAKTERISIERUNG1_TEXT TEXT, CHARAKTERISIERUNG2_TEXT TEXT,
+                  HZ003_QUANTIFIZIERUNG1 TEXT, HZ004_QUANTIFIZIERUNG2 TEXT, HZ006_POSITION_VON TEXT, HZ007_POSITION_NACH TEXT, TIMECODE TEXT, HZ009_BILDNAME TEXT, HZ011_VERBINDUNG TEXT,
+                  HZ012_AUSKLEIDUNG TEXT, HZ016_PUNKTUELLE_REPARATUR TEXT, HZ017_STANDARDISIERTEANMERKUNG TEXT, HZ005_STRECKENSCHADEN TEXT, HZ005_STRECKENSCHADEN_SCHL TEXT,
+                  HZ902_STRECKENSCHADEN_LFDNR TEXT, HZ903_GRUNDABBRUCH TEXT, HZ904_VERFAHRENSANIERUNG TEXT, HZ905_FOTOSPEICHERMEDIUM TEXT, HZ906_FOTONUMMER TEXT,
+                  HZ908_INSPEKTIONSRICHTUNG TEXT, HZ997_PLATZHALTERKAMERASPEZKEN TEXT, HZ998_DOKUMENT TEXT, HZ999_BEMERKUNG TEXT, POSITION_VON_BIS TEXT,
+                  HZ900_QUANTIFIZIERUNG1_TEXT TEXT, HZ901_QUANTIFIZIERUNG2_TEXT TEXT, DWA TEXT, ISYBAU TEXT, ATV TEXT, TEXT_FARBE TEXT, DARSTELLEN TEXT)",
+            };
+            for (int i = 0; i < anzahlZustaende; i++)
+            {
+                string kode = i == 0 ? "BCA" : i == 1 ? "BAB" : "BDE";
+                string text = i == 0 ? "Anschluss" : i == 1 ? "Riss" : "Ablagerung";
+                sql.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                    "INSERT INTO T_Zustaende VALUES ('Z{0}', 'INSP-1', {1}, '{2}', '{3}', 'längs', '', '', '', '{4}', '', '', '', '', '', '', '', '', '', '', '', '', '', '', 'I', '', '', '', '{4}', '', '', '', '', '', '{5}', '{6}')",
+                    i, 2.5 + 3 * i, kode, text, i % 12 + 1, i == 1 ? "rot" : "schwarz", i == 2 ? "0" : "1"));
+            }
+            TestOrdner.Sql(db, sql.ToArray());
+        }
+
+        private static string PdfText(string pdf)
+        {
+            var start = new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -")
+            {
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+                StandardOutputEncoding = System.Text.Encoding.UTF8,
+            };
+            using (var p = Process.Start(start))
+            {
+                string text = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return text;
+            }
+        }
+
+        [Fact]
+        public void ProtokollWirdAlsPdfGeschriebenUndGelesen()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("Kanal.db3");
+                DatenbankAnlegen(db, 3);
+                string pdfOrdner = ordner.Pfad + Path.DirectorySeparatorChar;
+
+                var sqlite = new Haltungsbestandsprotokoll.SQLite();
+                Assert.True(sqlite.Protokollerstellen(db, ordner.Datei("Protokoll.txt"), pdfOrdner, new List<string> { "4711" }, "Standard"));
+
+                // eine PDF je Haltung, Name aus Haltungsnummer und Inspektionsdatum
+                Assert.Equal(new[] { "Bestandsgrafik_H_4711__03_05_2021_v1.pdf" }, sqlite.pdfDateiListe.ToArray());
+                string pdf = ordner.Datei(sqlite.pdfDateiListe[0]);
+
+                PdfDocument gelesen = PdfReader.Open(pdf, PdfDocumentOpenMode.Import);
+                Assert.Equal(1, gelesen.PageCount);
+
+                string text = PdfText(pdf);
+                Assert.Contains("H-4711", text);
+                Assert.Contains("Lindenstraße", text);
+                Assert.Contains("Schacht oben: S-10", text);
+                Assert.Contains("Schacht unten: S-11", text);
+                Assert.Contains("BCA", text);
+                Assert.Contains("Riss, längs", text);
+                Assert.Contains("Bestandsprotokoll", text);
+                // Zustand Z2 ist nicht darzustellen (DARSTELLEN = 0), der Layer ist kein Kopfattribut
+                Assert.DoesNotContain("Ablagerung", text);
+                Assert.DoesNotContain("Layer", text);
+            }
+        }
+    }
+}

@@ -1,0 +1,120 @@
+using System.Collections;
+using System.Collections.Generic;
+using OSGeo.FDO.ClientServices;
+using OSGeo.FDO.Commands;
+using OSGeo.FDO.Commands.Feature;
+using OSGeo.FDO.Connections;
+using SYVELIO;
+using SYVELIO.FdoDienste;
+using syvaVio.LWL;
+using Xunit;
+
+namespace Tests.syvaVio
+{
+    /// <summary>
+    /// Optimaler LWL-Pfad: ein kleines Netz aus vier Knoten (UDV-SQLite) und seine Grafik (SDF);
+    /// der Weg mit genug freien Fasern wird gefunden und als Ergebnis-SQLite und -SDF geschrieben.
+    /// </summary>
+    public class NetzverfolgungTests
+    {
+        private const string Knoten = "[Telekomm > Verwaltung > Auskunftssystem > optimale Strecke > LWL > Knoten]";
+        private const string Kabel = "[Telekomm > Verwaltung > Auskunftssystem > optimale Strecke > LWL > Kabel]";
+        private const string Ergebnisse = "[Telekomm > Verwaltung > Auskunftssystem > optimale Strecke > LWL > Ergebnisse]";
+
+        private static void NetzAnlegen(TestOrdner ordner, string udv, string sdf)
+        {
+            // A(101) - B(102) - D(104) mit 20 freien Fasern; A - C(103) nur 5 frei, C - D 20 frei
+            TestOrdner.Sql(udv,
+                "CREATE TABLE " + Knoten + " (id_knoten TEXT, nummer TEXT, ENum INTEGER, Name TEXT, Typ TEXT)",
+                "INSERT INTO " + Knoten + " VALUES ('1','1',101,'A','Muffe'), ('2','2',102,'B','Muffe'), ('3','3',103,'C','Muffe'), ('4','4',104,'D','Verteiler')",
+                "CREATE TABLE " + Kabel + " (Id_Knoten_von TEXT, Id_Knoten_nach TEXT, Laenge REAL, ANZ_FASERN_FREI INTEGER)",
+                "INSERT INTO " + Kabel + " VALUES ('1','2',100,20), ('2','4',100,20), ('1','3',50,5), ('3','4',50,20)",
+                "CREATE TABLE " + Ergebnisse + " ([von Knoten] TEXT, [nach Knoten] TEXT, Kabelnummer TEXT, kabeltyp TEXT, [Kabellänge (m)] REAL, [Fasern frei] INTEGER, [Fasern gesamt] INTEGER, [Fasern belegt] INTEGER, [Fasern defekt] INTEGER, [Fasern verfügbar] INTEGER, enum INTEGER)",
+                "INSERT INTO " + Ergebnisse + " VALUES ('1','2','K-AB','A-DQ',100,20,24,4,0,20,201), ('2','4','K-BD','A-DQ',100,20,24,4,0,20,202), ('1','3','K-AC','A-DQ',50,5,12,7,0,5,203), ('3','4','K-CD','A-DQ',50,20,24,4,0,20,204)");
+
+            // Grafik: Kabel als Polylinien, Knoten als Symbole
+            using (var fdo = new FdoDienste(FdoDienste.FdoProvider.SDF))
+            {
+                Assert.True(fdo.SDFErzeugen(sdf), fdo.AusStatus);
+                var lage = new Dictionary<int, Punkt> { { 101, new Punkt(0, 0) }, { 102, new Punkt(100, 0) }, { 103, new Punkt(0, 50) }, { 104, new Punkt(100, 50) } };
+                foreach (var k in lage)
+                    Assert.True(fdo.SchreibeText("Symbol", k.Value, new FdoProp { ENum = k.Key.ToString(), Thema = "Knoten" }), fdo.AusStatus);
+                var kabel = new[] { (201, 101, 102), (202, 102, 104), (203, 101, 103), (204, 103, 104) };
+                foreach (var (enm, von, nach) in kabel)
+                    Assert.True(fdo.SchreibePolylinie("Polylinie", new ArrayList { lage[von], lage[nach] }, new FdoProp { ENum = enm.ToString(), Thema = "Kabel" }), fdo.AusStatus);
+            }
+        }
+
+        [Fact]
+        public void OptimalerPfadNimmtNurKabelMitGenugFreienFasern()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string udv = ordner.Datei("cvUdv.db3"), sdf = ordner.Datei("LWL.sdf");
+                NetzAnlegen(ordner, udv, sdf);
+
+                using (var pfad = new OptimalerPfad(FdoDienste.FdoProvider.SDF))
+                {
+                    pfad.EinUdvDb3Pfad = udv;
+                    pfad.EinSDFLesen = sdf;
+                    pfad.EinSDFErgebnis = ordner.Datei("Ergebnis.sdf");
+                    pfad.EinSQLiteErgebnis = ordner.Datei("Ergebnis.db3");
+                    Assert.True(pfad.Ausführen("101", "104.1", 10), pfad.AusStatus);
+
+                    // Weg über B, nicht über C (A-C hat nur 5 freie Fasern)
+                    Assert.Equal("K-AB,K-BD", TestOrdner.Wert(pfad.EinSQLiteErgebnis,
+                        "SELECT group_concat(Kabelnummer, ',') FROM (SELECT Kabelnummer FROM T_Ergebnis_Strecke ORDER BY [lfde.Nr])"));
+
+                    // Ergebnis-SDF: die beiden Kabel mit dem Thema des Ergebnisses, drei Knoten
+                    IConnection verb = FeatureAccessManager.GetConnectionManager().CreateConnection("OSGeo.SDF");
+                    verb.ConnectionString = "File=" + pfad.EinSDFErgebnis + ";ReadOnly=TRUE";
+                    verb.Open();
+                    var sel = (ISelect)verb.CreateCommand(CommandType.CommandType_Select);
+                    sel.SetFeatureClassName("CyraRia:Polylinie");
+                    var enums = new List<string>();
+                    using (IFeatureReader r = sel.Execute())
+                        while (r.ReadNext())
+                        {
+                            enums.Add(r.GetString("ENum"));
+                            Assert.Equal("LWL-optimaler Pfad", r.GetString("Thema"));
+                        }
+                    enums.Sort();
+                    Assert.Equal(new[] { "201", "202" }, enums);
+
+                    sel = (ISelect)verb.CreateCommand(CommandType.CommandType_Select);
+                    sel.SetFeatureClassName("CyraRia:Symbol");
+                    int symbole = 0;
+                    using (IFeatureReader r = sel.Execute())
+                        while (r.ReadNext())
+                            symbole++;
+                    Assert.Equal(3, symbole);
+                    verb.Close();
+
+                    // Fenster umfasst die beiden Kabel von (0,0) bis (100,50)
+                    Assert.Equal(100, pfad.AusFenster.PunktRechtsOben.x - pfad.AusFenster.PunktLinksUnten.x, 6);
+                }
+            }
+        }
+
+        [Fact]
+        public void OptimalerPfadOhneAusreichendeFasernMeldetKeineVerbindung()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string udv = ordner.Datei("cvUdv.db3"), sdf = ordner.Datei("LWL.sdf");
+                NetzAnlegen(ordner, udv, sdf);
+
+                using (var pfad = new OptimalerPfad(FdoDienste.FdoProvider.SDF))
+                {
+                    pfad.EinUdvDb3Pfad = udv;
+                    pfad.EinSDFLesen = sdf;
+                    pfad.EinSDFErgebnis = ordner.Datei("Ergebnis.sdf");
+                    pfad.EinSQLiteErgebnis = ordner.Datei("Ergebnis.db3");
+                    // genau 20 frei reicht nicht: verlangt sind mehr als 20
+                    Assert.False(pfad.Ausführen("101", "104", 20));
+                    Assert.Equal("keine Verbindung mit gesuchter Faseranzahl gefunden!", pfad.AusStatus);
+                }
+            }
+        }
+    }
+}

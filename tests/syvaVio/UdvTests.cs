@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using syvaVio;
+using Xunit;
+
+namespace Tests.syvaVio
+{
+    /// <summary>Sachdaten-Viewer (UDV) auf einer SQLite-Datenbank: Filterdefinitionen und Sachdaten einer Untertabelle.</summary>
+    public class UdvTests
+    {
+        private static List<long> Ids(string db, string where)
+        {
+            var ids = new List<long>();
+            using (var verb = new System.Data.SQLite.SQLiteConnection("Data Source=" + db))
+            {
+                verb.Open();
+                using (var cmd = new System.Data.SQLite.SQLiteCommand("SELECT Id FROM [03_01] udv WHERE " + where + " ORDER BY Id", verb))
+                using (var r = cmd.ExecuteReader())
+                    while (r.Read())
+                        ids.Add(r.GetInt64(0));
+            }
+            return ids;
+        }
+
+        [Fact]
+        public void FilterDefinitionVerknuepftGruppenMitOderUndTypgerecht()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("cvUdv.db3");
+                UdvDb.Anlegen(db);
+
+                using (var fd = new FilterDefinition())
+                {
+                    fd.EinSQLitePfad = db;
+                    fd.EinTabellenId = "03_01";
+                    // (Material beginnt mit "pv" UND Baujahr > 1980) ODER (Länge größer gleich "35,0")
+                    fd.EinFilterBedingungen = new List<FilterBedingung>
+                    {
+                        new FilterBedingung("03_01", "Material", "beginnt mit", "pv"),
+                        new FilterBedingung("03_01", "Baujahr", "größer", "1980"),
+                        new FilterBedingung("", "", "vereinigen", ""),
+                        new FilterBedingung("03_01", "Länge", "größer gleich", "40,5"),
+                    };
+                    string sql = fd.GibSQL();
+                    Assert.False(string.IsNullOrEmpty(sql), fd.AusStatus);
+                    // H-102 (PVC, 2005) aus der ersten Gruppe, H-100 (40,5 m) und H-102 (60 m) aus der zweiten
+                    Assert.Equal(new long[] { 1, 3 }, Ids(db, sql));
+                }
+
+                // Bedingung auf der Untertabelle: Haltungen mit einem Schaden "BDE"
+                using (var fd = new FilterDefinition())
+                {
+                    fd.EinSQLitePfad = db;
+                    fd.EinTabellenId = "03_01";
+                    fd.EinFilterBedingungen = new List<FilterBedingung> { new FilterBedingung("03_02", "Kürzel", "enthalten in", "BDE, XYZ") };
+                    string sql = fd.GibSQL();
+                    Assert.Equal(new long[] { 3 }, Ids(db, sql));
+                }
+            }
+        }
+
+        [Fact]
+        public void SachdatenDerUntertabelleOhneAusgeblendeteFeldgruppe()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("cvUdv.db3");
+                UdvDb.Anlegen(db);
+
+                using (var sd = new UDVSachdaten())
+                {
+                    sd.EinSQLitePfad = db;
+                    sd.EinUDVTabId = "03_02";
+                    sd.EinUDVMutterIdWert = "1";
+                    Assert.True(sd.Ausgeben("Extern"), sd.AusStatus);
+
+                    DataTable t = sd.AusDataTable;
+                    // zwei Schäden der Haltung 1, nach Sortierindex; die Kosten sind für "Extern" ausgeblendet
+                    Assert.Equal(new[] { "BCA", "BAB" }, t.Rows.Cast<DataRow>().Select(r => r["Kürzel"].ToString()).ToArray());
+                    Assert.False(t.Columns.Contains("Kosten"));
+                    Assert.False(t.Columns.Contains("Schaden-Id"));
+                }
+
+                using (var sd = new UDVSachdaten())
+                {
+                    sd.EinSQLitePfad = db;
+                    sd.EinUDVTabId = "03_02";
+                    sd.EinUDVMutterIdWert = "1";
+                    Assert.True(sd.Ausgeben("Intern"), sd.AusStatus);
+                    Assert.Equal(950d, sd.AusDataTable.Rows.Cast<DataRow>().Sum(r => (double)r["Kosten"]));
+                }
+            }
+        }
+    }
+}
