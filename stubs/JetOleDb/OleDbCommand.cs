@@ -150,6 +150,23 @@ namespace JetOleDb
             var anw = Umsetzen();
             try
             {
+                return Ausfuehren(anw);
+            }
+            catch (SQLiteException ex) when (ex.ResultCode == SQLiteErrorCode.Locked && m_Verbindung.LeserPuffern())
+            {
+                // "database table is locked": eine offene Abfrage hielt die Tabelle; nach dem Puffern noch einmal
+                try { return Ausfuehren(anw); }
+                catch (SQLiteException ex2) { throw OleDbException.AusSQLite(ex2, anw, m_Verbindung.DataSource); }
+            }
+            catch (SQLiteException ex)
+            {
+                throw OleDbException.AusSQLite(ex, anw, m_Verbindung.DataSource);
+            }
+        }
+
+        private int Ausfuehren(JetAnweisung anw)
+        {
+            {
                 Vorbereiten(anw);
                 if (anw.SelectIntoZiel != null) return SelectInto(anw);
                 int erg = 0;
@@ -164,15 +181,8 @@ namespace JetOleDb
                 }
                 // DDL betrifft keine Datensätze
                 if (anw.Verb == "CREATE" || anw.Verb == "ALTER" || anw.Verb == "DROP") erg = 0;
-                return erg;
-            }
-            catch (SQLiteException ex)
-            {
-                throw OleDbException.AusSQLite(ex, anw, m_Verbindung.DataSource);
-            }
-            finally
-            {
                 m_Aktiv = null;
+                return erg;
             }
         }
 
@@ -207,7 +217,9 @@ namespace JetOleDb
                 {
                     using (var c = InnerBefehl(anw.Anweisungen[i], anw, false)) c.ExecuteNonQuery();
                 }
-                return new OleDbDataReader(r, cmd, -1, behavior, m_Verbindung);
+                var leser = new OleDbDataReader(r, cmd, -1, behavior, m_Verbindung);
+                m_Verbindung.LeserMerken(leser);
+                return leser;
             }
             catch (SQLiteException ex)
             {

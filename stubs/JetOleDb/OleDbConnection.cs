@@ -18,6 +18,7 @@ namespace JetOleDb
         private readonly Dictionary<string, string> m_Anhaenge = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         internal OleDbTransaction m_Transaktion;
         private bool m_Excel;
+        private readonly List<WeakReference> m_Leser = new List<WeakReference>();
 
         public OleDbConnection()
         {
@@ -251,6 +252,24 @@ namespace JetOleDb
                 }
                 m_Anhaenge[kv.Key] = voll;
             }
+        }
+
+        internal void LeserMerken(OleDbDataReader r)
+        {
+            m_Leser.RemoveAll(w => !(w.Target is OleDbDataReader x) || !x.IstOffen);
+            m_Leser.Add(new WeakReference(r));
+        }
+
+        /// <summary>Offene Leser puffern, damit SQLite die Tabelle ändern/löschen kann; false, wenn keiner offen war.</summary>
+        internal bool LeserPuffern()
+        {
+            bool einer = false;
+            foreach (var w in m_Leser)
+            {
+                if (w.Target is OleDbDataReader r && r.IstOffen) { r.Puffern(); einer = true; }
+            }
+            m_Leser.Clear();
+            return einer;
         }
 
         #region Schema

@@ -2,6 +2,7 @@
 // Jet kennt keine 64-Bit-Ganzzahlen: Int64 aus SQLite kommt als Int32 (Long) heraus, wenn der Wert hineinpasst.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Data.SQLite;
@@ -12,8 +13,17 @@ namespace JetOleDb
 {
     public sealed class OleDbDataReader : DbDataReader
     {
-        private readonly SQLiteDataReader m_Innen;
-        private readonly SQLiteCommand m_Befehl;
+        private SQLiteDataReader m_Innen;
+        private SQLiteCommand m_Befehl;
+        // Gepufferte Zeilen (siehe Puffern): Namen, Typen, Schema und Werte, nachdem der SQLite-Leser geschlossen wurde
+        private List<object[]> m_Puffer;
+        private int m_Pos = -1;
+        private string[] m_Namen;
+        private Type[] m_Typen;
+        private string[] m_TypNamen;
+        private DataTable m_Schema;
+        private bool m_HatteZeilen;
+        private bool m_Gelesen;
         private readonly int m_Betroffen;
         private readonly CommandBehavior m_Verhalten;
         private readonly OleDbConnection m_Verbindung;
@@ -43,9 +53,9 @@ namespace JetOleDb
 
         public override int Depth { get { return 0; } }
 
-        public override int FieldCount { get { return m_Innen == null ? 0 : m_Innen.FieldCount; } }
+        public override int FieldCount { get { return m_Puffer != null ? m_Namen.Length : m_Innen == null ? 0 : m_Innen.FieldCount; } }
 
-        public override bool HasRows { get { return m_Innen != null && m_Innen.HasRows; } }
+        public override bool HasRows { get { return m_Puffer != null ? m_HatteZeilen : m_Innen != null && m_Innen.HasRows; } }
 
         public override bool IsClosed { get { return m_Geschlossen; } }
 
@@ -73,25 +83,29 @@ namespace JetOleDb
         public override bool Read()
         {
             Pruefe();
+            if (m_Puffer != null) return ++m_Pos < m_Puffer.Count;
             if (m_Innen == null) return false;
-            return Mit(() => m_Innen.Read());
+            bool ok = Mit(() => m_Innen.Read());
+            m_Gelesen = true;
+            return ok;
         }
 
         public override bool NextResult()
         {
             Pruefe();
-            if (m_Innen == null) return false;
+            if (m_Puffer != null || m_Innen == null) return false;
             return Mit(() => m_Innen.NextResult());
         }
 
         private bool OhneTyp(int i)
         {
-            string t = m_Innen.GetDataTypeName(i);
+            string t = m_Puffer != null ? m_TypNamen[i] : m_Innen.GetDataTypeName(i);
             return string.IsNullOrEmpty(t) || t == "Object";
         }
 
         public override Type GetFieldType(int ordinal)
         {
+            if (m_Puffer != null) return m_Typen[ordinal];
             Type t = m_Innen.GetFieldType(ordinal);
             if (t == typeof(long)) return typeof(int);
             return t;
@@ -117,15 +131,32 @@ namespace JetOleDb
             return "DBTYPE_VARIANT";
         }
 
-        public override string GetName(int ordinal) { return m_Innen.GetName(ordinal); }
+        public override string GetName(int ordinal) { return m_Puffer != null ? m_Namen[ordinal] : m_Innen.GetName(ordinal); }
 
         public override int GetOrdinal(string name)
         {
+            if (m_Puffer != null)
+            {
+                int i = Array.IndexOf(m_Namen, name);
+                if (i < 0) i = Array.FindIndex(m_Namen, n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase));
+                if (i < 0) throw new IndexOutOfRangeException(name);
+                return i;
+            }
             if (m_Innen == null) throw new IndexOutOfRangeException(name);
             return m_Innen.GetOrdinal(name);
         }
 
         public override object GetValue(int ordinal)
+        {
+            if (m_Puffer != null)
+            {
+                if (m_Pos < 0 || m_Pos >= m_Puffer.Count) throw new InvalidOperationException("Es sind keine Daten für die Zeile/Spalte vorhanden.");
+                return m_Puffer[m_Pos][ordinal];
+            }
+            return Wert(ordinal);
+        }
+
+        private object Wert(int ordinal)
         {
             object w;
             try
@@ -161,7 +192,7 @@ namespace JetOleDb
             return n;
         }
 
-        public override bool IsDBNull(int ordinal) { return m_Innen.IsDBNull(ordinal); }
+        public override bool IsDBNull(int ordinal) { return m_Puffer != null ? GetValue(ordinal) is DBNull : m_Innen.IsDBNull(ordinal); }
 
         public override bool GetBoolean(int ordinal)
         {
@@ -174,6 +205,14 @@ namespace JetOleDb
 
         public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length)
         {
+            if (m_Puffer != null)
+            {
+                var b = GetValue(ordinal) as byte[] ?? new byte[0];
+                if (buffer == null) return b.Length;
+                int n = (int)Math.Min(length, Math.Max(0, b.Length - dataOffset));
+                Array.Copy(b, dataOffset, buffer, bufferOffset, n);
+                return n;
+            }
             return m_Innen.GetBytes(ordinal, dataOffset, buffer, bufferOffset, length);
         }
 
@@ -214,7 +253,7 @@ namespace JetOleDb
 
         public override int GetInt32(int ordinal) { return Convert.ToInt32(GetValue(ordinal), CultureInfo.InvariantCulture); }
 
-        public override long GetInt64(int ordinal) { return Convert.ToInt64(Mit(() => m_Innen.GetValue(ordinal)), CultureInfo.InvariantCulture); }
+        public override long GetInt64(int ordinal) { return Convert.ToInt64(m_Puffer != null ? GetValue(ordinal) : Mit(() => m_Innen.GetValue(ordinal)), CultureInfo.InvariantCulture); }
 
         public override string GetString(int ordinal)
         {
@@ -224,10 +263,56 @@ namespace JetOleDb
             return Convert.ToString(w, CultureInfo.CurrentCulture);
         }
 
+        internal bool IstOffen { get { return !m_Geschlossen && m_Innen != null && m_Puffer == null; } }
+
+        /// <summary>Liest die restlichen Zeilen in den Speicher und gibt die SQLite-Anweisung frei. SQLite lässt DROP/ALTER
+        /// nicht zu, solange auf der Verbindung eine Abfrage offen ist; Jet schon (DB hält seinen Leser offen).</summary>
+        internal void Puffern()
+        {
+            if (!IstOffen) return;
+            int n = m_Innen.FieldCount;
+            m_Namen = new string[n];
+            m_Typen = new Type[n];
+            m_TypNamen = new string[n];
+            for (int i = 0; i < n; i++)
+            {
+                m_Namen[i] = m_Innen.GetName(i);
+                m_Typen[i] = GetFieldType(i);
+                m_TypNamen[i] = m_Innen.GetDataTypeName(i);
+            }
+            try { m_Schema = GetSchemaTable(); } catch { m_Schema = null; }
+            m_HatteZeilen = m_Innen.HasRows;
+            var puffer = new List<object[]>();
+            bool aktuell = m_Gelesen;
+            if (aktuell)
+            {
+                // Die aktuelle Zeile bleibt die aktuelle (falls der Leser nicht schon am Ende steht)
+                try
+                {
+                    var z = new object[n];
+                    for (int i = 0; i < n; i++) z[i] = Wert(i);
+                    puffer.Add(z);
+                }
+                catch (InvalidOperationException) { aktuell = false; }
+            }
+            while (m_Innen.Read())
+            {
+                var z = new object[n];
+                for (int i = 0; i < n; i++) z[i] = Wert(i);
+                puffer.Add(z);
+            }
+            m_Innen.Close();
+            if (m_Befehl != null) m_Befehl.Dispose();
+            m_Befehl = null;
+            m_Puffer = puffer;
+            m_Pos = aktuell ? 0 : -1;
+        }
+
         public override IEnumerator GetEnumerator() { return new DbEnumerator(this, (m_Verhalten & CommandBehavior.CloseConnection) != 0); }
 
         public override DataTable GetSchemaTable()
         {
+            if (m_Puffer != null) return m_Schema == null ? null : m_Schema.Copy();
             if (m_Innen == null) return null;
             DataTable t = Mit(() => m_Innen.GetSchemaTable());
             if (t == null) return null;
