@@ -276,8 +276,8 @@ namespace Microsoft.Office.Interop.Excel
         public Chart Chart { get; internal set; }
         public double Left { get; set; }
         public double Top { get; set; }
-        public double Width { get; set; }
-        public double Height { get; set; }
+        public double Width { get; set; } = 360;
+        public double Height { get; set; } = 216;
 
         public void Delete() { Chart.Blatt?._diagramme.Remove(this); }
 
@@ -339,12 +339,32 @@ namespace Microsoft.Office.Interop.Excel
             Quelle = Source;
             this.PlotBy = PlotBy == null || PlotBy is System.Reflection.Missing ? XlRowCol.xlColumns : (XlRowCol)Convert.ToInt32(PlotBy);
             Reihen = new List<Series>();
-            if (this.PlotBy == XlRowCol.xlColumns)
-                for (int s = Source.S1 + 1; s <= Source.S2; s++)
-                    Reihen.Add(new Series { Values = new Range(Source.Blatt, Source.Z1, s, Source.Z2, s).get_Address(External: true), XValues = new Range(Source.Blatt, Source.Z1, Source.S1, Source.Z2, Source.S1).get_Address() });
+            Worksheet b = Source.Blatt;
+            bool spalten = this.PlotBy == XlRowCol.xlColumns;
+            // Wie Excel: steht in der ersten Zeile (bzw. Spalte) über den Werten Text, sind das die Reihennamen;
+            // die erste Spalte (bzw. Zeile) sind die Beschriftungen, wenn es mehr als eine gibt.
+            int z1 = Source.Z1, s1 = Source.S1, z2 = Source.Z2, s2 = Source.S2;
+            bool beschriftung = spalten ? s2 > s1 : z2 > z1;
+            int erste = spalten ? (beschriftung ? s1 + 1 : s1) : (beschriftung ? z1 + 1 : z1);
+            bool kopf = spalten
+                ? z2 > z1 && Enumerable.Range(erste, s2 - erste + 1).Any(s => b.Xl.Cell(z1, s).DataType == XLDataType.Text && !b.Xl.Cell(z1, s).IsEmpty())
+                : s2 > s1 && Enumerable.Range(erste, z2 - erste + 1).Any(z => b.Xl.Cell(z, s1).DataType == XLDataType.Text && !b.Xl.Cell(z, s1).IsEmpty());
+            if (spalten)
+                for (int s = erste; s <= s2; s++)
+                    Reihen.Add(new Series
+                    {
+                        NameBezug = kopf ? Range.Bezug(b, z1, s, z1, s) : null,
+                        Values = "=" + Range.Bezug(b, kopf ? z1 + 1 : z1, s, z2, s),
+                        XValues = beschriftung ? "=" + Range.Bezug(b, kopf ? z1 + 1 : z1, s1, z2, s1) : null
+                    });
             else
-                for (int z = Source.Z1 + 1; z <= Source.Z2; z++)
-                    Reihen.Add(new Series { Values = new Range(Source.Blatt, z, Source.S1, z, Source.S2).get_Address(), XValues = new Range(Source.Blatt, Source.Z1, Source.S1, Source.Z1, Source.S2).get_Address() });
+                for (int z = erste; z <= z2; z++)
+                    Reihen.Add(new Series
+                    {
+                        NameBezug = kopf ? Range.Bezug(b, z, s1, z, s1) : null,
+                        Values = "=" + Range.Bezug(b, z, kopf ? s1 + 1 : s1, z, s2),
+                        XValues = beschriftung ? "=" + Range.Bezug(b, z1, kopf ? s1 + 1 : s1, z1, s2) : null
+                    });
         }
 
         /// <summary>xlLocationAsObject bettet das Diagramm in das Blatt Name ein.</summary>
@@ -391,7 +411,7 @@ namespace Microsoft.Office.Interop.Excel
             {
                 kopie.HasTitle = HasTitle;
                 kopie.ChartTitle.Text = ChartTitle.Text;
-                kopie.Reihen = Reihen.Select(r => new Series { Name = r.Name, Values = r.Values, XValues = r.XValues }).ToList();
+                kopie.Reihen = Reihen.Select(r => new Series { Name = r.Name, NameBezug = r.NameBezug, Values = r.Values, XValues = r.XValues }).ToList();
             }
             return kopie;
         }
@@ -441,6 +461,9 @@ namespace Microsoft.Office.Interop.Excel
 
         internal bool Geloescht;
 
+        /// <summary>Bezug auf die Zelle mit dem Reihennamen (SetSourceData mit Kopfzeile).</summary>
+        internal string NameBezug;
+
         public dynamic Delete()
         {
             Geloescht = true;
@@ -454,6 +477,7 @@ namespace Microsoft.Office.Interop.Excel
             set
             {
                 _name = value;
+                NameBezug = null;
                 if (_xml == null) return;
                 _xml.Element(DiagrammXml.C + "tx")?.Remove();
                 var tx = new XElement(DiagrammXml.C + "tx", new XElement(DiagrammXml.C + "v", value ?? ""));

@@ -345,6 +345,14 @@ namespace Microsoft.Office.Interop.Excel
         public Characters get_Characters(object Start = null, object Length = null) => Characters[Start, Length];
 
         internal IXLCell Zelle => ErsteZelle;
+
+        /// <summary>Absoluter Bezug mit Blattname, z. B. 'Tabelle 1'!$A$2:$A$9 (für Diagrammformeln).</summary>
+        internal static string Bezug(Worksheet blatt, int z1, int s1, int z2, int s2)
+        {
+            string name = blatt.Name;
+            string vorsatz = name.Any(c => !char.IsLetterOrDigit(c) && c != '_') ? "'" + name.Replace("'", "''") + "'!" : name + "!";
+            return vorsatz + new Range(blatt, z1, s1, z2, s2).get_Address();
+        }
     }
 
     public class Comment
