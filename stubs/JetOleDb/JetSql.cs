@@ -430,6 +430,11 @@ namespace JetOleDb
                     }
                     int v = Vorheriges(l, i - 1);
                     if (v < 0 || !l[v].IstBezeichner || string.IsNullOrEmpty(pfad)) continue;
+                    // "FROM t AS a IN 'x'" bzw. "FROM t a IN 'x'": die Tabelle steht vor dem Alias
+                    int vv = Vorheriges(l, v - 1);
+                    if (vv >= 0 && l[vv].IstWort("AS")) v = Vorheriges(l, vv - 1);
+                    else if (vv >= 0 && l[vv].IstBezeichner && !KonkatGrenzen.Contains(l[vv].T.Text) && !l[vv].IstWort("TABLE") && !l[vv].IstWort("UPDATE")) v = vv;
+                    if (v < 0 || !l[v].IstBezeichner) continue;
                     string alias = anhangAlias(pfad);
                     erg.Anhaenge[alias] = pfad;
                     l[v].T.Text = alias + "." + l[v].T.Text;
