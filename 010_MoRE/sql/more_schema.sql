@@ -1,0 +1,284 @@
+-- MoRE: Schemas und Tabellen, die Rechenkern, Frachtberechnung, Abflussbaum/Oberlieger und der KKM-Rechenkern
+-- lesen und schreiben (PostgreSQL, schlichteste arbeitsfähige Form). Ausführen in einer leeren Datenbank:
+--   psql -d <db> -f 010_MoRE/sql/more_schema.sql
+
+CREATE SCHEMA IF NOT EXISTS eingangsdaten;
+CREATE SCHEMA IF NOT EXISTS metadaten;
+CREATE SCHEMA IF NOT EXISTS berechnung;
+CREATE SCHEMA IF NOT EXISTS ergebnisse;
+CREATE SCHEMA IF NOT EXISTS szenarien;
+CREATE SCHEMA IF NOT EXISTS immissionsmodul;
+CREATE SCHEMA IF NOT EXISTS messdaten;
+CREATE SCHEMA IF NOT EXISTS dokumentation;
+CREATE SCHEMA IF NOT EXISTS kkm_eingangsdaten;
+CREATE SCHEMA IF NOT EXISTS kkm_metadaten;
+CREATE SCHEMA IF NOT EXISTS kkm_berechnung;
+CREATE SCHEMA IF NOT EXISTS kkm_ergebnisse;
+CREATE SCHEMA IF NOT EXISTS kkm_szenarien;
+
+-- Analysegebiete (Flächen) und ihr Abfluss: jedes Gebiet entwässert in id_unterlieger, bei Aufteilung zusätzlich in id_split
+CREATE TABLE eingangsdaten.t_flaechen (
+  id integer PRIMARY KEY,
+  name text,
+  id_unterlieger integer,
+  id_split integer
+);
+
+-- Anzahl der Zuläufe je Gebiet
+CREATE VIEW eingangsdaten.v_flaechen_zulauf AS
+SELECT f1.id,
+       (SELECT count(*) FROM eingangsdaten.t_flaechen f2 WHERE f2.id_unterlieger = f1.id)
+     + (SELECT count(*) FROM eingangsdaten.t_flaechen f2 WHERE f2.id_split = f1.id) AS nzulauf
+FROM eingangsdaten.t_flaechen f1;
+
+-- Abflüsse: 0 ohne Aufteilung, 1 Hauptabfluss bei Aufteilung, 2 abgeteilter Abfluss
+CREATE VIEW eingangsdaten.v_flaechen_abfluss AS
+SELECT id, id_unterlieger, 0 AS split_modus FROM eingangsdaten.t_flaechen WHERE id_split IS NULL
+UNION ALL
+SELECT id, id_unterlieger, 1 AS split_modus FROM eingangsdaten.t_flaechen WHERE id_split IS NOT NULL
+UNION ALL
+SELECT id, id_split AS id_unterlieger, 2 AS split_modus FROM eingangsdaten.t_flaechen WHERE id_split IS NOT NULL;
+
+CREATE TABLE metadaten.t_variablen_gesamt (
+  id serial PRIMARY KEY,
+  name text NOT NULL,
+  beschreibung text,
+  kategorie text,
+  einheit text,
+  art integer
+);
+
+CREATE TABLE eingangsdaten.t_variablen_flaeche (
+  id_flaeche integer NOT NULL,
+  id_var integer NOT NULL,
+  wert double precision
+);
+
+CREATE TABLE eingangsdaten.t_variablen_flaeche_zeit (
+  id_flaeche integer NOT NULL,
+  id_var integer NOT NULL,
+  jahr integer NOT NULL,
+  wert double precision
+);
+
+CREATE TABLE metadaten.t_bilanz_zeitraeume (
+  name text NOT NULL,
+  jahr_von integer NOT NULL,
+  jahr_bis integer NOT NULL
+);
+
+-- Ergebnisse
+CREATE TABLE ergebnisse.t_abfluss_baum (
+  schritt integer,
+  nschleife integer,
+  id_von integer,
+  id_nach integer,
+  split_modus integer
+);
+
+CREATE TABLE ergebnisse.t_gesamtflaeche_oberlieger (
+  id_flaeche integer,
+  flaeche double precision
+);
+
+CREATE TABLE ergebnisse.t_rechenlaeufe (
+  id serial PRIMARY KEY,
+  rechenstapel text,
+  datum timestamp DEFAULT now(),
+  anwender text,
+  bemerkung text
+);
+
+CREATE TABLE ergebnisse.t_rechenlauf_ergebnisse (
+  id_rechenlauf bigint,
+  flaechen_id bigint,
+  jahr integer,
+  var_name text,
+  var_wert double precision,
+  beschreibung text,
+  kategorie text,
+  einheit text,
+  id_var bigint,
+  bilanz_zeitraum text,
+  punktquellen_id bigint
+);
+
+CREATE TABLE ergebnisse.t_ergebnissaetze (
+  id serial PRIMARY KEY,
+  bezeichnung text
+);
+
+CREATE TABLE ergebnisse.t_ergebnisse (
+  id_ergebnissatz integer,
+  id_flaeche integer,
+  jahr integer,
+  id_var integer,
+  wert double precision
+);
+
+-- KKM: Gewässernetz aus Kanten (Segmenten) zwischen Knoten
+CREATE TABLE kkm_eingangsdaten.t_knoten (
+  id integer PRIMARY KEY,
+  name text
+);
+
+CREATE TABLE kkm_eingangsdaten.t_kanten (
+  id integer PRIMARY KEY,
+  name text,
+  id_knoten_oberlieger integer,
+  id_knoten_unterlieger integer
+);
+
+-- Zuordnung der MoRE-Analysegebiete (Flächenanteil) zu den Kanten
+CREATE TABLE kkm_eingangsdaten.t_basisgebiete (
+  id_kante integer NOT NULL,
+  id_flaeche integer NOT NULL,
+  anteil double precision NOT NULL DEFAULT 1
+);
+
+CREATE TABLE kkm_eingangsdaten.t_variablen_kante (
+  id_kante integer NOT NULL,
+  var_name text NOT NULL,
+  wert double precision
+);
+
+CREATE TABLE kkm_eingangsdaten.t_variablen_kante_zeit (
+  id_kante integer NOT NULL,
+  zeit integer NOT NULL,
+  var_name text NOT NULL,
+  wert double precision
+);
+
+CREATE TABLE kkm_eingangsdaten.t_variablen_knoten (
+  id_knoten integer NOT NULL,
+  var_name text NOT NULL,
+  wert double precision
+);
+
+CREATE TABLE kkm_eingangsdaten.t_variablen_knoten_zeit (
+  id_knoten integer NOT NULL,
+  zeit integer NOT NULL,
+  var_name text NOT NULL,
+  wert double precision
+);
+
+CREATE TABLE kkm_metadaten.t_modellkonstanten (
+  name text PRIMARY KEY,
+  wert double precision
+);
+
+CREATE TABLE kkm_metadaten.t_stoffzuordnung (
+  stoffgruppe text NOT NULL,
+  stoff text NOT NULL
+);
+
+CREATE TABLE kkm_metadaten.t_variablenfamilien (
+  familie text NOT NULL,
+  var_name text NOT NULL,
+  stoff text NOT NULL,
+  var_suffix text
+);
+
+-- KKM-Rechenstapel: Rechenwege aus Rechenschritten, jeder Schritt rechnet eine Formel
+CREATE TABLE kkm_berechnung.t_rechenstapel_vwg (
+  id serial PRIMARY KEY,
+  bezeichnung text NOT NULL,
+  id_bilanzgroesse text,
+  id_stoffgruppe text,
+  zeitbezug text,
+  bilanz_zeitraum boolean DEFAULT false
+);
+
+CREATE TABLE kkm_berechnung.t_rechenwege (
+  id_rechenweg text PRIMARY KEY,
+  id_rechenstapel integer NOT NULL,
+  thema text,
+  variante text,
+  stoffgruppe text
+);
+
+CREATE TABLE kkm_berechnung.t_formeln (
+  id integer PRIMARY KEY,
+  name text,
+  variante text,
+  formel_inhalt text NOT NULL,
+  ergebnis_variable text NOT NULL,
+  zeiteinheit text,
+  variablenfamilien boolean DEFAULT false
+);
+
+CREATE TABLE kkm_berechnung.t_rechenschritte (
+  id_rechenweg text NOT NULL,
+  id_formel integer NOT NULL,
+  schritt text NOT NULL
+);
+
+-- KKM-Szenarien: Werte, die für ein Szenario an die Stelle der Eingangsdaten treten
+CREATE TABLE kkm_szenarien.t_szenario_werte (
+  szenario_art integer NOT NULL,
+  szenario_name text NOT NULL,
+  objekt_typ integer NOT NULL,
+  id_objekt integer NOT NULL,
+  zeit integer,
+  var_name text NOT NULL,
+  wert double precision
+);
+
+CREATE VIEW kkm_szenarien.v_szenarien AS SELECT * FROM kkm_szenarien.t_szenario_werte;
+
+-- KKM-Ergebnisse
+CREATE TABLE kkm_ergebnisse.t_abfluss_baum (
+  id_kante integer,
+  schritt integer
+);
+
+CREATE TABLE kkm_ergebnisse.t_kanten_abfrage (
+  id_sitzung text,
+  schritt integer,
+  id_kante integer,
+  id_knoten_oberlieger integer,
+  id_knoten_unterlieger integer
+);
+
+CREATE TABLE kkm_ergebnisse.t_rechenlaeufe (
+  id serial PRIMARY KEY,
+  rechenstapel text,
+  szenario text,
+  zeit_von integer,
+  zeit_bis integer,
+  eintraege_ergebnissatz integer,
+  eintraege_rechenlauf integer,
+  datum timestamp,
+  fehler bigint,
+  warnungen bigint,
+  dauer_sekunden double precision
+);
+
+CREATE TABLE kkm_ergebnisse.t_rechenlauf_ergebnisse (
+  id_rechenlauf bigint NOT NULL,
+  objekt_typ integer NOT NULL,
+  id_objekt bigint NOT NULL,
+  zeit integer NOT NULL,
+  var_name text NOT NULL,
+  var_wert double precision,
+  stoff text
+);
+
+CREATE TABLE kkm_ergebnisse.t_protokoll_details (
+  id_rechenlauf bigint,
+  objekt_typ integer,
+  id_objekt bigint,
+  zeit integer,
+  rechenweg_thema text,
+  rechenweg_variante text,
+  stoffgruppe text,
+  stoff text,
+  id_formel bigint,
+  formel_name text,
+  formel text,
+  variablen text,
+  ergebnis_variable text,
+  ergebnis_wert double precision,
+  status text,
+  status_text text
+);

@@ -1,0 +1,62 @@
+// MoRE: Abflussbaum und Gesamtfläche der Oberlieger, wie syneVo ("MoRE: Abflussbaum rechnen") sie aufruft.
+using System;
+using System.Linq;
+using Xunit;
+
+namespace Tests.MoRE
+{
+    public class AbflussBaumTests
+    {
+        [Fact]
+        public void AbflussbaumUndOberliegerEinesKleinenNetzes()
+        {
+            using (var db = new PgDatenbank("010_MoRE/sql/more_schema.sql"))
+            {
+                // 1 und 2 fließen in 3, 3 in 4; Fläche (BI_A) je Gebiet 10, 20, 30, 40
+                db.Sql(@"INSERT INTO eingangsdaten.t_flaechen (id, name, id_unterlieger) VALUES (1,'A',3),(2,'B',3),(3,'C',4),(4,'D',NULL);
+                         INSERT INTO metadaten.t_variablen_gesamt (id, name) VALUES (1, 'BI_A');
+                         INSERT INTO eingangsdaten.t_variablen_flaeche (id_flaeche, id_var, wert) VALUES (1,1,10),(2,1,20),(3,1,30),(4,1,40);");
+
+                var ab = new global::MoRE.Rechenkern.AbflussBaum();
+                ab.EinDbProvider = "Npgsql";
+                ab.EinSQLVerbindungsString = db.Verbindungsstring;
+                ab.Dolmetscher = new SYVELIO.Dolmetscher();
+                Assert.True(ab.Rechnen(), ab.AusStatus);
+                ab.Dispose();
+
+                var baum = db.Zeilen("SELECT id_von, id_nach, nschleife FROM ergebnisse.t_abfluss_baum ORDER BY id_von")
+                             .Select(z => $"{z[0]}>{z[1]}@{z[2]}").ToArray();
+                Assert.Equal(new[] { "1>3@1", "2>3@1", "3>4@2", "4>@3" }, baum);
+
+                var obl = new global::MoRE.Rechenkern.Oberlieger();
+                obl.EinDbProvider = "Npgsql";
+                obl.EinSQLVerbindungsString = db.Verbindungsstring;
+                Assert.True(obl.GesamtflächeRechnen(), obl.AusStatus);
+                obl.Dispose();
+
+                Assert.Equal(30.0, Convert.ToDouble(db.Wert("SELECT flaeche FROM ergebnisse.t_gesamtflaeche_oberlieger WHERE id_flaeche = 3")));
+                Assert.Equal(60.0, Convert.ToDouble(db.Wert("SELECT flaeche FROM ergebnisse.t_gesamtflaeche_oberlieger WHERE id_flaeche = 4")));
+            }
+        }
+
+        [Fact]
+        public void ZirkelbezugWirdErkannt()
+        {
+            using (var db = new PgDatenbank("010_MoRE/sql/more_schema.sql"))
+            {
+                // 1 und 2 entwässern ineinander
+                db.Sql("INSERT INTO eingangsdaten.t_flaechen (id, name, id_unterlieger) VALUES (1,'A',2),(2,'B',1),(3,'C',NULL);");
+                var ab = new global::MoRE.Rechenkern.AbflussBaum();
+                ab.EinDbProvider = "Npgsql";
+                ab.EinSQLVerbindungsString = db.Verbindungsstring;
+                ab.Dolmetscher = new SYVELIO.Dolmetscher();
+                bool ok = true;
+                var meldungen = Dialoge.Schliessend(() => ok = ab.Rechnen());
+                Assert.False(ok);
+                Assert.Equal("Zirkelbezüge vorhanden", ab.AusStatus);
+                Assert.Contains(meldungen, m => m.StartsWith("Zirkelbezüge gefunden"));
+                ab.Dispose();
+            }
+        }
+    }
+}

@@ -1,0 +1,44 @@
+// Schließt Meldungsfenster (MessageBox, Formulare), die der geprüfte Code modal öffnet, und merkt sich ihre Texte.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace Tests.MoRE
+{
+    public static class Dialoge
+    {
+        public static List<string> Schliessend(Action aktion)
+        {
+            var texte = new List<string>();
+            var vorher = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            using (var timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        if (vorher.Contains(f) || !f.Modal)
+                            continue;
+                        texte.Add(f.Text + ": " + string.Join(" ", Alle(f).Select(c => c.Text)));
+                        f.Close();
+                    }
+                };
+                timer.Start();
+                aktion();
+                timer.Stop();
+            }
+            return texte;
+        }
+
+        private static IEnumerable<Control> Alle(Control c)
+        {
+            foreach (Control k in c.Controls)
+            {
+                yield return k;
+                foreach (Control kk in Alle(k))
+                    yield return kk;
+            }
+        }
+    }
+}
