@@ -17,6 +17,26 @@ namespace SYVELIO
             public int Top;
             public int Right;
             public int Bottom;
+
+            public static bool operator ==(RECT a, RECT b)
+            {
+                return a.Left == b.Left && a.Top == b.Top && a.Right == b.Right && a.Bottom == b.Bottom;
+            }
+
+            public static bool operator !=(RECT a, RECT b)
+            {
+                return !(a == b);
+            }
+
+            public override bool Equals(object obj)
+            {
+                return obj is RECT r && r == this;
+            }
+
+            public override int GetHashCode()
+            {
+                return Left ^ (Top << 8) ^ (Right << 16) ^ (Bottom << 24);
+            }
         }
 
         private static Form HauptfensterVon(int prozessId)

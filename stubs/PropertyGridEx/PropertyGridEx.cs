@@ -43,6 +43,19 @@ namespace PropertyGridEx
         }
 
         /// <summary>
+        /// Überschrift und Text des Beschreibungsbereichs (unter Mono eigene Beschriftungen, das Raster zeichnet die
+        /// Beschreibung selbst)
+        /// </summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Label DocCommentTitle { get; } = new Label();
+
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Label DocCommentDescription { get; } = new Label();
+
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public System.Drawing.Image DocCommentImage { get; set; }
+
+        /// <summary>
         /// Die Werkzeugleiste des PropertyGrid
         /// </summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -52,8 +65,23 @@ namespace PropertyGridEx
         }
     }
 
-    public class CustomPropertyCollection : List<CustomProperty>
+    public class CustomPropertyCollection : CollectionBase
     {
+        public CustomProperty this[int index]
+        {
+            get { return (CustomProperty)List[index]; }
+            set { List[index] = value; }
+        }
+
+        public int Add(CustomProperty property)
+        {
+            return List.Add(property);
+        }
+
+        public void Remove(CustomProperty property)
+        {
+            List.Remove(property);
+        }
     }
 
     /// <summary>
@@ -62,10 +90,6 @@ namespace PropertyGridEx
     public class CustomChoices : ArrayList
     {
         public CustomChoices(ICollection werte) : base(werte)
-        {
-        }
-
-        public CustomChoices(IEnumerable<string> werte) : base(werte.ToList())
         {
         }
     }
@@ -197,7 +221,7 @@ namespace PropertyGridEx
 
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
-            return new PropertyDescriptorCollection(_sammlung.Where(p => p.Visible).Select(p => (PropertyDescriptor)new CustomProperty.CustomPropertyDescriptor(p, null)).ToArray());
+            return new PropertyDescriptorCollection(_sammlung.Cast<CustomProperty>().Where(p => p.Visible).Select(p => (PropertyDescriptor)new CustomProperty.CustomPropertyDescriptor(p, null)).ToArray());
         }
 
         public PropertyDescriptorCollection GetProperties() { return GetProperties(null); }

@@ -484,7 +484,7 @@ namespace syneVo
                     {
                         allValuesMapped = allValues;
 
-                        valueAlternative = fi.FeldTyp.IstTypReelleZahl()
+                        valueAlternative = Allgemein.IstTypReelleZahl(fi.FeldTyp)
                             ? allValues.Contains((-1e+125d).ToString()) ? 1e+125d : -1e+125d
                             : allValues.Contains((-1e+125d).ToString()) ? 1e+125d : (-1e+125d);
                     }

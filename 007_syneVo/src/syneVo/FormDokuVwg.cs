@@ -62,6 +62,14 @@ namespace syneVo
             get { return m_Ebene == DokumentenEbene.Tabelle && m_FormHaupt.m_ReferenzDokuVwgOrdner != "" && m_FormHaupt.m_TabellenInfo.Tabelle == "T_Vwg_Referenzdokumente" ? m_FormHaupt.m_ReferenzDokuVwgOrdner : m_FormHaupt.m_DokuVwgOrdner; }
         }
 
+        /// <summary>
+        /// Zeigt die Dokumente des aktuellen Datensatzes (nach einem Datensatzwechsel im Hauptfenster)
+        /// </summary>
+        public void DokumenteAnzeigen()
+        {
+            Fuellen();
+        }
+
         private void Fuellen()
         {
             liste.Items.Clear();

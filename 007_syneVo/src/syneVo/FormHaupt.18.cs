@@ -711,7 +711,7 @@ namespace syneVo
             return "'" + wert.AlsTextFuerSql() + "'";
         }
 
-        internal static string ErsetzeMutterId(string sql, string mutterIdWert, string mutterIdFeldTyp)
+        internal string ErsetzeMutterId(string sql, string mutterIdWert, string mutterIdFeldTyp)
         {
             // The parent value is escaped before any branch, so the Guid and numeric branches also
             // get the escaped text.

@@ -518,7 +518,7 @@ WHERE
         {
           BaumStrukturAufbauen(e.Node, BaumKInfo.TabId, "");
         }
-        else if (BaumKInfo.Art == BaumStrukturKnotenInfo.eArt.Eintrag)
+        else if (BaumKInfo.Art == BaumStrukturKnotenInfo.eArt.Objekt)
         {
           BaumStrukturAufbauen(e.Node, BaumKInfo.TabId, BaumKInfo.SchluesselWert);
         }
@@ -553,7 +553,7 @@ WHERE
         }
 
         BaumStrukturKnotenInfo BaumKInfoMutter = null;
-        if (BaumKInfo.Art == BaumStrukturKnotenInfo.eArt.Eintrag)
+        if (BaumKInfo.Art == BaumStrukturKnotenInfo.eArt.Objekt)
         {
           if (e.Node.Parent != null)
           {
@@ -582,7 +582,7 @@ WHERE
         }
 
         // Schlüssel nur bei Einträgen übernehmen
-        if (BaumKInfo.Art != BaumStrukturKnotenInfo.eArt.Eintrag)
+        if (BaumKInfo.Art != BaumStrukturKnotenInfo.eArt.Objekt)
         {
           SchluesselWert = "";
         }

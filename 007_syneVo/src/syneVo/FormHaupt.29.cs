@@ -665,7 +665,7 @@ VALUES ({1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14},{15})",
                     DiensteAllgemein.FormParaSchreiben(this, m_DBParaKunde, "splitContainerFavoriten.SplitterDistance", splitContainerFavoriten.SplitterPosition.ToString());
                     foreach (var ausrichtung in m_Spaltenkopfausrichtungen)
                     {
-                        DiensteAllgemein.FormParaSchreiben(this, m_DBParaKunde, string.Format("Spaltenkopfausrichtung {0}", ausrichtung.Key), ((int)ausrichtung.Value).ToString());
+                        DiensteAllgemein.FormParaSchreiben(this, m_DBParaKunde, string.Format("Spaltenkopfausrichtung {0}", ausrichtung.Key), ausrichtung.Value.ToString());
                     }
                     FavoritenSpeichern();
                 }

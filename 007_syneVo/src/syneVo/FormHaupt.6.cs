@@ -463,7 +463,7 @@ namespace syneVo
 						text3 = Regex.Replace(text3, "'?\\^Id'?", SchluesselWert);
 						if (!string.IsNullOrEmpty(this.m_TabellenInfo.MutterId))
 						{
-							text3 = FormHaupt.ErsetzeMutterId(text3, this.m_TabellenInfo.MutterIdWert, this.m_TabellenInfo.MutterIdFeld_Typ);
+							text3 = this.ErsetzeMutterId(text3, this.m_TabellenInfo.MutterIdWert, this.m_TabellenInfo.MutterIdFeld_Typ);
 						}
 						text3 = this.PlatzhalterErsetzen(text3);
 						if (!this.m_DB.SQLAbfrage(text3))
@@ -568,7 +568,7 @@ namespace syneVo
 					text = Regex.Replace(input, "\\^Id\\b", SchluesselWertEin);
 				}
 				text = this.PlatzhalterErsetzen(text);
-				text = FormHaupt.ErsetzeMutterId(text, this.m_TabellenInfo.MutterIdWert, this.m_TabellenInfo.MutterIdFeld_Typ);
+				text = this.ErsetzeMutterId(text, this.m_TabellenInfo.MutterIdWert, this.m_TabellenInfo.MutterIdFeld_Typ);
 				if (!this.m_DB.SQLAktion(text))
 				{
 					return false;

@@ -885,7 +885,7 @@ WHERE
 								// The header alignment is read from the stored form parameters
 								// only once per table, and after that it comes from
 								// m_Spaltenkopfausrichtungen.
-								string pAusrichtungCache = SYVELIO.DiensteAllgemein.FormParaLesen(this, m_DBParaKunde, string.Format("Spaltenkopfausrichtung {0}", m_TabellenInfo.Id), null);
+								string pAusrichtungCache = DiensteAllgemein.FormParaLesen(this, m_DBParaKunde, string.Format("Spaltenkopfausrichtung {0}", m_TabellenInfo.Id), null);
 								if (!string.IsNullOrEmpty(pAusrichtungCache))
 								{
 									Spaltenkopfausrichtung pAusrichtung;

@@ -54,7 +54,7 @@ namespace syneVo
             var gewaehlt = new HashSet<string>((m_WertEin ?? "").Split(',').Select(w => w.Trim()).Where(w => w != ""));
             string sql = m_FeldInfoEin.Auswahl_SQL;
             if (!string.IsNullOrEmpty(m_FormHaupt.m_TabellenInfo.MutterId))
-                sql = FormHaupt.ErsetzeMutterId(sql, m_FormHaupt.m_TabellenInfo.MutterIdWert, m_FormHaupt.m_TabellenInfo.MutterIdFeld_Typ);
+                sql = m_FormHaupt.ErsetzeMutterId(sql, m_FormHaupt.m_TabellenInfo.MutterIdWert, m_FormHaupt.m_TabellenInfo.MutterIdFeld_Typ);
             sql = m_FormHaupt.PlatzhalterErsetzen(sql);
             if (!m_FormHaupt.m_DB.SQLAbfrage(sql)) return;
             var reader = m_FormHaupt.m_DB.Reader;

@@ -19,6 +19,14 @@ namespace syneVo
         public bool m_MultiSelect = false;
         public bool m_fgEingabeVorschlaege = false;
         /// <summary>
+        /// Auch leere Werte als Eintrag anbieten
+        /// </summary>
+        public bool m_LeereElementeAnzeigen = false;
+        /// <summary>
+        /// Kommas in gewählten Werten verdoppeln (die Werte werden danach an Kommas getrennt)
+        /// </summary>
+        public bool m_fgKommaVerdoppeln = false;
+        /// <summary>
         /// Gewählte Werte (bei Mehrfachauswahl durch Komma getrennt)
         /// </summary>
         public string m_WerteAus = "";
@@ -60,6 +68,7 @@ namespace syneVo
             }
             foreach (DictionaryEntry eintrag in m_WerteListe)
             {
+                if (!m_LeereElementeAnzeigen && string.IsNullOrEmpty(Convert.ToString(eintrag.Key))) continue;
                 var item = new ListViewItem(Convert.ToString(eintrag.Key)) { Tag = eintrag.Key };
                 item.SubItems.Add(Convert.ToString(eintrag.Value));
                 listView.Items.Add(item);
@@ -69,7 +78,7 @@ namespace syneVo
         private void Uebernehmen()
         {
             if (listView.SelectedItems.Count == 0) return;
-            m_WerteAus = string.Join(",", listView.SelectedItems.Cast<ListViewItem>().Select(i => Convert.ToString(i.Tag)));
+            m_WerteAus = string.Join(",", listView.SelectedItems.Cast<ListViewItem>().Select(i => m_fgKommaVerdoppeln ? Convert.ToString(i.Tag).Replace(",", ",,") : Convert.ToString(i.Tag)));
             DialogResult = DialogResult.OK;
             Close();
         }

@@ -923,11 +923,5 @@ WHERE ProjektId = {IdMapGuideAdmin}";
         /// <summary>
         /// Maskiert Hochkommas für die Verwendung in SQL-Textliteralen
         /// </summary>
-        private static string SQLText(string wert)
-        {
-            // Doubles single quotes, e.g. O'Neil becomes O''Neil; null stays null and then appears
-            // as an empty literal in string.Format.
-            return wert?.Replace("'", "''");
-        }
     }
 }

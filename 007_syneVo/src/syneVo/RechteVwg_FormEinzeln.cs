@@ -3,13 +3,9 @@ using System;
 using syneVo.Properties;
 using DevExpress.XtraEditors;
 using System.Windows.Forms;
-using DevExpress.XtraVerticalGrid.Rows;
-using DevExpress.XtraPrinting;
 using syvaVio;
 using System.Drawing;
 using DevExpress.XtraGrid;
-using DevExpress.XtraTreeList;
-using DevExpress.XtraReports.UI;
 
 namespace syneVo
 {
