@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using OSGeo.FDO.ClientServices;
 using OSGeo.FDO.Commands;
 using OSGeo.FDO.Commands.Feature;
@@ -8,6 +9,7 @@ using SYVELIO;
 using SYVELIO.FdoDienste;
 using syvaVio.LWL;
 using Xunit;
+using Netzverfolgung = syvaVio.Netzverfolgung;
 
 namespace Tests.syvaVio
 {
@@ -113,6 +115,89 @@ namespace Tests.syvaVio
                     // genau 20 frei reicht nicht: verlangt sind mehr als 20
                     Assert.False(pfad.Ausführen("101", "104", 20));
                     Assert.Equal("keine Verbindung mit gesuchter Faseranzahl gefunden!", pfad.AusStatus);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Wassernetz (Sparte GW): L101 (Knoten 1-2), L102 (2-3), L104 (2-5), dahinter L103 (3-4) hinter einem
+        /// geschlossenen Schieber S201 an Knoten 3; Hydrant S202 an Knoten 5.
+        /// </summary>
+        private static void WassernetzAnlegen(string udv, string sdf)
+        {
+            TestOrdner.Sql(udv,
+                "CREATE TABLE [Netzlogik > T_GW_Elemente] (enum INTEGER, Typ TEXT, D1 TEXT, T1 TEXT)",
+                "INSERT INTO [Netzlogik > T_GW_Elemente] VALUES (101,'LT','HL100',''), (102,'LT','HL100',''), (103,'LT','HL100',''), (104,'LT','AL32',''), (201,'SY','','Schieber_zu'), (202,'SY','','Hydrant')",
+                "CREATE TABLE [Netzlogik > T_GW_LtgDef] (LBZ TEXT, Typ TEXT)",
+                "INSERT INTO [Netzlogik > T_GW_LtgDef] VALUES ('HL100','HL'), ('AL32','AL')",
+                "CREATE TABLE [Netzlogik > T_GW_LtgTypPara] (Typ TEXT, Gewerk TEXT)",
+                "INSERT INTO [Netzlogik > T_GW_LtgTypPara] VALUES ('HL','WASSER'), ('AL','WASSER')",
+                "CREATE TABLE [Netzlogik > T_GW_SymbolPara] (BlockName TEXT, Leitungstyp TEXT, TypenGesperrt TEXT, Zustand TEXT, Gewerk TEXT)",
+                "INSERT INTO [Netzlogik > T_GW_SymbolPara] VALUES ('Schieber_zu','*','','zu','WASSER'), ('Hydrant','','','','WASSER')",
+                "CREATE TABLE [Netzlogik > T_GW_Relation] (master INTEGER, detail INTEGER)",
+                "INSERT INTO [Netzlogik > T_GW_Relation] VALUES (101,1), (101,2), (102,2), (102,3), (103,3), (103,4), (104,2), (104,5), (201,3), (202,5)",
+                "CREATE TABLE [Netzlogik > T_GW_Einspeisepunkte] (enum INTEGER, name TEXT)",
+                "CREATE TABLE [Netzlogik > T_Parameter] (Gewerk TEXT, Name TEXT, Wert TEXT)",
+                "INSERT INTO [Netzlogik > T_Parameter] VALUES ('WASSER','Anschlussleitungen','^AL')",
+                "CREATE TABLE [_UDV:T_Sachdaten_Tabellen] (Id TEXT, Titel TEXT, Bezeichner_Mz TEXT)",
+                "INSERT INTO [_UDV:T_Sachdaten_Tabellen] VALUES ('05_01','Wasserleitungen','Leitungen'), ('05_02','Armaturen','Armaturen')",
+                "CREATE TABLE [_CyraRia:T_Elemente] (SDFName TEXT, ENum INTEGER, TabId TEXT, BezeichnerPfad TEXT)",
+                "INSERT INTO [_CyraRia:T_Elemente] VALUES ('NETZ_GW',101,'05_01',''), ('NETZ_GW',102,'05_01',''), ('NETZ_GW',103,'05_01',''), ('NETZ_GW',104,'05_01',''), ('NETZ_GW',201,'05_02',''), ('NETZ_GW',202,'05_02','')");
+
+            using (var fdo = new FdoDienste(FdoDienste.FdoProvider.SDF))
+            {
+                Assert.True(fdo.SDFErzeugen(sdf), fdo.AusStatus);
+                var knoten = new Dictionary<int, Punkt> { { 1, new Punkt(0, 0) }, { 2, new Punkt(50, 0) }, { 3, new Punkt(100, 0) }, { 4, new Punkt(150, 0) }, { 5, new Punkt(50, 40) } };
+                var leitungen = new[] { (101, 1, 2), (102, 2, 3), (103, 3, 4), (104, 2, 5) };
+                foreach (var (enm, von, nach) in leitungen)
+                    Assert.True(fdo.SchreibePolylinie("Polylinie", new ArrayList { knoten[von], knoten[nach] }, new FdoProp { ENum = enm.ToString(), Thema = "Wasser" }), fdo.AusStatus);
+                Assert.True(fdo.SchreibeText("Symbol", knoten[3], new FdoProp { ENum = "201", Thema = "Schieber" }), fdo.AusStatus);
+                Assert.True(fdo.SchreibeText("Symbol", knoten[5], new FdoProp { ENum = "202", Thema = "Hydrant" }), fdo.AusStatus);
+            }
+        }
+
+        [Fact]
+        public void NetzverfolgungEndetAmGeschlossenenSchieber()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string udv = ordner.Datei("cvUdv.db3"), sdf = ordner.Datei("NETZ_GW.sdf");
+                WassernetzAnlegen(udv, sdf);
+
+                using (var nv = new Netzverfolgung.Berechnung(FdoDienste.FdoProvider.SDF))
+                {
+                    nv.EinSQLitePfad = udv;
+                    nv.EinSDFLesen = sdf;
+                    nv.EinSDFErgebnis = ordner.Datei("Ergebnis.sdf");
+                    nv.EinSQLiteErgebnis = ordner.Datei("Ergebnis.db3");
+                    Assert.True(nv.Verfolgen("NETZ_GW", "101"), nv.AusStatus);
+
+                    Assert.Equal("101,102,104,201,202", TestOrdner.Wert(nv.EinSQLiteErgebnis,
+                        "SELECT group_concat(ENum, ',') FROM (SELECT ENum FROM T_Ergebnis_ENum ORDER BY ENum)"));
+                    Assert.Equal("201", TestOrdner.Wert(nv.EinSQLiteErgebnis, "SELECT group_concat(ENum) FROM T_Ergebnis_Einbauteil_Abbruch").ToString());
+                    Assert.Single(nv.AusEinspeiseInfo);
+                    Assert.Equal(5, nv.AusEinspeiseInfo[0].Anzahl);
+                    var tabellen = nv.AusUdvTabInfo.ToDictionary(t => t.TabId, t => t.Anzahl);
+                    Assert.Equal(3, tabellen["05_01"]);
+                    Assert.Equal(2, tabellen["05_02"]);
+
+                    // Ergebnis-SDF: die drei erreichten Leitungen, eingefärbt nach der Einspeisung
+                    IConnection verb = FeatureAccessManager.GetConnectionManager().CreateConnection("OSGeo.SDF");
+                    verb.ConnectionString = "File=" + nv.EinSDFErgebnis + ";ReadOnly=TRUE";
+                    verb.Open();
+                    var sel = (ISelect)verb.CreateCommand(CommandType.CommandType_Select);
+                    sel.SetFeatureClassName("CyraRia:Polylinie");
+                    var enums = new List<string>();
+                    using (IFeatureReader r = sel.Execute())
+                        while (r.ReadNext())
+                        {
+                            enums.Add(r.GetString("ENum"));
+                            Assert.Equal("Einspeisung_1", r.GetString("Thema"));
+                        }
+                    verb.Close();
+                    enums.Sort();
+                    Assert.Equal(new[] { "101", "102", "104" }, enums);
+                    Assert.Equal(100, nv.AusFenster.PunktRechtsOben.x - nv.AusFenster.PunktLinksUnten.x, 6);
                 }
             }
         }
