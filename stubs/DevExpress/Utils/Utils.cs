@@ -294,6 +294,16 @@ namespace DevExpress.Utils
 
 namespace DevExpress.Utils.Extensions
 {
+    public static class EnumerableExtensions
+    {
+        /// <summary>Führt die Aktion für jedes Element aus.</summary>
+        public static void ForEach<T>(this IEnumerable<T> elemente, Action<T> aktion)
+        {
+            foreach (var element in elemente)
+                aktion(element);
+        }
+    }
+
     public static class HashSetExtensions
     {
         public static void AddRange<T>(this HashSet<T> menge, IEnumerable<T> elemente)
@@ -368,6 +378,7 @@ namespace DevExpress.Skins
 
     public class SkinContainerCollection : List<SkinContainer>
     {
+        public SkinContainer this[string name] => Find(s => string.Equals(s.SkinName, name, StringComparison.OrdinalIgnoreCase));
     }
 
     /// <summary>Verwaltung der Skins; hier gibt es nur den Standard.</summary>
@@ -375,7 +386,11 @@ namespace DevExpress.Skins
     {
         public static SkinManager Default { get; } = new SkinManager();
 
-        public SkinContainerCollection Skins { get; } = new SkinContainerCollection { new SkinContainer("DevExpress Style") };
+        /// <summary>Die bekannten Skins (nur Namen; das Aussehen bleibt das von WinForms).</summary>
+        public SkinContainerCollection Skins { get; } = new SkinContainerCollection
+        {
+            new SkinContainer("DevExpress Style"), new SkinContainer("Seven Classic"), new SkinContainer("Office 2019 Colorful"), new SkinContainer("Basic")
+        };
 
         public static void EnableFormSkins() { }
         public static void EnableFormSkinsIfNotVista() { }

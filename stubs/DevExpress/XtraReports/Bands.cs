@@ -81,6 +81,24 @@ namespace DevExpress.XtraReports.UI
         public string ParentFieldName { get; set; }
     }
 
+    /// <summary>Wasserzeichen: ein Text mitten auf jeder Seite.</summary>
+    public class XRWatermark
+    {
+        public string Text { get; set; } = string.Empty;
+        public DXFont Font { get; set; } = new DXFont("Verdana", 72f);
+        public Color ForeColor { get; set; } = Color.Red;
+        public int TextTransparency { get; set; } = 50;
+        public DevExpress.XtraPrinting.Drawing.ImageSource ImageSource { get; set; }
+        public bool ShowBehind { get; set; } = true;
+    }
+
+    public class ReportDesignerOptions
+    {
+        public bool ShowPrintingWarnings { get; set; } = true;
+        public bool ShowExportWarnings { get; set; } = true;
+        public bool ShowDesignerHints { get; set; } = true;
+    }
+
     public class ReportPrintOptions
     {
         public bool PrintOnEmptyDataSource { get; set; } = true;
@@ -330,6 +348,8 @@ namespace DevExpress.XtraReports.UI
         public new XtraReportScripts Scripts { get; } = new XtraReportScripts();
         public Color PageColor { get; set; } = Color.White;
         public XRControlStyleSheet StyleSheet { get; } = new XRControlStyleSheet();
+        public ReportDesignerOptions DesignerOptions { get; } = new ReportDesignerOptions();
+        public XRWatermark Watermark { get; } = new XRWatermark();
         public FormattingRuleSheet FormattingRuleSheet { get; } = new FormattingRuleSheet();
         public DevExpress.XtraReports.Parameters.ParameterCollection Parameters { get; } = new DevExpress.XtraReports.Parameters.ParameterCollection();
         public IDictionary<string, string> Extensions { get; } = new Dictionary<string, string>();
@@ -390,7 +410,10 @@ namespace DevExpress.XtraReports.UI
             if (!string.IsNullOrEmpty(titel))
                 PrintingSystem.ExportOptions.Pdf.DocumentOptions.Title = titel;
             SeitenSicherstellen();
-            string pfad = Path.Combine(Path.GetTempPath(), (string.IsNullOrEmpty(DisplayName) ? Name ?? GetType().Name : DisplayName) + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") + ".pdf");
+            string name = PrintingSystem.ExportOptions.PrintPreview.DefaultFileName;
+            if (string.IsNullOrEmpty(name))
+                name = string.IsNullOrEmpty(DisplayName) ? Name ?? GetType().Name : DisplayName;
+            string pfad = Path.Combine(Path.GetTempPath(), name + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") + ".pdf");
             foreach (var c in Path.GetInvalidFileNameChars())
                 pfad = Path.Combine(Path.GetDirectoryName(pfad), Path.GetFileName(pfad).Replace(c, '_'));
             PrintingSystem.ExportToPdf(pfad);

@@ -395,6 +395,20 @@ namespace DevExpress.XtraReports.UI
         {
             _seite = new Page(_breite, _hoehe, _dpi);
             _seiten.Add(_seite);
+            var zeichen = _bericht.Watermark;
+            if (!string.IsNullOrEmpty(zeichen.Text))
+            {
+                int alpha = Math.Max(0, Math.Min(255, 255 - zeichen.TextTransparency));
+                _seite.Inhalte.Add(new Seiteninhalt
+                {
+                    Art = InhaltArt.Text,
+                    Rahmen = new RectangleF(0, 0, _breite, _hoehe),
+                    Text = zeichen.Text,
+                    Schrift = zeichen.Font,
+                    Schriftfarbe = Color.FromArgb(alpha, zeichen.ForeColor),
+                    Ausrichtung = TextAlignment.MiddleCenter
+                });
+            }
             _berichtskopfAufSeite = false;
             _berichtsfussAufSeite = false;
             var oben = Band<TopMarginBand>(_bericht);

@@ -16,6 +16,7 @@ namespace DevExpress.XtraReports.UI
     public enum ReportUnit
     {
         HundredthsOfAnInch,
+        HundredthsOfInch = HundredthsOfAnInch,
         TenthsOfAMillimeter,
         Pixels
     }
