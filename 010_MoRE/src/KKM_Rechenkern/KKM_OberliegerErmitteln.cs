@@ -156,7 +156,7 @@ WHERE
     {
 			// An already open connection, such as one from a passed DBFactory, is reused rather
 			// than reconnected.
-			if( m_DB.Verbindung.State != System.Data.ConnectionState.Open 
+			if( m_DB.Verbindung?.State != System.Data.ConnectionState.Open 
           && !m_DB.Verbinden( EinDbProvider, EinSQLVerbindungsString ) )
 			{
         AusStatus = m_DB.AusStatus;
