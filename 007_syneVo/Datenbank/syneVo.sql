@@ -1,7 +1,3 @@
--- Parameter-Datenbank von syneVo (syneVo.mdb): die Tabellen, die das Hauptfenster beim Laden, im Tabellenbaum,
--- in der Tabelle, bei Filtern, Rechten, Farbschemata, Sonderfunktionen und Berichten liest, mit den Zeilen für den Start.
--- Anmeldung: syneVo.exe.config setzt "Standardanwender" = Standard (Zeile in T_Vwg_Rechte).
--- Anweisungen durch ";" am Zeilenende getrennt.
 
 CREATE TABLE T_Allgemeine_Parameter (
   Name TEXT(255) PRIMARY KEY,

@@ -6,10 +6,8 @@ using System.Data.SQLite;
 using System.IO;
 using System.Windows.Forms;
 using Ionic.Zip;
-using cvUDV.UDVAppExport;
 using syvaVio;
 using System.Data.Common;
-using SYVELIO.Verschluesseln;
 
 namespace syneVo
 {

@@ -1,5 +1,4 @@
 using Microsoft.VisualBasic.FileIO;
-using MoRE_Rechenkern.Hilfsfunktionen;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using SYVELIO.cvUDV;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraReports.UI;
@@ -13,8 +12,6 @@ using DevExpress.XtraRichEdit.Model;
 using Ionic.Zip;
 using log4net.Repository.Hierarchy;
 using Newtonsoft.Json;
-using STRUMPFDB;
-using STRUMPFDB.FR;
 
 namespace syneVo
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using syneVo;
-using DotSpatial.Projections;
 using Ionic.Zip;
 
 namespace syneVo

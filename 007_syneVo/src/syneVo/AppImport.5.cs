@@ -1,4 +1,3 @@
-using DevExpress.Utils.Extension;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -14,7 +14,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraRichEdit.Layout.Engine;
 using DevExpress.Data.Filtering;
-using cvUDV.PublicClasses;
 
 namespace syneVo
 {

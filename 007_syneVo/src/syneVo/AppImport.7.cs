@@ -1,5 +1,4 @@
 using SYVELIO;
-using DataAccess;
 using PRJ_MoRE_Vorverarbeitung;
 using System;
 using System.Collections.Generic;
@@ -7,8 +6,6 @@ using System.Data.SQLite;
 using System.IO;
 using System.Windows.Forms;
 
-using static SYVELIO.Functions;
-using static syneVo.MainMethodes;
 
 namespace syneVo
 {

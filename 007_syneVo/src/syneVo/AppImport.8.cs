@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.OleDb;
 using System.Windows.Forms;
 
-using cUdvApi;
 
 namespace syneVo
 {

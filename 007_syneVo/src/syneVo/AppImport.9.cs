@@ -1,4 +1,3 @@
-using syneVo.UDV_Api6;
 using SYVELIO;
 using System;
 using System.IO;

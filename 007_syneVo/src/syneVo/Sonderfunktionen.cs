@@ -14,10 +14,8 @@ using System.Xml.Schema;
 
 using Microsoft.VisualBasic.FileIO;
 using QuataNia;
-using SFProjektGEG;
 using System.Collections;
 using PRJ_MoRE_Vorverarbeitung;
-using PRJ_MoRE_Rechenkern;
 using PRJ_MoRE_UebersetzungDaten;
 
 namespace syneVo

@@ -5,9 +5,6 @@ using MoRE;
 using SYVELIO;
 using System.Net.NetworkInformation;
 using ClosedXML.Excel;
-using SYVELIO.FormHelfer;
-using MoRE.Eingangsdaten;
-using static syneVo.ExportVOR;
 using System.Security.Cryptography;
 
 namespace syneVo
@@ -28,7 +25,7 @@ namespace syneVo
             // header texts are inserted into double-quoted aliases, and the unit topic is inserted
             // into a single-quoted literal.
             SYVELIO.Dolmetscher dol = m_FormHaupt.m_Dol;
-            bool postgre = m_FormHaupt.m_DBMS == SYVELIO.DBMS.SQLite;
+            bool postgre = m_FormHaupt.m_DBMS == DBMS.SQLite;
 
 			// A kind of 0 or any kind not matched below leaves eineSQL empty. The writer is then
 			// called with an empty statement and no sheet name from the switch.

@@ -1,23 +1,19 @@
 using System;
-using cvSYVELIO.SoftwareinformationSYVELIO;
-using cvSYVELIO;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using SYVELIO;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
-using SYVELIOReportServices;
 
 using System.Linq;
 using System.Text.RegularExpressions;
-using cvImportExport;
 using System.Data.SQLite;
 using DevExpress.XtraSplashScreen;
 
 namespace syneVo
 {
-  public class SonderfunktionenMoRE : Sonderfunktionen
+  public partial class SonderfunktionenMoRE : Sonderfunktionen
   {
     /// <summary>
     /// Exportiert die ausgewählten Analysegebiete mit ihren Modellflächen und

@@ -4,12 +4,8 @@ using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using cvUDV.Lauf;
 using SYVELIO;
 
-using MoRE.Beteiligte.Methoden.AAG;
-using MoRE.Beteiligte.Methoden.KKM;
-using MoRE.Daten;
 
 namespace syneVo {
 	public partial class SonderfunktionenMoRE : Sonderfunktionen {

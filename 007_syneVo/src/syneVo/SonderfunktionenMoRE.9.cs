@@ -1,7 +1,6 @@
 using System.Data.Common;
 using log4net;
 using MoRE;
-using NLog;
 using System;
 using System.Collections;
 using System.Collections.Generic;
