@@ -499,7 +499,7 @@ namespace DevExpress.XtraEditors
             if (ComboBox.DropDownStyle != ComboBoxStyle.DropDownList)
                 ComboBox.Text = text;
             else
-                ComboBox.SelectedIndex = ComboBox.Items.IndexOf(EditValue);
+                ComboBox.SelectedIndex = EditValue == null ? -1 : ComboBox.Items.IndexOf(EditValue);
         }
 
         private void AuswahlGeaendert()
