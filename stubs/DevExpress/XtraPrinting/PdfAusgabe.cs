@@ -38,7 +38,7 @@ namespace DevExpress.XtraPrinting
             else if (name.Contains("times") || name.Contains("serif") && !name.Contains("sans") || name.Contains("georgia") || name.Contains("cambria") || name.Contains("garamond"))
                 familie = "DejaVuSerif";
             else
-                familie = "DejaVuSans";
+                familie = "DejaVuSansCondensed";   // in der Breite nahe an Arial/Helvetica
             string schnitt;
             if (familie == "DejaVuSerif")
                 schnitt = isBold && isItalic ? "-BoldItalic" : isBold ? "-Bold" : isItalic ? "-Italic" : string.Empty;
@@ -288,16 +288,8 @@ namespace DevExpress.XtraPrinting
                     }
                     if (zeile.Length > 0)
                         ergebnis.Add(zeile);
-                    // ein Wort, das allein zu breit ist, wird zeichenweise geteilt
+                    // ein Wort, das allein zu breit ist, bleibt ganz (es ragt über den Rand)
                     zeile = wort;
-                    while (zeile.Length > 1 && messen(zeile, schrift) > breite)
-                    {
-                        int n = zeile.Length - 1;
-                        while (n > 1 && messen(zeile.Substring(0, n), schrift) > breite)
-                            n--;
-                        ergebnis.Add(zeile.Substring(0, n));
-                        zeile = zeile.Substring(n);
-                    }
                 }
                 ergebnis.Add(zeile);
             }

@@ -112,6 +112,7 @@ namespace DevExpress.XtraReports.UI
         private bool _berichtskopfAufSeite;
         private bool _berichtsfussAufSeite;
         private Datenkontext _hauptKontext;
+        private int _letzterIndex = -1;
 
         public Berichtserzeugung(XtraReport bericht)
         {
@@ -136,6 +137,7 @@ namespace DevExpress.XtraReports.UI
             _bericht.Kontext = _hauptKontext;
             try
             {
+                _hauptKontext.Index = zeilen.Count > 0 ? 0 : -1;
                 NeueSeite();
                 var kopf = Band<ReportHeaderBand>(_bericht);
                 if (kopf != null && kopf.Visible)
@@ -425,6 +427,22 @@ namespace DevExpress.XtraReports.UI
 
         private void SeiteAbschliessen()
         {
+            // Seitenfuß und unterer Rand zeigen die Daten der letzten Zeile auf der Seite
+            int aktuell = _hauptKontext.Index;
+            if (_letzterIndex >= 0)
+                _hauptKontext.Index = _letzterIndex;
+            try
+            {
+                SeitenfussDrucken();
+            }
+            finally
+            {
+                _hauptKontext.Index = aktuell;
+            }
+        }
+
+        private void SeitenfussDrucken()
+        {
             var fuss = Band<PageFooterBand>(_bericht);
             bool ohneFuss = fuss != null && (_berichtsfussAufSeite && (fuss.PrintOn == PrintOnPages.NotWithReportFooter || fuss.PrintOn == PrintOnPages.NotWithReportHeaderAndReportFooter)
                 || _berichtskopfAufSeite && (fuss.PrintOn == PrintOnPages.NotWithReportHeader || fuss.PrintOn == PrintOnPages.NotWithReportHeaderAndReportFooter));
@@ -450,6 +468,9 @@ namespace DevExpress.XtraReports.UI
                 Seitenwechsel();
             if (!band.MeldeVorDruck())
                 return;
+            // ein Seitenumbruch-Element oben im Band bricht vor dem Band um
+            if (!_seiteLeer && band.Controls.OfType<XRPageBreak>().Any(p => p.Visible && Umrechnen(p.TopF, p.Dpi) < 1f))
+                Seitenwechsel();
             var inhalte = new List<Seiteninhalt>();
             bool umbruch;
             float hoehe = Anordnen(band, kontext, inhalte, out umbruch);
@@ -459,6 +480,7 @@ namespace DevExpress.XtraReports.UI
             _seite.Inhalte.AddRange(inhalte);
             _y += hoehe;
             _seiteLeer = false;
+            _letzterIndex = _hauptKontext.Index;
             band.MeldeNachDruck();
             if (umbruch || band.PageBreak == PageBreak.AfterBand
                 || band.PageBreak == PageBreak.AfterBandExceptLastEntry && kontext.Index < kontext.Zeilen.Count - 1)
@@ -599,7 +621,9 @@ namespace DevExpress.XtraReports.UI
                     continue;
                 if (kind is XRPageBreak)
                 {
-                    umbruch = true;
+                    // oben im Band: schon vor dem Band umgebrochen; sonst nach dem Band
+                    if (top + verschiebung >= 1f || !(container is Band))
+                        umbruch = true;
                     continue;
                 }
                 var rahmen = new RectangleF(Umrechnen(kind.LeftF, kind.Dpi), top + verschiebung, Umrechnen(kind.WidthF, kind.Dpi), Umrechnen(kind.HeightF, kind.Dpi));
