@@ -9,7 +9,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using SYVELIO;
 using Oracle.ManagedDataAccess.Client;
-using PRJ_alle_Methodensammlung_Mitaro.Datenbanken;
+using static SYVELIO.Datenbankfunktionen;
 
 #endregion
 

@@ -1,5 +1,5 @@
 using System;
-using PRJ_alle_Methodensammlung_Mitaro.Datenbanken;
+using static SYVELIO.Datenbankfunktionen;
 using Oracle.ManagedDataAccess.Client;
 using System.Data;
 using SYVELIO;

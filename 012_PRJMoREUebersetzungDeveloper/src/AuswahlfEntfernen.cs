@@ -1,5 +1,3 @@
-using PRJ_alle_Methodensammlung_Mitaro;
-using PRJ_alle_Methodensammlung_Mitaro.Datenbanken;
 using System.Data.OleDb;
 using System.Windows;
 using Excel = Microsoft.Office.Interop.Excel;

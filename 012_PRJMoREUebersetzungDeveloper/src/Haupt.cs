@@ -1,4 +1,3 @@
-using PRJ_alle_Methodensammlung_Mitaro;
 
 using SYVELIO;
 
@@ -60,7 +59,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
         {
             #region Dolmetscher vorbereiten
             Dolmetscher d = new Dolmetscher();
-            d.Init(UDVmdbPfadUndName.ToString(), Dolmetscher.Sprache.Eng);
+            d.Init(UDVmdbPfadUndName.ToString(), Dolmetscher.Sprache.Englisch);
             #endregion
 
             string _NeueBezeichnung = "";
@@ -222,7 +221,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
 
                 #region Lies nun Zellwerte
                 #region Vorbereitungen
-                PRJ_alle_Methodensammlung_Mitaro.xlsZellnavi Point = new xlsZellnavi();
+                SYVELIO.xlsZellnavi Point = new xlsZellnavi();
                 #endregion
 
                 foreach (Datenblatt blatt in Datenblätter)
@@ -275,7 +274,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
                 x.OeffneXlDateiFormelnDeaktiviertKommaAlsDezimaltrennzeichen();
                 x.Applikation.Visible = true;
 
-                d.Init(UDVmdbPfadUndName.ToString(), Dolmetscher.Sprache.Eng);
+                d.Init(UDVmdbPfadUndName.ToString(), Dolmetscher.Sprache.Englisch);
 
                 String KommentarText = "", _NeuerKommentarText = "";
                 foreach (Datenblatt blatt in Datenblätter)

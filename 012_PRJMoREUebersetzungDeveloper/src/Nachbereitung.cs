@@ -4,11 +4,9 @@ using System.Data.OleDb;
 using System.Windows;
 
 using Excel = Microsoft.Office.Interop.Excel;
-using Access = Microsoft.Office.Interop.Access;
 using Word = Microsoft.Office.Interop.Word;
 
-using PRJ_alle_Methodensammlung_Mitaro;
-using PRJ_alle_Methodensammlung_Mitaro.Datenbanken;
+using static SYVELIO.Datenbankfunktionen;
 
 using SYVELIO;
 
@@ -30,7 +28,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
         {
             // Opens the database by the name passed in, so this has to be the English copy that
             // UebersetzeDeveloper produced.
-            PRJ_alle_Methodensammlung_Mitaro.Datenbanken.mdb mdb_udv = new PRJ_alle_Methodensammlung_Mitaro.Datenbanken.mdb(Kunde);
+            mdb mdb_udv = new mdb(Kunde);
 
 
             #region Liste: Felder aus T_Vwg_Filter o_Default_Stoffe
@@ -41,7 +39,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
             Dolmetscher d = new Dolmetscher();
             // The translator is initialised from the data source of the same connection that gets
             // updated.
-            d.Init(mdb_udv.connUDV.DataSource.ToString(),Dolmetscher.Sprache.Eng);
+            d.Init(mdb_udv.connUDV.DataSource.ToString(),Dolmetscher.Sprache.Englisch);
             #endregion
 
 

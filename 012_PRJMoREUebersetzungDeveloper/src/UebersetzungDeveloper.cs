@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.Windows;
 
 using Excel = Microsoft.Office.Interop.Excel;
-using Access = Microsoft.Office.Interop.Access;
 using Word = Microsoft.Office.Interop.Word;
 
-using PRJ_alle_Methodensammlung_Mitaro;
-using PRJ_alle_Methodensammlung_Mitaro.Datenbanken;
+using static SYVELIO.Datenbankfunktionen;
 
 using SYVELIO;
 
@@ -30,7 +28,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
             string Init = "";
 
             // Erstelle Kopie der deutschen Datenbank für die jeweilige Sprache.
-            d.Init(MDB_Deutsch.FullName, Dolmetscher.Sprache.Eng);
+            d.Init(MDB_Deutsch.FullName, Dolmetscher.Sprache.Englisch);
             // Delete succeeds even when the target does not exist, so Copy only fails if the
             // target is locked or the source cannot be read.
             try
@@ -55,8 +53,8 @@ namespace PRJ_MoRE_Uebersetzung_Developer
             {
                 // Only "Englisch" is accepted. Init must report exactly "ok" before any UPDATE
                 // runs; otherwise the copy is left untranslated.
-                Init = d.Init(MDB_Deutsch.FullName, SYVELIO.Dolmetscher.Sprache.Eng);
-                MeldungsFenster.Zeigen("Init: " + MDB_Deutsch.FullName + ",\n\nSprache: " + SYVELIO.Dolmetscher.Sprache.Eng + "\n\nMeldung: \n\n" + Init);
+                Init = d.Init(MDB_Deutsch.FullName, SYVELIO.Dolmetscher.Sprache.Englisch);
+                MeldungsFenster.Zeigen("Init: " + MDB_Deutsch.FullName + ",\n\nSprache: " + SYVELIO.Dolmetscher.Sprache.Englisch + "\n\nMeldung: \n\n" + Init);
                 if (Init != "ok")
                 {
                     SYVELIO.MeldungsFenster.Zeigen("Übersetzung kann nicht ausgeführt werden!");

@@ -1,11 +1,8 @@
 using System.Windows;
 
 using Excel = Microsoft.Office.Interop.Excel;
-using Access = Microsoft.Office.Interop.Access;
 using Word = Microsoft.Office.Interop.Word;
 
-using PRJ_alle_Methodensammlung_Mitaro;
-using PRJ_alle_Methodensammlung_Mitaro.Datenbanken;
 
 using SYVELIO;
 
