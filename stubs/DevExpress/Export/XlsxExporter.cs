@@ -61,6 +61,9 @@ namespace DevExpress.Export.Xl
                         xlZelle.SetValue(zelle.Value.DateTimeValue);
                         break;
                 }
+                // Das Spaltenformat steht schon an der Spalte; nur eigene Zeilen-/Zellformate werden gesetzt.
+                if (zelle.EigenesFormat == null && zeile.Formatting == null && zelle.Schrift == null)
+                    continue;
                 var format = zeile.WirksamesFormat(zelle);
                 if (format != null)
                     FormatAnwenden(xlZelle.Style, format);

@@ -477,6 +477,9 @@ namespace DevExpress.XtraEditors
         {
             var combo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDown, MaxDropDownItems = 7, IntegralHeight = false };
             combo.SelectedIndexChanged += (s, e) => AuswahlGeaendert();
+            // ohne Texteingabe (HideTextEditor/DisableTextEditor): Tippen ändert nichts, ein Klick klappt die Liste auf
+            combo.KeyPress += (s, e) => { if (OhneTexteingabe) e.Handled = true; };
+            combo.MouseDown += (s, e) => { if (OhneTexteingabe && !combo.DroppedDown) combo.DroppedDown = true; };
             combo.DropDown += (s, e) => AufklappenMelden();
             combo.DropDownClosed += (s, e) => ZuklappenMelden();
             return combo;
@@ -489,6 +492,8 @@ namespace DevExpress.XtraEditors
 
         protected ComboBox ComboBox => (ComboBox)Innen;
 
+        private bool OhneTexteingabe => Properties.TextEditStyle != TextEditStyles.Standard;
+
         private void EintraegeUebernehmen()
         {
             string text = Text;
@@ -496,10 +501,7 @@ namespace DevExpress.XtraEditors
             ComboBox.Items.Clear();
             ComboBox.Items.AddRange(Properties.Items.ToArray());
             ComboBox.EndUpdate();
-            if (ComboBox.DropDownStyle != ComboBoxStyle.DropDownList)
-                ComboBox.Text = text;
-            else
-                ComboBox.SelectedIndex = EditValue == null ? -1 : ComboBox.Items.IndexOf(EditValue);
+            ComboBox.Text = text;
         }
 
         private void AuswahlGeaendert()
@@ -524,14 +526,6 @@ namespace DevExpress.XtraEditors
                 index = Properties.Items.IndexOf(EditValue.ToString());
             if (index >= 0)
                 ComboBox.SelectedIndex = index;
-            else if (ComboBox.DropDownStyle == ComboBoxStyle.DropDownList)
-            {
-                // Ein Wert, der nicht in der Liste steht, wird trotzdem angezeigt.
-                ComboBox.DropDownStyle = ComboBoxStyle.DropDown;
-                ComboBox.SelectedIndex = -1;
-                ComboBox.Text = AnzeigeText(EditValue);
-                ComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
-            }
             else
             {
                 ComboBox.SelectedIndex = -1;
@@ -545,18 +539,6 @@ namespace DevExpress.XtraEditors
             if (ComboBox.SelectedItem != null && ComboBox.SelectedItem.ToString() == text)
                 return ComboBox.SelectedItem;
             return text;
-        }
-
-        public override string Text
-        {
-            get { return base.Text; }
-            set
-            {
-                if (ComboBox.DropDownStyle == ComboBoxStyle.DropDownList)
-                    EditValue = value;
-                else
-                    base.Text = value;
-            }
         }
 
         public int SelectedIndex
@@ -573,7 +555,6 @@ namespace DevExpress.XtraEditors
 
         protected internal override void EinstellungenGeaendert()
         {
-            ComboBox.DropDownStyle = Properties.TextEditStyle == TextEditStyles.Standard ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
             ComboBox.MaxDropDownItems = Math.Max(1, Math.Min(100, Properties.DropDownRows));
             ComboBox.Sorted = Properties.Sorted;
             ComboBox.Enabled = Enabled && !Properties.ReadOnly;
