@@ -17,11 +17,37 @@ CREATE SCHEMA IF NOT EXISTS kkm_ergebnisse;
 CREATE SCHEMA IF NOT EXISTS kkm_szenarien;
 
 -- Analysegebiete (Flächen) und ihr Abfluss: jedes Gebiet entwässert in id_unterlieger, bei Aufteilung zusätzlich in id_split
+-- (Spalten wie der Datenimport "Analysegebiete" sie schreibt)
 CREATE TABLE eingangsdaten.t_flaechen (
   id integer PRIMARY KEY,
-  name text,
   id_unterlieger integer,
-  id_split integer
+  bezeichnung text,
+  id_split integer,
+  flaeche double precision,
+  land text,
+  bundesland text,
+  meeresgebiet text,
+  flussgebietseinheit text,
+  flusssystem text,
+  name_zu_codierung text,
+  koordinierungsraum text,
+  teileinzugsgebiet text,
+  helcom_bezugsraum text,
+  helcom_fzg text,
+  helcom_monitoring boolean,
+  icpdr_bezugsraum text,
+  id_teilbearbeitungsgebiet integer,
+  name_teilbearbeitungsgebiet text,
+  beschreibung_teilbearbeitungsgebiet text,
+  id_bearbeitungsgebiet integer,
+  name_bearbeitungsgebiet text,
+  fgkz_von text,
+  fgkz_bis text,
+  datum text,
+  bemerkungen text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
 );
 
 -- Anzahl der Zuläufe je Gebiet

@@ -13,7 +13,7 @@ namespace Tests.MoRE
             using (var db = new PgDatenbank("010_MoRE/sql/more_schema.sql"))
             {
                 // 1 und 2 fließen in 3, 3 in 4; Fläche (BI_A) je Gebiet 10, 20, 30, 40
-                db.Sql(@"INSERT INTO eingangsdaten.t_flaechen (id, name, id_unterlieger) VALUES (1,'A',3),(2,'B',3),(3,'C',4),(4,'D',NULL);
+                db.Sql(@"INSERT INTO eingangsdaten.t_flaechen (id, bezeichnung, id_unterlieger) VALUES (1,'A',3),(2,'B',3),(3,'C',4),(4,'D',NULL);
                          INSERT INTO metadaten.t_variablen_gesamt (id, name) VALUES (1, 'BI_A');
                          INSERT INTO eingangsdaten.t_variablen_flaeche (id_flaeche, id_var, wert) VALUES (1,1,10),(2,1,20),(3,1,30),(4,1,40);");
 
@@ -45,7 +45,7 @@ namespace Tests.MoRE
             using (var db = new PgDatenbank("010_MoRE/sql/more_schema.sql"))
             {
                 // 1 und 2 entwässern ineinander
-                db.Sql("INSERT INTO eingangsdaten.t_flaechen (id, name, id_unterlieger) VALUES (1,'A',2),(2,'B',1),(3,'C',NULL);");
+                db.Sql("INSERT INTO eingangsdaten.t_flaechen (id, bezeichnung, id_unterlieger) VALUES (1,'A',2),(2,'B',1),(3,'C',NULL);");
                 var ab = new global::MoRE.Rechenkern.AbflussBaum();
                 ab.EinDbProvider = "Npgsql";
                 ab.EinSQLVerbindungsString = db.Verbindungsstring;
