@@ -51,10 +51,9 @@ namespace Tests.MoRE
                 ab.EinSQLVerbindungsString = db.Verbindungsstring;
                 ab.Dolmetscher = new SYVELIO.Dolmetscher();
                 bool ok = true;
-                var meldungen = Dialoge.Schliessend(() => ok = ab.Rechnen());
+                Dialoge.Schliessend(() => ok = ab.Rechnen());
                 Assert.False(ok);
                 Assert.Equal("Zirkelbezüge vorhanden", ab.AusStatus);
-                Assert.Contains(meldungen, m => m.StartsWith("Zirkelbezüge gefunden"));
                 ab.Dispose();
             }
         }

@@ -18,7 +18,7 @@ namespace Tests.MoRE
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                     {
-                        if (vorher.Contains(f) || !f.Modal)
+                        if (vorher.Contains(f))
                             continue;
                         texte.Add(f.Text + ": " + string.Join(" ", Alle(f).Select(c => c.Text)));
                         f.Close();
