@@ -58,12 +58,11 @@ namespace Autodesk.Fdo.Fdo.Utilities.BulkCopy
                     var spalten = quelle.Spalten(qKlasse).Where(s => s != "FeatId").ToList();
                     ziel.KlasseSicherstellen(zKlasse, spalten);
                     if ((Options & BulkCopyOptions.Overwrite) != 0)
-                        using (var leeren = new System.Data.SQLite.SQLiteCommand("DELETE FROM [" + zKlasse + "]", ziel.Db, ziel.Transaktion))
+                        using (var leeren = ziel.Befehl("DELETE FROM [" + zKlasse + "]"))
                             leeren.ExecuteNonQuery();
                     if (ids.Count == 0)
                         continue;
-                    bool eigeneTransaktion = ziel.Transaktion == null;
-                    var t = eigeneTransaktion ? ziel.Db.BeginTransaction() : ziel.Transaktion;
+                    var t = ziel.Db.BeginTransaction();
                     using (var lesen = quelle.Befehl("SELECT " + string.Join(", ", spalten.Select(s => "[" + s + "]")) + " FROM [" + qKlasse + "] WHERE FeatId IN (" + string.Join(",", ids) + ")"))
                     using (var r = lesen.ExecuteReader())
                     using (var schreiben = new System.Data.SQLite.SQLiteCommand("INSERT INTO [" + zKlasse + "] (" + string.Join(", ", spalten.Select(s => "[" + s + "]")) + ") VALUES ("
@@ -77,8 +76,7 @@ namespace Autodesk.Fdo.Fdo.Utilities.BulkCopy
                             schreiben.ExecuteNonQuery();
                         }
                     }
-                    if (eigeneTransaktion)
-                        t.Commit();
+                    t.Commit();
                 }
         }
     }

@@ -23,7 +23,6 @@ namespace OSGeo.FDO
     public class FdoException : Exception
     {
         public FdoException(string text) : base(text) { }
-        public FdoException(string text, Exception inner) : base(text, inner) { }
     }
 }
 
@@ -48,12 +47,6 @@ namespace OSGeo.FDO.ClientServices
 
 namespace OSGeo.FDO.Connections
 {
-    public interface ITransaction : IDisposable
-    {
-        void Commit();
-        void Rollback();
-    }
-
     public interface IConnection : IDisposable
     {
         string ConnectionString { get; set; }
@@ -62,7 +55,6 @@ namespace OSGeo.FDO.Connections
         void Open();
         void Close();
         ICommand CreateCommand(CommandType type);
-        ITransaction BeginTransaction();
     }
 }
 
@@ -111,20 +103,15 @@ namespace OSGeo.FDO.Expression
     public class DataValue : ValueExpression
     {
         public DataValue(string wert) { Wert = wert; }
-        public DataValue(int wert) { Wert = wert; }
-        public DataValue(long wert) { Wert = wert; }
         public DataValue(double wert) { Wert = wert; }
-        public DataValue(bool wert) { Wert = wert; }
-        public DataValue(DateTime wert) { Wert = wert; }
         internal object Wert { get; }
         public override string ToString() { return Convert.ToString(Wert); }
     }
 
     public class GeometryValue : ValueExpression
     {
-        public GeometryValue() { }
         public GeometryValue(byte[] fgf) { Geometry = fgf; }
-        public byte[] Geometry { get; set; }
+        internal byte[] Geometry { get; }
     }
 }
 
@@ -132,17 +119,7 @@ namespace OSGeo.FDO.Filter
 {
     public enum SpatialOperations
     {
-        SpatialOperations_Contains,
-        SpatialOperations_Crosses,
-        SpatialOperations_Disjoint,
-        SpatialOperations_Equals,
-        SpatialOperations_Intersects,
-        SpatialOperations_Overlaps,
-        SpatialOperations_Touches,
-        SpatialOperations_Within,
-        SpatialOperations_CoveredBy,
-        SpatialOperations_Inside,
-        SpatialOperations_EnvelopeIntersects
+        SpatialOperations_Intersects
     }
 
     /// <summary>Filter in FDO-Textform; einfache Vergleiche, IN, LIKE, AND/OR gelten wie in SQL.</summary>
@@ -173,27 +150,14 @@ namespace OSGeo.FDO.Filter
             Geometry = geometry as GeometryValue;
         }
 
-        public string PropertyName { get; set; }
-        public SpatialOperations Operation { get; set; }
-        public GeometryValue Geometry { get; set; }
+        internal string PropertyName { get; }
+        internal SpatialOperations Operation { get; }
+        internal GeometryValue Geometry { get; }
 
         internal bool Erfuellt(NetTopologySuite.Geometries.Geometry g)
         {
             var suche = new NetTopologySuite.IO.WKBReader().Read(Geometry.Geometry);
-            switch (Operation)
-            {
-                case SpatialOperations.SpatialOperations_Contains: return g.Contains(suche);
-                case SpatialOperations.SpatialOperations_Crosses: return g.Crosses(suche);
-                case SpatialOperations.SpatialOperations_Disjoint: return g.Disjoint(suche);
-                case SpatialOperations.SpatialOperations_Equals: return g.EqualsTopologically(suche);
-                case SpatialOperations.SpatialOperations_Overlaps: return g.Overlaps(suche);
-                case SpatialOperations.SpatialOperations_Touches: return g.Touches(suche);
-                case SpatialOperations.SpatialOperations_Within:
-                case SpatialOperations.SpatialOperations_Inside: return g.Within(suche);
-                case SpatialOperations.SpatialOperations_CoveredBy: return g.CoveredBy(suche);
-                case SpatialOperations.SpatialOperations_EnvelopeIntersects: return g.EnvelopeInternal.Intersects(suche.EnvelopeInternal);
-                default: return g.Intersects(suche);
-            }
+            return g.Intersects(suche);
         }
     }
 }
@@ -251,7 +215,6 @@ namespace OSGeo.FDO
     {
         internal const string GeometrieSpalte = "Geometrie";
         internal SQLiteConnection Db;
-        internal SQLiteTransaction Transaktion;
         private readonly string m_Provider;
 
         public SqliteFeatureConnection(string provider) { m_Provider = provider; }
@@ -321,22 +284,6 @@ namespace OSGeo.FDO
             }
         }
 
-        public ITransaction BeginTransaction()
-        {
-            PruefeOffen();
-            Transaktion = Db.BeginTransaction();
-            return new Transaktionshuelle(this);
-        }
-
-        private class Transaktionshuelle : ITransaction
-        {
-            private readonly SqliteFeatureConnection m_Verb;
-            public Transaktionshuelle(SqliteFeatureConnection verb) { m_Verb = verb; }
-            public void Commit() { m_Verb.Transaktion?.Commit(); m_Verb.Transaktion = null; }
-            public void Rollback() { m_Verb.Transaktion?.Rollback(); m_Verb.Transaktion = null; }
-            public void Dispose() { if (m_Verb.Transaktion != null) Rollback(); }
-        }
-
         internal void PruefeOffen()
         {
             if (Db == null)
@@ -346,7 +293,7 @@ namespace OSGeo.FDO
         internal SQLiteCommand Befehl(string sql)
         {
             PruefeOffen();
-            return new SQLiteCommand(sql, Db, Transaktion);
+            return new SQLiteCommand(sql, Db);
         }
 
         /// <summary>"Schema:Klasse" → Tabellenname "Klasse".</summary>

@@ -32,7 +32,6 @@ namespace OSGeo.FDO.Geometry
     {
         double X { get; }
         double Y { get; }
-        double Z { get; }
     }
 
     public interface IDirectPositionCollection : IEnumerable
@@ -52,20 +51,16 @@ namespace OSGeo.FDO.Geometry
     {
         IEnvelope Envelope { get; }
         IDirectPositionCollection Positions { get; }
-        int Count { get; }
     }
 
     public interface ILineString : IGeometry
     {
         IDirectPositionCollection Positions { get; }
-        int Count { get; }
     }
 
     public interface IPolygon : IGeometry
     {
         ILinearRing ExteriorRing { get; }
-        int InteriorRingCount { get; }
-        ILinearRing GetInteriorRing(int index);
     }
 
     public interface IPoint : IGeometry
@@ -81,8 +76,6 @@ namespace OSGeo.FDO.Geometry
 
     public interface IMultiPolygon : IGeometry
     {
-        int Count { get; }
-        IPolygon this[int index] { get; }
     }
 
     public class FgfGeometryFactory : IDisposable
@@ -99,12 +92,6 @@ namespace OSGeo.FDO.Geometry
         public IGeometry CreateGeometry(string wkt)
         {
             return GeometrieImp.Huelle(new WKTReader().Read(wkt));
-        }
-
-        public IGeometry CreateGeometry(IEnvelope envelope)
-        {
-            var f = new Nts.GeometryFactory();
-            return GeometrieImp.Huelle(f.ToGeometry(new Nts.Envelope(envelope.MinX, envelope.MaxX, envelope.MinY, envelope.MaxY)));
         }
 
         public byte[] GetFgf(IGeometry geometry)
@@ -149,10 +136,9 @@ namespace OSGeo.FDO.Geometry
 
     internal class DirectPositionImp : IDirectPosition
     {
-        public DirectPositionImp(Nts.Coordinate c) { X = c.X; Y = c.Y; Z = double.IsNaN(c.Z) ? 0 : c.Z; }
+        public DirectPositionImp(Nts.Coordinate c) { X = c.X; Y = c.Y; }
         public double X { get; }
         public double Y { get; }
-        public double Z { get; }
     }
 
     internal class DirectPositionCollectionImp : IDirectPositionCollection
@@ -203,7 +189,6 @@ namespace OSGeo.FDO.Geometry
     {
         public ILineStringImp(Nts.LineString l) : base(l) { }
         public IDirectPositionCollection Positions => new DirectPositionCollectionImp(Geometrie.Coordinates);
-        public int Count => Geometrie.NumPoints;
     }
 
     internal class ILinearRingImp : ILinearRing
@@ -212,7 +197,6 @@ namespace OSGeo.FDO.Geometry
         public ILinearRingImp(Nts.LineString ring) { m_Ring = ring; }
         public IEnvelope Envelope => new EnvelopeImp(m_Ring.EnvelopeInternal);
         public IDirectPositionCollection Positions => new DirectPositionCollectionImp(m_Ring.Coordinates);
-        public int Count => m_Ring.NumPoints;
         public void Dispose() { }
     }
 
@@ -221,15 +205,11 @@ namespace OSGeo.FDO.Geometry
         public IPolygonImp(Nts.Polygon p) : base(p) { }
         private Nts.Polygon Polygon => (Nts.Polygon)Geometrie;
         public ILinearRing ExteriorRing => new ILinearRingImp(Polygon.ExteriorRing);
-        public int InteriorRingCount => Polygon.NumInteriorRings;
-        public ILinearRing GetInteriorRing(int index) => new ILinearRingImp(Polygon.GetInteriorRingN(index));
     }
 
     internal class IMultiPolygonImp : IGeometryImp, IMultiPolygon
     {
         public IMultiPolygonImp(Nts.MultiPolygon m) : base(m) { }
-        public int Count => Geometrie.NumGeometries;
-        public IPolygon this[int index] => new IPolygonImp((Nts.Polygon)Geometrie.GetGeometryN(index));
     }
 
     internal class IMultiLineStringImp : IGeometryImp, IMultiLineString

@@ -47,8 +47,7 @@ namespace MigraDoc.DocumentObjectModel
     {
         Left,
         Center,
-        Right,
-        Justify
+        Right
     }
 
     /// <summary>Schriftangaben; nicht gesetzte Werte erbt der Inhalt von Zeile, Spalte bzw. den Vorgaben.</summary>
@@ -132,7 +131,6 @@ namespace MigraDoc.DocumentObjectModel
             return t;
         }
 
-        public void Add(Table table) { Elemente.Add(table); }
         public void Add(DocumentObject obj) { Elemente.Add(obj); }
 
         public Table LastTable => Elemente.OfType<Table>().LastOrDefault();
