@@ -308,3 +308,71 @@ CREATE TABLE kkm_ergebnisse.t_protokoll_details (
   status text,
   status_text text
 );
+
+-- Auswahlfelder (Schlüssel/Wert je Thema)
+CREATE TABLE metadaten.t_auswahlfelder (
+  thema text NOT NULL,
+  schluessel text NOT NULL,
+  wert text
+);
+
+-- Immissionsmodul: Gütemessstellen mit ihren Abflusspegeln, Abfluss- und Gütemessungen, Rechenläufe der Frachtberechnung
+CREATE TABLE immissionsmodul.t_guetemessstellen_abflusspegel (
+  lawa_nr_guetemessstelle text NOT NULL,
+  id_abflusspegel text NOT NULL,
+  umrechnungsfaktor double precision
+);
+
+CREATE TABLE immissionsmodul.t_abflussmessungen (
+  id_abflusspegel text NOT NULL,
+  datum date NOT NULL,
+  abfluss double precision
+);
+
+CREATE TABLE immissionsmodul.t_guetemessungen_stoffe (
+  id integer PRIMARY KEY,
+  stoffname text NOT NULL
+);
+
+CREATE TABLE immissionsmodul.t_guetemessungen (
+  lawa_nr_guetemessstelle text NOT NULL,
+  id_stoff integer NOT NULL,
+  datum date NOT NULL,
+  messwert double precision,
+  probenart text,
+  beprobungsart text,
+  bestimmungsgrenze double precision DEFAULT 0,
+  bezug_bg boolean DEFAULT false,
+  einheit text,
+  mischprobendauer integer
+);
+
+CREATE TABLE immissionsmodul.t_rechenlaeufe (
+  id serial PRIMARY KEY,
+  datum timestamp,
+  anwender text,
+  anzahl_guetemessstellen integer,
+  jahre text,
+  stoffe text,
+  anzahl_fehler integer,
+  rechenzeit integer
+);
+
+CREATE TABLE immissionsmodul.t_rechenlauf_ergebnisse (
+  id_rechenlauf integer,
+  lawa_nr_guetemessstelle text,
+  jahr integer,
+  stoff text,
+  anzahl_messungen integer,
+  probe text,
+  mq_jahr double precision,
+  fracht double precision
+);
+
+CREATE TABLE immissionsmodul.t_rechenlauf_meldungen (
+  id_rechenlauf integer,
+  lawa_nr_guetemessstelle text,
+  stoff text,
+  datum timestamp,
+  meldung text
+);
