@@ -8,6 +8,7 @@ namespace QuataNia
     using System.IO;
     using System.Windows.Forms;
     using syneVo;
+    using DBFactory = syneVo.DBFactory;
     using SYVELIO;
     using System.Configuration;
     using System.Reflection;

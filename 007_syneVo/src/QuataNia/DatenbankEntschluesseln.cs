@@ -1,7 +1,6 @@
 using System;
 using SYVELIO;
 
-using Settings = SYVELIO.Settings;
 
 namespace QuataNia
 {

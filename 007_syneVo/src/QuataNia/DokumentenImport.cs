@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Text.RegularExpressions;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using SYVELIO;
 
 namespace QuataNia

@@ -254,7 +254,7 @@ namespace QuataNia {
 
         // MSSQL, Postgres and SQLite quote identifiers with double quotes. Any other DBMS keeps
         // the backticks.
-        if (m_DBMSHist == syneVo.DBMS.MSSQL) {
+        if (m_DBMSHist == syneVo.DBMS.SQLServer) {
           l_SQLArchiv = l_SQLArchiv.Replace("`", "\"");
         }
         else if (m_DBMSHist == syneVo.DBMS.Postgres || m_DBMSHist == syneVo.DBMS.SQLite) {

@@ -1,5 +1,6 @@
 using SYVELIO;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,7 +11,7 @@ using System.Windows.Forms;
 
 namespace QuataNia
 {
-    public class Historisierung
+    public partial class Historisierung
     {
         public enum WertArt
         {
@@ -22,34 +23,6 @@ namespace QuataNia
         // ==================================================================================
         //                           Privat
 
-        FormHaupt m_FormHaupt;
-
-        bool m_fgSYVELIO;
-
-        Log m_Log;
-
-        SYVELIO.DB m_DBPara;
-        DBFactory m_DB;
-
-        string m_SubSQLAlias;
-
-        bool m_fgDBMSAlternativ;
-
-        bool m_fgBasisVersion;
-
-        string m_Datenquelle;
-
-        DBFactory m_DBHist;
-
-        DBFactory m_DBReferenz;
-        DBMS m_DBMSHist;
-
-        List<string> m_SQLs;
-
-        string m_MDBParaPfad;
-        string m_JetProvider;
-
-        string m_DBBenutzer;
 
         // Datenquelle des Historisierungsparameters.
         // Für den Fall, dass > 1 Datenquelle genutzt werden:
@@ -61,7 +34,6 @@ namespace QuataNia
         // Für den Fall, dass nur 1 Datenquelle genutzt wird,
         // wird eine neue Verbindung aufgebaut, wenn sich ein anderer Datenquellenname ergibt.
         //
-        string m_DatenquelleHist;
 
         /// <summary>
         /// Doubles every single quote so the value can sit inside a '...' SQL literal, for example
@@ -666,27 +638,6 @@ WHERE
         //
         // Kommt die Prozedur aus einem anderen Modul, sind beide ToolStrip-Parameter null und es wird der Progressbar im SimpleForm angesprochen.
         //
-        public ToolStripProgressBar EinToolStripProgressBar
-        {
-            get;
-            set;
-        }
-        public ToolStripLabel EinToolStripLabel
-        {
-            get;
-            set;
-        }
-
-        public ProgressBar EinProgressBar
-        {
-            get;
-            set;
-        }
-        public Label EinTabellenLabel
-        {
-            get;
-            set;
-        }
 
         /// <summary>
         /// Sets either bar or both to 0..anzahlSchritte. A bar that is null is skipped, so callers

@@ -8,8 +8,6 @@ using SYVELIO;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraGrid.Views.WinExplorer;
 using DevExpress.LookAndFeel;
 using System.Linq;
 using DevExpress.XtraGrid.Columns;

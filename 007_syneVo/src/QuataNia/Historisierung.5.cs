@@ -2,10 +2,8 @@ using System;
 using System.Data.SQLite;
 using System.Windows.Forms;
 using SYVELIO;
-using cvBRIDETEC_MoRE.Properties;
 using System.Collections.Generic;
 using System.Linq;
-using DevExpress.XtraTreeList;
 using ClosedXML.Excel;
 using Word = Microsoft.Office.Interop.Word;
 using cvBRIDETEC;
@@ -117,9 +115,9 @@ WHERE
                     datenquelle, id_bridetec_tabelle, feldNameMutter, feldWertMutter);
 
                 // DB auf Ausführung vorbereiten. 
-                if (this.m_DBMSHist == cvBRIDETEC.DBMS.MSSQL)
+                if (this.m_DBMSHist == syneVo.DBMS.SQLServer)
                     sqlId = sqlId.Replace("`", "\"");
-                else if (this.m_DBMSHist == cvBRIDETEC.DBMS.Postgres || this.m_DBMSHist == cvBRIDETEC.DBMS.SQLite)
+                else if (this.m_DBMSHist == syneVo.DBMS.Postgres || this.m_DBMSHist == syneVo.DBMS.SQLite)
                     sqlId = sqlId.Replace("`", "\"");
 
                 // After a failed query the reader is closed, because the same m_DBHist reader is
@@ -233,9 +231,9 @@ ORDER BY
                 datenquelle, id_bridetec_tabelle, whereKlausel);
 
             // DB auf Ausführung vorbereiten. 
-            if (this.m_DBMSHist == cvBRIDETEC.DBMS.MSSQL)
+            if (this.m_DBMSHist == syneVo.DBMS.SQLServer)
                 sql = sql.Replace("`", "\"");
-            else if (this.m_DBMSHist == cvBRIDETEC.DBMS.Postgres || this.m_DBMSHist == cvBRIDETEC.DBMS.SQLite)
+            else if (this.m_DBMSHist == syneVo.DBMS.Postgres || this.m_DBMSHist == syneVo.DBMS.SQLite)
                 sql = sql.Replace("`", "\"");
 
             if (!this.m_DBHist.SQLAbfrage(sql))
@@ -360,9 +358,9 @@ WHERE
     datenquelle, id_bridetec_tabelle, bezeichnerFeld, MaskiereSQLWert(ds.m_DatensatzId), MaskiereSQLWert(ds.m_IdTransaktion), ds.m_NrTransaktion);
 
                     // DB auf Ausführung vorbereiten. 
-                    if (this.m_DBMSHist == cvBRIDETEC.DBMS.MSSQL)
+                    if (this.m_DBMSHist == syneVo.DBMS.SQLServer)
                         sqlSchnappschussfelder = sqlSchnappschussfelder.Replace("`", "\"");
-                    else if (this.m_DBMSHist == cvBRIDETEC.DBMS.Postgres || this.m_DBMSHist == cvBRIDETEC.DBMS.SQLite)
+                    else if (this.m_DBMSHist == syneVo.DBMS.Postgres || this.m_DBMSHist == syneVo.DBMS.SQLite)
                         sqlSchnappschussfelder = sqlSchnappschussfelder.Replace("`", "\"");
 
                     if (!this.m_DBHist.SQLAbfrage(sqlSchnappschussfelder))
@@ -480,9 +478,9 @@ WHERE
                     datenquelle, id_bridetec_tabelle, feldNameMutter, feldWertMutter);
 
                 // DB auf Ausführung vorbereiten. 
-                if (this.m_DBMSHist == cvBRIDETEC.DBMS.MSSQL)
+                if (this.m_DBMSHist == syneVo.DBMS.SQLServer)
                     sqlId = sqlId.Replace("`", "\"");
-                else if (this.m_DBMSHist == cvBRIDETEC.DBMS.Postgres || this.m_DBMSHist == cvBRIDETEC.DBMS.SQLite)
+                else if (this.m_DBMSHist == syneVo.DBMS.Postgres || this.m_DBMSHist == syneVo.DBMS.SQLite)
                     sqlId = sqlId.Replace("`", "\"");
 
                 if (!this.m_DBHist.SQLAbfrage(sqlId))
@@ -577,9 +575,9 @@ ORDER BY
                 datenquelle, id_bridetec_tabelle, whereKlausel);
 
             // DB auf Ausführung vorbereiten. 
-            if (this.m_DBMSHist == cvBRIDETEC.DBMS.MSSQL)
+            if (this.m_DBMSHist == syneVo.DBMS.SQLServer)
                 sql = sql.Replace("`", "\"");
-            else if (this.m_DBMSHist == cvBRIDETEC.DBMS.Postgres || this.m_DBMSHist == cvBRIDETEC.DBMS.SQLite)
+            else if (this.m_DBMSHist == syneVo.DBMS.Postgres || this.m_DBMSHist == syneVo.DBMS.SQLite)
                 sql = sql.Replace("`", "\"");
 
             if (!this.m_DBHist.SQLAbfrage(sql))
@@ -681,9 +679,9 @@ WHERE
     datenquelle, id_bridetec_tabelle, bezeichnerFeld, MaskiereSQLWert(ds.m_DatensatzId), MaskiereSQLWert(ds.m_IdTransaktion), ds.m_NrTransaktion);
 
                     // DB auf Ausführung vorbereiten. 
-                    if (this.m_DBMSHist == cvBRIDETEC.DBMS.MSSQL)
+                    if (this.m_DBMSHist == syneVo.DBMS.SQLServer)
                         sqlSchnappschussfelder = sqlSchnappschussfelder.Replace("`", "\"");
-                    else if (this.m_DBMSHist == cvBRIDETEC.DBMS.Postgres || this.m_DBMSHist == cvBRIDETEC.DBMS.SQLite)
+                    else if (this.m_DBMSHist == syneVo.DBMS.Postgres || this.m_DBMSHist == syneVo.DBMS.SQLite)
                         sqlSchnappschussfelder = sqlSchnappschussfelder.Replace("`", "\"");
 
                     if (!this.m_DBHist.SQLAbfrage(sqlSchnappschussfelder))
@@ -741,9 +739,9 @@ ORDER BY
     datenquelle, id_bridetec_tabelle, MaskiereSQLWert(ds.m_DatensatzId), MaskiereSQLWert(ds.m_IdTransaktion), ds.m_NrTransaktion);
 
                 // DB auf Ausführung vorbereiten. 
-                if (this.m_DBMSHist == cvBRIDETEC.DBMS.MSSQL)
+                if (this.m_DBMSHist == syneVo.DBMS.SQLServer)
                     sqlSchnappschussfelder = sqlSchnappschussfelder.Replace("`", "\"");
-                else if (this.m_DBMSHist == cvBRIDETEC.DBMS.Postgres || this.m_DBMSHist == cvBRIDETEC.DBMS.SQLite)
+                else if (this.m_DBMSHist == syneVo.DBMS.Postgres || this.m_DBMSHist == syneVo.DBMS.SQLite)
                     sqlSchnappschussfelder = sqlSchnappschussfelder.Replace("`", "\"");
 
                 if (!this.m_DBHist.SQLAbfrage(sqlSchnappschussfelder))
@@ -833,9 +831,9 @@ ORDER BY
     datenquelle, id_bridetec_tabelle, MaskiereSQLWert(ds.m_DatensatzId), MaskiereSQLWert(ds.m_IdTransaktion), ds.m_NrTransaktion);
 
                 // DB auf Ausführung vorbereiten. 
-                if (this.m_DBMSHist == cvBRIDETEC.DBMS.MSSQL)
+                if (this.m_DBMSHist == syneVo.DBMS.SQLServer)
                     sqlSchnappschussfelder = sqlSchnappschussfelder.Replace("`", "\"");
-                else if (this.m_DBMSHist == cvBRIDETEC.DBMS.Postgres || this.m_DBMSHist == cvBRIDETEC.DBMS.SQLite)
+                else if (this.m_DBMSHist == syneVo.DBMS.Postgres || this.m_DBMSHist == syneVo.DBMS.SQLite)
                     sqlSchnappschussfelder = sqlSchnappschussfelder.Replace("`", "\"");
 
                 // If the query fails, the reader is closed and false is returned. Fields that were

@@ -1,8 +1,9 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using syneVo;
+using SYVELIO;
 using static syneVo.FormHaupt;
-using DevExpress.XtraEditors.ViewInfo;
 
 namespace QuataNia {
 	public partial class Historisierung {
@@ -74,7 +75,7 @@ namespace QuataNia {
 					if (System.Text.RegularExpressions.Regex.IsMatch(m_FormHaupt.m_TabellenInfo.MutterIdFeld_Typ, "String|Object", System.Text.RegularExpressions.RegexOptions.IgnoreCase)) { // Texte
 						sMutterIdKlausel = System.Text.RegularExpressions.Regex.Replace(sMutterIdKlausel, "'?\\^MutterId'?", "'" + sMutterId + "'");
 					} else if (m_FormHaupt.m_TabellenInfo.MutterIdFeld_Typ == "Guid") { // UID
-						sMutterIdKlausel = sMutterIdKlausel.Replace("^MutterId", sMutterId.SQLGuidListe());
+						sMutterIdKlausel = sMutterIdKlausel.Replace("^MutterId", Allgemein.SQLGuidListe(sMutterId));
 					} else {
 						sMutterIdKlausel = sMutterIdKlausel.Replace("^MutterId", sMutterId); // Zahlen
 					}

@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Configuration;
 using SYVELIO;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 
 namespace QuataNia
 {

@@ -1,4 +1,5 @@
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using System;
 using System.Collections.Generic;
 using System.Data.OleDb;
@@ -102,7 +103,7 @@ namespace QuataNia
 
             if (!ProtokollMehrereHaltungsinspektionen())
             {
-                m_Log?.Eintrag(Log.Wichtigkeit.Fehler, $"Die Haltungsinspektionen konnten nicht gelesene werden",m_DatenQuellenName);
+                m_Log?.Eintrag(Log.Wichtigkeit.Fehler, $"Die Haltungsinspektionen konnten nicht gelesene werden: {m_DatenQuellenName}");
                 VerbindungenSchliessen();
                 OeffneLog();
                 return false;

@@ -1,4 +1,4 @@
-using SYVELIO.Log;
+using static SYVELIO.Log;
 using System;
 using System.Collections.Generic;
 

@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Diagnostics;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using SYVELIO;
 
 

@@ -7,18 +7,12 @@ using DevExpress.XtraEditors;
 using DevExpress.Utils;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Views.Layout;
 
-using DevExpress.XtraVerticalGrid;
 
 using log4net;
 
-using cGlobalsLib;
 
-using SF_Allgemein;
-using cMelleLor;
 
-using UpdateChecker;
 #endregion
 
 namespace QuataNia

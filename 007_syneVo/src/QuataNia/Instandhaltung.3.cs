@@ -6,19 +6,6 @@ namespace QuataNia
 {
     public partial class Instandhaltung
     {
-        List<string> m_SQLs;
-
-        TabellenInfo m_MutterTabInfo;
-
-        /// <summary>
-        /// Doubles every single quote so the value can sit inside a single-quoted SQL literal. For
-        /// example, O'Neil becomes O''Neil. A null input returns null instead of throwing.
-        /// </summary>
-        static string SqlText(string wert)
-        {
-            return wert?.Replace("'", "''");
-        }
-
         /// <summary>
         /// Queues the table row and then one field row per column of the stored SELECT, and runs
         /// them all in one batch. Returns false if running the batch fails, true otherwise. TabId

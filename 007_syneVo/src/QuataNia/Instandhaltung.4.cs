@@ -15,13 +15,6 @@ namespace QuataNia
     {
         #region Private Methods
 
-        private static String MaskiereSQLText(String Wert)
-        {
-            // Single quotes are doubled so a value can sit inside a quoted SQL literal. Null stays
-            // null, and String.Format then inserts it as an empty string.
-            return Wert == null ? null : Wert.Replace("'", "''");
-        }
-
         /// <summary>
         /// This builds one table definition, nine field definitions and one check for the given
         /// TabId, then runs them all. It returns false only when running the statements fails.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SYVELIO;
 using Oracle.ManagedDataAccess.Client;
-using cvUdv.Klassen;
 using System.Windows.Forms;
 using ClosedXML.Excel;
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using static SYVELIO.Log;
 
 namespace QuataNia
 

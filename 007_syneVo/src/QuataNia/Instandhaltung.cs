@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Ionic.Zip;
 using SYVELIO;
 using syneVo;
-using DevExpress.XtraRichEdit.Model;
+using DBFactory = SYVELIO.DBFactory;
 
 namespace QuataNia
 {

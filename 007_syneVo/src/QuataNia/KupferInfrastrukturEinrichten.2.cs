@@ -7,10 +7,6 @@ using System.Windows.Forms;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraEditors.Controls;
 using System.Net.NetworkInformation;
-using cvUDVTypen;
-using DevExpress.XtraBars.Docking;
-using DevExpress.XtraBars;
-using cvDataAccess;
 
 
 

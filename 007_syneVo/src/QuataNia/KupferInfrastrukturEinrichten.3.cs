@@ -4,8 +4,6 @@ using System.Windows.Forms;
 
 using log4net;
 
-using SYVELIOAllgemein;
-using SYVELIOAllgemein.DBUtils;
 
 namespace QuataNia
 {

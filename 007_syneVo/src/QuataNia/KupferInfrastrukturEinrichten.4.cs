@@ -3,32 +3,11 @@ using System.Collections.Generic;
 namespace QuataNia
 {
     /// <summary>
-    /// Holds the database user and table prefixes that are substituted into every generated
-    /// configuration statement.
+    /// Builds the configuration statements; the database user and table prefixes are substituted
+    /// into every one of them.
     /// </summary>
-    public class KupferInfrastrukturEinrichten
+    public partial class KupferInfrastrukturEinrichten
     {
-        /// <summary>
-        /// Substituted as {0}, which forms the data source name '{0}.NET'.
-        /// </summary>
-        private string m_DBBenutzer;
-        /// <summary>
-        /// Substituted as {3}, but only in the cable entry.
-        /// </summary>
-        private string m_DBBenutzerStrom;
-        /// <summary>
-        /// Substituted as {4}, but only in the cable entry.
-        /// </summary>
-        private string m_DBBenutzerFachschalenPara;
-        /// <summary>
-        /// Substituted as {1} and placed after the letter T in every table name.
-        /// </summary>
-        private string m_DBTabellenPraefix;
-        /// <summary>
-        /// Substituted as {2} and placed before the Id of every entry.
-        /// </summary>
-        private string m_UDVTabellenPraefix;
-
         /// <summary>
         /// Builds the INSERT statements for the configuration entries that have no parent entry.
         /// These are the selection lists, services, cables and nodes.

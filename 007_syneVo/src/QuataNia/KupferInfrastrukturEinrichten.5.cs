@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using DevExpress.XtraTreeList;
-using DevExpress.XtraTreeList.Nodes;
 
 namespace QuataNia
 {

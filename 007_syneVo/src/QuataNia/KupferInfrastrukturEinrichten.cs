@@ -5,6 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 using SYVELIO;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using syneVo.Properties;
 
 namespace QuataNia

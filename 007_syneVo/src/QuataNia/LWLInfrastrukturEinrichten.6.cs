@@ -7,7 +7,7 @@ namespace QuataNia
 	/// functions, parent/child table links and tree entries. Each method returns one statement per
 	/// list entry, with no trailing semicolon.
 	/// </summary>
-	public class LWLInfrastrukturEinrichten
+	public partial class LWLInfrastrukturEinrichten
 	{
 		/// <summary>
 		/// Must hold the current highest Id in T_Untertabellen_Referenzen before the link

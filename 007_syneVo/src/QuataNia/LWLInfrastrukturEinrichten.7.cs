@@ -4,7 +4,6 @@ using System.Data.Common;
 using System.Linq;
 using System.Windows.Forms;
 
-using NLog;
 
 namespace QuataNia
 {

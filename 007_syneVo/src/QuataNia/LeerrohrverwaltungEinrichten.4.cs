@@ -3,7 +3,7 @@ namespace QuataNia
 	using System.Collections.Generic;
 	using System;
 
-	public class LeerrohrverwaltungEinrichten
+	public partial class LeerrohrverwaltungEinrichten
 	{
 		private syneVo.FormHaupt m_FormHaupt;
 		private SYVELIO.Log m_Log;

@@ -10,6 +10,7 @@ using System.Windows.Forms;
 
 using SYVELIO;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 
 namespace QuataNia
 {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using SYVELIO;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Diagnostics;

@@ -1,6 +1,7 @@
 using SYVELIO;
 using syneVo;
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;

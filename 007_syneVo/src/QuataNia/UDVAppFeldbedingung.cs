@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using syneVo;
 using SYVELIO;
 
-using Settings = SYVELIO.Settings;
 
 namespace QuataNia
 {

@@ -208,7 +208,7 @@ namespace QuataNia
         {
             string acParaWert = "1";
             float fIntervall = 1.0f;
-            m_FormHaupt.GibParAllg("UDV Apps > Automatischer Datenaustausch > Intervall", ref acParaWert);
+            m_FormHaupt.GibParAllg("UDV Apps > Automatischer Datenaustausch > Intervall", ref acParaWert, false);
             // The parse uses the current culture. A value written with the other decimal separator
             // fails to parse, or is read with a different meaning, so a failed parse falls back to
             // 1 hour.
@@ -227,7 +227,7 @@ namespace QuataNia
                 fIntervall = 168.0f;
             }
             acParaWert = "";
-            m_FormHaupt.GibParAllg("UDV Apps > Automatischer Datenaustausch > Letzte Durchführung", ref acParaWert);
+            m_FormHaupt.GibParAllg("UDV Apps > Automatischer Datenaustausch > Letzte Durchführung", ref acParaWert, false);
             DateTime dLetzteDurchfuehrung = DateTime.MinValue;
             // The stored value must match "dd.MM.yyyy HH:mm", the same format used when writing it
             // below. Anything else counts as "never run" (MinValue), so the next run is allowed at
@@ -259,7 +259,7 @@ namespace QuataNia
                     acParaWert = "0";
                     // The lock flag counts as taken only when its trimmed value is exactly "1".
                     // Any other value, including an empty one, lets the run go ahead.
-                    if (!m_FormHaupt.GibParAllg("UDV Apps > Import > Aktiv", ref acParaWert))
+                    if (!m_FormHaupt.GibParAllg("UDV Apps > Import > Aktiv", ref acParaWert, false))
                     {
                         m_tbStatus.AppendText("Importparameter 'UDV Apps > Import > Aktiv' fehlerhaft!" + "\r\n" + "\r\n");
                         m_fgFehlerAufgetreten = true;
@@ -318,7 +318,7 @@ namespace QuataNia
 
                     //Zugriff auf Export blockieren
                     acParaWert = "0";
-                    if (!m_FormHaupt.GibParAllg("UDV Apps > Export > Aktiv", ref acParaWert))
+                    if (!m_FormHaupt.GibParAllg("UDV Apps > Export > Aktiv", ref acParaWert, false))
                     {
                         m_tbStatus.AppendText("Importparameter 'UDV Apps > Export > Aktiv' fehlerhaft!" + "\r\n" + "\r\n");
                         m_fgFehlerAufgetreten = true;
