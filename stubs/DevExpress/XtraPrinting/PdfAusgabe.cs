@@ -183,6 +183,23 @@ namespace DevExpress.XtraPrinting
         {
             if (string.IsNullOrEmpty(text))
                 return;
+            if (inhalt.Winkel % 360 != 0)
+            {
+                // gedrehter Text (Winkel gegen den Uhrzeigersinn) um die Mitte des Rahmens
+                var zustand = g.Save();
+                var mitte = new XPoint(r.X + r.Width / 2, r.Y + r.Height / 2);
+                g.RotateAtTransform(-inhalt.Winkel, mitte);
+                bool quer = Math.Abs(Math.Sin(inhalt.Winkel * Math.PI / 180)) > 0.7;
+                var box = quer ? new XRect(mitte.X - r.Height / 2, mitte.Y - r.Width / 2, r.Height, r.Width) : r;
+                TextImRahmen(g, box, text, inhalt, dpi);
+                g.Restore(zustand);
+                return;
+            }
+            TextImRahmen(g, r, text, inhalt, dpi);
+        }
+
+        private static void TextImRahmen(XGraphics g, XRect r, string text, Seiteninhalt inhalt, float dpi)
+        {
             var schrift = Schrift(inhalt.Schrift);
             var innen = new XRect(r.X + Pt(inhalt.Abstand.In(inhalt.Abstand.Left, dpi), dpi), r.Y + Pt(inhalt.Abstand.In(inhalt.Abstand.Top, dpi), dpi),
                 Math.Max(0, r.Width - Pt(inhalt.Abstand.In(inhalt.Abstand.Left + inhalt.Abstand.Right, dpi), dpi)),

@@ -139,22 +139,12 @@ namespace DevExpress.XtraReports.UI
         public PageBreak PageBreak { get; set; }
         public bool KeepTogetherWithDetailReports { get; set; }
         public virtual BandKind BandKind => BandKind.Detail;
-        public SubBandCollection SubBands { get; } = new SubBandCollection();
 
         public override SizeF SizeF
         {
             get { return new SizeF(Parent?.WidthF ?? base.SizeF.Width, base.SizeF.Height); }
             set { base.SizeF = value; }
         }
-    }
-
-    public class SubBand : Band
-    {
-        public override BandKind BandKind => BandKind.SubBand;
-    }
-
-    public class SubBandCollection : List<SubBand>
-    {
     }
 
     public class TopMarginBand : Band
@@ -269,8 +259,6 @@ namespace DevExpress.XtraReports.UI
         public int RowCount => Kontext?.Zeilen.Count ?? DevExpress.Data.DatenListe.Zeilen(DataSource, DataMember).Count;
         public int CurrentRowIndex => Kontext?.Index ?? -1;
 
-        public object GetCurrentRow() => Kontext?.Zeile;
-
         /// <summary>Wert eines Felds der aktuellen Zeile (auch aus übergeordneten Daten).</summary>
         public object GetCurrentColumnValue(string columnName)
         {
@@ -316,6 +304,13 @@ namespace DevExpress.XtraReports.UI
         public XtraReport()
         {
             Font = new DXFont("Times New Roman", 9.75f);
+        }
+
+        /// <summary>Breite des Berichts: Seitenbreite ohne die Ränder.</summary>
+        public override SizeF SizeF
+        {
+            get { return new SizeF(PageWidth - Margins.Left - Margins.Right, base.SizeF.Height); }
+            set { base.SizeF = value; }
         }
 
         public ReportUnit ReportUnit

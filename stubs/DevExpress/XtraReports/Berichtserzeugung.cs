@@ -701,6 +701,7 @@ namespace DevExpress.XtraReports.UI
             var inhalt = Neu(InhaltArt.Text, rahmen, aussehen);
             inhalt.Text = element.Text ?? string.Empty;
             inhalt.Umbruch = element.Multiline || element.WordWrap;
+            inhalt.Winkel = (element as XRLabel)?.Angle ?? 0;
             if (element is XRPageInfo seitenfeld && seitenfeld.PageInfo != PageInfo.None)
             {
                 inhalt.Seitenangabe = seitenfeld.PageInfo;
@@ -713,7 +714,7 @@ namespace DevExpress.XtraReports.UI
             {
                 if (element.CanShrink && string.IsNullOrEmpty(inhalt.Text) && element.Controls.Count == 0)
                     hoehe = 0;
-                else if (element.CanGrow && !string.IsNullOrEmpty(inhalt.Text))
+                else if (element.CanGrow && !string.IsNullOrEmpty(inhalt.Text) && inhalt.Winkel % 180 == 0)
                 {
                     var abstand = aussehen.Abstand;
                     float innenBreite = rahmen.Width - abstand.In(abstand.Left + abstand.Right, _dpi);

@@ -561,17 +561,6 @@ namespace DevExpress.XtraReports.UI
             return null;
         }
 
-        public IEnumerable<T> AllControls<T>() where T : XRControl
-        {
-            foreach (var kind in Controls)
-            {
-                if (kind is T passend)
-                    yield return passend;
-                foreach (var tiefer in kind.AllControls<T>())
-                    yield return tiefer;
-            }
-        }
-
         public virtual void BeginInit() { }
         public virtual void EndInit() { }
 
@@ -616,34 +605,14 @@ namespace DevExpress.XtraReports.UI
             CanGrow = true;
         }
 
+        /// <summary>Drehung des Texts in Grad (gegen den Uhrzeigersinn).</summary>
         public float Angle { get; set; }
-        public XRSummary Summary { get; set; } = new XRSummary();
-        public bool AllowMarkupText { get; set; }
-        public string XlsxFormatString { get; set; }
-        public object Value { get; set; }
-    }
-
-    public class XRSummary
-    {
-        public SummaryRunning Running { get; set; }
-        public string FormatString { get; set; } = string.Empty;
-        public bool IgnoreNullValues { get; set; }
-    }
-
-    public enum SummaryRunning
-    {
-        None,
-        Group,
-        Page,
-        Report
     }
 
     /// <summary>Seitennummer, Seitenzahl oder Datum; der Text wird beim Schreiben der Seite gebildet.</summary>
     public class XRPageInfo : XRLabel
     {
         public PageInfo PageInfo { get; set; } = PageInfo.NumberOfTotal;
-        public int StartPageNumber { get; set; } = 1;
-        public Band RunningBand { get; set; }
 
         /// <summary>Format mit {0} (Nummer bzw. Wert) und {1} (Seitenzahl).</summary>
         public string Format
@@ -662,14 +631,6 @@ namespace DevExpress.XtraReports.UI
         }
 
         public System.Windows.Forms.CheckState CheckState { get; set; }
-        public GlyphAlignment GlyphAlignment { get; set; }
-    }
-
-    public enum GlyphAlignment
-    {
-        Near,
-        Center,
-        Far
     }
 
     /// <summary>Bild: aus Image, ImageSource oder einer Datei (ImageUrl).</summary>
@@ -729,12 +690,6 @@ namespace DevExpress.XtraReports.UI
         public System.Drawing.Drawing2D.DashStyle LineStyle { get; set; }
     }
 
-    public class XRShape : XRControl
-    {
-        public int LineWidth { get; set; } = 1;
-        public Color FillColor { get; set; } = Color.Transparent;
-    }
-
     /// <summary>Rahmen um andere Elemente.</summary>
     public class XRPanel : XRControl
     {
@@ -771,42 +726,6 @@ namespace DevExpress.XtraReports.UI
             set { Rtf = value; }
         }
 
-        public string Html
-        {
-            get { return Text; }
-            set { base.Text = System.Text.RegularExpressions.Regex.Replace(System.Text.RegularExpressions.Regex.Replace(value ?? string.Empty, "<br\\s*/?>|</p>", "\n", System.Text.RegularExpressions.RegexOptions.IgnoreCase), "<[^>]+>", string.Empty); }
-        }
-
-        public void LoadFile(string path)
-        {
-            string inhalt = System.IO.File.ReadAllText(path);
-            if (inhalt.TrimStart().StartsWith("{\\rtf"))
-                Rtf = inhalt;
-            else
-                Text = inhalt;
-        }
-
-        public void LoadFile(System.IO.Stream stream, XRRichTextStreamType type)
-        {
-            using (var leser = new System.IO.StreamReader(stream))
-            {
-                string inhalt = leser.ReadToEnd();
-                if (type == XRRichTextStreamType.RtfText)
-                    Rtf = inhalt;
-                else if (type == XRRichTextStreamType.HtmlText)
-                    Html = inhalt;
-                else
-                    Text = inhalt;
-            }
-        }
-    }
-
-    public enum XRRichTextStreamType
-    {
-        RtfText,
-        PlainText,
-        HtmlText,
-        XmlText
     }
 
     /// <summary>Holt den reinen Text aus RTF (Steuerwörter und Gruppen für Schriften/Farben/Stile fallen weg).</summary>
@@ -894,17 +813,6 @@ namespace DevExpress.XtraReports.UI
 
         public override void BeginInit() { }
         public override void EndInit() { }
-        public void AdjustSize() { }
-        public void BeginUpdate() { }
-        public void EndUpdate() { }
-
-        public XRTableRow InsertRowBelow(XRTableRow baseRow)
-        {
-            var zeile = new XRTableRow();
-            int index = baseRow == null ? Rows.Count : Rows.IndexOf(baseRow) + 1;
-            Rows.Insert(index, zeile);
-            return zeile;
-        }
     }
 
     public class XRTableRowCollection : IEnumerable<XRTableRow>
