@@ -117,7 +117,7 @@ namespace Uebersetzung_Dokumentation
         {
             // The Excel application is created through its COM class ID. The window is made
             // visible, and Quit is called only on the failure path.
-            Excel.Application xla = (Excel.Application)Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+            Excel.Application xla = new Excel.Application();
             xla.Visible = true;
 
             string Exceldateiname = "";
