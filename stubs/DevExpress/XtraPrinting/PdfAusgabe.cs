@@ -107,8 +107,9 @@ namespace DevExpress.XtraPrinting
                     }
                     else
                     {
-                        nummer = seite.Herkunft.IndexOf(seite) >= 0 ? seite.Herkunft.IndexOf(seite) + 1 : seite.Index + 1;
-                        gesamt = seite.Herkunft.Count;
+                        // Nummer innerhalb der Seiten aus demselben Bericht
+                        nummer = seiten.Take(i + 1).Count(p => p.Herkunft == seite.Herkunft);
+                        gesamt = seiten.Count(p => p.Herkunft == seite.Herkunft);
                     }
                     SeiteSchreiben(dokument.AddPage(), seite, nummer, gesamt);
                 }
