@@ -21,9 +21,9 @@ namespace Tests.syvaVio
             var sql = new List<string>
             {
                 "CREATE TABLE [" + Basis + " > SoFu > aktuelleInspektionen] (ENUM TEXT, ID_GUID TEXT)",
-                "INSERT INTO [" + Basis + " > SoFu > aktuelleInspektionen] VALUES ('4711', 'INSP-1')",
+                "INSERT INTO [" + Basis + " > SoFu > aktuelleInspektionen] VALUES ('4711', 'INSP-1'), ('4712', 'INSP-2')",
                 "CREATE TABLE [" + Basis + " > SoFu > InspektionenHaltungenLeitungen > SQLite] (ID_GUID TEXT, HALTUNGSNUMMER TEXT, HI101_INSPEKTIONSRICHTUNG TEXT, SO_NUMMER TEXT, SU_NUMMER TEXT, HI104_INSPEKTIONSDATUM TEXT, ENUM TEXT, LAYERNAME TEXT, STRASSE TEXT)",
-                "INSERT INTO [" + Basis + " > SoFu > InspektionenHaltungenLeitungen > SQLite] VALUES ('INSP-1', 'H-4711', 'in Fließrichtung', 'S-10', 'S-11', '03.05.2021 00:00:00', '4711', 'Kanal', 'Lindenstraße')",
+                "INSERT INTO [" + Basis + " > SoFu > InspektionenHaltungenLeitungen > SQLite] VALUES ('INSP-1', 'H-4711', 'in Fließrichtung', 'S-10', 'S-11', '03.05.2021 00:00:00', '4711', 'Kanal', 'Lindenstraße'), ('INSP-2', 'H-4712', 'gegen Fließrichtung', 'S-11', 'S-12', '04.05.2021 00:00:00', '4712', 'Kanal', 'Ahornweg')",
                 "CREATE TABLE [" + Basis + "] (ID_GUID TEXT, Name TEXT, Bemerkungen TEXT, Bereichsbreite TEXT, [Kopf Zeilenabstand (px)] INTEGER, [Seitenrand links (px)] INTEGER, [Seitenrand oben (px)] INTEGER, [Seitenrand rechts (px)] INTEGER, [Seitenrand unten (px)] INTEGER, [Station: Anzahl Dezimalstellen] INTEGER, [Text einrücken] REAL, [Text Fußzeile] TEXT, [Text Inhalt] TEXT, [Text Stil] TEXT, [Texthöhe (px)] REAL, [Texthöhe Kopf (px)] REAL, [Überschriften] TEXT)",
                 "INSERT INTO [" + Basis + "] VALUES ('PARA-1', 'Standard', '', '20', 4, 40, 40, 40, 40, 2, 0, '{Erstellt_Am} {Bestandsprotokoll} {Seite}', '', 'Arial', 8, 9, '')",
                 "CREATE TABLE [" + Basis + " > Kopfattribute] (ID_GUID TEXT, ID_PARA TEXT, [FeldName Oracle] TEXT, [Bezeichnung in HBG] TEXT, [Anzeige in HBG] TEXT, Reihenfolge TEXT)",
@@ -39,13 +39,14 @@ namespace Tests.syvaVio
                   HZ908_INSPEKTIONSRICHTUNG TEXT, HZ997_PLATZHALTERKAMERASPEZKEN TEXT, HZ998_DOKUMENT TEXT, HZ999_BEMERKUNG TEXT, POSITION_VON_BIS TEXT,
                   HZ900_QUANTIFIZIERUNG1_TEXT TEXT, HZ901_QUANTIFIZIERUNG2_TEXT TEXT, DWA TEXT, ISYBAU TEXT, ATV TEXT, TEXT_FARBE TEXT, DARSTELLEN TEXT)",
             };
-            for (int i = 0; i < anzahlZustaende; i++)
+            for (int i = 0; i < anzahlZustaende + 2; i++)
             {
+                string insp = i < anzahlZustaende ? "INSP-1" : "INSP-2";
                 string kode = i == 0 ? "BCA" : i == 1 ? "BAB" : "BDE";
                 string text = i == 0 ? "Anschluss" : i == 1 ? "Riss" : "Ablagerung";
                 sql.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture,
-                    "INSERT INTO T_Zustaende VALUES ('Z{0}', 'INSP-1', {1}, '{2}', '{3}', 'längs', '', '', '', '{4}', '', '', '', '', '', '', '', '', '', '', '', '', '', '', 'I', '', '', '', '{4}', '', '', '', '', '', '{5}', '{6}')",
-                    i, 2.5 + 3 * i, kode, text, i % 12 + 1, i == 1 ? "rot" : "schwarz", i == 2 ? "0" : "1"));
+                    "INSERT INTO T_Zustaende VALUES ('Z{0}', '{7}', {1}, '{2}', '{3}', 'längs', '', '', '', '{4}', '', '', '', '', '', '', '', '', '', '', '', '', '', '', 'I', '', '', '', '{4}', '', '', '', '', '', '{5}', '{6}')",
+                    i, 2.5 + 3 * i, kode, text, i % 12 + 1, i == 1 ? "rot" : "schwarz", i == 2 ? "0" : "1", insp));
             }
             TestOrdner.Sql(db, sql.ToArray());
         }
@@ -96,6 +97,28 @@ namespace Tests.syvaVio
                 // Zustand Z2 ist nicht darzustellen (DARSTELLEN = 0), der Layer ist kein Kopfattribut
                 Assert.DoesNotContain("Ablagerung", text);
                 Assert.DoesNotContain("Layer", text);
+            }
+        }
+
+        [Fact]
+        public void ZweiHaltungenGebenZweiProtokolle()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("Kanal.db3");
+                DatenbankAnlegen(db, 3);
+                string pdfOrdner = ordner.Pfad + Path.DirectorySeparatorChar;
+
+                var sqlite = new Haltungsbestandsprotokoll.SQLite();
+                Assert.True(sqlite.Protokollerstellen(db, ordner.Datei("Protokoll.txt"), pdfOrdner, new List<string> { "4711", "4712" }, "Standard"));
+
+                Assert.Equal(new[] { "Bestandsgrafik_H_4711__03_05_2021_v1.pdf", "Bestandsgrafik_H_4712__04_05_2021_v1.pdf" }, sqlite.pdfDateiListe.ToArray());
+                string zweites = PdfText(ordner.Datei(sqlite.pdfDateiListe[1]));
+                Assert.Contains("H-4712", zweites);
+                Assert.Contains("Ahornweg", zweites);
+                Assert.DoesNotContain("Lindenstraße", zweites);
+                // gegen die Fließrichtung: der obere Schacht steht oben
+                Assert.True(zweites.IndexOf("Schacht oben: S-11") < zweites.IndexOf("Schacht unten: S-12"));
             }
         }
     }

@@ -291,7 +291,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                         MeldungslistePdfIntern.Add(new Ereignis(false, "Neues Protokoll wird begonnen: " + PfadNameLetztesPdf, false, true, 1));
 
                         //Neues Pdf anlegen, welches die nächsten Seiten zugwiesen bekommt
-                        pdfdok = a.PdfDokument;
+                        pdfdok = PdfReader.Open(PfadNameLetztesPdf, PdfDocumentOpenMode.Modify);
                         pdfPfadUndNamesUndNamesListe.Add(new FileInfo(PfadNameLetztesPdf));
                         
                         PfadNameLetztesPdf2 = PfadNameLetztesPdf;
