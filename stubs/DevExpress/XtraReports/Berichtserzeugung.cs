@@ -522,7 +522,7 @@ namespace DevExpress.XtraReports.UI
             Binden(band, kontext);
             Auswerten(band, kontext);
             float hoehe = Umrechnen(band.HeightF, band.Dpi);
-            float unten = KinderAnordnen(band, kontext, inhalte, Umrechnen(band.WidthF > 0 ? band.WidthF : Inhaltsbreite, band.Dpi), ref umbruch);
+            float unten = KinderAnordnen(band, kontext, inhalte, hoehe, ref umbruch);
             return Math.Max(hoehe, unten);
         }
 
@@ -606,10 +606,13 @@ namespace DevExpress.XtraReports.UI
             }
         }
 
-        /// <summary>Legt die Kinder eines Containers an (relativ zu ihm); wachsende Elemente schieben darunterliegende nach unten.</summary>
-        private float KinderAnordnen(XRControl container, Datenkontext kontext, List<Seiteninhalt> inhalte, float breite, ref bool umbruch)
+        /// <summary>Legt die Kinder eines Containers an (relativ zu ihm); wachsende Elemente schieben darunterliegende nach unten,
+        /// unten verankerte Elemente folgen dem gewachsenen Container.</summary>
+        private float KinderAnordnen(XRControl container, Datenkontext kontext, List<Seiteninhalt> inhalte, float hoeheContainer, ref bool umbruch)
         {
-            var kinder = container.Controls.Where(k => !(k is Band)).OrderBy(k => k.TopF).ToList();
+            var alle = container.Controls.Where(k => !(k is Band)).OrderBy(k => k.TopF).ToList();
+            var verankert = alle.Where(k => (k.AnchorVertical & VerticalAnchorStyles.Bottom) != 0).ToList();
+            var kinder = alle.Except(verankert).ToList();
             var wachstum = new List<KeyValuePair<float, float>>();   // (ursprüngliche Unterkante, Zuwachs)
             float unten = 0;
             foreach (var kind in kinder)
@@ -633,6 +636,21 @@ namespace DevExpress.XtraReports.UI
                     wachstum.Add(new KeyValuePair<float, float>(top + rahmen.Height, verschiebung + zuwachs));
                 else if (verschiebung != 0)
                     wachstum.Add(new KeyValuePair<float, float>(top + rahmen.Height, verschiebung));
+                unten = Math.Max(unten, rahmen.Y + hoehe);
+                kind.MeldeNachDruck();
+            }
+            float zuwachsContainer = Math.Max(0, unten - hoeheContainer);
+            foreach (var kind in verankert)
+            {
+                var aussehen = Aussehen.Fuer(kind, kontext, _bericht);
+                if (!aussehen.Sichtbar || !kind.MeldeVorDruck())
+                    continue;
+                var rahmen = new RectangleF(Umrechnen(kind.LeftF, kind.Dpi), Umrechnen(kind.TopF, kind.Dpi), Umrechnen(kind.WidthF, kind.Dpi), Umrechnen(kind.HeightF, kind.Dpi));
+                if ((kind.AnchorVertical & VerticalAnchorStyles.Top) != 0)
+                    rahmen.Height += zuwachsContainer;
+                else
+                    rahmen.Y += zuwachsContainer;
+                float hoehe = ElementAnlegen(kind, aussehen, kontext, rahmen, inhalte, ref umbruch);
                 unten = Math.Max(unten, rahmen.Y + hoehe);
                 kind.MeldeNachDruck();
             }
@@ -673,7 +691,7 @@ namespace DevExpress.XtraReports.UI
                 case XRPanel rahmenfeld:
                     {
                         var innen = new List<Seiteninhalt>();
-                        float unten = KinderAnordnen(rahmenfeld, kontext, innen, rahmen.Width, ref umbruch);
+                        float unten = KinderAnordnen(rahmenfeld, kontext, innen, rahmen.Height, ref umbruch);
                         float hoehe = rahmenfeld.CanGrow ? Math.Max(rahmen.Height, unten) : rahmen.Height;
                         var kasten = Neu(InhaltArt.Kasten, new RectangleF(rahmen.X, rahmen.Y, rahmen.Width, hoehe), aussehen);
                         inhalte.Add(kasten);
@@ -726,7 +744,7 @@ namespace DevExpress.XtraReports.UI
             if (element.Controls.Count > 0)
             {
                 var innen = new List<Seiteninhalt>();
-                float unten = KinderAnordnen(element, kontext, innen, rahmen.Width, ref umbruch);
+                float unten = KinderAnordnen(element, kontext, innen, rahmen.Height, ref umbruch);
                 Verschieben(innen, rahmen.X, rahmen.Y);
                 hoehe = Math.Max(hoehe, element.CanGrow ? unten : 0);
                 inhalt.Rahmen = new RectangleF(rahmen.X, rahmen.Y, rahmen.Width, hoehe);
