@@ -67,12 +67,12 @@ namespace ImpGleisanlagen
 
             // Welche Verzeichnisse werden importiert
 
-            mdb.Abfrage("xlspfad", "SELECT Wert FROM T_ALLGEMEINE_PARAMETER WHERE NAME = 'Gleisanlagen > ExcelImport > Verzeichnis'", "Name");
+            mdb.Abfrage("xlspfad", "SELECT Wert FROM T_ALLGEMEINE_PARAMETER WHERE NAME = 'Gleisanlagen > ExcelImport > Verzeichnis'", "Wert");
 
 
             // Takes the first row of the parameter query, so the import folder must be configured
             // exactly once; an empty result throws here.
-            var VerzPfad = mdb.AbfragenDict["xlspfad"]["Wert"].First().ToString();
+            var VerzPfad = mdb.AbfragenDict["xlspfad"].First().Value["Wert"].ToString();
 
 
             try
@@ -218,10 +218,12 @@ namespace ImpGleisanlagen
                                           "     FROM DUAL ";
 
 
-                            mdb.Abfrage("Bezirke", Bereich, "BEZIRK");
+                            ORCL.Abfrage("Bezirke", Bereich, "BEZIRK");
                             // A name with no match is stored under the literal text of the ELSE
                             // branch as a district value.
-                            var bezirkOrt = mdb.AbfragenDict["Bezirke"]["BEZIRK"].First().ToString();
+                            var bezirkOrt = ORCL.AbfragenDict["Bezirke"].First().Value["BEZIRK"].ToString();
+                            ORCL.AbfragenDict.Remove("Bezirke");
+                            ORCL.Abfragen.Remove("Bezirke");
 
 
                             // Creates the district entry if missing and returns its key for the
@@ -281,7 +283,9 @@ namespace ImpGleisanlagen
                             ORCL.Abfrage("ID Anlagentabelle", AnlagenId, "ID");
                             // Reads the id back by number, so it is correct both for a new and for
                             // an existing installation.
-                            var AnlagenIdInt = Convert.ToInt32(ORCL.AbfragenDict["ID Anlagentabelle"]["ID"].First());
+                            var AnlagenIdInt = Convert.ToInt32(ORCL.AbfragenDict["ID Anlagentabelle"].First().Value["ID"]);
+                            ORCL.AbfragenDict.Remove("ID Anlagentabelle");
+                            ORCL.Abfragen.Remove("ID Anlagentabelle");
 
 
                             using (var InsMesskommand = ORCL.connOra.CreateCommand())
@@ -350,8 +354,10 @@ namespace ImpGleisanlagen
                             // is taken.
                             ORCL.Abfrage("MessId", MessIdSQL, "ID");
 
-                            var valuesQH = ORCL.AbfragenDict["MessId"]["ID"].Values;
+                            var valuesQH = ORCL.AbfragenDict["MessId"].Keys;
                             var messId = Convert.ToInt32(valuesQH.First());
+                            ORCL.AbfragenDict.Remove("MessId");
+                            ORCL.Abfragen.Remove("MessId");
 
 
                             // Schreibe Messpunkt nach Tabelle MESSPUNKTE
@@ -580,7 +586,9 @@ namespace ImpGleisanlagen
 
 
             ORCL.Abfrage("MaxId", maxSQL, "MAXID");
-            var maxIdStrg = ORCL.AbfragenDict["MaxId"]["MAXID"].First();
+            var maxIdStrg = ORCL.AbfragenDict["MaxId"].First().Value["MAXID"];
+            ORCL.AbfragenDict.Remove("MaxId");
+            ORCL.Abfragen.Remove("MaxId");
             return Convert.ToInt32(maxIdStrg);
         }
 
@@ -618,7 +626,9 @@ namespace ImpGleisanlagen
                                   " WHERE Thema ='" + thema + "' AND WERT ='" + wert + "'";
 
                 ORCL.Abfrage("Id Messender", holeSchlSQL, "SCHLUESSEL");
-                var SchlWert = ORCL.AbfragenDict["Id Messender"]["SCHLUESSEL"].First();
+                var SchlWert = ORCL.AbfragenDict["Id Messender"].First().Value["SCHLUESSEL"];
+                ORCL.AbfragenDict.Remove("Id Messender");
+                ORCL.Abfragen.Remove("Id Messender");
                 SchlScript = SchlWert.ToString();
             }
             catch (Exception eOdpFehler)
