@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Tests.MoRE
 {
+    [Collection("MoRE")]
     public class AbflussBaumTests
     {
         [Fact]

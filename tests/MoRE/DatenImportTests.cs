@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Tests.MoRE
 {
+    [Collection("MoRE")]
     public class DatenImportTests
     {
         private static readonly string[] Spalten =

@@ -6,6 +6,10 @@ using System.Windows.Forms;
 
 namespace Tests.MoRE
 {
+    /// <summary>Die MoRE-Tests laufen nacheinander (Arbeitsverzeichnis, Fenster).</summary>
+    [Xunit.CollectionDefinition("MoRE", DisableParallelization = true)]
+    public class MoReSammlung { }
+
     public static class Dialoge
     {
         public static List<string> Schliessend(Action aktion)
@@ -18,7 +22,8 @@ namespace Tests.MoRE
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                     {
-                        if (vorher.Contains(f))
+                        // nur modale Fenster und Meldungsfenster, keine Fortschrittsanzeigen des geprüften Codes
+                        if (vorher.Contains(f) || !(f.Modal || f.GetType().Name == "MessageBoxForm"))
                             continue;
                         texte.Add(f.Text + ": " + string.Join(" ", Alle(f).Select(c => c.Text)));
                         f.Close();

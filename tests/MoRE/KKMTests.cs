@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Tests.MoRE
 {
+    [Collection("MoRE")]
     public class KKMTests
     {
         // Knoten 1..5; Kanten 10: 1→3, 11: 2→3, 12: 3→4, 13: 4→5

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Tests.MoRE
 {
+    [Collection("MoRE")]
     public class UebersetzungTests
     {
         private static string Kundenordner(PgDatenbank pg)
