@@ -432,9 +432,25 @@ namespace DevExpress.XtraEditors.Controls
             Enabled = enabled;
         }
 
+        private CheckState _zustand;
+
+        /// <summary>Die Liste, der eine Änderung des Häkchens gemeldet wird.</summary>
+        internal ListBoxItemCollection Liste { get; set; }
+
         public string Description { get; set; }
-        public CheckState CheckState { get; set; }
         public bool Enabled { get; set; } = true;
+
+        public CheckState CheckState
+        {
+            get { return _zustand; }
+            set
+            {
+                if (_zustand == value)
+                    return;
+                _zustand = value;
+                Liste?.Melden();
+            }
+        }
 
         public bool Checked
         {
@@ -450,7 +466,7 @@ namespace DevExpress.XtraEditors.Controls
         public new CheckedListBoxItem this[int index]
         {
             get { return (CheckedListBoxItem)Eintraege[index]; }
-            set { Eintraege[index] = value; Melden(); }
+            set { Eintraege[index] = Eintrag(value); Melden(); }
         }
 
         public CheckedListBoxItem this[object value]
@@ -462,7 +478,9 @@ namespace DevExpress.XtraEditors.Controls
 
         protected override object Eintrag(object wert)
         {
-            return wert as CheckedListBoxItem ?? new CheckedListBoxItem(wert);
+            var eintrag = wert as CheckedListBoxItem ?? new CheckedListBoxItem(wert);
+            eintrag.Liste = this;
+            return eintrag;
         }
 
         public int Add(object value, bool isChecked) => Add(new CheckedListBoxItem(value, isChecked));
@@ -501,10 +519,11 @@ namespace DevExpress.XtraEditors.Controls
 
         private void AlleSetzen(CheckState zustand)
         {
+            BeginUpdate();
             foreach (var eintrag in Liste)
                 if (eintrag.Enabled)
                     eintrag.CheckState = zustand;
-            Melden();
+            EndUpdate();
         }
     }
 }

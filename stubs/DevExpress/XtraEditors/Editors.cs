@@ -636,11 +636,13 @@ namespace DevExpress.XtraEditors
         {
             string text = value?.ToString() ?? string.Empty;
             var teile = text.Split(Properties.SeparatorChar).Select(t => t.Trim()).Where(t => t.Length > 0).ToList();
+            Properties.Items.BeginUpdate();
             foreach (var eintrag in Properties.Items)
             {
                 string wert = eintrag.Value?.ToString() ?? string.Empty;
                 eintrag.CheckState = teile.Contains(wert) || teile.Contains(eintrag.ToString()) ? CheckState.Checked : CheckState.Unchecked;
             }
+            Properties.Items.EndUpdate();
             WertSetzen(Properties.Items.Count > 0 ? Properties.GetCheckedItemsText() : text, true);
         }
 
