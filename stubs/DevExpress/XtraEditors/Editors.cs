@@ -521,9 +521,10 @@ namespace DevExpress.XtraEditors
 
         protected override void WertAnzeigen()
         {
-            int index = EditValue == null ? -1 : Properties.Items.IndexOf(EditValue);
+            // die innere Liste kann sortiert sein: den Eintrag dort suchen
+            int index = EditValue == null ? -1 : ComboBox.Items.IndexOf(EditValue);
             if (index < 0 && EditValue != null)
-                index = Properties.Items.IndexOf(EditValue.ToString());
+                index = ComboBox.Items.IndexOf(EditValue.ToString());
             if (index >= 0)
                 ComboBox.SelectedIndex = index;
             else
