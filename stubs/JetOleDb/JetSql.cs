@@ -868,7 +868,9 @@ namespace JetOleDb
             if (typ == null) { def.Sql = Schreibe(b); return def; }
             def.Zaehler = zaehler;
             var sb = new StringBuilder();
-            sb.Append(b[0].T.Text).Append(' ').Append(typ);
+            sb.Append(b[0].T.Text).Append(' ');
+            int typPos = sb.Length;
+            sb.Append(typ);
             int rest = t + 1;
             int g = Naechstes(b, rest);
             if (g >= 0 && b[g].IstGruppe)
@@ -912,6 +914,16 @@ namespace JetOleDb
                         x = fg;
                         continue;
                     }
+                }
+                // "<Typ> NOT NULL IDENTITY(n,m)": ein Zähler wie COUNTER (Startwert/Schritt weglassen)
+                if (k.IstWort("IDENTITY"))
+                {
+                    def.Zaehler = true;
+                    int ig = Naechstes(b, x + 1);
+                    if (ig >= 0 && b[ig].IstGruppe) x = ig;
+                    sb.Remove(typPos, typ.Length).Insert(typPos, "INTEGER");
+                    typ = "INTEGER";
+                    continue;
                 }
                 if (k.IstWort("COLLATE")) hatCollate = true;
                 if (k.IstWort("PRIMARY")) def.IstPk = true;

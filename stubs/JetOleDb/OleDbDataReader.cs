@@ -69,7 +69,8 @@ namespace JetOleDb
         {
             if (m_Geschlossen) return;
             m_Geschlossen = true;
-            if (m_Innen != null) m_Innen.Close();
+            // Jet schließt die Leser mit ihrer Verbindung; ein Leser auf einer schon geschlossenen Verbindung ist zu
+            if (m_Innen != null && (m_Verbindung == null || m_Verbindung.State != ConnectionState.Closed)) m_Innen.Close();
             if (m_Befehl != null) m_Befehl.Dispose();
             if ((m_Verhalten & CommandBehavior.CloseConnection) != 0 && m_Verbindung != null) m_Verbindung.Close();
         }
