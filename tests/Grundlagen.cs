@@ -1,5 +1,8 @@
 using Xunit;
 
+// SQLite (dllmap, Funktionsregistrierung) verträgt unter Mono keine parallel laufenden Testklassen
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     public class Grundlagen
