@@ -220,7 +220,8 @@ CREATE TABLE T_Vwg_Rechte (
   TabellenLesen MEMO,
   DokuVwgSchreiben MEMO,
   StartTabelle TEXT(255),
-  App_Datenaustausch_aktiv BIT DEFAULT 0
+  App_Datenaustausch_aktiv BIT DEFAULT 0,
+  verschluesselte_dokus_oeffnen BIT DEFAULT 0
 );
 
 CREATE TABLE T_Vwg_Rechte_Tabellen (

@@ -100,7 +100,11 @@ namespace syneVo
             m_fgZeigeLog = false;
             m_fgLogAngezeigt = false;
 
-            //Schluessel laden
+            //Schluessel laden (nur bei aktivierter Verschlüsselung: der Schlüssel ist hier ein Platzhalter)
+            if( !m_fgVerschluesselungAktiviert )
+            {
+                return;
+            }
             cspp = new CspParameters();
             cspp.KeyContainerName = "Key01";
             rsa = new RSACryptoServiceProvider( cspp );
