@@ -1,0 +1,120 @@
+// MoRE-Vorverarbeitung (014): Erstanalyse einer GeoTIFF-Importdatei, wie syneVo ("MoRE: VV: Raster Importdatei
+// Erstanalyse") sie aufruft: new VV("r"), Importdatei_Erstanalyse(id). Parameter aus cvUDV.mdb, Daten in PostGIS.
+using System;
+using System.IO;
+using System.Linq;
+using global::MoRE.Vorverarbeitung;
+using Npgsql;
+using Xunit;
+
+namespace Tests.MoRE
+{
+    [Collection("MoRE")]
+    public class VorverarbeitungTests
+    {
+        private const string Id = "imp-0001";
+
+        /// <summary>VV sucht das GDAL-Paketverzeichnis neben seiner Assembly (im Testlauf evtl. ein Schattenverzeichnis).</summary>
+        private static void GdalVerzeichnisNebenVV()
+        {
+            string ziel = Path.Combine(Path.GetDirectoryName(typeof(VV).Assembly.Location), "release-1911-x64-gdal-2-4-2-mapserver-7-4-0", "bin", "gdal", "csharp");
+            Directory.CreateDirectory(ziel);
+        }
+
+        private static string Arbeitsordner(PgDatenbank pg)
+        {
+            string ordner = Path.Combine(Path.GetTempPath(), "more_vv_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(ordner);
+            string pgHost = Environment.GetEnvironmentVariable("PGHOST") ?? "127.0.0.1";
+            string pgPort = Environment.GetEnvironmentVariable("PGPORT") ?? "55432";
+            string pgUser = Environment.GetEnvironmentVariable("PGUSER") ?? "postgres";
+            string parameter = string.Join("\n", File.ReadAllLines(PgDatenbank.Pfad("014_MoREVorverarbeitung/sql/vv_parameter.sql"))
+                                                   .Where(z => !z.StartsWith("--"))).Replace("AUSGABEPFAD", ordner);
+            JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(ordner, "cvUDV.mdb"), $@"
+CREATE TABLE T_Daten_Quellen (Name TEXT(255), Datenquelle TEXT(255), Anmeldename TEXT(255), Kennwort TEXT(255), Provider TEXT(255));
+CREATE TABLE T_Daten_Provider (Name TEXT(255), Verbindungsstring MEMO);
+CREATE TABLE T_Allgemeine_Parameter (Name TEXT(255), Wert MEMO);
+INSERT INTO T_Daten_Quellen VALUES ('postgres', '{pg.Name}', '{pgUser}', '', 'Npgsql');
+INSERT INTO T_Daten_Provider VALUES ('Npgsql', 'Host={pgHost};Port={pgPort};Database=^Datenquelle;Username=^Anmeldename;Pooling=false');
+" + parameter);
+            return ordner;
+        }
+
+        /// <summary>ein GeoTIFF 3 x 2 Pixel (EPSG:25832), von PostGIS geschrieben</summary>
+        private static void GeoTiffSchreiben(PgDatenbank pg, string datei)
+        {
+            using (var c = new NpgsqlConnection(pg.Verbindungsstring))
+            {
+                c.Open();
+                using (var cmd = new NpgsqlCommand(@"SET postgis.gdal_enabled_drivers = 'GTiff';
+SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 5600000, 100, -100, 0, 0, 25832), '32BF'::text, 1, -9999),
+       1, 1, 1, ARRAY[[1,2,3],[4,5,6]]::double precision[][]))", c))
+                    File.WriteAllBytes(datei, (byte[])cmd.ExecuteScalar());
+            }
+        }
+
+        private static bool Erstanalyse(string ordner)
+        {
+            string vorher = Environment.CurrentDirectory;
+            bool ok = false;
+            try
+            {
+                Environment.CurrentDirectory = ordner;
+                GdalVerzeichnisNebenVV();
+                Dialoge.Schliessend(() =>
+                {
+                    var vorverarbeitung = new VV(parAnwendung: "r");
+                    Assert.True(vorverarbeitung.GdalStatus);
+                    ok = vorverarbeitung.Importdatei_Erstanalyse(Id);
+                });
+            }
+            finally
+            {
+                Environment.CurrentDirectory = vorher;
+            }
+            return ok;
+        }
+
+        [Fact]
+        public void GeoTiffErstanalyseSchreibtBaenderUndStatistik()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ordner = Arbeitsordner(pg);
+                GeoTiffSchreiben(pg, Path.Combine(ordner, "hoehe.tif"));
+                pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Höhe', '{ordner}', 'hoehe.tif', 'r', '{ordner}')");
+
+                Assert.True(Erstanalyse(ordner));
+
+                // Dimensionen X und Y (mit Arraygröße und Startwert) und das Band stehen unter der Datei
+                var tags = pg.Zeilen($"SELECT p1name FROM vv_daten.t_datenpakete_tags WHERE id_upper = '{Id}' AND ebene = 2")
+                             .Select(z => Convert.ToString(z[0])).ToList();
+                Assert.Contains("X", tags);
+                Assert.Contains("Y", tags);
+                Assert.Contains("Band 1", tags);
+                Assert.Equal("3", pg.Wert($@"SELECT k.p1wert FROM vv_daten.t_datenpakete_tags k JOIN vv_daten.t_datenpakete_tags d ON k.id_upper = d.id_guid
+                                             WHERE d.id_upper = '{Id}' AND d.p1name = 'X' AND k.p1name = 'Arraygröße'"));
+                Assert.Equal("500000", pg.Wert($@"SELECT k.p1wert FROM vv_daten.t_datenpakete_tags k JOIN vv_daten.t_datenpakete_tags d ON k.id_upper = d.id_guid
+                                             WHERE d.id_upper = '{Id}' AND d.p1name = 'X' AND k.p1name = 'Startwert'"));
+                // Kanäle der X-Dimension (Rechtswerte der Spalten) und das Koordinatensystem der Datei
+                Assert.Equal(3L, pg.Wert("SELECT count(*) FROM vv_daten.t_kanaele k JOIN vv_daten.t_datenpakete_tags d ON k.id_upper = d.id_guid WHERE d.p1name = 'X'"));
+                Assert.Contains("25832", Convert.ToString(pg.Wert($"SELECT quell_spatialref_wkt FROM vv_daten.t_imp_dateien WHERE id_guid = '{Id}'")));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void FehlendeImportdateiWirdGemeldet()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ordner = Arbeitsordner(pg);
+                pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Höhe', '{ordner}', 'fehlt.tif', 'r', '{ordner}')");
+
+                Assert.False(Erstanalyse(ordner));
+                Assert.Equal(0L, pg.Wert("SELECT count(*) FROM vv_daten.t_datenpakete_tags"));
+                Directory.Delete(ordner, true);
+            }
+        }
+    }
+}
