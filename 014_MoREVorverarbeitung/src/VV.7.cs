@@ -10,6 +10,7 @@ using SYVELIO;
 using static SYVELIO.Datenbankfunktionen;
 using static SYVELIO.Protokollierung;
 using static SYVELIO.Allgemein;
+using static MoRE.Vorverarbeitung.Allgemein;
 using Npgsql;
 
 
