@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 
 namespace Oracle.ManagedDataAccess.Client
@@ -185,6 +186,9 @@ $oracle$";
                     case "CONNECT":
                         ConnectByRownum(t, i);
                         break;
+                    case "CONCAT_LIST":
+                        ConcatListCursor(t, i);
+                        break;
                 }
             }
             for (int i = 0; i < t.Count; i++)
@@ -207,6 +211,7 @@ $oracle$";
             if (ddl)
             {
                 Ddl(t);
+                PlSqlFunktion(t);
             }
             if (befehl == "MERGE")
             {
@@ -259,8 +264,14 @@ $oracle$";
                     break;
                 case "NUMBER":
                 case "FLOAT":
-                    // FLOAT ist bei Oracle eine NUMBER
+                    // FLOAT ist bei Oracle eine NUMBER; NUMBER(*,0) hat die größte Stellenzahl 38
                     t.Text = "numeric";
+                    int auf = NaechsterIndex(tokens, i);
+                    int stern = auf < 0 ? -1 : NaechsterIndex(tokens, auf);
+                    if (stern >= 0 && tokens[auf].IstZeichen("(") && tokens[stern].IstZeichen("*"))
+                    {
+                        tokens[stern].Text = "38";
+                    }
                     break;
                 case "DATE":
                     t.Text = "timestamp(0)";
@@ -281,6 +292,9 @@ $oracle$";
                     }
                     break;
                 case "ENABLE":
+                case "FORCE":
+                case "EDITIONABLE":
+                case "NONEDITIONABLE":
                 case "NOORDER":
                 case "NOCACHE":
                     if (ddl)
@@ -356,6 +370,30 @@ $oracle$";
             }
             string trenner = a.Count > 1 ? a[1] : "''";
             Ersetzen(t, i, ende, "string_agg((" + a[0] + ")::text, " + trenner + ordnung + ")");
+        }
+
+        /// <summary>
+        /// CONCAT_LIST(CURSOR(SELECT wert ...)): die Funktion, die das Programm auf dem Server anlegt, reiht die Werte
+        /// mit Komma aneinander (führende Kommas entfernt). PostgreSQL kennt keine CURSOR-Ausdrücke: string_agg.
+        /// </summary>
+        private static void ConcatListCursor(List<Token> t, int i)
+        {
+            int auf = NaechsterIndex(t, i);
+            int cursor = auf < 0 ? -1 : NaechsterIndex(t, auf);
+            int auf2 = cursor < 0 ? -1 : NaechsterIndex(t, cursor);
+            if (auf2 < 0 || !t[auf].IstZeichen("(") || !t[cursor].Ist("CURSOR") || !t[auf2].IstZeichen("("))
+            {
+                return;
+            }
+            int zu2 = Schliessende(t, auf2);
+            int zu = Schliessende(t, auf);
+            if (zu2 < 0 || zu < 0)
+            {
+                return;
+            }
+            string abfrage = TextVon(t, auf2 + 1, zu2 - 1);
+            Ersetzen(t, i, zu, "(SELECT ltrim(string_agg(COALESCE(oracle_wert::text, ''), ','), ',') FROM (" + abfrage +
+                               ") AS oracle_liste(oracle_wert))");
         }
 
         /// <summary>
@@ -546,6 +584,22 @@ $oracle$";
                 {
                     Modify(t, i);
                 }
+                else if (t[i].Ist("ADD") && NaechsterIndex(t, i) >= 0 && t[NaechsterIndex(t, i)].IstZeichen("("))
+                {
+                    // ALTER TABLE t ADD (sp typ, sp2 typ)
+                    int zu;
+                    List<string> spalten = Argumente(t, NaechsterIndex(t, i), out zu);
+                    if (zu > 0)
+                    {
+                        Ersetzen(t, i, zu, "ADD COLUMN " + string.Join(", ADD COLUMN ", spalten));
+                    }
+                }
+                else if (t[i].Ist("DISABLE") && NaechsterIndex(t, i) < 0 || t[i].Ist("DISABLE") && t[NaechsterIndex(t, i)].IstZeichen(";"))
+                {
+                    // Eine abgeschaltete Bedingung prüft Oracle nicht: sie wird nicht angelegt
+                    Ersetzen(t, 0, t.Count - 1, "SELECT NULL WHERE false");
+                    return;
+                }
                 else if (t[i].Ist("GLOBAL") && NaechsterIndex(t, i) >= 0 && t[NaechsterIndex(t, i)].Ist("TEMPORARY"))
                 {
                     // Bei Oracle eine dauerhafte Tabelle mit Zeilen je Sitzung; hier eine gewöhnliche Tabelle
@@ -562,6 +616,81 @@ $oracle$";
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Eine PL/SQL-Funktion, die nur einen Ausdruck zurückgibt (CREATE FUNCTION f (p IN typ) RETURN typ AS BEGIN
+        /// RETURN ausdruck; END f;), wird eine SQL-Funktion gleichen Namens.
+        /// </summary>
+        private static void PlSqlFunktion(List<Token> t)
+        {
+            int f = -1;
+            for (int k = NaechsterIndex(t, -1), n = 0; k >= 0 && n < 4; k = NaechsterIndex(t, k), n++)
+            {
+                if (t[k].Ist("FUNCTION"))
+                {
+                    f = k;
+                    break;
+                }
+            }
+            if (f < 0)
+            {
+                return;
+            }
+            int k2 = NaechsterIndex(t, f);
+            if (k2 >= 0 && t[k2].Ist("CONCAT_LIST"))
+            {
+                // Ihre Aufrufe CONCAT_LIST(CURSOR(...)) werden zu string_agg (ConcatListCursor); sie wird nicht angelegt.
+                Ersetzen(t, 0, t.Count - 1, "SELECT NULL WHERE false");
+                return;
+            }
+            StringBuilder name = new StringBuilder();
+            while (k2 >= 0 && !t[k2].IstZeichen("(") && !t[k2].Ist("RETURN"))
+            {
+                name.Append(t[k2].Text);
+                k2 = NaechsterIndex(t, k2);
+            }
+            List<string> parameter = new List<string>();
+            if (k2 >= 0 && t[k2].IstZeichen("("))
+            {
+                int zu;
+                foreach (string p in Argumente(t, k2, out zu))
+                {
+                    string[] w = p.Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                    parameter.Add(string.Join(" ", w.Where((x, j) => !(j == 1 && x.Equals("IN", StringComparison.OrdinalIgnoreCase)))));
+                }
+                k2 = zu < 0 ? -1 : NaechsterIndex(t, zu);
+            }
+            if (k2 < 0 || !t[k2].Ist("RETURN"))
+            {
+                return;
+            }
+            int typAnfang = NaechsterIndex(t, k2);
+            int k3 = typAnfang;
+            while (k3 >= 0 && !t[k3].Ist("AS") && !t[k3].Ist("IS"))
+            {
+                k3 = NaechsterIndex(t, k3);
+            }
+            int begin = k3 < 0 ? -1 : NaechsterIndex(t, k3);
+            int ret = begin < 0 ? -1 : NaechsterIndex(t, begin);
+            if (ret < 0 || !t[begin].Ist("BEGIN") || !t[ret].Ist("RETURN"))
+            {
+                return;
+            }
+            string rueckgabetyp = TextVon(t, typAnfang, k3 - 1).Trim();
+            int semikolon = ret;
+            while (semikolon >= 0 && !(t[semikolon].IstZeichen(";") && t[semikolon].Tiefe == t[ret].Tiefe))
+            {
+                semikolon = NaechsterIndex(t, semikolon);
+            }
+            int end = semikolon < 0 ? -1 : NaechsterIndex(t, semikolon);
+            if (end < 0 || !t[end].Ist("END"))
+            {
+                return;
+            }
+            string ausdruck = TextVon(t, NaechsterIndex(t, ret), semikolon - 1).Trim();
+            Ersetzen(t, 0, t.Count - 1, "CREATE OR REPLACE FUNCTION " + name.ToString().Trim() + "(" + string.Join(", ", parameter) +
+                                        ") RETURNS " + rueckgabetyp + " LANGUAGE sql STABLE AS $oracle_funktion$ SELECT " + ausdruck + " $oracle_funktion$");
         }
 
         private static void UsingIndex(List<Token> t, int i)
