@@ -592,17 +592,17 @@ namespace SYVELIO
                 _ereignisliste.Add(new Protokollierung.Ereignis(false, "******************************", false, true, 1));
 
                 string mdbmandantendatei = "cvUDV.mdb";
-                if (_kunde.Contains("nglis"))
+                if (_kunde.Contains("_Englisch_Arbeits_mdb"))
+                {
+                    mdbmandantendatei = "cvUDV_Englisch1.mdb";
+                }
+                else if (_kunde.Contains("nglis"))
                 {
                     mdbmandantendatei = "cvUDV_Englisch.mdb";
                 }
                 else if (_kunde == "BW")
                 {
                     mdbmandantendatei = "cvUDV_Baden-Württemberg.mdb";
-                }
-                else if (_kunde.Contains("_Englisch_Arbeits_mdb"))
-                {
-                    mdbmandantendatei = "cvUDV_Englisch1.mdb";
                 }
 
                 // ############## HACK ##############
