@@ -104,6 +104,33 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
         }
 
         [Fact]
+        public void NetCdfErstanalyseSchreibtDimensionenVariablenUndKanaele()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ordner = Arbeitsordner(pg);
+                NetCdfDatei.Schreiben(Path.Combine(ordner, "nitrat.nc"), "nitrat", "mg/l", 500050, 5599950, 100, -100, 3, 2,
+                                      new double[] { 1, 2, 3, 4, 5, 6 });
+                pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Nitrat', '{ordner}', 'nitrat.nc', 'r', '{ordner}')");
+
+                Assert.True(Erstanalyse(ordner));
+
+                var ebene2 = pg.Zeilen($"SELECT p1name FROM vv_daten.t_datenpakete_tags WHERE id_upper = '{Id}' AND ebene = 2")
+                               .Select(z => Convert.ToString(z[0])).ToList();
+                Assert.Contains("x", ebene2);
+                Assert.Contains("y", ebene2);
+                Assert.Contains("nitrat", ebene2);
+                Assert.Contains("title", ebene2);
+                Assert.Equal("mg/l", pg.Wert($@"SELECT k.p1wert FROM vv_daten.t_datenpakete_tags k JOIN vv_daten.t_datenpakete_tags d ON k.id_upper = d.id_guid
+                                             WHERE d.id_upper = '{Id}' AND d.p1name = 'nitrat' AND k.p1name = 'units'"));
+                var rechtswerte = pg.Zeilen("SELECT k.wert FROM vv_daten.t_kanaele k JOIN vv_daten.t_datenpakete_tags d ON k.id_upper = d.id_guid WHERE d.p1name = 'x' ORDER BY k.index")
+                                    .Select(z => Convert.ToDouble(z[0])).ToArray();
+                Assert.Equal(new double[] { 500050, 500150, 500250 }, rechtswerte);
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
         public void FehlendeImportdateiWirdGemeldet()
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
