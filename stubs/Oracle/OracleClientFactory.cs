@@ -11,10 +11,6 @@ namespace Oracle.ManagedDataAccess.Client
     {
         public static readonly OracleClientFactory Instance = new OracleClientFactory();
 
-        public OracleClientFactory()
-        {
-        }
-
         public override bool CanCreateDataSourceEnumerator
         {
             get { return false; }
@@ -30,11 +26,6 @@ namespace Oracle.ManagedDataAccess.Client
             return new OracleConnection();
         }
 
-        public override DbConnectionStringBuilder CreateConnectionStringBuilder()
-        {
-            return new OracleConnectionStringBuilder();
-        }
-
         public override DbDataAdapter CreateDataAdapter()
         {
             return new OracleDataAdapter();
@@ -48,31 +39,9 @@ namespace Oracle.ManagedDataAccess.Client
 
     public sealed class OracleConnectionStringBuilder : DbConnectionStringBuilder
     {
-        public OracleConnectionStringBuilder()
-        {
-        }
-
         public OracleConnectionStringBuilder(string connectionString)
         {
             ConnectionString = connectionString;
-        }
-
-        public string DataSource
-        {
-            get { return Text("Data Source"); }
-            set { this["Data Source"] = value; }
-        }
-
-        public string UserID
-        {
-            get { return Text("User Id"); }
-            set { this["User Id"] = value; }
-        }
-
-        public string Password
-        {
-            get { return Text("Password"); }
-            set { this["Password"] = value; }
         }
 
         public bool Pooling
@@ -98,38 +67,10 @@ namespace Oracle.ManagedDataAccess.Client
         {
         }
 
-        public OracleDataAdapter(OracleCommand selectCommand)
-        {
-            SelectCommand = selectCommand;
-        }
-
-        public OracleDataAdapter(string selectCommandText, OracleConnection selectConnection)
-        {
-            SelectCommand = new OracleCommand(selectCommandText, selectConnection);
-        }
-
         public new OracleCommand SelectCommand
         {
             get { return (OracleCommand)base.SelectCommand; }
             set { base.SelectCommand = value; }
-        }
-
-        public new OracleCommand InsertCommand
-        {
-            get { return (OracleCommand)base.InsertCommand; }
-            set { base.InsertCommand = value; }
-        }
-
-        public new OracleCommand UpdateCommand
-        {
-            get { return (OracleCommand)base.UpdateCommand; }
-            set { base.UpdateCommand = value; }
-        }
-
-        public new OracleCommand DeleteCommand
-        {
-            get { return (OracleCommand)base.DeleteCommand; }
-            set { base.DeleteCommand = value; }
         }
     }
 }

@@ -14,7 +14,7 @@ using Oracle.ManagedDataAccess.Types;
 
 namespace Oracle.ManagedDataAccess.Client
 {
-    public sealed class OracleCommand : DbCommand, ICloneable
+    public sealed class OracleCommand : DbCommand
     {
         private OracleConnection _verbindung;
         private OracleTransaction _transaktion;
@@ -106,30 +106,9 @@ namespace Oracle.ManagedDataAccess.Client
         {
         }
 
-        public new OracleParameter CreateParameter()
-        {
-            return new OracleParameter();
-        }
-
         protected override DbParameter CreateDbParameter()
         {
-            return CreateParameter();
-        }
-
-        public object Clone()
-        {
-            OracleCommand c = new OracleCommand(_text, _verbindung)
-            {
-                CommandType = CommandType,
-                CommandTimeout = CommandTimeout,
-                BindByName = BindByName,
-                Transaction = _transaktion
-            };
-            foreach (OracleParameter p in _parameter.Liste)
-            {
-                c.Parameters.Add((OracleParameter)p.Clone());
-            }
-            return c;
+            return new OracleParameter();
         }
 
         public override int ExecuteNonQuery()
@@ -389,42 +368,26 @@ namespace Oracle.ManagedDataAccess.Client
                 case OracleDbType.Int32:
                 case OracleDbType.Int64:
                 case OracleDbType.Decimal:
-                case OracleDbType.Byte:
                     pg.NpgsqlDbType = NpgsqlDbType.Numeric;
                     wert = Wandeln(wert, v => Convert.ToDecimal(v, CultureInfo.CurrentCulture));
                     break;
                 case OracleDbType.Single:
-                case OracleDbType.BinaryFloat:
                     pg.NpgsqlDbType = NpgsqlDbType.Real;
                     wert = Wandeln(wert, v => Convert.ToSingle(v, CultureInfo.CurrentCulture));
                     break;
                 case OracleDbType.Double:
-                case OracleDbType.BinaryDouble:
                     pg.NpgsqlDbType = NpgsqlDbType.Double;
                     wert = Wandeln(wert, v => Convert.ToDouble(v, CultureInfo.CurrentCulture));
                     break;
                 case OracleDbType.Date:
-                case OracleDbType.TimeStamp:
                     pg.NpgsqlDbType = NpgsqlDbType.Timestamp;
                     wert = Wandeln(wert, v => Convert.ToDateTime(v, CultureInfo.CurrentCulture));
                     break;
-                case OracleDbType.TimeStampTZ:
-                case OracleDbType.TimeStampLTZ:
-                    pg.NpgsqlDbType = NpgsqlDbType.TimestampTz;
-                    break;
                 case OracleDbType.Blob:
-                case OracleDbType.Raw:
-                case OracleDbType.LongRaw:
                     pg.NpgsqlDbType = NpgsqlDbType.Bytea;
                     break;
-                case OracleDbType.Boolean:
-                    pg.NpgsqlDbType = NpgsqlDbType.Boolean;
-                    break;
-                case OracleDbType.IntervalDS:
-                    pg.NpgsqlDbType = NpgsqlDbType.Interval;
-                    break;
                 default:
-                    // Varchar2, Char, Clob, Long ...: als Text unbestimmten Typs
+                    // Varchar2, Clob: als Text unbestimmten Typs
                     pg.NpgsqlDbType = NpgsqlDbType.Unknown;
                     if (wert != DBNull.Value && !(wert is string))
                     {
@@ -449,10 +412,6 @@ namespace Oracle.ManagedDataAccess.Client
             switch (p.OracleDbType)
             {
                 case OracleDbType.Varchar2:
-                case OracleDbType.NVarchar2:
-                case OracleDbType.Char:
-                case OracleDbType.NChar:
-                case OracleDbType.Long:
                     return wert == DBNull.Value ? OracleString.Null : new OracleString(Convert.ToString(wert, CultureInfo.CurrentCulture));
                 case OracleDbType.Int16:
                 case OracleDbType.Int32:
@@ -460,7 +419,6 @@ namespace Oracle.ManagedDataAccess.Client
                 case OracleDbType.Decimal:
                 case OracleDbType.Single:
                 case OracleDbType.Double:
-                case OracleDbType.Byte:
                     return wert == DBNull.Value ? OracleDecimal.Null : new OracleDecimal(Convert.ToDecimal(wert, CultureInfo.InvariantCulture));
                 default:
                     return wert;

@@ -13,7 +13,7 @@ namespace Oracle.ManagedDataAccess.Client
     public sealed class OracleConnection : DbConnection, ICloneable
     {
         /// <summary>Vorgabe der Datenbank auf dem PostgreSQL-Server, wenn PGDATABASE nicht gesetzt ist.</summary>
-        public const string StandardDatenbank = "oracle";
+        private const string StandardDatenbank = "oracle";
 
         private static readonly HashSet<string> _vorbereitet = new HashSet<string>();
         private static readonly object _sperre = new object();
@@ -193,6 +193,7 @@ namespace Oracle.ManagedDataAccess.Client
             get { return OracleClientFactory.Instance; }
         }
 
+        /// <summary>Eine neue, geschlossene Verbindung mit demselben Verbindungsstring.</summary>
         public object Clone()
         {
             return new OracleConnection(_verbindungsstring);
@@ -345,7 +346,7 @@ namespace Oracle.ManagedDataAccess.Client
         /// <summary>Dezimal- und Gruppentrennzeichen der Sitzung (NLS_NUMERIC_CHARACTERS); deutsche Vorgabe ",.".</summary>
         public string NumericCharacters { get; set; } = ",.";
 
-        public OracleGlobalization Clone()
+        internal OracleGlobalization Clone()
         {
             return (OracleGlobalization)MemberwiseClone();
         }

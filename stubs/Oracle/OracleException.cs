@@ -64,24 +64,9 @@ namespace Oracle.ManagedDataAccess.Client
             get { return _nummer; }
         }
 
-        public override int ErrorCode
-        {
-            get { return HResult; }
-        }
-
         public override string Message
         {
             get { return _meldung; }
-        }
-
-        public string DataSource
-        {
-            get { return _datenquelle; }
-        }
-
-        public override string Source
-        {
-            get { return "Oracle Data Provider for .NET, Managed Driver"; }
         }
 
         internal static OracleException Erzeugen(int nummer, string text, string datenquelle)

@@ -11,38 +11,19 @@ namespace Oracle.ManagedDataAccess.Client
     /// <summary>Die Oracle-Datentypen, die die Aufrufer setzen.</summary>
     public enum OracleDbType
     {
-        BFile = 101,
         Blob = 102,
-        Byte = 103,
-        Char = 104,
         Clob = 105,
         Date = 106,
         Decimal = 107,
         Double = 108,
-        Long = 109,
-        LongRaw = 110,
         Int16 = 111,
         Int32 = 112,
         Int64 = 113,
-        IntervalDS = 114,
-        IntervalYM = 115,
-        NClob = 116,
-        NChar = 117,
-        NVarchar2 = 119,
-        Raw = 120,
-        RefCursor = 121,
         Single = 122,
-        TimeStamp = 123,
-        TimeStampLTZ = 124,
-        TimeStampTZ = 125,
-        Varchar2 = 126,
-        XmlType = 127,
-        BinaryDouble = 132,
-        BinaryFloat = 133,
-        Boolean = 134
+        Varchar2 = 126
     }
 
-    public sealed class OracleParameter : DbParameter, ICloneable, IDisposable
+    public sealed class OracleParameter : DbParameter, IDisposable
     {
         private string _name = "";
         private OracleDbType _oracleDbType = OracleDbType.Varchar2;
@@ -132,11 +113,6 @@ namespace Oracle.ManagedDataAccess.Client
             _typGesetzt = false;
         }
 
-        public object Clone()
-        {
-            return MemberwiseClone();
-        }
-
         /// <summary>Gibt den Wert frei (bei ODP.NET die Puffer des Parameters).</summary>
         public void Dispose()
         {
@@ -153,8 +129,8 @@ namespace Oracle.ManagedDataAccess.Client
         {
             switch (Type.GetTypeCode(t))
             {
-                case TypeCode.Boolean: return OracleDbType.Boolean;
-                case TypeCode.Byte: return OracleDbType.Byte;
+                case TypeCode.Boolean:
+                case TypeCode.Byte:
                 case TypeCode.SByte:
                 case TypeCode.Int16: return OracleDbType.Int16;
                 case TypeCode.UInt16:
@@ -166,49 +142,22 @@ namespace Oracle.ManagedDataAccess.Client
                 case TypeCode.Single: return OracleDbType.Single;
                 case TypeCode.Double: return OracleDbType.Double;
                 case TypeCode.DateTime: return OracleDbType.Date;
-                case TypeCode.Char:
-                case TypeCode.String: return OracleDbType.Varchar2;
             }
-            if (t == typeof(byte[]))
-            {
-                return OracleDbType.Blob;
-            }
-            if (t == typeof(TimeSpan))
-            {
-                return OracleDbType.IntervalDS;
-            }
-            if (t == typeof(DateTimeOffset))
-            {
-                return OracleDbType.TimeStampTZ;
-            }
-            return OracleDbType.Varchar2;
+            return t == typeof(byte[]) ? OracleDbType.Blob : OracleDbType.Varchar2;
         }
 
         private static DbType ZuDbType(OracleDbType t)
         {
             switch (t)
             {
-                case OracleDbType.Byte: return DbType.Byte;
                 case OracleDbType.Int16: return DbType.Int16;
                 case OracleDbType.Int32: return DbType.Int32;
                 case OracleDbType.Int64: return DbType.Int64;
                 case OracleDbType.Decimal: return DbType.Decimal;
-                case OracleDbType.Single:
-                case OracleDbType.BinaryFloat: return DbType.Single;
-                case OracleDbType.Double:
-                case OracleDbType.BinaryDouble: return DbType.Double;
-                case OracleDbType.Date:
-                case OracleDbType.TimeStamp:
-                case OracleDbType.TimeStampLTZ: return DbType.DateTime;
-                case OracleDbType.TimeStampTZ: return DbType.DateTimeOffset;
-                case OracleDbType.Blob:
-                case OracleDbType.Raw:
-                case OracleDbType.LongRaw:
-                case OracleDbType.BFile: return DbType.Binary;
-                case OracleDbType.IntervalDS: return DbType.Object;
-                case OracleDbType.Boolean: return DbType.Boolean;
-                case OracleDbType.Char:
-                case OracleDbType.NChar: return DbType.StringFixedLength;
+                case OracleDbType.Single: return DbType.Single;
+                case OracleDbType.Double: return DbType.Double;
+                case OracleDbType.Date: return DbType.DateTime;
+                case OracleDbType.Blob: return DbType.Binary;
                 default: return DbType.String;
             }
         }
@@ -217,8 +166,8 @@ namespace Oracle.ManagedDataAccess.Client
         {
             switch (t)
             {
-                case DbType.Byte: return OracleDbType.Byte;
-                case DbType.Boolean: return OracleDbType.Boolean;
+                case DbType.Boolean:
+                case DbType.Byte:
                 case DbType.Int16: return OracleDbType.Int16;
                 case DbType.Int32: return OracleDbType.Int32;
                 case DbType.Int64: return OracleDbType.Int64;
@@ -230,10 +179,7 @@ namespace Oracle.ManagedDataAccess.Client
                 case DbType.Date:
                 case DbType.DateTime:
                 case DbType.DateTime2: return OracleDbType.Date;
-                case DbType.DateTimeOffset: return OracleDbType.TimeStampTZ;
                 case DbType.Binary: return OracleDbType.Blob;
-                case DbType.StringFixedLength:
-                case DbType.AnsiStringFixedLength: return OracleDbType.Char;
                 default: return OracleDbType.Varchar2;
             }
         }

@@ -6,7 +6,7 @@ using System.Globalization;
 
 namespace Oracle.ManagedDataAccess.Types
 {
-    public struct OracleString : IComparable
+    public struct OracleString
     {
         public static readonly OracleString Null = new OracleString();
 
@@ -39,12 +39,6 @@ namespace Oracle.ManagedDataAccess.Types
             return _wert ?? "null";
         }
 
-        public int CompareTo(object obj)
-        {
-            string anderer = obj is OracleString o ? o._wert : obj as string;
-            return string.CompareOrdinal(_wert, anderer);
-        }
-
         public override bool Equals(object obj)
         {
             return obj is OracleString o && o._wert == _wert;
@@ -54,19 +48,9 @@ namespace Oracle.ManagedDataAccess.Types
         {
             return _wert == null ? 0 : _wert.GetHashCode();
         }
-
-        public static explicit operator string(OracleString s)
-        {
-            return s.Value;
-        }
-
-        public static implicit operator OracleString(string s)
-        {
-            return new OracleString(s);
-        }
     }
 
-    public struct OracleDecimal : IComparable
+    public struct OracleDecimal
     {
         public static readonly OracleDecimal Null = new OracleDecimal();
 
@@ -99,12 +83,6 @@ namespace Oracle.ManagedDataAccess.Types
             return _wert.HasValue ? _wert.Value.ToString(CultureInfo.CurrentCulture) : "null";
         }
 
-        public int CompareTo(object obj)
-        {
-            decimal? anderer = obj is OracleDecimal o ? o._wert : (obj == null ? (decimal?)null : Convert.ToDecimal(obj));
-            return Nullable.Compare(_wert, anderer);
-        }
-
         public override bool Equals(object obj)
         {
             return obj is OracleDecimal o && o._wert == _wert;
@@ -113,21 +91,6 @@ namespace Oracle.ManagedDataAccess.Types
         public override int GetHashCode()
         {
             return _wert.GetHashCode();
-        }
-
-        public static explicit operator decimal(OracleDecimal d)
-        {
-            return d.Value;
-        }
-
-        public static explicit operator int(OracleDecimal d)
-        {
-            return (int)d.Value;
-        }
-
-        public static explicit operator double(OracleDecimal d)
-        {
-            return (double)d.Value;
         }
     }
 }
