@@ -109,7 +109,7 @@ FROM
   {0}
 WHERE
   `DATENQUELLE` = {1}
-  AND `ID_BRIDETEC_TABELLE` = {2}
+  AND `ID_UDV_TABELLE` = {2}
   AND `FELD` = {3}
   AND `WERT` = {4}", this.m_FormHaupt.m_TabellenInfo.Tabelle_Schnappschuss,
                     datenquelle, id_bridetec_tabelle, feldNameMutter, feldWertMutter);
@@ -223,7 +223,7 @@ FROM
 WHERE
   `AKTION` = 'Schnappschuss'
   AND `DATENQUELLE` = {1}
-  AND `ID_BRIDETEC_TABELLE` = {2}
+  AND `ID_UDV_TABELLE` = {2}
   {3}
 ORDER BY
   `DATUM` DESC,
@@ -349,7 +349,7 @@ FROM
   {0}
 WHERE
   `DATENQUELLE` = {1}
-  AND `ID_BRIDETEC_TABELLE` = {2}
+  AND `ID_UDV_TABELLE` = {2}
   AND `FELD` = {3}
   AND `ID_DATENSATZ` = '{4}'
   AND `ID_TRANSAKTION` = '{5}'
@@ -472,7 +472,7 @@ FROM
   {0}
 WHERE
   `DATENQUELLE` = {1}
-  AND `ID_BRIDETEC_TABELLE` = {2}
+  AND `ID_UDV_TABELLE` = {2}
   AND `FELD` = {3}
   AND `WERT` = {4}", this.m_FormHaupt.m_TabellenInfo.Tabelle_Schnappschuss,
                     datenquelle, id_bridetec_tabelle, feldNameMutter, feldWertMutter);
@@ -567,7 +567,7 @@ FROM
 WHERE
   `AKTION` = 'Schnappschuss'
   AND `DATENQUELLE` = {1}
-  AND `ID_BRIDETEC_TABELLE` = {2}
+  AND `ID_UDV_TABELLE` = {2}
   {3}
 ORDER BY
   `DATUM` DESC,
@@ -670,7 +670,7 @@ FROM
   {0}
 WHERE
   `DATENQUELLE` = {1}
-  AND `ID_BRIDETEC_TABELLE` = {2}
+  AND `ID_UDV_TABELLE` = {2}
   AND `FELD` = {3}
   AND `ID_DATENSATZ` = '{4}'
   AND `ID_TRANSAKTION` = '{5}'
@@ -728,7 +728,7 @@ FROM
   {0}
 WHERE
   `DATENQUELLE` = {1}
-  AND `ID_BRIDETEC_TABELLE` = {2}
+  AND `ID_UDV_TABELLE` = {2}
   AND `ID_DATENSATZ` = '{3}'
   AND `ID_TRANSAKTION` = '{4}'
   AND `NR_TRANSAKTION` = {5}
@@ -820,7 +820,7 @@ FROM
   {0}
 WHERE
   `DATENQUELLE` = {1}
-  AND `ID_BRIDETEC_TABELLE` = {2}
+  AND `ID_UDV_TABELLE` = {2}
   AND `ID_DATENSATZ` = '{3}'
   AND `ID_TRANSAKTION` = '{4}'
   AND `NR_TRANSAKTION` = {5}
