@@ -306,7 +306,10 @@ namespace Oracle.ManagedDataAccess.Client
                 }
                 catch (PostgresException ex) when (neu && (ex.SqlState == "23505" || ex.SqlState == "42P06" || ex.SqlState == "XX000"))
                 {
-                    // gleichzeitiges Anlegen durch eine andere Verbindung: beim nächsten Öffnen erneut
+                    // gleichzeitiges Anlegen durch eine andere Verbindung: beim nächsten Öffnen erneut; die mit
+                    // zurückgenommene Einstellung der Sitzung wird allein gesetzt
+                    cmd.CommandText = "SET DateStyle = 'ISO, DMY'";
+                    cmd.ExecuteNonQuery();
                     return;
                 }
             }
