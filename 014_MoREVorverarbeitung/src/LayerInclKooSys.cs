@@ -60,8 +60,8 @@ namespace MoRE.Vorverarbeitung
             }
 
             OSGeo.OGR.Feature feature;
-            // Reads on from wherever the OGR read cursor stands, so a loader that leaves the
-            // cursor at the end yields no scripts.
+            // Vom ersten Feature an lesen (die Flächenberechnung davor hat den Lesezeiger ans Ende gesetzt).
+            OGR_Layer.ResetReading();
             while ((feature = OGR_Layer.GetNextFeature()) != null)
             {
                 Int64 fid = feature.GetFID();

@@ -402,7 +402,7 @@ namespace MoRE.Vorverarbeitung
                     Scripte.Clear();
                     // Only the first layer's geometries are written, but the validity check below
                     // runs over every layer.
-                    Scripte.AddRange(shapedatei.Layer.First().Get_Scripte_WriteFeatureGeometries2PostGIS(shapedatei.Dbpg, shapedatei.PGGeometrietabelle, ID_Guid, new Dictionary<string, string> { { "feldname_feature_id", "Feature ID" } }, new Dictionary<string, Allgemein.tag>()));
+                    Scripte.AddRange(shapedatei.Layer.First().Get_Scripte_WriteFeatureGeometries2PostGIS(shapedatei.Dbpg, shapedatei.PGGeometrietabelle, ID_Guid, new Dictionary<string, string> { { "feldname_feature_id", "Feature ID" }, { "feldname_feature_bezeichner", "Feature ID" } }, new Dictionary<string, Allgemein.tag>()));
                     Dbpg.ScripteAusführen(Scripte);
                     Scripte.Clear();
 

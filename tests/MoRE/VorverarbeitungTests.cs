@@ -1,6 +1,7 @@
 // MoRE-Vorverarbeitung (014): Erstanalyse einer GeoTIFF-Importdatei, wie syneVo ("MoRE: VV: Raster Importdatei
 // Erstanalyse") sie aufruft: new VV("r"), Importdatei_Erstanalyse(id). Parameter aus cvUDV.mdb, Daten in PostGIS.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using global::MoRE.Vorverarbeitung;
@@ -53,7 +54,7 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
             }
         }
 
-        private static bool Erstanalyse(string ordner)
+        private static bool Erstanalyse(string ordner, string anwendung = "r")
         {
             string vorher = Environment.CurrentDirectory;
             bool ok = false;
@@ -63,7 +64,7 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
                 GdalVerzeichnisNebenVV();
                 Dialoge.Schliessend(() =>
                 {
-                    var vorverarbeitung = new VV(parAnwendung: "r");
+                    var vorverarbeitung = new VV(parAnwendung: anwendung);
                     Assert.True(vorverarbeitung.GdalStatus);
                     ok = vorverarbeitung.Importdatei_Erstanalyse(Id);
                 });
@@ -126,6 +127,34 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
                 var rechtswerte = pg.Zeilen("SELECT k.wert FROM vv_daten.t_kanaele k JOIN vv_daten.t_datenpakete_tags d ON k.id_upper = d.id_guid WHERE d.p1name = 'x' ORDER BY k.index")
                                     .Select(z => Convert.ToDouble(z[0])).ToArray();
                 Assert.Equal(new double[] { 500050, 500150, 500250 }, rechtswerte);
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void ShapedateiErstanalyseSchreibtGeometrienNachPostGIS()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ordner = Arbeitsordner(pg);
+                ShapeDatei.Schreiben(Path.Combine(ordner, "gebiete"), new List<Tuple<string, int, double[][]>>
+                {
+                    Tuple.Create("Nord", 1, new[] { new[] { 500000.0, 5600000 }, new[] { 500000.0, 5600100 }, new[] { 500100.0, 5600100 }, new[] { 500100.0, 5600000 }, new[] { 500000.0, 5600000 } }),
+                    Tuple.Create("Sued", 2, new[] { new[] { 500000.0, 5599800 }, new[] { 500000.0, 5599900 }, new[] { 500200.0, 5599900 }, new[] { 500200.0, 5599800 }, new[] { 500000.0, 5599800 } })
+                });
+                pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Gebiete', '{ordner}', 'gebiete.shp', 'v', '{ordner}')");
+
+                // Die Erstanalyse von Vektordateien liest und schreibt alles, meldet aber (wie im Original) kein Erfolg zurück.
+                Erstanalyse(ordner, "v");
+
+                var flaechen = pg.Zeilen("SELECT featureid, ST_Area(geom), GeometryType(geom) FROM vv_daten.tt_vektor_geom ORDER BY ST_Area(geom)");
+                Assert.Equal(2, flaechen.Count);
+                Assert.Equal(10000.0, Convert.ToDouble(flaechen[0][1]), 3);
+                Assert.Equal(20000.0, Convert.ToDouble(flaechen[1][1]), 3);
+                Assert.Equal("MULTIPOLYGON", flaechen[0][2]);
+                // die Sachdaten der Features (Feld NAME) stehen als Tags
+                var namen = pg.Zeilen("SELECT DISTINCT p1wert FROM vv_daten.t_datenpakete_tags WHERE p1name = 'NAME' AND p1wert <> '' ORDER BY p1wert").Select(z => Convert.ToString(z[0])).ToArray();
+                Assert.Equal(new[] { "Nord", "Sued" }, namen);
                 Directory.Delete(ordner, true);
             }
         }
