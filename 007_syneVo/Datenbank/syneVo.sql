@@ -91,15 +91,15 @@ CREATE TABLE T_Sachdaten_Tabellen (
   `SonderfunktionenNachHistorisierung` MEMO,
   `SonderfunktionenVorLadenDerTabelle` MEMO,
   `SonderfunktionenVorLadenDerTabelle_Intervall` LONG,
-  `StandardFarbschema` TEXT(255),
+  `StandardFarbschema` BIT DEFAULT 0,
   `Standardsonderfunktion` TEXT(255),
   `DatensatzAnzeigeSQL` MEMO,
   `mv_abhaengigkeiten` MEMO,
-  `mv_abhaengigkeiten_warnung` TEXT(255)
+  `mv_abhaengigkeiten_warnung` BIT DEFAULT 0
 );
 
 CREATE TABLE T_Sachdaten_Felder (
-  `Id` INTEGER PRIMARY KEY,
+  `Id` COUNTER PRIMARY KEY,
   `TabellenId` TEXT(255),
   `FeldName` TEXT(255),
   `FeldTyp` TEXT(255),
@@ -155,7 +155,7 @@ CREATE TABLE T_Sachdaten_Felder (
 );
 
 CREATE TABLE T_Sachdaten_Felder_Hierarchie (
-  Id INTEGER PRIMARY KEY,
+  Id COUNTER PRIMARY KEY,
   TabellenId TEXT(255),
   FeldName TEXT(255),
   Name TEXT(255),
@@ -167,7 +167,7 @@ CREATE TABLE T_Sachdaten_Felder_Hierarchie (
 );
 
 CREATE TABLE T_Sachdaten_Pruefungen (
-  Id INTEGER PRIMARY KEY,
+  Id COUNTER PRIMARY KEY,
   TabellenId TEXT(255),
   LfdeNr LONG,
   Art TEXT(255),
@@ -241,7 +241,7 @@ CREATE TABLE T_Vwg_Rechte_Tabellen_Felder (
 );
 
 CREATE TABLE T_Vwg_Filter (
-  Id INTEGER PRIMARY KEY,
+  Id COUNTER PRIMARY KEY,
   TabellenId TEXT(255),
   Name TEXT(255),
   `SQL` MEMO,
@@ -249,7 +249,7 @@ CREATE TABLE T_Vwg_Filter (
 );
 
 CREATE TABLE T_Vwg_Sonderfunktionen (
-  Id INTEGER PRIMARY KEY,
+  Id COUNTER PRIMARY KEY,
   TabellenId TEXT(255),
   Pfad TEXT(255),
   FunktionsId TEXT(255),
@@ -258,7 +258,7 @@ CREATE TABLE T_Vwg_Sonderfunktionen (
 );
 
 CREATE TABLE T_Vwg_Berichte (
-  Id INTEGER PRIMARY KEY,
+  Id COUNTER PRIMARY KEY,
   TabellenId TEXT(255),
   Name TEXT(255),
   Pfad MEMO,
@@ -266,7 +266,7 @@ CREATE TABLE T_Vwg_Berichte (
 );
 
 CREATE TABLE T_Vwg_Farbschema (
-  Id INTEGER PRIMARY KEY,
+  Id COUNTER PRIMARY KEY,
   SchemaId LONG,
   SortierIndex LONG,
   WertArt TEXT(255),
@@ -279,7 +279,7 @@ CREATE TABLE T_Vwg_Farbschema (
 );
 
 CREATE TABLE T_Vwg_Farbschemata_Zuordnung (
-  Id INTEGER PRIMARY KEY,
+  Id COUNTER PRIMARY KEY,
   FeldId LONG,
   Pfad TEXT(255),
   SchemaId LONG,
@@ -289,7 +289,7 @@ CREATE TABLE T_Vwg_Farbschemata_Zuordnung (
 );
 
 CREATE TABLE T_Vwg_Referenzdokumente_Verknuepfungen (
-  Id INTEGER PRIMARY KEY,
+  Id COUNTER PRIMARY KEY,
   TabellenId TEXT(255),
   DokuId LONG,
   Bemerkungen MEMO

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using SYVELIO;
 using syneVo;
+using DBFactory = SYVELIO.DBFactory;
 
 namespace PrjObviro
 {

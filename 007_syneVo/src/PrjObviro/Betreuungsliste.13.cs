@@ -1,5 +1,4 @@
 using syneVo;
-using cvUDV.Klassen;
 using syneVo.Properties;
 using SYVELIO;
 using System;

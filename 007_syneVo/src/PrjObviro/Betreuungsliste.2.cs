@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Drawing.Drawing2D;
 using SYVELIO;
-using SYVELIONet;
 using System.Windows.Forms;
 using System.Data.SQLite;
 using System.Data.OleDb;

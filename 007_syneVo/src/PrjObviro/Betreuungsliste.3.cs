@@ -11,7 +11,6 @@ using log4net;
 using ClosedXML.Excel;
 using System.Diagnostics.Eventing.Reader;
 using DevExpress.XtraEditors;
-using const_Namen = cvUDV.Constants.Namen;
 
 namespace PrjObviro
 {
@@ -36,7 +35,7 @@ namespace PrjObviro
             m_LogDatei = Path.Combine(Path.GetTempPath(), string.Format("Betreuungsliste_{0}-{1:00}-{2:00}_{3:00}-{4:00}-{5:00}.log",
                                                                            DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day,
                                                                            DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second));
-            m_Log = new SYVELIO.Log(m_LogDatei, SYVELIO.Log.LogDateiTemp);
+            m_Log = new SYVELIO.Log(m_LogDatei, SYVELIO.Log.Stufe.Protokoll);
             m_fgZeigeLog = false;
             m_fgLogAngezeigt = false;
 

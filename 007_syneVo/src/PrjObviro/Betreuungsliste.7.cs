@@ -17,12 +17,12 @@ public partial class Betreuungsliste
   {
     if (!this.m_fgAlleRechte)
     {
-      int num = (int) MeldungsFenster.Zeigen("Fehlende Berechtigung!");
+      MeldungsFenster.Zeigen("Fehlende Berechtigung!");
       return false;
     }
     if (this.m_FormHaupt.m_ModusAktuell != Modus.Schreiben)
     {
-      int num = (int) MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
+      MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
       return false;
     }
     this.m_Ids = new List<string>();
@@ -31,10 +31,10 @@ public partial class Betreuungsliste
     if (selectedRows.Count == 1 || this.m_fgSYVELIO && selectedRows.Count > 1)
     {
       string spalte = "ID_GUID";
-      int spaltenIndex = Betreuungsliste.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spalte, true);
+      int spaltenIndex = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spalte, true);
       if (spaltenIndex == -1)
       {
-        int num = (int) MeldungsFenster.Zeigen($"kann Spalte '{(object) spalte}' nicht finden!");
+        MeldungsFenster.Zeigen($"kann Spalte '{(object) spalte}' nicht finden!");
         return false;
       }
       foreach (DataGridViewRow row in selectedRows)
@@ -42,7 +42,7 @@ public partial class Betreuungsliste
     }
     else
     {
-      int num1 = (int) MeldungsFenster.Zeigen($"Wählen Sie einen Datensatz!");
+      MeldungsFenster.Zeigen($"Wählen Sie einen Datensatz!");
       return false;
     }
     this.m_SQLs = new List<string>();
@@ -54,7 +54,7 @@ public partial class Betreuungsliste
     {
       if (!this.SQLsAusfuehren())
       {
-        int num = (int) MeldungsFenster.Zeigen($"Beim Löschen der Betreuungen ist ein Fehler aufgetreten!");
+        MeldungsFenster.Zeigen($"Beim Löschen der Betreuungen ist ein Fehler aufgetreten!");
         return false;
       }
       int num2 = (int) MessageBox.Show("Betreuungen erfolgreich gelöscht.", "Betreuungen löschen", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -71,36 +71,36 @@ public partial class Betreuungsliste
   {
     if (!this.m_fgAlleRechte)
     {
-      int num1 = (int) MeldungsFenster.Zeigen("Fehlende Berechtigung!");
+      MeldungsFenster.Zeigen("Fehlende Berechtigung!");
       return false;
     }
     if (this.m_FormHaupt.m_ModusAktuell != Modus.Schreiben)
     {
-      int num = (int) MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
+      MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
       return false;
     }
     DataGridViewSelectedRowCollection selectedRows = this.m_FormHaupt.m_DataGrid.SelectedRows;
     if (selectedRows.Count != 1)
     {
-      int num2 = (int) MeldungsFenster.Zeigen("Bitte wählen Sie genau einen Datensatz!");
+      MeldungsFenster.Zeigen("Bitte wählen Sie genau einen Datensatz!");
       return false;
     }
     string spalte = "ID_GUID";
-    int spaltenIndex = Betreuungsliste.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spalte, true);
+    int spaltenIndex = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spalte, true);
     if (spaltenIndex == -1)
     {
-      int num3 = (int) MeldungsFenster.Zeigen($"kann Spalte '{(object) spalte}' nicht finden!");
+      MeldungsFenster.Zeigen($"kann Spalte '{(object) spalte}' nicht finden!");
       return false;
     }
     this.m_Id = selectedRows[0].Cells[spaltenIndex].Value.ToString().Trim();
     if (!this.HoleBetreuungenKopieren())
     {
-      int num4 = (int) MeldungsFenster.Zeigen($"Betreuungen konnten nicht ermittelt werden!");
+      MeldungsFenster.Zeigen($"Betreuungen konnten nicht ermittelt werden!");
       return false;
     }
     if (!this.HolePersonen())
     {
-      int num5 = (int) MeldungsFenster.Zeigen($"Personen konnten nicht ermittelt werden!");
+      MeldungsFenster.Zeigen($"Personen konnten nicht ermittelt werden!");
       return false;
     }
     // Checked after both lookups so that an empty result counts as success rather than an error.
@@ -111,7 +111,7 @@ public partial class Betreuungsliste
     }
     if (!this.FormBetreuungenKopierenAufbauen())
     {
-      int num7 = (int) MeldungsFenster.Zeigen("Beim Aufbauen der Form ist ein Fehler aufgetreten!");
+      MeldungsFenster.Zeigen("Beim Aufbauen der Form ist ein Fehler aufgetreten!");
     }
     else
     {

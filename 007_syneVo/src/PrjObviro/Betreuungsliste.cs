@@ -9,8 +9,6 @@ using System.Data.OleDb;
 using Exception = System.Exception;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
-using DevExpress.XtraRichEdit;
-using DevExpress.XtraEditors.Filtering;
 using syneVo;
 
 namespace PrjObviro {

@@ -1,6 +1,5 @@
 using System;
 using SYVELIO;
-using SYVELIONet;
 using System.Windows.Forms;
 using System.Data.SQLite;
 using System.Data.OleDb;

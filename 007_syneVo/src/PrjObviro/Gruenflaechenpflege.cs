@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using SYVELIO;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using StringVerschluesselung;
 
 namespace PrjObviro

@@ -1,5 +1,6 @@
 using SYVELIO;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using Microsoft.Office.Interop.Word;
 using Oracle.ManagedDataAccess.Client;
 using StringVerschluesselung;
@@ -507,16 +508,6 @@ ORDER BY
             if (m_DB.Reader != null) m_DB.Reader.Close();
             if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.gering, string.Format("  ENDE: \t- HOLE NSF BEZEICHNUNGEN -"));
             return Bezeichnungen;
-        }
-
-        /// <summary>
-        /// Maskiert Hochkommas für die Verwendung in einem SQL-Textliteral
-        /// </summary>
-        /// <param name="Wert"></param>
-        /// <returns></returns>
-        private static string SqlWert(string Wert)
-        {
-            return Wert == null ? null : Wert.Replace("'", "''");
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ using Microsoft.Office.Interop.Word;
 
 using SYVELIO;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using StringVerschluesselung;
 
 
@@ -1597,7 +1598,7 @@ ORDER BY
 
                 // Colors are given either as "R,G,B" or as an HTML color; Word expects R + 256*G +
                 // 65536*B, e.g. "48,84,150" gives 48 + 21504 + 9830400 = 9851952.
-                if (ric.Contains(','))
+                if (ric.Contains(","))
                 {
                     // Fewer than three comma parts make the index access throw, which is not
                     // caught in this branch.

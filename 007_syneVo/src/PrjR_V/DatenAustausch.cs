@@ -19,7 +19,7 @@ namespace PrjRÜV
         /// <summary>
         /// One logger for the class, also used by DatenImport.
         /// </summary>
-        private static readonly log4net.ILog _logger = log4net.LogManager.GetLogger(typeof(DatenAustausch));
+        protected static readonly log4net.ILog _logger = log4net.LogManager.GetLogger(typeof(DatenAustausch));
 
         #endregion
 

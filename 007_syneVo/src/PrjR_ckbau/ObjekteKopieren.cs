@@ -16,7 +16,7 @@ namespace PrjRückbau
         // ----------------------------------------------------------
 
         public FormHaupt m_FormHaupt;
-        DBFactory m_DB;
+        syneVo.DBFactory m_DB;
 
         // ----------------------------------------------------------
         // private Funktionen

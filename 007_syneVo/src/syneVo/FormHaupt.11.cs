@@ -373,7 +373,7 @@ namespace syneVo
                     sDeskriptorFeld = oFeldInfo3.Name;
                 foreach (DataGridViewCell dgvZelle in dgvZeile.Cells)
                 {
-                    string sAliasFeldName = dgvZelle.OwningColumn.HeaderCell.FormattedValue.ToString();
+                    string sAliasFeldName = dgvZelle.OwningColumn.HeaderText;
                     string sFeldName = "";
                     // The column header carries the alias. The header text is resolved to the
                     // field name so its FeldInfo can be looked up.
