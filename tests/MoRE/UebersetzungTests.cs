@@ -17,7 +17,7 @@ namespace Tests.MoRE
             string pgHost = Environment.GetEnvironmentVariable("PGHOST") ?? "127.0.0.1";
             string pgPort = Environment.GetEnvironmentVariable("PGPORT") ?? "55432";
             string pgUser = Environment.GetEnvironmentVariable("PGUSER") ?? "postgres";
-            JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(ordner, "cvUDV.mdb"), $@"
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(ordner, "cvUDV.mdb"), $@"
 CREATE TABLE T_Daten_Quellen (Name TEXT(255), Datenquelle TEXT(255), Anmeldename TEXT(255), Kennwort TEXT(255), Provider TEXT(255));
 CREATE TABLE T_Daten_Provider (Name TEXT(255), Verbindungsstring MEMO);
 CREATE TABLE T_Allgemeine_Parameter (Name TEXT(255), Wert MEMO);

@@ -31,7 +31,7 @@ namespace Tests.MoRE
             string pgUser = Environment.GetEnvironmentVariable("PGUSER") ?? "postgres";
             string parameter = string.Join("\n", File.ReadAllLines(PgDatenbank.Pfad("014_MoREVorverarbeitung/sql/vv_parameter.sql"))
                                                    .Where(z => !z.StartsWith("--"))).Replace("AUSGABEPFAD", ordner);
-            JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(ordner, "cvUDV.mdb"), $@"
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(ordner, "cvUDV.mdb"), $@"
 CREATE TABLE T_Daten_Quellen (Name TEXT(255), Datenquelle TEXT(255), Anmeldename TEXT(255), Kennwort TEXT(255), Provider TEXT(255));
 CREATE TABLE T_Daten_Provider (Name TEXT(255), Verbindungsstring MEMO);
 CREATE TABLE T_Allgemeine_Parameter (Name TEXT(255), Wert MEMO);
