@@ -1,6 +1,7 @@
 // Eigener Arbeitsordner je Test, der für die Dauer des Tests das Arbeitsverzeichnis ist (ExNOr und das
 // Übersetzungswerkzeug öffnen cvUDV.mdb über den Kundennamen im Arbeitsverzeichnis), mit deutscher Kultur wie auf
-// den Rechnern, für die das Programm geschrieben ist. Modale Meldungsfenster werden geschlossen und ihre Texte gemerkt.
+// den Rechnern, für die das Programm geschrieben ist (die Tests laufen nacheinander, Grundlagen.cs). Modale
+// Meldungsfenster werden geschlossen und ihre Texte gemerkt.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,12 +15,6 @@ using Xunit;
 
 namespace Tests.Gleisanlagen
 {
-    /// <summary>Tests, die das Arbeitsverzeichnis wechseln, laufen nacheinander.</summary>
-    [CollectionDefinition("Arbeitsverzeichnis")]
-    public class ArbeitsverzeichnisSammlung
-    {
-    }
-
     public sealed class Arbeitsordner : IDisposable
     {
         private readonly string _vorher = Environment.CurrentDirectory;

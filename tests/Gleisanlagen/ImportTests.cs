@@ -13,7 +13,6 @@ using Xunit;
 
 namespace Tests.Gleisanlagen
 {
-    [Collection("Arbeitsverzeichnis")]
     public class ImportTests : IDisposable
     {
         private readonly Arbeitsordner _ordner = new Arbeitsordner();
@@ -36,7 +35,10 @@ namespace Tests.Gleisanlagen
                 if (new NpgsqlCommand("SELECT 1 FROM pg_database WHERE datname = 'oracle'", c).ExecuteScalar() == null && Environment.GetEnvironmentVariable("PGDATABASE") == null)
                     new NpgsqlCommand("CREATE DATABASE oracle", c).ExecuteNonQuery();
             }
-            string skript = File.ReadAllText(Tests.MoRE.PgDatenbank.Pfad("011_ImpGleisanlagen/sql/Gleisanlagen.sql"));
+            var wurzel = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(wurzel.FullName, "011_ImpGleisanlagen")))
+                wurzel = wurzel.Parent;
+            string skript = File.ReadAllText(Path.Combine(wurzel.FullName, "011_ImpGleisanlagen", "sql", "Gleisanlagen.sql"));
             Sql("DROP SCHEMA IF EXISTS obviro_sachinfo CASCADE;\n" + skript);
 
             string import = Path.Combine(_ordner.Pfad, "Import");

@@ -12,7 +12,6 @@ using Xunit;
 
 namespace Tests.UebersetzungDeveloper
 {
-    [Collection("Arbeitsverzeichnis")]
     public class UebersetzungDeveloperTests : IDisposable
     {
         private readonly Arbeitsordner _ordner = new Arbeitsordner();
