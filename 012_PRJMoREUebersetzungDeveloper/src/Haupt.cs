@@ -1,4 +1,3 @@
-
 using SYVELIO;
 
 using System;
