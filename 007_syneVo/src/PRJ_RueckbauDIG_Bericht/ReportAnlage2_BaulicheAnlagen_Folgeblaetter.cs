@@ -162,9 +162,7 @@ namespace PRJ_RueckbauDIG_Bericht
         private XRPictureBox pbLandeswappen;
         private XRLabel lblFusszeileLo;
         private XRLabel lblFusszeileLu;
-        private XRLine xrLine1;
         private XRLabel lblFusszeileRo;
-        private XRPageInfo xrPageInfoFusszeile;
 
         /// <summary>
         /// Write-only. It sets the text of lblFusszeileLu, so it can only be used after the

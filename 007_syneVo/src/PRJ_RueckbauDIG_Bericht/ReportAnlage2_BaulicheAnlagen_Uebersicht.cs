@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraReports.Parameters;
-using DevExpress.XtraPrinting.BarCode;
 
 namespace PRJ_RueckbauDIG_Bericht
 

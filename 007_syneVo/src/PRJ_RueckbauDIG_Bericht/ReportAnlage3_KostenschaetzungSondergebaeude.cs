@@ -42,7 +42,6 @@ namespace PRJ_RueckbauDIG_Bericht {
 
         private decimal _rueckbauUnterirdischeAnlagen;
         
-        private System.ComponentModel.IContainer components;
         
         private DevExpress.XtraReports.UI.DetailBand Detail;
         

@@ -732,7 +732,7 @@ namespace syneVo
                             {
                                 // Without a GK Proj4 string, the GPS API is used. It takes
                                 // Hochwert first and Rechtswert second.
-                                if (!syvaVio.GPS.GPS.diTransGK_Geo(HochWert, RechtsWert, ref Laengengrad, ref Breitengrad))
+                                if (!syvaVio.GPS.GPS.diTransGK_Geo(HochWert, RechtsWert, out Laengengrad, out Breitengrad))
                                 {
                                     m_Log?.Eintrag(Log.Wichtigkeit.Fehler, string.Format("      \t  Transformation von GK nach WGS84 mittel GPSApi fehlgeschlagen!"));
                                     return false;
@@ -851,7 +851,7 @@ namespace syneVo
                                     // The reprojected GK pair is handed over as northing xy[1]
                                     // first, then easting xy[0], matching the GK argument order
                                     // above.
-                                    if (!syvaVio.GPS.GPS.diTransGK_Geo(xy[1], xy[0], ref Laengengrad, ref Breitengrad))
+                                    if (!syvaVio.GPS.GPS.diTransGK_Geo(xy[1], xy[0], out Laengengrad, out Breitengrad))
                                     {
                                         m_Log?.Eintrag(Log.Wichtigkeit.Fehler, string.Format("      \t  Transformation von GK nach WGS84 mittels GPSApi fehlgeschlagen!"));
                                         return false;

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraReports.UI;
-using DevExpress.XtraRichEdit.Model;
 using Ionic.Zip;
 using log4net.Repository.Hierarchy;
 using Newtonsoft.Json;

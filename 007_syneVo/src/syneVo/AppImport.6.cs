@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Security.Principal;
 using DevExpress;
-using DevExpress.XtraRichEdit;
 using DevExpress.Export;
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
@@ -12,8 +11,6 @@ using DevExpress.XtraReports.UI;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraRichEdit.Layout.Engine;
-using DevExpress.Data.Filtering;
 
 namespace syneVo
 {

@@ -19,6 +19,11 @@ namespace syneVo
         /// Solange das Fenster offen ist (FormHaupt öffnet nur eines)
         /// </summary>
         public bool m_fgFormGeoeffnet = false;
+        /// <summary>
+        /// Bezeichnerpfad und Bezeichner, deren Dokumente gezeigt werden (leer: die des aktuellen Datensatzes)
+        /// </summary>
+        public string m_UDVBezeichnerPfad;
+        public string m_UDVBezeichner;
 
         private ListView liste;
 
@@ -73,8 +78,8 @@ namespace syneVo
         private void Fuellen()
         {
             liste.Items.Clear();
-            string pfad = m_FormHaupt.BezeichnerPfadErmitteln();
-            Text = m_FormHaupt.m_Dol.Ueb("UDV", "Dokumente") + ": " + pfad;
+            string pfad = string.IsNullOrEmpty(m_UDVBezeichnerPfad) ? m_FormHaupt.BezeichnerPfadErmitteln() : m_UDVBezeichnerPfad;
+            Text = m_FormHaupt.m_Dol.Ueb("UDV", "Dokumente") + ": " + (string.IsNullOrEmpty(m_UDVBezeichner) ? pfad : m_UDVBezeichner);
             var reader = Abfrage(string.Format("SELECT Ordner, Bezeichnung, DateiName, ErfasstAm FROM T_Dokumente WHERE UDVBezeichnerPfad = '{0}' ORDER BY Bezeichnung", pfad.AlsTextFuerSql()));
             if (reader == null) return;
             while (reader.Read())
@@ -105,7 +110,7 @@ namespace syneVo
             using (var dialog = new OpenFileDialog())
             {
                 if (dialog.ShowDialog(this) != DialogResult.OK) return;
-                string pfad = m_FormHaupt.BezeichnerPfadErmitteln();
+                string pfad = string.IsNullOrEmpty(m_UDVBezeichnerPfad) ? m_FormHaupt.BezeichnerPfadErmitteln() : m_UDVBezeichnerPfad;
                 string unterordner = m_FormHaupt.m_TabellenInfo.Id;
                 string zielOrdner = Path.Combine(Ordner, unterordner);
                 Directory.CreateDirectory(zielOrdner);

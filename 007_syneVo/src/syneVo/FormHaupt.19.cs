@@ -623,7 +623,7 @@ this.m_TabellenInfo.TabelleMitTrenner, sqlFelder, sqlWerte);
             }
             try
             {
-                Excel.Application appExcel = (Excel.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                Excel.Application appExcel = new Excel.Application();
 
                 appExcel.Workbooks.Add(Excel.XlSheetType.xlWorksheet);
 

@@ -181,7 +181,7 @@ namespace syneVo
         /// <param name="ParaName">Das Tabellenfeld "Name" in T_Allgemeine_Parameter.</param>
         /// <param name="ParaWert">Das Tabellenfeld "Wert" in T_Allgemeine_Parameter.</param>
         /// <returns></returns>
-        public bool GibParAllg(string ParaName, ref string ParaWert, bool fgFlrMdg)
+        public bool GibParAllg(string ParaName, ref string ParaWert, bool fgFlrMdg = false)
         {
             string SQL;
 

@@ -33,7 +33,7 @@ namespace syneVo
         /// <summary>
         /// Parameter-Datei-Version der Kunden-Datei cvUDVMain.ini
         /// </summary>
-        private const int m_ParameterVersionProgramm = 91;
+        internal const int m_ParameterVersionProgramm = 91;
         /// <summary>
         /// There are separate version numbers for the program's parameter file and the customer's
         /// parameter file. A stored file whose number differs from these is presumably treated as

@@ -1,5 +1,4 @@
 using DevExpress.Utils.Extensions;
-using DevExpress.XtraExport.Helpers;
 using System;
 using System.Collections.Generic;
 using System.IO;

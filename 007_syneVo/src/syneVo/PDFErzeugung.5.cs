@@ -7,10 +7,7 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 
-using DevExpress.Drawing.Layout;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraRichEdit;
-using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.Drawing;
 
 using syvaVio;
