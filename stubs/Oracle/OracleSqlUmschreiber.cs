@@ -1,7 +1,7 @@
 // Ersatz für den Oracle-Client (Oracle.ManagedDataAccess): schreibt die Oracle-Formen, die das Programm in seinem
 // SQL verwendet, in die PostgreSQL-Form um. Ein kleiner Zerleger in Wörter, Zeichen, Texte und Kommentare; Texte in
 // Hochkommas und Kommentare bleiben unberührt. Was sich als Funktion nachbilden lässt (TO_DATE, TRUNC, ADD_MONTHS,
-// TO_NUMBER, INSTR, Datumsrechnung mit Tagen, || mit NULL ...), steht als Hilfsfunktion im Schema oracle_kompat, das im search_path vor
+// TO_NUMBER, INSTR, Datumsrechnung mit Tagen, || mit NULL, Sichten des Datenwörterbuchs wie USER_TABLES ...), steht als Hilfsfunktion im Schema oracle_kompat, das im search_path vor
 // pg_catalog liegt.
 using System;
 using System.Collections.Generic;
@@ -106,6 +106,69 @@ CREATE OR REPLACE FUNCTION oracle_kompat.verketten(anynonarray, text) RETURNS te
   'SELECT CASE WHEN $1 IS NULL AND $2 IS NULL THEN NULL ELSE concat($1, $2) END';
 CREATE OR REPLACE FUNCTION oracle_kompat.verketten(text, anynonarray) RETURNS text LANGUAGE sql STABLE AS
   'SELECT CASE WHEN $1 IS NULL AND $2 IS NULL THEN NULL ELSE concat($1, $2) END';
+-- Datenwörterbuch: die Sichten, die das Programm liest, über pg_catalog; ungequotete Namen groß wie bei Oracle
+CREATE OR REPLACE FUNCTION oracle_kompat.oname(name) RETURNS text LANGUAGE sql IMMUTABLE AS
+  'SELECT CASE WHEN $1::text = lower($1::text) THEN upper($1::text) ELSE $1::text END';
+CREATE OR REPLACE VIEW oracle_kompat.dba_tab_columns AS
+  SELECT oracle_kompat.oname(n.nspname) AS owner, oracle_kompat.oname(c.relname) AS table_name,
+         oracle_kompat.oname(a.attname) AS column_name, a.attnum::numeric AS column_id,
+         CASE format_type(a.atttypid, NULL) WHEN 'character varying' THEN 'VARCHAR2' WHEN 'numeric' THEN 'NUMBER'
+           WHEN 'timestamp without time zone' THEN 'DATE' WHEN 'text' THEN 'CLOB' WHEN 'bytea' THEN 'BLOB'
+           ELSE upper(format_type(a.atttypid, NULL)) END AS data_type,
+         CASE WHEN a.attnotnull THEN 'N' ELSE 'Y' END AS nullable,
+         pg_get_expr(d.adbin, d.adrelid) AS data_default
+  FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid JOIN pg_namespace n ON n.oid = c.relnamespace
+       LEFT JOIN pg_attrdef d ON d.adrelid = a.attrelid AND d.adnum = a.attnum
+  WHERE c.relkind IN ('r', 'p', 'v', 'm') AND a.attnum > 0 AND NOT a.attisdropped
+        AND n.nspname NOT IN ('pg_catalog', 'information_schema', 'oracle_kompat', 'pg_toast');
+CREATE OR REPLACE VIEW oracle_kompat.user_tab_columns AS
+  SELECT table_name, column_name, column_id, data_type, nullable, data_default FROM oracle_kompat.dba_tab_columns
+  WHERE owner = oracle_kompat.oname(current_schema());
+CREATE OR REPLACE VIEW oracle_kompat.user_tables AS
+  SELECT oracle_kompat.oname(c.relname) AS table_name FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace
+  WHERE c.relkind IN ('r', 'p') AND n.nspname = current_schema();
+CREATE OR REPLACE VIEW oracle_kompat.user_indexes AS
+  SELECT oracle_kompat.oname(i.relname) AS index_name, oracle_kompat.oname(t.relname) AS table_name,
+         CASE WHEN x.indisunique THEN 'UNIQUE' ELSE 'NONUNIQUE' END AS uniqueness, 'NORMAL'::text AS index_type
+  FROM pg_index x JOIN pg_class i ON i.oid = x.indexrelid JOIN pg_class t ON t.oid = x.indrelid
+       JOIN pg_namespace n ON n.oid = t.relnamespace
+  WHERE n.nspname = current_schema();
+CREATE OR REPLACE VIEW oracle_kompat.user_constraints AS
+  SELECT oracle_kompat.oname(n.nspname) AS owner, oracle_kompat.oname(con.conname) AS constraint_name,
+         CASE con.contype WHEN 'p' THEN 'P' WHEN 'f' THEN 'R' WHEN 'u' THEN 'U' WHEN 'c' THEN 'C' ELSE upper(con.contype::text) END AS constraint_type,
+         oracle_kompat.oname(t.relname) AS table_name,
+         (SELECT oracle_kompat.oname(r.conname) FROM pg_constraint r
+          WHERE con.contype = 'f' AND r.conrelid = con.confrelid AND r.conindid = con.conindid AND r.contype IN ('p', 'u') LIMIT 1) AS r_constraint_name,
+         CASE WHEN con.contype <> 'f' THEN NULL WHEN con.confdeltype = 'c' THEN 'CASCADE' WHEN con.confdeltype = 'n' THEN 'SET NULL' ELSE 'NO ACTION' END AS delete_rule,
+         CASE WHEN con.condeferrable THEN 'DEFERRABLE' ELSE 'NOT DEFERRABLE' END AS deferrable,
+         CASE WHEN con.condeferred THEN 'DEFERRED' ELSE 'IMMEDIATE' END AS deferred,
+         CASE WHEN con.contype = 'c' THEN pg_get_expr(con.conbin, con.conrelid) END AS search_condition_vc,
+         'ENABLED'::text AS status
+  FROM pg_constraint con JOIN pg_class t ON t.oid = con.conrelid JOIN pg_namespace n ON n.oid = t.relnamespace
+  WHERE n.nspname = current_schema();
+CREATE OR REPLACE VIEW oracle_kompat.user_cons_columns AS
+  SELECT oracle_kompat.oname(n.nspname) AS owner, oracle_kompat.oname(con.conname) AS constraint_name,
+         oracle_kompat.oname(t.relname) AS table_name, oracle_kompat.oname(a.attname) AS column_name, k.position::numeric AS position
+  FROM pg_constraint con JOIN pg_class t ON t.oid = con.conrelid JOIN pg_namespace n ON n.oid = t.relnamespace
+       CROSS JOIN LATERAL unnest(con.conkey) WITH ORDINALITY AS k(attnum, position)
+       JOIN pg_attribute a ON a.attrelid = con.conrelid AND a.attnum = k.attnum
+  WHERE n.nspname = current_schema();
+-- PostgreSQL führt keinen Veraltet-Stand: eine befüllte materialisierte Sicht gilt als FRESH
+CREATE OR REPLACE VIEW oracle_kompat.user_mviews AS
+  SELECT oracle_kompat.oname(matviewname) AS mview_name, 'VALID'::text AS compile_state,
+         CASE WHEN ispopulated THEN 'FRESH' ELSE 'UNUSABLE' END AS staleness
+  FROM pg_matviews WHERE schemaname = current_schema();
+-- DBMS_SNAPSHOT.REFRESH('mv1,mv2', 'C'): jede genannte materialisierte Sicht neu befüllen
+CREATE SCHEMA IF NOT EXISTS dbms_snapshot;
+CREATE OR REPLACE PROCEDURE dbms_snapshot.refresh(list text, method text DEFAULT 'C') LANGUAGE plpgsql AS $proc$
+DECLARE
+  n text;
+BEGIN
+  FOREACH n IN ARRAY string_to_array(list, ',') LOOP
+    EXECUTE 'REFRESH MATERIALIZED VIEW ' || lower(trim(n));
+  END LOOP;
+END
+$proc$;
 IF to_regoperator('oracle_kompat.+(timestamp,numeric)') IS NULL THEN
   CREATE OPERATOR oracle_kompat.+ (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = oracle_kompat.datum_plus_tage);
 END IF;
@@ -849,7 +912,36 @@ $oracle$";
             {
                 t[k].Text = t[k].Art == Art.Leer ? t[k].Text : "";
             }
+            // Ein Prozeduraufruf im Block (DBMS_SNAPSHOT.REFRESH(...);) wird CALL
+            int tiefe = 0;
+            bool anfangAnweisung = true;
+            for (int k = zweites; k >= 0 && k < end; k = NaechsterIndex(t, k))
+            {
+                if (anfangAnweisung && t[k].Art == Art.Wort && tiefe == 0 && !_sqlAnweisungen.Contains(t[k].Text))
+                {
+                    t[k].Text = "CALL " + t[k].Text;
+                }
+                anfangAnweisung = false;
+                if (t[k].IstZeichen("("))
+                {
+                    tiefe++;
+                }
+                else if (t[k].IstZeichen(")"))
+                {
+                    tiefe--;
+                }
+                else if (t[k].IstZeichen(";") && tiefe == 0)
+                {
+                    anfangAnweisung = true;
+                }
+            }
         }
+
+        private static readonly HashSet<string> _sqlAnweisungen = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "SELECT", "INSERT", "UPDATE", "DELETE", "MERGE", "WITH", "CREATE", "ALTER", "DROP", "TRUNCATE", "COMMIT",
+            "ROLLBACK", "LOCK", "GRANT", "REVOKE", "COMMENT", "CALL", "SET", "REFRESH"
+        };
 
         /// <summary>INSERT ALL INTO t VALUES (...) INTO t VALUES (...) SELECT * FROM DUAL wird eine Folge von INSERTs.</summary>
         private static List<Token> InsertAll(List<Token> t)
