@@ -112,6 +112,9 @@ CREATE TABLE ergebnisse.t_rechenlaeufe (
   rechenstapel text,
   datum timestamp DEFAULT now(),
   anwender text,
+  szenario text,
+  jahre text,
+  stoffe text,
   bemerkung text
 );
 
