@@ -349,11 +349,16 @@ namespace Oracle.ManagedDataAccess.Client
             return t == typeof(short) || t == typeof(int) || t == typeof(long) ? typeof(decimal) : t;
         }
 
+        /// <summary>Wie NUMBER bei Oracle: ganze Zahlen als decimal, Dezimalzahlen ohne Nullen am Ende (2.50 wird 2.5).</summary>
         private static object OracleWert(object o)
         {
             if (o is short || o is int || o is long)
             {
                 return Convert.ToDecimal(o, CultureInfo.InvariantCulture);
+            }
+            if (o is decimal d)
+            {
+                return d / 1.000000000000000000000000000000000m;
             }
             return o;
         }

@@ -10,6 +10,7 @@ namespace Oracle.ManagedDataAccess.Client
     {
         private OracleConnection _verbindung;
         private readonly IsolationLevel _stufe;
+        private bool _beendet;
 
         internal OracleTransaction(OracleConnection verbindung, NpgsqlTransaction pg, IsolationLevel stufe)
         {
@@ -40,8 +41,13 @@ namespace Oracle.ManagedDataAccess.Client
             Beenden(true);
         }
 
+        /// <summary>Nach einem gescheiterten Commit ist die Transaktion schon zurückgenommen: dann bleibt Rollback ohne Wirkung.</summary>
         public override void Rollback()
         {
+            if (_beendet)
+            {
+                return;
+            }
             Beenden(false);
         }
 
@@ -101,6 +107,7 @@ namespace Oracle.ManagedDataAccess.Client
             }
             finally
             {
+                _beendet = true;
                 Abmelden();
             }
         }
