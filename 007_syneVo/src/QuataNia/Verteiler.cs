@@ -65,7 +65,7 @@ namespace QuataNia
     /// m_AllgemeinerParameter followed by " &gt; " and a fixed suffix, so one prefix such as
     /// "Parameter &gt; Bericht" selects a whole set of queries.
     /// </summary>
-    public class VerteilerBericht
+    public partial class VerteilerBericht
     {
         private TextBox m_Ausgabe;
         private syneVo.FormHaupt m_FormHaupt;
