@@ -1,8 +1,8 @@
 // Ersatz für den Oracle-Client (Oracle.ManagedDataAccess): schreibt die Oracle-Formen, die das Programm in seinem
 // SQL verwendet, in die PostgreSQL-Form um. Ein kleiner Zerleger in Wörter, Zeichen, Texte und Kommentare; Texte in
 // Hochkommas und Kommentare bleiben unberührt. Was sich als Funktion nachbilden lässt (TO_DATE, TRUNC, ADD_MONTHS,
-// TO_NUMBER, INSTR, Datumsrechnung mit Tagen, || mit NULL, Sichten des Datenwörterbuchs wie USER_TABLES ...), steht als Hilfsfunktion im Schema oracle_kompat, das im search_path vor
-// pg_catalog liegt.
+// TO_NUMBER, INSTR, Datumsrechnung mit Tagen, || mit NULL, Sichten des Datenwörterbuchs wie USER_TABLES ...), steht
+// als Hilfsfunktion im Schema oracle_kompat, das im search_path vor pg_catalog liegt.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
