@@ -1047,5 +1047,91 @@ namespace PrjObviro
 
             return true;
         }
+
+        /// <summary>
+        /// Gibt die ID der Person mit diesem Vor- und Nachnamen aus m_Personen. Eine noch nicht
+        /// bekannte Person wird mit Anrede und Titel angelegt und in m_Personen aufgenommen.
+        /// </summary>
+        private string GibIdPerson(string Anrede, string Titel, string Vorname, string Nachname)
+        {
+            Vorname = (Vorname ?? "").Trim();
+            Nachname = (Nachname ?? "").Trim();
+            foreach (Person p in m_Personen)
+            {
+                if (string.Equals(p.NACHNAME, Nachname, StringComparison.OrdinalIgnoreCase) &&
+                    string.Equals(p.VORNAME ?? "", Vorname, StringComparison.OrdinalIgnoreCase))
+                    return p.ID_GUID;
+            }
+
+            Person neu = new Person();
+            neu.ANREDE = Anrede;
+            neu.TITEL = Titel;
+            neu.VORNAME = Vorname;
+            neu.NACHNAME = Nachname;
+            m_Personen.Add(neu);
+            return neu.ID_GUID;
+        }
+
+        /// <summary>
+        /// Ermittelt die Betreuer einer Rollen-Zelle: die Namen sind durch Zeilenumbruch, Komma,
+        /// Semikolon oder '/' getrennt; Text in Klammern vor bzw. nach dem Namen ist Zusatzinfo.
+        /// Jeder Betreuer wird auch in m_AlleBetreuer aufgenommen. BETREUER ist "Rolle;ID der Person".
+        /// </summary>
+        private List<Betreuer> ErmittleBetreuer(int Spalte, string ZellenText, string Qualifikation, string Zugehoerigkeit = "")
+        {
+            List<Betreuer> ret = new List<Betreuer>();
+            if (string.IsNullOrWhiteSpace(ZellenText))
+                return ret;
+
+            foreach (string strTmp in ZellenText.Split(new char[] { '\r', '\n', ',', ';', '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string name = strTmp.Trim();
+                string prae = "";
+                string post = "";
+                System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(name, @"^(\([^)]*\))?\s*([^(]*?)\s*(\([^)]*\))?$");
+                if (m.Success)
+                {
+                    prae = m.Groups[1].Value.Trim('(', ')').Trim();
+                    name = m.Groups[2].Value.Trim();
+                    post = m.Groups[3].Value.Trim('(', ')').Trim();
+                }
+                if (string.IsNullOrWhiteSpace(name))
+                    continue;
+
+                // Namensform wie bei den Bearbeitern: "X.Name", "Vorname Nachname" oder nur der Nachname
+                string titel = "";
+                string vorname = "";
+                string nachname = name;
+                if (nachname.Contains("Dr."))
+                {
+                    titel = "Dr.";
+                    nachname = nachname.Replace(titel, "").Trim();
+                }
+                if (nachname.Contains("."))
+                {
+                    string[] namensTeile = nachname.Split('.');
+                    vorname = namensTeile[0].Trim() + ".";
+                    nachname = namensTeile[1].Trim();
+                }
+                else if (nachname.Contains(" "))
+                {
+                    string[] namensTeile = nachname.Split(' ');
+                    vorname = namensTeile[0].Trim();
+                    nachname = namensTeile[1].Trim();
+                }
+
+                Betreuer b = new Betreuer();
+                b.ID_PERSON = GibIdPerson("", titel, vorname, nachname);
+                b.BETREUER = Qualifikation + ";" + b.ID_PERSON;
+                b.NAME = name;
+                b.QUALIFIKATION = Qualifikation;
+                b.ZUGEHOERIGKEIT = Zugehoerigkeit;
+                b.ZUSATZINFO_PRAE = prae;
+                b.ZUSATZINFO_POST = post;
+                ret.Add(b);
+                m_AlleBetreuer.Add(b);
+            }
+            return ret;
+        }
     }
 }

@@ -250,5 +250,37 @@ namespace PrjObviro
             }
             return true;
         }
+
+        /// <summary>
+        /// Eine Ankreuz-Spalte je Spalte aus m_Spalten (Name der Datenbankspalte als DataPropertyName,
+        /// Kopfzeile in der Farbe der Gruppe) und eine Zeile mit den Häkchen, die Kopieren auswertet
+        /// </summary>
+        private bool DataGridViewDatenKopierenAufbauen()
+        {
+            foreach (ImportSpalte spalte in m_Spalten)
+            {
+                DataGridViewCheckBoxColumn col = new DataGridViewCheckBoxColumn();
+                col.ValueType = System.Type.GetType("System.Boolean");
+                col.HeaderText = spalte.m_ExcelSpaltenName;
+                col.ToolTipText = spalte.m_ExcelSpaltenName;
+                col.DataPropertyName = spalte.m_DBSpaltenName;
+                col.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+                col.SortMode = DataGridViewColumnSortMode.NotSortable;
+                col.HeaderCell.Style.BackColor = spalte.m_Farbe;
+                col.Width = 100;
+                m_BearbeitenDgv.Columns.Add(col);
+            }
+            m_BearbeitenDgv.EnableHeadersVisualStyles = false;
+
+            // Zeile 0 hält die Häkchen, anfangs ist nichts gewählt
+            if (m_BearbeitenDgv.Columns.Count > 0)
+            {
+                object[] werte = new object[m_BearbeitenDgv.Columns.Count];
+                for (int i = 0; i < werte.Length; i++)
+                    werte[i] = false;
+                m_BearbeitenDgv.Rows.Add(werte);
+            }
+            return true;
+        }
     }
 }
