@@ -885,3 +885,71 @@ INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Datenimport > Temp-Messdate
   bemerkungen text
 )');
 INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Datenimport > Temp-Tabellen analysieren', 'ANALYZE', 'ANALYZE');
+
+-- Rechenkern: Rechenstapel, Formeln, Metadaten und Eingangsdaten lesen, Protokoll und Ergebnisse schreiben
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenwege nach Rechenstapel', 'SELECT rw.id AS id_rechenweg, rw.id_rechenstapel_als_schritt, rw.thema, COALESCE(rw.stoffgruppe, '''') AS stoffgruppe, COALESCE(rw.variante, '''') AS variante
+FROM berechnung.t_rechenwege rw JOIN berechnung.t_rechenstapel_vwg rs ON rs.id = rw.id_rechenstapel
+WHERE rs.bezeichnung = ''^Rechenstapel''
+ORDER BY rw.thema, rw.id', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenwege nach RechenstapelId', 'SELECT rw.id AS id_rechenweg, rw.id_rechenstapel_als_schritt, rw.thema, COALESCE(rw.stoffgruppe, '''') AS stoffgruppe, COALESCE(rw.variante, '''') AS variante
+FROM berechnung.t_rechenwege rw JOIN berechnung.t_rechenstapel_vwg rs ON rs.id = rw.id_rechenstapel
+WHERE rs.id = ^RechenstapelId
+ORDER BY rw.thema, rw.id', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenschritte nach Rechenwegen', 'SELECT id_rechenweg, id_formel AS id_formelinhalt, schritt FROM berechnung.t_rechenschritte WHERE id_rechenweg IN (^RechenwegIds) ORDER BY schritt', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Formeln nach Rechenwegen', 'SELECT f.id, COALESCE(f.titel, f.ergebnis_variable) AS titel, f.formel, COALESCE(f.variante, '''') AS variante, f.ergebnis_variable AS ergebnisvariable,
+  vg.art AS artergebvar, COALESCE(vg.punktquellentyp, 0) AS artpunktquelle
+FROM berechnung.t_formeln f JOIN metadaten.t_variablen_gesamt vg ON vg.name = f.ergebnis_variable
+WHERE f.id IN (SELECT id_formel FROM berechnung.t_rechenschritte WHERE id_rechenweg IN (^RechenwegIds))', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Variablenfamilen lesen', 'SELECT familie, stoff AS stoff_lang, name FROM metadaten.t_variablen_gesamt WHERE familie IS NOT NULL AND stoff IS NOT NULL ORDER BY familie, stoff', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Variablennamen aus Metadaten', 'SELECT name, COALESCE(einheit, '''') AS einheit FROM metadaten.t_variablen_gesamt ORDER BY name', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('zeitabhängige Variablen ohne Stoffbezug', 'SELECT name FROM metadaten.t_variablen_gesamt WHERE art IN (3, 5) AND stoff IS NULL ORDER BY name', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Variablen > Metadaten > lesen', 'SELECT name, COALESCE(beschreibung, '''') AS beschreibung, COALESCE(einheit, '''') AS iwg_einheit, id AS id_var, COALESCE(kategorie, '''') AS iwg_kategorie, ergebnis_schreiben FROM metadaten.t_variablen_gesamt', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Stoffgruppen lesen', 'SELECT stoffgruppe, stoff_lang FROM metadaten.t_stoffzuordnung ORDER BY stoffgruppe, stoff_lang', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Eingangsdaten lesen >  Modellkonstanten', 'SELECT vg.name AS "Name", mk.wert AS "Wert" FROM eingangsdaten.t_modellkonstanten mk JOIN metadaten.t_variablen_gesamt vg ON vg.id = mk.id_var WHERE mk.id_variante = :id_variante', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Eingangsdaten Flächen lesen >  ganzes Jahr', 'SELECT v.id_flaeche, vg.name AS "Name", v.wert AS "Wert"
+FROM eingangsdaten.t_variablen_flaeche v JOIN metadaten.t_variablen_gesamt vg ON vg.id = v.id_var
+WHERE v.id_variante = :id_variante
+UNION ALL
+SELECT v.id_flaeche, vg.name, v.wert
+FROM eingangsdaten.t_variablen_flaeche_zeit v JOIN metadaten.t_variablen_gesamt vg ON vg.id = v.id_var
+WHERE v.id_variante = :id_variante AND v.jahr = :jahr
+ORDER BY 1', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Eingangsdaten Flächen lesen >  ganzes Jahr > Flächen', 'SELECT v.id_flaeche, vg.name AS "Name", v.wert AS "Wert"
+FROM eingangsdaten.t_variablen_flaeche v JOIN metadaten.t_variablen_gesamt vg ON vg.id = v.id_var
+WHERE v.id_variante = :id_variante AND v.id_flaeche IN (:flaechen_ids)
+UNION ALL
+SELECT v.id_flaeche, vg.name, v.wert
+FROM eingangsdaten.t_variablen_flaeche_zeit v JOIN metadaten.t_variablen_gesamt vg ON vg.id = v.id_var
+WHERE v.id_variante = :id_variante AND v.jahr = :jahr AND v.id_flaeche IN (:flaechen_ids)
+ORDER BY 1', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Eingangsdaten Punktquellen lesen >  ganzes Jahr', 'SELECT p.id_punktquelle, vg.name AS "Name", v.wert AS "Wert"
+FROM eingangsdaten.t_variablen_punktquelle v JOIN eingangsdaten.t_punktquellen p ON p.id_punktquelle = v.id_punktquelle
+JOIN metadaten.t_variablen_gesamt vg ON vg.id = v.id_var
+WHERE v.id_variante = :id_variante
+UNION ALL
+SELECT p.id_punktquelle, vg.name, v.wert
+FROM eingangsdaten.t_variablen_punktquelle_zeit v JOIN eingangsdaten.t_punktquellen p ON p.id_punktquelle = v.id_punktquelle
+JOIN metadaten.t_variablen_gesamt vg ON vg.id = v.id_var
+WHERE v.id_variante = :id_variante AND v.jahr = :jahr
+ORDER BY 1', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Eingangsdaten Punktquellen lesen >  ganzes Jahr > Punktquellen', 'SELECT p.id_punktquelle, vg.name AS "Name", v.wert AS "Wert"
+FROM eingangsdaten.t_variablen_punktquelle v JOIN eingangsdaten.t_punktquellen p ON p.id_punktquelle = v.id_punktquelle
+JOIN metadaten.t_variablen_gesamt vg ON vg.id = v.id_var
+WHERE v.id_variante = :id_variante AND p.id_analysegebiet IN (:flaechen_ids)
+UNION ALL
+SELECT p.id_punktquelle, vg.name, v.wert
+FROM eingangsdaten.t_variablen_punktquelle_zeit v JOIN eingangsdaten.t_punktquellen p ON p.id_punktquelle = v.id_punktquelle
+JOIN metadaten.t_variablen_gesamt vg ON vg.id = v.id_var
+WHERE v.id_variante = :id_variante AND v.jahr = :jahr AND p.id_analysegebiet IN (:flaechen_ids)
+ORDER BY 1', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Punktquellen > lesen', 'SELECT id_analysegebiet, id_punktquelle, typ, gueltigkeit FROM eingangsdaten.t_punktquellen WHERE id_analysegebiet IN (^EzgIds) ORDER BY id_analysegebiet, id_punktquelle', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Protokoll > Details schreiben', 'INSERT INTO ergebnisse.t_protokoll_details
+( id_rechenlauf, schritt, flaechen_id, punktquellen_id, jahr, bilanz_zeitraum, rechenstapel, rechenweg_thema, rechenweg_variante, rechenweg_stoffgruppe,
+  formel_id, formel_name, formel_variante, formel_inhalt, formel_stoff, formel_variablen, ergebnis_variable, ergebnis_wert, status, ergebnis_variable_einheit )
+VALUES
+( :id_rechenlauf, :schritt, :flaechen_id, :punktquellen_id, :jahr, :bilanz_zeitraum, :rechenstapel, :rechenweg_thema, :rechenweg_variante, :rechenweg_stoffgruppe,
+  :formel_id, :formel_name, :formel_variante, :formel_inhalt, :formel_stoff, :formel_variablen, :ergebnis_variable, :ergebnis_wert, :status, :ergebnis_variable_einheit )', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Ergebnisse > schreiben', 'INSERT INTO ergebnisse.t_rechenlauf_ergebnisse
+( id_rechenlauf, flaechen_id, punktquellen_id, jahr, bilanz_zeitraum, var_name, var_wert, beschreibung, kategorie, einheit, id_var )
+VALUES
+( :id_rechenlauf, :flaechen_id, :punktquellen_id, :jahr, :bilanz_zeitraum, :var_name, :var_wert, :beschreibung, :kategorie, :einheit, :id_var )', NULL);

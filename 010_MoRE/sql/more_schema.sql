@@ -65,24 +65,131 @@ SELECT id, id_unterlieger, 1 AS split_modus FROM eingangsdaten.t_flaechen WHERE 
 UNION ALL
 SELECT id, id_split AS id_unterlieger, 2 AS split_modus FROM eingangsdaten.t_flaechen WHERE id_split IS NOT NULL;
 
+-- alle Variablen (art: 1 Modellkonstante, 2/3 Fläche ohne/mit Jahr, 4/5 Punktquelle ohne/mit Jahr; VariablenArt)
 CREATE TABLE metadaten.t_variablen_gesamt (
   id serial PRIMARY KEY,
   name text NOT NULL,
   beschreibung text,
   kategorie text,
   einheit text,
-  art integer
+  art integer,
+  familie text,
+  stoff text,
+  punktquellentyp integer DEFAULT 0,
+  ergebnis_schreiben boolean
 );
+
+CREATE TABLE metadaten.t_stoffzuordnung (
+  id serial PRIMARY KEY,
+  stoffgruppe text NOT NULL,
+  stoff_lang text NOT NULL
+);
+
+-- zeitbezogene Flächenvariablen mit Stoffbezug (Stoffe eines Rechenwegs)
+CREATE TABLE metadaten.t_variablen_flaeche_zeit (
+  id_var integer NOT NULL,
+  id_stoff integer
+);
+
+-- Variablenfamilien, zu denen für einen Stoff keine Variable angelegt ist
+CREATE VIEW metadaten.v_variablen_undefiniert_stoff AS
+SELECT DISTINCT vg.familie, sz.stoff_lang
+FROM metadaten.t_variablen_gesamt vg CROSS JOIN metadaten.t_stoffzuordnung sz
+WHERE vg.familie IS NOT NULL AND vg.stoff IS NOT NULL
+  AND NOT EXISTS (SELECT 1 FROM metadaten.t_variablen_gesamt v2 WHERE v2.familie = vg.familie AND v2.stoff = sz.stoff_lang);
+
+CREATE TABLE metadaten.t_gw_trans_topologie (
+  id_flaeche_von integer NOT NULL,
+  id_flaeche_nach integer NOT NULL
+);
+
+-- Modellkonstanten je Variante (1 = Basisvariante)
+CREATE TABLE eingangsdaten.t_modellkonstanten (
+  id_var integer NOT NULL,
+  id_variante integer NOT NULL DEFAULT 1,
+  wert double precision
+);
+
+CREATE TABLE eingangsdaten.t_punktquellen (
+  id_punktquelle integer PRIMARY KEY,
+  id_analysegebiet integer,
+  typ text,
+  gueltigkeit text
+);
+
+CREATE TABLE eingangsdaten.t_variablen_punktquelle (
+  id_punktquelle integer NOT NULL,
+  id_var integer NOT NULL,
+  id_variante integer NOT NULL DEFAULT 1,
+  wert double precision
+);
+
+CREATE TABLE eingangsdaten.t_variablen_punktquelle_zeit (
+  id_punktquelle integer NOT NULL,
+  id_var integer NOT NULL,
+  id_variante integer NOT NULL DEFAULT 1,
+  jahr integer NOT NULL,
+  wert double precision
+);
+
+-- Rechenstapel des Rechenkerns: Rechenwege (oder ein anderer Stapel als Schritt) aus Rechenschritten mit je einer Formel
+CREATE TABLE berechnung.t_rechenstapel_vwg (
+  id serial PRIMARY KEY,
+  bezeichnung text NOT NULL,
+  id_bilanzgroesse text,
+  id_stoffgruppe text,
+  zeitbezug text,
+  bilanz_zeitraum boolean DEFAULT false
+);
+
+CREATE TABLE berechnung.t_rechenwege (
+  id integer PRIMARY KEY,
+  id_rechenstapel integer NOT NULL,
+  id_rechenstapel_als_schritt integer,
+  thema text,
+  variante text,
+  stoffgruppe text
+);
+
+CREATE TABLE berechnung.t_formeln (
+  id integer PRIMARY KEY,
+  titel text,
+  variante text,
+  formel text NOT NULL,
+  ergebnis_variable text NOT NULL
+);
+
+CREATE TABLE berechnung.t_rechenschritte (
+  id_rechenweg integer NOT NULL,
+  id_formel integer NOT NULL,
+  schritt text NOT NULL
+);
+
+-- Szenarien: Varianten von Variablen
+CREATE TABLE szenarien.t_szenarien (
+  szenario_art integer NOT NULL,
+  szenario_name text NOT NULL,
+  wirkung_name text,
+  var_name text NOT NULL,
+  var_id integer,
+  var_art integer,
+  variante_nummer integer,
+  variante_beschreibung text
+);
+
+CREATE VIEW szenarien.v_szenarien AS SELECT * FROM szenarien.t_szenarien;
 
 CREATE TABLE eingangsdaten.t_variablen_flaeche (
   id_flaeche integer NOT NULL,
   id_var integer NOT NULL,
+  id_variante integer NOT NULL DEFAULT 1,
   wert double precision
 );
 
 CREATE TABLE eingangsdaten.t_variablen_flaeche_zeit (
   id_flaeche integer NOT NULL,
   id_var integer NOT NULL,
+  id_variante integer NOT NULL DEFAULT 1,
   jahr integer NOT NULL,
   wert double precision
 );
@@ -115,6 +222,11 @@ CREATE TABLE ergebnisse.t_rechenlaeufe (
   szenario text,
   jahre text,
   stoffe text,
+  anzahl_fehler integer,
+  anzahl_formeln integer,
+  anzahl_analysegebiete integer,
+  rechenzeit integer,
+  bilanz_zeitraum boolean,
   bemerkung text
 );
 
@@ -130,6 +242,29 @@ CREATE TABLE ergebnisse.t_rechenlauf_ergebnisse (
   id_var bigint,
   bilanz_zeitraum text,
   punktquellen_id bigint
+);
+
+CREATE TABLE ergebnisse.t_protokoll_details (
+  id_rechenlauf integer,
+  schritt integer,
+  flaechen_id integer,
+  punktquellen_id integer,
+  jahr integer,
+  bilanz_zeitraum text,
+  rechenstapel text,
+  rechenweg_thema text,
+  rechenweg_variante text,
+  rechenweg_stoffgruppe text,
+  formel_id integer,
+  formel_name text,
+  formel_variante text,
+  formel_inhalt text,
+  formel_stoff text,
+  formel_variablen text,
+  ergebnis_variable text,
+  ergebnis_wert double precision,
+  status text,
+  ergebnis_variable_einheit text
 );
 
 CREATE TABLE ergebnisse.t_ergebnissaetze (

@@ -25,7 +25,10 @@ namespace Tests.MoRE
                         // nur modale Fenster und Meldungsfenster, keine Fortschrittsanzeigen des geprüften Codes
                         if (vorher.Contains(f) || !(f.Modal || f.GetType().Name == "MessageBoxForm"))
                             continue;
-                        texte.Add(f.Text + ": " + string.Join(" ", Alle(f).Select(c => c.Text)));
+                        // Mono zeichnet den Text eines Meldungsfensters selbst; er steht in einem privaten Feld
+                        string meldung = string.Join(" ", f.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                                                            .Where(x => x.FieldType == typeof(string)).Select(x => x.GetValue(f) as string).Where(x => !string.IsNullOrEmpty(x)));
+                        texte.Add(f.Text + ": " + meldung + " " + string.Join(" ", Alle(f).Select(c => c.Text)));
                         f.Close();
                     }
                 };

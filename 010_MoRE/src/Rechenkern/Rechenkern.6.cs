@@ -554,7 +554,9 @@ NULL '_NULL_' "; // postgres 10 erfordert single quotes
                                 }
                             }
                             catch { }
-                            ((NpgsqlRawCopyStream)((StreamWriter)txtWritTmp).BaseStream).ReadTimeout = timeOut * 1000;             
+                            // Npgsql 4.1 kennt für den COPY-Datenstrom keinen eigenen Timeout (dann gilt der der Verbindung).
+                            var copyStream = (NpgsqlRawCopyStream)((StreamWriter)txtWritTmp).BaseStream;
+                            if (copyStream.CanTimeout) copyStream.ReadTimeout = timeOut * 1000;
                             while (!ergStreamReader.EndOfStream)
                             {
                                 txtWritTmp.WriteLine(ergStreamReader.ReadLine());
