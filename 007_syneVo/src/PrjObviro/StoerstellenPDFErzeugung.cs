@@ -1877,6 +1877,152 @@ ORDER BY
             return true;
         }                
 
+        /// <summary>
+        /// Fügt die Daten der Beseitigung ins Dokument ein: Formularname, die Gruppen Störstelle und
+        /// Beseitigung als Tabellen (Bezeichnung | Wert), die Fotos (Beginn, Zwischenstand, Ende) und
+        /// die Unterschriften, zuletzt die Fußzeile
+        /// </summary>
+        private bool FormulardatenEinfuegen(Stoerstellebeseitigung beseitigung)
+        {
+            // Formularname
+            AbsatzEinfuegen();
+            m_WordTabelle = m_WordDokument.Tables.Add(m_WordRange, 1, 1, ref m_objMissing, ref m_objMissing);
+            m_WordTabelle.Rows[1].Cells[1].Range.Text = "Störstellenbeseitigung " + beseitigung.m_Nummer;
+            m_WordTabelle.Rows[1].Cells[1].Range.Font.Bold = 1;
+            m_WordTabelle.Rows[1].Cells[1].Range.Shading.BackgroundPatternColor = FarbeAusString(string.IsNullOrWhiteSpace(m_FarbeFormularname) ? m_FarbeBlau : m_FarbeFormularname);
+            m_WordTabelle.Rows[1].Cells[1].Range.Font.Color = WdColor.wdColorWhite;
+            m_WordTabelle.Rows[1].Cells[1].Range.ParagraphFormat.Alignment = WdParagraphAlignment.wdAlignParagraphCenter;
+            TblFormat_TextGroesse(m_WordTabelle, m_SchriftGroesseFormularname);
+            TblFormat_ASingle225pt(m_WordTabelle);
+            TblFormat_VCenter(m_WordTabelle);
+
+            GruppeEinfuegen("Störstelle", m_FarbeHellBlau, new string[,]
+            {
+                { "Nummer", beseitigung.m_Nummer },
+                { "Auftrag", beseitigung.m_Auftrag },
+                { "Gebäude", beseitigung.m_Gebaeude },
+                { "Raum", beseitigung.m_Raum },
+                { "Lageinfo", beseitigung.m_Lageinfo },
+                { "Objekt", beseitigung.m_Objekt },
+                { "Störung", beseitigung.m_Stoerung },
+                { "Eckstart", beseitigung.m_Eckstart },
+                { "Eckende", beseitigung.m_Eckende },
+                { "AG MRE", beseitigung.m_AGMRE },
+                { "Ansprechpartner vor Ort", beseitigung.m_Apa },
+                { "Gebäude Ansprechpartner", beseitigung.m_ApaGebaeude },
+                { "Raum Ansprechpartner", beseitigung.m_ApaRaum },
+                { "Telefon Ansprechpartner", beseitigung.m_ApaTelefon },
+                { "Adressat", beseitigung.m_Adressat },
+                { "Ansprechpartner Adressat", beseitigung.m_AdressatApa },
+                { "Angelegt", (beseitigung.m_AngelegtVon + " " + beseitigung.m_AngelegtAm).Trim() },
+                { "Geändert", (beseitigung.m_GeaendertVon + " " + beseitigung.m_GeaendertAm).Trim() },
+                { "Bemerkungen", beseitigung.m_BemerkungStoerstelle }
+            });
+
+            GruppeEinfuegen("Beseitigung", m_FarbeHellRot, new string[,]
+            {
+                { "Bearbeiter", beseitigung.m_Bearbeiter },
+                { "Beginn", (beseitigung.m_BeginnDatum + " " + beseitigung.m_BeginnUhrzeit).Trim() },
+                { "Ende", (beseitigung.m_EndeDatum + " " + beseitigung.m_EndeUhrzeit).Trim() },
+                { "Tätigkeit", beseitigung.m_Taetigkeit },
+                { "Folgeauftrag", beseitigung.m_Folgeauftrag },
+                { "Grundreinigung", beseitigung.m_Grundreinigung },
+                { "Bemerkungen", beseitigung.m_Bemerkung }
+            });
+
+            // Fotos
+            BilderEinfuegen("Fotos Beginn", m_FarbeBildAnfang, m_FotosBeginn.ConvertAll(f => new Foto(f, "")), m_MaxBildWeite, m_MinBildHoehe);
+            BilderEinfuegen("Fotos Zwischenstand", m_FarbeBildZwischenstand, m_FotosZwischenstand, m_MaxBildWeite, m_MinBildHoehe);
+            BilderEinfuegen("Fotos Ende", m_FarbeBildEnde, m_FotosEnde.ConvertAll(f => new Foto(f, "")), m_MaxBildWeite, m_MinBildHoehe);
+
+            // Unterschriften
+            List<Foto> Unterschriften = new List<Foto>();
+            if (File.Exists(m_Unterschrift)) Unterschriften.Add(new Foto(m_Unterschrift, "Unterschrift Bearbeiter"));
+            if (File.Exists(m_UnterschriftMelder)) Unterschriften.Add(new Foto(m_UnterschriftMelder, "Unterschrift Melder"));
+            if (File.Exists(m_UnterschriftAG)) Unterschriften.Add(new Foto(m_UnterschriftAG, "Unterschrift AG"));
+            BilderEinfuegen("Unterschriften", m_FarbeHellBlau, Unterschriften, m_MaxUnterschriftenWeite, m_MinUnterschriftenHoehe);
+
+            return FusszeileTabelleEinfuegen();
+        }
+
+        /// <summary>
+        /// Tabelle einer Gruppe: Überschrift über beide Spalten in der Gruppenfarbe, darunter je Zeile Bezeichnung und Wert
+        /// </summary>
+        private bool GruppeEinfuegen(string Ueberschrift, string Farbe, string[,] Zeilen)
+        {
+            AbsatzEinfuegen();
+            int Anzahl = Zeilen.GetLength(0);
+            m_WordTabelle = m_WordDokument.Tables.Add(m_WordRange, Anzahl + 1, 2, ref m_objMissing, ref m_objMissing);
+            TblFormat_ISingle075pt_ASingle225pt(m_WordTabelle);
+            TblFormat_TextGroesse(m_WordTabelle, m_SchriftGroesse);
+
+            m_WordTabelle.Rows[1].Cells[1].Range.Text = Ueberschrift;
+            m_WordTabelle.Rows[1].Cells[1].Range.Font.Bold = 1;
+            m_WordTabelle.Rows[1].Cells[1].Range.Font.Size = m_SchriftGroesseGruppen;
+            for (int j = 1; j <= 2; j++)
+                m_WordTabelle.Rows[1].Cells[j].Range.Shading.BackgroundPatternColor = FarbeAusString(string.IsNullOrWhiteSpace(m_FarbeGruppen) ? Farbe : m_FarbeGruppen);
+
+            for (int i = 0; i < Anzahl; i++)
+            {
+                m_WordTabelle.Rows[i + 2].Cells[1].Range.Text = Zeilen[i, 0];
+                m_WordTabelle.Rows[i + 2].Cells[1].Range.Font.Bold = 1;
+                m_WordTabelle.Rows[i + 2].Cells[1].Range.Shading.BackgroundPatternColor = FarbeAusString(string.IsNullOrWhiteSpace(m_FarbeKopfdaten) ? Farbe : m_FarbeKopfdaten);
+                m_WordTabelle.Rows[i + 2].Cells[2].Range.Text = Zeilen[i, 1] ?? "";
+            }
+            for (int i = 1; i <= m_WordTabelle.Rows.Count; i++)
+            {
+                for (int j = 1; j <= 2; j++)
+                {
+                    m_WordTabelle.Rows[i].Cells[j].Range.ParagraphFormat.SpaceBefore = m_Zellenabstaende;
+                    m_WordTabelle.Rows[i].Cells[j].Range.ParagraphFormat.SpaceAfter = m_Zellenabstaende;
+                }
+            }
+            TblFormat_VCenter(m_WordTabelle);
+            return true;
+        }
+
+        /// <summary>
+        /// Tabelle mit Überschrift in der Farbe der Bildgruppe und je Bild einer Zeile (Bezeichnung, darunter das Bild,
+        /// auf höchstens MaxWeite breit und mindestens MinHoehe hoch skaliert); ohne Bilder wird nichts eingefügt
+        /// </summary>
+        private bool BilderEinfuegen(string Ueberschrift, string Farbe, List<Foto> Bilder, float MaxWeite, float MinHoehe)
+        {
+            if (Bilder == null || Bilder.Count == 0)
+                return true;
+
+            AbsatzEinfuegen();
+            m_WordTabelle = m_WordDokument.Tables.Add(m_WordRange, Bilder.Count + 1, 1, ref m_objMissing, ref m_objMissing);
+            TblFormat_ISingle075pt_ASingle225pt(m_WordTabelle);
+            m_WordTabelle.Rows[1].Cells[1].Range.Text = Ueberschrift;
+            m_WordTabelle.Rows[1].Cells[1].Range.Font.Bold = 1;
+            m_WordTabelle.Rows[1].Cells[1].Range.Font.Size = m_SchriftGroesseGruppen;
+            m_WordTabelle.Rows[1].Cells[1].Range.Shading.BackgroundPatternColor = FarbeAusString(Farbe);
+
+            for (int i = 0; i < Bilder.Count; i++)
+            {
+                Range Zelle = m_WordTabelle.Rows[i + 2].Cells[1].Range;
+                Zelle.ParagraphFormat.Alignment = WdParagraphAlignment.wdAlignParagraphCenter;
+                if (!string.IsNullOrWhiteSpace(Bilder[i].m_Bezeichnung))
+                {
+                    Zelle.Text = Bilder[i].m_Bezeichnung;
+                    Zelle.Font.Size = m_SchriftGroesseKlein;
+                }
+                InlineShape Bild = Zelle.InlineShapes.AddPicture(Bilder[i].m_DateiPfad, ref m_objFalse, ref m_objTrue, ref m_objMissing);
+                if (Bild.Width > MaxWeite)
+                {
+                    Bild.Height = Bild.Height * MaxWeite / Bild.Width;
+                    Bild.Width = MaxWeite;
+                }
+                if (Bild.Height < MinHoehe)
+                {
+                    Bild.Width = Bild.Width * MinHoehe / Bild.Height;
+                    Bild.Height = MinHoehe;
+                }
+            }
+            TblFormat_VCenter(m_WordTabelle);
+            return true;
+        }
+
         #region Datenklassen
 
         /// <summary>
