@@ -849,5 +849,51 @@ namespace PRJ_RueckbauDIG_Bericht {
                 SetzeGesamtKosten(value);
             }
         }
+
+        public decimal RueckbauUnterirdischeAnlagen {
+            set {
+                _rueckbauUnterirdischeAnlagen = value;
+                this.lblRBSonstigeKostenRBUnterirdischKostenDaten.Text = value.ToString("C0");
+                _rueckbauSonstigeKostenGesamt += _rueckbauUnterirdischeAnlagen;
+                SetzeGesamtKosten(value);
+            }
+        }
+
+        /// <summary>
+        /// Baustelleneinrichtung als Anteil der Baukosten ohne Ingenieurleistungen, Ingenieurleistungen als Anteil
+        /// der Baukosten einschließlich Baustelleneinrichtung; einmal beim Drucken, wenn alle Kosten gesetzt sind.
+        /// </summary>
+        private bool _sonstigeKostenBerechnet;
+
+        private void BerechneSonstigeKosten() {
+            if (_sonstigeKostenBerechnet) {
+                return;
+            }
+            _sonstigeKostenBerechnet = true;
+
+            _baukosten = _gesamtKostenNetto;
+            _sonstigeKostenBaustelleneinrichtung = _baukosten * _sonstigeKostenBaustelleneinrichtungProzentsatz;
+            SetzeGesamtKosten(_sonstigeKostenBaustelleneinrichtung);
+
+            _sonstigeKostenIngenieurleistungen = _gesamtKostenNetto * _sonstigeKostenIngenieurleistungenProzentsatz;
+            SetzeGesamtKosten(_sonstigeKostenIngenieurleistungen);
+
+            _rueckbauSonstigeKostenGesamt += _sonstigeKostenBaustelleneinrichtung + _sonstigeKostenIngenieurleistungen;
+        }
+
+        private void lblRBSonstigeKostenBaustelleneinrichtungKostenDaten_BeforePrint(object sender, CancelEventArgs e) {
+            BerechneSonstigeKosten();
+            this.lblRBSonstigeKostenBaustelleneinrichtungKostenDaten.Text = _sonstigeKostenBaustelleneinrichtung.ToString("C0");
+        }
+
+        private void lblRBSonstigeKostenIngenieurleistungenKostenDaten_BeforePrint(object sender, CancelEventArgs e) {
+            BerechneSonstigeKosten();
+            this.lblRBSonstigeKostenIngenieurleistungenKostenDaten.Text = _sonstigeKostenIngenieurleistungen.ToString("C0");
+        }
+
+        private void lblRBSonstigeKostenKostenSummeDaten_BeforePrint(object sender, CancelEventArgs e) {
+            BerechneSonstigeKosten();
+            this.lblRBSonstigeKostenKostenSummeDaten.Text = _rueckbauSonstigeKostenGesamt.ToString("C0");
+        }
     }
 }

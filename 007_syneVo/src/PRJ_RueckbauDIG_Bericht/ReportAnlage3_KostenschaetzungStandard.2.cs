@@ -1,7 +1,4 @@
 using DevExpress.XtraReports.UI;
-using PRJ_Allgemein;
-using PRJ_Allgemein.dbData;
-using PRJ_Allgemein.dbData.deklaration;
 using System.Collections.Generic;
 
 namespace PRJ_RueckbauDIG_Bericht

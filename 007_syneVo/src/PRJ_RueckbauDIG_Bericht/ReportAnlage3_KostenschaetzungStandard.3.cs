@@ -8,7 +8,6 @@ using DevExpress.Drawing;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using PRJ_RueckbauDIG_Report_Schnittstelle;
 
 namespace PRJ_RueckbauDIG_Bericht
 {

@@ -8,12 +8,7 @@ using System.Windows.Forms;
 using PRJ_RueckbauDIG_Bericht;
 using DevExpress.XtraEditors;
 using System.ServiceModel;
-using DevExpress.XtraRichEdit;
-using DevExpress.XtraRichEdit.API.Native;
 
-using belroBex;
-using belroBex.Modelle;
-using belroBex.Verarbeitung;
 
 
 
