@@ -91,6 +91,44 @@ namespace Tests.MoRE
         }
 
         [Fact]
+        public void AnalysegebieteAusExcelWerdenUebernommen()
+        {
+            string ordner = Path.Combine(Path.GetTempPath(), "moreimport_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(ordner);
+            using (var pg = new PgDatenbank("010_MoRE/sql/more_schema.sql"))
+            {
+                // ein Eingangsdatenpaket als Excel-Mappe: Blatt "Analysegebiete" mit den Spaltenköpfen in Zeile 1
+                string datei = Path.Combine(ordner, "Eingangsdaten.xlsx");
+                using (var mappe = new ClosedXML.Excel.XLWorkbook())
+                {
+                    var blatt = mappe.Worksheets.Add("Analysegebiete");
+                    for (int i = 0; i < Spalten.Length; i++)
+                        blatt.Cell(1, i + 1).Value = Spalten[i];
+                    blatt.Cell(2, 1).Value = 7;
+                    blatt.Cell(2, 2).Value = "Quelle";
+                    blatt.Cell(2, 5).Value = 1.5;
+                    mappe.SaveAs(datei);
+                }
+
+                var db = new DBFactory();
+                Assert.True(db.Verbinden("Npgsql", pg.Verbindungsstring), db.AusStatus);
+                using (var import = Import(db, datei))
+                {
+                    Assert.True(import.Importieren(), import.AusStatus);
+                    Assert.Equal("ok", import.AusStatus);
+                    Assert.True(db.TransaktionBeenden(), db.AusStatus);
+                }
+                db.Dispose();
+
+                var zeile = pg.Zeilen("SELECT id, bezeichnung, flaeche FROM eingangsdaten.t_flaechen").Single();
+                Assert.Equal(7, zeile[0]);
+                Assert.Equal("Quelle", zeile[1]);
+                Assert.Equal(1.5, Convert.ToDouble(zeile[2]));
+            }
+            Directory.Delete(ordner, true);
+        }
+
+        [Fact]
         public void FehlendeSpalteWirdGemeldet()
         {
             string ordner = Path.Combine(Path.GetTempPath(), "moreimport_" + Guid.NewGuid().ToString("N"));
