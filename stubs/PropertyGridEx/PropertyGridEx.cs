@@ -20,6 +20,49 @@ namespace PropertyGridEx
         private readonly CustomPropertyCollection _item = new CustomPropertyCollection();
         private bool _showCustomProperties;
 
+        // Die Werkzeugleiste des Originals hat vor den Einträgen des Programms fünf eigene Einträge (das Programm entfernt
+        // den fünften über seine Position); Monos PropertyGrid hat vier: ein Trenner steht für den fünften. Mono baut die
+        // Leiste bei jedem Wechsel des angezeigten Objekts neu auf und verliert dabei die Einträge des Programms: sie werden
+        // danach wieder angehängt.
+        private readonly List<ToolStripItem> _eintraegeDesProgramms = new List<ToolStripItem>();
+        private readonly ToolStripSeparator _fuenfterEintrag = new ToolStripSeparator { Name = "PropertyGridExTrenner" };
+        private bool _fuenfterEintragEntfernt;
+
+        public PropertyGridEx()
+        {
+            ToolStrip leiste = ToolStrip;
+            if (leiste == null) return;
+            if (leiste.Items.Count == 4) leiste.Items.Add(_fuenfterEintrag);
+            leiste.ItemAdded += (s, e) =>
+            {
+                if (e.Item != _fuenfterEintrag && !e.Item.GetType().Name.StartsWith("PropertyToolBar") && !_eintraegeDesProgramms.Contains(e.Item))
+                    _eintraegeDesProgramms.Add(e.Item);
+            };
+            leiste.ItemRemoved += (s, e) =>
+            {
+                if (e.Item == _fuenfterEintrag) _fuenfterEintragEntfernt = true;
+                _eintraegeDesProgramms.Remove(e.Item);
+            };
+        }
+
+        private void LeisteWiederherstellen()
+        {
+            ToolStrip leiste = ToolStrip;
+            if (leiste == null) return;
+            if (!_fuenfterEintragEntfernt && !leiste.Items.Contains(_fuenfterEintrag) && leiste.Items.Count == 4)
+                leiste.Items.Add(_fuenfterEintrag);
+            foreach (ToolStripItem eintrag in _eintraegeDesProgramms.ToList())
+            {
+                if (!leiste.Items.Contains(eintrag) && !eintrag.IsDisposed) leiste.Items.Add(eintrag);
+            }
+        }
+
+        protected override void OnSelectedObjectsChanged(EventArgs e)
+        {
+            base.OnSelectedObjectsChanged(e);
+            LeisteWiederherstellen();
+        }
+
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public CustomPropertyCollection Item
         {
@@ -38,6 +81,7 @@ namespace PropertyGridEx
                 if (value)
                 {
                     SelectedObject = new CustomPropertyCollectionDescriptor(_item);
+                    LeisteWiederherstellen();
                 }
             }
         }

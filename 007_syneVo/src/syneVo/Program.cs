@@ -130,9 +130,13 @@ namespace syneVo
             return form;
         }
 
+        /// <summary>
+        /// appSettings der syneVo.exe.config (auch wenn das Hauptfenster in einem anderen Prozess angelegt wird)
+        /// </summary>
         private static string LiesEinstellung(string schluessel, string standard)
         {
-            return ConfigurationManager.AppSettings[schluessel] ?? standard;
+            var eintrag = ConfigurationManager.OpenExeConfiguration(ProgPfad).AppSettings.Settings[schluessel];
+            return eintrag != null ? eintrag.Value : standard;
         }
     }
 }
