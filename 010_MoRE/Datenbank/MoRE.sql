@@ -887,11 +887,11 @@ INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Datenimport > Temp-Messdate
 INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Datenimport > Temp-Tabellen analysieren', 'ANALYZE', 'ANALYZE');
 
 -- Rechenkern: Rechenstapel, Formeln, Metadaten und Eingangsdaten lesen, Protokoll und Ergebnisse schreiben
-INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenwege nach Rechenstapel', 'SELECT rw.id AS id_rechenweg, rw.id_rechenstapel_als_schritt, rw.thema, COALESCE(rw.stoffgruppe, '''') AS stoffgruppe, COALESCE(rw.variante, '''') AS variante
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenwege nach Rechenstapel', 'SELECT CASE WHEN rw.id_rechenstapel_als_schritt IS NULL THEN rw.id END AS id_rechenweg, rw.id_rechenstapel_als_schritt, rw.thema, COALESCE(rw.stoffgruppe, '''') AS stoffgruppe, COALESCE(rw.variante, '''') AS variante
 FROM berechnung.t_rechenwege rw JOIN berechnung.t_rechenstapel_vwg rs ON rs.id = rw.id_rechenstapel
 WHERE rs.bezeichnung = ''^Rechenstapel''
 ORDER BY rw.thema, rw.id', NULL);
-INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenwege nach RechenstapelId', 'SELECT rw.id AS id_rechenweg, rw.id_rechenstapel_als_schritt, rw.thema, COALESCE(rw.stoffgruppe, '''') AS stoffgruppe, COALESCE(rw.variante, '''') AS variante
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenwege nach RechenstapelId', 'SELECT CASE WHEN rw.id_rechenstapel_als_schritt IS NULL THEN rw.id END AS id_rechenweg, rw.id_rechenstapel_als_schritt, rw.thema, COALESCE(rw.stoffgruppe, '''') AS stoffgruppe, COALESCE(rw.variante, '''') AS variante
 FROM berechnung.t_rechenwege rw JOIN berechnung.t_rechenstapel_vwg rs ON rs.id = rw.id_rechenstapel
 WHERE rs.id = ^RechenstapelId
 ORDER BY rw.thema, rw.id', NULL);

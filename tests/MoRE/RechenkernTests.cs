@@ -84,3 +84,52 @@ INSERT INTO berechnung.t_rechenschritte (id_rechenweg, id_formel, schritt) VALUE
         }
     }
 }
+
+namespace Tests.MoRE
+{
+    [Collection("MoRE")]
+    public class BilanzzeitraumTests
+    {
+        [Fact]
+        public void RechenlaufUeberBilanzzeitraumMitteltJahresergebnisse()
+        {
+            using (var pg = new PgDatenbank("010_MoRE/sql/more_schema.sql"))
+            {
+                // Jahresstapel wie oben; der Bilanzzeitraum-Stapel rechnet ihn für 2020 und 2021 und mittelt B
+                pg.Sql(@"
+INSERT INTO eingangsdaten.t_flaechen (id, bezeichnung) VALUES (1, 'Oben');
+INSERT INTO metadaten.t_variablen_gesamt (id, name, art, kategorie, ergebnis_schreiben) VALUES
+  (1, 'A', 3, 'Eingang', NULL), (2, 'K', 1, 'Konstante', NULL), (3, 'B', 3, 'Endergebnis', NULL), (5, 'M', 3, 'Endergebnis', NULL);
+INSERT INTO eingangsdaten.t_variablen_flaeche_zeit (id_flaeche, id_var, jahr, wert) VALUES (1, 1, 2020, 3), (1, 1, 2021, 4);
+INSERT INTO eingangsdaten.t_modellkonstanten (id_var, wert) VALUES (2, 2);
+INSERT INTO metadaten.t_bilanz_zeitraeume VALUES ('P1', 2020, 2021);
+INSERT INTO berechnung.t_rechenstapel_vwg (id, bezeichnung, bilanz_zeitraum) VALUES (1, 'Jahr', false), (2, 'Periode', true);
+INSERT INTO berechnung.t_rechenwege (id, id_rechenstapel, id_rechenstapel_als_schritt, thema) VALUES (10, 1, NULL, '1'), (20, 2, 1, '1'), (21, 2, NULL, '2');
+INSERT INTO berechnung.t_formeln (id, formel, ergebnis_variable) VALUES (100, 'A * K + 1', 'B'), (200, 'more_bpmean(B) * 10', 'M');
+INSERT INTO berechnung.t_rechenschritte VALUES (10, 100, '1'), (21, 200, '1');");
+                DatenImportTests.HilfsdatenbankNebenMoRE();
+                var db = new DBFactory();
+                Assert.True(db.Verbinden("Npgsql", pg.Verbindungsstring), db.AusStatus);
+
+                // wie syneVo ("MoRE: Rechenkern Bilanzzeitraum ausführen"): Formular mit den gewählten Analysegebieten
+                var frm = new FormBilanzzeitraum { EinDB = db, m_Dol = new Dolmetscher() };
+                frm.EinEzgFeld.Add(1);
+                var meldungen = Dialoge.Schliessend(() =>
+                {
+                    frm.Show();
+                    var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                    var zeitraeume = (CheckedListBox)typeof(FormBilanzzeitraum).GetField("clbBilanzZeitraum", flags).GetValue(frm);
+                    var stapel = (ComboBox)typeof(FormBilanzzeitraum).GetField("cbRechenstapel", flags).GetValue(frm);
+                    Assert.Equal("Periode", stapel.Text);
+                    zeitraeume.SetItemChecked(zeitraeume.Items.IndexOf("P1"), true);
+                    ((Button)typeof(FormBilanzzeitraum).GetField("bnStarten", flags).GetValue(frm)).PerformClick();
+                });
+                db.Dispose();
+
+                // B: 7 (2020) und 9 (2021), gemittelt 8, M = 80
+                Assert.Contains(meldungen, m => m.Contains("keine Fehler gefunden"));
+                Assert.Equal(80.0, Convert.ToDouble(pg.Wert("SELECT var_wert FROM ergebnisse.t_rechenlauf_ergebnisse WHERE var_name = 'M' AND bilanz_zeitraum = 'P1'")), 6);
+            }
+        }
+    }
+}
