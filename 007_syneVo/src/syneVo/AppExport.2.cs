@@ -642,7 +642,7 @@ namespace syneVo
             try
             {
                 // Datenbank gemeinsam mit externen Dateien Zippen
-                using (ZipFile zip = new ZipFile())
+                using (Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile())
                 {
                     // An empty directory path in the archive puts the database at the ZIP root.
                     zip.AddFile(m_TmpDB3PfadNeu, "");

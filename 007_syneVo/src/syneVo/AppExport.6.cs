@@ -19,7 +19,7 @@ namespace syneVo
             // never cause a false result.
             if (UDVDatenQuelleVerbinden(m_TabellenInfo.DatenQuelle) == false)
             {
-                if (m_Log != null) m_Log.Eintrag(Log.ERR, "      \t  Fehler beim Verbinden mit der Datenbank! Datenquelle: " + m_TabellenInfo.DatenQuelle);
+                if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Fehler, "      \t  Fehler beim Verbinden mit der Datenbank! Datenquelle: " + m_TabellenInfo.DatenQuelle);
                 return false;
             }
 
@@ -40,7 +40,7 @@ namespace syneVo
                 if (m_DBPara.SQLAbfrage(strSQL) == false)
                 {
                     if (m_DBPara.Reader != null) m_DBPara.Reader.Close();
-                    if (m_Log != null) m_Log.Eintrag(Log.ERR, "      \t  Fehler beim Lesen der Feldinfo! SQL:\r\n\r\n" + strSQL + "\r\n");
+                    if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Fehler, "      \t  Fehler beim Lesen der Feldinfo! SQL:\r\n\r\n" + strSQL + "\r\n");
                     return false;
                 }
 
@@ -258,7 +258,7 @@ namespace syneVo
                         }
                         else
                         {
-                            if (m_Log != null) m_Log.Eintrag(Log.WRN, "        \t  Externe Datein '" + Feld.App_Zuordnung + "' nicht vorhanden!");
+                            if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Warnung, "        \t  Externe Datein '" + Feld.App_Zuordnung + "' nicht vorhanden!");
                             m_fgWarnungenAufgetreten = true;
                         }
                     }
@@ -289,7 +289,7 @@ namespace syneVo
                     if (string.IsNullOrWhiteSpace(Feld.Auswahl_SQL.Trim()) == false)
                     {
                         //Auswahl-SQL aufloesen
-                        if (m_Log != null) m_Log.Eintrag(Log.DEB, "        \t  Feld: " + Feld.FeldName + ". Auswahl SQL aufloesen");
+                        if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Debug, "        \t  Feld: " + Feld.FeldName + ". Auswahl SQL aufloesen");
                         // The lookup queries run on m_DB while m_DBPara.Reader is still open on
                         // the field list. They must use this other connection, or the outer reader
                         // would be disturbed. The result must have a column named Wert. Textzusatz
@@ -298,7 +298,7 @@ namespace syneVo
                         if (m_DB.SQLAbfrage(strSQLa) == false)
                         {
                             if (m_DB.Reader != null) m_DB.Reader.Close();
-                            if (m_Log != null) m_Log.Eintrag(Log.ERR, "      \t  Feld: " + Feld.FeldName + ". Fehler beim Ausfuehren des Auswahl SQL:\r\n\r\n" + strSQLa + "\r\n");
+                            if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Fehler, "      \t  Feld: " + Feld.FeldName + ". Fehler beim Ausfuehren des Auswahl SQL:\r\n\r\n" + strSQLa + "\r\n");
                             return false;
                         }
 
@@ -345,12 +345,12 @@ namespace syneVo
                     {
                         //Referenz-SQL aufloesen
 
-                        if (m_Log != null) m_Log.Eintrag(Log.DEB, "        \t  Feld: " + Feld.FeldName + ". Referenz SQL aufloesen");
+                        if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Debug, "        \t  Feld: " + Feld.FeldName + ". Referenz SQL aufloesen");
                         string strSQLr = Feld.Referenz_SQL.Trim();
                         if (m_DB.SQLAbfrage(strSQLr) == false)
                         {
                             if (m_DB.Reader != null) m_DB.Reader.Close();
-                            if (m_Log != null) m_Log.Eintrag(Log.ERR, "      \t  Feld: " + Feld.FeldName + ". Fehler beim Ausfuehren des Referenz SQL:\r\n\r\n" + strSQLr + "\r\n");
+                            if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Fehler, "      \t  Feld: " + Feld.FeldName + ". Fehler beim Ausfuehren des Referenz SQL:\r\n\r\n" + strSQLr + "\r\n");
                             return false;
                         }
 
@@ -394,7 +394,7 @@ namespace syneVo
                     //Wenn das Steuerelement Eingabefeld_Auswahl dann die Auswahlwerte ebenfalls nach Auswahlfelder kopieren
                     if (Feld.Steuerelement == "Eingabefeld_Auswahl")
                     {
-                        if (m_Log != null) m_Log.Eintrag(Log.DEB, "        \t  Feld: " + Feld.FeldName + ". Auswahlwerte ermitteln");
+                        if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Debug, "        \t  Feld: " + Feld.FeldName + ". Auswahlwerte ermitteln");
                         // For Eingabefeld_Auswahl the choice values come from
                         // HoleAuswahlfeldwerte. The field also gets the "ja" marker, even when it
                         // had no Auswahl_SQL. This check uses Steuerelement, not
@@ -402,7 +402,7 @@ namespace syneVo
                         if (HoleAuswahlfeldwerte(Feld, TabId) == false)
                         {
                             if (m_DBPara.Reader != null) m_DBPara.Reader.Close();
-                            if (m_Log != null) m_Log.Eintrag(Log.ERR, "      \t  Feld: " + Feld.FeldName + ". Fehler beim Holen der Auswahlfeldwerte!");
+                            if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Fehler, "      \t  Feld: " + Feld.FeldName + ". Fehler beim Holen der Auswahlfeldwerte!");
                             return false;
                         }
                         Feld.Auswahl_SQL = "ja";
@@ -420,7 +420,7 @@ namespace syneVo
                 // outer reader so the parameter connection can run its next query. The whole read
                 // then reports failure.
                 if (m_DBPara.Reader != null) m_DBPara.Reader.Close();
-                if (m_Log != null) m_Log.Eintrag(Log.ERR, "      \t  Fehler beim Lesen der Feldinfo! Ausnahme:\r\n\r\n" + ex.ToString() + "\r\n");
+                if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Fehler, "      \t  Fehler beim Lesen der Feldinfo! Ausnahme:\r\n\r\n" + ex.ToString() + "\r\n");
                 return false;
             }
 

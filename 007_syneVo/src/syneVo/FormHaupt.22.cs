@@ -108,7 +108,7 @@ namespace syneVo
         Tuple<Keys, Keys> kuerzelAusParameter = this.GibTastaturKuerzelAusParameter("Sonderfunktion Bild aufnehmen");
         if (kuerzelAusParameter.Item1 != e.KeyCode || kuerzelAusParameter.Item2 != e.Modifiers)
           return;
-        new Sonderfunktionen((Form) this, "Bild zuordnen", (ToolStripProgressBar) null, (ToolStripLabel) null).Ausfuehren();
+        new Sonderfunktionen(this, "Bild zuordnen", (ToolStripProgressBar) null, (ToolStripLabel) null).Ausfuehren();
         e.Handled = true;
       }
     }

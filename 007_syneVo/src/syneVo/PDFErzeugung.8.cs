@@ -127,7 +127,7 @@ namespace syneVo
             if (!string.IsNullOrWhiteSpace(UeberschriftFarbe))
             {
                 string ColorTrimmed = UeberschriftFarbe.Trim().Replace(" ", "");
-                if (ColorTrimmed.Contains(','))
+                if (ColorTrimmed.Contains(","))
                 {
                     // Needs at least three parts. Two parts such as "1,2" make the index of the
                     // third throw.

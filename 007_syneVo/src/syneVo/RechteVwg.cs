@@ -382,7 +382,7 @@ namespace syneVo
 					if (flag3)
 					{
 						string text3 = this.m_FormHaupt.m_DB.Reader["MaxId"].ToString().Trim();
-						long num = RechteVwg.LongAusString(text3);
+						long num = this.LongAusString(text3);
 						num += 1L;
 						text = num.ToString();
 					}
