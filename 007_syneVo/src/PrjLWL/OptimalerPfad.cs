@@ -225,6 +225,28 @@ namespace PrjLWL
             }
         }
 
+        /// <summary>
+        /// Steckplatz, auf dem eine Kabelfaser des Pfades in einem Knoten aufgelegt ist, mit seinem
+        /// Rangierfeld und der Seite (L/R), an der die Faser liegt.
+        /// </summary>
+        private class Steckplatz
+        {
+            public string   m_RangierfeldId;
+            public string   m_RangierfeldTyp;
+            public string   m_Id;
+            public string   m_Nummer;
+            public string   m_Anschluss;
+
+            public Steckplatz()
+            {
+                m_RangierfeldId = "";
+                m_RangierfeldTyp = "";
+                m_Id = "";
+                m_Nummer = "";
+                m_Anschluss = "";
+            }
+        }
+
         #endregion
 
         #region ErgebnisSchreiben
@@ -685,7 +707,7 @@ WHERE
             }
 
             string SpaltenName = "NUMMER";
-            int SpaltenIndex = Sonderfunktionen.SpaltenIndex(m_FormHaupt, SpaltenName);
+            int SpaltenIndex = Sonderfunktionen.SpaltenIndex(m_FormHaupt, SpaltenName, false);
             if (SpaltenIndex == -1)
             {
                 MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' nicht finden!", SpaltenName));

@@ -13,7 +13,8 @@ namespace PrjLWL
         public enum Netzart
         {
             LWL,
-            Kupfer
+            Kupfer,
+            Metallkabel
         }
         public enum Anschluss
         {
@@ -50,13 +51,13 @@ namespace PrjLWL
                 return false;
             }
 
-            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID");
+            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID", false);
             if (indGuid == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_GUID' nicht finden!");
                 return false;
             }
-            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD");
+            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD", false);
             if (indRFeld == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_RANGIER_FELD' nicht finden!");
@@ -347,13 +348,13 @@ AND NOT EXISTS
                 return false;
             }
 
-            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID");
+            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID", false);
             if (indGuid == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_GUID' nicht finden!");
                 return false;
             }
-            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD");
+            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD", false);
             if (indRFeld == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_RANGIER_FELD' nicht finden!");
@@ -427,14 +428,14 @@ AND NOT EXISTS
                 return false;
             }
 
-            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID");
+            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID", false);
             if (indGuid == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_GUID' nicht finden!");
                 return false;
             }
 
-            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD");
+            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD", false);
             if (indRFeld == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_RANGIER_FELD' nicht finden!");
@@ -714,13 +715,13 @@ FROM
                 return false;
             }
 
-            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID");
+            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID", false);
             if (indGuid == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_GUID' nicht finden!");
                 return false;
             }
-            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD");
+            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD", false);
             if (indRFeld == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_RANGIER_FELD' nicht finden!");
@@ -819,13 +820,13 @@ OR ID_RANGIER_STECKPLATZ_NACH IN ( {faserGuidsImSQL.ToString()} )";
                 return false;
             }
 
-            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID");
+            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID", false);
             if (indGuid == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_GUID' nicht finden!");
                 return false;
             }
-            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD");
+            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD", false);
             if (indRFeld == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_RANGIER_FELD' nicht finden!");
@@ -833,7 +834,7 @@ OR ID_RANGIER_STECKPLATZ_NACH IN ( {faserGuidsImSQL.ToString()} )";
             }
 
             //anzahl der Verbingungen des Steckplatzes 
-            int indAnzahlVerb = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "Verbindung: Anzahl");
+            int indAnzahlVerb = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "Verbindung: Anzahl", false);
             if (indAnzahlVerb == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'Verbindung: Anzahl' nicht finden!");
@@ -969,20 +970,20 @@ FROM
                 return false;
             }
 
-            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID");
+            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID", false);
             if (indGuid == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_GUID' nicht finden!");
                 return false;
             }
-            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD");
+            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD", false);
             if (indRFeld == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_RANGIER_FELD' nicht finden!");
                 return false;
             }
             //anzahl der Verbingungen des Steckplatzes 
-            int indAnzahlVerb = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "Verbindung: Anzahl");
+            int indAnzahlVerb = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "Verbindung: Anzahl", false);
             if (indAnzahlVerb == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'Verbindung: Anzahl' nicht finden!");
@@ -1075,14 +1076,14 @@ FROM
                 return false;
             }
 
-            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID");
+            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID", false);
             if (indGuid == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_GUID' nicht finden!");
                 return false;
             }
 
-            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD");
+            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD", false);
             if (indRFeld == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_RANGIER_FELD' nicht finden!");
@@ -1423,19 +1424,19 @@ ORDER BY
                 return false;
             }
 
-            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID");
+            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID", false);
             if (indGuid == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_GUID' nicht finden!");
                 return false;
             }
-            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD");
+            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD", false);
             if (indRFeld == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_RANGIER_FELD' nicht finden!");
                 return false;
             }
-            int indSTKTNummer = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "Steckplatz: Nummer");
+            int indSTKTNummer = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "Steckplatz: Nummer", false);
             if (indSTKTNummer == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'Nummer' nicht finden!");
@@ -1676,13 +1677,13 @@ WHERE id_guid = '{faserGuid}'
                 return false;
             }
 
-            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID");
+            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID", false);
             if (indGuid == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_GUID' nicht finden!");
                 return false;
             }
-            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD");
+            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD", false);
             if (indRFeld == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_RANGIER_FELD' nicht finden!");
@@ -1751,14 +1752,14 @@ WHERE id_guid = '{faserGuid}'
                 return false;
             }
 
-            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID");
+            int indGuid = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_GUID", false);
             if (indGuid == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_GUID' nicht finden!");
                 return false;
             }
 
-            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD");
+            int indRFeld = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, "ID_RANGIER_FELD", false);
             if (indRFeld == -1)
             {
                 MeldungsFenster.Zeigen("kann Spalte 'ID_RANGIER_FELD' nicht finden!");
