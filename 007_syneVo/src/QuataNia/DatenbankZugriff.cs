@@ -27,6 +27,17 @@ namespace QuataNia
         }
 
         /// <summary>
+        /// Auf einer eigenen Verbindung zu einer Access-Datenbank (Verbindungszeichenfolge wie bei SYVELIO.DB).
+        /// </summary>
+        internal DatenbankZugriff(string AccessVerbindungsString)
+        {
+            m_Verbindung = new OleDbConnection(AccessVerbindungsString);
+            m_Verbindung.Open();
+            m_fgEigeneVerbindung = true;
+            m_Praefix = "?";
+        }
+
+        /// <summary>
         /// Auf der Dokumentenverwaltung des Hauptfensters.
         /// </summary>
         internal DatenbankZugriff(FormHaupt FormHaupt)
