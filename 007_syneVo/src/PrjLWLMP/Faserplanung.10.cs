@@ -9,7 +9,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using syneVo;
 using System.Linq.Expressions;
 using System.Security.Cryptography;
-using NLog.Targets.Wrappers;
 
 namespace PrjLWLMP
 {

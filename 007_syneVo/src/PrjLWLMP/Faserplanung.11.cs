@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using SYVELIO.Log;
+using static SYVELIO.Log;
 
 namespace PrjLWLMP
 {

@@ -1,4 +1,3 @@
-using NLog;
 using System;
 using System.Collections.Generic;
 using System.Linq;

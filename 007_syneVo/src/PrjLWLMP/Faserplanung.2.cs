@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using syneVo;
 using QuataNia;
 using SYVELIO;
-using NLog;
-using DotSpatial.Projections;
 using syvaVio;
 using Oracle.ManagedDataAccess.Client;
 using Ionic.Zip;

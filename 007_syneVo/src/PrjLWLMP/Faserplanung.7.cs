@@ -5,8 +5,6 @@ using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using SYVELIO;
 using System.Windows.Forms;
-using EllaTra.Geometry;
-using DevExpress.XtraPdfViewer.Commands;
 using System.Diagnostics.Eventing.Reader;
 using static DevExpress.XtraEditors.Mask.MaskSettings;
 using iGreen.Controls.uControls.uLabelX;

@@ -663,14 +663,14 @@ ORDER BY
         }
         // The list is built only once and only when the configured text holds a comma; a single
         // entry with no comma leaves the list empty.
-        if ((this.m_KundenPatchfeldTypen.Count == 0) && !string.IsNullOrWhiteSpace(this.m_KundenPatchfeldTypenGesamt) && this.m_KundenPatchfeldTypenGesamt.Contains(','))
+        if ((this.m_KundenPatchfeldTypen.Count == 0) && !string.IsNullOrWhiteSpace(this.m_KundenPatchfeldTypenGesamt) && this.m_KundenPatchfeldTypenGesamt.Contains(","))
         {
           // Each comma-separated entry reads "slots:maker:model:slot type"; missing trailing parts
           // stay unset, and a non-numeric slot count becomes 0.
           var Typen = this.m_KundenPatchfeldTypenGesamt.Split(',');
           foreach (var Typ in Typen)
           {
-            if (Typ.Contains(':'))
+            if (Typ.Contains(":"))
             {
               var TypEinzel = Typ.Split(':');
               var kundentyp = new KundenPatchfeldTyp();

@@ -941,12 +941,5 @@ ORDER BY
 
 			return true;
 		}
-
-		private static string MaskiereSqlText(string wert)
-		{
-			// Doubling single quotes lets a value be embedded inside a quoted SQL literal. Null
-			// passes through unchanged.
-			return wert == null ? null : wert.Replace("'", "''");
-		}
 	}
 }

@@ -230,7 +230,7 @@ namespace PrjLWLMP
                 return System.Drawing.Color.White;
             }
 
-            if (Para.Contains(','))
+            if (Para.Contains(","))
             {
                 // wort+wort aufteilen
                 string[] WortTeile = Para.Split(new Char[] { ',' });
@@ -299,7 +299,7 @@ namespace PrjLWLMP
                 return System.Drawing.Color.White;
             }
 
-            if (Para.Contains(','))
+            if (Para.Contains(","))
             {
                 // wort+wort aufteilen
                 string[] WortTeile = Para.Split(new Char[] { ',' });
@@ -368,7 +368,7 @@ namespace PrjLWLMP
                 return System.Drawing.Color.White;
             }
 
-            if (Para.Contains(','))
+            if (Para.Contains(","))
             {
                 // wort+wort aufteilen
                 string[] WortTeile = Para.Split(new Char[] { ',' });
