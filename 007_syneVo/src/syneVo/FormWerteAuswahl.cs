@@ -14,7 +14,7 @@ namespace syneVo
     public class FormWerteAuswahl : Form
     {
         private readonly FormHaupt m_FormHaupt;
-        public SortedList m_WerteListe = new SortedList();
+        public IDictionary m_WerteListe = new SortedList();
         public List<string> m_SpaltenNamenListe = null;
         public bool m_MultiSelect = false;
         public bool m_fgEingabeVorschlaege = false;

@@ -305,9 +305,9 @@ ORDER BY
       // main query below.
       var variablenInErgebnissatz = GibVariablenZuRechenlauf(
         sql,
-        m_FormHaupt.m_Dol.Ueb(
+        string.Format(System.Globalization.CultureInfo.InvariantCulture, m_FormHaupt.m_Dol.Ueb(
           "Ergebnisvariablen aus Ergebnissatz '{0}'"
-        ).FormatI(idErgebnissatz)
+        ), idErgebnissatz)
       );
 
       // When the set has no variables, nothing is exported, yet the method reports success.

@@ -148,7 +148,7 @@ namespace syneVo {
             var meldungen = vorverarbeitung.ImportDateiV.Prot.Meldungsliste;
 
             //Programm durchlaufen
-            var erg = vorverarbeitung.ImportDateiV.UDVUnterstruktur.Löschen (id_guidImport, vorverarbeitung._rasterodervektor, loeschdef, meldungen, ref meldungen);
+            var erg = vorverarbeitung.ImportDateiV.UDVUnterstruktur.Löschen (id_guidImport, vorverarbeitung._rasterodervektor, loeschdef, meldungen, out meldungen);
 
             // The last protocol entry is used both as the failure text and as the success text. An
             // empty message list would make Last() throw.
@@ -255,7 +255,7 @@ namespace syneVo {
             var meldungen = vorverarbeitung.ImportDateiR.Prot.Meldungsliste;
 
             //Programm durchlaufen
-            var erg = vorverarbeitung.ImportDateiR.UDVUnterstruktur.Löschen (id_guidImport, vorverarbeitung._rasterodervektor, loeschdef, meldungen, ref meldungen);
+            var erg = vorverarbeitung.ImportDateiR.UDVUnterstruktur.Löschen (id_guidImport, vorverarbeitung._rasterodervektor, loeschdef, meldungen, out meldungen);
 
             vorverarbeitung.Beenden_MitMeldung_Logdatei (erg, "Löschen der Unterstruktur", meldungen.Last ().Meldung_Text, meldungen.Last ().Meldung_Text);
             return erg;
@@ -338,7 +338,7 @@ namespace syneVo {
             //Programm durchlaufen
             var ergebnis_id_guid = "Ergebnisraster_" + System.Guid.NewGuid ().ToString ().Substring (1, 5);
 
-            var erg = vorverarbeitung.Raster_Rescaling (ergebnis_id_guid, ausgewaehltesDatenpaket_guid, meldungen, ref meldungen);
+            var erg = vorverarbeitung.Raster_Rescaling (ergebnis_id_guid, ausgewaehltesDatenpaket_guid, meldungen, out meldungen);
 
             string meldung = meldungen.Last ().Meldung_Text;
 
@@ -367,7 +367,7 @@ namespace syneVo {
             var meldungen = vorverarbeitung.ImportDateiR.Prot.Meldungsliste;
 
             //Programm durchlaufen
-            var erg = vorverarbeitung.Raster_Rechner_1_Raster (ausgewaehltesDatenpaket_guid, meldungen, ref meldungen);
+            var erg = vorverarbeitung.Raster_Rechner_1_Raster (ausgewaehltesDatenpaket_guid, meldungen, out meldungen);
 
             string meldung = meldungen.Last ().Meldung_Text;
 
@@ -393,7 +393,7 @@ namespace syneVo {
             var meldungen = vorverarbeitung.ImportDateiR.Prot.Meldungsliste;
 
             //Programm durchlaufen
-            var erg = vorverarbeitung.Raster_Rechner_2_Raster (ids_guid_datenpaket.First (), ids_guid_datenpaket.Last (), meldungen, ref meldungen);
+            var erg = vorverarbeitung.Raster_Rechner_2_Raster (ids_guid_datenpaket.First (), ids_guid_datenpaket.Last (), meldungen, out meldungen);
 
             string meldung = meldungen.Last ().Meldung_Text;
 
@@ -419,7 +419,7 @@ namespace syneVo {
 
 
             //Programm durchlaufen
-            var erg = vorverarbeitung.RasterMergen_2_Raster (ids_guid_datenpaket.First (), ids_guid_datenpaket.Last (), meldungen, ref meldungen);
+            var erg = vorverarbeitung.RasterMergen_2_Raster (ids_guid_datenpaket.First (), ids_guid_datenpaket.Last (), meldungen, out meldungen);
 
             string meldung = meldungen.Last ().Meldung_Text;
 
@@ -447,7 +447,7 @@ namespace syneVo {
             var meldungen1 = vorverarbeitung.ImportDateiR.Prot.Meldungsliste;
 
             //Programm durchlaufen
-            var erg = vorverarbeitung.Vektor_Raster_Verschneidung ("Verschneidungspolygone_" + System.Guid.NewGuid ().ToString ().Substring (1, 5), ids_guid_datenpaket, meldungen1, ref meldungen);
+            var erg = vorverarbeitung.Vektor_Raster_Verschneidung ("Verschneidungspolygone_" + System.Guid.NewGuid ().ToString ().Substring (1, 5), ids_guid_datenpaket, meldungen1, out meldungen);
 
             string meldung = meldungen.Last ().Meldung_Text;
 
@@ -470,7 +470,7 @@ namespace syneVo {
             // Unlike the other tools, a fresh list is used here. It is added to the database
             // message list only after the evaluation has finished.
             List<Protokollierung.Ereignis> meldungenErg = new List<Protokollierung.Ereignis> ();
-            var erg = vorverarbeitung.Ergebnis_Formelauswertung (idGuidErgebnis, meldungenErg, ref meldungenErg);
+            var erg = vorverarbeitung.Ergebnis_Formelauswertung (idGuidErgebnis, meldungenErg, out meldungenErg);
 
 
             string meldung = meldungenErg.Last ().Meldung_Text;
@@ -548,7 +548,7 @@ namespace syneVo {
         /// Returns null if the query fails or the id has no row. The reader is disposed in both
         /// cases.
         /// </summary>
-        private Szenario GibSzenario(DBFactory db, int idSzenario) {
+        private Szenario GibSzenario(SYVELIO.DBFactory db, int idSzenario) {
 			// Under SQLite the schema-qualified table name is wrapped in double quotes, so that
 			// "szenarien.t_szenarien" is read as one identifier. For other DBMS it stays unquoted
 			// as schema.table.
@@ -603,7 +603,7 @@ namespace syneVo {
 		/// &lt;name&gt;", "Kopie 2 von &lt;name&gt;" and so on until a name is unused. A failed
 		/// query yields an empty string, not a name.
 		/// </summary>
-		private String ErmittleNameNeuZuSzenario(DBFactory db, String name) {
+		private String ErmittleNameNeuZuSzenario(SYVELIO.DBFactory db, String name) {
 			string geschuetzt = m_FormHaupt.m_DBMS == DBMS.SQLite ? "\"" : String.Empty;
 			string m1 = _istMethodeFuerKkm ? "kkm_" : String.Empty;
 			String nameNeu = m_FormHaupt.m_Dol.Ueb("UDV", "Kopie von") + " " + name;
