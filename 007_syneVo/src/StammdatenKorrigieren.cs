@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using System.IO;
 using SYVELIO;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using System.Windows.Forms;
 using System.Linq;
 
@@ -1218,9 +1219,9 @@ ORDER BY
           continue; // liegt schon auf der Haltungsachse
 
         // Schnittpunkt auf der Haltungsachse bestimmen
-        if (!Haltung.KleinPunkt(S, ref ST))
+        if (!Haltung.KleinPunkt(S, out ST))
           continue;
-        if (!Haltung.RiWi(S, ref RiA))
+        if (!Haltung.RiWi(S, out RiA))
           continue;
         if (H > 0)
         {

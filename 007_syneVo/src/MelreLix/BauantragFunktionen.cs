@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using SYVELIO;
 using System.Runtime.InteropServices;
 using DevExpress.XtraPrinting;
-using DevExpress.Data.Filtering;
 
 namespace MelreLix
 {

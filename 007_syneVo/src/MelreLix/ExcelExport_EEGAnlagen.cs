@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Excel;
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using System.Linq;
 
 namespace MelreLix
@@ -33,6 +33,7 @@ namespace MelreLix
         Dictionary<string, Dictionary<string, string>> Anlagen = new Dictionary<string, Dictionary<string, string>>();
 
         private Range _xlra;
+        private SYVELIO.ExcelDatei vorlagenkopie_temp;
 
         #endregion
 

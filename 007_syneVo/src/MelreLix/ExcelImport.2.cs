@@ -1,5 +1,4 @@
 using syneVo;
-using DevExpress.XtraLayout;
 using System;
 using System.Data.Common;
 using System.Drawing.Text;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ClosedXML.Excel;
 using SYVELIO;
-using SYVELIO.JSON;
 using DevExpress.XtraEditors;
 
 namespace MelreLix

@@ -5,7 +5,6 @@ using System.Data.OleDb;
 using Microsoft.Office.Interop.Excel;
 using syneVo;
 using MelreLix;
-using syvaVio.Util;
 using System.Runtime.CompilerServices;
 using Microsoft.CSharp.RuntimeBinder;
 namespace MelreLix

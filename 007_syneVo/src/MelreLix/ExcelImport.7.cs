@@ -415,7 +415,7 @@ namespace MelreLix
                             m_fgIDerzeugen = PruefeIDerzeugen(); //anhand der Spaltenkonfiguration prüfen ob ein echter Update oder ein Insert ausgeführt wird
 
                         //wenn IDs erzeugt werden sollen muss die Spaltenart guid oder number sein
-                        if (m_fgIDerzeugen && m_IDArt == eIDArt.kEin)
+                        if (m_fgIDerzeugen && m_IDArt == IDSpaltenTyp.String)
                         {
                             if (m_Log != null)
                                 m_Log.Eintrag(Wichtigkeit.WichtigeInformation, String.Format("      \t   Importkonfiguration fehlerhaft! IDs koennen nur fuer den Typ Guid oder Number erzeugt werden!"));

@@ -145,7 +145,8 @@ namespace MelreLix
             String, /* String/varchar2 */
             Number,
             Date,
-            Datetime
+            Datetime,
+            Autowert
         }
         public enum IDSpaltenTyp
         {

@@ -1,4 +1,4 @@
-using syvaVio.HaltungsbestandsProtokolle.Haltungsbestandsprotokoll;
+using static syvaVio.HaltungsbestandsProtokolle.Haltungsbestandsprotokoll;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

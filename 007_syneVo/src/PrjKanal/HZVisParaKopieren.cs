@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using SYVELIO;
 
 namespace PrjKanal

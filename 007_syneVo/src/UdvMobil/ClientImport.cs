@@ -11,6 +11,7 @@ using SYVELIO;
 using Ionic.Zip;
 using StringVerschluesselung;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 
 namespace UdvMobil
 {

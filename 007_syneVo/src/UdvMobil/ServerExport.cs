@@ -19,7 +19,7 @@ namespace UdvMobil
 	{
 		#region Private Felder
 
-		private SYVELIO.DBFactory m_DB = new SYVELIO.DBFactory();
+		private syneVo.DBFactory m_DB = new syneVo.DBFactory();
 
 		private List<string> m_ThemenListe;
 

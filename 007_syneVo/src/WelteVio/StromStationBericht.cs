@@ -6,7 +6,7 @@ using System.Windows.Forms.VisualStyles;
 using Word = Microsoft.Office.Interop.Word;
 using DevExpress.XtraReports.UI;
 using syneVo;
-using DevExpress.Data.Summary;
+using DBFactory = syneVo.DBFactory;
 using System.Text.RegularExpressions;
 using System.IO;
 using System.Diagnostics.Eventing.Reader;

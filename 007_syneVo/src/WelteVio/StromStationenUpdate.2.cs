@@ -2,9 +2,6 @@ using log4net;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using SYVELIO.Apl.Global.Strings;
-using AW.Strings;
-using ZentaNoStationen.PrjDatenBank.Mapping;
 
 namespace WelteVio
 {

@@ -96,12 +96,6 @@ namespace WelteVio
             return StringVerschluesselung.TripleDes.Decrypt(config.AppSettings.Settings["PasswortParameterMdb"].Value);
         }
 
-        private static string SqlText(string Wert)
-        {
-            // Doubles single quotes so the value can sit inside a '...' SQL literal; null becomes
-            // an empty string.
-            return Wert == null ? "" : Wert.Replace("'", "''");
-        }
 
         /// <summary>
         /// Returns true and sets ParaWert (trimmed) only when a row is found. On a miss ParaWert is

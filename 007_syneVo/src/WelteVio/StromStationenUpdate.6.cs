@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using com.dsp.logAdmin;
 
 namespace WelteVio
 {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using SYVELIO;
 using PrjKanal.Inspektionseinspielung.StammdatenKorrektur;
 

@@ -228,7 +228,7 @@ public class Haltungsbestandsprotokolle_Oracle : SYVELIO.Protokollierung
         {
             // Errors while merging or logging are swallowed on purpose, so the method still
             // reports true once all documents have been written.
-            Haltungsbestandsprotokoll.PdfsConcattenUndAnzeigen(OutputAktuell, true, ref pdfProtoListe); // gibt die Liste der generierten Ausgabedateien zurück und öffnet die PDFs
+            Haltungsbestandsprotokoll.PdfsConcattenUndAnzeigen(OutputAktuell, true, out pdfProtoListe); // gibt die Liste der generierten Ausgabedateien zurück und öffnet die PDFs
             Gesamtprotokoll.Meldungsliste.AddRange(pdfProtoListe);
             Gesamtprotokoll.Schreibe();
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using SYVELIO;
 
 namespace PrjKanal.Muffen

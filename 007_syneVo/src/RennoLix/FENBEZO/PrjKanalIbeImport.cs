@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using SYVELIO;
-using SYVELIOClass;
 using syneVo;
 
 namespace RennoLix.FENBEZO

@@ -317,7 +317,7 @@ ORDER BY
         {
           if (!db.Verbinden(_formHaupt.m_DB.Provider, _verbindungsString))
           {
-            _ = SYVELIO.MeldungsFenster.Zeigen("Konnte Verbindung zur Datenbank nicht herstellen.");
+            SYVELIO.MeldungsFenster.Zeigen("Konnte Verbindung zur Datenbank nicht herstellen.");
             
             return false;
           }
@@ -325,7 +325,7 @@ ORDER BY
 
           // Spalte für Protokoll anlegen, falls nicht vorhanden
           
-          _ = SYVELIO.Allgemein.FuegeSpalteZuTabelleHinzu(db.Verbindung, "t_si_haltungen", "protokoll_stammdatenuebernahme VARCHAR2(4000)");
+          SYVELIO.Allgemein.FuegeSpalteZuTabelleHinzu(db.Verbindung, "t_si_haltungen", "protokoll_stammdatenuebernahme VARCHAR2(4000)");
 
 
 
@@ -337,7 +337,7 @@ ORDER BY
           // that query contains no placeholder, so the value does not change the query text.
           if (!_formHaupt.GibParAllg("Kunde > Kürzel", ref kundenkuerzel, true))
           {
-            _ = SYVELIO.MeldungsFenster.Zeigen("Konnte Kundenkürzel nicht aus UDV ermitteln.");
+            SYVELIO.MeldungsFenster.Zeigen("Konnte Kundenkürzel nicht aus UDV ermitteln.");
             
               return false;
           }
@@ -357,7 +357,7 @@ ORDER BY
           if (!syneVo.Sonderfunktionen.AktualisiereMaterialisierteSichten(_formHaupt, string.Empty, 
                                                                          new (string, string)[] { ("MV_GRAFIK_HALTUNGEN", string.Empty) }, false))
           {
-            _ = SYVELIO.MeldungsFenster.Zeigen("Konnte zugrunde liegende materialisierte Sicht \"MV_GRAFIK_HALTUNGEN\" nicht aktualisieren!");
+            SYVELIO.MeldungsFenster.Zeigen("Konnte zugrunde liegende materialisierte Sicht \"MV_GRAFIK_HALTUNGEN\" nicht aktualisieren!");
             
             return false;
           }
@@ -371,7 +371,7 @@ ORDER BY
               _formHaupt.SplashScreenManager.CloseWaitForm();
 
 
-            _ = SYVELIO.MeldungsFenster.Zeigen("Konnte Datenbankabfrage nicht durchführen.");
+            SYVELIO.MeldungsFenster.Zeigen("Konnte Datenbankabfrage nicht durchführen.");
             
             return false;
           }
@@ -443,7 +443,7 @@ ORDER BY
           // differences; on failure its status text is shown and nothing further runs.
           if (!stammdatenKorrekturen.Ausfuehren("mv_grafik_haltungen", true))
           {
-            _ = SYVELIO.MeldungsFenster.Zeigen(stammdatenKorrekturen.AusStatus);
+            SYVELIO.MeldungsFenster.Zeigen(stammdatenKorrekturen.AusStatus);
             return false;
           }
 
@@ -468,7 +468,7 @@ ORDER BY
             if (_formHaupt.SplashScreenManager?.IsSplashFormVisible ?? default)
               _formHaupt.SplashScreenManager.CloseWaitForm();
 
-            _ = SYVELIO.MeldungsFenster.Zeigen(db.AusStatus);
+            SYVELIO.MeldungsFenster.Zeigen(db.AusStatus);
             
             return false;
           }
@@ -919,7 +919,7 @@ WHERE
               _formHaupt.SplashScreenManager.CloseWaitForm();
 
 
-            _ = SYVELIO.MeldungsFenster.Zeigen("Fehler beim Schreiben des Protokolls.");
+            SYVELIO.MeldungsFenster.Zeigen("Fehler beim Schreiben des Protokolls.");
             db.TransaktionAbbrechen();
             
             return false;

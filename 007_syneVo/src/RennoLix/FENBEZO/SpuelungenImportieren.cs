@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 
 using syneVo;
+using DBFactory = syneVo.DBFactory;
 using DevExpress.XtraSplashScreen;
 using SYVELIO;
 
