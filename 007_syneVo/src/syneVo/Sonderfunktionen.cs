@@ -74,15 +74,6 @@ namespace syneVo
         }
 
         /// <summary>
-        /// Wie SpaltenIndex, für Aufrufer ohne Sonderfunktion (z. B. RechteVwg): sucht im Raster des übergebenen
-        /// Hauptfensters.
-        /// </summary>
-        public static int SpaltenIndex(FormHaupt formHaupt, string SpaltenName, bool fgFlrMdg)
-        {
-            return new Sonderfunktionen(formHaupt, null, null, null).SpaltenIndex(formHaupt.m_DataGrid, SpaltenName, fgFlrMdg);
-        }
-
-        /// <summary>
         /// Überprüft eine ausgewählte Zeile einer DataGrid auf Anzahl Zeilen, Einzigartigkeit und Inhalt.
         /// </summary>
         /// <param name="Zeilen">Zeilen, die zu überprüfen sind</param>
