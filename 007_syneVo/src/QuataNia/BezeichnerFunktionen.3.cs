@@ -582,15 +582,24 @@ namespace QuataNia
         OeffneLog();
         return false;
       }
-      m_DB.TransaktionBeginnen();
-      if (!ParameterAktion(m_DB, string.Format("UPDATE {0} SET {1} = ? WHERE {1} = ?", TI.Tabelle, TI.DeskriptorFeld), Werte[1], Werte[0]))
+      try
       {
-        m_DB.TransaktionAbbrechen();
+        using (DatenbankZugriff DB = new DatenbankZugriff(m_DB.Verbindung, DatenbankZugriff.DbmsAusProvider(m_DB.Provider)))
+        {
+          DB.TransaktionBeginnen();
+          DB.Ausfuehren(string.Format("UPDATE {0} SET {1} = @p0 WHERE {1} = @p1", TI.Tabelle, TI.DeskriptorFeld), Werte[1], Werte[0]);
+          DB.TransaktionBeenden();
+        }
+      }
+      catch (Exception exc)
+      {
+        if (m_Log != null)
+          m_Log.Eintrag(Log.Wichtigkeit.Fehler, string.Format("      \t  Deskriptorwert ersetzen fehlgeschlagen: {0}", exc.Message));
+        m_fgZeigeLog = true;
         VerbindungenSchliessen();
         OeffneLog();
         return false;
       }
-      m_DB.TransaktionBeenden();
       if (m_Log != null)
         m_Log.Eintrag(Log.Wichtigkeit.Info, string.Format("        \t  {0}: '{1}' -> '{2}'", TI.DeskriptorFeld, Werte[0], Werte[1]));
 

@@ -58,6 +58,19 @@ namespace QuataNia
             }
         }
 
+        /// <summary>
+        /// Das DBMS zum Provider-Namen einer Datenquelle (System.Data.OleDb, Oracle..., Npgsql, ...SQLite).
+        /// </summary>
+        internal static DBMS DbmsAusProvider(string Provider)
+        {
+            Provider = Provider ?? "";
+            if (Provider.IndexOf("Oracle", StringComparison.OrdinalIgnoreCase) >= 0) return DBMS.Oracle;
+            if (Provider.IndexOf("OleDb", StringComparison.OrdinalIgnoreCase) >= 0) return DBMS.Jet;
+            if (Provider.IndexOf("Npgsql", StringComparison.OrdinalIgnoreCase) >= 0) return DBMS.Postgres;
+            if (Provider.IndexOf("SQLite", StringComparison.OrdinalIgnoreCase) >= 0) return DBMS.SQLite;
+            return DBMS.SQLServer;
+        }
+
         internal DbConnection Verbindung
         {
             get { return m_Verbindung; }
@@ -73,7 +86,7 @@ namespace QuataNia
             for (int i = 0; i < Werte.Length; i++)
             {
                 DbParameter p = cmd.CreateParameter();
-                p.ParameterName = m_Praefix == "?" ? "p" + i : m_Praefix + "p" + i;
+                p.ParameterName = m_Praefix == "@" ? "@p" + i : "p" + i;
                 p.Value = Werte[i] ?? DBNull.Value;
                 cmd.Parameters.Add(p);
             }

@@ -120,11 +120,7 @@ namespace syneVo
                 Gesamt += t.Rows.Count;
             FortschrittInit(Gesamt);
 
-            string Provider = m_DB.Provider ?? "";
-            DBMS Dbms = Provider.IndexOf("Oracle", StringComparison.OrdinalIgnoreCase) >= 0 ? DBMS.Oracle
-                : Provider.IndexOf("OleDb", StringComparison.OrdinalIgnoreCase) >= 0 ? DBMS.Jet
-                : Provider.IndexOf("Npgsql", StringComparison.OrdinalIgnoreCase) >= 0 ? DBMS.Postgres
-                : Provider.IndexOf("SQLite", StringComparison.OrdinalIgnoreCase) >= 0 ? DBMS.SQLite : DBMS.SQLServer;
+            DBMS Dbms = DatenbankZugriff.DbmsAusProvider(m_DB.Provider);
 
             AnzahlZeilenGeschrieben = 0;
             try
