@@ -1,6 +1,7 @@
 // Erzeugt .resources-Dateien mit leeren Platzhalterbildern für die Ressourcen, deren Originale (.resx, Bilder,
 // Symbole) fehlen. Aufruf: mono Platzhalter.exe <Ausgabe.resources> <Liste.txt>
-// Liste: je Zeile "Schlüssel<TAB>Typ[<TAB>Anzahl]" mit Typ Image, Icon, ImageListStreamer, Bytes, Bool, Enum:<Typ>,<Assembly-Pfad>:<Wert>
+// Liste: je Zeile "Schlüssel<TAB>Typ[<TAB>Anzahl]" mit Typ Image, Icon, ImageListStreamer, Bytes, Bool, Text[<TAB>Inhalt],
+// Enum:<Typ>,<Assembly-Pfad>:<Wert>
 using System;
 using System.Drawing;
 using System.IO;
@@ -66,6 +67,9 @@ static class Platzhalter
                         break;
                     case "Bool":
                         writer.AddResource(schluessel, (object)false);
+                        break;
+                    case "Text":
+                        writer.AddResource(schluessel, t.Length > 2 ? t[2] : "");
                         break;
                     default:
                         if (typ.StartsWith("Enum:"))

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Common;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using SYVELIO;
 
@@ -84,7 +86,8 @@ namespace syneVo
             if (reader == null) return;
             while (reader.Read())
             {
-                var item = new ListViewItem(reader["Bezeichnung"].ToString()) { Tag = Path.Combine(Ordner, reader["Ordner"].ToString(), reader["DateiName"].ToString()) };
+                string dateiName = reader["DateiName"].ToString();
+                var item = new ListViewItem(reader["Bezeichnung"].ToString()) { Tag = IstLink(dateiName) ? dateiName : Path.Combine(Ordner, dateiName) };
                 item.SubItems.Add(reader["DateiName"].ToString());
                 item.SubItems.Add(reader["ErfasstAm"].ToString());
                 liste.Items.Add(item);
@@ -105,30 +108,89 @@ namespace syneVo
             }
         }
 
+        private static bool IstLink(string dateiName)
+        {
+            return Regex.IsMatch(dateiName ?? "", @"^[a-z][a-z0-9+.-]+://", RegexOptions.IgnoreCase);
+        }
+
         private void Hinzufuegen()
         {
             using (var dialog = new OpenFileDialog())
             {
                 if (dialog.ShowDialog(this) != DialogResult.OK) return;
                 string pfad = string.IsNullOrEmpty(m_UDVBezeichnerPfad) ? m_FormHaupt.BezeichnerPfadErmitteln() : m_UDVBezeichnerPfad;
-                string unterordner = m_FormHaupt.m_TabellenInfo.Id;
-                string zielOrdner = Path.Combine(Ordner, unterordner);
-                Directory.CreateDirectory(zielOrdner);
-                string dateiName = Path.GetFileName(dialog.FileName);
-                File.Copy(dialog.FileName, Path.Combine(zielOrdner, dateiName), true);
-                DbConnection verbindung = m_FormHaupt.m_fgDokuAlternativ ? m_FormHaupt.m_DBDokuAlternativ.Verbindung : m_FormHaupt.m_DBDoku.Verbindung;
-                using (DbCommand befehl = verbindung.CreateCommand())
+                DokumenteHinzufuegen(new[] { dialog.FileName }, new List<string> { Path.GetFileNameWithoutExtension(dialog.FileName) }, pfad, null, null);
+                if (FehlerhafteDokumente.Count > 0)
                 {
-                    befehl.CommandText = "INSERT INTO T_Dokumente (Ordner, Bezeichnung, DateiName, ErfasstAm, ErfasstVon, DateiPfadOri, UDVTabId, UDVBezeichnerPfad) VALUES (?, ?, ?, ?, ?, ?, ?, ?)";
-                    foreach (object wert in new object[] { unterordner, Path.GetFileNameWithoutExtension(dateiName), dateiName, DateTime.Now, Environment.UserName, dialog.FileName, m_FormHaupt.m_TabellenInfo.Id, pfad })
-                    {
-                        DbParameter parameter = befehl.CreateParameter();
-                        parameter.Value = wert;
-                        befehl.Parameters.Add(parameter);
-                    }
-                    befehl.ExecuteNonQuery();
+                    MeldungsFenster.Zeigen(string.Format(m_FormHaupt.m_Dol.Ueb("UDV", "Das Dokument '{0}' konnte nicht hinzugefügt werden!"), dialog.FileName));
                 }
                 Fuellen();
+            }
+        }
+
+        /// <summary>
+        /// Dateien, die DokumenteHinzufuegen nicht eintragen konnte
+        /// </summary>
+        public List<string> FehlerhafteDokumente { get; } = new List<string>();
+
+        /// <summary>
+        /// Trägt Dateien (in den Dokumentenordner kopiert) oder Links (http://…) als Dokumente am Objekt udvBezeichner ein.
+        /// </summary>
+        public void DokumenteHinzufuegen(IEnumerable<string> dateien, List<string> beschreibungen, string udvBezeichner, string unterordner, List<string> kategorien)
+        {
+            FehlerhafteDokumente.Clear();
+            string zielOrdner = string.IsNullOrEmpty(unterordner) ? Ordner : Path.Combine(Ordner, unterordner);
+            int i = 0;
+            foreach (string datei in dateien)
+            {
+                string beschreibung = beschreibungen != null && i < beschreibungen.Count ? beschreibungen[i] : Path.GetFileNameWithoutExtension(datei);
+                string kategorie = kategorien != null && i < kategorien.Count ? kategorien[i] : null;
+                i++;
+                try
+                {
+                    string dateiName = datei;
+                    if (!IstLink(datei))
+                    {
+                        Directory.CreateDirectory(zielOrdner);
+                        dateiName = string.IsNullOrEmpty(unterordner) ? Path.GetFileName(datei) : Path.Combine(unterordner, Path.GetFileName(datei));
+                        File.Copy(datei, Path.Combine(Ordner, dateiName), true);
+                    }
+                    DbConnection verbindung = m_FormHaupt.m_fgDokuAlternativ ? m_FormHaupt.m_DBDokuAlternativ.Verbindung : m_FormHaupt.m_DBDoku.Verbindung;
+                    using (DbCommand befehl = verbindung.CreateCommand())
+                    {
+                        befehl.CommandText = "INSERT INTO T_Dokumente (Ordner, Bezeichnung, DateiName, ErfasstAm, ErfasstVon, DateiPfadOri, UDVTabId, UDVBezeichnerPfad, Bemerkung) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)";
+                        foreach (object wert in new object[] { "", beschreibung, dateiName, DateTime.Now, Environment.UserName, datei, m_FormHaupt.m_TabellenInfo.Id, udvBezeichner, (object)kategorie ?? DBNull.Value })
+                        {
+                            DbParameter parameter = befehl.CreateParameter();
+                            parameter.Value = wert;
+                            befehl.Parameters.Add(parameter);
+                        }
+                        befehl.ExecuteNonQuery();
+                    }
+                }
+                catch (Exception)
+                {
+                    FehlerhafteDokumente.Add(datei);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Ist der Link (oder die Datei) schon am Objekt udvBezeichner eingetragen?
+        /// </summary>
+        public bool IstHyperlinkAnObjektVorhanden(string hyperlink, string udvBezeichner)
+        {
+            DbConnection verbindung = m_FormHaupt.m_fgDokuAlternativ ? m_FormHaupt.m_DBDokuAlternativ.Verbindung : m_FormHaupt.m_DBDoku.Verbindung;
+            using (DbCommand befehl = verbindung.CreateCommand())
+            {
+                befehl.CommandText = "SELECT COUNT(*) FROM T_Dokumente WHERE DateiName = ? AND UDVBezeichnerPfad = ?";
+                foreach (object wert in new object[] { hyperlink, udvBezeichner })
+                {
+                    DbParameter parameter = befehl.CreateParameter();
+                    parameter.Value = wert;
+                    befehl.Parameters.Add(parameter);
+                }
+                return Convert.ToInt64(befehl.ExecuteScalar()) > 0;
             }
         }
     }

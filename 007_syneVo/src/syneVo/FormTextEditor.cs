@@ -57,5 +57,29 @@ namespace syneVo
             get { return richTextBox1.Text; }
             set { richTextBox1.Text = value ?? ""; }
         }
+
+        /// <summary>
+        /// Text anhängen (Protokollfenster)
+        /// </summary>
+        public void SchreibeText(string text)
+        {
+            richTextBox1.AppendText(text ?? "");
+            richTextBox1.ScrollToCaret();
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Zeile in der Farbe anhängen (Protokollfenster)
+        /// </summary>
+        public void SchreibeZeile(string text, Color farbe)
+        {
+            richTextBox1.SelectionStart = richTextBox1.TextLength;
+            richTextBox1.SelectionLength = 0;
+            richTextBox1.SelectionColor = farbe;
+            richTextBox1.AppendText((text ?? "") + Environment.NewLine);
+            richTextBox1.SelectionColor = richTextBox1.ForeColor;
+            richTextBox1.ScrollToCaret();
+            Application.DoEvents();
+        }
     }
 }

@@ -429,7 +429,7 @@ namespace syneVo
                         AbgleichKunde au3 = new AbgleichKunde(m_FormHaupt);
                         return au3.ManuellAusfuehren();
                     case "Ixvolia: Skizzen Import":
-                        SkizzenImport su = new SkizzenImport(m_FormHaupt);
+                        SchachtDokuImport su = new SchachtDokuImport(m_FormHaupt);
                         return su.Ausfuehren();
                     case "Dradavel: Schachtdoku Import":
                         SchachtDokuImport sdi = new SchachtDokuImport(m_FormHaupt);
@@ -440,6 +440,46 @@ namespace syneVo
                     case "LWL: Infrastruktur einrichten":
                         LWLInfrastrukturEinrichten lie = new LWLInfrastrukturEinrichten(m_FormHaupt);
                         return lie.Ausfuehren();
+                    case "LWL: kürzester Weg":
+                        return new PrjLWL.OptimalerPfad(m_FormHaupt, PrjLWL.OptimalerPfad.TKNetz.LWL).Ausfuehren();
+                    case "LWL: Dienste verfolgen":
+                        return new PrjLWL.DiensteVerfolgen(m_FormHaupt).Ausfuehren(PrjLWL.DiensteVerfolgen.TKNetz.LWL);
+                    case "Kupfer: Dienste verfolgen":
+                        return new PrjLWL.DiensteVerfolgen(m_FormHaupt).Ausfuehren(PrjLWL.DiensteVerfolgen.TKNetz.Kupfer);
+                    case "LWL: Strecken berechnen":
+                        return new PrjLWL.StreckenBerechnen(m_FormHaupt).Ausfuehren();
+                    case "LWL: Steckplätze verbinden":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Steckplaetze_Verbinden(PrjLWL.TKNetz.Netzart.LWL);
+                    case "Kupfer: Steckplätze verbinden":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Steckplaetze_Verbinden(PrjLWL.TKNetz.Netzart.Kupfer);
+                    case "LWL: Steckplatz-Verbindung lösen":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Steckplatz_Verbindung_Loesen(PrjLWL.TKNetz.Netzart.LWL);
+                    case "Kupfer: Steckplatz-Verbindung lösen":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Steckplatz_Verbindung_Loesen(PrjLWL.TKNetz.Netzart.Kupfer);
+                    case "LWL: Anschluss Kabel an Rangiereinheit":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Kabel_Rangiereinheit_Anschluss(PrjLWL.TKNetz.Netzart.LWL, PrjLWL.TKNetz.Anschluss.links);
+                    case "LWL: Anschluss Kabel an Rangiereinheit rechts":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Kabel_Rangiereinheit_Anschluss(PrjLWL.TKNetz.Netzart.LWL, PrjLWL.TKNetz.Anschluss.rechts);
+                    case "Kupfer: Anschluss Kabel an Klemmleiste":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Kabel_Rangiereinheit_Anschluss(PrjLWL.TKNetz.Netzart.Kupfer, PrjLWL.TKNetz.Anschluss.links);
+                    case "Kupfer: Anschluss Kabel an Klemmleiste rechts":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Kabel_Rangiereinheit_Anschluss(PrjLWL.TKNetz.Netzart.Kupfer, PrjLWL.TKNetz.Anschluss.rechts);
+                    case "LWL: Anschluss Kabelfaser von Steckplatz lösen":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Kabelfaser_Steckplatz_Loesen(PrjLWL.TKNetz.Netzart.LWL, PrjLWL.TKNetz.Anschluss.links);
+                    case "LWL: Anschluss Kabelfaser von Steckplatz lösen rechts":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Kabelfaser_Steckplatz_Loesen(PrjLWL.TKNetz.Netzart.LWL, PrjLWL.TKNetz.Anschluss.rechts);
+                    case "Kupfer: Anschluss Kabelader von Klemme lösen":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Kabelfaser_Steckplatz_Loesen(PrjLWL.TKNetz.Netzart.Kupfer, PrjLWL.TKNetz.Anschluss.links);
+                    case "Kupfer: Anschluss Kabelader von Klemme rechts lösen":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Kabelfaser_Steckplatz_Loesen(PrjLWL.TKNetz.Netzart.Kupfer, PrjLWL.TKNetz.Anschluss.rechts);
+                    case "LWL: Splitter: Dienst auflegen":
+                        return new PrjLWL.TKNetz(m_FormHaupt).Splitter_Ausgang_Auflegen();
+                    case "CalvaRia Patchfeld Excel Export":
+                        return new PrjCalvaRia.LWLPatchExcelExport(m_FormHaupt).Ausfuehren();
+                    case "CalvaRia Spleißmodul Excel Export":
+                        return new PrjCalvaRia.LWLSpleissExcelExport(m_FormHaupt).Ausfuehren();
+                    case "CalvaRia Klemmleiste Excel Export":
+                        return new PrjCalvaRia.CUKlemmExcelExport(m_FormHaupt).Ausfuehren();
                     case "Leerrohrverwaltung einrichten":
                         LeerrohrverwaltungEinrichten lve = new LeerrohrverwaltungEinrichten(m_FormHaupt);
                         return lve.Ausfuehren();
