@@ -4,6 +4,7 @@ using System.Data.Common;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using SYVELIO;
@@ -134,10 +135,13 @@ namespace syneVo
         public List<string> FehlerhafteDokumente { get; } = new List<string>();
 
         /// <summary>
-        /// Trägt Dateien (in den Dokumentenordner kopiert) oder Links (http://…) als Dokumente am Objekt udvBezeichner ein.
+        /// Trägt Dateien (in den Dokumentenordner kopiert) oder Links (http://…) als Dokumente am Objekt importPfad
+        /// (Bezeichnerpfad, z. B. "[Haltung: 1234]") ein; strQuelle wird als Herkunft in der Bemerkung vermerkt.
         /// </summary>
-        public void DokumenteHinzufuegen(IEnumerable<string> dateien, List<string> beschreibungen, string udvBezeichner, string unterordner, List<string> kategorien)
+        public void DokumenteHinzufuegen(IEnumerable<string> dateien, List<string> beschreibungen, string importPfad = null,
+                                         string unterordner = null, List<string> kategorien = null, string strQuelle = null)
         {
+            string udvBezeichner = importPfad ?? (string.IsNullOrEmpty(m_UDVBezeichnerPfad) ? m_FormHaupt.BezeichnerPfadErmitteln() : m_UDVBezeichnerPfad);
             FehlerhafteDokumente.Clear();
             string zielOrdner = string.IsNullOrEmpty(unterordner) ? Ordner : Path.Combine(Ordner, unterordner);
             int i = 0;
@@ -145,6 +149,7 @@ namespace syneVo
             {
                 string beschreibung = beschreibungen != null && i < beschreibungen.Count ? beschreibungen[i] : Path.GetFileNameWithoutExtension(datei);
                 string kategorie = kategorien != null && i < kategorien.Count ? kategorien[i] : null;
+                string bemerkung = string.Join(", ", new[] { kategorie, strQuelle }.Where(t => !string.IsNullOrEmpty(t)));
                 i++;
                 try
                 {
@@ -159,7 +164,7 @@ namespace syneVo
                     using (DbCommand befehl = verbindung.CreateCommand())
                     {
                         befehl.CommandText = "INSERT INTO T_Dokumente (Ordner, Bezeichnung, DateiName, ErfasstAm, ErfasstVon, DateiPfadOri, UDVTabId, UDVBezeichnerPfad, Bemerkung) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)";
-                        foreach (object wert in new object[] { "", beschreibung, dateiName, DateTime.Now, Environment.UserName, datei, m_FormHaupt.m_TabellenInfo.Id, udvBezeichner, (object)kategorie ?? DBNull.Value })
+                        foreach (object wert in new object[] { "", beschreibung, dateiName, DateTime.Now, Environment.UserName, datei, m_FormHaupt.m_TabellenInfo.Id, udvBezeichner, bemerkung == "" ? (object)DBNull.Value : bemerkung })
                         {
                             DbParameter parameter = befehl.CreateParameter();
                             parameter.Value = wert;
