@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using Oracle.ManagedDataAccess.Client;
 using Microsoft.Office.Interop.Excel;
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using Range = Microsoft.Office.Interop.Excel.Range;
 
 namespace Hausanschlussangebote

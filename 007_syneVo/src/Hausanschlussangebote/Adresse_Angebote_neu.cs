@@ -5,7 +5,7 @@ using System.Data;
 
 
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using static SYVELIO.Allgemein;
 
 
@@ -25,6 +25,8 @@ namespace Hausanschlussangebote {
         public string Name { get; set; }
 
         public string Person_gleich_andere_Person { get; set; }
+
+        public string xlsPos { get; set; }
 
         private Orcl _orcl;
         public Orcl Orcl {

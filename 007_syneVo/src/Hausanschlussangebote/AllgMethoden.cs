@@ -209,6 +209,25 @@ namespace Hausanschlussangebote
             return zahl;
         }
 
+        /// <summary>
+        /// Schreibt den Seitentext des ersten Blattes (z.B. "Angebot: Seite 1 von 3") fett in Spalte A der
+        /// letzten Zeile der ersten Seite und gibt diese Zelle zurück; ein Fußzeilenbild kommt in die
+        /// Fußzeile der ersten Seite.
+        /// </summary>
+        public static string SchreibeSeitenzahlErstesBlatt(Worksheet xlws, Seiten.AlleSeiten seiten, string seitentext, string fusszeilenbild, int schriftgroesse)
+        {
+            int letzteZeile = xlws.Cells.SpecialCells(XlCellType.xlCellTypeLastCell).Row;
+            seiten.FrischeSeitenumbruecheAuf(letzteZeile, "SchreibeSeitenzahlErstesBlatt");
+            int zeile = seiten.seite[0].endzeile > 0 ? seiten.seite[0].endzeile : letzteZeile;
+            Range rng = xlws.Range["A" + zeile.ToString()];
+            rng.FormulaR1C1 = seitentext;
+            rng.Font.Bold = true;
+            rng.Font.Size = schriftgroesse;
+            if (!string.IsNullOrEmpty(fusszeilenbild))
+                xlws.PageSetup.FirstPage.LeftFooter.Picture.Filename = fusszeilenbild;
+            return "A" + zeile.ToString();
+        }
+
         public static void PutzeSpalteZ(Worksheet xlwsh)
         {
             //Dann die Weiterleitungsinfos löschen

@@ -203,7 +203,7 @@ namespace Hausanschlussangebote
                         Type.Missing, Type.Missing, Excel.XlSearchOrder.xlByRows,
                         Excel.XlSearchDirection.xlNext,
                         Type.Missing, Type.Missing, Type.Missing);
-            xlnOben.Zelle = xlr.Address[Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing];
+            xlnOben.Zelle = xlr.get_Address(Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing);
             xlnOben.geheZuSpaltex("A");
 
             // die nächste Zeile ist, falls man gleich eine Seite 1 von 2 createn will.
@@ -323,7 +323,7 @@ namespace Hausanschlussangebote
                 // signature label are cleared, and so are S and T two rows below those.
                 if ((omTB == 0 || omTB == 1) && !rdat.Auftragsart_Angebot_für.Contains("Vorverlegung"))
                 {
-                    xlna2.Zelle = xlr.Address[Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing];
+                    xlna2.Zelle = xlr.get_Address(Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing);
                     xlna2.gehexZeilenweiter(-4);
                     xlna2.geheZuSpaltex("S");
                     xlr = xlws_beauftragung.Range[xlna2.Zelle];

@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 using Microsoft.Office.Interop.Excel;
-using SYVELIO.MelleLor;
 
 
 namespace Hausanschlussangebote
@@ -34,7 +33,7 @@ namespace Hausanschlussangebote
             xlsposit = xlsArbeitsauftraege.StarteKostenblockBeiFundDesPlatzhalters(xlws, xlsposit, "PH_D_A_T_U_M1");
 
             //BKZ
-            if (fw.bkz == "0" || fw.kostenn_bkz_entfaellt_2018.NVL_Double() < 0)//Baukostenzuschuss Wärme
+            if (fw.bkz == "0" || Allgemein.NVL_Double(fw.kostenn_bkz_entfaellt_2018) < 0)//Baukostenzuschuss Wärme
             {
                 xlsEinzelkosten.SchreibeKostenZeileBKZ(xlws, fw, xlsposit, "Baukostenzuschuss entfällt", "0","0");
             }

@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 using Microsoft.Office.Interop.Excel;
-using SYVELIO.MelleLor;
 
 
 namespace Hausanschlussangebote

@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 using Microsoft.Office.Interop.Excel;
-using SYVELIO.MelleLor;
 
 
 namespace Hausanschlussangebote
@@ -37,11 +36,11 @@ namespace Hausanschlussangebote
 
             //-----------------------
             // S TROM AP
-            if (strom.id.NVL_Extrascharf() == "") { xlws.Delete(); } else  //  Ist das Objekt leer? Dann Arbeitsblatt löschen
+            if (Allgemein.NVL_Extrascharf(strom.id) == "") { xlws.Delete(); } else  //  Ist das Objekt leer? Dann Arbeitsblatt löschen
             {
 
                 #region Strom
-                if (strom.auftragsart.NVL() != "")       // Ist eine Auftragsart gewählt?
+                if (Allgemein.NVL(strom.auftragsart) != "")       // Ist eine Auftragsart gewählt?
                 {
                     // Each block starts where its own date placeholder is found, so blocks 1 to 4
                     // must be written in this order and each keeps the position returned for the
@@ -106,7 +105,7 @@ namespace Hausanschlussangebote
                 #region Auftrag_ABTR
                 // The disconnection block appears only when abtren_janein is non-empty after
                 // NVL_Extrascharf.
-                if (strom.abtren_janein.NVL_Extrascharf() != "")      //Ist eine Abtrennung durchzuführen?
+                if (Allgemein.NVL_Extrascharf(strom.abtren_janein) != "")      //Ist eine Abtrennung durchzuführen?
                 {
                     xlsposit = xlsArbeitsauftraege.StarteKostenblockBeiFundDesPlatzhalters(xlws, xlsposit, "PH_D_A_T_U_M2");
 

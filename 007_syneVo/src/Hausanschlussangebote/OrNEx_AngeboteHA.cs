@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using SYVELIO;
-using E_Mail;
-using cvUDV.Data;
 using Seiten;
 using Hausanschlussangebote;
 using System.Text.RegularExpressions;
@@ -11,12 +9,10 @@ using System.Windows.Forms;
 using Xcl = Microsoft.Office.Interop.Excel;
 using DevExpress.XtraEditors;
 using PRJ_MoRE_Vorverarbeitung;
-using MoRE.Daten;
 using System.Diagnostics;
 using System.Data;
 using DevExpress.Utils;
 using MathNet.Numerics;
-using Spg;
 using Ereignis = SYVELIO.Protokollierung.Ereignis;
 
 
@@ -24,6 +20,8 @@ namespace Hausanschlussangebote
 {
     public partial class OrNEx_AngeboteHA
     {
+        private ExcelDatei _xlsAngebot;
+
         #region Properties
         /// <summary>
         /// Excelangebot

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 
 
 namespace Hausanschlussangebote {

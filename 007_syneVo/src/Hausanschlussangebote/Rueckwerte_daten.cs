@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SYVELIO.Datenbankfunktionen;
-using SYVELIO.Formulare;
+using static SYVELIO.Datenbankfunktionen;
 using System.Text.RegularExpressions;
 
 

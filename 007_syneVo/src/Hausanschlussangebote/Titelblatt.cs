@@ -2,18 +2,14 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Office.Interop.Excel;
 using MeldungsFenster_ = SYVELIO.MeldungsFenster;
-using SYVELIO.Protokollierung;
-using RueckMeldung_ = SYVELIO.RueckMeldung;
-using Bummi_ = SYVELIO.Bummi;
+using static SYVELIO.Protokollierung;
 using ExcelText_ = SYVELIO.ExcelText;
 using System.Data;
 using Word = Microsoft.Office.Interop.Word;
 using SYVELIO;
-using DotSpatial.Projections;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Reflection;
-using belroBex;
 using ClosedXML.Excel;
 
 namespace Hausanschlussangebote

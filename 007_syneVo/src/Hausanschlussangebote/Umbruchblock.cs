@@ -119,5 +119,31 @@ namespace Hausanschlussangebote
             // result of this call.
             return _vonseite != _bisseite;
         }
+
+        /// <summary>
+        /// Schiebt den Block an den Anfang der nächsten Seite: über dem Blockanfang werden so viele leere
+        /// Zeilen eingefügt, dass er korrektur Zeilen unter dem Seitenanfang beginnt. Gibt die Zahl der
+        /// eingefügten Zeilen zurück, -1 wenn der Block nicht verschoben werden kann.
+        /// </summary>
+        public int SchiebeBlockAufNächsteSeite(string kopfzeile, int korrektur, Seiten.AlleSeiten alleseiten)
+        {
+            if (_vonseite < 1 || alleseiten.seite == null || _vonseite > alleseiten.seite.Length)
+                return -1;
+            int einzufuegen = alleseiten.seite[_vonseite - 1].endzeile - _vonzeile + 1 + korrektur;
+            if (einzufuegen <= 0)
+                return -1;
+            Console.WriteLine("SchiebeBlockAufNächsteSeite: " + _seitenthema + " (" + kopfzeile + ") um " + einzufuegen.ToString() + " Zeilen");
+            try
+            {
+                _worksheet.get_Range("A" + _vonzeile.ToString(), "A" + (_vonzeile + einzufuegen - 1).ToString()).EntireRow.Insert(XlInsertShiftDirection.xlShiftDown);
+            }
+            catch (Exception)
+            {
+                return -1;
+            }
+            _vonzeile = _vonzeile + einzufuegen;
+            _biszeile = _biszeile + einzufuegen;
+            return einzufuegen;
+        }
     }
 }

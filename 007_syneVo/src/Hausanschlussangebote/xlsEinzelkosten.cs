@@ -764,7 +764,7 @@ namespace Hausanschlussangebote
         /// F+11. The cursor ends at the lower left cell.
         /// </summary>
         public static void SchreibeTechnParameterInKasten(Excel.Worksheet xlwsh, Gewerk sparte, xlsNavi szelle, string linksoben,
-                                                          string rechtsoben, string rechtsunten, string linksunten)
+                                                          string rechtsoben, string rechtsunten, string linksunten = "")
         {
             szelle.geheZuSpaltex("F");
             szelle.gehexZeilenweiter(-2);

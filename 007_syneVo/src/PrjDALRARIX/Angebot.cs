@@ -6,21 +6,13 @@ using System.Windows.Forms;
 using System.IO;
 using System.Text.RegularExpressions;
 using SYVELIO;
-using PrjMoreKopie;
 
 using Hausanschlussangebote;
-using Schriftverkehr;
 using Ionic.Zip;
 using LanlaNix;
-using LanlaNix.Information;
 using MoRE;
-using LanlaNix.Release;
-using PrjDALRARIX.Datenbankfunktionen;
 using System.Xml.Linq;
 using System.ServiceModel.Description;
-using Hausanschlussangebote.Kundenauftrag;
-using Hausanschlussangebote.Kundenauftrag.Daten;
-using DALRARIX_Office_Generator;
 using Microsoft.Office;
 
 namespace PrjDALRARIX

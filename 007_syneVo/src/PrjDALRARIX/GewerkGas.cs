@@ -5,8 +5,8 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
-using PrjDALRARIX.Hausanschlussangebote;
+using static SYVELIO.Datenbankfunktionen;
+using Hausanschlussangebote;
 
 namespace PrjDALRARIX
 {

@@ -1,5 +1,5 @@
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using static SYVELIO.Protokollierung;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 namespace PrjDALRARIX
 {
-    using dotOracleNetExtensions;
     using Seiten;
     using System;
     using System.Collections.Generic;

@@ -9,7 +9,7 @@ using Microsoft.Office.Interop.Excel;
 using xl = Microsoft.Office.Interop.Excel;
 
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using System.Windows.Forms;
 
 namespace PrjDALRARIX
@@ -24,6 +24,7 @@ namespace PrjDALRARIX
         List<string> _spaltenreihenfolge_neuistallationen;
         SYVELIO.Datenbankfunktionen.mdb _mdb;
         SYVELIO.Datenbankfunktionen.Orcl _orcl;
+        ExcelDatei x_Ziel;
 
         int _monat;
         int _jahr;

@@ -6,7 +6,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using SYVELIO;
 using Oracle.ManagedDataAccess.Client;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using Hausanschlussangebote;
 using static SYVELIO.Allgemein;
 

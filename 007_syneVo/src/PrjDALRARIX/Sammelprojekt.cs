@@ -6,7 +6,7 @@ using System.Data.OleDb;
 using SYVELIO;
 using Oracle.ManagedDataAccess.Client;
 using System.IO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using Hausanschlussangebote;
 
 namespace PrjDALRARIX

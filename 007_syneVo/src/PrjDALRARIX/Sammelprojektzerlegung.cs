@@ -13,12 +13,8 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraEditors.Mask;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraTreeList;
-using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraVerticalGrid.Rows;
-using DevExpress.XtraEditors.DXErrorProvider;
 using System.Data;
 using PrjDALRARIX;
 

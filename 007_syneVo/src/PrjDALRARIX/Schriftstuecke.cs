@@ -1,5 +1,5 @@
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using Microsoft.Office.Interop.Word;
 using Oracle.ManagedDataAccess.Client;
 using System;
@@ -96,7 +96,7 @@ namespace PrjDALRARIX
         }
 
         public bool dbHoleSchriftstuecke(string oracle_Datenbank, int angebotsid, int dokumententyp, GewerkGas gewgas, Projekt projekt,
-                                        OracleConnection connOra, System.Data.OleDb.OleDbConnection connUDV)
+                                        OracleConnection connOra, OleDbConnection connUDV)
         {
 
             // The GUID keeps the file name unique per call, so parallel or repeated runs don't
@@ -112,7 +112,7 @@ namespace PrjDALRARIX
         " AND EINZELODERSAMMELPROJEKT = '" + SqlText(projekt.EinzelOderSammelprojekt) + "'" +
         " AND WEITERBERECHNUNG = '" + SqlText(gewgas.GewerksdatenGas.Gewerksdatenliste["Weiterberechnung"].Wert_original) + "'";
 
-            Tabelle Tab = _orcl.Abfrage("Vorlagen", dbScript, "ID");          // alle Datensätze aus Oracle holen (eigentlich nur einer beschrieben)
+            bool Tab = _orcl.Abfrage("Vorlagen", dbScript, "ID");          // alle Datensätze aus Oracle holen (eigentlich nur einer beschrieben)
 
             Tabellenklasse klasseBasisVorl = new Tabellenklasse("T_DALRARIX_BASIS_VORLAGEN");
 

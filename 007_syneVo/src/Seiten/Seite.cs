@@ -146,6 +146,34 @@ namespace Seiten
             return _seitenblock;
         }
 
+        /// <summary>
+        /// Liest die Seitenumbrüche des Blattes neu ein und trägt Anfangs- und Endzeile jeder Seite ein;
+        /// die letzte Seite endet bei bisZeile. aufrufer erscheint nur in der Konsolenausgabe.
+        /// </summary>
+        public void FrischeSeitenumbruecheAuf(int bisZeile, string aufrufer)
+        {
+            System.Console.WriteLine("FrischeSeitenumbruecheAuf bis Zeile " + bisZeile.ToString() + " (" + aufrufer + ")");
+            if (seite == null)
+                LegeSeitenAn();
+            // _seitenzahl setzt die Umbrüche zurück und ergänzt fehlende Seiten
+            int anzseiten = _seitenzahl;
+            int anzumbrueche = _xlws.HPageBreaks.Count;
+            seite[0].anfzeile = 1;
+            for (int n = 1; n <= anzumbrueche && n < anzseiten; n++)
+            {
+                _umbruchzeile = _xlws.HPageBreaks[n].Location.Row;
+                seite[n - 1].endzeile = _umbruchzeile - 1;
+                seite[n].anfzeile = _umbruchzeile;
+            }
+            int letzte = Math.Min(anzumbrueche, anzseiten - 1);
+            seite[letzte].endzeile = Math.Max(bisZeile, seite[letzte].anfzeile);
+            for (int n = letzte + 1; n < anzseiten; n++)
+            {
+                seite[n].anfzeile = 0;
+                seite[n].endzeile = 0;
+            }
+        }
+
         public void SchreibeFussFortsetzung(Worksheet xlws, string seitenname, int letzteZeile)
         {
             _fortzelle = new xlsNavi("T" + letzteZeile);

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using NetMQ;
 using NetMQ.Sockets;
 using System.Windows.Forms;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using static SYVELIO.Protokollierung;
 using System.Reflection;
 using System.Windows.Forms;
@@ -12,7 +12,6 @@ using Ionic.Zip;
 using MessageBox = System.Windows.Forms.MessageBox;
 using Button = System.Windows.Forms.Button;
 
-using NLog;
 
 
 

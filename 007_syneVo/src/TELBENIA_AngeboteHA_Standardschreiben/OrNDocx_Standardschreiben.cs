@@ -5,7 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using Microsoft.Office.Interop.Word;
 using Hausanschlussangebote;
 

@@ -1,5 +1,5 @@
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using Microsoft.Office.Interop.Excel;
 using System;
 using System.Linq;

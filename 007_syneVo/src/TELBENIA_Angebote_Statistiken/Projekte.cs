@@ -1,5 +1,5 @@
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Microsoft.Office.Interop.Excel;
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using Hausanschlussangebote;
 using System.Text.RegularExpressions;
 

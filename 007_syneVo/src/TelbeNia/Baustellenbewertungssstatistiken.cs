@@ -4,7 +4,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using DotSpatial.Projections;
 using Microsoft.Office.Interop.Excel;
 
 namespace TelbeNia
@@ -19,6 +18,7 @@ namespace TelbeNia
         private SYVELIO.Datenbankfunktionen.mdb _mdb;
         private SYVELIO.Datenbankfunktionen.Orcl _orcl;
         private SYVELIO.Protokollierung _proto;
+        private SYVELIO.ExcelDatei Exceldatei_temp;
         private Dictionary<string,string> _statistikwerte = new Dictionary<string, string>();
         private Dictionary<string, Dictionary<string, string>> _platzhalter = new Dictionary<string, Dictionary<string, string>>();
         private Dictionary<string, Dictionary<string,Dictionary<string, string>>> _firmeneinzelbewertungen = new Dictionary<string, Dictionary<string, Dictionary<string, string>>>();

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 using SYVELIO;
 using syneVo;
-using DevExpress.XtraRichEdit;
+using DBFactory = SYVELIO.DBFactory;
 
 namespace TelbeNia
 {

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Data.OleDb;
 using SYVELIO;
 using syneVo;
+using DBFactory = SYVELIO.DBFactory;
 using System.Configuration;
 using System.Collections.Generic;
 using System.Globalization;

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 
 namespace TelbeNia
 {
@@ -50,7 +50,7 @@ namespace TelbeNia
             if (!LeseSchriftstueckparametrierung(E_Eigen_oder_F_Fremdkoordinierung, kooid, Typ))
             {
                 _prot.Meldungsliste.AddRange(_orcl.Meldungsliste);
-                _prot.Meldungsliste.Add(new Protokollierung.Ereignis(true, "Die Parameter konnten nicht aus Oracle eingelesen werden.", false, true));
+                _prot.Meldungsliste.Add(new Protokollierung.Ereignis(true, "Die Parameter konnten nicht aus Oracle eingelesen werden.", false, true, 1));
                 return false;
             }
 
@@ -60,7 +60,7 @@ namespace TelbeNia
             if (!_mdb.Abfrage("Script", sql_izs, "Name"))
             {
                 _prot.Meldungsliste.AddRange(_mdb.Meldungsliste);
-                _prot.Meldungsliste.Add(new Protokollierung.Ereignis(true, "Script zur Datenabfrage konnte nicht aus der cvUDV.mdb gelesen werden.", false, true));
+                _prot.Meldungsliste.Add(new Protokollierung.Ereignis(true, "Script zur Datenabfrage konnte nicht aus der cvUDV.mdb gelesen werden.", false, true, 1));
                 BeendenMitMeldung(_plDokEx["DOKUVWG_ORDNERBEZEICHNUNG"], false, "Script zur Datenabfrage konnte nicht aus der cvUDV.mdb gelesen werden", "");
                 return false;
             }
@@ -76,7 +76,7 @@ namespace TelbeNia
             if (!_orcl.Abfrage("Projektundgewerke", ausf_skript, "ID") || _orcl.AbfragenDict["Projektundgewerke"].Keys.Count == 0)
             {
                 _prot.Meldungsliste.AddRange(_orcl.Meldungsliste);
-                _prot.Meldungsliste.Add(new Protokollierung.Ereignis(true, "Oracle-Datenabfrage konnte nicht ausgeführt werden.", false, true));
+                _prot.Meldungsliste.Add(new Protokollierung.Ereignis(true, "Oracle-Datenabfrage konnte nicht ausgeführt werden.", false, true, 1));
                 BeendenMitMeldung(_plDokEx["DOKUVWG_ORDNERBEZEICHNUNG"], false, "Oracle-Datenabfrage konnte nicht ausgeführt werden", "");
                 return false;
             }
@@ -118,7 +118,7 @@ namespace TelbeNia
 
             //in tempordner vorhandene gleichnamige dateien löschen
             var dateien = Directory.GetFiles(neudatei_doc.DirectoryName).ToList();
-            _prot.Meldungsliste.Add(new Protokollierung.Ereignis(false, "----------  Bereinige Temp-Ordner:  ----------", false, true));
+            _prot.Meldungsliste.Add(new Protokollierung.Ereignis(false, "----------  Bereinige Temp-Ordner:  ----------", false, true, 1));
             foreach (string f in dateien)
             {
                 // Any earlier files for the same prefix and id are removed. Because the match uses
@@ -128,11 +128,11 @@ namespace TelbeNia
                     try
                     {
                         File.Delete(f);
-                        _prot.Meldungsliste.Add(new Protokollierung.Ereignis(false, "alte Datei gelöscht: " + f, false, true));
+                        _prot.Meldungsliste.Add(new Protokollierung.Ereignis(false, "alte Datei gelöscht: " + f, false, true, 1));
                     }
                     catch (Exception e)
                     {
-                        _prot.Meldungsliste.Add(new Protokollierung.Ereignis(false, "Fehler; Datei \r\n" + f + "\r\nkann nicht aus dem Temp-Ordner gelöscht werden!\r\n" + e, false, true));
+                        _prot.Meldungsliste.Add(new Protokollierung.Ereignis(false, "Fehler; Datei \r\n" + f + "\r\nkann nicht aus dem Temp-Ordner gelöscht werden!\r\n" + e, false, true, 1));
                         MeldungsFenster.Zeigen("Fehler; Datei \r\n" + f + "\r\nkann nicht aus dem Temp-Ordner gelöscht werden!\r\n" + e);
                         return false;
                     }
@@ -168,7 +168,7 @@ namespace TelbeNia
                 " AND UDVBEZEICHNERPFAD = '[Fremdkoordinierung: " + SqlWert(kooid) + "]' ";
             if (!dokuverwg.AbfrageOhneErgebnis(sql_10))
             {
-                _prot.Meldungsliste.Add(new Protokollierung.Ereignis(false, "Einträge zu veralteten Dokumenten konnten nicht in den 'veraltet'-Ordner verschoben werden.\r\n" + dokuverwg.Meldungsliste.Last().Meldung_Text, false, true));
+                _prot.Meldungsliste.Add(new Protokollierung.Ereignis(false, "Einträge zu veralteten Dokumenten konnten nicht in den 'veraltet'-Ordner verschoben werden.\r\n" + dokuverwg.Meldungsliste.Last().Meldung_Text, false, true, 1));
             }
 
             //Parameterübergaben an Doku-Verwaltung

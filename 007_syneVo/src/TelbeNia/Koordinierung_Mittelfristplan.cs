@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using MeldungsFenster = SYVELIO.MeldungsFenster;
 
 namespace TelbeNia

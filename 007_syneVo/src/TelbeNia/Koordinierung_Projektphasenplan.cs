@@ -6,7 +6,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using syneVo;
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using System.IO;
 using System.Windows.Forms;
 using ADODB;

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using Excel = Microsoft.Office.Interop.Excel;
 
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using syneVo;
 
 
@@ -21,6 +21,7 @@ namespace TelbeNia
 	public class Koordinierung_Wirtschaftsplan : Koordinierung_Projektphasenplan
 	{
 		int _gewaehltesjahr;
+		ExcelDatei _exceldateipplan;
 		public int gewaehltesJahr
 		{
 			get

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 
 using SYVELIO;
 using syneVo;
-using DbData;
 using DevExpress.XtraGrid.Columns;
 
 

@@ -2,7 +2,6 @@ namespace TelbeNia;
 using syneVo;
 using SYVELIO;
 using ClosedXML.Excel;
-using DevExpress.XtraRichEdit.Model;
 using System;
 using System.Linq;
 using System.Windows.Forms;

@@ -1,5 +1,5 @@
 using SYVELIO;
-using SYVELIO.Datenbankfunktionen;
+using static SYVELIO.Datenbankfunktionen;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,7 +61,7 @@ namespace TelbeNia
             Kunde = "LORBEVEL";
             _mdb = new SYVELIO.Datenbankfunktionen.mdb(Kunde);
             _orcl = new SYVELIO.Datenbankfunktionen.Orcl(_mdb.HoleVerbindungsstring(Kunde + "_SACHINFO"));
-            _dokuvwg = new SYVELIO.Datenbankfunktionen.DokuVerwg(Kunde);
+            _dokuvwg = new SYVELIO.Datenbankfunktionen.DokuVerwg(Kunde, "");
             if (!_dokuvwg.Status)
             {
                 Proto.Meldungsliste.AddRange(_dokuvwg.Meldungsliste);
@@ -290,7 +290,7 @@ Die Dokumente zu diesem Vorgang konnten nicht ins Hausanschlussprojekt übernomm
                     DokuVerwg _dokuvwg_alt;
                     // Runs the script on its own document-management connection, separate from
                     // _dokuvwg.
-                    _dokuvwg_alt = new SYVELIO.Datenbankfunktionen.DokuVerwg("LORBEVEL");
+                    _dokuvwg_alt = new SYVELIO.Datenbankfunktionen.DokuVerwg("LORBEVEL", "");
                     if (!_dokuvwg_alt.AbfrageOhneErgebnis(scriptdokuverdichtung))
                     {
                         Proto.Meldungsliste.Add(new Ereignis(true, @"ACHTUNG!--------------------
@@ -355,7 +355,7 @@ View 'V_FW_VERDICHTUNG_" + _kurzidohneleerzeichen + @" konnte nicht gelöscht we
 
             _orcl.Abfrage("Vorgang", scrptvorgang, _nameidfeld);
             // First() throws when no case matches the id. A null id field becomes "-99".
-            _vorgang_nummer = _orcl.AbfragenDict["Vorgang"].First().Value[_nameidfeld].NVL("-99");
+            _vorgang_nummer = Allgemein.NVL(_orcl.AbfragenDict["Vorgang"].First().Value[_nameidfeld], "-99");
             _orcl.Abfrage("Gewerke", scriptgewerke, "SCHLUESSEL");
             Proto.Meldungsliste.Add(new Ereignis(false, "Daten einlesen aus Oracle beendet", false, true, 1));
 
@@ -368,7 +368,7 @@ View 'V_FW_VERDICHTUNG_" + _kurzidohneleerzeichen + @" konnte nicht gelöscht we
                 {
                     // The row is keyed by the id field. A non-empty TRANSFER_ERROR blocks the
                     // transfer and its text is shown.
-                    if (_orcl.AbfragenDict["Vorgang"][_vorgang_nummer]["TRANSFER_ERROR"].NVL("") != "")
+                    if (Allgemein.NVL(_orcl.AbfragenDict["Vorgang"][_vorgang_nummer]["TRANSFER_ERROR"], "") != "")
                     {
                         return beendenmitFehler(@"Vorgang " + _vorgang_nummer + @" kann aus dem folgenden Grund
 nicht übertragen werden:
@@ -436,7 +436,7 @@ nicht übertragen werden:
             {
                 // A null length becomes 0. On a conversion or key error only the portal aborts.
                 // District heating keeps the previous value, 0 by default.
-                _vorgangsprojekt.Laenge_Auf_Grundstueck = Convert.ToDouble(_orcl.AbfragenDict["Vorgang"][_vorgang_nummer][FeldLaenge].NVL("0"));
+                _vorgangsprojekt.Laenge_Auf_Grundstueck = Convert.ToDouble(Allgemein.NVL(_orcl.AbfragenDict["Vorgang"][_vorgang_nummer][FeldLaenge], "0"));
             }
             catch (Exception)
             {
@@ -475,31 +475,31 @@ nicht übertragen werden:
             {
                 gewerke += "\r\n GEWERK_GAS ... ";
 
-                if (_orcl.AbfragenDict["Vorgang"][_vorgang_nummer]["GEWERK_GAS"].NVL("") == "1")
+                if (Allgemein.NVL(_orcl.AbfragenDict["Vorgang"][_vorgang_nummer]["GEWERK_GAS"], "") == "1")
                 {
                     _vorgangsprojekt.Gewerke.Add("Gas");
                 }
                 gewerke += "\r\n GEWERK_STROM ... ";
 
-                if (_orcl.AbfragenDict["Vorgang"][_vorgang_nummer]["GEWERK_STROM"].NVL("") == "1")
+                if (Allgemein.NVL(_orcl.AbfragenDict["Vorgang"][_vorgang_nummer]["GEWERK_STROM"], "") == "1")
                 {
                     _vorgangsprojekt.Gewerke.Add("Strom");
                 }
                 gewerke += "\r\n GEWERK_WASSER ... ";
 
-                if (_orcl.AbfragenDict["Vorgang"][_vorgang_nummer]["GEWERK_WASSER"].NVL("") == "1")
+                if (Allgemein.NVL(_orcl.AbfragenDict["Vorgang"][_vorgang_nummer]["GEWERK_WASSER"], "") == "1")
                 {
                     _vorgangsprojekt.Gewerke.Add("Wasser");
                 }
                 gewerke += "\r\n GEWERK_FERNWAERME ... ";
 
-                if (_orcl.AbfragenDict["Vorgang"][_vorgang_nummer]["GEWERK_FW"].NVL("") == "1")
+                if (Allgemein.NVL(_orcl.AbfragenDict["Vorgang"][_vorgang_nummer]["GEWERK_FW"], "") == "1")
                 {
                     _vorgangsprojekt.Gewerke.Add("Fernwärme");
                 }
                 // Fibre optic is added when flagged, or implicitly when gas, water and power are
                 // all selected.
-                if (_orcl.AbfragenDict["Vorgang"][_vorgang_nummer]["GEWERK_LWL"].NVL("") == "1") 
+                if (Allgemein.NVL(_orcl.AbfragenDict["Vorgang"][_vorgang_nummer]["GEWERK_LWL"], "") == "1") 
                 {
                     _vorgangsprojekt.Gewerke.Add("LWL");
                 }

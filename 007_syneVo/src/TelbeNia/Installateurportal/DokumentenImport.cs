@@ -201,7 +201,7 @@ WHERE
                     MeldungsFenster.Zeigen($"Unbekanntes Netzanmeldungsgerät '{tabelle}'!");
                     return false;
             }
-            var idxSpaltenName = Sonderfunktionen.SpaltenIndex(_formHaupt, spaltenName);
+            var idxSpaltenName = Sonderfunktionen.SpaltenIndex(_formHaupt, spaltenName, true);
             if (idxSpaltenName == -1)
             {
                 MeldungsFenster.Zeigen($"Kann Spalte '{spaltenName}' nicht finden!");

@@ -37,7 +37,7 @@ namespace TelbeNia.Installateurportal
                 aktuelleZeilen.Add(zeile);
             }
             var idxIdGridregistration =
-                Sonderfunktionen.SpaltenIndex(_formHaupt, "Id Gridregistration");
+                Sonderfunktionen.SpaltenIndex(_formHaupt, "Id Gridregistration", true);
             if (idxIdGridregistration == -1)
             {
                 MeldungsFenster.Zeigen("Kann Spalte 'Id Gridregistration' nicht finden!");

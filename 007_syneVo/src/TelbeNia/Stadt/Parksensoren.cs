@@ -34,7 +34,7 @@ namespace TelbeNia.Stadt
 		{
 			// Both Proj4 strings must be configured; if either lookup fails, no command is built
 			// and the import does not start.
-			if (m_FormHaupt.GibParAllg("UDV Apps > Proj4 > WGS84", ref m_Par_Proj4_WGS84, showError: false) && m_FormHaupt.GibParAllg("UDV Apps > Proj4 > UTM", ref m_Par_Proj4_UTM, showError: false))
+			if (m_FormHaupt.GibParAllg("UDV Apps > Proj4 > WGS84", ref m_Par_Proj4_WGS84, fgFlrMdg: false) && m_FormHaupt.GibParAllg("UDV Apps > Proj4 > UTM", ref m_Par_Proj4_UTM, fgFlrMdg: false))
 			{
 				// One prepared insert is reused for every row; only the parameter values change
 				// per record.

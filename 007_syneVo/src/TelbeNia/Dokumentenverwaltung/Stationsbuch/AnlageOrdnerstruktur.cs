@@ -179,13 +179,13 @@ namespace TelbeNia.Dokumentenverwaltung.Stationsbuch
             {
                 aktuelleZeilen.AddRange(_formHaupt.m_DataGrid.Rows.Cast<DataGridViewRow>());
             }
-            var idxName = Sonderfunktionen.SpaltenIndex(_formHaupt, "Nummer");
+            var idxName = Sonderfunktionen.SpaltenIndex(_formHaupt, "Nummer", true);
             if(idxName == -1)
             {
                 MeldungsFenster.Zeigen("Kann Spalte 'Nummer' nicht finden!");
                 return false;
             }
-            var idxOrt = Sonderfunktionen.SpaltenIndex(_formHaupt, "Name");
+            var idxOrt = Sonderfunktionen.SpaltenIndex(_formHaupt, "Name", true);
             if(idxOrt == -1)
             {
                 MeldungsFenster.Zeigen("Kann Spalte 'Name' nicht finden!");
