@@ -1,7 +1,7 @@
 using SYVELIO;
 using System;
 
-namespace cvBRIDETEC
+namespace syneVo
 {
     public partial class PDFErzeugung
     {

@@ -195,7 +195,7 @@ namespace syneVo
 		/// Looks up a general parameter; with the SYVELIO flag a name with "_SYVELIO" suffix is tried first
 		/// and wins if present, otherwise the plain name is used.
 		/// </summary>
-		private bool GibParAllg(string ParaName, ref string ParaWert, ObjektHerkunft herkunft, bool fgFlrMdg=false)
+		private bool GibParAllg(string ParaName, ref string ParaWert, ObjektHerkunft herkunft = null, bool fgFlrMdg=false)
 		{
 			string Sql;
 
@@ -290,7 +290,7 @@ namespace syneVo
 		/// Looks up a parameter for the current table, identified by the table info id; ParaWert is
 		/// cleared first so every failure path leaves it empty.
 		/// </summary>
-		private bool GibParTab(string ParaName, ref string ParaWert, ObjektHerkunft herkunft)
+		private bool GibParTab(string ParaName, ref string ParaWert, ObjektHerkunft herkunft = null)
 		{
 			ParaWert = "";
 
