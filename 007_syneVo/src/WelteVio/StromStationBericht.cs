@@ -1319,5 +1319,278 @@ namespace WelteVio {
             }
         }
 
+        /// <summary>
+        /// Erzeugt den Stationsbericht: liest die Parameter (SQLs, Vorlage, Word schliessen, Datum eintragen), dann je
+        /// Station (Stapelbetrieb: m_IdStation; sonst die markierten Stationen im Hauptfenster, Spalte ID_GUID) ihre Daten,
+        /// füllt ein Dokument aus der Word-Vorlage, speichert es als PDF und legt es in der Dokumentenverwaltung ab.
+        /// </summary>
+        public bool Ausfuehren() {
+            // Der Konstruktor kehrt bei leerem Parameterpfad vor jeder Zuweisung zurück.
+            if (m_FormHaupt == null) {
+                return false;
+            }
+
+            // Parameter
+            if (!GibStationSQL() || !GibTrafosSQL() || !GibMSAnlageSQL() || !GibMSFelderSQL() || !GibNSAnlageSQL() || !GibSchalterSQL()
+                || !GibMaengelSQL() || !GibMessenSQL() || !GibTemplateName() || !GibWordSchliessen() || !GibDatumParameter()) {
+                return false;
+            }
+
+            // Stationen
+            List<string> stationIds = new List<string>();
+            if (!string.IsNullOrEmpty(m_IdStation)) {
+                stationIds.Add(m_IdStation);
+            }
+            else {
+                int spalte = SpaltenIndex(m_FormHaupt.m_DataGrid, "ID_GUID", true);
+                if (spalte == -1) {
+                    return false;
+                }
+                foreach (DataGridViewRow zeile in m_FormHaupt.m_DataGrid.SelectedRows) {
+                    string id = Convert.ToString(zeile.Cells[spalte].Value).Trim();
+                    if (id != "") {
+                        stationIds.Add(id);
+                    }
+                }
+                if (stationIds.Count == 0) {
+                    SYVELIO.MeldungsFenster.Zeigen("Bitte markieren Sie mindestens eine Station!");
+                    return false;
+                }
+            }
+
+            // Vorlage: Name aus dem Parameter, ohne Endung als .dotx, ohne Pfad im Ordner der Parameter-Datenbank
+            string vorlage = m_TemplateName.Trim();
+            if (!Path.HasExtension(vorlage)) {
+                vorlage += ".dotx";
+            }
+            if (!File.Exists(vorlage) && !string.IsNullOrEmpty(m_FormHaupt.m_MDBParaPfad)) {
+                vorlage = Path.Combine(Path.GetDirectoryName(m_FormHaupt.m_MDBParaPfad), vorlage);
+            }
+            if (!File.Exists(vorlage)) {
+                Melden(string.Format("Vorlage für den Stationsbericht nicht gefunden: {0}", vorlage));
+                return false;
+            }
+
+            bool erfolg = true;
+            Word.Application wordApp = null;
+            try {
+                wordApp = new Word.ApplicationClass();
+                wordApp.Visible = !m_fgWordSchliessen;
+                foreach (string stationId in stationIds) {
+                    if (!BerichtErzeugen(wordApp, vorlage, stationId)) {
+                        erfolg = false;
+                    }
+                }
+            }
+            catch (Exception ex) {
+                Melden(string.Format("Fehler beim Erstellen des Stationsberichts! Ausnahme:\r\n\r\n{0}\r\n", ex.ToString()));
+                erfolg = false;
+            }
+            finally {
+                if (wordApp != null && m_fgWordSchliessen) {
+                    object speichern = false;
+                    wordApp.Quit(ref speichern, ref m_objMissing, ref m_objMissing);
+                }
+            }
+            return erfolg;
+        }
+
+        /// <summary>
+        /// Ein Bericht: Daten der Station lesen, Dokument aus der Vorlage füllen, als PDF (temporär) speichern und in die
+        /// Dokumentenverwaltung übertragen
+        /// </summary>
+        private bool BerichtErzeugen(Word.Application wordApp, string vorlage, string stationId) {
+            if (!StationEinlesen(stationId) || !TrafosEinlesen(stationId) || !MSAnlageEinlesen(stationId) || !MSFelderEinlesen()
+                || !NSAnlageEinlesen(stationId) || !SchalterEinlesen(stationId) || !MaengelEinlesen(stationId) || !MessenEinlesen(stationId)) {
+                Melden(string.Format("Daten der Station {0} konnten nicht gelesen werden!", stationId));
+                return false;
+            }
+
+            object vorlageDatei = vorlage;
+            Word.Document doc = wordApp.Documents.Add(ref vorlageDatei, ref m_objMissing, ref m_objMissing, ref m_objMissing);
+            try {
+                BerichtFuellen(doc);
+
+                m_PDFTempPfad = Path.Combine(Path.GetTempPath(), string.Format("StromStationenBericht_{0}_{1}.pdf", m_Station.m_Nummer, m_Pruefung.ToString("yyyy-MM-dd")));
+                object pdfDatei = m_PDFTempPfad;
+                object format = Word.WdSaveFormat.wdFormatPDF;
+                doc.SaveAs(ref pdfDatei, ref format, ref m_objMissing, ref m_objMissing, ref m_objMissing, ref m_objMissing,
+                           ref m_objMissing, ref m_objMissing, ref m_objMissing, ref m_objMissing, ref m_objMissing, ref m_objMissing,
+                           ref m_objMissing, ref m_objMissing, ref m_objMissing, ref m_objMissing);
+            }
+            finally {
+                if (m_fgWordSchliessen) {
+                    object speichern = false;
+                    doc.Close(ref speichern, ref m_objMissing, ref m_objMissing);
+                }
+            }
+
+            if (!PDFUebertragen()) {
+                Melden(string.Format("Bericht der Station {0} konnte nicht in die Dokumentenverwaltung übertragen werden!", m_Station.m_Nummer));
+                return false;
+            }
+            if (m_Ausgabe != null) {
+                m_Ausgabe.AppendText(string.Format("Station {0}: Bericht erstellt ({1})\r\n", m_Station.m_Nummer, m_PDFDokuPfad));
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Füllt das Dokument am Ende der Vorlage: Station, Trafos, MS-Anlage mit Feldern, NS-Anlagen, Schalter, Mängel je
+        /// Thema, Messwerte, Prüfung mit Unterschrift
+        /// </summary>
+        private void BerichtFuellen(Word.Document doc) {
+            TabelleEinfuegen(doc, "Station", new string[] { "Typ", "Nummer", "Name", "Straße", "Datum", "Auftrag", "Herstellnummer", "Kompensation", "Tetrafunk", "Batterieanlagen", "Zugang", "sonstiger Zugang", "Eigentümer" },
+                new List<string[]> { new string[] { m_Station.m_Typ, m_Station.m_Nummer, m_Station.m_Name, m_Station.m_Strasse, m_Station.m_Datum, m_Station.m_Auftrag, m_Station.m_HerstellNr,
+                    m_Station.m_Kompensation, m_Station.m_Tetrafunk, m_Station.m_Batterieanlagen, m_Station.m_Zugang, m_Station.m_sonstigerZugang, m_Station.m_Eigentuemer } }, true);
+
+            List<string[]> trafos = new List<string[]>();
+            foreach (Trafo t in m_Trafos) {
+                trafos.Add(new string[] { t.m_Nummer, t.m_Hersteller, t.m_Baujahr, t.m_Seriennummer, t.m_Uk, t.m_Leistung, t.m_Isoliermedium, t.m_Oelauffangwanne, t.m_SchalterartTrafoabgang });
+            }
+            TabelleEinfuegen(doc, "Transformatoren", new string[] { "Nr.", "Hersteller", "Baujahr", "Seriennummer", "uk", "Leistung", "Isoliermedium", "Ölauffangwanne", "Schalterart Trafoabgang" }, trafos, false);
+
+            TabelleEinfuegen(doc, "Mittelspannungsanlage", new string[] { "Hersteller", "Baujahr", "Seriennummer", "Isoliermedium", "Isoliermedium Leistungsschalter" },
+                new List<string[]> { new string[] { m_MSAnlage.m_Hersteller, m_MSAnlage.m_Baujahr, m_MSAnlage.m_Seriennummer, m_MSAnlage.m_Isoliermedium, m_MSAnlage.m_IsoliermediumLeistungsschalter } }, true);
+
+            List<string[]> felder = new List<string[]>();
+            foreach (MSFeld f in m_MSFelder) {
+                felder.Add(new string[] { f.m_Nummer, f.m_Bezeichnung, f.m_Funktion, Kaestchen(f.m_Erdungsschalter > 0), Kaestchen(f.m_Lasttrennschalter > 0), Kaestchen(f.m_LasttrennerSicherung > 0),
+                    Kaestchen(f.m_Leistungsschalter > 0), Kaestchen(f.m_KurzschlussAnzeiger > 0), Kaestchen(f.m_Fernuebertragen > 0), Kaestchen(f.m_Spannungsanzeige > 0), Kaestchen(f.m_Messfeld > 0), f.m_Zustand });
+            }
+            Word.Table tabFelder = TabelleEinfuegen(doc, "Mittelspannungsfelder", new string[] { "Nr.", "Bezeichnung", "Funktion", "Erdungs- schalter", "Lasttrenn- schalter", "Lasttrenner Sicherung",
+                "Leistungs- schalter", "Kurzschluss- anzeiger", "fern- übertragen", "Spannungs- anzeige", "Messfeld", "Zustand" }, felder, false);
+            KaestchenSchrift(tabFelder, 4, 11, felder.Count);
+
+            List<string[]> nsAnlagen = new List<string[]>();
+            foreach (NSAnlage ns in m_NSAnlagen) {
+                nsAnlagen.Add(new string[] { ns.m_Hersteller, ns.m_Typ, ns.m_Seriennummer, ns.m_Baujahr, Anzahl(ns.m_AnzahlNH000), Anzahl(ns.m_AnzahlNH00), Anzahl(ns.m_AnzahlNH0),
+                    Anzahl(ns.m_AnzahlNH1), Anzahl(ns.m_AnzahlNH2), ns.m_Kupplungsfeld, ns.m_VerlaengerteSammelschiene, Anzahl(ns.m_AnzahlAbgaenge) });
+            }
+            TabelleEinfuegen(doc, "Niederspannungsanlagen", new string[] { "Hersteller", "Typ", "Seriennummer", "Baujahr", "NH000", "NH00", "NH0", "NH1", "NH2", "Kupplungsfeld",
+                "verl. Sammelschiene", "Abgänge" }, nsAnlagen, false);
+
+            List<string[]> schalter = new List<string[]>();
+            foreach (Schalter s in m_Schalter) {
+                schalter.Add(new string[] { s.m_Hersteller, s.m_Typ });
+            }
+            TabelleEinfuegen(doc, "Schalter", new string[] { "Hersteller", "Typ" }, schalter, false);
+
+            foreach (Maengelbemerkung bemerkung in m_Maengelbemerkungen) {
+                List<string[]> maengel = new List<string[]>();
+                foreach (Mangel m in m_Maengel) {
+                    if (m.m_Thema == bemerkung.m_Thema) {
+                        maengel.Add(new string[] { m.m_Pos.ToString(), m.m_InOrdnung, m.m_BehebungDurch, m.m_BehebungBis });
+                    }
+                }
+                maengel.Add(new string[] { "Bemerkungen", bemerkung.m_Bemerkungen, "", "" });
+                TabelleEinfuegen(doc, "Mängel " + bemerkung.m_Thema, new string[] { "Pos.", "in Ordnung", "Behebung durch", "Behebung bis" }, maengel, false);
+            }
+
+            TabelleEinfuegen(doc, "Messungen", new string[] { "Erdungswiderstand RE", "Zschl L1", "Zschl L2", "Zschl L3", "Ik L1", "Ik L2", "Ik L3", "U L1-PEN", "U L2-PEN", "U L3-PEN",
+                "I L1", "I L2", "I L3", "Bemerkungen" },
+                new List<string[]> { new string[] { Einheit(m_Messwerte.m_RE, m_Ohm), Einheit(m_Messwerte.m_ZSchl_L1, m_Ohm), Einheit(m_Messwerte.m_ZSchl_L2, m_Ohm), Einheit(m_Messwerte.m_ZSchl_L3, m_Ohm),
+                    Einheit(m_Messwerte.m_Ik_L1, "A"), Einheit(m_Messwerte.m_Ik_L2, "A"), Einheit(m_Messwerte.m_Ik_L3, "A"), Einheit(m_Messwerte.m_U_L1, "V"), Einheit(m_Messwerte.m_U_L2, "V"),
+                    Einheit(m_Messwerte.m_U_L3, "V"), Einheit(m_Messwerte.m_I_L1, "A"), Einheit(m_Messwerte.m_I_L2, "A"), Einheit(m_Messwerte.m_I_L3, "A"), m_Messwerte.m_Bemerkungen } }, true);
+
+            // Prüfung: das Datum nur mit Parameter "Datum eintragen", sonst bleibt es zum Ausfüllen leer
+            Word.Table tabPruefung = TabelleEinfuegen(doc, "Prüfung", new string[] { "Art", "Prüfer", "Datum", "Unterschrift" },
+                new List<string[]> { new string[] { m_Art, m_Pruefer, m_DatumEintragen ? m_Pruefung.ToString("dd.MM.yyyy") : "", "" } }, true);
+            if (!string.IsNullOrEmpty(m_UnterschriftPfad) && File.Exists(m_UnterschriftPfad)) {
+                object falsch = false;
+                object wahr = true;
+                Word.InlineShape bild = tabPruefung.Rows[4].Cells[2].Range.InlineShapes.AddPicture(m_UnterschriftPfad, ref falsch, ref wahr, ref m_objMissing);
+                if (bild.Width > m_MaxUnterschriftenWeite) {
+                    bild.Height = bild.Height * m_MaxUnterschriftenWeite / bild.Width;
+                    bild.Width = m_MaxUnterschriftenWeite;
+                }
+                if (bild.Height < m_MinUnterschriftenHoehe) {
+                    bild.Width = bild.Width * m_MinUnterschriftenHoehe / bild.Height;
+                    bild.Height = m_MinUnterschriftenHoehe;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Überschrift und Tabelle am Ende des Dokuments: senkrecht je Spalte eine Zeile "Bezeichnung | Wert" (ein
+        /// Datensatz) oder waagerecht eine Kopfzeile und je Datensatz eine Zeile
+        /// </summary>
+        private Word.Table TabelleEinfuegen(Word.Document doc, string ueberschrift, string[] spalten, List<string[]> zeilen, bool senkrecht) {
+            Word.Paragraph absatz = doc.Paragraphs.Add(ref m_objMissing);
+            absatz.Range.Text = ueberschrift;
+            absatz.Range.Font.Bold = 1;
+            absatz.Range.ParagraphFormat.SpaceBefore = 6;
+            absatz = doc.Paragraphs.Add(ref m_objMissing);
+            absatz.Range.Font.Bold = 0;
+
+            Word.Table tabelle;
+            if (senkrecht) {
+                string[] werte = zeilen.Count > 0 ? zeilen[0] : new string[spalten.Length];
+                tabelle = doc.Tables.Add(absatz.Range, spalten.Length, 2, ref m_objMissing, ref m_objMissing);
+                for (int i = 0; i < spalten.Length; i++) {
+                    tabelle.Cell(i + 1, 1).Range.Text = spalten[i];
+                    tabelle.Cell(i + 1, 2).Range.Text = werte[i] ?? "";
+                }
+            }
+            else {
+                tabelle = doc.Tables.Add(absatz.Range, zeilen.Count + 1, spalten.Length, ref m_objMissing, ref m_objMissing);
+                for (int s = 0; s < spalten.Length; s++) {
+                    tabelle.Cell(1, s + 1).Range.Text = spalten[s];
+                    tabelle.Cell(1, s + 1).Range.Font.Bold = 1;
+                }
+                for (int z = 0; z < zeilen.Count; z++) {
+                    for (int s = 0; s < spalten.Length; s++) {
+                        tabelle.Cell(z + 2, s + 1).Range.Text = zeilen[z][s] ?? "";
+                    }
+                }
+            }
+            return tabelle;
+        }
+
+        /// <summary>
+        /// Ein Kästchen (Wingdings: angekreuzt oder leer) oder ohne Kästchen "X" bzw. nichts
+        /// </summary>
+        private string Kaestchen(bool angekreuzt) {
+            if (m_fgKaestchen) {
+                return angekreuzt ? m_Angekreuzt : m_Leer;
+            }
+            return angekreuzt ? "X" : "";
+        }
+
+        /// <summary>
+        /// Die Spalten von-bis der Datenzeilen in Wingdings, damit die Kästchenzeichen als Kästchen erscheinen
+        /// </summary>
+        private void KaestchenSchrift(Word.Table tabelle, int vonSpalte, int bisSpalte, int anzahlZeilen) {
+            if (!m_fgKaestchen) {
+                return;
+            }
+            for (int z = 2; z <= anzahlZeilen + 1; z++) {
+                for (int s = vonSpalte; s <= bisSpalte; s++) {
+                    tabelle.Cell(z, s).Range.Font.Name = "Wingdings";
+                }
+            }
+        }
+
+        private string Anzahl(int wert) {
+            // int.MinValue steht für einen leeren Wert (IntAusString)
+            return wert == int.MinValue ? "" : wert.ToString();
+        }
+
+        private string Einheit(string wert, string einheit) {
+            return string.IsNullOrWhiteSpace(wert) ? "" : wert.Trim() + " " + einheit;
+        }
+
+        /// <summary>
+        /// Meldung: mit Station (Stapelbetrieb) ins Protokoll, sonst als Meldungsfenster
+        /// </summary>
+        private void Melden(string text) {
+            if (string.IsNullOrEmpty(m_IdStation)) {
+                SYVELIO.MeldungsFenster.Zeigen(text);
+            }
+            else if (m_Log != null) {
+                m_Log.Eintrag(Log.Wichtigkeit.Mittel, "      \t  " + text);
+            }
+        }
+
     }
 }
