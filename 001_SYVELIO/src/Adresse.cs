@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 
 namespace SYVELIO
 {
@@ -54,7 +55,7 @@ namespace SYVELIO
         private string PLZGemeinde => Verbinde(" ", PLZ, Gemeinde);
 
         /// <summary>"Vorname Nachname" der ersten Person, ohne Nachnamen die Firma.</summary>
-        public string BildeNamenOderFirma()
+        public virtual string BildeNamenOderFirma()
         {
             if (Text(Nachname1) == "")
             {
@@ -82,7 +83,7 @@ namespace SYVELIO
         }
 
         /// <summary>Briefanrede, z. B. "Sehr geehrter Herr Muster,"; ohne Anrede "Sehr geehrte Damen und Herren,".</summary>
-        public string BildeAnredeFuerAnschreiben()
+        public virtual string BildeAnredeFuerAnschreiben()
         {
             switch (Text(Anrede1))
             {
@@ -96,7 +97,7 @@ namespace SYVELIO
         }
 
         /// <summary>Anschrift je Zeile: Firma(en), Anrede und Name, Straße HNr, PLZ Ort (leere Zeilen entfallen).</summary>
-        public List<string> AdrErstelleAnschrift()
+        public virtual List<string> AdrErstelleAnschrift()
         {
             List<string> zeilen = new List<string>();
             foreach (string zeile in new[] { Text(Firma1), Text(Firma2), Verbinde(" ", BildeAnredeInAdressfeld(), Vorname1, Nachname1), StrasseHNr, PLZGemeinde })
@@ -107,6 +108,61 @@ namespace SYVELIO
                 }
             }
             return zeilen;
+        }
+    }
+
+    /// <summary>
+    /// Adresse aus einer Zeile der Adressatentabelle (Spalten ANREDE1, VORNAME1, NACHNAME1, FIRMA1, FIRMA2, STRASSE, HNR,
+    /// PLZ, GEMEINDE, ...). Die Methoden lesen die Zeile bei jedem Aufruf, Änderungen an der Zeile wirken also sofort;
+    /// fehlende Spalten und DBNull gelten als leer.
+    /// </summary>
+    public class AdresseT : Adresse
+    {
+        public DataRow Adressat { get; set; }
+
+        private string Feld(string spalte)
+        {
+            if (Adressat == null || !Adressat.Table.Columns.Contains(spalte) || Adressat[spalte] == DBNull.Value)
+            {
+                return "";
+            }
+            return Adressat[spalte].ToString();
+        }
+
+        private void UebernehmeFelder()
+        {
+            Anrede1 = Feld("ANREDE1");
+            Anrede2 = Feld("ANREDE2");
+            Vorname1 = Feld("VORNAME1");
+            Vorname2 = Feld("VORNAME2");
+            Nachname1 = Feld("NACHNAME1");
+            Nachname2 = Feld("NACHNAME2");
+            Firma1 = Feld("FIRMA1");
+            Firma2 = Feld("FIRMA2");
+            Strasse = Feld("STRASSE");
+            HNr = Feld("HNR");
+            PLZ = Feld("PLZ");
+            Gemeinde = Feld("GEMEINDE");
+            Tel1 = Feld("TEL1");
+            EMail1 = Feld("EMAIL1");
+        }
+
+        public override string BildeNamenOderFirma()
+        {
+            UebernehmeFelder();
+            return base.BildeNamenOderFirma();
+        }
+
+        public override string BildeAnredeFuerAnschreiben()
+        {
+            UebernehmeFelder();
+            return base.BildeAnredeFuerAnschreiben();
+        }
+
+        public override List<string> AdrErstelleAnschrift()
+        {
+            UebernehmeFelder();
+            return base.AdrErstelleAnschrift();
         }
     }
 }

@@ -234,6 +234,68 @@ namespace SYVELIO
         }
         private Dictionary<string,string> _platzhalter = new();
 
+        /// <summary>
+        /// Schreibt die Word-Vorlage (.docx) nach ziel und ersetzt darin (Text, Kopf- und Fußzeilen) den Inhalt jeder
+        /// Textmarke, deren Name ein Schlüssel von Platzhalter ist, durch den Wert; Zeilenumbrüche im Wert werden
+        /// Zeilenumbrüche in Word. Die Schrift des ersten ersetzten Laufs bleibt. False nach einem Fehler.
+        /// </summary>
+        public bool Wd_ErsetzeTextmarken(FileInfo vorlage, FileInfo ziel)
+        {
+            try
+            {
+                File.Copy(vorlage.FullName, ziel.FullName, true);
+                using (var dokument = WordprocessingDocument.Open(ziel.FullName, true))
+                {
+                    var teile = new List<OpenXmlPartRootElement> { dokument.MainDocumentPart.Document };
+                    teile.AddRange(dokument.MainDocumentPart.HeaderParts.Select(h => (OpenXmlPartRootElement)h.Header));
+                    teile.AddRange(dokument.MainDocumentPart.FooterParts.Select(f => (OpenXmlPartRootElement)f.Footer));
+                    foreach (var teil in teile)
+                    {
+                        var elemente = teil.Descendants().ToList();
+                        foreach (var marke in teil.Descendants<BookmarkStart>().ToList())
+                        {
+                            if (marke.Name == null || !_platzhalter.TryGetValue(marke.Name.Value, out string wert))
+                            {
+                                continue;
+                            }
+                            var ende = teil.Descendants<BookmarkEnd>().FirstOrDefault(e => e.Id?.Value == marke.Id?.Value);
+                            int von = elemente.IndexOf(marke);
+                            int bis = ende == null ? von : elemente.IndexOf(ende);
+                            var alteLaeufe = elemente.Skip(von + 1).Take(Math.Max(0, bis - von - 1)).OfType<DocumentFormat.OpenXml.Wordprocessing.Run>().ToList();
+                            var lauf = new DocumentFormat.OpenXml.Wordprocessing.Run();
+                            var schrift = alteLaeufe.Select(l => l.RunProperties).FirstOrDefault(r => r != null);
+                            if (schrift != null)
+                            {
+                                lauf.Append(schrift.CloneNode(true));
+                            }
+                            string[] zeilen = (wert ?? "").Replace("\r\n", "\n").Split('\n');
+                            for (int i = 0; i < zeilen.Length; i++)
+                            {
+                                if (i > 0)
+                                {
+                                    lauf.Append(new DocumentFormat.OpenXml.Wordprocessing.Break());
+                                }
+                                lauf.Append(new DocumentFormat.OpenXml.Wordprocessing.Text(zeilen[i]) { Space = SpaceProcessingModeValues.Preserve });
+                            }
+                            foreach (var alt in alteLaeufe)
+                            {
+                                alt.Remove();
+                            }
+                            marke.InsertAfterSelf(lauf);
+                            elemente = teil.Descendants().ToList();
+                        }
+                        teil.Save();
+                    }
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                MeldungsFenster.Zeigen("Fehler beim Ersetzen der Textmarken in\r\n" + vorlage.FullName + "\r\n" + ex.Message);
+                return false;
+            }
+        }
+
 
         /// <summary>
         /// Exports the Word file as a PDF next to it, for example Brief.docx to Brief.pdf. Returns
