@@ -16,7 +16,10 @@ namespace Microsoft.Office
         /// <summary>
         /// Schreibt die Zeilen auf A4-Seiten (lange Zeilen umbrochen). Ein Eintrag "\f" beginnt eine neue Seite.
         /// </summary>
-        internal static void Schreiben(string pdfPfad, IEnumerable<string> zeilen, bool querformat = false)
+        /// <summary>Beginn einer Zeile, die statt Text ein Bild bringt: Marke, Schlüssel, "|", Breite, "|", Höhe (EMU).</summary>
+        internal const string BildMarke = "\u0001Bild:";
+
+        internal static void Schreiben(string pdfPfad, IEnumerable<string> zeilen, bool querformat = false, Func<string, byte[]> bild = null)
         {
             SchriftenEinrichten();
             var dokument = new PdfDocument();
@@ -39,6 +42,17 @@ namespace Microsoft.Office
             foreach (string zeile in zeilen)
             {
                 if (zeile == "\f") { if (y > rand) NeueSeite(); continue; }
+                if (bild != null && zeile.StartsWith(BildMarke))
+                {
+                    string[] teile = zeile.Substring(BildMarke.Length).Split('|');
+                    double breite = long.Parse(teile[1]) / 12700.0, hoehe = long.Parse(teile[2]) / 12700.0;
+                    if (y + hoehe > seite.Height.Point - rand && y > rand) NeueSeite();
+                    using (var strom = new MemoryStream(bild(teile[0])))
+                    using (XImage b = XImage.FromStream(strom))
+                        g.DrawImage(b, rand, y, breite, hoehe);
+                    y += hoehe + 4;
+                    continue;
+                }
                 foreach (string teil in Umbrechen(g, schrift, zeile ?? "", seite.Width.Point - 2 * rand))
                 {
                     if (y + zeilenhoehe > seite.Height.Point - rand) NeueSeite();

@@ -78,7 +78,21 @@ namespace Microsoft.Office.Interop.Excel
             return true;
         }
 
+        /// <summary>n-ter Umbruch (1-basiert, in Zeilenreihenfolge).</summary>
+        public HPageBreak this[int Index] => new HPageBreak(_blatt, _blatt.Xl.PageSetup.RowBreaks.OrderBy(z => z).ElementAt(Index - 1));
+
         public IEnumerator GetEnumerator() => _blatt.Xl.PageSetup.RowBreaks.ToList().GetEnumerator();
+    }
+
+    public class HPageBreak
+    {
+        private readonly Worksheet _blatt;
+        private readonly int _zeile;
+
+        internal HPageBreak(Worksheet blatt, int zeile) { _blatt = blatt; _zeile = zeile; }
+
+        /// <summary>Erste Zeile unter dem Umbruch.</summary>
+        public Range Location => new Range(_blatt, _zeile + 1, 1, _zeile + 1, 1);
     }
 
     public class VPageBreaks : IEnumerable
@@ -460,6 +474,8 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         internal bool Geloescht;
+
+        public dynamic Select(object Replace = null) => true;
 
         /// <summary>Bezug auf die Zelle mit dem Reihennamen (SetSourceData mit Kopfzeile).</summary>
         internal string NameBezug;

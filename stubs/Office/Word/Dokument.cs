@@ -176,12 +176,12 @@ namespace Microsoft.Office.Interop.Word
             switch ((WdSaveFormat)f)
             {
                 case WdSaveFormat.wdFormatPDF:
-                    PdfText.Schreiben(pfad, TextZeilen());
+                    PdfText.Schreiben(pfad, TextZeilen(), bild: BildDaten);
                     return;
                 case WdSaveFormat.wdFormatText:
                 case WdSaveFormat.wdFormatDOSText:
                 case WdSaveFormat.wdFormatUnicodeText:
-                    File.WriteAllText(pfad, string.Join("\r\n", TextZeilen().Where(z => z != "\f")),
+                    File.WriteAllText(pfad, string.Join("\r\n", TextZeilen().Where(z => z != "\f" && !z.StartsWith(PdfText.BildMarke))),
                         f == (int)WdSaveFormat.wdFormatUnicodeText ? System.Text.Encoding.Unicode : System.Text.Encoding.Default);
                     return;
             }
@@ -223,7 +223,34 @@ namespace Microsoft.Office.Interop.Word
                     foreach (string zeile in AbsatzZeilen(absatz)) yield return zeile;
                 else if (element is W.Table tabelle)
                     foreach (W.TableRow zeile in tabelle.Elements<W.TableRow>())
+                    {
                         yield return string.Join("\t", zeile.Elements<W.TableCell>().Select(z => string.Join(" ", z.Elements<W.Paragraph>().Select(AbsatzText))));
+                        foreach (string bild in Bilder(zeile)) yield return bild;
+                    }
+                if (element is W.Paragraph)
+                    foreach (string bild in Bilder(element)) yield return bild;
+            }
+        }
+
+        /// <summary>Die Bilder (Zeichnungen) eines Elements als Bildmarken "Marke Beziehung|Breite|Höhe" (EMU).</summary>
+        private static IEnumerable<string> Bilder(OpenXmlElement element)
+        {
+            foreach (W.Drawing z in element.Descendants<W.Drawing>())
+            {
+                var blip = z.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().FirstOrDefault();
+                var ausdehnung = z.Descendants<DocumentFormat.OpenXml.Drawing.Wordprocessing.Extent>().FirstOrDefault();
+                if (blip?.Embed == null || ausdehnung == null) continue;
+                yield return PdfText.BildMarke + blip.Embed.Value + "|" + ausdehnung.Cx.Value + "|" + ausdehnung.Cy.Value;
+            }
+        }
+
+        private byte[] BildDaten(string beziehung)
+        {
+            using (var strom = Paket.MainDocumentPart.GetPartById(beziehung).GetStream())
+            using (var kopie = new MemoryStream())
+            {
+                strom.CopyTo(kopie);
+                return kopie.ToArray();
             }
         }
 

@@ -10,6 +10,9 @@ using System.Linq;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using W = DocumentFormat.OpenXml.Wordprocessing;
+using A = DocumentFormat.OpenXml.Drawing;
+using DW = DocumentFormat.OpenXml.Drawing.Wordprocessing;
+using PIC = DocumentFormat.OpenXml.Drawing.Pictures;
 
 namespace Microsoft.Office.Interop.Word
 {
@@ -110,6 +113,7 @@ namespace Microsoft.Office.Interop.Word
 
         public Tables Tables => new TablesClass(Dok, Element);
         public Paragraphs Paragraphs => new ParagraphsClass(Dok, Element);
+        public InlineShapes InlineShapes => new InlineShapesClass(this);
 
         public void InsertAfter(string Text)
         {
@@ -845,6 +849,88 @@ namespace Microsoft.Office.Interop.Word
                 }
                 _start.InsertAfterSelf(lauf);
                 Dok.Saved = false;
+            }
+        }
+    }
+
+    /// <summary>Bilder im Text: eine Zeichnung (wp:inline) in einem Lauf, das Bild als Bildteil des Dokuments.</summary>
+    public class InlineShapesClass : InlineShapes
+    {
+        private readonly RangeClass _bereich;
+
+        internal InlineShapesClass(RangeClass bereich) { _bereich = bereich; }
+
+        private List<W.Drawing> Liste => _bereich.Element.Descendants<W.Drawing>().ToList();
+
+        public int Count => Liste.Count;
+
+        public IEnumerator GetEnumerator() => Liste.Select(z => (InlineShape)new InlineShapeClass(z)).GetEnumerator();
+
+        /// <summary>Fügt das Bild am Ende des Bereichs ein (in seiner Größe in Punkt) und speichert es im Dokument.</summary>
+        public InlineShape AddPicture(string FileName, ref object LinkToFile, ref object SaveWithDocument, ref object Range)
+        {
+            MainDocumentPart teil = _bereich.Dok.Paket.MainDocumentPart;
+            string endung = System.IO.Path.GetExtension(FileName).ToLowerInvariant();
+            ImagePart bild = teil.AddImagePart(endung == ".png" ? ImagePartType.Png : endung == ".gif" ? ImagePartType.Gif
+                : endung == ".bmp" ? ImagePartType.Bmp : ImagePartType.Jpeg);
+            using (var strom = System.IO.File.OpenRead(FileName)) bild.FeedData(strom);
+            double breite, hoehe;
+            using (var b = System.Drawing.Image.FromFile(FileName))
+            {
+                breite = b.Width * 72.0 / (b.HorizontalResolution > 0 ? b.HorizontalResolution : 96);
+                hoehe = b.Height * 72.0 / (b.VerticalResolution > 0 ? b.VerticalResolution : 96);
+            }
+            uint nr = (uint)(teil.Document.Descendants<DocumentFormat.OpenXml.Drawing.Wordprocessing.DocProperties>().Count() + 1);
+            long cx = (long)(breite * InlineShapeClass.EmuJePunkt), cy = (long)(hoehe * InlineShapeClass.EmuJePunkt);
+            var zeichnung = new W.Drawing(
+                new DW.Inline(
+                    new DW.Extent { Cx = cx, Cy = cy },
+                    new DW.EffectExtent { LeftEdge = 0L, TopEdge = 0L, RightEdge = 0L, BottomEdge = 0L },
+                    new DW.DocProperties { Id = nr, Name = "Bild " + nr },
+                    new DW.NonVisualGraphicFrameDrawingProperties(new A.GraphicFrameLocks { NoChangeAspect = true }),
+                    new A.Graphic(new A.GraphicData(
+                        new PIC.Picture(
+                            new PIC.NonVisualPictureProperties(new PIC.NonVisualDrawingProperties { Id = 0U, Name = System.IO.Path.GetFileName(FileName) },
+                                new PIC.NonVisualPictureDrawingProperties()),
+                            new PIC.BlipFill(new A.Blip { Embed = teil.GetIdOfPart(bild) }, new A.Stretch(new A.FillRectangle())),
+                            new PIC.ShapeProperties(new A.Transform2D(new A.Offset { X = 0L, Y = 0L }, new A.Extents { Cx = cx, Cy = cy }),
+                                new A.PresetGeometry(new A.AdjustValueList()) { Preset = A.ShapeTypeValues.Rectangle })))
+                    { Uri = "http://schemas.openxmlformats.org/drawingml/2006/picture" }))
+                { DistanceFromTop = 0U, DistanceFromBottom = 0U, DistanceFromLeft = 0U, DistanceFromRight = 0U });
+            W.Paragraph absatz = _bereich.Absaetze.LastOrDefault() ?? _bereich.Element.AppendChild(new W.Paragraph());
+            absatz.AppendChild(new W.Run(zeichnung));
+            _bereich.Dok.Saved = false;
+            return new InlineShapeClass(zeichnung);
+        }
+    }
+
+    public class InlineShapeClass : InlineShape
+    {
+        internal const double EmuJePunkt = 12700;
+        private readonly W.Drawing _zeichnung;
+
+        internal InlineShapeClass(W.Drawing zeichnung) { _zeichnung = zeichnung; }
+
+        private DW.Extent Ausdehnung => _zeichnung.Descendants<DW.Extent>().First();
+
+        /// <summary>Größe in Punkt; die Größe der Zeichnung und die des Bildes darin ändern sich gemeinsam.</summary>
+        public float Width
+        {
+            get => (float)(Ausdehnung.Cx.Value / EmuJePunkt);
+            set
+            {
+                Ausdehnung.Cx = (long)(value * EmuJePunkt);
+                foreach (A.Extents e in _zeichnung.Descendants<A.Extents>()) e.Cx = Ausdehnung.Cx;
+            }
+        }
+
+        public float Height
+        {
+            get => (float)(Ausdehnung.Cy.Value / EmuJePunkt);
+            set
+            {
+                Ausdehnung.Cy = (long)(value * EmuJePunkt);
+                foreach (A.Extents e in _zeichnung.Descendants<A.Extents>()) e.Cy = Ausdehnung.Cy;
             }
         }
     }

@@ -89,6 +89,7 @@ namespace Microsoft.Office.Interop.Word
         Shading Shading { get; }
         Tables Tables { get; }
         Paragraphs Paragraphs { get; }
+        InlineShapes InlineShapes { get; }
         Document Document { get; }
         void InsertAfter(string Text);
         void InsertBefore(string Text);
@@ -256,5 +257,19 @@ namespace Microsoft.Office.Interop.Word
         string Name { get; }
         Range Range { get; }
         void Delete();
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D0000001B")]
+    public interface InlineShapes : System.Collections.IEnumerable
+    {
+        int Count { get; }
+        InlineShape AddPicture(string FileName, [Optional] ref object LinkToFile, [Optional] ref object SaveWithDocument, [Optional] ref object Range);
+    }
+
+    [ComImport, Guid("2F2B7B0E-4C1A-4E61-9A0B-0A1D0000001C")]
+    public interface InlineShape
+    {
+        float Width { get; set; }
+        float Height { get; set; }
     }
 }
