@@ -111,6 +111,11 @@ namespace Oracle.ManagedDataAccess.Client
             return new OracleParameter();
         }
 
+        public new OracleParameter CreateParameter()
+        {
+            return new OracleParameter();
+        }
+
         public override int ExecuteNonQuery()
         {
             Ausfuehrung a = Vorbereiten();

@@ -3,6 +3,7 @@
 // Umgebungsvariablen PGHOST/PGPORT/PGUSER/PGPASSWORD/PGDATABASE (Vorgabe 127.0.0.1:55432, postgres, Datenbank "oracle").
 // Der Oracle-Benutzer (User Id) ist wie bei Oracle das Standardschema: es wird zum PostgreSQL-Schema im search_path.
 using System;
+using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
@@ -52,6 +53,25 @@ namespace Oracle.ManagedDataAccess.Client
         public override string DataSource
         {
             get { return Wert(_verbindungsstring, "Data Source") ?? ""; }
+        }
+
+        /// <summary>Rechner der Data Source (Beschreibung mit HOST=… oder Kurzform "rechner[:port]/dienst").</summary>
+        public string HostName
+        {
+            get { return DataSourceTeil(@"HOST\s*=\s*([^)\s]+)", @"^(?://)?([^:/()]+)"); }
+        }
+
+        /// <summary>Dienstname der Data Source (SERVICE_NAME=… oder der Teil nach "/").</summary>
+        public string ServiceName
+        {
+            get { return DataSourceTeil(@"SERVICE_NAME\s*=\s*([^)\s]+)", @"/([^/:()]+)$"); }
+        }
+
+        private string DataSourceTeil(string beschreibung, string kurzform)
+        {
+            string ds = DataSource.Trim();
+            Match m = Regex.Match(ds, ds.StartsWith("(") ? beschreibung : kurzform, RegexOptions.IgnoreCase);
+            return m.Success ? m.Groups[1].Value : "";
         }
 
         public override string ServerVersion
