@@ -302,6 +302,13 @@ namespace DevExpress.Utils.Extensions
             foreach (var element in elemente)
                 aktion(element);
         }
+
+        /// <summary>Entfernt alle Elemente, für die die Bedingung gilt.</summary>
+        public static void Remove<T>(this ICollection<T> elemente, Func<T, bool> bedingung)
+        {
+            foreach (var element in System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(elemente, bedingung)))
+                elemente.Remove(element);
+        }
     }
 
     public static class HashSetExtensions
