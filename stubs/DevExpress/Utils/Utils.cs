@@ -2,6 +2,7 @@
 // (Darstellung, Formate, Tooltips, Aussehen), nur die aufgerufenen Member.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -306,7 +307,7 @@ namespace DevExpress.Utils.Extensions
         /// <summary>Entfernt alle Elemente, für die die Bedingung gilt.</summary>
         public static void Remove<T>(this ICollection<T> elemente, Func<T, bool> bedingung)
         {
-            foreach (var element in System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(elemente, bedingung)))
+            foreach (var element in elemente.Where(bedingung).ToList())
                 elemente.Remove(element);
         }
     }
