@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using Npgsql;
+using Xunit;
+
+namespace Tests.QuataNia
+{
+    /// <summary>
+    /// DB-Rechte setzen, wie das Hauptfenster es beim Start und beim SQLite-Export aufruft
+    /// (new DBRechteAlleSetzen(Parameter-Datenbank).Ausfuehren()): Leserechte einer Rolle auf alle Tabellen
+    /// des Benutzers einer PostgreSQL-Datenquelle; fehlt der Parameter der Datenquellen, wird nichts gesetzt
+    /// und der Fehler ins Rechte-Log geschrieben.
+    /// </summary>
+    public class DBRechteTests : IDisposable
+    {
+        private readonly string _ordner = Path.Combine(Path.GetTempPath(), "syneVoDBRechte_" + Guid.NewGuid().ToString("N"));
+        private readonly string _datenbank = "quatania_" + Guid.NewGuid().ToString("N").Substring(0, 12);
+        private readonly string _rolle = "kd_leser_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        private static string Server
+        {
+            get
+            {
+                return "Host=" + (Environment.GetEnvironmentVariable("PGHOST") ?? "127.0.0.1") +
+                       ";Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "55432") +
+                       ";Username=" + (Environment.GetEnvironmentVariable("PGUSER") ?? "postgres");
+            }
+        }
+
+        public DBRechteTests()
+        {
+            Directory.CreateDirectory(_ordner);
+            Pg("postgres", "CREATE DATABASE " + _datenbank + "; CREATE ROLE " + _rolle + " NOLOGIN;");
+            Pg(_datenbank, "CREATE SCHEMA kd_sachinfo; CREATE TABLE kd_sachinfo.t_kabel (id int); CREATE TABLE kd_sachinfo.t_knoten (id int);");
+        }
+
+        public void Dispose()
+        {
+            NpgsqlConnection.ClearAllPools();
+            Pg("postgres", "DROP DATABASE IF EXISTS " + _datenbank + "; DROP ROLE IF EXISTS " + _rolle + ";");
+            try { Directory.Delete(_ordner, true); } catch (IOException) { }
+        }
+
+        private static object Pg(string datenbank, string sql)
+        {
+            using (var c = new NpgsqlConnection(Server + ";Pooling=false;Database=" + datenbank))
+            {
+                c.Open();
+                using (var cmd = new NpgsqlCommand(sql, c))
+                    return cmd.ExecuteScalar();
+            }
+        }
+
+        private static string SchemaSkript()
+        {
+            for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
+            {
+                string pfad = Path.Combine(d.FullName, "007_syneVo", "Datenbank", "syneVo.sql");
+                if (File.Exists(pfad)) return File.ReadAllText(pfad);
+            }
+            throw new FileNotFoundException("007_syneVo/Datenbank/syneVo.sql");
+        }
+
+        private static string Parameter(string name, string wert)
+        {
+            return string.Format("INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('{0}', '{1}');\n", name, wert.Replace("'", "''"));
+        }
+
+        /// <summary>
+        /// Parameter-Datenbank aus syneVo.sql mit der PostgreSQL-Datenquelle des Benutzers kd_sachinfo, den
+        /// Tabellen der Rechteverwaltung und den Parametern "DB Rechte > ..." (die Abfragen für PostgreSQL).
+        /// </summary>
+        private string ParameterDatenbank(bool mitDatenquellen)
+        {
+            string parameter = Path.Combine(_ordner, "syneVo.mdb");
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(parameter, SchemaSkript() +
+                "CREATE TABLE T_Vwg_DBRechte (Id TEXT(255) PRIMARY KEY, Datenquelle TEXT(255), `SQL` MEMO);\n" +
+                "CREATE TABLE T_Vwg_DBRechteLog (Id COUNTER PRIMARY KEY, Datum DATETIME, Status TEXT(50), Log MEMO);\n" +
+                "INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS) VALUES ('PgTest', 'Npgsql', '" + Server + ";Database=^Datenquelle', 'Postgres');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle, Anmeldename) VALUES ('KD_SACHINFO.NET', 'PgTest', '" + _datenbank + "', 'kd_sachinfo');\n" +
+                Parameter("Kunde > Kürzel", "KD") +
+                Parameter("DB Rechte > Leserechte auf Rolle > Ausführen", "1") +
+                Parameter("DB Rechte > Leserechte auf Benutzer > Ausführen", "0") +
+                Parameter("DB Rechte > Schreibrechte auf T_Deskriptor > Ausführen", "0") +
+                Parameter("DB Rechte > Log schreiben", "1") +
+                Parameter("DB Rechte > Debug", "1") +
+                (mitDatenquellen ? Parameter("DB Rechte > Datenquellen > SQL", "SELECT Name, Anmeldename FROM T_Daten_Quellen WHERE Provider = 'PgTest'") : "") +
+                Parameter("DB Rechte > Alle Benutzer > SQL", "SELECT nspname AS Anmeldename FROM pg_namespace WHERE nspname LIKE lower('^Kundenkuerzel') || '\\_%'") +
+                Parameter("DB Rechte > Benutzertabellen > SQL", "SELECT tablename AS Tabelle FROM pg_tables WHERE schemaname = '^Anmeldename' ORDER BY 1") +
+                Parameter("DB Rechte > Leserechte auf Rolle > SQL", "GRANT SELECT ON ^Anmeldename.^Tabelle TO " + _rolle));
+            return parameter;
+        }
+
+        private static List<string[]> Log(string parameter)
+        {
+            var zeilen = new List<string[]>();
+            using (var c = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + parameter))
+            {
+                c.Open();
+                using (var cmd = new OleDbCommand("SELECT Status, Log FROM T_Vwg_DBRechteLog", c))
+                using (var r = cmd.ExecuteReader())
+                    while (r.Read())
+                        zeilen.Add(new[] { r.GetValue(0).ToString(), r.GetValue(1).ToString() });
+            }
+            return zeilen;
+        }
+
+        private bool Leserecht(string tabelle)
+        {
+            return (bool)Pg(_datenbank, string.Format("SELECT has_table_privilege('{0}', 'kd_sachinfo.{1}', 'SELECT')", _rolle, tabelle));
+        }
+
+        [Fact]
+        public void LeserechteDerRolleAufAlleTabellenDesBenutzers()
+        {
+            string parameter = ParameterDatenbank(true);
+            Assert.False(Leserecht("t_kabel"));
+
+            Assert.True(new global::QuataNia.DBRechteAlleSetzen(parameter).Ausfuehren());
+
+            Assert.True(Leserecht("t_kabel"));
+            Assert.True(Leserecht("t_knoten"));
+            var log = Assert.Single(Log(parameter));
+            Assert.Equal("OK", log[0]);
+            Assert.Contains("GRANT SELECT ON kd_sachinfo.t_knoten TO " + _rolle, log[1]);
+        }
+
+        [Fact]
+        public void OhneParameterDerDatenquellenWirdNichtsGesetzt()
+        {
+            string parameter = ParameterDatenbank(false);
+
+            new global::QuataNia.DBRechteAlleSetzen(parameter).Ausfuehren();
+
+            Assert.False(Leserecht("t_kabel"));
+            var log = Assert.Single(Log(parameter));
+            Assert.Equal("Fehler", log[0]);
+            Assert.Contains("'DB Rechte > Datenquellen > SQL'", log[1]);
+        }
+    }
+}
