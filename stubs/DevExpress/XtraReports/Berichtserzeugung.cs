@@ -476,6 +476,20 @@ namespace DevExpress.XtraReports.UI
             float hoehe = Anordnen(band, kontext, inhalte, out umbruch);
             if (_y + hoehe > Unterkante && !_seiteLeer)
                 Seitenwechsel();
+            // Ein Band, das auch auf einer neuen Seite nicht passt, wird zwischen seinen Elementen geteilt:
+            // was nicht mehr ganz auf die Seite passt, kommt samt dem Folgenden auf die nächste.
+            float schnitt;
+            while (_y + hoehe > Unterkante && (schnitt = Schnittstelle(inhalte, Unterkante - _y)) > 0)
+            {
+                var oben = inhalte.Where(i => i.Rahmen.Top < schnitt).ToList();
+                var rest = inhalte.Except(oben).ToList();
+                Verschieben(oben, _raender.Left, _y);
+                _seite.Inhalte.AddRange(oben);
+                Verschieben(rest, 0, -schnitt);
+                inhalte = rest;
+                hoehe -= schnitt;
+                Seitenwechsel();
+            }
             Verschieben(inhalte, _raender.Left, _y);
             _seite.Inhalte.AddRange(inhalte);
             _y += hoehe;
@@ -485,6 +499,14 @@ namespace DevExpress.XtraReports.UI
             if (umbruch || band.PageBreak == PageBreak.AfterBand
                 || band.PageBreak == PageBreak.AfterBandExceptLastEntry && kontext.Index < kontext.Zeilen.Count - 1)
                 Seitenwechsel();
+        }
+
+        /// <summary>Die tiefste Oberkante eines Inhalts, über der alles in "platz" passt und die keinen Inhalt durchschneidet; 0, wenn keine.</summary>
+        private static float Schnittstelle(List<Seiteninhalt> inhalte, float platz)
+        {
+            return inhalte.Select(i => i.Rahmen.Top)
+                .Where(y => y > 0.5f && !inhalte.Any(i => i.Rahmen.Top < y - 0.01f && (i.Rahmen.Bottom > y + 0.01f || i.Rahmen.Bottom > platz + 0.01f)))
+                .DefaultIfEmpty(0).Max();
         }
 
         /// <summary>Legt ein Band fest an eine Stelle der Seite (Ränder, Seitenkopf und -fuß); gibt die Höhe zurück.</summary>
