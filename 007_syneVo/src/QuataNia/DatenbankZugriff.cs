@@ -10,7 +10,7 @@ namespace QuataNia
     /// (T_Dokumente: die Access-Datenbank "DokuVwg > MdbPfad" oder die Datenquelle "DokuVwg > Datenquelle").
     /// Platzhalter in den Anweisungen: @p0, @p1, ...
     /// </summary>
-    internal class DatenbankZugriff : IDisposable
+    internal partial class DatenbankZugriff : IDisposable
     {
         private DbConnection m_Verbindung;
         private bool m_fgEigeneVerbindung;
@@ -35,27 +35,6 @@ namespace QuataNia
             m_Verbindung.Open();
             m_fgEigeneVerbindung = true;
             m_Praefix = "?";
-        }
-
-        /// <summary>
-        /// Auf der Dokumentenverwaltung des Hauptfensters.
-        /// </summary>
-        internal DatenbankZugriff(FormHaupt FormHaupt)
-        {
-            if (FormHaupt.m_fgDokuAlternativ)
-            {
-                m_Verbindung = FormHaupt.m_DBDokuAlternativ.Verbindung;
-                m_Praefix = FormHaupt.m_DBMSDoku == DBMS.Oracle ? ":" : "@";
-            }
-            else
-            {
-                if (string.IsNullOrWhiteSpace(FormHaupt.m_DokuVwgMdb))
-                    throw new InvalidOperationException("Es ist keine Dokumentenverwaltung eingetragen (DokuVwg > MdbPfad)!");
-                m_Verbindung = new OleDbConnection(FormHaupt.m_DBDoku.VerbindungsString);
-                m_Verbindung.Open();
-                m_fgEigeneVerbindung = true;
-                m_Praefix = "?";
-            }
         }
 
         /// <summary>

@@ -77,7 +77,9 @@ namespace syneVo
 
             try
             {
-                m_Mdb = new OleDbConnection(Program.GibVerbindungsStringParameterMdb(Program.ProgPfad, m_MdbPfad));
+                string JetProvider;
+                OleDbDienste.GibJetOleDbProvider(out JetProvider);
+                m_Mdb = new OleDbConnection(string.Format("{0};Data Source={1};Persist Security Info=False", JetProvider, m_MdbPfad));
                 m_Mdb.Open();
                 foreach (string Name in m_ExportTabelle.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries))
                 {
