@@ -1226,20 +1226,26 @@ INSERT INTO `T_Parameter_Feldnamen` (`ID`,`FeldName`,`FeldBeschreibung`,`editier
 INSERT INTO `T_Parameter_Feldnamen` (`ID`,`FeldName`,`FeldBeschreibung`,`editierbar`,`sichtbar`) VALUES (9,'DateiPfadOri','Dateipfad des Originals',0,0)#
 INSERT INTO `T_Parameter_Feldnamen` (`ID`,`FeldName`,`FeldBeschreibung`,`editierbar`,`sichtbar`) VALUES (10,'Aufnahmedatum','Aufnahmedatum des Bilds',0,0)
 ";
-                    if (MdbErstellen(m_ReferenzDokuVwgMdb, _SQL))
-                    {
-                        // Verbindung zur doku-Vwg-MDB herstellen
-                        Verbindung = $"{m_JetProvider};Data Source={m_ReferenzDokuVwgMdb};Persist Security Info=False";
+                    MdbErstellen(m_ReferenzDokuVwgMdb, _SQL);
+                }
 
-                        m_DBReferenzDoku.FehlerMeldungAusgeben = false;
+                // Verbindung zur doku-Vwg-MDB herstellen, der eben erzeugten wie einer schon vorhandenen
+                // (sonst prüft ParameterVersionReferenzDokuVwgPruefen unten ohne Verbindung)
+                if (File.Exists(m_ReferenzDokuVwgMdb))
+                {
+                    Verbindung = $"{m_JetProvider};Data Source={m_ReferenzDokuVwgMdb};Persist Security Info=False";
 
-                        Ergebnis = m_DBReferenzDoku.Verbinden(Verbindung);
-                        m_DBReferenzDoku.FehlerMeldungAusgeben = true;
+                    m_DBReferenzDoku.FehlerMeldungAusgeben = false;
 
-                        // If creation fails, m_ReferenzDokuVwgMdb keeps its path, so the button
-                        // further down stays enabled. Only a failed connect clears it.
-                        if (!Ergebnis) m_ReferenzDokuVwgMdb = "";
-                    }
+                    Ergebnis = m_DBReferenzDoku.Verbinden(Verbindung);
+                    m_DBReferenzDoku.FehlerMeldungAusgeben = true;
+
+                    // Only a failed connect clears the path, which hides the button further down.
+                    if (!Ergebnis) m_ReferenzDokuVwgMdb = "";
+                }
+                else
+                {
+                    m_ReferenzDokuVwgMdb = "";
                 }
             }
 
