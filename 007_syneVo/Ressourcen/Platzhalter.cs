@@ -1,4 +1,4 @@
-// Erzeugt .resources-Dateien mit leeren Platzhalterbildern für die Ressourcen, deren Originale (.resx, Bilder,
+// Erzeugt .resources-Dateien mit Platzhalterbildern (leer, Schaltflächen mit zwei Buchstaben) für die Ressourcen, deren Originale (.resx, Bilder,
 // Symbole) fehlen. Aufruf: mono Platzhalter.exe <Ausgabe.resources> <Liste.txt>
 // Liste: je Zeile "Schlüssel<TAB>Typ[<TAB>Anzahl]" mit Typ Image, Icon, ImageListStreamer, Bytes, Bool, Text[<TAB>Inhalt],
 // Enum:<Typ>,<Assembly-Pfad>:<Wert>
@@ -27,6 +27,29 @@ static class Platzhalter
         return ms.ToArray();
     }
 
+    // Bilder der Schaltflächen ("….Image"): ein helles Kästchen mit zwei Buchstaben aus dem Namen (bnFilterAuswahl → FA),
+    // damit die Werkzeugleisten ohne die Originalbilder bedienbar bleiben; alle anderen Bilder bleiben leer.
+    static Bitmap Schaltflaechenbild(string schluessel)
+    {
+        var bild = new Bitmap(16, 16);
+        if (!schluessel.EndsWith(".Image")) return bild;
+        string name = schluessel.Substring(0, schluessel.Length - 6);
+        foreach (string vorsilbe in new[] { "toolStripButton", "toolStripMenuItem", "toolStrip", "tsmi", "tssb", "tsdd", "tsb", "btn", "bn", "mi" })
+            if (name.StartsWith(vorsilbe) && name.Length > vorsilbe.Length) { name = name.Substring(vorsilbe.Length); break; }
+        string grosse = "";
+        foreach (char c in name) if (char.IsUpper(c)) grosse += c;
+        string text = grosse.Length >= 2 ? grosse.Substring(0, 2) : (name.Length >= 2 ? char.ToUpper(name[0]) + name.Substring(1, 1) : name);
+        using (var g = Graphics.FromImage(bild))
+        using (var schrift = new Font(FontFamily.GenericSansSerif, 6.5f, FontStyle.Bold, GraphicsUnit.Pixel))
+        {
+            g.FillRectangle(Brushes.Lavender, 0, 0, 15, 15);
+            g.DrawRectangle(Pens.SteelBlue, 0, 0, 15, 15);
+            var format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+            g.DrawString(text, schrift, Brushes.Navy, new RectangleF(0, 0, 16, 16), format);
+        }
+        return bild;
+    }
+
     static int Main(string[] args)
     {
         using (var writer = new ResourceWriter(args[0]))
@@ -39,7 +62,7 @@ static class Platzhalter
                 switch (typ)
                 {
                     case "Image":
-                        writer.AddResource(schluessel, new Bitmap(16, 16));
+                        writer.AddResource(schluessel, Schaltflaechenbild(schluessel));
                         break;
                     case "Icon":
                         writer.AddResource(schluessel, new Icon(new MemoryStream(LeeresIcon())));
