@@ -202,8 +202,9 @@ namespace QuataNia
                 return false;
             }
 
-            // Datenquelle der Historisierung verbinden
-            m_DatenQuellenNameHist = m_FormHaupt.m_TabellenInfo.Datenquelle_Historisierung;
+            // Datenquelle der Historisierung verbinden (der Name ist noch leer: DatenQuelleVerbinden verbindet
+            // nur, wenn er vom gewünschten abweicht)
+            m_DatenQuellenNameHist = "";
             m_DatenQuellenNameReferenz = "";
             m_DBHist = new DBFactory();
             m_DBReferenz = new DBFactory();

@@ -135,9 +135,13 @@ namespace Tests.QuataNia
             return form;
         }
 
-        private static bool Sonderfunktion(syneVo.FormHaupt form, string funktion)
+        /// <summary>
+        /// Wie das Programm: der Verteiler meldet bei den Historisierungs-Funktionen immer Erfolg, das Ergebnis
+        /// zeigen die Meldungen und die Daten.
+        /// </summary>
+        private static void Sonderfunktion(syneVo.FormHaupt form, string funktion)
         {
-            return new syneVo.Sonderfunktionen(form, funktion, form.pbSQLite, form.lbProgressBar).Ausfuehren();
+            Assert.True(new syneVo.Sonderfunktionen(form, funktion, form.pbSQLite, form.lbProgressBar).Ausfuehren());
         }
 
         [Fact]
@@ -148,14 +152,15 @@ namespace Tests.QuataNia
             {
                 // harmloser Fehler: kein Datensatz gewählt
                 form.m_DataGrid.ClearSelection();
-                Assert.False(Sonderfunktion(form, "UDV: Historisierung: Datensatzschnappschuss erstellen"));
-                Assert.Contains("Bitte wählen Sie mindestens einen Datensatz!", _meldungen);
+                Sonderfunktion(form, "UDV: Historisierung: Datensatzschnappschuss erstellen");
+                Assert.Equal(new[] { "Bitte wählen Sie mindestens einen Datensatz!" }, _meldungen);
                 Assert.Empty(Zeilen(hist, "SELECT * FROM T_SCHNAPP"));
                 _meldungen.Clear();
 
                 // Bonn wählen: je Feld eine Zeile mit dem aktuellen Wert
                 form.m_DataGrid.Rows.Cast<DataGridViewRow>().First(z => !z.IsNewRow && Convert.ToString(z.Cells[0].Value) == "2").Selected = true;
-                Assert.True(Sonderfunktion(form, "UDV: Historisierung: Datensatzschnappschuss erstellen"));
+                Sonderfunktion(form, "UDV: Historisierung: Datensatzschnappschuss erstellen");
+                Assert.Equal(new[] { "Schnappschuss erstellen durchgeführt." }, _meldungen);
                 var schnappschuss = Zeilen(hist, "SELECT FELD, WERT, ID_DATENSATZ, BEZEICHNER_DATENSATZ, AKTION FROM T_SCHNAPP ORDER BY FELD_INDEX");
                 Assert.Equal(new[] { "ID", "NAME", "EINWOHNER" }, schnappschuss.Select(z => z[0]));
                 Assert.Equal(new[] { "2", "Bonn", "330000" }, schnappschuss.Select(z => z[1]));
@@ -185,8 +190,9 @@ namespace Tests.QuataNia
                     raster.Rows[0].Selected = true;
                     f.Controls.OfType<Button>().Single(b => b.Text == "Wiederherstellen").PerformClick();
                 };
-                Assert.True(Sonderfunktion(form, "UDV: Historisierung: Archiv"));
-                Assert.Null(_fensterBedienen);
+                Sonderfunktion(form, "UDV: Historisierung: Archiv");
+                Assert.True(_fensterBedienen == null, string.Join(" | ", _meldungen));
+                Assert.Empty(_meldungen);
 
                 Assert.Equal(new[] { "Dorsten", "75000" }, Zeilen(orte, "SELECT name, einwohner FROM orte WHERE id = 4").Single());
                 Assert.Empty(Zeilen(hist, "SELECT * FROM T_ARCHIV"));
@@ -201,8 +207,8 @@ namespace Tests.QuataNia
             string parameter = Anlegen(out string orte, out string hist, false);
             using (syneVo.FormHaupt form = Hauptfenster(parameter))
             {
-                Assert.False(Sonderfunktion(form, "UDV: Historisierung: Archiv"));
-                Assert.Contains("Für diese Tabelle ist keine Archivtabelle eingetragen!", _meldungen);
+                Sonderfunktion(form, "UDV: Historisierung: Archiv");
+                Assert.Equal(new[] { "Für diese Tabelle ist keine Archivtabelle eingetragen!", "Archivdaten holen fehlgeschlagen!" }, _meldungen);
                 form.Close();
             }
         }
