@@ -16,10 +16,12 @@ namespace Tests.Klein
         private readonly string _programmOrdner = Path.GetDirectoryName(typeof(LanlaNix.UpdaterProzess).Assembly.Location);
         private readonly string _lanlaNixConfig = typeof(LanlaNix.UpdateChecker).Assembly.Location + ".config";
         private readonly string _parameterMdbVorher = syneVo.Program.ParameterMdb;
+        private readonly string _lanlaNixConfigVorher;
 
         public UpdaterProzessTests()
         {
             Directory.CreateDirectory(_ordner);
+            _lanlaNixConfigVorher = File.Exists(_lanlaNixConfig) ? File.ReadAllText(_lanlaNixConfig) : null;
             // letzte Prüfung lange her: die Prüfung ist fällig
             File.WriteAllText(_lanlaNixConfig,
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<configuration>\n  <appSettings>\n" +
@@ -39,7 +41,10 @@ namespace Tests.Klein
         public void Dispose()
         {
             syneVo.Program.ParameterMdb = _parameterMdbVorher;
-            File.Delete(_lanlaNixConfig);
+            if (_lanlaNixConfigVorher != null)
+                File.WriteAllText(_lanlaNixConfig, _lanlaNixConfigVorher);
+            else
+                File.Delete(_lanlaNixConfig);
             try { Directory.Delete(Path.Combine(_programmOrdner, "Updater"), true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
             try { Directory.Delete(_ordner, true); } catch (IOException) { }
         }
