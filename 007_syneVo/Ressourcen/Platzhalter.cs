@@ -50,6 +50,13 @@ static class Platzhalter
         return bild;
     }
 
+    static Bitmap Weiss()
+    {
+        var bild = new Bitmap(16, 16);
+        using (var g = Graphics.FromImage(bild)) g.Clear(Color.White);
+        return bild;
+    }
+
     static int Main(string[] args)
     {
         using (var writer = new ResourceWriter(args[0]))
@@ -70,11 +77,12 @@ static class Platzhalter
                     case "ImageListStreamer":
                         var liste = new ImageList { ImageSize = new Size(16, 16), ColorDepth = ColorDepth.Depth32Bit };
                         int anzahl = t.Length > 2 ? int.Parse(t[2]) : 1;
-                        for (int i = 0; i < anzahl; i++) liste.Images.Add(new Bitmap(16, 16));
+                        // weiß statt durchsichtig: Mono verliert beim Serialisieren den Alphakanal, durchsichtige Bilder erschienen schwarz
+                        for (int i = 0; i < anzahl; i++) liste.Images.Add(Weiss());
                         var strom = liste.ImageStream;
                         // Mono füllt Bildgröße und Bilder eines neuen ImageListStreamer erst beim Lesen: hier direkt setzen
                         var bilder = new Image[anzahl];
-                        for (int i = 0; i < anzahl; i++) bilder[i] = new Bitmap(16, 16);
+                        for (int i = 0; i < anzahl; i++) bilder[i] = Weiss();
                         var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
                         var feldBilder = typeof(ImageListStreamer).GetField("images", flags);
                         if (feldBilder != null)
