@@ -27,25 +27,32 @@ static class Platzhalter
         return ms.ToArray();
     }
 
-    // Bilder der Schaltflächen ("….Image"): ein helles Kästchen mit zwei Buchstaben aus dem Namen (bnFilterAuswahl → FA),
-    // damit die Werkzeugleisten ohne die Originalbilder bedienbar bleiben; alle anderen Bilder bleiben leer.
+    // Bilder der Schaltflächen und Menüs: ein helles Kästchen mit zwei Buchstaben aus dem Namen (bnFilterAuswahl.Image → FA,
+    // Properties.Resources.Suchen16x16 → Su), damit Werkzeugleisten und Menüs ohne die Originalbilder bedienbar bleiben.
+    // Leer bleiben Hintergründe, Bildfelder, Logos und Kopfzeilen.
     static Bitmap Schaltflaechenbild(string schluessel)
     {
-        var bild = new Bitmap(16, 16);
-        if (!schluessel.EndsWith(".Image")) return bild;
-        string name = schluessel.Substring(0, schluessel.Length - 6);
+        bool schaltflaeche = schluessel.EndsWith(".Image")
+            ? !System.Text.RegularExpressions.Regex.IsMatch(schluessel, "^(picture|pb|logo)", System.Text.RegularExpressions.RegexOptions.IgnoreCase)
+            : schluessel.IndexOf('.') < 0 && !System.Text.RegularExpressions.Regex.IsMatch(schluessel, "kopfzeile|logo|hintergrund|Platzhalter|_Sys3|version$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        var masse = System.Text.RegularExpressions.Regex.Match(schluessel, @"(\d+)x\d+");
+        int groesse = masse.Success ? Math.Max(16, Math.Min(48, int.Parse(masse.Groups[1].Value))) : 16;
+        var bild = new Bitmap(groesse, groesse);
+        if (!schaltflaeche) return bild;
+        string name = schluessel.EndsWith(".Image") ? schluessel.Substring(0, schluessel.Length - 6) : schluessel;
         foreach (string vorsilbe in new[] { "toolStripButton", "toolStripMenuItem", "toolStrip", "tsmi", "tssb", "tsdd", "tsb", "btn", "bn", "mi" })
             if (name.StartsWith(vorsilbe) && name.Length > vorsilbe.Length) { name = name.Substring(vorsilbe.Length); break; }
+        name = System.Text.RegularExpressions.Regex.Replace(name, @"\d+x\d+\d*$|_?\d+$", "");
         string grosse = "";
         foreach (char c in name) if (char.IsUpper(c)) grosse += c;
         string text = grosse.Length >= 2 ? grosse.Substring(0, 2) : (name.Length >= 2 ? char.ToUpper(name[0]) + name.Substring(1, 1) : name);
         using (var g = Graphics.FromImage(bild))
-        using (var schrift = new Font(FontFamily.GenericSansSerif, 6.5f, FontStyle.Bold, GraphicsUnit.Pixel))
+        using (var schrift = new Font(FontFamily.GenericSansSerif, groesse * 0.4f, FontStyle.Bold, GraphicsUnit.Pixel))
         {
-            g.FillRectangle(Brushes.Lavender, 0, 0, 15, 15);
-            g.DrawRectangle(Pens.SteelBlue, 0, 0, 15, 15);
+            g.FillRectangle(Brushes.Lavender, 0, 0, groesse - 1, groesse - 1);
+            g.DrawRectangle(Pens.SteelBlue, 0, 0, groesse - 1, groesse - 1);
             var format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
-            g.DrawString(text, schrift, Brushes.Navy, new RectangleF(0, 0, 16, 16), format);
+            g.DrawString(text, schrift, Brushes.Navy, new RectangleF(0, 0, groesse, groesse), format);
         }
         return bild;
     }
