@@ -656,7 +656,8 @@ VALUES ({1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14},{15})",
         {
             try
             {
-                if (m_DBParaKunde != null && m_DBParaKunde.Verbindung != null)
+                // Nur mit offener Verbindung: schlug schon das Öffnen der Parameter-Datenbank fehl (gemeldet), gibt es nichts zu speichern
+                if (m_DBParaKunde != null && m_DBParaKunde.Verbindung != null && m_DBParaKunde.Verbindung.State == System.Data.ConnectionState.Open)
                 {
                     DiensteAllgemein.FormPositionSchreiben(this, m_DBParaKunde);
                     DiensteAllgemein.FormParaSchreiben(this, m_DBParaKunde, "splitContainer1.SplitterDistance", splitContainer1.SplitterPosition.ToString());
