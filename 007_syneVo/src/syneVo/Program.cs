@@ -112,18 +112,14 @@ namespace syneVo
         public static FormHaupt ErzeugeHauptfenster(string parameterMdb, string sprache, string masterTabelle, int? kommunikationsPort,
             string aufrufTabelle, string aufrufDatensatz, string lageInfo, string spaltenkonfig, string kommandozeilenparameter)
         {
+            ParameterMdb = parameterMdb;
             var form = new FormHaupt(parameterMdb, sprache, masterTabelle, kommunikationsPort);
-            form.m_ProgrammPfad = ProgPfad;
             form.m_Kommandozeilenparameter = kommandozeilenparameter;
             form.m_AufrufTabelle = aufrufTabelle;
             form.m_AufrufDatensatz = aufrufDatensatz;
             form.m_LageInfo = lageInfo;
             form.m_AufrufSpaltenkonfig = spaltenkonfig;
-
-            // Einstellungen, die sonst niemand setzt: aus den appSettings der syneVo.exe.config
-            form.m_Projekt = LiesEinstellung("Projekt", "");
-            form.m_StandardAnwender = LiesEinstellung("Standardanwender", "");
-            form.m_AngemeldeterAnwender = LiesEinstellung("Angemeldeter Anwender", "");
+            EinstellungenSetzen(form);
             form.m_fgUdvMobil = LiesEinstellung("UDV Mobil", "false").ToUpper().In("JA", "TRUE", "1");
             form.m_fgAKSRechteVwg = LiesEinstellung("AKS Rechteverwaltung", "false").ToUpper().In("JA", "TRUE", "1");
             form.m_fgBasisVersion = LiesEinstellung("Basisversion", "false").ToUpper().In("JA", "TRUE", "1");
@@ -133,6 +129,17 @@ namespace syneVo
         /// <summary>
         /// appSettings der syneVo.exe.config (auch wenn das Hauptfenster in einem anderen Prozess angelegt wird)
         /// </summary>
+        /// <summary>
+        /// Felder, die sonst niemand setzt: Programmpfad und die Anwender-Einstellungen aus den appSettings der syneVo.exe.config
+        /// </summary>
+        internal static void EinstellungenSetzen(FormHaupt form)
+        {
+            form.m_ProgrammPfad = ProgPfad;
+            form.m_Projekt = LiesEinstellung("Projekt", "");
+            form.m_StandardAnwender = LiesEinstellung("Standardanwender", "");
+            form.m_AngemeldeterAnwender = LiesEinstellung("Angemeldeter Anwender", "");
+        }
+
         private static string LiesEinstellung(string schluessel, string standard)
         {
             var eintrag = ConfigurationManager.OpenExeConfiguration(ProgPfad).AppSettings.Settings[schluessel];
