@@ -1,6 +1,7 @@
 // Erzeugt .resources-Dateien mit Platzhalterbildern (leer, Schaltflächen mit zwei Buchstaben) für die Ressourcen, deren Originale (.resx, Bilder,
 // Symbole) fehlen. Aufruf: mono Platzhalter.exe <Ausgabe.resources> <Liste.txt>
 // Liste: je Zeile "Schlüssel<TAB>Typ[<TAB>Anzahl]" mit Typ Image, Icon, ImageListStreamer, Bytes, Bool, Text[<TAB>Inhalt],
+// Int<TAB>Wert (Zahl; auch für Aufzählungen aus den Ersatz-Assemblies, der Cast im Designer packt eine Int32 als Aufzählung aus),
 // Enum:<Typ>,<Assembly-Pfad>:<Wert>
 using System;
 using System.Drawing;
@@ -108,6 +109,9 @@ static class Platzhalter
                         break;
                     case "Text":
                         writer.AddResource(schluessel, t.Length > 2 ? t[2] : "");
+                        break;
+                    case "Int":
+                        writer.AddResource(schluessel, (object)int.Parse(t[2]));
                         break;
                     default:
                         if (typ.StartsWith("Enum:"))
