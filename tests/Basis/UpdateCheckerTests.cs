@@ -75,6 +75,7 @@ namespace Tests.Basis
         {
             string bin = Path.GetDirectoryName(typeof(LanlaNix.UpdateChecker).Assembly.Location);
             string config = Path.Combine(bin, "LanlaNix.dll.config");
+            string vorher = File.Exists(config) ? File.ReadAllText(config) : null;
             File.WriteAllText(config, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings>" +
                 "<add key=\"Aktualisierungsintervall\" value=\"01:00:00\" /></appSettings></configuration>");
             try
@@ -89,7 +90,10 @@ namespace Tests.Basis
             }
             finally
             {
-                File.Delete(config);
+                if (vorher == null)
+                    File.Delete(config);
+                else
+                    File.WriteAllText(config, vorher);
             }
         }
 
