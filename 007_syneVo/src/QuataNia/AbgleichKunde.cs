@@ -671,7 +671,8 @@ namespace QuataNia
 
         /// <summary>
         /// The job log is closed first so its file is complete before it is read back. Status
-        /// precedence is Fehler, then Warnung, then OK.
+        /// precedence is Fehler, then Warnung, then OK. Date, status and log go into the job's row
+        /// of T_Vwg_Abgleich_Kunde.
         /// </summary>
         private bool SchreibeLog(string IdAbgleich)
         {
@@ -717,7 +718,7 @@ SET
 WHERE
   ID_GUID = {"'{" + IdAbgleich.ToUpper().Replace("{", "").Replace("}", "") + "}'"}";
 
-            return true;
+            return SQLAusfuehren(sql, m_DBPara);
         }
 
         private bool DBVerbindungenHerstellen()
