@@ -121,6 +121,60 @@ namespace CyraRia
         }
 
         /// <summary>
+        /// Removes unused layer table entries whose names match LayerMuster. Layers still in use
+        /// stay in place. Always returns true.
+        /// </summary>
+        public static bool LayerBereinigen(string LayerMuster)
+        {
+            Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            Database acCurDb = acDoc.Database;
+
+            using (Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
+            {
+                LayerTable acLyrTbl = acTrans.GetObject(acCurDb.LayerTableId,
+                                                OpenMode.ForRead, false) as LayerTable;
+
+                // Parameter Objektkollektion
+                ObjectIdCollection acObjIdColl = new ObjectIdCollection();
+
+                // Layereiten bearbeiten welche dem Muster aus dem Parameter entsprechen
+                foreach (ObjectId acObjId in acLyrTbl)
+                {
+                    LayerTableRecord acLyrTblRec = acTrans.GetObject(acObjId, OpenMode.ForRead) as LayerTableRecord;
+                    // Matching is case-insensitive, so a pattern in any case selects the same
+                    // layer names.
+                    if (CyraRia.AcadDienste.acutWcMatchEx(acLyrTblRec.Name, LayerMuster, true))
+                    {
+                        acObjIdColl.Add(acObjId);
+                    }
+                }
+                // Alle nicht benutzten Layertabelleneinträge (die man im dialog Layer von AutoCAD löschen kann) im Muster entfernen.
+                // Dadurch können Layer im mehrfacheinsatz und Fremdzeichnungen bereinigt werden.
+                acCurDb.Purge(acObjIdColl);
+                // Purge leaves in the collection only ids that nothing references, so only unused
+                // matching layers reach the erase below.
+                foreach (ObjectId acObjId in acObjIdColl)
+                {
+                    SymbolTableRecord acSymTblRec = acTrans.GetObject(acObjId, OpenMode.ForWrite) as SymbolTableRecord;
+                    try
+                    {
+                        // Erasing can still throw for a layer that cannot be removed; that layer
+                        // is skipped and the rest are still processed.
+                        acSymTblRec.Erase(true);
+                    }
+                    catch (Autodesk.AutoCAD.Runtime.Exception)
+                    {
+                        // ErrorStatus.PrimaryLayer 
+                        // ErrorStatus.AmbiguousOutput  Mehrdeutige Ausgabe
+                        continue;
+                    }
+                }
+                acTrans.Commit();
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Maps a LineWeight enum value to millimetres, e.g. LineWeight053 gives 0.53. Values with
         /// no case, such as ByLayer, ByBlock or Default, fall through and return 0.
         /// </summary>

@@ -9,7 +9,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using cAux = Autodesk.AutoCAD.ApplicationServices.Core.Application;
-using AcadDienste = SYVELIO.AcadDienste;
 
 namespace CyraRia
    {
@@ -35,14 +34,14 @@ namespace CyraRia
 	      m_DBUdv = new SYVELIO.DB();
 	      // Fills m_JetProvider, while Init queries the provider again into a local string for its
 	      // connection strings.
-	      OleDbDienste.GibJetOleDbProvider (ref m_JetProvider);
+	      OleDbDienste.GibJetOleDbProvider (out m_JetProvider);
 	      }
 
       public bool Init ()
          {
          String   ProviderString = "";
       
-	      OleDbDienste.GibJetOleDbProvider (ref ProviderString);
+	      OleDbDienste.GibJetOleDbProvider (out ProviderString);
 
          String   dbPfad = System.IO.Path.Combine (m_AktDir, "Parameter.mdb");
 

@@ -11,7 +11,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices;
-using Autodesk.AutoCAD.GraphicsInterface;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using syneVo;
 
@@ -1139,9 +1138,9 @@ ORDER BY
                 }
 
                 // The layer prefix is built from the table Bezeichner and the chosen grouping
-                // column. It is anchored with ^ so only layers that start with this prefix are
-                // cleared.
-                string LayerStruktur = string.Format(@"^_(UDV)_({0})_({1})", UDV_TabellenId, LayerName);
+                // column. The trailing * of the wildcard pattern clears only layers that start
+                // with this prefix.
+                string LayerStruktur = string.Format(@"_(UDV)_({0})_({1})*", UDV_TabellenId, LayerName);
 
                 //Layer reinigen
                 AcadDienste.ElementeLoeschenNachLayer(LayerStruktur, false);
@@ -1355,6 +1354,86 @@ ORDER BY
                 //Kommandoinitiierung für die cs-Funktionen
                 Application.DocumentManager.MdiActiveDocument.SendStringToExecute("cvDBLesenUDV ", true, false, false);
                 return;
+            }
+        }
+
+        /// <summary>
+        /// sichert Farbe und Linienstärke der UDV-Gruppierungslayer (_(UDV)_*) in T_UDV_Gruppen_Farben
+        /// </summary>
+        [CommandMethod("cvMgdUDVLayerEigSichern")]
+        public static void cvMgdUDVLayerEigSichern()
+        {
+            Dictionary<String, bool> UDVLayerEigenschaften = new Dictionary<String, bool>(1000);
+            using (CyraRiaAPI cva = new CyraRiaAPI())
+            {
+                if (!cva.Init())
+                {
+                    return;
+                }
+
+                string SQL = "SELECT LayerName FROM T_UDV_Gruppen_Farben";
+                bool IstOK = cva.m_DBPara.SQLAbfrage(SQL);
+                if (!IstOK)
+                {
+                    return;
+                }
+
+                OleDbDataReader dr = cva.m_DBPara.Reader;
+                String Layer;
+                while (dr.Read())
+                {
+                    // Layer names are compared in upper case, so existing colour rows are found
+                    // whatever case they were stored in.
+                    Layer = dr["LayerName"].ToString().ToUpper().Trim();
+                    if (!UDVLayerEigenschaften.ContainsKey(Layer))
+                    {
+                        UDVLayerEigenschaften[Layer] = true;
+                    }
+                }
+                dr.Close();
+
+                Document doc = Application.DocumentManager.MdiActiveDocument;
+                Database db = doc.Database;
+
+                using (Transaction Txn = db.TransactionManager.StartTransaction())
+                {
+
+                    // Open the Layer table for read
+                    LayerTable acLyrTbl;
+                    acLyrTbl = Txn.GetObject(db.LayerTableId, OpenMode.ForRead) as LayerTable;
+
+                    foreach (ObjectId LayerId in acLyrTbl)
+                    {
+                        LayerTableRecord AcLayerLiner;
+                        AcLayerLiner = Txn.GetObject(LayerId, OpenMode.ForRead) as LayerTableRecord;
+                        if (AcadDienste.acutWcMatchEx(AcLayerLiner.Name, "_(UDV)_*", true))
+                        {
+                            Layer = AcLayerLiner.Name.ToUpper();
+                            if (UDVLayerEigenschaften.ContainsKey(Layer))
+                            {
+                                // An existing row for the layer is deleted before the insert, so
+                                // each UDV layer has one colour row afterwards.
+                                SQL = String.Format("DELETE FROM T_UDV_Gruppen_Farben WHERE LayerName = '{0}'", AcLayerLiner.Name.Replace("'", "''"));
+                                IstOK = cva.m_DBPara.SQLAktion(SQL);
+                                if (!IstOK)
+                                {
+                                    return;
+                                }
+                            }
+                            // The colour is stored as the text "R,G,B". The line weight's decimal
+                            // comma is turned into a point so the number is valid SQL in any
+                            // locale.
+                            SQL = String.Format("INSERT INTO T_UDV_Gruppen_Farben (LayerName, Farbe, LinienStaerke ) VALUES( '{0}', '{1},{2},{3}', {4} )", AcLayerLiner.Name.Replace("'", "''"), AcLayerLiner.Color.ColorValue.R, AcLayerLiner.Color.ColorValue.G, AcLayerLiner.Color.ColorValue.B, AcadDienste.LinienStaerkeNummerisch(AcLayerLiner.LineWeight).ToString().Replace(",", "."));
+                            IstOK = cva.m_DBPara.SQLAktion(SQL);
+                            if (!IstOK)
+                            {
+                                return;
+                            }
+                        }
+
+                    }
+                    Txn.Commit();
+                }
             }
         }
 

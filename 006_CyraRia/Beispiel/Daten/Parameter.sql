@@ -1,0 +1,10 @@
+CREATE TABLE T_Sparten (`Sparte` TEXT(255), `Name_Fachschale` TEXT(255));
+CREATE TABLE T_AllgemeinePara (`Thema` TEXT(255), `ParameterName` TEXT(255), `ParameterWert` TEXT(255));
+CREATE TABLE T_SymbolPara (`Einbauteil` TEXT(255), `BlockName` TEXT(255));
+CREATE TABLE T_UDV_Gruppen_Farben (`LayerName` TEXT(255), `Farbe` TEXT(255), `LinienStaerke` DOUBLE);
+INSERT INTO T_Sparten (Sparte, Name_Fachschale) VALUES ('Strom', 'Stromnetz');
+INSERT INTO T_AllgemeinePara (Thema, ParameterName, ParameterWert) VALUES ('cvUDV', 'Markierung_Farbnummer', '1');
+INSERT INTO T_AllgemeinePara (Thema, ParameterName, ParameterWert) VALUES ('cvUDV', 'Markierung_Linienstärke', '0.5');
+INSERT INTO T_SymbolPara (Einbauteil, BlockName) VALUES ('Muffe', 'MUFFE_A');
+INSERT INTO T_SymbolPara (Einbauteil, BlockName) VALUES ('Muffe', 'MUFFE_B');
+INSERT INTO T_UDV_Gruppen_Farben (LayerName, Farbe, LinienStaerke) VALUES ('_(UDV)_(Kabel)_(Typ)_(NYY)', '0,0,0', 0);
