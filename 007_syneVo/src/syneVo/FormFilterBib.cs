@@ -49,7 +49,9 @@ namespace syneVo
                 {
                     while (reader.Read())
                     {
-                        liste.Items.Add(new Filter { Id = reader["Id"].ToString(), Name = m_FormHaupt.m_Dol.Ueb("UDV", reader["Name"].ToString().Trim()) });
+                        // Name ohne vorangestellte Reihenfolge ("3 > Altlasten" → "Altlasten"), wie FilterVordefInfo
+                        string[] teile = System.Text.RegularExpressions.Regex.Split(reader["Name"].ToString().Trim(), " > ");
+                        liste.Items.Add(new Filter { Id = reader["Id"].ToString(), Name = m_FormHaupt.m_Dol.Ueb("UDV", teile[teile.Length - 1]) });
                     }
                 }
             }

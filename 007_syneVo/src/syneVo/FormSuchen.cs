@@ -148,9 +148,10 @@ namespace syneVo
             {
                 return;
             }
-            // A user close skips the search and only raises the abort flag that the row loop
-            // polls.
-            if (e.CloseReason == CloseReason.UserClosing)
+            // A user close during the search (inputs locked) skips the search and only raises the
+            // abort flag that the row loop polls. Mono reports the close by the OK button as
+            // UserClosing as well, so the reason alone does not tell them apart.
+            if (e.CloseReason == CloseReason.UserClosing && !bnOk.Enabled)
             {
                 m_fgAbbruch = true;
                 return;
