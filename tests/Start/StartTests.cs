@@ -147,6 +147,45 @@ namespace Tests.Start
         }
 
         [Fact]
+        public void FavoritBleibtUeberDenNeustartErhaltenUndOeffnetDieTabelle()
+        {
+            string parameter = ParameterDatenbankAnlegen(out string sqliteDatei, out string mdbDatei);
+            const BindingFlags privat = BindingFlags.Instance | BindingFlags.NonPublic;
+
+            using (syneVo.FormHaupt form = syneVo.Program.ErzeugeHauptfenster(parameter, "Deutsch", null, null, "Orte", "", "", "", ""))
+            {
+                form.Show();
+                Application.DoEvents();
+                _meldungen.Clear();
+
+                // Kontextmenü des Tabellenbaums auf "Straßen": "Zu Favoriten hinzufügen"
+                var baum = Privat<TreeView>(form, "BaumTabellen");
+                typeof(syneVo.FormHaupt).GetField("m_GewaehlteTabelle", privat).SetValue(form, baum.Nodes[0].Nodes[1]);
+                typeof(syneVo.FormHaupt).GetMethod("ZuFavoritenHinzufuegenToolStripMenuItem_Click", privat).Invoke(form, new object[] { null, EventArgs.Empty });
+                form.Close();
+            }
+
+            using (syneVo.FormHaupt form = syneVo.Program.ErzeugeHauptfenster(parameter, "Deutsch", null, null, "Orte", "", "", "", ""))
+            {
+                form.Show();
+                Application.DoEvents();
+
+                var favoriten = Privat<TreeView>(form, "treeViewFavoriten");
+                // Die Einstellungsdatenbank liegt im Profil des Anwenders (~/.config/SYVELIO Systemhaus/syneVo), dort können
+                // Favoriten früherer Läufe stehen
+                TreeNode favorit = favoriten.Nodes[0].Nodes.Cast<TreeNode>().SingleOrDefault(k => k.Text == "Straßen");
+                Assert.NotNull(favorit);
+
+                // Klick auf den Favoriten öffnet die Tabelle
+                favoriten.SelectedNode = favorit;
+                Application.DoEvents();
+                Assert.Equal("Strassen", form.m_TabellenInfo.Id);
+                form.Close();
+                Assert.True(_meldungen.Count == 0, string.Join(" | ", _meldungen));
+            }
+        }
+
+        [Fact]
         public void FalscherPfadDerParameterDatenbankWirdGemeldet()
         {
             string fehlt = Path.Combine(_ordner, "Parameter", "gibtsnicht.mdb");

@@ -871,7 +871,8 @@ VALUES ({1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14},{15})",
 
         private TreeNode FavoritHinzufuegen(string tabelle, string titel)
         {
-            var info = new BaumKnotenInfo { Stufe = 2, Tabelle = tabelle, NurLesen = !m_MapTabSchreiben.ContainsKey(tabelle) };
+            // Beim Laden (FormHaupt_Load) kommen die Favoriten vor dem Tabellenbaum, die Schreibrechte stehen dann noch nicht fest
+            var info = new BaumKnotenInfo { Stufe = 2, Tabelle = tabelle, NurLesen = m_MapTabSchreiben != null && !m_MapTabSchreiben.ContainsKey(tabelle) };
             var knoten = new TreeNode(titel) { Name = titel, Tag = info, ImageIndex = 1, SelectedImageIndex = 1 };
             FavoritenWurzel.Nodes.Add(knoten);
             FavoritenWurzel.Expand();
