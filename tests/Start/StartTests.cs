@@ -17,6 +17,10 @@ namespace Tests.Start
     {
         private readonly string _ordner = Path.Combine(Path.GetTempPath(), "syneVoStart_" + Guid.NewGuid().ToString("N"));
         private readonly List<string> _meldungen = new List<string>();
+        private bool _jaAntworten;
+        // eigener Kundenname je Test: die Einstellungsdatenbank (Favoriten, Fensterlage) liegt im Profil unter
+        // ~/.config/SYVELIO Systemhaus/<Kunde>; so stören sich parallel laufende Tests mit Hauptfenster nicht
+        private readonly string _kunde = "syneVoTest_" + Guid.NewGuid().ToString("N");
         private readonly Timer _meldungsFaenger = new Timer { Interval = 100 };
 
         public StartTests()
@@ -29,8 +33,12 @@ namespace Tests.Start
                 {
                     var text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                     if (text == null) continue;
-                    _meldungen.Add((string)text.GetValue(f));
-                    f.Close();
+                    string meldung = (string)text.GetValue(f);
+                    _meldungen.Add(meldung);
+                    // Monos MessageBox setzt DialogResult erst im Klick-Ereignis: Schaltfläche "Ja" über den Text finden
+                    Button ja = f.Controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.Yes || b.Text == "Yes" || b.Text == "Ja" || b.Text == "&Ja");
+                    if (_jaAntworten && ja != null) ja.PerformClick();
+                    else f.Close();
                 }
             };
             _meldungsFaenger.Start();
@@ -40,6 +48,9 @@ namespace Tests.Start
         {
             _meldungsFaenger.Dispose();
             try { Directory.Delete(_ordner, true); } catch (IOException) { }
+            try { Directory.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SYVELIO Systemhaus", _kunde), true); }
+            catch (IOException) { }
+            catch (UnauthorizedAccessException) { }
         }
 
         private static string SchemaSkript()
@@ -82,6 +93,7 @@ namespace Tests.Start
 
             string parameter = Path.Combine(_ordner, "Parameter", "syneVo.mdb");
             global::JetOleDb.JetDatenbank.SkriptAusfuehren(parameter, SchemaSkript() +
+                "UPDATE T_Allgemeine_Parameter SET Wert = '" + _kunde + "' WHERE Name = 'Kunde > Name';\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('OrteQuelle', 'SQLite', '" + sqliteDatei + "');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('StrassenQuelle', 'Access', '" + mdbDatei + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', 'SELECT id, name, einwohner FROM orte', 'id', 'name', FALSE, '');\n" +
@@ -182,6 +194,45 @@ namespace Tests.Start
                 Assert.Equal("Strassen", form.m_TabellenInfo.Id);
                 form.Close();
                 Assert.True(_meldungen.Count == 0, string.Join(" | ", _meldungen));
+            }
+        }
+
+        [Fact]
+        public void MarkierteZeileWirdImSchreibmodusGeloescht()
+        {
+            string parameter = ParameterDatenbankAnlegen(out string sqliteDatei, out string mdbDatei);
+            const BindingFlags privat = BindingFlags.Instance | BindingFlags.NonPublic;
+
+            using (syneVo.FormHaupt form = syneVo.Program.ErzeugeHauptfenster(parameter, "Deutsch", null, null, "Orte", "", "", "", ""))
+            {
+                form.Show();
+                Application.DoEvents();
+                _meldungen.Clear();
+
+                // Im Lesemodus geschieht nichts
+                form.m_DataGrid.ClearSelection();
+                form.m_DataGrid.Rows[2].Selected = true;
+                typeof(syneVo.FormHaupt).GetMethod("bnLoeschen_Click", privat).Invoke(form, new object[] { null, EventArgs.Empty });
+                Assert.Empty(_meldungen);
+
+                // Schreibmodus (Klick auf die Modusanzeige der Statusleiste), Zeile "Celle" löschen, Rückfrage mit Ja
+                typeof(syneVo.FormHaupt).GetMethod("StatusLabel1EditModus_Click", privat).Invoke(form, new object[] { null, EventArgs.Empty });
+                form.m_DataGrid.ClearSelection();
+                form.m_DataGrid.Rows[2].Selected = true;
+                _jaAntworten = true;
+                typeof(syneVo.FormHaupt).GetMethod("bnLoeschen_Click", privat).Invoke(form, new object[] { null, EventArgs.Empty });
+                Assert.Contains(_meldungen, m => m.Contains("1 Datensätze gelöscht werden"));
+
+                Assert.Equal(new[] { "Aachen", "Bonn" }, form.m_DataGrid.Rows.Cast<DataGridViewRow>().Where(z => !z.IsNewRow).Select(z => z.Cells[1].Value.ToString()));
+                using (var verbindung = new SQLiteConnection("Data Source=" + sqliteDatei))
+                {
+                    verbindung.Open();
+                    using (var befehl = new SQLiteCommand("SELECT count(*) FROM orte WHERE name = 'Celle'", verbindung))
+                    {
+                        Assert.Equal(0L, befehl.ExecuteScalar());
+                    }
+                }
+                form.Close();
             }
         }
 
