@@ -237,6 +237,38 @@ namespace Tests.Start
         }
 
         [Fact]
+        public void SucheImTabellenbaumOeffnetDieGewaehlteTabelle()
+        {
+            string parameter = ParameterDatenbankAnlegen(out string sqliteDatei, out string mdbDatei);
+            const BindingFlags privat = BindingFlags.Instance | BindingFlags.NonPublic;
+
+            using (syneVo.FormHaupt form = syneVo.Program.ErzeugeHauptfenster(parameter, "Deutsch", null, null, "Orte", "", "", "", ""))
+            {
+                form.Show();
+                Application.DoEvents();
+                _meldungen.Clear();
+
+                // Suchfeld über dem Tabellenbaum betreten: die Liste enthält die Tabellen mit ihrem Pfad im Baum
+                typeof(syneVo.FormHaupt).GetMethod("sleSucheInTabellenbaum_Enter", privat).Invoke(form, new object[] { null, EventArgs.Empty });
+                var suche = Privat<DevExpress.XtraEditors.SearchLookUpEdit>(form, "sleSucheInTabellenbaum");
+                var eintraege = ((System.Collections.IEnumerable)suche.Properties.DataSource).Cast<object>().ToList();
+                List<string> pfade = eintraege.Select(e => (string)e.GetType().GetProperty("Pfad").GetValue(e)).ToList();
+                Assert.Equal(2, pfade.Count);
+                Assert.All(pfade, p => Assert.StartsWith("Stammdaten", p));
+                int zeile = pfade.FindIndex(p => p.EndsWith("Straßen"));
+                Assert.True(zeile >= 0, string.Join(" | ", pfade));
+
+                // Klick auf die Zeile "Straßen" in der Auswahlliste
+                var klick = new DevExpress.XtraGrid.Views.Grid.RowClickEventArgs(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), zeile);
+                typeof(syneVo.FormHaupt).GetMethod("sleSucheInTabellenbaumView_RowClick", privat).Invoke(form, new object[] { null, klick });
+                Application.DoEvents();
+                Assert.Equal("Strassen", form.m_TabellenInfo.Id);
+                form.Close();
+                Assert.True(_meldungen.Count == 0, string.Join(" | ", _meldungen));
+            }
+        }
+
+        [Fact]
         public void FalscherPfadDerParameterDatenbankWirdGemeldet()
         {
             string fehlt = Path.Combine(_ordner, "Parameter", "gibtsnicht.mdb");
