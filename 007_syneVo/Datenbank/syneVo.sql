@@ -35,6 +35,7 @@ CREATE TABLE T_Sachdaten_Tabellen (
   `NurLesen` BIT DEFAULT 0,
   `StartFilter` MEMO,
   `DALSAREX_ENumFeld` TEXT(255),
+  `DALSAREX_SYVELIOFormularFeld` TEXT(255),
   `DALSAREX_FeatureClass` TEXT(255),
   `DALSAREX_SDFName` TEXT(255),
   `DALSAREX_RechtswertFeld` TEXT(255),
@@ -238,6 +239,13 @@ CREATE TABLE T_Vwg_Rechte_Tabellen_Felder (
   Editierbar TEXT(10),
   Sichtbar TEXT(10),
   Entfernen BIT DEFAULT 0
+);
+
+CREATE TABLE T_SQLite_Nachbereitung (
+  Id COUNTER PRIMARY KEY,
+  id_tabelle TEXT(255),
+  `sql` MEMO,
+  reihenfolge LONG
 );
 
 CREATE TABLE T_Vwg_Abgleich_Kunde (

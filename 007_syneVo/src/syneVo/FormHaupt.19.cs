@@ -618,7 +618,7 @@ this.m_TabellenInfo.TabelleMitTrenner, sqlFelder, sqlWerte);
 
             if (fgExcelIns == false)
             {
-                SYVELIO.MeldungsFenster.Zeigen(@"UDV", m_Dol.Ueb(@"MS Excel nicht installiert!"));
+                SYVELIO.MeldungsFenster.Zeigen(m_Dol.Ueb(@"MS Excel nicht installiert!"), @"UDV");
                 return;
             }
             try
