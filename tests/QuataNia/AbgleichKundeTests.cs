@@ -120,7 +120,7 @@ namespace Tests.QuataNia
 
             var form = syneVo.Program.ErzeugeHauptfenster(parameter, "Deutsch", null, null, "Abgleiche", "", "", "", "\"" + parameter + "\"");
             form.Show();
-            Application.DoEvents();
+            Fenster.Geladen(form, "Abgleiche");
             _meldungen.Clear();
             typeof(syneVo.FormHaupt).GetMethod("SetzeModus", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { syneVo.Modus.Schreiben });
             form.m_DataGrid.ClearSelection();

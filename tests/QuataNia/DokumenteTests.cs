@@ -110,7 +110,7 @@ namespace Tests.QuataNia
 
             var form = syneVo.Program.ErzeugeHauptfenster(parameter, "Deutsch", null, null, "Tabellen", "", "", "", "\"" + parameter + "\"");
             form.Show();
-            Application.DoEvents();
+            Fenster.Geladen(form, "Tabellen");
             _meldungen.Clear();
             form.m_DataGrid.ClearSelection();
             return form;

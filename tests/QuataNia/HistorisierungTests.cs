@@ -130,7 +130,7 @@ namespace Tests.QuataNia
         {
             var form = syneVo.Program.ErzeugeHauptfenster(parameter, "Deutsch", null, null, "Orte", "", "", "", "\"" + parameter + "\"");
             form.Show();
-            Application.DoEvents();
+            Fenster.Geladen(form, "Orte");
             _meldungen.Clear();
             return form;
         }

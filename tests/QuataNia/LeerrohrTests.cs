@@ -88,7 +88,7 @@ namespace Tests.QuataNia
 
             var form = syneVo.Program.ErzeugeHauptfenster(parameter, "Deutsch", null, null, "Leerrohre", "", "", "", "\"" + parameter + "\"");
             form.Show();
-            Application.DoEvents();
+            Fenster.Geladen(form, "Leerrohre");
             _meldungen.Clear();
 
             int spalte = form.m_DataGrid.Columns.Cast<DataGridViewColumn>().First(c => c.HeaderText == "Id Guid").Index;

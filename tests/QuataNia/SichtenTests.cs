@@ -103,7 +103,7 @@ namespace Tests.QuataNia
 
             var form = syneVo.Program.ErzeugeHauptfenster(parameter, "Deutsch", null, null, "Sichten", "", "", "", "\"" + parameter + "\"");
             form.Show();
-            Application.DoEvents();
+            Fenster.Geladen(form, "Sichten");
             _meldungen.Clear();
             // Schreibmodus wie mit Strg+M, die Sicht wählen
             typeof(syneVo.FormHaupt).GetMethod("SetzeModus", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { syneVo.Modus.Schreiben });
