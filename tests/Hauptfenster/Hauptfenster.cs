@@ -22,6 +22,8 @@ namespace Tests.Hauptfenster
         protected string SqliteDatei;
         protected string ParameterDatei;
         protected syneVo.FormHaupt Form;
+        // eigener Kundenname je Test: die Einstellungsdatenbank liegt im Profil unter ~/.config/SYVELIO Systemhaus/<Kunde>
+        private readonly string _kunde = "syneVoTest_" + Guid.NewGuid().ToString("N");
 
         // Mono ruft einen Timer nicht erneut, solange sein Tick läuft: Meldungen und jeder erwartete Dialog haben
         // daher je einen eigenen, damit ein Dialog, der eine Meldung oder einen weiteren Dialog öffnet, nicht hängt
@@ -67,6 +69,9 @@ namespace Tests.Hauptfenster
             Form?.Dispose();
             SQLiteConnection.ClearAllPools();
             try { Directory.Delete(Ordner, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+            try { Directory.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SYVELIO Systemhaus", _kunde), true); }
+            catch (IOException) { }
+            catch (UnauthorizedAccessException) { }
         }
 
         /// <summary>Sobald ein Fenster des Typs T offen ist, führt der Timer die Aktion einmal darauf aus.</summary>
@@ -127,6 +132,7 @@ namespace Tests.Hauptfenster
 
             ParameterDatei = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             global::JetOleDb.JetDatenbank.SkriptAusfuehren(ParameterDatei, SchemaSkript() +
+                "UPDATE T_Allgemeine_Parameter SET Wert = '" + _kunde + "' WHERE Name = 'Kunde > Name';\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('OrteQuelle', 'SQLite', '" + SqliteDatei + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', 'SELECT id, name, einwohner FROM orte', 'id', 'name', FALSE, '');\n" +
                 Feld("Orte", "id", "Int64", 1, "Nummer") + Feld("Orte", "name", "String", 2, "Name") + Feld("Orte", "einwohner", "Int64", 3, "Einwohner") +
