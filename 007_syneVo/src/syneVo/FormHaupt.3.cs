@@ -1543,6 +1543,8 @@ INSERT INTO `T_Parameter_Feldnamen` (`ID`,`FeldName`,`FeldBeschreibung`,`editier
             {
                 // From here on, assemblies that .NET cannot find are resolved through the UDV
                 // folder. Code that loaded before this point does not benefit from it.
+                // Program.Main meldet den Handler schon beim Start an: nicht doppelt eintragen
+                AppDomain.CurrentDomain.AssemblyResolve -= AssemblyAusUDVOrdnerLaden;
                 AppDomain.CurrentDomain.AssemblyResolve += AssemblyAusUDVOrdnerLaden;
             }
             catch (Exception ex)

@@ -200,7 +200,7 @@ namespace syneVo
         /// subfolders for "&lt;name&gt;.dll" and loads the first match. Returning null lets the
         /// runtime report the assembly as not found.
         /// </summary>
-        private static Assembly AssemblyAusUDVOrdnerLaden(object sender, ResolveEventArgs args)
+        internal static Assembly AssemblyAusUDVOrdnerLaden(object sender, ResolveEventArgs args)
         {
             string assemblyPath = string.Empty;
 

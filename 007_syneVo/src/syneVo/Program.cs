@@ -42,6 +42,8 @@ namespace syneVo
         public static void Main(string[] args)
         {
             log4net.Config.XmlConfigurator.Configure();
+            // Assemblies, die .NET nicht findet, im Programmordner und seinen Unterordnern suchen – von Anfang an
+            AppDomain.CurrentDomain.AssemblyResolve += FormHaupt.AssemblyAusUDVOrdnerLaden;
 
             string parameterMdb = null;
             const string sprache = "Deutsch";
