@@ -72,7 +72,7 @@ namespace Tests.Start
         /// <summary>
         /// Parameter-Datenbank aus syneVo.sql mit zwei Tabellen: "Orte" in einer SQLite-Datei, "Strassen" in einer .mdb
         /// </summary>
-        private string ParameterDatenbankAnlegen(out string sqliteDatei, out string mdbDatei)
+        private string ParameterDatenbankAnlegen(out string sqliteDatei, out string mdbDatei, string zusatz = "")
         {
             sqliteDatei = Path.Combine(_ordner, "orte.db3");
             using (var verbindung = new SQLiteConnection("Data Source=" + sqliteDatei))
@@ -102,7 +102,7 @@ namespace Tests.Start
                 Feld("Strassen", "id", "Int32", 1, "Nummer", false) + Feld("Strassen", "name", "String", 2, "Straße", false) +
                 "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('01', 'Stammdaten', '');\n" +
                 "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('01.01', 'Orte', 'Orte');\n" +
-                "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('01.02', 'Straßen', 'Strassen');\n");
+                "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('01.02', 'Straßen', 'Strassen');\n" + zusatz);
             return parameter;
         }
 
@@ -261,6 +261,29 @@ namespace Tests.Start
                 // Klick auf die Zeile "Straßen" in der Auswahlliste
                 var klick = new DevExpress.XtraGrid.Views.Grid.RowClickEventArgs(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), zeile);
                 typeof(syneVo.FormHaupt).GetMethod("sleSucheInTabellenbaumView_RowClick", privat).Invoke(form, new object[] { null, klick });
+                Application.DoEvents();
+                Assert.Equal("Strassen", form.m_TabellenInfo.Id);
+                form.Close();
+                Assert.True(_meldungen.Count == 0, string.Join(" | ", _meldungen));
+            }
+        }
+
+        [Fact]
+        public void ZweiterOrdnerObenImTabellenbaum()
+        {
+            string parameter = ParameterDatenbankAnlegen(out string sqliteDatei, out string mdbDatei,
+                "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('02', 'Verkehr', '');\n" +
+                "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('02.01', 'Straßen im Verkehr', 'Strassen');\n");
+
+            using (syneVo.FormHaupt form = syneVo.Program.ErzeugeHauptfenster(parameter, "Deutsch", null, null, "Orte", "", "", "", ""))
+            {
+                form.Show();
+                Application.DoEvents();
+                _meldungen.Clear();
+
+                var baum = Privat<TreeView>(form, "BaumTabellen");
+                Assert.Equal(new[] { "Stammdaten", "Verkehr" }, baum.Nodes.Cast<TreeNode>().Select(k => k.Text));
+                baum.SelectedNode = baum.Nodes[1].Nodes[0];
                 Application.DoEvents();
                 Assert.Equal("Strassen", form.m_TabellenInfo.Id);
                 form.Close();

@@ -640,6 +640,8 @@ ORDER BY
                     if (Stufe == 1)
                     {
                         BaumTabellen.Nodes.Add(TabBaumKnoten);
+                        // wie unten: der Knoten ersetzt den vorigen seiner Stufe (sonst bricht der zweite Ordner oben ab)
+                        m_MapBaumStufe.Remove(Stufe);
                         m_MapBaumStufe.Add(Stufe, TabBaumKnoten);
                     }
                     else
