@@ -96,6 +96,25 @@ namespace Tests.Hauptfenster
             });
         }
 
+        protected bool OrdnerGewaehlt;
+
+        /// <summary>Sobald ein Ordnerauswahl-Dialog offen ist, den Ordner wählen und mit OK schließen (Monos Dialogfenster kennt seinen Dialog)</summary>
+        protected void Ordnerwahl(string pfad)
+        {
+            Wiederholt(() =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (!(f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) is FolderBrowserDialog dialog)) continue;
+                    dialog.SelectedPath = pfad;
+                    f.DialogResult = DialogResult.OK;
+                    OrdnerGewaehlt = true;
+                    return true;
+                }
+                return false;
+            });
+        }
+
         protected static string SchemaSkript()
         {
             for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
@@ -114,9 +133,9 @@ namespace Tests.Hauptfenster
 
         /// <summary>
         /// Parameter-Datenbank mit der Tabelle "Orte" (SQLite: Aachen, Bonn, Celle) plus zusatzSql, dann das Hauptfenster
-        /// mit "Orte" als Aufruftabelle öffnen
+        /// mit der Aufruftabelle öffnen
         /// </summary>
-        protected syneVo.FormHaupt Starten(string zusatzSql = "", string zusatzOrte = "")
+        protected syneVo.FormHaupt Starten(string zusatzSql = "", string zusatzOrte = "", string aufruf = "Orte")
         {
             SqliteDatei = Path.Combine(Ordner, "orte.db3");
             using (var verbindung = new SQLiteConnection("Data Source=" + SqliteDatei))
@@ -139,7 +158,7 @@ namespace Tests.Hauptfenster
                 "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('01', 'Stammdaten', '');\n" +
                 "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('01.01', 'Orte', 'Orte');\n" + zusatzSql);
 
-            Form = syneVo.Program.ErzeugeHauptfenster(ParameterDatei, "Deutsch", null, null, "Orte", "", "", "", "\"" + ParameterDatei + "\"");
+            Form = syneVo.Program.ErzeugeHauptfenster(ParameterDatei, "Deutsch", null, null, aufruf, "", "", "", "\"" + ParameterDatei + "\"");
             Form.Show();
             Application.DoEvents();
             // Beim ersten Start meldet das Programm die angelegte Referenz-Dokumentenverwaltung

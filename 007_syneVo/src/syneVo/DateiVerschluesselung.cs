@@ -109,7 +109,18 @@ namespace syneVo
             cspp.KeyContainerName = "Key01";
             rsa = new RSACryptoServiceProvider( cspp );
 
-            rsa.FromXmlString( FullKey );
+            try
+            {
+                rsa.FromXmlString( FullKey );
+            }
+            catch (System.Exception ex)
+            {
+                // Without a valid key nothing is encrypted (EncryptFile logs each file), never
+                // with a key of the container's own
+                m_Log.Eintrag( SYVELIO.Log.Wichtigkeit.Hoch, string.Format( "      \t  Fehler beim Laden des Schluessels!\r\nAusnahme:\r\n\r\n{0}\r\n", ex.ToString() ) );
+                rsa = null;
+                return;
+            }
 
             rsa.PersistKeyInCsp = true;
         }
