@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.Data;
-using System.IO;
+using System.Linq;
 using Npgsql;
 using Xunit;
 
@@ -9,13 +7,12 @@ namespace Tests.QuataNia
 {
     /// <summary>
     /// DB-Rechte setzen, wie das Hauptfenster es beim Start und beim SQLite-Export aufruft
-    /// (new DBRechteAlleSetzen(Parameter-Datenbank).Ausfuehren()): Leserechte einer Rolle auf alle Tabellen
-    /// des Benutzers einer PostgreSQL-Datenquelle; fehlt der Parameter der Datenquellen, wird nichts gesetzt
-    /// und der Fehler ins Rechte-Log geschrieben.
+    /// (new DBRechteAlleSetzen(Parameter-Datenbank).Ausfuehren()): Leserechte einer Rolle auf alle Tabellen des
+    /// Benutzers einer PostgreSQL-Datenquelle; fehlt der Parameter der Datenquellen, wird nichts gesetzt und der Fehler
+    /// ins Rechte-Log geschrieben.
     /// </summary>
-    public class DBRechteTests : IDisposable
+    public class DBRechteTests : QuataNiaTest
     {
-        private readonly string _ordner = Path.Combine(Path.GetTempPath(), "syneVoDBRechte_" + Guid.NewGuid().ToString("N"));
         private readonly string _datenbank = "quatania_" + Guid.NewGuid().ToString("N").Substring(0, 12);
         private readonly string _rolle = "kd_leser_" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
@@ -31,16 +28,15 @@ namespace Tests.QuataNia
 
         public DBRechteTests()
         {
-            Directory.CreateDirectory(_ordner);
             Pg("postgres", "CREATE DATABASE " + _datenbank + "; CREATE ROLE " + _rolle + " NOLOGIN;");
             Pg(_datenbank, "CREATE SCHEMA kd_sachinfo; CREATE TABLE kd_sachinfo.t_kabel (id int); CREATE TABLE kd_sachinfo.t_knoten (id int);");
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             NpgsqlConnection.ClearAllPools();
             Pg("postgres", "DROP DATABASE IF EXISTS " + _datenbank + "; DROP ROLE IF EXISTS " + _rolle + ";");
-            try { Directory.Delete(_ordner, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         private static object Pg(string datenbank, string sql)
@@ -53,29 +49,18 @@ namespace Tests.QuataNia
             }
         }
 
-        private static string SchemaSkript()
-        {
-            for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
-            {
-                string pfad = Path.Combine(d.FullName, "007_syneVo", "Datenbank", "syneVo.sql");
-                if (File.Exists(pfad)) return File.ReadAllText(pfad);
-            }
-            throw new FileNotFoundException("007_syneVo/Datenbank/syneVo.sql");
-        }
-
         private static string Parameter(string name, string wert)
         {
             return string.Format("INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('{0}', '{1}');\n", name, wert.Replace("'", "''"));
         }
 
         /// <summary>
-        /// Parameter-Datenbank aus syneVo.sql mit der PostgreSQL-Datenquelle des Benutzers kd_sachinfo, den
-        /// Tabellen der Rechteverwaltung und den Parametern "DB Rechte > ..." (die Abfragen für PostgreSQL).
+        /// Parameter-Datenbank mit der PostgreSQL-Datenquelle des Benutzers kd_sachinfo, den Tabellen der
+        /// Rechteverwaltung und den Parametern "DB Rechte > ..." (die Abfragen für PostgreSQL).
         /// </summary>
-        private string ParameterDatenbank(bool mitDatenquellen)
+        private string Anlegen(bool mitDatenquellen)
         {
-            string parameter = Path.Combine(_ordner, "syneVo.mdb");
-            global::JetOleDb.JetDatenbank.SkriptAusfuehren(parameter, SchemaSkript() +
+            return ParameterDatenbank(
                 "CREATE TABLE T_Vwg_DBRechte (Id TEXT(255) PRIMARY KEY, Datenquelle TEXT(255), `SQL` MEMO);\n" +
                 "CREATE TABLE T_Vwg_DBRechteLog (Id COUNTER PRIMARY KEY, Datum DATETIME, Status TEXT(50), Log MEMO);\n" +
                 "INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS) VALUES ('PgTest', 'Npgsql', '" + Server + ";Database=^Datenquelle', 'Postgres');\n" +
@@ -90,21 +75,6 @@ namespace Tests.QuataNia
                 Parameter("DB Rechte > Alle Benutzer > SQL", "SELECT nspname AS Anmeldename FROM pg_namespace WHERE nspname LIKE lower('^Kundenkuerzel') || '\\_%'") +
                 Parameter("DB Rechte > Benutzertabellen > SQL", "SELECT tablename AS Tabelle FROM pg_tables WHERE schemaname = '^Anmeldename' ORDER BY 1") +
                 Parameter("DB Rechte > Leserechte auf Rolle > SQL", "GRANT SELECT ON ^Anmeldename.^Tabelle TO " + _rolle));
-            return parameter;
-        }
-
-        private static List<string[]> Log(string parameter)
-        {
-            var zeilen = new List<string[]>();
-            using (var c = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + parameter))
-            {
-                c.Open();
-                using (var cmd = new OleDbCommand("SELECT Status, Log FROM T_Vwg_DBRechteLog", c))
-                using (var r = cmd.ExecuteReader())
-                    while (r.Read())
-                        zeilen.Add(new[] { r.GetValue(0).ToString(), r.GetValue(1).ToString() });
-            }
-            return zeilen;
         }
 
         private bool Leserecht(string tabelle)
@@ -115,14 +85,14 @@ namespace Tests.QuataNia
         [Fact]
         public void LeserechteDerRolleAufAlleTabellenDesBenutzers()
         {
-            string parameter = ParameterDatenbank(true);
+            string parameter = Anlegen(true);
             Assert.False(Leserecht("t_kabel"));
 
             Assert.True(new global::QuataNia.DBRechteAlleSetzen(parameter).Ausfuehren());
 
             Assert.True(Leserecht("t_kabel"));
             Assert.True(Leserecht("t_knoten"));
-            var log = Assert.Single(Log(parameter));
+            var log = Assert.Single(AccessZeilen(parameter, "SELECT Status, Log FROM T_Vwg_DBRechteLog"));
             Assert.Equal("OK", log[0]);
             Assert.Contains("GRANT SELECT ON kd_sachinfo.t_knoten TO " + _rolle, log[1]);
         }
@@ -130,12 +100,12 @@ namespace Tests.QuataNia
         [Fact]
         public void OhneParameterDerDatenquellenWirdNichtsGesetzt()
         {
-            string parameter = ParameterDatenbank(false);
+            string parameter = Anlegen(false);
 
             new global::QuataNia.DBRechteAlleSetzen(parameter).Ausfuehren();
 
             Assert.False(Leserecht("t_kabel"));
-            var log = Assert.Single(Log(parameter));
+            var log = Assert.Single(AccessZeilen(parameter, "SELECT Status, Log FROM T_Vwg_DBRechteLog"));
             Assert.Equal("Fehler", log[0]);
             Assert.Contains("'DB Rechte > Datenquellen > SQL'", log[1]);
         }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -8,60 +7,42 @@ namespace Tests.QuataNia
 {
     /// <summary>
     /// ZIP-Export, wie die Sonderfunktion "UDV: ZIP erstellen" ihn für die gewählten Exporte aufruft
-    /// (new ZIPExport(Parameter-Datenbank, Ids).Ausfuehren()): die Dateien eines Musters aus dem
-    /// Quellverzeichnis landen im Zielordner des Archivs; fehlt das Verzeichnis des Archivs, entsteht keins.
+    /// (new ZIPExport(Parameter-Datenbank, Ids).Ausfuehren()): die Dateien eines Musters aus dem Quellverzeichnis
+    /// landen im Zielordner des Archivs; fehlt das Verzeichnis des Archivs, entsteht keins.
     /// </summary>
-    public class ZIPExportTests : IDisposable
+    public class ZIPExportTests : QuataNiaTest
     {
-        private readonly string _ordner = Path.Combine(Path.GetTempPath(), "syneVoZIP_" + Guid.NewGuid().ToString("N"));
-
         public ZIPExportTests()
         {
-            Directory.CreateDirectory(Path.Combine(_ordner, "Quelle"));
-            Directory.CreateDirectory(Path.Combine(_ordner, "Export"));
-            File.WriteAllText(Path.Combine(_ordner, "Quelle", "plan1.pdf"), "Plan 1");
-            File.WriteAllText(Path.Combine(_ordner, "Quelle", "plan2.pdf"), "Plan 2");
-            File.WriteAllText(Path.Combine(_ordner, "Quelle", "notiz.txt"), "nicht exportieren");
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(_ordner, true); } catch (IOException) { }
-        }
-
-        private static string SchemaSkript()
-        {
-            for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
-            {
-                string pfad = Path.Combine(d.FullName, "007_syneVo", "Datenbank", "syneVo.sql");
-                if (File.Exists(pfad)) return File.ReadAllText(pfad);
-            }
-            throw new FileNotFoundException("007_syneVo/Datenbank/syneVo.sql");
+            Directory.CreateDirectory(Path.Combine(Ordner, "Quelle"));
+            Directory.CreateDirectory(Path.Combine(Ordner, "Export"));
+            File.WriteAllText(Path.Combine(Ordner, "Quelle", "plan1.pdf"), "Plan 1");
+            File.WriteAllText(Path.Combine(Ordner, "Quelle", "plan2.pdf"), "Plan 2");
+            File.WriteAllText(Path.Combine(Ordner, "Quelle", "notiz.txt"), "nicht exportieren");
         }
 
         /// <summary>
         /// Parameter-Datenbank (und die Kunden-Datenbank daneben) mit einem Export "Pläne" und seinen Dateien.
         /// </summary>
-        private string ParameterDatenbank(string verzeichnis)
+        private string Anlegen(string verzeichnis)
         {
-            string parameter = Path.Combine(_ordner, "syneVo.mdb");
-            global::JetOleDb.JetDatenbank.SkriptAusfuehren(parameter, SchemaSkript() +
+            string parameter = ParameterDatenbank(
                 "CREATE TABLE T_Vwg_ZIPExporte (ID_GUID TEXT(50) PRIMARY KEY, Bezeichnung TEXT(255), DateiName TEXT(255), Verzeichnis MEMO, VerzeichnisSYVELIO MEMO);\n" +
                 "CREATE TABLE T_Vwg_ZIPExporte_Dateien (ID_GUID TEXT(50) PRIMARY KEY, ID_EXPORT TEXT(50), Dateien TEXT(255), Quellverzeichnis MEMO, QuellverzeichnisSYVELIO MEMO, Zielverzeichnis TEXT(255));\n" +
                 "INSERT INTO T_Vwg_ZIPExporte VALUES ('E1', 'Pläne', 'plaene.zip', '" + verzeichnis + "', '');\n" +
-                "INSERT INTO T_Vwg_ZIPExporte_Dateien VALUES ('D1', 'E1', '*.pdf', '" + Path.Combine(_ordner, "Quelle") + "', '', 'Pläne');\n");
-            global::JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(_ordner, "syneVo_Kunde.mdb"), "CREATE TABLE T_Allgemeine_Parameter (Name TEXT(255) PRIMARY KEY, Wert MEMO);\n");
+                "INSERT INTO T_Vwg_ZIPExporte_Dateien VALUES ('D1', 'E1', '*.pdf', '" + Path.Combine(Ordner, "Quelle") + "', '', 'Pläne');\n");
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(Ordner, "Parameter", "syneVo_Kunde.mdb"), "CREATE TABLE T_Allgemeine_Parameter (Name TEXT(255) PRIMARY KEY, Wert MEMO);\n");
             return parameter;
         }
 
         [Fact]
         public void ArchivEnthaeltDieDateienDesMusters()
         {
-            string parameter = ParameterDatenbank(Path.Combine(_ordner, "Export"));
+            string parameter = Anlegen(Path.Combine(Ordner, "Export"));
 
             Assert.True(new global::QuataNia.ZIPExport(parameter, new List<string> { "E1" }).Ausfuehren());
 
-            using (var zip = Ionic.Zip.ZipFile.Read(Path.Combine(_ordner, "Export", "plaene.zip")))
+            using (var zip = Ionic.Zip.ZipFile.Read(Path.Combine(Ordner, "Export", "plaene.zip")))
             {
                 Assert.Equal(new[] { "Pläne/plan1.pdf", "Pläne/plan2.pdf" }, zip.Entries.Where(e => !e.IsDirectory).Select(e => e.FileName).OrderBy(n => n));
             }
@@ -70,13 +51,13 @@ namespace Tests.QuataNia
         [Fact]
         public void OhneVerzeichnisDesArchivsEntstehtKeins()
         {
-            string fehlt = Path.Combine(_ordner, "gibtsnicht");
-            string parameter = ParameterDatenbank(fehlt);
+            string fehlt = Path.Combine(Ordner, "gibtsnicht");
+            string parameter = Anlegen(fehlt);
 
             Assert.False(new global::QuataNia.ZIPExport(parameter, new List<string> { "E1" }).Ausfuehren());
 
             Assert.False(File.Exists(Path.Combine(fehlt, "plaene.zip")));
-            Assert.Empty(Directory.GetFiles(_ordner, "*.zip", SearchOption.AllDirectories));
+            Assert.Empty(Directory.GetFiles(Ordner, "*.zip", SearchOption.AllDirectories));
         }
     }
 }
