@@ -283,7 +283,18 @@ CREATE TABLE T_Vwg_Berichte (
   TabellenId TEXT(255),
   Name TEXT(255),
   Pfad MEMO,
+  BerichtId TEXT(255),
+  Beschreibung MEMO,
   Bemerkungen MEMO
+);
+
+CREATE TABLE T_Vwg_Farbschema_Standard (
+  Id COUNTER PRIMARY KEY,
+  TabellenId TEXT(255),
+  SchemaId LONG,
+  FeldGruppe TEXT(255),
+  SortierIndex LONG,
+  Farbe TEXT(255)
 );
 
 CREATE TABLE T_Vwg_Farbschema (

@@ -572,6 +572,14 @@ namespace syneVo
 
 		private void bnBerichte_Click(object sender, EventArgs e)
 		{
+			FormBerichte Form = new FormBerichte(this);
+
+			if (Form.ShowDialog() != DialogResult.OK)
+				return;
+
+			// Berichte werden wie die Sonderfunktionen über ihre Kennung ausgeführt
+			Sonderfunktionen Funktion = new Sonderfunktionen(this, Form.AusBerichtId, pbSQLite, lbProgressBar);
+			Funktion.Ausfuehren();
 		}
 
 		public void cmTabelleNeuLaden(object sender, EventArgs e)

@@ -101,6 +101,8 @@ namespace syneVo
 			resources.ApplyResources(this.cbSplitter, "cbSplitter");
 			this.cbSplitter.Name = "cbSplitter";
 			this.cbSplitter.TextChanged += new System.EventHandler(this.cbSplitter_TextChanged);
+			// Mono meldet bei DropDownList den Wechsel der Auswahl nur über SelectedIndexChanged (kein TextChanged)
+			this.cbSplitter.SelectedIndexChanged += new System.EventHandler(this.cbSplitter_TextChanged);
 			// 
 			// lbSplitter
 			// 
