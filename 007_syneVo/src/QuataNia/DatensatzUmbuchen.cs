@@ -80,7 +80,8 @@ namespace QuataNia
                             {
                                 if (PfadeAlt[i] == "")
                                     continue;
-                                DataTable t = DB.Abfrage(string.Format("SELECT {0} FROM {1} WHERE {2} = @p0", TI.BezeichnerPfadFeld, TI.Tabelle, TI.SchluesselFeld), Schluessel[i]);
+                                // der Bezeichnerpfad ist eine Spalte der Abfrage der Tabelle (nicht unbedingt der Tabelle selbst)
+                                DataTable t = DB.Abfrage(string.Format("SELECT {0} FROM ({1}) t_Pfad WHERE {2} = @p0", TI.BezeichnerPfadFeld, TI.SQL, TI.SchluesselFeld), Schluessel[i]);
                                 string PfadNeu = t.Rows.Count == 1 ? Convert.ToString(t.Rows[0][0]).Trim() : "";
                                 if (PfadNeu == "" || PfadNeu == PfadeAlt[i])
                                     continue;
@@ -125,7 +126,7 @@ namespace QuataNia
         {
             syneVo.DBFactory DBMutter = new syneVo.DBFactory();
             DBMS DbmsMutter = DBMS.Oracle;
-            string Name = TIMutter.DatenQuelle;
+            string Name = ""; // leer: DatenQuelleVerbinden verbindet nur, wenn der Name abweicht
             if (!m_FormHaupt.DatenQuelleVerbinden(TIMutter.DatenQuelle, ref DBMutter, ref DbmsMutter, ref Name))
                 return null;
 

@@ -34,7 +34,7 @@ namespace QuataNia
     private bool DatenQuelleVerbinden(string DatenQuellenName)
     {
       DBMS dbms = DBMS.Oracle;
-      string Name = DatenQuellenName;
+      string Name = ""; // leer: DatenQuelleVerbinden verbindet nur, wenn der Name abweicht
       m_DB = new DBFactory();
       if (!m_FormHaupt.DatenQuelleVerbinden(DatenQuellenName, ref m_DB, ref dbms, ref Name))
       {
