@@ -45,14 +45,40 @@ namespace syneVo
             // Assemblies, die .NET nicht findet, im Programmordner und seinen Unterordnern suchen – von Anfang an
             AppDomain.CurrentDomain.AssemblyResolve += FormHaupt.AssemblyAusUDVOrdnerLaden;
 
-            string parameterMdb = null;
-            const string sprache = "Deutsch";
-            string masterTabelle = null;
-            int? kommunikationsPort = null;
-            string aufrufTabelle = "";
-            string aufrufDatensatz = "";
-            string lageInfo = "";
-            string spaltenkonfig = "";
+            Aufruf aufruf = LiesAufruf(args);
+            ParameterMdb = aufruf.ParameterMdb;
+
+            _logger.InfoFormat("Start mit Parameter-Datenbank {0}", ParameterMdb);
+
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+
+            Application.Run(ErzeugeHauptfenster(ParameterMdb, aufruf.Sprache, aufruf.MasterTabelle, aufruf.KommunikationsPort,
+                aufruf.AufrufTabelle, aufruf.AufrufDatensatz, aufruf.LageInfo, aufruf.Spaltenkonfig, aufruf.Weitergabe));
+        }
+
+        /// <summary>
+        /// Aufrufparameter des Programms: Pfad der Parameter-Datenbank (ohne Angabe syneVo.mdb neben syneVo.exe) und die
+        /// Schalter, die das Hauptfenster weiteren Instanzen mitgibt (FormHaupt.25.cs): /KP Port, /MT Mastertabelle,
+        /// /T Tabelle, /D Datensatz, /L "x,y,Breite,Höhe,maximiert", /SK Spaltenkonfiguration.
+        /// </summary>
+        public class Aufruf
+        {
+            public string ParameterMdb;
+            public string Sprache = "Deutsch";
+            public string MasterTabelle;
+            public int? KommunikationsPort;
+            public string AufrufTabelle = "";
+            public string AufrufDatensatz = "";
+            public string LageInfo = "";
+            public string Spaltenkonfig = "";
+            /// <summary>Der Teil der Kommandozeile, den weitere Instanzen wieder bekommen (die Parameter-Datenbank)</summary>
+            public string Weitergabe = "";
+        }
+
+        public static Aufruf LiesAufruf(string[] args)
+        {
+            var aufruf = new Aufruf();
             var weitergabe = new StringBuilder();
 
             for (int i = 0; i < args.Length; i++)
@@ -62,50 +88,43 @@ namespace syneVo
                 switch (arg.ToUpperInvariant())
                 {
                     case "/KP":
-                        if (int.TryParse(wert, out int port)) kommunikationsPort = port;
+                        if (int.TryParse(wert, out int port)) aufruf.KommunikationsPort = port;
                         i++;
                         break;
                     case "/MT":
-                        masterTabelle = wert;
+                        aufruf.MasterTabelle = wert;
                         i++;
                         break;
                     case "/T":
-                        aufrufTabelle = wert;
+                        aufruf.AufrufTabelle = wert;
                         i++;
                         break;
                     case "/D":
-                        aufrufDatensatz = wert;
+                        aufruf.AufrufDatensatz = wert;
                         i++;
                         break;
                     case "/L":
-                        lageInfo = wert;
+                        aufruf.LageInfo = wert;
                         i++;
                         break;
                     case "/SK":
-                        spaltenkonfig = wert;
+                        aufruf.Spaltenkonfig = wert;
                         i++;
                         break;
                     default:
-                        parameterMdb = arg;
+                        aufruf.ParameterMdb = arg;
                         weitergabe.AppendFormat(" \"{0}\"", arg);
                         break;
                 }
             }
 
-            if (string.IsNullOrEmpty(parameterMdb))
+            if (string.IsNullOrEmpty(aufruf.ParameterMdb))
             {
-                parameterMdb = Path.Combine(Path.GetDirectoryName(ProgPfad), "syneVo.mdb");
-                weitergabe.AppendFormat(" \"{0}\"", parameterMdb);
+                aufruf.ParameterMdb = Path.Combine(Path.GetDirectoryName(ProgPfad), "syneVo.mdb");
+                weitergabe.AppendFormat(" \"{0}\"", aufruf.ParameterMdb);
             }
-            ParameterMdb = parameterMdb;
-
-            _logger.InfoFormat("Start mit Parameter-Datenbank {0}", ParameterMdb);
-
-            Application.EnableVisualStyles();
-            Application.SetCompatibleTextRenderingDefault(false);
-
-            Application.Run(ErzeugeHauptfenster(ParameterMdb, sprache, masterTabelle, kommunikationsPort,
-                aufrufTabelle, aufrufDatensatz, lageInfo, spaltenkonfig, weitergabe.ToString().Trim()));
+            aufruf.Weitergabe = weitergabe.ToString().Trim();
+            return aufruf;
         }
 
         /// <summary>
