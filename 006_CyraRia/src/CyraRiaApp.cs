@@ -60,8 +60,9 @@ namespace CyraRia
             if (FormUDV == null || FormUDV.m_cvFachschale == "")
             {
                 // The database path is relative to m_AktDir. For example, m_AktDir "C:\Work" gives
-                // "C:\Work\cvUdv\cvUdv.mdb".
-                FormUDV = new FormHaupt(Path.Combine(m_AktDir, @"cvUdv\cvUdv.mdb"), false, "", false, "", "", false);
+                // "C:\Work\cvUdv\cvUdv.mdb" (with the separator of the system, which FormHaupt
+                // needs to derive the names of its side databases).
+                FormUDV = new FormHaupt(Path.Combine(m_AktDir, "cvUdv", "cvUdv.mdb"), false, "", false, "", "", false);
                 // The Fachschale comes from cvMgdSparteSetzen. If it is still "", the next call
                 // builds a new window again.
                 FormUDV.m_cvFachschale = CyraRiaAPI.Fachschale;
@@ -785,8 +786,9 @@ WHERE
                 }
 
                 // The last argument true applies the value list as a filter, where the
-                // single-record overloads pass false.
-                if (!FormUDV.DatensatzSelektierenFiltern(UDVTabellenId, UDVDeskFeldName, UDVFeldWert, true))
+                // single-record overloads pass false. FormHaupt separates several values by its
+                // Trenner, so the comma list is handed over in that form.
+                if (!FormUDV.DatensatzSelektierenFiltern(UDVTabellenId, UDVDeskFeldName, UDVFeldWert.Replace(",", FormUDV.Trenner), true))
                 {
                     //Nachricht nur, wenn auch wirklich nicht in entfernter Tabelle
                     if (FormUDV.m_Error == "")

@@ -62,6 +62,11 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 {
     public static class Application
     {
+        static Application()
+        {
+            NativErsatz.Laden();
+        }
+
         private static readonly DocumentCollection s_Dokumente = new DocumentCollection();
         private static readonly Window s_Hauptfenster = new Window();
 

@@ -187,6 +187,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
     /// </summary>
     public class ResultBuffer : IEnumerable, IDisposable
     {
+        static ResultBuffer()
+        {
+            NativErsatz.Laden();
+        }
+
         private readonly List<TypedValue> m_Werte = new List<TypedValue>();
 
         public ResultBuffer()

@@ -119,6 +119,11 @@ namespace Autodesk.AutoCAD.EditorInput
     /// </summary>
     public class SelectionFilter
     {
+        static SelectionFilter()
+        {
+            NativErsatz.Laden();
+        }
+
         public SelectionFilter(TypedValue[] value)
         {
             Werte = value ?? new TypedValue[0];
