@@ -85,6 +85,7 @@ namespace CyraRia.Beispiel
             Console.WriteLine("Befehl: {0} {1}", name, string.Join(" ", antworten));
 
             var vorher = Zustand(doc.Database);
+            var dateienVorher = Dateien();
             int befehleVorher = doc.GesendeteBefehle.Count;
             var auswahlVorher = doc.Editor.ImpliedSelection;
             doc.Editor.Protokoll.Clear();
@@ -123,6 +124,16 @@ namespace CyraRia.Beispiel
                     Console.WriteLine("  neu:      {0}", kvp.Value);
                 else if (alt != kvp.Value)
                     Console.WriteLine("  geändert: {0}\n        zu: {1}", alt, kvp.Value);
+            }
+            foreach (var kvp in Dateien())
+            {
+                DateTime alt;
+                if (dateienVorher.TryGetValue(kvp.Key, out alt) && alt == kvp.Value)
+                    continue;
+                Console.WriteLine("  Datei geschrieben: {0}", kvp.Key);
+                if (kvp.Key.EndsWith(".txt"))
+                    foreach (string zeile in File.ReadAllLines(kvp.Key))
+                        Console.WriteLine("    {0}", zeile);
             }
             if (!doc.Editor.ImpliedSelection.SequenceEqual(auswahlVorher))
                 Console.WriteLine("  Auswahl (Griffe): {0}", string.Join(", ", doc.Editor.ImpliedSelection.Select(i => i.Handle.ToString())));
@@ -176,6 +187,19 @@ namespace CyraRia.Beispiel
                 else
                     f.Close();
             }
+        }
+
+        /// <summary>
+        /// Dateien des Arbeitsordners (Datenbanken) und die Übergabedatei im Temp-Ordner mit ihrer Schreibzeit
+        /// </summary>
+        private static Dictionary<string, DateTime> Dateien()
+        {
+            var d = new Dictionary<string, DateTime>();
+            foreach (string f in Directory.GetFiles(Environment.CurrentDirectory, "*", SearchOption.AllDirectories)
+                .Concat(new[] { Path.Combine(Path.GetTempPath(), "cvUDV_Gruppierung.txt") })
+                .Where(f => File.Exists(f) && !f.EndsWith("-wal") && !f.EndsWith("-shm") && !f.EndsWith("-journal")))
+                d[f] = File.GetLastWriteTimeUtc(f);
+            return d;
         }
 
         /// <summary>

@@ -27,8 +27,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         ExtendedDataAsciiString = 1000,
         ExtendedDataRegAppName = 1001,
         ExtendedDataHandle = 1005,
-        ExtendedDataReal = 1040,
-        ExtendedDataInteger16 = 1070,
         ExtendedDataInteger32 = 1071,
     }
 
@@ -83,8 +81,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Handle Handle { get { return new Handle(HandleWert); } }
 
-        public bool IsNull { get { return Database == null; } }
-
         public static ObjectId Null { get { return new ObjectId(); } }
 
         public bool Equals(ObjectId anderes)
@@ -134,24 +130,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
         }
 
-        public int Count { get { return m_Ids.Count; } }
-
-        public ObjectId this[int index] { get { return m_Ids[index]; } }
-
         public int Add(ObjectId id)
         {
             m_Ids.Add(id);
             return m_Ids.Count - 1;
         }
 
-        public void Remove(ObjectId id)
+        internal void Remove(ObjectId id)
         {
             m_Ids.Remove(id);
-        }
-
-        public bool Contains(ObjectId id)
-        {
-            return m_Ids.Contains(id);
         }
 
         public IEnumerator<ObjectId> GetEnumerator() { return m_Ids.GetEnumerator(); }
@@ -167,10 +154,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             TypeCode = (short)typeCode;
             Value = value;
-        }
-
-        public TypedValue(int typeCode) : this(typeCode, null)
-        {
         }
 
         public short TypeCode { get; private set; }
@@ -238,8 +221,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Handle Handle { get { return new Handle(m_Handle); } }
 
-        public Database Database { get { return m_Db; } }
-
         public bool IsErased { get { return m_Geloescht; } }
 
         internal OpenMode m_Modus = OpenMode.ForWrite;
@@ -256,11 +237,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             SchreibenPruefen();
             m_Geloescht = erasing;
-        }
-
-        public void Erase()
-        {
-            Erase(true);
         }
 
         /// <summary>
@@ -677,9 +653,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return t;
         }
 
-        public Transaction TopTransaction { get { return m_Offen.Count == 0 ? null : m_Offen[m_Offen.Count - 1]; } }
-
-        public int NumberOfActiveTransactions { get { return m_Offen.Count; } }
+        internal Transaction TopTransaction { get { return m_Offen.Count == 0 ? null : m_Offen[m_Offen.Count - 1]; } }
 
         public DBObject GetObject(ObjectId id, OpenMode mode)
         {

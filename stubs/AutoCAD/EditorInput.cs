@@ -13,10 +13,6 @@ namespace Autodesk.AutoCAD.EditorInput
 {
     public enum PromptStatus
     {
-        None = 5000,
-        Modeless = 5027,
-        Other = -5999,
-        Keyword = -5005,
         Cancel = -5002,
         Error = -5001,
         OK = 5100,
@@ -102,13 +98,6 @@ namespace Autodesk.AutoCAD.EditorInput
         }
 
         public int Count { get { return m_Objekte.Count; } }
-
-        public SelectedObject this[int index] { get { return m_Objekte[index]; } }
-
-        public ObjectId[] GetObjectIds()
-        {
-            return m_Objekte.Select(o => o.ObjectId).ToArray();
-        }
 
         public IEnumerator GetEnumerator() { return m_Objekte.GetEnumerator(); }
     }
@@ -259,19 +248,9 @@ namespace Autodesk.AutoCAD.EditorInput
             return Ergebnis(ids);
         }
 
-        public PromptSelectionResult GetSelection()
-        {
-            return GetSelection(null);
-        }
-
         public PromptSelectionResult SelectAll(SelectionFilter filter)
         {
             return Ergebnis(Elemente().Where(e => filter == null || filter.Passt(e)).Select(e => e.ObjectId).ToList());
-        }
-
-        public PromptSelectionResult SelectAll()
-        {
-            return SelectAll(null);
         }
 
         private static PromptSelectionResult Ergebnis(List<ObjectId> ids)
@@ -285,11 +264,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public void SetImpliedSelection(ObjectId[] selectedObjects)
         {
             ImpliedSelection = (selectedObjects ?? new ObjectId[0]).ToArray();
-        }
-
-        public void WriteMessage(string message)
-        {
-            Protokoll.Append(message);
         }
 
         public void WriteMessage(string message, params object[] parameter)

@@ -22,17 +22,7 @@ namespace Autodesk.AutoCAD.Runtime
     /// </summary>
     public enum LispDataType
     {
-        None = 5000,
-        Double = 5001,
-        Point2d = 5002,
         Int16 = 5003,
-        Angle = 5004,
-        Text = 5005,
-        ObjectId = 5006,
-        SelectionSet = 5007,
-        Orientation = 5008,
-        Point3d = 5009,
-        Int32 = 5010,
     }
 
     /// <summary>
