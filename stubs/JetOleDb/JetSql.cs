@@ -123,6 +123,11 @@ namespace JetOleDb
                     i = e + 1;
                     l.Add(new Tok(TokArt.Klammername, "[" + sql.Substring(s + 1, i - s - 2).Replace("]", "]]") + "]"));
                 }
+                else if (c == '{' && GuidLiteral(sql, i, out int guidEnde, out string guid))
+                {
+                    i = guidEnde;
+                    l.Add(new Tok(TokArt.Text, Literal(guid)));
+                }
                 else if (c == '#' && DatumsLiteral(sql, i, out int ende, out string datum))
                 {
                     i = ende;
@@ -176,6 +181,19 @@ namespace JetOleDb
         internal static string Literal(string s)
         {
             return "'" + s.Replace("'", "''") + "'";
+        }
+
+        static readonly System.Text.RegularExpressions.Regex GuidMuster = new System.Text.RegularExpressions.Regex(
+            @"\G\{\s*(?:guid\s*\{\s*([0-9A-Fa-f]{8}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{12})\s*\}\s*|([0-9A-Fa-f]{8}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{12})\s*)\}",
+            System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
+        /// <summary>GUID-Literal {xxxxxxxx-…} oder {guid {…}} als Text, in der Form, in der GUIDs abgelegt werden ("{…}", groß).</summary>
+        static bool GuidLiteral(string sql, int i, out int ende, out string guid)
+        {
+            var m = GuidMuster.Match(sql, i);
+            ende = i + m.Length;
+            guid = m.Success ? "{" + (m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToUpperInvariant() + "}" : null;
+            return m.Success;
         }
 
         /// <summary>#Datum# (Jet: amerikanisch M/d/yyyy oder ISO yyyy-mm-dd, wahlweise mit Uhrzeit).</summary>
@@ -852,6 +870,7 @@ namespace JetOleDb
             public string Name;
             public string Sql;
             public bool Zaehler;
+            public bool JaNein;
             public bool IstPk;
             public bool Eindeutig;
         }
@@ -867,6 +886,7 @@ namespace JetOleDb
             string typ = SpaltenTyp(b[t].T.Text, out bool text, out bool zaehler, out bool janein);
             if (typ == null) { def.Sql = Schreibe(b); return def; }
             def.Zaehler = zaehler;
+            def.JaNein = janein;
             var sb = new StringBuilder();
             sb.Append(b[0].T.Text).Append(' ');
             int typPos = sb.Length;
@@ -973,6 +993,19 @@ namespace JetOleDb
             return string.Format("CREATE TRIGGER {0} AFTER INSERT ON {1} FOR EACH ROW WHEN NEW.{2} IS NULL BEGIN UPDATE {1} SET {2} = (SELECT IFNULL(MAX({2}), 0) + 1 FROM {1}) WHERE rowid = NEW.rowid; END", name, t, s);
         }
 
+        /// <summary>Jet legt in einem Ja/Nein-Feld jeden Wert ungleich 0 als -1 ab.</summary>
+        static IEnumerable<string> JaNeinTrigger(string tabelle, string spalte)
+        {
+            string tab = Entklammern(tabelle);
+            string t = "[" + tab.Replace("]", "]]") + "]";
+            string s = "[" + spalte.Replace("]", "]]") + "]";
+            foreach (string art in new[] { "INSERT", "UPDATE OF " + s })
+            {
+                string name = "[" + (tab + "$janein$" + spalte + "$" + art.Split(' ')[0]).Replace("]", "]]") + "]";
+                yield return string.Format("CREATE TRIGGER {0} AFTER {1} ON {2} FOR EACH ROW WHEN NEW.{3} <> 0 AND NEW.{3} <> -1 BEGIN UPDATE {2} SET {3} = -1 WHERE rowid = NEW.rowid; END", name, art, t, s);
+            }
+        }
+
         static void CreateUmsetzen(List<Knoten> l, JetAnweisung erg)
         {
             int c = Naechstes(l, 0);
@@ -1058,6 +1091,7 @@ namespace JetOleDb
                 sb.Append("CREATE TABLE ").Append(name).Append(" (").Append(string.Join(", ", spalten)).Append(')');
                 erg.Anweisungen.Add(sb.ToString());
                 erg.Anweisungen.AddRange(trigger);
+                foreach (var d in defs.Where(d => d.JaNein)) erg.Anweisungen.AddRange(JaNeinTrigger(erg.Tabelle, d.Name));
                 return;
             }
             if (w >= 0 && l[w].IstWort("INDEX"))
@@ -1117,6 +1151,7 @@ namespace JetOleDb
                         erg.Anweisungen.Add(string.Format("UPDATE {0} SET {1} = rowid", tabelle, s));
                         erg.Anweisungen.Add(ZaehlerTrigger(tabelle, def.Name));
                     }
+                    if (def.JaNein) erg.Anweisungen.AddRange(JaNeinTrigger(tabelle, def.Name));
                     if (def.IstPk || def.Eindeutig)
                     {
                         erg.Anweisungen.Add(string.Format("CREATE UNIQUE INDEX {0} ON {1} ([{2}])", IndexName(tabelle, def.Name), tabelle, def.Name.Replace("]", "]]")));
@@ -1138,7 +1173,11 @@ namespace JetOleDb
                 foreach (var teil in NachKomma(l.GetRange(start, l.Count - start)))
                 {
                     var b = Beschnitten(teil);
-                    if (b.Count > 0) erg.Anweisungen.Add(string.Format("ALTER TABLE {0} DROP COLUMN {1}", tabelle, b[0].T.Text));
+                    if (b.Count == 0) continue;
+                    // SQLite löscht keine Spalte, die ein Trigger nennt
+                    foreach (string art in new[] { "INSERT", "UPDATE" })
+                        erg.Anweisungen.Add(string.Format("DROP TRIGGER IF EXISTS [{0}]", (Entklammern(tabelle) + "$janein$" + Entklammern(b[0].T.Text) + "$" + art).Replace("]", "]]")));
+                    erg.Anweisungen.Add(string.Format("ALTER TABLE {0} DROP COLUMN {1}", tabelle, b[0].T.Text));
                 }
                 return;
             }

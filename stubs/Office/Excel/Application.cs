@@ -24,7 +24,27 @@ namespace Microsoft.Office.Interop.Excel
         public string StandardFont { get; set; } = "Calibri";
         public double StandardFontSize { get; set; } = 11;
         public string Name => "Microsoft Excel";
-        public bool Visible { get; set; }
+        private bool _sichtbar;
+
+        /// <summary>
+        /// Sichtbar machen "zeigt" die noch nie gespeicherten Mappen: es gibt hier kein Excel-Fenster, also werden
+        /// sie als xlsx in den Ordner Excel-Ersatz im Temp-Verzeichnis geschrieben (Name der Mappe), wo man sie öffnen kann.
+        /// </summary>
+        public bool Visible
+        {
+            get => _sichtbar;
+            set
+            {
+                _sichtbar = value;
+                if (!value) return;
+                string ordner = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Excel-Ersatz");
+                foreach (Workbook mappe in Workbooks.Liste.Where(m => m.Path == ""))
+                {
+                    System.IO.Directory.CreateDirectory(ordner);
+                    mappe.SaveCopyAs(System.IO.Path.Combine(ordner, System.IO.Path.GetFileNameWithoutExtension(mappe.Name) + ".xlsx"));
+                }
+            }
+        }
         public bool DisplayAlerts { get; set; } = true;
         public bool ScreenUpdating { get; set; } = true;
         public bool Interactive { get; set; } = true;
