@@ -300,10 +300,9 @@ namespace QuataNia
 
                     sArt = sArt.Trim();
 
-                    // The date goes in as TO_DATE with format DD.MM.YYYY from the current
-                    // culture's short date, so the culture must produce that form.
+                    // The date goes in as TO_DATE with format DD.MM.YYYY.
                     string SQLtmp = string.Format("INSERT INTO {0} (METERINGCODE, BEZEICHNUNG, ART, AUFNAHMEDATUM, BEMERKUNGEN) VALUES('{1}', '{2}', '{3}', TO_DATE('{4}', 'DD.MM.YYYY'), '{5}')",
-                        m_ImportTabelle, sMetVerbrCode.Replace("'", "''"), SQLStringAusString(sBeschreibung), fi.Directory.Name.Replace("'", "''"), DateTime.Now.ToShortDateString(), sArt.Replace("'", "''"));
+                        m_ImportTabelle, sMetVerbrCode.Replace("'", "''"), SQLStringAusString(sBeschreibung), fi.Directory.Name.Replace("'", "''"), DateTime.Now.ToString("dd.MM.yyyy"), sArt.Replace("'", "''"));
 
                     m_SQLs.Add(SQLtmp);
                 }
