@@ -15,7 +15,7 @@ namespace Tests.LWL
     /// Parameter-Datenbank aus syneVo.sql, das LWL-Netz in einem Oracle-Benutzer (Oracle-Ersatz über den lokalen
     /// PostgreSQL-Server, PGHOST/PGPORT/PGUSER), den der Test anlegt und am Ende löscht.
     /// </summary>
-    public class LWLTests : IDisposable
+    public partial class LWLTests : IDisposable
     {
         private readonly string _ordner = Path.Combine(Path.GetTempPath(), "syneVoLWL_" + Guid.NewGuid().ToString("N"));
         private readonly string _benutzer = "T_LWL_" + Guid.NewGuid().ToString("N").Substring(0, 10).ToUpperInvariant();
@@ -328,6 +328,37 @@ namespace Tests.LWL
                 Assert.Equal(new[] { "Patchfeld B (Patchfeld)" }, ziele);
                 Assert.Equal(new[] { "2 Verbindungen hergestellt!" }, _meldungen);
                 Assert.Equal(new[] { "F1-1|F2-3", "F1-2|F2-4", "F2-3|F1-1", "F2-4|F1-2" },
+                    Zeilen("SELECT ID_RANGIER_STECKPLATZ_VON, ID_RANGIER_STECKPLATZ_NACH FROM T_LWL_RANGIER_STECKPLATZ_VERB ORDER BY 1"));
+
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void SteckplatzVerbindungLoesen()
+        {
+            string parameter = SteckplaetzeAnlegen("Patchfeld A", "1", "Patchfeld B", "1");
+            Sql("INSERT INTO T_LWL_RANGIER_STECKPLATZ_VERB VALUES ('V1', 'F1-1', 'F2-3');\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLATZ_VERB VALUES ('V2', 'F2-3', 'F1-1');\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLATZ_VERB VALUES ('V3', 'F1-2', 'F2-4');\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLATZ_VERB VALUES ('V4', 'F2-4', 'F1-2')");
+
+            using (syneVo.FormHaupt form = Hauptfenster(parameter, "Steckplaetze"))
+            {
+                Taste(form, Keys.Control | Keys.M);
+
+                // nichts gewählt: abgelehnt, alle Verbindungen bleiben
+                form.m_DataGrid.ClearSelection();
+                Assert.False(Sonderfunktion(form, "LWL: Steckplatz-Verbindung lösen"));
+                Assert.Equal(new[] { "keine Steckplätze ausgewählt!" }, _meldungen);
+                Assert.Equal(4, Zeilen("SELECT * FROM T_LWL_RANGIER_STECKPLATZ_VERB").Count);
+                _meldungen.Clear();
+
+                // Steckplatz 3 von Patchfeld B: seine Verbindung wird in beiden Richtungen gelöst, die andere bleibt
+                Waehle(form, "ID_GUID", "F2-3");
+                Assert.True(Sonderfunktion(form, "LWL: Steckplatz-Verbindung lösen"));
+                Assert.Equal(new[] { "1 Verbindungen gelöst!" }, _meldungen);
+                Assert.Equal(new[] { "F1-2|F2-4", "F2-4|F1-2" },
                     Zeilen("SELECT ID_RANGIER_STECKPLATZ_VON, ID_RANGIER_STECKPLATZ_NACH FROM T_LWL_RANGIER_STECKPLATZ_VERB ORDER BY 1"));
 
                 form.Close();

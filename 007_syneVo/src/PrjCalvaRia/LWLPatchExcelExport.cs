@@ -609,7 +609,7 @@ namespace PrjCalvaRia
             GC.Collect();
 
             //Excel-Application starten
-            Excel.Application harvey = (Excel.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+            Excel.Application harvey = new Excel.Application();
             harvey.DisplayAlerts = false;
 
             //Laden
