@@ -72,7 +72,12 @@ namespace QuataNia
                     FormHaupt.m_DBPara.Reader.Close();
                 }
 
-                if (!DB.SQLAbfrage(TabellenSQL, CommandBehavior.SchemaOnly))
+                // Platzhalter der Mutter-Id-Klausel entfällt (keine Einschränkung); eine Abfrage, die nicht läuft,
+                // wird nur im Log vermerkt.
+                DB.FehlerMeldungAusgeben = false;
+                bool fgAbfrage = DB.SQLAbfrage(TabellenSQL.Replace("^MutterIdKlausel", ""), CommandBehavior.SchemaOnly);
+                DB.FehlerMeldungAusgeben = true;
+                if (!fgAbfrage)
                 {
                     if (Log != null) Log.Eintrag(Log.Wichtigkeit.Warnung, string.Format("{0}: die Spalten der Abfrage konnten nicht ermittelt werden:\r\n{1}", TabId, TabellenSQL));
                     continue;
