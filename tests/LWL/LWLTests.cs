@@ -364,5 +364,109 @@ namespace Tests.LWL
                 form.Close();
             }
         }
+
+        [Fact]
+        public void StreckenVomPopBerechnen()
+        {
+            // POP K1 (Patchfeld F1) - Kabel - Muffe K2 (Spleißmodul F2) - Kabel - Verteiler K3 (Patchfeld F3);
+            // Steckplatz 1 über eine gespleißte Faser, Steckplatz 2 über einen nicht gespleißten Übergang
+            Sql("CREATE TABLE T_LWL_KNOTEN (ID_GUID VARCHAR2(50), NUMMER NUMBER, NAME VARCHAR2(255), TYP NUMBER, ID_PROJEKT VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_RANGIER_FELDER (ID_GUID VARCHAR2(50), ID_KNOTEN VARCHAR2(50), NAME VARCHAR2(255), TYP NUMBER);\n" +
+                "CREATE TABLE T_LWL_RANGIER_STECKPLAETZE (ID_GUID VARCHAR2(50), ID_RANGIER_FELD VARCHAR2(50), NUMMER NUMBER, ID_FASER_LINKS VARCHAR2(50), ID_FASER_RECHTS VARCHAR2(50), FASER_VERBUNDEN VARCHAR2(1));\n" +
+                "CREATE TABLE T_LWL_KABEL_FASERN (ID_GUID VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_RANGIER_STECKPLATZ_VERB (ID_RANGIER_STECKPLATZ_VON VARCHAR2(50), ID_RANGIER_STECKPLATZ_NACH VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_STRECKEN (ID_GUID VARCHAR2(50), ID_STECKPLATZ_VON VARCHAR2(50), ID_STECKPLATZ_NACH VARCHAR2(50), FASER_VERBUNDEN VARCHAR2(1));\n" +
+                "CREATE TABLE T_LWL_STRECKEN_FASERN (ID_STRECKE VARCHAR2(50), LFD_NR NUMBER, ID_FASER VARCHAR2(50), ID_STECKPLATZ_VON VARCHAR2(50), ID_STECKPLATZ_NACH VARCHAR2(50));\n" +
+                "INSERT INTO T_LWL_STRECKEN VALUES ('ALT', 'X', 'Y', '1');\n" +
+                "INSERT INTO T_LWL_KNOTEN VALUES ('K1', 1, 'POP', 1, NULL);\n" +
+                "INSERT INTO T_LWL_KNOTEN VALUES ('K2', 2, 'Muffe', 2, NULL);\n" +
+                "INSERT INTO T_LWL_KNOTEN VALUES ('K3', 3, 'Verteiler', 3, NULL);\n" +
+                "INSERT INTO T_LWL_RANGIER_FELDER VALUES ('F1', 'K1', 'Patchfeld POP', 1);\n" +
+                "INSERT INTO T_LWL_RANGIER_FELDER VALUES ('F2', 'K2', 'Spleißmodul', 4);\n" +
+                "INSERT INTO T_LWL_RANGIER_FELDER VALUES ('F3', 'K3', 'Patchfeld Verteiler', 1);\n" +
+                "INSERT INTO T_LWL_KABEL_FASERN VALUES ('A1');\n" +
+                "INSERT INTO T_LWL_KABEL_FASERN VALUES ('A2');\n" +
+                "INSERT INTO T_LWL_KABEL_FASERN VALUES ('B1');\n" +
+                "INSERT INTO T_LWL_KABEL_FASERN VALUES ('B2');\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('F1-1', 'F1', 1, 'A1', NULL, NULL);\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('F1-2', 'F1', 2, 'A2', NULL, NULL);\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('F2-1', 'F2', 1, 'A1', 'B1', '1');\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('F2-2', 'F2', 2, 'A2', 'B2', '0');\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('F3-1', 'F3', 1, 'B1', NULL, NULL);\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('F3-2', 'F3', 2, 'B2', NULL, NULL)");
+            string parameter = ParameterDatenbankAnlegen("Knoten", "SELECT NUMMER, NAME FROM T_LWL_KNOTEN", "NUMMER",
+                Feld("Knoten", "NUMMER", "Int64", 1, "Nummer") + Feld("Knoten", "NAME", "String", 2, "Name"),
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Kunde > Kürzel', 'TEST');\n");
+
+            using (syneVo.FormHaupt form = Hauptfenster(parameter, "Knoten"))
+            {
+                Assert.True(Sonderfunktion(form, "LWL: Strecken berechnen"), string.Join(" | ", _meldungen));
+
+                Assert.StartsWith("2 Strecken mit 4 Fasern in ", _meldungen.Single());
+                // die alte Strecke ist weg; der nicht gespleißte Übergang macht Strecke 2 "nicht verbunden"
+                Assert.Equal(new[] { "F1-1|F3-1|1", "F1-2|F3-2|0" },
+                    Zeilen("SELECT ID_STECKPLATZ_VON, ID_STECKPLATZ_NACH, FASER_VERBUNDEN FROM T_LWL_STRECKEN ORDER BY 1"));
+                Assert.Equal(new[] { "F1-1|1|A1|F1-1|F2-1", "F1-1|2|B1|F2-1|F3-1", "F1-2|1|A2|F1-2|F2-2", "F1-2|2|B2|F2-2|F3-2" },
+                    Zeilen("SELECT s.ID_STECKPLATZ_VON, f.LFD_NR, f.ID_FASER, f.ID_STECKPLATZ_VON, f.ID_STECKPLATZ_NACH FROM T_LWL_STRECKEN_FASERN f " +
+                           "JOIN T_LWL_STRECKEN s ON s.ID_GUID = f.ID_STRECKE ORDER BY 1, 2"));
+
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void KupferDiensteImArbeitsspeicherVerfolgen()
+        {
+            // Vermittlung K1 - Kabel C1 (K1→K2) - Kabelverzweiger K2 - Kabel C2 (K3→K2, gegen die Richtung) - K3;
+            // Ader A1 ist in K2 auf B1 rangiert; Dienst D2 hängt an D1 (Vererbung); Klemme 2 zeigt auf eine unbekannte Ader
+            Sql("CREATE TABLE T_CU_KNOTEN (ID_GUID VARCHAR2(50), NAME VARCHAR2(255));\n" +
+                "CREATE TABLE T_CU_RANGIER_FELDER (ID_GUID VARCHAR2(50), ID_KNOTEN VARCHAR2(50));\n" +
+                "CREATE TABLE T_CU_RANGIER_STECKPLAETZE (ID_GUID VARCHAR2(50), ID_RANGIER_FELD VARCHAR2(50), NUMMER NUMBER, ID_FASER_LINKS VARCHAR2(50), ID_DIENST_FASER VARCHAR2(50));\n" +
+                "CREATE TABLE T_CU_KABEL (ID_GUID VARCHAR2(50), ID_KNOTEN_VON VARCHAR2(50), ID_KNOTEN_NACH VARCHAR2(50));\n" +
+                "CREATE TABLE T_CU_KABEL_FASERN (ID_GUID VARCHAR2(50), ID_KABEL VARCHAR2(50));\n" +
+                "CREATE TABLE T_CU_ADER_VERBINDUNGEN (VON VARCHAR2(50), NACH VARCHAR2(50));\n" +
+                "CREATE TABLE T_CU_DIENSTE_FASERN (ID_GUID VARCHAR2(50), ID_DIENST VARCHAR2(50), NUMMER NUMBER);\n" +
+                "CREATE TABLE T_CU_DIENSTE_UNTERGEORDNET (ID_DIENST VARCHAR2(50), ID_DIENST_UNTERGEORDNET VARCHAR2(50));\n" +
+                "CREATE TABLE T_CU_DIENSTE_VERFOLGEN (ID_KABEL_FASER VARCHAR2(50), ID_DIENST_FASER VARCHAR2(50), VERLAUF_IN_KABELRICHTUNG INTEGER, SCHRITT NUMBER, IST_ENDE NUMBER);\n" +
+                "INSERT INTO T_CU_DIENSTE_VERFOLGEN VALUES ('ALT', 'ALT', 1, 1, 1);\n" +
+                "INSERT INTO T_CU_KNOTEN VALUES ('K1', 'Vermittlung');\n" +
+                "INSERT INTO T_CU_KNOTEN VALUES ('K2', 'KVz');\n" +
+                "INSERT INTO T_CU_KNOTEN VALUES ('K3', 'EVz');\n" +
+                "INSERT INTO T_CU_RANGIER_FELDER VALUES ('L1', 'K1');\n" +
+                "INSERT INTO T_CU_RANGIER_STECKPLAETZE VALUES ('L1-1', 'L1', 1, 'A1', 'DF1');\n" +
+                "INSERT INTO T_CU_RANGIER_STECKPLAETZE VALUES ('L1-2', 'L1', 2, 'X9', 'DF3');\n" +
+                "INSERT INTO T_CU_KABEL VALUES ('C1', 'K1', 'K2');\n" +
+                "INSERT INTO T_CU_KABEL VALUES ('C2', 'K3', 'K2');\n" +
+                "INSERT INTO T_CU_KABEL_FASERN VALUES ('A1', 'C1');\n" +
+                "INSERT INTO T_CU_KABEL_FASERN VALUES ('A2', 'C1');\n" +
+                "INSERT INTO T_CU_KABEL_FASERN VALUES ('B1', 'C2');\n" +
+                "INSERT INTO T_CU_ADER_VERBINDUNGEN VALUES ('A1', 'A1');\n" +
+                "INSERT INTO T_CU_ADER_VERBINDUNGEN VALUES ('A1', 'B1');\n" +
+                "INSERT INTO T_CU_ADER_VERBINDUNGEN VALUES ('B1', 'A1');\n" +
+                "INSERT INTO T_CU_DIENSTE_FASERN VALUES ('DF1', 'D1', 1);\n" +
+                "INSERT INTO T_CU_DIENSTE_FASERN VALUES ('DF2', 'D2', 1);\n" +
+                "INSERT INTO T_CU_DIENSTE_FASERN VALUES ('DF3', 'D3', 1);\n" +
+                "INSERT INTO T_CU_DIENSTE_UNTERGEORDNET VALUES ('D1', 'D2')");
+            string parameter = ParameterDatenbankAnlegen("Klemmen", "SELECT ID_GUID, ID_RANGIER_FELD, NUMMER FROM T_CU_RANGIER_STECKPLAETZE ORDER BY ID_GUID", "ID_GUID",
+                Feld("Klemmen", "ID_GUID", "String", 1, "ID_GUID") + Feld("Klemmen", "ID_RANGIER_FELD", "String", 2, "ID_RANGIER_FELD") +
+                Feld("Klemmen", "NUMMER", "Int64", 3, "Klemme: Nummer"),
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Kupfer > Dienste verfolgen > im Arbeitsspeicher', 'ja');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Kupfer > Dienste verfolgen > 1. SQL: Dienste', " +
+                "'SELECT ID_DIENST_FASER AS id_dienst_faser, ID_FASER_LINKS AS id_kabel_faser, ID_GUID AS id_steckplatz FROM T_CU_RANGIER_STECKPLAETZE');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Kupfer > Dienste verfolgen > 2. SQL: Faser verfolgen - im Arbeitsspeicher', " +
+                "'SELECT VON, NACH FROM T_CU_ADER_VERBINDUNGEN ORDER BY VON, NACH');\n");
+
+            using (syneVo.FormHaupt form = Hauptfenster(parameter, "Klemmen"))
+            {
+                Assert.True(Sonderfunktion(form, "Kupfer: Dienste verfolgen"), string.Join(" | ", _meldungen));
+
+                // die Ader zur Klemme 2 gibt es nicht: nicht verfolgt; die Rangierung A1-A1 auf sich selbst zählt nicht
+                Assert.Equal(new[] { "2 Fasern mit Diensten versehen!" }, _meldungen);
+                Assert.Equal(new[] { "DF1|A1|1|1|0", "DF1|B1|0|2|1", "DF2|A1|1|1|0", "DF2|B1|0|2|1" },
+                    Zeilen("SELECT ID_DIENST_FASER, ID_KABEL_FASER, VERLAUF_IN_KABELRICHTUNG, SCHRITT, IST_ENDE FROM T_CU_DIENSTE_VERFOLGEN ORDER BY 1, 4"));
+
+                form.Close();
+            }
+        }
     }
 }
