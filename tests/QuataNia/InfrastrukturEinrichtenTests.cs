@@ -9,7 +9,8 @@ namespace Tests.QuataNia
     /// "Kupfer: Infrastruktur einrichten" über den Verteiler der Sonderfunktionen auf der UDV-Tabelle der Datenquellen
     /// (Oracle-Ersatz auf dem lokalen PostgreSQL): das Einrichtungsfenster legt für die gewählte Datenquelle die
     /// Oracle-Tabellen, die UDV-Tabellen mit Feldern, die Struktur unter dem Strukturcode und die Parameter an; ohne den
-    /// Strom-Benutzer wird gemeldet und nichts angelegt.
+    /// Strom-Benutzer wird gemeldet und nichts angelegt. "LWL: Infrastruktur einrichten" öffnet ohne das Herstellerrecht
+    /// (m_fgSYVELIO) nichts.
     /// </summary>
     public class InfrastrukturEinrichtenTests : QuataNiaTest
     {
@@ -98,6 +99,22 @@ namespace Tests.QuataNia
                 Assert.Equal(new[] { "t_vorhanden" }, OracleTabellen());
                 Assert.Equal(0, Anzahl("SELECT COUNT(*) FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Telekomm > Kupfer > %'"));
                 fenster.Close();
+                form.Close();
+            }
+        }
+   
+        [Fact]
+        public void LWLInfrastrukturNurMitHerstellerrecht()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Schreibmodus(form);
+
+                Assert.False(Sonderfunktion(form, "LWL: Infrastruktur einrichten"));
+
+                Assert.Equal(new[] { "Sie haben keine Berechtigung diese Funktion auszuführen." }, Meldungen);
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == "LWL Infrastruktur einrichten");
+                Assert.Equal(new[] { "t_vorhanden" }, OracleTabellen());
                 form.Close();
             }
         }
