@@ -38,7 +38,7 @@ namespace Tests.LWL
                         _meldungen.Add((string)text.GetValue(f));
                         f.Close();
                     }
-                    else if (!_imSchritt && f.Modal && f.Name.StartsWith("FormPrjLWL") && _dialogSchritte.Count > 0)
+                    else if (!_imSchritt && f.Modal && f.GetType().Name.StartsWith("FormPrjLWL") && _dialogSchritte.Count > 0)
                     {
                         // nach dem Tick ausführen: eine Meldung, die der Schritt auslöst, schließt dann der nächste Tick
                         _imSchritt = true;
@@ -464,6 +464,63 @@ namespace Tests.LWL
                 Assert.Equal(new[] { "2 Fasern mit Diensten versehen!" }, _meldungen);
                 Assert.Equal(new[] { "DF1|A1|1|1|0", "DF1|B1|0|2|1", "DF2|A1|1|1|0", "DF2|B1|0|2|1" },
                     Zeilen("SELECT ID_DIENST_FASER, ID_KABEL_FASER, VERLAUF_IN_KABELRICHTUNG, SCHRITT, IST_ENDE FROM T_CU_DIENSTE_VERFOLGEN ORDER BY 1, 4"));
+
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void LwlDiensteEinesProjektsVerfolgen()
+        {
+            // Projekt 1: Dienst D1 am Steckplatz S1 in K1 auf Faser A1 (Kabel K1→K2), in K2 auf B1 (Kabel K2→K3) gespleißt;
+            // Projekt 2 hat einen alten Verlauf, der beim Verfolgen von Projekt 1 stehen bleibt
+            Sql("CREATE TABLE T_LWL_PROJEKTE (ID_GUID NUMBER, NAME VARCHAR2(255));\n" +
+                "CREATE TABLE T_LWL_KNOTEN (ID_GUID VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_RANGIER_FELDER (ID_GUID VARCHAR2(50), ID_KNOTEN VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_RANGIER_STECKPLAETZE (ID_GUID VARCHAR2(50), ID_RANGIER_FELD VARCHAR2(50), ID_FASER_LINKS VARCHAR2(50), ID_DIENST_FASER VARCHAR2(50), ID_PROJEKT NUMBER);\n" +
+                "CREATE TABLE T_LWL_KABEL (ID_GUID VARCHAR2(50), ID_KNOTEN_VON VARCHAR2(50), ID_KNOTEN_NACH VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_KABEL_FASERN (ID_GUID VARCHAR2(50), ID_KABEL VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_SPLEISSE (VON VARCHAR2(50), NACH VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_DIENSTE (ID_GUID VARCHAR2(50), ID_PROJEKT NUMBER);\n" +
+                "CREATE TABLE T_LWL_DIENSTE_FASERN (ID_GUID VARCHAR2(50), ID_DIENST VARCHAR2(50), NUMMER NUMBER);\n" +
+                "CREATE TABLE T_LWL_DIENSTE_UNTERGEORDNET (ID_DIENST VARCHAR2(50), ID_DIENST_UNTERGEORDNET VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_DIENSTE_VERFOLGEN (ID_KABEL_FASER VARCHAR2(50), ID_DIENST_FASER VARCHAR2(50), VERLAUF_IN_KABELRICHTUNG INTEGER, SCHRITT NUMBER, IST_ENDE NUMBER);\n" +
+                "INSERT INTO T_LWL_PROJEKTE VALUES (1, 'Bestand');\n" +
+                "INSERT INTO T_LWL_PROJEKTE VALUES (2, 'Ausbau');\n" +
+                "INSERT INTO T_LWL_DIENSTE VALUES ('D1', 1);\n" +
+                "INSERT INTO T_LWL_DIENSTE VALUES ('D9', 2);\n" +
+                "INSERT INTO T_LWL_DIENSTE_FASERN VALUES ('DF1', 'D1', 1);\n" +
+                "INSERT INTO T_LWL_DIENSTE_FASERN VALUES ('DF9', 'D9', 1);\n" +
+                "INSERT INTO T_LWL_DIENSTE_VERFOLGEN VALUES ('ALT1', 'DF1', 1, 1, 1);\n" +
+                "INSERT INTO T_LWL_DIENSTE_VERFOLGEN VALUES ('ALT9', 'DF9', 1, 1, 1);\n" +
+                "INSERT INTO T_LWL_KNOTEN VALUES ('K1');\n" +
+                "INSERT INTO T_LWL_KNOTEN VALUES ('K2');\n" +
+                "INSERT INTO T_LWL_KNOTEN VALUES ('K3');\n" +
+                "INSERT INTO T_LWL_RANGIER_FELDER VALUES ('F1', 'K1');\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('S1', 'F1', 'A1', 'DF1', 1);\n" +
+                "INSERT INTO T_LWL_KABEL VALUES ('C1', 'K1', 'K2');\n" +
+                "INSERT INTO T_LWL_KABEL VALUES ('C2', 'K2', 'K3');\n" +
+                "INSERT INTO T_LWL_KABEL_FASERN VALUES ('A1', 'C1');\n" +
+                "INSERT INTO T_LWL_KABEL_FASERN VALUES ('B1', 'C2');\n" +
+                "INSERT INTO T_LWL_SPLEISSE VALUES ('A1', 'B1');\n" +
+                "INSERT INTO T_LWL_SPLEISSE VALUES ('B1', 'A1')");
+            string parameter = ParameterDatenbankAnlegen("Steckplaetze", "SELECT ID_GUID, ID_RANGIER_FELD, ID_PROJEKT FROM T_LWL_RANGIER_STECKPLAETZE", "ID_GUID",
+                Feld("Steckplaetze", "ID_GUID", "String", 1, "ID_GUID") + Feld("Steckplaetze", "ID_RANGIER_FELD", "String", 2, "ID_RANGIER_FELD") +
+                Feld("Steckplaetze", "ID_PROJEKT", "Int64", 3, "ID_PROJEKT"),
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('LWL > Dienste verfolgen > 1. SQL: Dienste', " +
+                "'SELECT df.ID_GUID AS id_dienst_faser, rs.ID_FASER_LINKS AS id_kabel_faser, rs.ID_GUID AS id_steckplatz FROM T_LWL_RANGIER_STECKPLAETZE rs " +
+                "JOIN T_LWL_DIENSTE_FASERN df ON df.ID_GUID = rs.ID_DIENST_FASER JOIN T_LWL_DIENSTE d ON d.ID_GUID = df.ID_DIENST WHERE d.ID_PROJEKT = ^ID_PROJEKT');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('LWL > Dienste verfolgen > 2. SQL: Faser verfolgen', " +
+                "'SELECT NACH FROM T_LWL_SPLEISSE WHERE VON = :ID_KABEL_FASER');\n");
+
+            using (syneVo.FormHaupt form = Hauptfenster(parameter, "Steckplaetze"))
+            {
+                Assert.True(Sonderfunktion(form, "LWL: Dienste verfolgen"), string.Join(" | ", _meldungen));
+
+                Assert.Equal(new[] { "2 Fasern mit Diensten versehen!" }, _meldungen);
+                // der Spleiß zurück auf A1 führt nicht weiter: B1 ist das Ende
+                Assert.Equal(new[] { "DF1|A1|1|1|0", "DF1|B1|1|2|1", "DF9|ALT9|1|1|1" },
+                    Zeilen("SELECT ID_DIENST_FASER, ID_KABEL_FASER, VERLAUF_IN_KABELRICHTUNG, SCHRITT, IST_ENDE FROM T_LWL_DIENSTE_VERFOLGEN ORDER BY 1, 4"));
 
                 form.Close();
             }
