@@ -71,7 +71,7 @@ namespace QuataNia
 			m_fgStationsTrafosFehlerhaft = false;
 			m_fgWerksTrafosFehlerhaft    = false;
 
-			m_Datum             = DateTime.Now.ToShortDateString();
+			m_Datum             = DateTime.Now.ToString("dd.MM.yyyy");
 
 			m_Guid              = System.Guid.NewGuid().ToString();
 
@@ -106,7 +106,7 @@ namespace QuataNia
 			m_fgStationsTrafosFehlerhaft = false;
 			m_fgWerksTrafosFehlerhaft    = false;
 
-			m_Datum             = DateTime.Now.ToShortDateString();
+			m_Datum             = DateTime.Now.ToString("dd.MM.yyyy");
 
 			m_Guid              = System.Guid.NewGuid().ToString();
 
@@ -139,7 +139,7 @@ namespace QuataNia
 			m_fgStationsTrafosFehlerhaft = false;
 			m_fgWerksTrafosFehlerhaft    = false;
 
-			m_Datum             = DateTime.Now.ToShortDateString();
+			m_Datum             = DateTime.Now.ToString("dd.MM.yyyy");
 
 			m_Guid              = System.Guid.NewGuid().ToString();
 
@@ -677,7 +677,7 @@ INSERT INTO `T_Dokumente`
 		}
 
 		/// <summary>
-		/// Matches stored check dates against m_Datum by their short date text. m_Datum is fixed in
+		/// Matches stored check dates against m_Datum as dd.MM.yyyy text. m_Datum is fixed in
 		/// the constructor, so a run that passes midnight still books the result under the start
 		/// day. A stored date that could not be parsed is DateTime.MinValue and never matches a
 		/// current day.
@@ -686,7 +686,7 @@ INSERT INTO `T_Dokumente`
 		{
 			foreach(DateTime pr in m_Pruefungen)
 			{
-				if (pr.ToShortDateString() == m_Datum)
+				if (pr.ToString("dd.MM.yyyy") == m_Datum)
 				{
 					return true;
 				}
