@@ -195,8 +195,13 @@ namespace Microsoft.Office.Interop.Excel
             else
             {
                 byte[] inhalt = Workbook.DateiLesen(pfad);
-                xl = new XLWorkbook(new MemoryStream(inhalt, false));
-                diagramme = DiagrammXml.Lesen(inhalt);
+                if (XmlTabelle.Ist(inhalt))
+                    xl = XmlTabelle.Lesen(inhalt);
+                else
+                {
+                    xl = new XLWorkbook(new MemoryStream(inhalt, false));
+                    diagramme = DiagrammXml.Lesen(inhalt);
+                }
             }
             var mappe = new Workbook(_app, xl, pfad);
             if (diagramme != null) mappe.DiagrammeAnlegen(diagramme);

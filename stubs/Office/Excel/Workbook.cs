@@ -285,4 +285,52 @@ namespace Microsoft.Office.Interop.Excel
             File.WriteAllText(pfad, sb.ToString(), kodierung);
         }
     }
+
+    /// <summary>Excel-2003-XML-Tabelle (SpreadsheetML) lesen: je Worksheet ein Blatt, Zellwerte nach ss:Type; Stile entfallen.</summary>
+    internal static class XmlTabelle
+    {
+        private static readonly System.Xml.Linq.XNamespace Ss = "urn:schemas-microsoft-com:office:spreadsheet";
+
+        internal static bool Ist(byte[] inhalt)
+        {
+            string anfang = Encoding.UTF8.GetString(inhalt, 0, Math.Min(inhalt.Length, 4000)).TrimStart('\uFEFF', ' ', '\r', '\n', '\t');
+            return anfang.StartsWith("<?xml") && anfang.Contains(Ss.NamespaceName);
+        }
+
+        internal static XLWorkbook Lesen(byte[] inhalt)
+        {
+            var xl = new XLWorkbook();
+            System.Xml.Linq.XDocument dok = System.Xml.Linq.XDocument.Load(new MemoryStream(inhalt, false));
+            foreach (var blattXml in dok.Root.Elements(Ss + "Worksheet"))
+            {
+                string name = (string)blattXml.Attribute(Ss + "Name") ?? "Tabelle" + (xl.Worksheets.Count + 1);
+                IXLWorksheet ws = xl.Worksheets.Add(name.Length > 31 ? name.Substring(0, 31) : name);
+                int z = 0;
+                foreach (var zeile in System.Xml.Linq.Extensions.Elements(blattXml.Elements(Ss + "Table"), Ss + "Row"))
+                {
+                    z = (int?)zeile.Attribute(Ss + "Index") ?? z + 1;
+                    int s = 0;
+                    foreach (var zelle in zeile.Elements(Ss + "Cell"))
+                    {
+                        s = (int?)zelle.Attribute(Ss + "Index") ?? s + 1;
+                        var daten = zelle.Element(Ss + "Data");
+                        if (daten != null)
+                        {
+                            string wert = daten.Value;
+                            switch ((string)daten.Attribute(Ss + "Type"))
+                            {
+                                case "Number": ws.Cell(z, s).Value = double.Parse(wert, System.Globalization.CultureInfo.InvariantCulture); break;
+                                case "DateTime": ws.Cell(z, s).Value = DateTime.Parse(wert, System.Globalization.CultureInfo.InvariantCulture); break;
+                                case "Boolean": ws.Cell(z, s).Value = wert == "1"; break;
+                                default: ws.Cell(z, s).SetValue(wert); break;
+                            }
+                        }
+                        s += (int?)zelle.Attribute(Ss + "MergeAcross") ?? 0;
+                    }
+                }
+            }
+            if (xl.Worksheets.Count == 0) xl.Worksheets.Add("Tabelle1");
+            return xl;
+        }
+    }
 }
