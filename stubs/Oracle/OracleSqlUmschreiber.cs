@@ -278,7 +278,11 @@ $oracle$";
             }
             if (befehl == "MERGE")
             {
-                MergeZiele(t);
+                SetZiele(t, "INTO", "USING");
+            }
+            else if (befehl == "UPDATE")
+            {
+                SetZiele(t, "UPDATE", "SET");
             }
 
             StringBuilder sb = new StringBuilder(sql.Length + 16);
@@ -832,13 +836,16 @@ $oracle$";
             Ersetzen(t, i, zu, string.Join(", ", neu));
         }
 
-        /// <summary>MERGE: UPDATE SET ziel.spalte = ... wird UPDATE SET spalte = ... (PostgreSQL nimmt keinen Tabellennamen).</summary>
-        private static void MergeZiele(List<Token> t)
+        /// <summary>
+        /// MERGE INTO ziel … UPDATE SET ziel.spalte = … und UPDATE tabelle alias SET alias.spalte = … werden
+        /// … SET spalte = … (PostgreSQL nimmt vor den Zielspalten keinen Tabellennamen oder Alias).
+        /// </summary>
+        private static void SetZiele(List<Token> t, string vorTabelle, string nachAlias)
         {
             int into = -1;
             for (int i = 0; i < t.Count; i++)
             {
-                if (t[i].Ist("INTO"))
+                if (t[i].Ist(vorTabelle))
                 {
                     into = i;
                     break;
@@ -855,7 +862,7 @@ $oracle$";
                 k = NaechsterIndex(t, NaechsterIndex(t, k));
             }
             int alias = NaechsterIndex(t, k);
-            string name = alias >= 0 && t[alias].Art == Art.Wort && !t[alias].Ist("USING") ? t[alias].Text : t[k].Text;
+            string name = alias >= 0 && t[alias].Art == Art.Wort && !t[alias].Ist(nachAlias) ? t[alias].Text : t[k].Text;
             int tiefe = t[into].Tiefe;
             bool imSet = false;
             for (int i = 0; i < t.Count; i++)
