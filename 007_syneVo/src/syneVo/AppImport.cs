@@ -670,17 +670,24 @@ namespace syneVo
                 // SQLite Datenbankverbindung herstellen
                 if (SQLiteDBVerbindungHerstellen())
                 {
-                    // Verschlüsselung ermitteln
-                    Verschluesselt();
-                    // The encryption flag has just been determined from this file's own
-                    // UDVParameter table, before Import runs.
-                    if (m_Log != null)
+                    // Verschlüsselung ermitteln; ohne lesbare Tabelle UDVParameter ist es keine App-Datenbank: nicht
+                    // importieren, die Datei geht wie eine nicht zu öffnende nach Fehler
+                    if (!Verschluesselt())
                     {
-                        m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Information, "        \t  Verschlüsselt: " + (m_fgVerschluesseln ? "ja" : "nein"));
+                        this.m_fgFehlerAufgetreten = true;
                     }
+                    else
+                    {
+                        // The encryption flag has just been determined from this file's own
+                        // UDVParameter table, before Import runs.
+                        if (m_Log != null)
+                        {
+                            m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Information, "        \t  Verschlüsselt: " + (m_fgVerschluesseln ? "ja" : "nein"));
+                        }
 
-                    // Import durchführen
-                    Import(fi);
+                        // Import durchführen
+                        Import(fi);
+                    }
                 }
                 else
                 {
@@ -1166,7 +1173,7 @@ namespace syneVo
         /// <summary>
         /// Prüft ob die Datenbank verschlüsselt importiert werden muß.
         /// </summary>
-        private void Verschluesselt()
+        private bool Verschluesselt()
         {
             // Encryption is the default and stays on unless the app database explicitly says
             // otherwise. The app database connection must already be open.
@@ -1192,6 +1199,7 @@ namespace syneVo
                 {
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, "      \t  Abfrage fehlgeschlagen! SQL:\r\n\r\n" + strSQL + "\r\n");
                 }
+                return false;
             }
 
             // A missing row is treated as encrypted and raises a warning, so the file ends up in
@@ -1223,6 +1231,7 @@ namespace syneVo
                 }
             }
             m_SQLiteDB.Reader.Close();
+            return true;
         }
 
         /// <summary>
