@@ -13,10 +13,8 @@ using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraPrinting;
 using System.Linq.Expressions;
-using DevExpress.XtraEditors.Filtering;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraLayout;
 using SYVELIO;
 using syneVo;
 

@@ -1,7 +1,5 @@
 using SYVELIO;
 using syneVo;
-using DevExpress.XtraRichEdit;
-using DevExpress.XtraRichEdit.API.Native;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
