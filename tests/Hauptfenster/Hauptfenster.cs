@@ -74,12 +74,23 @@ namespace Tests.Hauptfenster
             catch (UnauthorizedAccessException) { }
         }
 
-        /// <summary>Sobald ein Fenster des Typs T offen ist, führt der Timer die Aktion einmal darauf aus.</summary>
+        /// <summary>Sobald ein modales Fenster des Typs T offen ist, führt der Timer die Aktion einmal darauf aus.</summary>
         protected void Bei<T>(Action<T> aktion) where T : Form
+        {
+            Bei(f => f is T, f => aktion((T)f));
+        }
+
+        /// <summary>Sobald ein Fenster mit dem Namen offen ist (Fenster, die der Code ohne eigene Klasse baut)</summary>
+        protected void BeiFenster(string name, Action<Form> aktion)
+        {
+            Bei(f => f.Name == name, aktion);
+        }
+
+        private void Bei(Func<Form, bool> passt, Action<Form> aktion)
         {
             Wiederholt(() =>
             {
-                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal && passt(f));
                 if (dialog == null) return false;
                 try
                 {
@@ -94,6 +105,18 @@ namespace Tests.Hauptfenster
                 }
                 return true;
             });
+        }
+
+        /// <summary>Alle Steuerelemente unter c, in die Tiefe</summary>
+        protected static IEnumerable<Control> Steuerelemente(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(Steuerelemente(k)));
+        }
+
+        /// <summary>Schaltfläche eines Fensters nach ihrer Beschriftung anklicken</summary>
+        protected static void Schaltflaeche(Form fenster, string text)
+        {
+            Steuerelemente(fenster).OfType<Button>().Single(b => b.Text == text).PerformClick();
         }
 
         protected bool OrdnerGewaehlt;

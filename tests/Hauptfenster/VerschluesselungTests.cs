@@ -17,6 +17,9 @@ namespace Tests.Hauptfenster
             string ablage = Path.Combine(Ordner, "Ablage");
             Directory.CreateDirectory(ablage);
             File.WriteAllText(Path.Combine(ablage, "plan.txt"), "Leitungsplan");
+            // Das Protokoll heißt nach der Sekunde, in der die Klasse angelegt wird; ein Hauptfenster eines vorigen Tests in
+            // derselben Sekunde hätte dieselbe Datei offen
+            System.Threading.Thread.Sleep(1100);
 
             Starten("INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Dateiverschlüsselung > aktivieren', 'JA');\n" +
                     "INSERT INTO T_Vwg_Sonderfunktionen (TabellenId, Pfad, FunktionsId) VALUES ('Orte', 'Dateien > Ordner verschlüsseln', 'Ordner verschluesseln');\n");

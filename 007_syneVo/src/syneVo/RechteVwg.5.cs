@@ -981,6 +981,8 @@ ORDER BY
             {
                 // ausblenden der Form
                 m_frmBenutzerAnpassen.Visible = false;
+                // Mono sperrt beim ShowDialog alle offenen Fenster, auch dieses schon einmal gezeigte: beim Anzeigen freigeben
+                m_frmBenutzerAnpassen.VisibleChanged += (s, e) => { if (m_frmBenutzerAnpassen.Visible) m_frmBenutzerAnpassen.Enabled = true; };
                 //
                 // anzeigen der Form
                 DialogResult fDr = m_frmBenutzerAnpassen.ShowDialog();

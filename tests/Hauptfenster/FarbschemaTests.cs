@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tests.Hauptfenster
+{
+    /// <summary>
+    /// Farbschema (bnFarbschema → Farbschema-Auswahl aus T_Vwg_Farbschemata_Zuordnung/T_Vwg_Farbschema) färbt die Zellen der
+    /// Spalte nach Wertebereichen; die Legende (bnFarbschemaLegende → FarbschemaLegende) zeigt die Bereiche
+    /// </summary>
+    public class FarbschemaTests : Hauptfenster
+    {
+        [Fact]
+        public void FarbschemaFaerbtSpalteUndLegendeZeigtBereiche()
+        {
+            // Schema 7 auf "Einwohner": unter 100.000 grün, ab 100.000 rot
+            Starten("INSERT INTO T_Vwg_Farbschemata_Zuordnung (FeldId, Pfad, SchemaId, Art, Beschreibung) SELECT Id, 'Größe > Einwohnerzahl', 7, 'Spalte', 'klein oder groß' FROM T_Sachdaten_Felder WHERE TabellenId = 'Orte' AND FeldName = 'einwohner';\n" +
+                    "INSERT INTO T_Vwg_Farbschema (SchemaId, SortierIndex, WertArt, WertUnten, WertOben, WertObenEinschliessen, Farbe) VALUES (7, 1, 'Zahl', '', '100000', FALSE, '0,255,0');\n" +
+                    "INSERT INTO T_Vwg_Farbschema (SchemaId, SortierIndex, WertArt, WertUnten, WertUntenEinschliessen, WertOben, Farbe) VALUES (7, 2, 'Zahl', '100000', TRUE, '', '255,0,0');\n");
+            Assert.Empty(Meldungen);
+
+            // Auswahl (kein modaler Dialog): erst den Ordner bestätigen – abgewiesen, das Fenster bleibt –, dann das Schema
+            Klick("bnFarbschema");
+            Form auswahl = Application.OpenForms.Cast<Form>().Single(f => f.Name == "FormFarbschema");
+            var baum = (TreeView)auswahl.Controls.Find("Baum", true)[0];
+            Assert.Equal("Einwohnerzahl", baum.SelectedNode.Text);
+            baum.SelectedNode = baum.Nodes[0];
+            ((Button)auswahl.Controls.Find("bnOK", true)[0]).PerformClick();
+            Application.DoEvents();
+            Assert.Equal(new[] { "kein Farbschema ausgewählt!" }, Meldungen);
+            Assert.True(auswahl.Visible);
+            baum.SelectedNode = baum.Nodes[0].Nodes[0];
+            ((Button)auswahl.Controls.Find("bnOK", true)[0]).PerformClick();
+            Application.DoEvents();
+            Assert.False(auswahl.Visible);
+
+            // Aachen 250.000 und Bonn 330.000 rot, Celle 70.000 grün
+            Assert.Equal(new[] { Color.FromArgb(255, 0, 0), Color.FromArgb(255, 0, 0), Color.FromArgb(0, 255, 0) },
+                Enumerable.Range(0, 3).Select(i => Zelle(i, "Einwohner").Style.BackColor));
+
+            Klick("bnFarbschemaLegende");
+            Form legende = Application.OpenForms.Cast<Form>().Single(f => f.Name == "FormFarbschemaLegende");
+            List<string> texte = Steuerelemente(legende).Select(c => c.Text).ToList();
+            Assert.Contains("Einwohner", texte);
+            Assert.Contains("100000", texte);
+            Assert.Single(Meldungen);
+        }
+    }
+}
