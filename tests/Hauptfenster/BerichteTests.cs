@@ -22,12 +22,12 @@ namespace Tests.Hauptfenster
             Bei<syneVo.FormBerichte>(f =>
             {
                 TreeView baum = Privat<TreeView>(f, "Baum");
-                Assert.Equal("Ortsliste", baum.SelectedNode.Text);
-                Assert.Equal("alle Orte mit Einwohnern", Privat<Control>(f, "tbBeschreibung").Text);
+                Assert.Equal("Einwohnerstatistik", baum.SelectedNode.Text);
                 baum.SelectedNode = baum.Nodes[0];
                 Privat<Button>(f, "bnOK").PerformClick();
                 nachOrdnerOffen = f.Visible;
-                baum.SelectedNode = baum.Nodes[0].Nodes[0];
+                baum.SelectedNode = baum.Nodes[0].Nodes[1];
+                Assert.Equal("alle Orte mit Einwohnern", Privat<Control>(f, "tbBeschreibung").Text);
                 Privat<Button>(f, "bnOK").PerformClick();
             });
             Klick("bnBerichte");
