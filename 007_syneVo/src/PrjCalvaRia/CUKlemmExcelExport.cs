@@ -578,23 +578,23 @@ namespace PrjCalvaRia
             // would shift the remaining columns and remove data columns instead.
             rg = ws.Range[SYVELIO.Excel.ZellenName(3, sIndex_Bemerkung_End + 4)] as Microsoft.Office.Interop.Excel.Range;
             rg.EntireColumn.Delete(Type.Missing);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(rg);
+            SYVELIO.Allgemein.ComObjektFreigeben(rg);
 
             rg = ws.Range[SYVELIO.Excel.ZellenName(3, sIndex_Bemerkung_End + 3)] as Microsoft.Office.Interop.Excel.Range;
             rg.EntireColumn.Delete(Type.Missing);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(rg);
+            SYVELIO.Allgemein.ComObjektFreigeben(rg);
 
             rg = ws.Range[SYVELIO.Excel.ZellenName(3, sIndex_Bemerkung_End + 2)] as Microsoft.Office.Interop.Excel.Range;
             rg.EntireColumn.Delete(Type.Missing);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(rg);
+            SYVELIO.Allgemein.ComObjektFreigeben(rg);
 
             rg = ws.Range[SYVELIO.Excel.ZellenName(3, sIndex_Bemerkung_End + 1)] as Microsoft.Office.Interop.Excel.Range;
             rg.EntireColumn.Delete(Type.Missing);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(rg);
+            SYVELIO.Allgemein.ComObjektFreigeben(rg);
 
             rg = ws.Range[SYVELIO.Excel.ZellenName(3, sIndex_Bemerkung_End)] as Microsoft.Office.Interop.Excel.Range;
             rg.EntireColumn.Delete(Type.Missing);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(rg);
+            SYVELIO.Allgemein.ComObjektFreigeben(rg);
             #endregion
 
             // Sonderfall Doppelader --> Spalte Klemme Nr. durch Klemme Nr. Doppelader ersetzen.
@@ -621,14 +621,14 @@ namespace PrjCalvaRia
             {
                 rg = ws.Range[SYVELIO.Excel.ZellenName(3, sIndex_BruecKab_End)] as Microsoft.Office.Interop.Excel.Range;
                 rg.EntireColumn.Delete(Type.Missing);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(rg);
+                SYVELIO.Allgemein.ComObjektFreigeben(rg);
                 Bez_Klemme_Doppel = "Klemme Nr. Doppelader";
             }
             else
             {
                 rg = ws.Range[SYVELIO.Excel.ZellenName(3, sIndex_Brueckenargument)] as Microsoft.Office.Interop.Excel.Range;
                 rg.EntireColumn.Delete(Type.Missing);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(rg);
+                SYVELIO.Allgemein.ComObjektFreigeben(rg);
                 Bez_Klemme_Doppel = "Klemme Nr.";
             }
 

@@ -704,28 +704,28 @@ namespace PrjCalvaRia
             //2. Kommentarbereich löschen
             oRange = ws.Range[SYVELIO.Excel.ZellenName(3, KnotenInfo + 7), Missing.Value];
             oRange.EntireColumn.Delete(Missing.Value);
-            Marshal.ReleaseComObject(oRange);
+            SYVELIO.Allgemein.ComObjektFreigeben(oRange);
             oRange = ws.Range[SYVELIO.Excel.ZellenName(3, KnotenInfo + 6), Missing.Value];
             oRange.EntireColumn.Delete(Missing.Value);
-            Marshal.ReleaseComObject(oRange);
+            SYVELIO.Allgemein.ComObjektFreigeben(oRange);
             oRange = ws.Range[SYVELIO.Excel.ZellenName(3, KnotenInfo + 5), Missing.Value];
             oRange.EntireColumn.Delete(Missing.Value);
-            Marshal.ReleaseComObject(oRange);
+            SYVELIO.Allgemein.ComObjektFreigeben(oRange);
             oRange = ws.Range[SYVELIO.Excel.ZellenName(3, KnotenInfo + 4), Missing.Value];
             oRange.EntireColumn.Delete(Missing.Value);
-            Marshal.ReleaseComObject(oRange);
+            SYVELIO.Allgemein.ComObjektFreigeben(oRange);
             oRange = ws.Range[SYVELIO.Excel.ZellenName(3, KnotenInfo + 3), Missing.Value];
             oRange.EntireColumn.Delete(Missing.Value);
-            Marshal.ReleaseComObject(oRange);
+            SYVELIO.Allgemein.ComObjektFreigeben(oRange);
             oRange = ws.Range[SYVELIO.Excel.ZellenName(3, KnotenInfo + 2), Missing.Value];
             oRange.EntireColumn.Delete(Missing.Value);
-            Marshal.ReleaseComObject(oRange);
+            SYVELIO.Allgemein.ComObjektFreigeben(oRange);
             oRange = ws.Range[SYVELIO.Excel.ZellenName(3, KnotenInfo + 1), Missing.Value];
             oRange.EntireColumn.Delete(Missing.Value);
-            Marshal.ReleaseComObject(oRange);
+            SYVELIO.Allgemein.ComObjektFreigeben(oRange);
             oRange = ws.Range[SYVELIO.Excel.ZellenName(3, KnotenInfo), Missing.Value];
             oRange.EntireColumn.Delete(Missing.Value);
-            Marshal.ReleaseComObject(oRange);
+            SYVELIO.Allgemein.ComObjektFreigeben(oRange);
 
             //Bereich des Exports
             oRange = ws.UsedRange;

@@ -1787,7 +1787,7 @@ namespace PrjCalvaRia
 
             xlRa.EntireColumn.Delete();
 
-            Marshal.ReleaseComObject(xlRa);
+            SYVELIO.Allgemein.ComObjektFreigeben(xlRa);
 
 
 
@@ -1795,7 +1795,7 @@ namespace PrjCalvaRia
 
             xlRa.EntireColumn.Delete();
 
-            Marshal.ReleaseComObject(xlRa);
+            SYVELIO.Allgemein.ComObjektFreigeben(xlRa);
 
 
 
@@ -1803,7 +1803,7 @@ namespace PrjCalvaRia
 
             xlRa.EntireColumn.Delete();
 
-            Marshal.ReleaseComObject(xlRa);
+            SYVELIO.Allgemein.ComObjektFreigeben(xlRa);
 
 
 
