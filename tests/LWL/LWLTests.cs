@@ -335,31 +335,39 @@ namespace Tests.LWL
         }
 
         [Fact]
-        public void SteckplatzVerbindungLoesen()
+        public void KupferSteckplatzVerbindungLoesen()
         {
-            string parameter = SteckplaetzeAnlegen("Patchfeld A", "1", "Patchfeld B", "1");
-            Sql("INSERT INTO T_LWL_RANGIER_STECKPLATZ_VERB VALUES ('V1', 'F1-1', 'F2-3');\n" +
-                "INSERT INTO T_LWL_RANGIER_STECKPLATZ_VERB VALUES ('V2', 'F2-3', 'F1-1');\n" +
-                "INSERT INTO T_LWL_RANGIER_STECKPLATZ_VERB VALUES ('V3', 'F1-2', 'F2-4');\n" +
-                "INSERT INTO T_LWL_RANGIER_STECKPLATZ_VERB VALUES ('V4', 'F2-4', 'F1-2')");
+            // Klemmleisten F1 und F2 mit je vier Klemmen, nur Kupfer-Tabellen
+            Sql("CREATE TABLE T_CU_RANGIER_STECKPLAETZE (ID_RANGIER_FELD VARCHAR2(50), ID_GUID VARCHAR2(50), NUMMER NUMBER);\n" +
+                "CREATE TABLE T_CU_RANGIER_STECKPLATZ_VERB (ID_GUID VARCHAR2(50), ID_RANGIER_STECKPLATZ_VON VARCHAR2(50), ID_RANGIER_STECKPLATZ_NACH VARCHAR2(50));\n" +
+                string.Join(";\n", new[] { "F1", "F2" }.SelectMany(f => Enumerable.Range(1, 4).Select(n =>
+                    "INSERT INTO T_CU_RANGIER_STECKPLAETZE VALUES ('" + f + "', '" + f + "-" + n + "', " + n + ")"))) + ";\n" +
+                "INSERT INTO T_CU_RANGIER_STECKPLATZ_VERB VALUES ('V1', 'F1-1', 'F2-3');\n" +
+                "INSERT INTO T_CU_RANGIER_STECKPLATZ_VERB VALUES ('V2', 'F2-3', 'F1-1');\n" +
+                "INSERT INTO T_CU_RANGIER_STECKPLATZ_VERB VALUES ('V3', 'F1-2', 'F2-4');\n" +
+                "INSERT INTO T_CU_RANGIER_STECKPLATZ_VERB VALUES ('V4', 'F2-4', 'F1-2')");
 
-            using (syneVo.FormHaupt form = Hauptfenster(parameter, "Steckplaetze"))
+            string parameter = ParameterDatenbankAnlegen("Klemmen", "SELECT ID_GUID, ID_RANGIER_FELD, NUMMER FROM T_CU_RANGIER_STECKPLAETZE ORDER BY ID_GUID", "ID_GUID",
+                Feld("Klemmen", "ID_GUID", "String", 1, "ID_GUID") + Feld("Klemmen", "ID_RANGIER_FELD", "String", 2, "ID_RANGIER_FELD") +
+                Feld("Klemmen", "NUMMER", "Int64", 3, "Klemme: Nummer"), "");
+
+            using (syneVo.FormHaupt form = Hauptfenster(parameter, "Klemmen"))
             {
                 Taste(form, Keys.Control | Keys.M);
 
                 // nichts gewählt: abgelehnt, alle Verbindungen bleiben
                 form.m_DataGrid.ClearSelection();
-                Assert.False(Sonderfunktion(form, "LWL: Steckplatz-Verbindung lösen"));
+                Assert.False(Sonderfunktion(form, "Kupfer: Steckplatz-Verbindung lösen"));
                 Assert.Equal(new[] { "keine Steckplätze ausgewählt!" }, _meldungen);
-                Assert.Equal(4, Zeilen("SELECT * FROM T_LWL_RANGIER_STECKPLATZ_VERB").Count);
+                Assert.Equal(4, Zeilen("SELECT * FROM T_CU_RANGIER_STECKPLATZ_VERB").Count);
                 _meldungen.Clear();
 
-                // Steckplatz 3 von Patchfeld B: seine Verbindung wird in beiden Richtungen gelöst, die andere bleibt
+                // Klemme 3 von Leiste F2: ihre Verbindung wird in beiden Richtungen gelöst, die andere bleibt
                 Waehle(form, "ID_GUID", "F2-3");
-                Assert.True(Sonderfunktion(form, "LWL: Steckplatz-Verbindung lösen"));
+                Assert.True(Sonderfunktion(form, "Kupfer: Steckplatz-Verbindung lösen"));
                 Assert.Equal(new[] { "1 Verbindungen gelöst!" }, _meldungen);
                 Assert.Equal(new[] { "F1-2|F2-4", "F2-4|F1-2" },
-                    Zeilen("SELECT ID_RANGIER_STECKPLATZ_VON, ID_RANGIER_STECKPLATZ_NACH FROM T_LWL_RANGIER_STECKPLATZ_VERB ORDER BY 1"));
+                    Zeilen("SELECT ID_RANGIER_STECKPLATZ_VON, ID_RANGIER_STECKPLATZ_NACH FROM T_CU_RANGIER_STECKPLATZ_VERB ORDER BY 1"));
 
                 form.Close();
             }

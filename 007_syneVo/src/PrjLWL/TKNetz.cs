@@ -754,6 +754,7 @@ SELECT id_Guid
 FROM T_LWL_Rangier_Steckplaetze
 WHERE id_guid in ( {faserGuidsImSQL.ToString()} )
 ORDER BY Nummer";
+            if (NetzArt == Netzart.Kupfer) { sqlAbfrage = sqlAbfrage.Replace("_LWL_", "_CU_"); }
 
             if (!DB.SQLAbfrage(sqlAbfrage))
             { return false; }
