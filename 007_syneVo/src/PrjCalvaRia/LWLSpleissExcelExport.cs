@@ -3506,8 +3506,6 @@ namespace PrjCalvaRia
 
 
 
-            // Row 3 is labelled "Ort:" but receives Name, and row 4 is labelled "Name:" but
-            // receives Ort.
             xlRa = xlWS.Range[SYVELIO.Excel.ZellenName(3, 1), Type.Missing];
 
             xlRa.Value2 = "Ort:";
@@ -3559,7 +3557,7 @@ namespace PrjCalvaRia
 
             xlRa = xlWS.Range[SYVELIO.Excel.ZellenName(3, 2), Type.Missing];
 
-            xlRa.Value2 = Name;
+            xlRa.Value2 = Ort;
 
 
 
@@ -3579,7 +3577,7 @@ namespace PrjCalvaRia
 
             xlRa = xlWS.Range[SYVELIO.Excel.ZellenName(4, 2), Type.Missing];
 
-            xlRa.Value2 = Ort;
+            xlRa.Value2 = Name;
 
 
 
