@@ -1294,7 +1294,7 @@ namespace PrjCalvaRia
             bool fgNichtSpeichern = true;
 
             //Dateinamen aufbauen
-            string PDFDateiname = string.Format("{2}-{3:00}-{4:00}_{5:00}-{6:00}-{7:00}_(UDV_Export)_(Klemmleiste)_({0})_({1}))"
+            string PDFDateiname = string.Format("{2}-{3:00}-{4:00}_{5:00}-{6:00}-{7:00}_(UDV_Export)_(Klemmleiste)_({0})_({1})"
                 , xls_KnotenNr, xls_KnotenName, DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day
                 , DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
             string ExcelDateiname = PDFDateiname;
