@@ -2436,9 +2436,17 @@ ORDER BY
                                     }
 
                                     //wegen Vererbung in Loeschinfofeld und nicht vorhandem DALSAREX_ENumfeld bei T_Sachdaten_Verknuepfung
+                                    //eine Tabelle kann über mehrere Zeilen der Datei mehrfach betroffen sein: Anzahlen summieren
                                     if (FormUDV.m_DB.DatensaetzeBetroffen > 0)
                                     {
-                                        HMengeGeloeschteDS.Add(Item.TabId, FormUDV.m_DB.DatensaetzeBetroffen);
+                                        if (HMengeGeloeschteDS.ContainsKey(Item.TabId))
+                                        {
+                                            HMengeGeloeschteDS[Item.TabId] += FormUDV.m_DB.DatensaetzeBetroffen;
+                                        }
+                                        else
+                                        {
+                                            HMengeGeloeschteDS.Add(Item.TabId, FormUDV.m_DB.DatensaetzeBetroffen);
+                                        }
                                     }
                                 }
                             }

@@ -28,7 +28,6 @@ namespace Tests.CyraRia
 
         public CyraRiaUmgebung()
         {
-            Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
             string daten = Suchen(Path.Combine("006_CyraRia", "Beispiel", "Daten"));
             Directory.CreateDirectory(Path.Combine(Ordner, "cvUdv"));
             KabelMdb = Path.Combine(Ordner, "Kabel.mdb");
@@ -379,7 +378,8 @@ namespace Tests.CyraRia
         public void LoeschenEntferntDatensaetzeNachRueckfrage()
         {
             string datei = Path.Combine(Path.GetTempPath(), "cvUDV_Loeschen.txt");
-            File.WriteAllText(datei, "KABEL;K-4\n");
+            // zwei Zeilen für dieselbe Tabelle (der Deskriptor kann mehrfach vorkommen)
+            File.WriteAllText(datei, "KABEL;K-4\nKABEL;K-5\n");
             try
             {
                 UDVBereit();
@@ -389,11 +389,11 @@ namespace Tests.CyraRia
             {
                 File.Delete(datei);
             }
-            Assert.Contains("Kabel: 1 Datensatz", Assert.Single(_meldungen));
+            Assert.Contains("Kabel: 2 Datensätze", Assert.Single(_meldungen));
             using (var verbindung = new SQLiteConnection("Data Source=" + _u.KabelMdb))
             {
                 verbindung.Open();
-                using (var befehl = new SQLiteCommand("SELECT COUNT(*) FROM Kabel WHERE Nummer = 'K-4'", verbindung))
+                using (var befehl = new SQLiteCommand("SELECT COUNT(*) FROM Kabel WHERE Nummer IN ('K-4', 'K-5')", verbindung))
                     Assert.Equal(0L, Convert.ToInt64(befehl.ExecuteScalar()));
             }
         }
