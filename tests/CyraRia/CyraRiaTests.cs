@@ -51,8 +51,9 @@ namespace Tests.CyraRia
 
         public void Dispose()
         {
-            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
-                f.Close();
+            var udv = (Form)typeof(CyraRiaApp).GetProperty("FormUDV", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            if (udv != null)
+                udv.Close();
             try { Directory.Delete(Ordner, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
         }
     }
