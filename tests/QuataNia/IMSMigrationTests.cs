@@ -14,13 +14,15 @@ namespace Tests.QuataNia
     public class IMSMigrationTests : QuataNiaTest
     {
         private readonly HashSet<string> _alteProtokolle = new HashSet<string>(Directory.GetFiles(Path.GetTempPath(), "IMSVerzweigungenErmitteln_*.log"));
+        // Eigene Bezeichnung, damit Protokolle anderer gleichzeitiger Läufe im gemeinsamen Temp-Ordner nicht mitzählen.
+        private readonly string _verteiler = "Verteiler " + System.Guid.NewGuid().ToString("N").Substring(0, 8);
 
         private syneVo.FormHaupt Anlegen(int belegungenD1)
         {
             OracleSql("CREATE TABLE T_IMS_FERNMELDE_KNOTEN_BELEG (ID NUMBER(10) PRIMARY KEY, ID_KNOTEN VARCHAR2(50), BEZEICHNUNG VARCHAR2(255), DIENST VARCHAR2(50))");
             int id = 0;
             for (int i = 0; i < belegungenD1; i++)
-                OracleSql("INSERT INTO T_IMS_FERNMELDE_KNOTEN_BELEG VALUES (" + ++id + ", 'K1', 'Verteiler 1', 'D1')");
+                OracleSql("INSERT INTO T_IMS_FERNMELDE_KNOTEN_BELEG VALUES (" + ++id + ", 'K1', '" + _verteiler + "', 'D1')");
             OracleSql("INSERT INTO T_IMS_FERNMELDE_KNOTEN_BELEG VALUES (" + ++id + ", 'K2', 'Verteiler 2', 'D2')");
             OracleSql("INSERT INTO T_IMS_FERNMELDE_KNOTEN_BELEG VALUES (" + ++id + ", 'K2', 'Verteiler 2', 'D2')");
             OracleSql("INSERT INTO T_IMS_FERNMELDE_KNOTEN_BELEG VALUES (" + ++id + ", 'K2', 'Verteiler 2', NULL)");
@@ -38,7 +40,7 @@ namespace Tests.QuataNia
 
         private List<string> NeueProtokolle()
         {
-            return Directory.GetFiles(Path.GetTempPath(), "IMSVerzweigungenErmitteln_*.log").Where(f => !_alteProtokolle.Contains(f)).ToList();
+            return Directory.GetFiles(Path.GetTempPath(), "IMSVerzweigungenErmitteln_*.log").Where(f => !_alteProtokolle.Contains(f) && File.ReadAllText(f).Contains(_verteiler)).ToList();
         }
 
         public override void Dispose()
@@ -55,7 +57,7 @@ namespace Tests.QuataNia
                 Assert.True(Sonderfunktion(form, "IMS CU Migration: Verzweigungen finden"));
 
                 Assert.Equal(new[] { "Sie haben keine Berechtigung diese Funktion auszuführen." }, Meldungen);
-                Assert.Equal(new[] { "Anzahl\tKnoten\tBezeichnung\tDienst", "3\tK1\tVerteiler 1\tD1" }, File.ReadAllLines(NeueProtokolle().Single()));
+                Assert.Equal(new[] { "Anzahl\tKnoten\tBezeichnung\tDienst", "3\tK1\t" + _verteiler + "\tD1" }, File.ReadAllLines(NeueProtokolle().Single()));
                 form.Close();
             }
         }
