@@ -13,6 +13,8 @@ namespace Tests.QuataNia
     public class DokumenteTests : QuataNiaTest
     {
         private readonly HashSet<string> _alteAusgaben = new HashSet<string>(Directory.GetFiles(Path.GetTempPath(), "FehlendeDokumentdateien_*.log"));
+        // Eigener Dateiname, damit Ausgaben anderer gleichzeitiger Läufe im gemeinsamen Temp-Ordner nicht mitzählen.
+        private readonly string _fehlt = "fehlt_" + System.Guid.NewGuid().ToString("N").Substring(0, 8) + ".pdf";
 
         /// <summary>
         /// Tabellenverwaltung "Tabellen" (liest T_Sachdaten_Tabellen der Parameter-Datenbank) und Tabelle "Orte";
@@ -32,7 +34,7 @@ namespace Tests.QuataNia
                 "ErfasstVon TEXT(255), Bemerkung MEMO, DateiPfadOri MEMO, UDVVerweis TEXT(255), UDVSchluesselFeld TEXT(255), UDVSchluesselWert TEXT(255), ObjektBezeichner TEXT(255), " +
                 "UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, Aufnahmedatum DATETIME);\n" +
                 "INSERT INTO T_Dokumente (Bezeichnung, DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('Plan', 'vorhanden.pdf', 'Orte', '[Ort: Aachen]');\n" +
-                "INSERT INTO T_Dokumente (Bezeichnung, DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('Foto', 'fehlt.pdf', 'Orte', '[Ort: Aachen]');\n");
+                "INSERT INTO T_Dokumente (Bezeichnung, DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('Foto', '" + _fehlt + "', 'Orte', '[Ort: Aachen]');\n");
 
             string parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             ParameterDatenbank(
@@ -53,7 +55,7 @@ namespace Tests.QuataNia
 
         private IEnumerable<string> NeueDateien()
         {
-            return Directory.GetFiles(Path.GetTempPath(), "FehlendeDokumentdateien_*.log").Where(f => !_alteAusgaben.Contains(f));
+            return Directory.GetFiles(Path.GetTempPath(), "FehlendeDokumentdateien_*.log").Where(f => !_alteAusgaben.Contains(f) && File.ReadAllText(f).Contains(_fehlt));
         }
 
         private List<string> NeueAusgaben()
@@ -80,7 +82,7 @@ namespace Tests.QuataNia
                 Assert.Empty(Meldungen);
                 string ausgabe = Assert.Single(NeueAusgaben());
                 Assert.Contains("[Ort: Aachen]", ausgabe);
-                Assert.Contains("fehlt.pdf", ausgabe);
+                Assert.Contains(_fehlt, ausgabe);
                 Assert.DoesNotContain("vorhanden.pdf", ausgabe);
                 form.Close();
             }
