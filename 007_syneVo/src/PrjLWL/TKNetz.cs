@@ -1360,6 +1360,8 @@ ORDER BY
             }
 
             frmSplitter.Visible = false;
+            // Mono sperrt beim ShowDialog alle offenen Fenster, auch dieses schon einmal gezeigte: beim Anzeigen freigeben
+            frmSplitter.VisibleChanged += (s, e) => { if (frmSplitter.Visible) frmSplitter.Enabled = true; };
             DialogResult result = frmSplitter.ShowDialog();
 
             if (result == DialogResult.OK)
