@@ -6,25 +6,18 @@ using System.Linq;
 using MigraDoc.DocumentObjectModel;
 using MigraDoc.DocumentObjectModel.Tables;
 using PdfSharp.Drawing;
-using PdfSharp.Fonts;
 
 namespace MigraDoc.Rendering
 {
     /// <summary>
     /// Schriften für PDFsharp unter Linux: ohne eigenen FontResolver findet PDFsharp keine Schrift.
-    /// Einrichten() setzt den Ersatzauflöser aus dem PDFsharp-Paket (eingebettete Schrift), falls noch keiner gesetzt ist.
+    /// Einrichten() setzt den gemeinsamen DejaVu-Schriftlöser der Ersatzteile, falls noch keiner gesetzt ist.
     /// </summary>
     public static class Schriften
     {
-        private static readonly object m_Sperre = new object();
-
         public static void Einrichten()
         {
-            lock (m_Sperre)
-            {
-                if (GlobalFontSettings.FontResolver == null)
-                    GlobalFontSettings.FontResolver = new PdfSharp.Snippets.Font.FailsafeFontResolver();
-            }
+            PdfSchriften.DejaVuSchriften.Einrichten();
         }
     }
 

@@ -1,24 +1,21 @@
 // Ersatz für Microsoft Office: schreibt für den PDF-Export der Excel- und Word-Ersatzklassen
-// die Texte eines Dokuments mit PDFsharp in eine PDF-Datei (Schrift DejaVu aus dem System).
+// die Texte eines Dokuments mit PDFsharp in eine PDF-Datei (Schrift DejaVu aus dem System, PdfSchriften).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using PdfSharp.Drawing;
-using PdfSharp.Fonts;
 using PdfSharp.Pdf;
 
 namespace Microsoft.Office
 {
     internal static class PdfText
     {
-        private static readonly object Sperre = new object();
+        /// <summary>Beginn einer Zeile, die statt Text ein Bild bringt: Marke, Schlüssel, "|", Breite, "|", Höhe (EMU).</summary>
+        internal const string BildMarke = "\u0001Bild:";
 
         /// <summary>
         /// Schreibt die Zeilen auf A4-Seiten (lange Zeilen umbrochen). Ein Eintrag "\f" beginnt eine neue Seite.
         /// </summary>
-        /// <summary>Beginn einer Zeile, die statt Text ein Bild bringt: Marke, Schlüssel, "|", Breite, "|", Höhe (EMU).</summary>
-        internal const string BildMarke = "\u0001Bild:";
-
         internal static void Schreiben(string pdfPfad, IEnumerable<string> zeilen, bool querformat = false, Func<string, byte[]> bild = null)
         {
             SchriftenEinrichten();
@@ -89,31 +86,7 @@ namespace Microsoft.Office
 
         internal static void SchriftenEinrichten()
         {
-            lock (Sperre)
-            {
-                if (GlobalFontSettings.FontResolver != null) return;
-                try { GlobalFontSettings.FontResolver = new DejaVuSchriften(); }
-                catch (InvalidOperationException) { }
-            }
-        }
-
-        /// <summary>Jede Schrift wird auf DejaVu Sans (fett/kursiv) aus /usr/share/fonts abgebildet.</summary>
-        private class DejaVuSchriften : IFontResolver
-        {
-            private const string Ordner = "/usr/share/fonts/truetype/dejavu/";
-
-            public FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)
-            {
-                string name = "DejaVuSans" + (isBold && isItalic ? "-BoldOblique" : isBold ? "-Bold" : isItalic ? "-Oblique" : "");
-                return new FontResolverInfo(name);
-            }
-
-            public byte[] GetFont(string faceName)
-            {
-                string pfad = Ordner + faceName + ".ttf";
-                if (!File.Exists(pfad)) pfad = Ordner + "DejaVuSans.ttf";
-                return File.ReadAllBytes(pfad);
-            }
+            PdfSchriften.DejaVuSchriften.Einrichten();
         }
     }
 }
