@@ -121,6 +121,8 @@ namespace QuataNia
             // During setup the form was shown with Show(). ShowDialog throws on a form that is
             // already visible, so it is hidden first.
             m_FormSpaltenanordnungenVerwalten.Visible = false;
+            // Mono sperrt beim ShowDialog alle offenen Fenster, auch dieses schon einmal gezeigte: beim Anzeigen freigeben
+            m_FormSpaltenanordnungenVerwalten.VisibleChanged += (s, e) => { if (m_FormSpaltenanordnungenVerwalten.Visible) m_FormSpaltenanordnungenVerwalten.Enabled = true; };
             m_FormSpaltenanordnungenVerwalten.ShowDialog();
 
             return true;
