@@ -1,0 +1,52 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tests.Hauptfenster
+{
+    /// <summary>
+    /// Spaltenanordnungen: im Dialog "verwalten" (QuataNia.Spaltenfunktionen) die aktuelle Darstellung unter einem Namen
+    /// anlegen; das Menü "Spaltenanordnungen" wechselt zwischen Standardsicht und der Anordnung
+    /// </summary>
+    public class SpaltenTests : Hauptfenster
+    {
+        private ToolStripMenuItem Menue => Privat<ToolStripMenuItem>(Form, "spaltenanordnungenToolStripMenuItem");
+
+        [Fact]
+        public void SpaltenanordnungAnlegenUndUmschalten()
+        {
+            Starten("INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Kunde > Einstellungen > Spaltenanordnungen aktivieren', '1');\n");
+            DataGridViewColumn einwohner = Form.m_DataGrid.Columns[Zelle(0, "Einwohner").ColumnIndex];
+            einwohner.Visible = false;
+
+            // Neue Anordnung aus der Darstellung; derselbe Name ein zweites Mal lässt "Speichern" nicht zu
+            bool zweitesMalSpeicherbar = true;
+            BeiFenster("FormSpaltenanordnungenVerwalten", f =>
+            {
+                TextBox name = Steuerelemente(f).OfType<TextBox>().Single();
+                Schaltflaeche(f, "Neu...");
+                name.Text = "Ohne Einwohner";
+                Schaltflaeche(f, "Speichern");
+                Schaltflaeche(f, "Neu...");
+                name.Text = "Ohne Einwohner";
+                zweitesMalSpeicherbar = Steuerelemente(f).OfType<Button>().Single(b => b.Text == "Speichern").Enabled;
+                Schaltflaeche(f, "Schliessen");
+            });
+            Klick("verwaltenToolStripMenuItem");
+            Assert.False(zweitesMalSpeicherbar);
+
+            ToolStripItem standard = Menue.DropDownItems.Cast<ToolStripItem>().Single(i => i.Name == "SpaltenToolStripItemStandard");
+            // die neue Anordnung ist gleich die aktive (im Menü mit " (aktiv)")
+            ToolStripItem anordnung = Menue.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Ohne Einwohner (aktiv)");
+            standard.PerformClick();
+            Application.DoEvents();
+            Assert.True(Form.m_DataGrid.Columns[Zelle(0, "Einwohner").ColumnIndex].Visible);
+            Assert.Equal("Ohne Einwohner", anordnung.Text);
+            anordnung.PerformClick();
+            Application.DoEvents();
+            Assert.False(Form.m_DataGrid.Columns[Zelle(0, "Einwohner").ColumnIndex].Visible);
+            Assert.Equal("Ohne Einwohner (aktiv)", anordnung.Text);
+            Assert.Empty(Meldungen);
+        }
+    }
+}
