@@ -2,7 +2,8 @@
 // Symbole) fehlen. Aufruf: mono Platzhalter.exe <Ausgabe.resources> <Liste.txt>
 // Liste: je Zeile "Schlüssel<TAB>Typ[<TAB>Anzahl]" mit Typ Image, Icon, ImageListStreamer, Bytes, Bool, Text[<TAB>Inhalt],
 // Int<TAB>Wert (Zahl; auch für Aufzählungen aus den Ersatz-Assemblies, der Cast im Designer packt eine Int32 als Aufzählung aus),
-// Enum:<Typ>,<Assembly-Pfad>:<Wert>
+// Point<TAB>x, y und Size<TAB>Breite, Höhe (Lage und Größe für ApplyResources), Enum:<Typ>,<Assembly-Pfad>:<Wert> (ohne Pfad
+// der Name einer Assembly, die Platzhalter selbst lädt: System.Windows.Forms für Anchor, Dock, TextImageRelation …)
 using System;
 using System.Drawing;
 using System.IO;
@@ -113,13 +114,23 @@ static class Platzhalter
                     case "Int":
                         writer.AddResource(schluessel, (object)int.Parse(t[2]));
                         break;
+                    case "Point":
+                        string[] xy = t[2].Split(',');
+                        writer.AddResource(schluessel, new Point(int.Parse(xy[0]), int.Parse(xy[1])));
+                        break;
+                    case "Size":
+                        string[] bh = t[2].Split(',');
+                        writer.AddResource(schluessel, new Size(int.Parse(bh[0]), int.Parse(bh[1])));
+                        break;
                     default:
                         if (typ.StartsWith("Enum:"))
                         {
                             // Enum:<Typ>,<Assembly-Pfad>:<Wert>
                             string[] e = typ.Substring(5).Split(new[] { ',' }, 2);
                             string[] pw = e[1].Split(':');
-                            Type enumTyp = System.Reflection.Assembly.LoadFrom(pw[0]).GetType(e[0], true);
+                            var assembly = File.Exists(pw[0]) ? System.Reflection.Assembly.LoadFrom(pw[0])
+                                : Array.Find(AppDomain.CurrentDomain.GetAssemblies(), a => a.GetName().Name == pw[0]);
+                            Type enumTyp = assembly.GetType(e[0], true);
                             writer.AddResource(schluessel, Enum.Parse(enumTyp, pw[1]));
                             break;
                         }
