@@ -1,27 +1,91 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using DocumentFormat.OpenXml.Packaging;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 using Xunit;
 
 namespace Tests.QuataNia
 {
     /// <summary>
-    /// "UDV Apps: PDF erzeugen" über den Verteiler der Sonderfunktionen: auf einer Tabelle ohne Spalte ID_GUID (die
-    /// Berichte werden über ID_GUID der gewählten Datensätze erzeugt) wird gemeldet und kein Bericht erzeugt.
+    /// "UDV Apps: PDF erzeugen" über den Verteiler der Sonderfunktionen: für den gewählten Datensatz entsteht aus der
+    /// Word-Vorlage (Office-Ersatz) ein PDF-Bericht mit Formularname und den App-Feldern, abgelegt in der
+    /// Dokumentenverwaltung unter dem Bezeichnerpfad des Datensatzes; auf einer Tabelle ohne Spalte ID_GUID (die Berichte
+    /// werden über ID_GUID der gewählten Datensätze erzeugt) wird gemeldet und kein Bericht erzeugt.
     /// </summary>
     public class UDVAppBerichtTests : QuataNiaTest
     {
+        private string DokuVwg => Path.Combine(Ordner, "Parameter", "DokuVwg.mdb");
+
         private syneVo.FormHaupt Anlegen(string schluessel)
         {
             string daten = Path.Combine(Ordner, "app.db3");
-            Sql(daten, "CREATE TABLE T_PROTOKOLLE (" + schluessel + " TEXT PRIMARY KEY, NAME TEXT); INSERT INTO T_PROTOKOLLE VALUES ('P1', 'Begehung');");
+            Sql(daten, "CREATE TABLE T_PROTOKOLLE (" + schluessel + " TEXT PRIMARY KEY, NAME TEXT, BEMERKUNG TEXT, BEZEICHNERPFAD TEXT); " +
+                       "INSERT INTO T_PROTOKOLLE VALUES ('P1', 'Begehung', 'Zaun schief', '[Protokoll: Begehung]');");
+            string dokumente = Path.Combine(Ordner, "Dokumente");
+            Directory.CreateDirectory(dokumente);
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(DokuVwg,
+                "CREATE TABLE T_Dokumente (DokuId COUNTER PRIMARY KEY, Ordner TEXT(255), Bezeichnung TEXT(255), DateiName TEXT(255), ErstelltAm DATETIME, ErfasstAm DATETIME, " +
+                "UDVSchluesselFeld TEXT(255), UDVSchluesselWert TEXT(255), UDVTabId TEXT(255), UDVBezeichnerPfad MEMO);\n");
+            using (var vorlage = WordprocessingDocument.Create(Path.Combine(Ordner, "Parameter", "Vorlage.docx"), DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+                vorlage.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph()));
             string parameter = ParameterDatenbank(
+                // Fehlt noch in syneVo.sql (Anfrage an lead), TabellenInfoLesen des Berichts liest sie
+                "ALTER TABLE T_Sachdaten_Tabellen ADD COLUMN App_ImportIndex LONG;\n" +
+                "CREATE TABLE T_Vwg_AppParameter (Name TEXT(255), Wert MEMO, TabellenId TEXT(255));\n" +
+                "CREATE TABLE T_Vwg_AppDokuImport (TabellenId TEXT(255));\n" +
+                "CREATE TABLE T_Vwg_App_Feldbedingungen_Zuordnung (BedingungId LONG, FeldId LONG, ZielFeldId LONG, Art TEXT(255));\n" +
+                "CREATE TABLE T_Vwg_App_Feldbedingungen (BedingungId LONG, SortierIndex LONG, WertArt TEXT(255), WertUnten TEXT(255), WertUntenEinschliessen TEXT(255), " +
+                "WertOben TEXT(255), WertObenEinschliessen TEXT(255), Farbe TEXT(255));\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', '" + DokuVwg + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', '" + dokumente + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > PDF > Vorlage', 'Vorlage.docx');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('App', 'SQLite', '" + daten + "');\n" +
-                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
-                "VALUES ('Protokolle', 'Protokolle', 'Protokoll', 'App', 'T_PROTOKOLLE', 'SELECT " + schluessel + ", NAME FROM T_PROTOKOLLE', '" + schluessel + "', 'NAME', FALSE, '');\n" +
-                Feld("Protokolle", schluessel, "String", 1, schluessel) + Feld("Protokolle", "NAME", "String", 2, "Name") + Struktur("Protokolle"));
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, BezeichnerPfadFeld, NurLesen, MutterId, App_FormularName, App_IdFeld) " +
+                "VALUES ('Protokolle', 'Protokolle', 'Protokoll', 'App', 'T_PROTOKOLLE', 'SELECT " + schluessel + ", NAME, BEMERKUNG, BEZEICHNERPFAD FROM T_PROTOKOLLE', '" + schluessel + "', 'NAME', " +
+                "'BEZEICHNERPFAD', FALSE, '', 'Begehungsprotokoll', '" + schluessel + "');\n" +
+                Feld("Protokolle", schluessel, "String", 1, schluessel) + Feld("Protokolle", "NAME", "String", 2, "Name") +
+                Feld("Protokolle", "BEMERKUNG", "String", 3, "Bemerkung") + Feld("Protokolle", "BEZEICHNERPFAD", "String", 4, "BEZEICHNERPFAD") + Struktur("Protokolle") +
+                "UPDATE T_Sachdaten_Felder SET App_sichtbar = TRUE WHERE FeldName = 'BEMERKUNG';\n");
             var form = Hauptfenster(parameter, "Protokolle");
             Waehle(form, "Name", "Begehung");
             return form;
+        }
+
+        private static string PdfText(string pdf)
+        {
+            var start = new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -") { RedirectStandardOutput = true, UseShellExecute = false, StandardOutputEncoding = System.Text.Encoding.UTF8 };
+            using (var p = Process.Start(start))
+            {
+                string text = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return text;
+            }
+        }
+
+        public override void Dispose()
+        {
+            // Das Log des Laufs (Temp-Ordner) nennt die Vorlage im Ordner des Tests
+            foreach (string log in Directory.GetFiles(Path.GetTempPath(), "PDFErzeugen_*.log").Where(l => File.ReadAllText(l).Contains(Ordner)))
+                File.Delete(log);
+            base.Dispose();
+        }
+
+        [Fact]
+        public void BerichtAlsPdfInDerDokumentenverwaltung()
+        {
+            using (syneVo.FormHaupt form = Anlegen("ID_GUID"))
+            {
+                Assert.True(Sonderfunktion(form, "UDV Apps: PDF erzeugen"));
+
+                Assert.Equal(new[] { "Bericht erzeugen erfolgreich." }, Meldungen);
+                Assert.Equal(new[] { "PDF Bericht", "UDVAppsBericht_P1.pdf", "P1", "Protokolle", "[Protokoll: Begehung]" },
+                    AccessZeilen(DokuVwg, "SELECT Bezeichnung, DateiName, UDVSchluesselWert, UDVTabId, UDVBezeichnerPfad FROM T_Dokumente").Single());
+                string[] zeilen = PdfText(Path.Combine(Ordner, "Dokumente", "UDVAppsBericht_P1.pdf")).Split('\n').Select(z => z.Trim()).Where(z => z != "").ToArray();
+                Assert.Equal("Begehungsprotokoll", zeilen[0]);
+                Assert.Contains(zeilen, z => z.StartsWith("Bemerkung") && z.EndsWith("Zaun schief"));
+                form.Close();
+            }
         }
 
         [Fact]
@@ -33,6 +97,7 @@ namespace Tests.QuataNia
 
                 // Die Spaltensuche meldet selbst, danach meldet die Funktion noch einmal.
                 Assert.Equal(new[] { "kann Spalte 'ID_GUID' nicht finden!", "kann Spalte 'ID_GUID' nicht finden!" }, Meldungen);
+                Assert.Empty(Directory.GetFiles(Path.Combine(Ordner, "Dokumente")));
                 form.Close();
             }
         }
