@@ -11,7 +11,9 @@ namespace Tests.QuataNia
     /// ist, kommt ins Protokoll im Temp-Ordner; ohne solche Belegung wird "Keine Verzweigungen gefunden." gemeldet und
     /// kein Protokoll geschrieben. Ohne das Herstellerrecht meldet das Programm das zuerst und läuft ohne Log weiter.
     /// "IMS LWL Migration: Prüfung" schreibt alle Befunde (doppelte Knoten und Kabel, Kabelenden, zweifelhafte
-    /// Anschlussnummern und Faseranzahlen) in ein Protokoll.
+    /// Anschlussnummern und Faseranzahlen) in ein Protokoll. "IMS CU Migration" leert die Kupfer-Tabellen und übernimmt
+    /// Knoten mit Belegung (bei doppelter Bezeichnung den mit der höheren Id) und Kabel zwischen zwei verschiedenen
+    /// übernommenen Knoten mit ihren Adern; im Lesemodus wird nichts migriert.
     /// </summary>
     public class IMSMigrationTests : QuataNiaTest
     {
@@ -34,7 +36,7 @@ namespace Tests.QuataNia
         /// <summary>
         /// Hauptfenster auf der UDV-Tabelle der Datenquellen, die Oracle-Datenquelle "IMS" gewählt, im Schreibmodus.
         /// </summary>
-        private syneVo.FormHaupt Datenquellen()
+        private syneVo.FormHaupt Datenquellen(bool schreibmodus = true)
         {
             string parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             ParameterDatenbank(OracleDatenquelle("IMS") +
@@ -44,7 +46,7 @@ namespace Tests.QuataNia
                 Feld("Datenquellen", "Name", "String", 1) + Feld("Datenquellen", "Anmeldename", "String", 2) + Struktur("Datenquellen"));
             var form = Hauptfenster(parameter, "Datenquellen");
             Waehle(form, "Name", "IMS");
-            Schreibmodus(form);
+            if (schreibmodus) Schreibmodus(form);
             return form;
         }
 
@@ -111,6 +113,64 @@ namespace Tests.QuataNia
                 Assert.Equal("Kabel 1", protokoll[11]);
                 Assert.Contains("K1\t" + _verteiler + "\tE1\t12x\tD1", protokoll);
                 Assert.Equal("D2", protokoll.Last());
+                form.Close();
+            }
+        }
+    
+        /// <summary>
+        /// IMS-Knoten A, B (zweimal: nur die höhere Id zählt) und C (ohne Belegung); Kabel A–B mit 5 Doppeladern, A–A und A–C.
+        /// Zieltabellen der Kupfer-Infrastruktur für Knoten, Kabel und Adern.
+        /// </summary>
+        private void KupferDaten()
+        {
+            OracleSql("CREATE TABLE T_IMS_FERNMELDE_KNOTEN (ID NUMBER(10), BEZEICHNUNG VARCHAR2(255))");
+            OracleSql("INSERT INTO T_IMS_FERNMELDE_KNOTEN VALUES (1, 'A'), (2, 'B'), (3, 'B'), (4, 'C')");
+            OracleSql("CREATE TABLE T_IMS_FERNMELDE_KNOTEN_BELEG (ID_KNOTEN VARCHAR2(50), BEZEICHNUNG VARCHAR2(255), ENDVERSCHLUSS VARCHAR2(50), ANSCHLUSSNR VARCHAR2(20), DIENST VARCHAR2(50))");
+            OracleSql("INSERT INTO T_IMS_FERNMELDE_KNOTEN_BELEG (ID_KNOTEN, BEZEICHNUNG) VALUES ('1', 'A'), ('3', 'B')");
+            OracleSql("CREATE TABLE T_IMS_FERNMELDE_KABEL (ID NUMBER(10), FERNMELDEKABEL VARCHAR2(255), VON VARCHAR2(255), NACH VARCHAR2(255), KABELTYP VARCHAR2(50), ANZAHL_DA NUMBER(5), LÄNGE_M NUMBER(10), EIGENTÜMER VARCHAR2(255))");
+            OracleSql("INSERT INTO T_IMS_FERNMELDE_KABEL VALUES (10, 'K1', 'A', 'B', 'A-2Y', 5, 120, 'Stadtwerke'), (11, 'K2', 'A', 'A', 'A-2Y', 2, 5, NULL), (12, 'K3', 'A', 'C', 'A-2Y', 2, 5, NULL)");
+            OracleSql("CREATE TABLE T_CU_KNOTEN (ID_GUID VARCHAR2(50), NUMMER NUMBER(10), NAME VARCHAR2(255))");
+            OracleSql("CREATE TABLE T_CU_KABEL (ID_GUID VARCHAR2(50), NUMMER NUMBER(10), NAME VARCHAR2(255), TYP VARCHAR2(50), ANZ_FASERN NUMBER(5), ID_KNOTEN_VON VARCHAR2(50), ID_KNOTEN_NACH VARCHAR2(50), LAENGE NUMBER(10), EIGENTUEMER VARCHAR2(255))");
+            OracleSql("CREATE TABLE T_CU_KABEL_FASERN (ID_GUID VARCHAR2(50), NUMMER NUMBER(5), ID_KABEL VARCHAR2(50))");
+            foreach (string t in new[] { "RANGIER_STECKPLATZ_VERB", "RANGIER_STECKPLAETZE", "RANGIER_FELDER", "DIENSTE_UNTERGEORDNET", "DIENSTE_VERFOLGEN", "DIENSTE_FASERN", "DIENSTE" })
+                OracleSql("CREATE TABLE T_CU_" + t + " (ID_GUID VARCHAR2(50))");
+            OracleSql("INSERT INTO T_CU_KNOTEN VALUES ('alt', 99, 'aus einem früheren Lauf')");
+        }
+
+        private void FortschrittSchliessen()
+        {
+            foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Text == "Fortschritt").ToList())
+                f.Close();
+        }
+
+        [Fact]
+        public void KupferKnotenUndKabelWerdenMigriert()
+        {
+            KupferDaten();
+            using (syneVo.FormHaupt form = Datenquellen())
+            {
+                Assert.True(Sonderfunktion(form, "IMS CU Migration"));
+                FortschrittSchliessen();
+
+                Assert.Equal(new[] { "Sie haben keine Berechtigung diese Funktion auszuführen." }, Meldungen);
+                Assert.Equal(new[] { "1|A", "3|B" }, OracleZeilen("SELECT NUMMER, NAME FROM T_CU_KNOTEN ORDER BY NUMMER").Select(z => string.Join("|", z)));
+                Assert.Equal(new[] { "K1|10|A|B|120|Stadtwerke|10" },
+                             OracleZeilen("SELECT k.NAME, k.ANZ_FASERN, v.NAME, n.NAME, k.LAENGE, k.EIGENTUEMER, (SELECT COUNT(*) FROM T_CU_KABEL_FASERN f WHERE f.ID_KABEL = k.ID_GUID) " +
+                                          "FROM T_CU_KABEL k JOIN T_CU_KNOTEN v ON v.ID_GUID = k.ID_KNOTEN_VON JOIN T_CU_KNOTEN n ON n.ID_GUID = k.ID_KNOTEN_NACH").Select(z => string.Join("|", z)));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void KupferMigrationNurImSchreibmodus()
+        {
+            KupferDaten();
+            using (syneVo.FormHaupt form = Datenquellen(false))
+            {
+                Assert.True(Sonderfunktion(form, "IMS CU Migration"));
+
+                Assert.Equal(new[] { "Sie haben keine Berechtigung diese Funktion auszuführen.", "Funktion ist nur im Schreibmodus ausführbar!" }, Meldungen);
+                Assert.Equal(new[] { "99|aus einem früheren Lauf" }, OracleZeilen("SELECT NUMMER, NAME FROM T_CU_KNOTEN").Select(z => string.Join("|", z)));
                 form.Close();
             }
         }
