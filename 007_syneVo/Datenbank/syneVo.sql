@@ -341,6 +341,37 @@ CREATE TABLE T_Vwg_DataGrid_Spalten (
   Visible BIT DEFAULT 1
 );
 
+CREATE TABLE t_verknuepfte_tabellen (
+  id_mastertabelle TEXT(255),
+  id_detailtabelle TEXT(255),
+  bezugsfeld_in_master TEXT(255),
+  bezugsfeld_in_detail TEXT(255)
+);
+
+CREATE TABLE t_verknuepfte_tabellen_konstellationen (
+  id LONG PRIMARY KEY,
+  name TEXT(255),
+  id_mastertabelle TEXT(255),
+  mastertabelle_spaltenkonfiguration TEXT(255),
+  mastertabelle_fenster_x LONG,
+  mastertabelle_fenster_y LONG,
+  mastertabelle_fenster_breite LONG,
+  mastertabelle_fenster_hoehe LONG,
+  mastertabelle_fenster_maximiert BIT DEFAULT 0
+);
+
+CREATE TABLE t_verknuepfte_tabellen_konstellationen_detailtabellen (
+  id LONG PRIMARY KEY,
+  id_konstellation LONG,
+  id_detailtabelle TEXT(255),
+  detailtabelle_spaltenkonfiguration TEXT(255),
+  detailtabelle_fenster_x LONG,
+  detailtabelle_fenster_y LONG,
+  detailtabelle_fenster_breite LONG,
+  detailtabelle_fenster_hoehe LONG,
+  detailtabelle_fenster_maximiert BIT DEFAULT 0
+);
+
 INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('Parameter > Version', '91', 'Version der Parameter-Datenbank (FormHaupt.m_ParameterVersionProgramm)');
 INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('Kunde > Name', 'syneVo', 'Name des Kunden (Fenstertitel, Ordner der Kundeneinstellungen)');
 INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('Kunde > Einstellungen > MdbErstellen', 'CREATE TABLE T_Vwg_DataGrid_Spalten ( AnmeldeName TEXT(255), TabellenId TEXT(255), FeldAlias TEXT(255), Width DOUBLE, DisplayIndex LONG, Visible BIT )#CREATE TABLE T_Form_Einstellungen ( AnmeldeName TEXT(255), FormName TEXT(255), ParaName TEXT(255), ParaWert TEXT(255) )', 'Tabellen der Datenbank mit den Kundeneinstellungen, durch # getrennt');

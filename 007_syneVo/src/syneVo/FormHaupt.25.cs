@@ -444,13 +444,10 @@ ORDER BY
 
                         using (Process p = Process.Start(m_ProgrammPfad, args))
                         {
-                            // Loops until the child process has an idle message loop within 30 s
-                            // and responds, so the next child starts only after the previous one
-                            // is up and the wait form stays in order. A child that never becomes
-                            // idle blocks this loop for good.
-                            do
-                            {
-                            } while (!p.WaitForInputIdle(30000) || !p.Responding);
+                            // Waits up to 30 s for the child's idle message loop, so the next child
+                            // starts only after the previous one is up and the wait form stays in
+                            // order (Mono knows no input idle and returns at once).
+                            p.WaitForInputIdle(30000);
                             // Remembers the process id per detail table. Opening the same detail
                             // table again overwrites the earlier id.
                             _abhaengigeUdvInstanzen[idTabelleDetail] = p.Id;
