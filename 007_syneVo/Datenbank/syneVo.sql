@@ -79,6 +79,8 @@ CREATE TABLE T_Sachdaten_Tabellen (
   `App_ObjektTrenner` TEXT(255),
   `App_SQLnachImport` MEMO,
   `App_BezeichnerSQL` MEMO,
+  `App_ImportIndex` LONG,
+  `App_ObjekteNachEntfernung` BIT DEFAULT 0,
   `Historisierung_aktiv` BIT DEFAULT 0,
   `Historisierung_Menue_anzeigen` BIT DEFAULT 0,
   `Tabelle_Historisierung` TEXT(255),
@@ -152,7 +154,11 @@ CREATE TABLE T_Sachdaten_Felder (
   `App_UeberschriftGroesse` LONG DEFAULT 0,
   `App_ZeilenumbruchZeichen` TEXT(255),
   `App_Suchfeld` BIT DEFAULT 0,
-  `App_Barcodescanner` BIT DEFAULT 0
+  `App_Barcodescanner` BIT DEFAULT 0,
+  `Tabelle_Alternativ` TEXT(255),
+  `SQL_Neu_Nachbereitung_Alternativ` MEMO,
+  `Bemerkung1` MEMO,
+  `TempTabelleErzeugen` BIT DEFAULT 0
 );
 
 CREATE TABLE T_Sachdaten_Felder_Hierarchie (
@@ -339,6 +345,28 @@ CREATE TABLE T_Vwg_DataGrid_Spalten (
   Width DOUBLE,
   DisplayIndex LONG,
   Visible BIT DEFAULT 1
+);
+
+CREATE TABLE T_Vwg_App_Feldbedingungen (
+  Id COUNTER PRIMARY KEY,
+  BedingungId TEXT(255),
+  SortierIndex LONG DEFAULT 0,
+  WertArt TEXT(255),
+  WertUnten TEXT(255),
+  WertUntenEinschliessen BIT DEFAULT 0,
+  WertOben TEXT(255),
+  WertObenEinschliessen BIT DEFAULT 0,
+  Farbe TEXT(255)
+);
+
+CREATE TABLE T_Vwg_App_Feldbedingungen_Zuordnung (
+  Id COUNTER PRIMARY KEY,
+  FeldId LONG,
+  ZielFeldId LONG,
+  BedingungId TEXT(255),
+  Art TEXT(255),
+  Beschreibung MEMO,
+  Bemerkungen MEMO
 );
 
 CREATE TABLE t_verknuepfte_tabellen (

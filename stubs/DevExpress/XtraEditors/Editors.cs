@@ -1069,7 +1069,7 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>Trennlinie.</summary>
-    public class SeparatorControl : Control
+    public class SeparatorControl : Control, System.ComponentModel.ISupportInitialize
     {
         public SeparatorControl()
         {
@@ -1082,6 +1082,9 @@ namespace DevExpress.XtraEditors
         public int LineThickness { get; set; } = 1;
         public bool AutoSizeMode { get; set; }
         public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel();
+
+        public void BeginInit() { }
+        public void EndInit() { }
 
         protected override void OnPaint(PaintEventArgs e)
         {
