@@ -123,6 +123,8 @@ namespace QuataNia
                     // position can be read. It must be hidden again, because ShowDialog throws on
                     // a form that is already visible.
                     m_frmFeldbedingungen.Visible = false;
+                    // Mono sperrt beim ShowDialog alle offenen Fenster, auch dieses schon einmal gezeigte: beim Anzeigen freigeben
+                    m_frmFeldbedingungen.VisibleChanged += (s, e) => { if (m_frmFeldbedingungen.Visible) m_frmFeldbedingungen.Enabled = true; };
                     m_frmFeldbedingungen.ShowDialog();
 
                 }

@@ -1,0 +1,67 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tests.QuataNia
+{
+    /// <summary>
+    /// "UDV Apps: Serverskripte anlegen" über den Verteiler der Sonderfunktionen: im gewählten Ordner entstehen die drei
+    /// Web-Handler formularliste*.ashx, download*.ashx und upload*.ashx aus den Vorlagen des Programms; im Lesemodus keiner.
+    /// </summary>
+    public class UDVAppSkripteTests : QuataNiaTest
+    {
+        private syneVo.FormHaupt Anlegen()
+        {
+            string parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
+            ParameterDatenbank(
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + parameter + "');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
+                "VALUES ('Datenquellen', 'Datenquellen', 'Datenquelle', 'Para', 'T_Daten_Quellen', 'SELECT Name FROM T_Daten_Quellen', 'Name', 'Name', FALSE, '');\n" +
+                Feld("Datenquellen", "Name", "String", 1) + Struktur("Datenquellen"));
+            Directory.CreateDirectory(Path.Combine(Ordner, "Skripte"));
+            var form = Hauptfenster(parameter, "Datenquellen");
+            DialogBedienen = f =>
+            {
+                ((FolderBrowserDialog)f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f)).SelectedPath = Path.Combine(Ordner, "Skripte");
+                f.DialogResult = DialogResult.OK;
+            };
+            return form;
+        }
+
+        [Fact]
+        public void DreiWebHandlerEntstehenImGewaehltenOrdner()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Schreibmodus(form);
+
+                Assert.True(Sonderfunktion(form, "UDV Apps: Serverskripte anlegen"));
+
+                Assert.Equal(new[] { "Skripte angelegt" }, Meldungen);
+                foreach (string handler in new[] { "formularliste", "download", "upload" })
+                {
+                    string skript = File.ReadAllText(Directory.GetFiles(Path.Combine(Ordner, "Skripte"), handler + "??????.ashx").Single());
+                    Assert.StartsWith("<%@ WebHandler Language=\"C#\" Class=\"" + handler + "\" %>", skript.TrimStart());
+                    Assert.Contains("public class " + handler + " : IHttpHandler, IRequiresSessionState", skript);
+                }
+                Assert.Equal(3, Directory.GetFiles(Path.Combine(Ordner, "Skripte")).Length);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void ImLesemodusEntstehtKeinSkript()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Assert.True(Sonderfunktion(form, "UDV Apps: Serverskripte anlegen"));
+
+                Assert.Equal(new[] { "Funktion ist nur im Schreibmodus ausführbar!" }, Meldungen);
+                Assert.Empty(Directory.GetFiles(Path.Combine(Ordner, "Skripte")));
+                form.Close();
+            }
+        }
+    }
+}
