@@ -21,9 +21,7 @@ namespace Tests.QuataNia
                 "VALUES ('Tabellen', 'Tabellen', 'Tabelle', 'Para', 'T_Sachdaten_Tabellen', 'SELECT Id, Datenquelle FROM T_Sachdaten_Tabellen', 'Id', 'Id', FALSE, '');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
                 "VALUES ('Pumpwerke', 'Pumpwerke', 'Pumpwerk', 'QN_SACHINFO.NET', 'T_PUMPWERKE', 'SELECT ID, NAME FROM T_PUMPWERKE', 'ID', 'NAME', FALSE, '');\n" +
-                Feld("Tabellen", "Id", "String", 1) + Feld("Tabellen", "Datenquelle", "String", 2) + Struktur("Tabellen") +
-                // Spalten der Kundendatenbank, die syneVo.sql (noch) nicht hat (Anfrage an lead)
-                (SchemaSkript().Contains("App_ImportIndex") ? "" : "ALTER TABLE T_Sachdaten_Tabellen ADD COLUMN App_ImportIndex LONG;\nALTER TABLE T_Sachdaten_Tabellen ADD COLUMN App_ObjekteNachEntfernung BIT DEFAULT 0;\n"));
+                Feld("Tabellen", "Id", "String", 1) + Feld("Tabellen", "Datenquelle", "String", 2) + Struktur("Tabellen"));
             var form = Hauptfenster(_parameter, "Tabellen");
             Waehle(form, "Id", "Pumpwerke");
             Schreibmodus(form);

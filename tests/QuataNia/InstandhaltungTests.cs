@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Tests.QuataNia
@@ -8,7 +9,10 @@ namespace Tests.QuataNia
     /// "Instandhaltung: Intervalle (mit Meldung)" über den Verteiler der Sonderfunktionen (Datenquelle
     /// &lt;Kürzel&gt;_SACHINFO.NET im Oracle-Ersatz auf dem lokalen PostgreSQL): für ein Objekt ohne Durchführung wird der
     /// nächste Intervallbeginn als individueller Zeitpunkt eingetragen; ein Intervallbeginn, der kein Tag und Monat
-    /// "TT.MM." ist, wird gemeldet und es wird nichts eingetragen.
+    /// "TT.MM." ist, wird gemeldet und es wird nichts eingetragen. "Instandhaltung: Einrichtung" legt auf der gewählten
+    /// Oracle-Datenquelle über das Einrichtungsfenster die Tabellen, Sichten und Auswahlfelder, in der Parameter-Datenbank
+    /// die UDV-Tabellen mit Feldern und die Struktur unter dem Strukturcode an; ohne virtuellen Benutzer (Pflichtfeld)
+    /// bleibt das Fenster offen und es wird nichts angelegt.
     /// </summary>
     public class InstandhaltungTests : QuataNiaTest
     {
@@ -57,6 +61,104 @@ namespace Tests.QuataNia
 
                 Assert.Equal(new[] { "Fehler beim Ermitteln der Intervalle!" }, Meldungen);
                 Assert.Empty(Zeiten());
+                form.Close();
+            }
+        }
+    
+        /// <summary>
+        /// Hauptfenster auf der UDV-Tabelle der Datenquellen, die Oracle-Datenquelle "IH" gewählt.
+        /// </summary>
+        private syneVo.FormHaupt Datenquellen(out string parameter)
+        {
+            parameter = System.IO.Path.Combine(Ordner, "Parameter", "syneVo.mdb");
+            ParameterDatenbank(OracleDatenquelle("IH") +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + parameter + "');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
+                "VALUES ('Datenquellen', 'Datenquellen', 'Datenquelle', 'Para', 'T_Daten_Quellen', 'SELECT Name, Anmeldename FROM T_Daten_Quellen', 'Name', 'Name', FALSE, '');\n" +
+                Feld("Datenquellen", "Name", "String", 1) + Feld("Datenquellen", "Anmeldename", "String", 2) + Struktur("Datenquellen"));
+            var form = Hauptfenster(parameter, "Datenquellen");
+            Waehle(form, "Name", "IH");
+            Schreibmodus(form);
+            return form;
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Steuerelemente(Control c)
+        {
+            foreach (Control k in c.Controls)
+            {
+                yield return k;
+                foreach (Control e in Steuerelemente(k)) yield return e;
+            }
+        }
+
+        private string[] OracleObjekte()
+        {
+            return OracleZeilen("SELECT table_name FROM information_schema.tables WHERE table_schema = '" + OracleBenutzer.ToLowerInvariant() + "' ORDER BY 1").Select(z => z[0]).ToArray();
+        }
+
+        /// <summary>
+        /// "Instandhaltung: Einrichtung" auf der gewählten Datenquelle; bedienen bekommt das Einrichtungsfenster, sobald es
+        /// modal offen ist (ausgeführt nach dem Takt des Fensterfängers, damit Meldungen dabei mitgelesen werden).
+        /// </summary>
+        private void Einrichten(syneVo.FormHaupt form, System.Action<Form> bedienen)
+        {
+            // Deskriptoren und Elemente der Grafik im Schema des virtuellen Benutzers (hier derselbe), auf die die Sichten verweisen
+            OracleSql("CREATE TABLE T_DESKRIPTOR (ENUM NUMBER(15), NAME VARCHAR2(255), WERT VARCHAR2(2000))");
+            OracleSql("CREATE TABLE T_ELEMENTE (ENUM NUMBER(15), XA NUMBER, YA NUMBER)");
+            DialogBedienen = f => f.BeginInvoke((Action)(() => bedienen(f)));
+            Assert.True(Sonderfunktion(form, "Instandhaltung: Einrichtung"));
+        }
+
+        private static void Klicken(Form f, string text)
+        {
+            Steuerelemente(f).OfType<Button>().Single(b => b.Text == text).PerformClick();
+        }
+
+        [Fact]
+        public void InstandhaltungWirdEingerichtet()
+        {
+            string parameter;
+            using (syneVo.FormHaupt form = Datenquellen(out parameter))
+            {
+                Einrichten(form, f =>
+                {
+                    Steuerelemente(f).OfType<TextBox>().Single(t => t.Text == "").Text = "30";
+                    Klicken(f, "OK");
+                });
+
+                Assert.Empty(Meldungen);
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == "Instandhaltung einrichten");
+                Assert.Equal(new[] { "t_deskriptor", "t_elemente", "t_ih_arbeiten_durchfuehrung", "t_ih_auswahlfelder", "t_ih_handbuecher", "t_ih_zeiten_individuell",
+                                     "v_ih_arbeiten", "v_ih_arbeiten_dummy", "v_ih_aufwand_dummy", "v_ih_aufwand_gesamt", "v_ih_aufwand_zutun", "v_ih_gesamt", "v_ih_gesamt_dummy",
+                                     "v_ih_objekte", "v_iha_dummy", "v_iho_dummy" }, OracleObjekte());
+                Assert.True(System.Convert.ToInt32(OracleSql("SELECT COUNT(*) FROM T_IH_AUSWAHLFELDER")) > 0);
+                Assert.Equal(9, AccessZeilen(parameter, "SELECT Id FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Instandhaltung > %'").Count);
+                Assert.True(AccessZeilen(parameter, "SELECT FeldName FROM T_Sachdaten_Felder WHERE TabellenId = 'Instandhaltung > anstehende Arbeiten'").Count > 0);
+                Assert.Equal(new[] { "30|Instandhaltung|", "30.100|anstehende Arbeiten|Instandhaltung > anstehende Arbeiten" },
+                             AccessZeilen(parameter, "SELECT Struktur, Titel, Tabelle FROM T_Tabellen_Struktur WHERE Struktur LIKE '30%' ORDER BY Struktur").Take(2).Select(z => string.Join("|", z)));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void OhneVirtuellenBenutzerWirdNichtsEingerichtet()
+        {
+            string parameter;
+            bool offenGeblieben = false;
+            using (syneVo.FormHaupt form = Datenquellen(out parameter))
+            {
+                Einrichten(form, f =>
+                {
+                    Steuerelemente(f).OfType<TextBox>().Single(t => t.Text == OracleBenutzer && !t.ReadOnly && t.Parent.Text == "Parameter").Text = " ";
+                    Klicken(f, "OK");
+                    offenGeblieben = f.Visible;
+                    Klicken(f, "Abbrechen");
+                });
+
+                Assert.True(offenGeblieben);
+                Assert.Equal(new[] { "Bitte füllen Sie die mit * gekennzeichneten Felder!" }, Meldungen);
+                Assert.Equal(new[] { "t_deskriptor", "t_elemente" }, OracleObjekte());
+                Assert.Empty(AccessZeilen(parameter, "SELECT Id FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Instandhaltung > %'"));
                 form.Close();
             }
         }

@@ -272,6 +272,8 @@ ORDER BY
             {
                 // ShowDialog throws if the form is already visible, so it is hidden first.
                 m_FormIHEinrichten.Visible = false;
+                // Mono sperrt beim ShowDialog alle offenen Fenster, auch dieses schon einmal gezeigte: beim Anzeigen freigeben
+                m_FormIHEinrichten.VisibleChanged += (s, e) => { if (((Form)s).Visible) ((Form)s).Enabled = true; };
                 // Only Cancel is logged here. Any other result ends silently at this level.
                 if (m_FormIHEinrichten.ShowDialog() == DialogResult.Cancel)
                 {

@@ -464,12 +464,7 @@ namespace QuataNia
       
       private void btnOK_Click (object sender, EventArgs e)
       {
-         if (m_FormIHEinrichten != null) {
-            m_FormIHEinrichten.DialogResult = DialogResult.OK;
-         }
-
-         // The OK result is set on the form before the mandatory check. When fields are missing,
-         // the method returns with the form still open.
+         // When fields are missing, the method returns with the form still open.
          if (!PflichtFelderGefuellt()) {
             SYVELIO.MeldungsFenster.Zeigen ("Bitte füllen Sie die mit * gekennzeichneten Felder!");
             return;
@@ -504,6 +499,12 @@ namespace QuataNia
             if (m_Log != null) {
                m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Information, String.Format("--- Ende IH Einrichtung ---"));
             }
+         }
+
+         // The OK result is set only after the setup: it closes the dialog, and closing ends the
+         // connections (Beenden); Mono raises the closing events as soon as the result is set.
+         if (m_FormIHEinrichten != null) {
+            m_FormIHEinrichten.DialogResult = DialogResult.OK;
          }
       }
 
