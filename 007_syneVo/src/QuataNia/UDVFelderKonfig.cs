@@ -139,6 +139,8 @@ namespace QuataNia
                 // ShowDialog refuses a form that is already visible. FormUDVFelderKonfigAufbauen
                 // has called Show, so the form must be hidden again first.
                 m_FormUDVFelderKonfig.Visible = false;
+                // Mono sperrt beim ShowDialog alle offenen Fenster, auch dieses schon einmal gezeigte: beim Anzeigen freigeben
+                m_FormUDVFelderKonfig.VisibleChanged += (s, e) => { if (m_FormUDVFelderKonfig != null && m_FormUDVFelderKonfig.Visible) m_FormUDVFelderKonfig.Enabled = true; };
                 if (m_FormUDVFelderKonfig.ShowDialog() == DialogResult.Cancel)
                 {
                     m_Log?.Eintrag(SYVELIO.Log.Wichtigkeit.Debug, string.Format("        \t  Abbruch durch Benutzer."));
