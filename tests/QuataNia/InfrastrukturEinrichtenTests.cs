@@ -9,8 +9,8 @@ namespace Tests.QuataNia
     /// "Kupfer: Infrastruktur einrichten" über den Verteiler der Sonderfunktionen auf der UDV-Tabelle der Datenquellen
     /// (Oracle-Ersatz auf dem lokalen PostgreSQL): das Einrichtungsfenster legt für die gewählte Datenquelle die
     /// Oracle-Tabellen, die UDV-Tabellen mit Feldern, die Struktur unter dem Strukturcode und die Parameter an; ohne den
-    /// Strom-Benutzer wird gemeldet und nichts angelegt. "LWL: Infrastruktur einrichten" öffnet ohne das Herstellerrecht
-    /// (m_fgSYVELIO) nichts.
+    /// Strom-Benutzer wird gemeldet und nichts angelegt. "LWL: Infrastruktur einrichten" und "Leerrohrverwaltung
+    /// einrichten" öffnen ohne das Herstellerrecht (m_fgSYVELIO) nichts.
     /// </summary>
     public class InfrastrukturEinrichtenTests : QuataNiaTest
     {
@@ -115,6 +115,22 @@ namespace Tests.QuataNia
                 Assert.Equal(new[] { "Sie haben keine Berechtigung diese Funktion auszuführen." }, Meldungen);
                 Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == "LWL Infrastruktur einrichten");
                 Assert.Equal(new[] { "t_vorhanden" }, OracleTabellen());
+                form.Close();
+            }
+        }
+    
+        [Fact]
+        public void LeerrohrverwaltungNurMitHerstellerrecht()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Schreibmodus(form);
+
+                Assert.False(Sonderfunktion(form, "Leerrohrverwaltung einrichten"));
+
+                Assert.Equal(new[] { "Sie haben keine Berechtigung diese Funktion auszuführen." }, Meldungen);
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text.StartsWith("Leerrohrverwaltung einrichten"));
+                Assert.Equal(0, Anzahl("SELECT COUNT(*) FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Telekomm > Leerrohre%'"));
                 form.Close();
             }
         }
