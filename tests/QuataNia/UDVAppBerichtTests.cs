@@ -30,13 +30,8 @@ namespace Tests.QuataNia
             using (var vorlage = WordprocessingDocument.Create(Path.Combine(Ordner, "Parameter", "Vorlage.docx"), DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
                 vorlage.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph()));
             string parameter = ParameterDatenbank(
-                // Fehlt noch in syneVo.sql (Anfrage an lead), TabellenInfoLesen des Berichts liest sie
-                "ALTER TABLE T_Sachdaten_Tabellen ADD COLUMN App_ImportIndex LONG;\n" +
                 "CREATE TABLE T_Vwg_AppParameter (Name TEXT(255), Wert MEMO, TabellenId TEXT(255));\n" +
                 "CREATE TABLE T_Vwg_AppDokuImport (TabellenId TEXT(255));\n" +
-                "CREATE TABLE T_Vwg_App_Feldbedingungen_Zuordnung (BedingungId LONG, FeldId LONG, ZielFeldId LONG, Art TEXT(255));\n" +
-                "CREATE TABLE T_Vwg_App_Feldbedingungen (BedingungId LONG, SortierIndex LONG, WertArt TEXT(255), WertUnten TEXT(255), WertUntenEinschliessen TEXT(255), " +
-                "WertOben TEXT(255), WertObenEinschliessen TEXT(255), Farbe TEXT(255));\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', '" + DokuVwg + "');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', '" + dokumente + "');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > PDF > Vorlage', 'Vorlage.docx');\n" +

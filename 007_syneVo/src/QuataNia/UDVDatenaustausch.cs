@@ -48,6 +48,8 @@ namespace QuataNia
             // FormAufbauen has already shown the form without a modal loop, and ShowDialog needs
             // the form hidden first.
             m_frmAppDatenaustausch.Visible = false;
+            // Mono sperrt beim ShowDialog alle offenen Fenster, auch dieses schon einmal gezeigte: beim Anzeigen freigeben
+            m_frmAppDatenaustausch.VisibleChanged += (s, e) => { if (m_frmAppDatenaustausch != null && m_frmAppDatenaustausch.Visible) m_frmAppDatenaustausch.Enabled = true; };
             if (m_frmAppDatenaustausch.ShowDialog() == DialogResult.Cancel)
             {
                 return false;
