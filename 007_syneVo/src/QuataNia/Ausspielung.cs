@@ -227,6 +227,8 @@ namespace QuataNia
             {
                 // ShowDialog fails on a form that is already visible, so it is hidden again first.
                 m_frmThemenBenutzerZuordnen.Visible = false;
+                // Mono sperrt beim ShowDialog alle offenen Fenster, auch dieses schon einmal gezeigte: beim Anzeigen freigeben
+                m_frmThemenBenutzerZuordnen.VisibleChanged += (s, e) => { if (m_frmThemenBenutzerZuordnen.Visible) m_frmThemenBenutzerZuordnen.Enabled = true; };
 
 
                 DialogResult result = m_frmThemenBenutzerZuordnen.ShowDialog();
