@@ -409,7 +409,7 @@ namespace syneVo
             ordnerEinklappenTsmi.Name = "ordnerEinklappenTsmi";
             ordnerEinklappenTsmi.Click += ordnerEinklappenToolStripMenuItem_Click;
 
-            m_BaumContextMenu.Items.AddRange(new ToolStripMenuItem[] { TabelOef, zuFavoritenHinzufuegenTsmi, ordnerErweiternTsmi, ordnerEinklappenTsmi });
+            m_BaumContextMenu.Items.AddRange(new ToolStripMenuItem[] { TabelOef, verknuepfteTabelleOeffnenTsmi, zuFavoritenHinzufuegenTsmi, ordnerErweiternTsmi, ordnerEinklappenTsmi });
 
             BaumTabellen.ContextMenuStrip = m_BaumContextMenu;
             BaumTabellen.MouseDown += BaumTabellen_MouseDown;
@@ -432,10 +432,11 @@ namespace syneVo
             var gewaehlterEintrag = m_GewaehlteTabelle.Tag as BaumKnotenInfo;
 
             // Group nodes without a table allow only expand and collapse. Table entries allow only
-            // open and add to favourites.
+            // open, open as linked table (a detail of the current table) and add to favourites.
             if ((gewaehlterEintrag == null) || (gewaehlterEintrag.Tabelle == string.Empty))
             {
                 m_BaumContextMenu.Items["TabelleOeffnen"].Visible = false;
+                m_BaumContextMenu.Items["verknuepfteTabelleOeffnenTsmi"].Visible = false;
                 m_BaumContextMenu.Items["zuFavoritenHinzufuegenTsmi"].Visible = false;
                 m_BaumContextMenu.Items["ordnerErweiternTsmi"].Enabled = true;
                 m_BaumContextMenu.Items["ordnerEinklappenTsmi"].Enabled = true;
@@ -443,6 +444,7 @@ namespace syneVo
             else
             {
                 m_BaumContextMenu.Items["TabelleOeffnen"].Visible = true;
+                m_BaumContextMenu.Items["verknuepfteTabelleOeffnenTsmi"].Visible = m_TabellenInfo != null && IstAlsDetailTabelleAuswaehlbar(gewaehlterEintrag.Tabelle);
                 m_BaumContextMenu.Items["zuFavoritenHinzufuegenTsmi"].Visible = true;
                 m_BaumContextMenu.Items["ordnerErweiternTsmi"].Enabled = false;
                 m_BaumContextMenu.Items["ordnerEinklappenTsmi"].Enabled = false;
