@@ -12,7 +12,8 @@ namespace Tests.QuataNia
     /// "TT.MM." ist, wird gemeldet und es wird nichts eingetragen. "Instandhaltung: Einrichtung" legt auf der gewählten
     /// Oracle-Datenquelle über das Einrichtungsfenster die Tabellen, Sichten und Auswahlfelder, in der Parameter-Datenbank
     /// die UDV-Tabellen mit Feldern und die Struktur unter dem Strukturcode an; ohne virtuellen Benutzer (Pflichtfeld)
-    /// bleibt das Fenster offen und es wird nichts angelegt.
+    /// bleibt das Fenster offen und es wird nichts angelegt. Aus dem Einrichtungsfenster kommt die Sparte VIRTUELL in die
+    /// Parameter.mdb des Auskunftssystems.
     /// </summary>
     public class InstandhaltungTests : QuataNiaTest
     {
@@ -159,6 +160,30 @@ namespace Tests.QuataNia
                 Assert.Equal(new[] { "Bitte füllen Sie die mit * gekennzeichneten Felder!" }, Meldungen);
                 Assert.Equal(new[] { "t_deskriptor", "t_elemente" }, OracleObjekte());
                 Assert.Empty(AccessZeilen(parameter, "SELECT Id FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Instandhaltung > %'"));
+                form.Close();
+            }
+        }
+    
+        [Fact]
+        public void SparteVirtuellKommtInDieParameterMdb()
+        {
+            // Parameter.mdb des Auskunftssystems liegt einen Ordner über der Parameter-Datenbank
+            string auskunft = System.IO.Path.Combine(Ordner, "Parameter.mdb");
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(auskunft, "CREATE TABLE T_AllgemeinePara (THEMA TEXT(255), PARAMETERNAME TEXT(255), PARAMETERWERT TEXT(255), BEMERKUNG TEXT(255), Id LONG, Gefroren BIT, Plotten BIT);\n");
+            string parameter;
+            using (syneVo.FormHaupt form = Datenquellen(out parameter))
+            {
+                Einrichten(form, f =>
+                {
+                    Klicken(f, "Parameter: Sparte VIRTUELL einfügen");
+                    Klicken(f, "Abbrechen");
+                });
+
+                Assert.Empty(Meldungen);
+                Assert.Equal(new[] { "~SDF-VERZEICHNIS|", "~SDF-VERZEICHNIS_SYVELIO|", "ORACLE-BENUTZER|" + OracleBenutzer, "ORACLE-PASSWORT|" + OracleBenutzer,
+                                     "ORACLE-VERBINDUNGSSTRING|Provider=OraOLEDB.Oracle.1;Persist Security Info=False;Data Source=cyraria" },
+                             AccessZeilen(auskunft, "SELECT PARAMETERNAME, PARAMETERWERT FROM T_AllgemeinePara WHERE THEMA = 'SPARTE_VIRTUELL'").Select(z => string.Join("|", z)));
+                Assert.Empty(OracleObjekte().Where(t => t.StartsWith("t_ih")));
                 form.Close();
             }
         }

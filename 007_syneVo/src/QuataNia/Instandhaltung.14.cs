@@ -326,6 +326,8 @@ namespace QuataNia
             // The parameter database is expected one folder above the folder of m_MDBParaPfad. For
             // example C:\A\B\x.mdb leads to C:\A\Parameter.mdb.
             string Pfad = Path.Combine(fi.Directory.Parent.FullName, "Parameter.mdb");
+            // Verbindungsobjekt anlegen (wie m_DBPara in Init); das Feld ist sonst leer
+            this.m_DBParameter = new SYVELIO.DB();
 
             // Verbindungsstring zur Datenquelle
             string VString = string.Format("{0};Data Source={1};Persist Security Info=False;", this.m_JetProvider, Pfad);
@@ -370,6 +372,7 @@ namespace QuataNia
             // Same layout as the parameter database: cvMapGuide.mdb sits one folder above the
             // folder of m_MDBParaPfad.
             string Pfad = Path.Combine(fi.Directory.Parent.FullName, "cvMapGuide.mdb");
+            this.m_DBMapGuide = new SYVELIO.DB();
 
             // Verbindungsstring zur Datenquelle
             string VString = string.Format("{0};Data Source={1};Persist Security Info=False;", this.m_JetProvider, Pfad);

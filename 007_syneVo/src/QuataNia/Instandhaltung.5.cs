@@ -609,14 +609,17 @@ namespace QuataNia
             SYVELIO.MeldungsFenster.Zeigen ("Bitte füllen Sie die mit * gekennzeichneten Felder!");
             return;
          }
+         // The Sparte parameters carry the virtual user, so it is taken over from its textbox.
+         m_DBBenutzerVirtuell = m_tbDBBenutzerVirtuell.Text;
          if (!VerbindeParameter()) {
             SYVELIO.MeldungsFenster.Zeigen("Verbindung zur Parameter.mdb konnte nicht hergestellt werden!");
          }
          else {
-            // The generated SQL holds several statements separated by ';'. Each piece is executed
+            // The generated SQL holds several statements, each ending with ';' at the end of its
+            // line (the connection string value holds ';' itself). Each piece is executed
             // separately against the parameter database. A trailing ';' produces an empty last
             // piece, which is passed along as well.
-            string[] sqls = GibSparteSQL().Split(';');
+            string[] sqls = System.Text.RegularExpressions.Regex.Split(GibSparteSQL(), @";\s*$", System.Text.RegularExpressions.RegexOptions.Multiline);
             if (!SQLsAusfuehren(sqls, m_DBParameter))
             {
                SYVELIO.MeldungsFenster.Zeigen("Sparte VIRTUELL konnte nicht in die Parameter.mdb eingefügt werden!");

@@ -65,6 +65,8 @@ namespace QuataNia
         SYVELIO.MeldungsFenster.Zeigen("Bitte füllen Sie die mit * gekennzeichneten Felder!");
         return;
       }
+      // The feature source is named after the virtual user, so it is taken over from its textbox.
+      m_DBBenutzerVirtuell = m_tbDBBenutzerVirtuell.Text;
       if (!VerbindeMapGuide())
         SYVELIO.MeldungsFenster.Zeigen("Verbindung zur cvMapGuide.mdb konnte nicht hergestellt werden!");
       else
