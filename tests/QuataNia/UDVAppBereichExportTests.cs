@@ -1,0 +1,95 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests.QuataNia
+{
+    /// <summary>
+    /// "UDV Apps: Bereiche exportieren" über den Verteiler der Sonderfunktionen auf der Liste der App-Bereiche: für den
+    /// gewählten Bereich entsteht im Exportpfad die Formular-Datenbank cvUDV_Formular&lt;Bereich&gt;.db3 mit dem Formular
+    /// der Tabelle, die für den Bereich ausgespielt wird, und der Parameter "UDV Apps > Export > Aktiv" ist danach
+    /// wieder frei; ohne gewählten Bereich wird gemeldet und nichts exportiert.
+    /// </summary>
+    public class UDVAppBereichExportTests : QuataNiaTest
+    {
+        private string _parameter, _ausgang;
+
+        private syneVo.FormHaupt Anlegen()
+        {
+            _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
+            _ausgang = Path.Combine(Ordner, "Ausgang");
+            Directory.CreateDirectory(_ausgang);
+            string orte = Path.Combine(Ordner, "orte.db3");
+            Sql(orte, "CREATE TABLE orte (id INTEGER PRIMARY KEY, name TEXT, einwohner INTEGER); INSERT INTO orte VALUES (1, 'Aachen', 250000), (2, 'Bonn', 330000);");
+            ParameterDatenbank(
+                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppBereiche (Bereich TEXT(255) PRIMARY KEY, AusspielungDeaktivieren BIT DEFAULT 0);") +
+                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppBereiche_Parameter (Bereich TEXT(255), Name TEXT(255), Wert MEMO, Bemerkungen MEMO);") +
+                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppBenutzer (BenutzerName TEXT(255) PRIMARY KEY, Passwort TEXT(255), Nachname TEXT(255), Vorname TEXT(255), Ablaufdatum DATETIME, " +
+                                    "SpeichernUndUpload BIT DEFAULT 0, AbgleichImHintergrund BIT DEFAULT 0, Bereiche TEXT(255), PasswortAenderungDatum TEXT(255));") +
+                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppBenutzer_AppAusblenden (BenutzerName TEXT(255), Tabelle TEXT(255));") +
+                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppExporteImporte (Id COUNTER PRIMARY KEY, Datum DATETIME, Art TEXT(255), Status TEXT(255), Protokoll MEMO);") +
+                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppObjekte (ObjektTyp TEXT(255), `SQL` MEMO, Datenquelle TEXT(255), ObjektHierarchie BIT DEFAULT 0, DatenSQL MEMO);") +
+                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppObjekte_Daten (ObjektTyp TEXT(255), Thema TEXT(255), `SQL` MEMO, Datenquelle TEXT(255));") +
+                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppObjekte_Filter (ObjektTyp TEXT(255), TabellenId TEXT(255), Filter TEXT(255), `SQL` MEMO);") +
+                "INSERT INTO T_Vwg_App_Feldbedingungen (BedingungId, SortierIndex, WertArt, WertUnten) VALUES ('Großstadt', 1, 'Zahl', '100000');\n" +
+                // Feld 3 (einwohner) blendet Feld 2 (name) ein: die Felder der Orte werden als erste angelegt
+                "INSERT INTO T_Vwg_App_Feldbedingungen_Zuordnung (FeldId, ZielFeldId, BedingungId, Art) VALUES (3, 2, 'Großstadt', 'Einblenden');\n" +
+                "INSERT INTO T_Vwg_AppBereiche (Bereich) VALUES ('Nord');\n" +
+                "INSERT INTO T_Vwg_AppBereiche (Bereich) VALUES ('Süd');\n" +
+                "INSERT INTO T_Vwg_AppBenutzer (BenutzerName, Passwort, Nachname, Vorname, Bereiche) VALUES ('anna', 'geheim', 'A.', 'Anna', 'Nord');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Export > Aktiv', '0');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Export > Rechte setzen', '0');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Export > Pfad', '" + _ausgang + "');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('OrteQuelle', 'SQLite', '" + orte + "');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId, App_Export, App_ExportBereiche, App_FormularName, App_GruppenName, App_IdFeld) " +
+                "VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', 'SELECT id, name, einwohner FROM orte', 'id', 'name', FALSE, '', TRUE, 'Nord', 'Ortsformular', 'Orte', 'id');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
+                "VALUES ('Bereiche', 'Bereiche', 'Bereich', 'Para', 'T_Vwg_AppBereiche', 'SELECT Bereich FROM T_Vwg_AppBereiche', 'Bereich', 'Bereich', FALSE, '');\n" +
+                Feld("Orte", "id", "Int64", 1) + Feld("Orte", "name", "String", 2) + Feld("Orte", "einwohner", "Int64", 3) +
+                Feld("Bereiche", "Bereich", "String", 1) + Struktur("Bereiche"));
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(Ordner, "Parameter", "syneVo_Kunde.mdb"), "CREATE TABLE T_Allgemeine_Parameter (Name TEXT(255) PRIMARY KEY, Wert MEMO);\n");
+            var form = Hauptfenster(_parameter, "Bereiche");
+            Schreibmodus(form);
+            return form;
+        }
+
+        [Fact]
+        public void FormularDatenbankDesBereichsEntsteht()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Waehle(form, "Bereich", "Nord");
+
+                Assert.True(Sonderfunktion(form, "UDV Apps: Bereiche exportieren"), string.Join(" | ", Meldungen));
+
+                Assert.Equal(new[] { "Bereiche exportiert." }, Meldungen);
+                Assert.Equal("0", AccessZeilen(_parameter, "SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = 'UDV Apps > Export > Aktiv'").Single()[0]);
+                Assert.Equal(new[] { "cvUDV_FormularNord.db3" }, Directory.GetFiles(_ausgang).Select(Path.GetFileName));
+                string db3 = Path.Combine(_ausgang, "cvUDV_FormularNord.db3");
+                Assert.Equal(new[] { "Orte|Ortsformular|Orte|id" }, Zeilen(db3, "SELECT TabellenId, FormularName, GruppenName, IdFeld FROM UDVFormulare").Select(z => string.Join("|", z)));
+                Assert.Equal(new[] { "id", "name", "einwohner" }, Zeilen(db3, "SELECT FeldName FROM UDVFelder WHERE TabellenId = 'Orte' ORDER BY Id").Select(z => z[0]));
+                Assert.Equal(new[] { "name|einwohner|Einblenden|Zahl|100000" }, Zeilen(db3, "SELECT Zielfeld, Quellenfeld, BedingungArt, WertArt, WertUnten FROM UDVFeldbedingungen").Select(z => string.Join("|", z)));
+                Assert.Equal(new[] { "anna" }, Zeilen(db3, "SELECT BenutzerName FROM UDVBenutzer").Select(z => z[0]));
+                Assert.Equal("Nord", Zeilen(db3, "SELECT ParameterWert FROM UDVParameter WHERE ParameterName = 'Exportbereich'").Single()[0]);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void OhneBereichWirdNichtsExportiert()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                form.m_DataGrid.ClearSelection();
+
+                Assert.False(Sonderfunktion(form, "UDV Apps: Bereiche exportieren"));
+
+                Assert.Equal(new[] { "Bitte wählen Sie mindestens einen Bereich!" }, Meldungen);
+                Assert.Equal("0", AccessZeilen(_parameter, "SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = 'UDV Apps > Export > Aktiv'").Single()[0]);
+                Assert.Empty(Directory.GetFiles(_ausgang));
+                form.Close();
+            }
+        }
+    }
+}
