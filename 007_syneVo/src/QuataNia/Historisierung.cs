@@ -586,6 +586,8 @@ namespace QuataNia
             // Visible is set to false before ShowDialog, since ShowDialog cannot be called on a
             // form that is already visible.
             m_FormInstallation.Visible = false;
+            // Mono sperrt beim ShowDialog alle offenen Fenster, auch dieses schon einmal gezeigte: beim Anzeigen freigeben
+            m_FormInstallation.VisibleChanged += (s, e) => { if (m_FormInstallation.Visible) m_FormInstallation.Enabled = true; };
             // Connections stay open while the modal dialog runs and are closed only after it
             // returns.
             m_FormInstallation.ShowDialog();
@@ -653,6 +655,8 @@ namespace QuataNia
                 return false;
             }
             m_frmHistorisierung.Visible = false;
+            // Mono sperrt beim ShowDialog alle offenen Fenster, auch dieses schon einmal gezeigte: beim Anzeigen freigeben
+            m_frmHistorisierung.VisibleChanged += (s, e) => { if (m_frmHistorisierung.Visible) m_frmHistorisierung.Enabled = true; };
             DialogResult Rv = m_frmHistorisierung.ShowDialog();
             // OK means a historic value was applied, so the main table is reloaded; Abort signals
             // that applying failed.
@@ -746,6 +750,8 @@ namespace QuataNia
                 return false;
             }
             m_frmSchnappschuesse.Visible = false;
+            // Mono sperrt beim ShowDialog alle offenen Fenster, auch dieses schon einmal gezeigte: beim Anzeigen freigeben
+            m_frmSchnappschuesse.VisibleChanged += (s, e) => { if (m_frmSchnappschuesse.Visible) m_frmSchnappschuesse.Enabled = true; };
             // This dialog's result is ignored; the snapshot view never triggers a reload.
             m_frmSchnappschuesse.ShowDialog();
 
@@ -784,6 +790,8 @@ namespace QuataNia
                 return false;
             }
             m_frmAlleDaten.Visible = false;
+            // Mono sperrt beim ShowDialog alle offenen Fenster, auch dieses schon einmal gezeigte: beim Anzeigen freigeben
+            m_frmAlleDaten.VisibleChanged += (s, e) => { if (m_frmAlleDaten.Visible) m_frmAlleDaten.Enabled = true; };
             DialogResult Res = m_frmAlleDaten.ShowDialog();
             // Same result handling as the archive view: OK reloads the table, Abort reports a
             // failed restore.

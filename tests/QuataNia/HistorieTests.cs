@@ -1,0 +1,86 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tests.QuataNia
+{
+    /// <summary>
+    /// "UDV: Historisierung: Historie" über den Verteiler der Sonderfunktionen: für das gewählte Feld zeigt das Fenster
+    /// "Historie von …" die früheren Werte (jüngster zuerst); ein gewählter früherer Wert wird in den Datensatz übernommen
+    /// und als Aktualisierung historisiert; sind mehrere Felder gewählt, wird gemeldet.
+    /// </summary>
+    public class HistorieTests : QuataNiaTest
+    {
+        private const string Spalten = "ID_GUID TEXT, DATENQUELLE TEXT, TABELLE TEXT, ID_UDV_TABELLE TEXT, ID_DATENSATZ TEXT, BEZEICHNER_DATENSATZ TEXT, FELD TEXT, FELD_ALIAS TEXT, " +
+                                       "FELD_INDEX INTEGER, WERT TEXT, AKTION TEXT, ART TEXT, HERKUNFT TEXT, DATUM TEXT, UHRZEIT TEXT, BENUTZER TEXT, ID_TRANSAKTION TEXT, NR_TRANSAKTION INTEGER, BEMERKUNGEN TEXT";
+
+        private string _orte, _hist;
+
+        private syneVo.FormHaupt Anlegen()
+        {
+            _orte = System.IO.Path.Combine(Ordner, "orte.db3");
+            Sql(_orte, "CREATE TABLE orte (id INTEGER PRIMARY KEY, name TEXT, einwohner INTEGER); INSERT INTO orte VALUES (1, 'Aachen', 250000), (2, 'Bonn', 330000);");
+            _hist = System.IO.Path.Combine(Ordner, "hist.db3");
+            Sql(_hist, "CREATE TABLE T_HIST (" + Spalten + "); CREATE TABLE T_ARCHIV (" + Spalten + "); CREATE TABLE T_SCHNAPP (" + Spalten + "); " +
+                       "INSERT INTO T_HIST (DATENQUELLE, TABELLE, ID_UDV_TABELLE, ID_DATENSATZ, BEZEICHNER_DATENSATZ, FELD, FELD_ALIAS, WERT, AKTION, ART, DATUM, UHRZEIT, BENUTZER) VALUES " +
+                       "('OrteQuelle', 'orte', 'Orte', '2', 'Ort: Bonn', 'name', 'name', 'Bonner', 'Initialisierung', 'String', '2024-01-01', '10:00:00', 'test'), " +
+                       "('OrteQuelle', 'orte', 'Orte', '2', 'Ort: Bonn', 'name', 'name', 'Bonn', 'Aktualisierung', 'String', '2024-03-01', '09:00:00', 'test');");
+            string parameter = ParameterDatenbank(
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('OrteQuelle', 'SQLite', '" + _orte + "');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('HistQuelle', 'SQLite', '" + _hist + "');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId, " +
+                "Historisierung_aktiv, Datenquelle_Historisierung, Tabelle_Historisierung, Tabelle_Archivierung, Tabelle_Schnappschuss) " +
+                "VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', 'SELECT id, name, einwohner FROM orte', 'id', 'name', FALSE, '', TRUE, 'HistQuelle', 'T_HIST', 'T_ARCHIV', 'T_SCHNAPP');\n" +
+                Feld("Orte", "id", "Int64", 1) + Feld("Orte", "name", "String", 2) + Feld("Orte", "einwohner", "Int64", 3) + Struktur("Orte"));
+            var form = Hauptfenster(parameter, "Orte");
+            Schreibmodus(form);
+            return form;
+        }
+
+        [Fact]
+        public void FruehererWertWirdUebernommen()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                // nur die Zelle "name" von Bonn wählen
+                int spalte = form.m_DataGrid.Columns.Cast<DataGridViewColumn>().First(c => c.HeaderText == "name").Index;
+                form.m_DataGrid.ClearSelection();
+                form.m_DataGrid.Rows.Cast<DataGridViewRow>().First(z => System.Convert.ToString(z.Cells[spalte].Value) == "Bonn").Cells[spalte].Selected = true;
+                string[] werte = null;
+                DialogBedienen = f =>
+                {
+                    var raster = f.Controls.OfType<DataGridView>().Single();
+                    werte = raster.Rows.Cast<DataGridViewRow>().Select(z => System.Convert.ToString(z.Cells[0].Value)).ToArray();
+                    raster.ClearSelection();
+                    raster.Rows[1].Selected = true;
+                    f.Controls.OfType<Button>().Single().PerformClick();
+                    f.Close();
+                };
+
+                Assert.True(Sonderfunktion(form, "UDV: Historisierung: Historie"));
+
+                Assert.True(DialogBedienen == null, string.Join(" | ", Meldungen));
+                Assert.Empty(Meldungen);
+                Assert.Equal(new[] { "Bonn", "Bonner" }, werte);
+                Assert.Equal("Bonner", Zeilen(_orte, "SELECT name FROM orte WHERE id = 2").Single()[0]);
+                Assert.Equal(new[] { "Bonner|Aktualisierung" }, Zeilen(_hist, "SELECT WERT, AKTION FROM T_HIST WHERE ART = 'manuell (per Sonderfunktion)'").Select(z => string.Join("|", z)));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void MehrereFelderWerdenGemeldet()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Waehle(form, "name", "Bonn");
+
+                Assert.True(Sonderfunktion(form, "UDV: Historisierung: Historie"));
+
+                Assert.Equal(new[] { "Bitte wählen Sie genau ein Feld!" }, Meldungen);
+                Assert.Equal("Bonn", Zeilen(_orte, "SELECT name FROM orte WHERE id = 2").Single()[0]);
+                form.Close();
+            }
+        }
+    }
+}
