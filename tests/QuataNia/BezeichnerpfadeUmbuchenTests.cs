@@ -1,0 +1,86 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests.QuataNia
+{
+    /// <summary>
+    /// "UDV: Bezeichnerpfade umbuchen" über den Verteiler der Sonderfunktionen auf der Liste der Umbuchungen
+    /// (T_Vwg_Bezeichnerpfade): die UDV-Tabelle der gewählten Umbuchung liefert alte und neue Bezeichnerpfade, nach der
+    /// Rückfrage bekommen die Dokumente unter dem alten Pfad (auch darunter) den neuen, und die Umbuchung wird mit ihren
+    /// Rücknahme-Anweisungen protokolliert; ohne gewählte Umbuchung wird gemeldet und nichts umgebucht.
+    /// </summary>
+    public class BezeichnerpfadeUmbuchenTests : QuataNiaTest
+    {
+        private string _parameter, _dokuVwg;
+
+        private syneVo.FormHaupt Anlegen()
+        {
+            _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
+            _dokuVwg = Path.Combine(Ordner, "DokuVwg.mdb");
+            string orte = Path.Combine(Ordner, "orte.db3");
+            Sql(orte, "CREATE TABLE orte (id INTEGER PRIMARY KEY, pfad_alt TEXT, pfad_neu TEXT); " +
+                      "INSERT INTO orte VALUES (1, '[Ort: Aachen]', '[Stadt: Aachen]'), (2, '[Ort: Bonn]', '[Ort: Bonn]');");
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(_dokuVwg,
+                "CREATE TABLE T_Dokumente (DokuId COUNTER PRIMARY KEY, Ordner TEXT(255), Bezeichnung TEXT(255), DateiName TEXT(255), ErstelltAm DATETIME, ErfasstAm DATETIME, " +
+                "ErfasstVon TEXT(255), Bemerkung MEMO, DateiPfadOri MEMO, UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, Aufnahmedatum DATETIME);\n" +
+                "INSERT INTO T_Dokumente (DateiName, UDVBezeichnerPfad) VALUES ('karte.pdf', '[Ort: Aachen]');\n" +
+                "INSERT INTO T_Dokumente (DateiName, UDVBezeichnerPfad) VALUES ('plan.pdf', '[Ort: Aachen] > [Straße: Ring]');\n" +
+                "INSERT INTO T_Dokumente (DateiName, UDVBezeichnerPfad) VALUES ('foto.jpg', '[Ort: Bonn]');\n");
+            ParameterDatenbank(
+                "CREATE TABLE T_Vwg_Bezeichnerpfade (IdGuid TEXT(255) PRIMARY KEY, UDVTabelle TEXT(255), PruefungDatenquelle TEXT(255), PruefungSQL MEMO);\n" +
+                "CREATE TABLE T_Vwg_Bezeichnerpfade_Umbuchungen (IdUmbuchung TEXT(255), Nummer LONG, Datum DATETIME, UpdateSQLs MEMO, RollbackSQLs MEMO, Log MEMO);\n" +
+                "INSERT INTO T_Vwg_Bezeichnerpfade (IdGuid, UDVTabelle) VALUES ('u1', 'Orte');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', '" + _dokuVwg + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', '" + Ordner + "');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('OrteQuelle', 'SQLite', '" + orte + "');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
+                "VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', 'SELECT id, pfad_alt AS BEZEICHNERPFAD_ALT, pfad_neu AS BEZEICHNERPFAD_NEU FROM orte', 'id', 'id', FALSE, '');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
+                "VALUES ('Umbuchungen', 'Umbuchungen', 'Umbuchung', 'Para', 'T_Vwg_Bezeichnerpfade', 'SELECT IdGuid, UDVTabelle FROM T_Vwg_Bezeichnerpfade', 'IdGuid', 'IdGuid', FALSE, '');\n" +
+                Feld("Umbuchungen", "IdGuid", "String", 1) + Feld("Umbuchungen", "UDVTabelle", "String", 2) + Struktur("Umbuchungen"));
+            var form = Hauptfenster(_parameter, "Umbuchungen");
+            Schreibmodus(form);
+            return form;
+        }
+
+        private string[] Pfade()
+        {
+            return AccessZeilen(_dokuVwg, "SELECT UDVBezeichnerPfad FROM T_Dokumente ORDER BY DokuId").Select(z => z[0]).ToArray();
+        }
+
+        [Fact]
+        public void DokumenteBekommenDenNeuenPfad()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Waehle(form, "IdGuid", "u1");
+
+                Assert.True(Sonderfunktion(form, "UDV: Bezeichnerpfade umbuchen"));
+
+                Assert.Equal(new[] { "Es werden 2 Dokumente umgebucht.\r\n\r\nWollen Sie dies wirklich tun?", "Umbuchungen durchgeführt." }, Meldungen);
+                Assert.Equal(new[] { "[Stadt: Aachen]", "[Stadt: Aachen] > [Straße: Ring]", "[Ort: Bonn]" }, Pfade());
+                string[] protokoll = AccessZeilen(_parameter, "SELECT IdUmbuchung, Nummer, RollbackSQLs FROM T_Vwg_Bezeichnerpfade_Umbuchungen").Single();
+                Assert.Equal(new[] { "u1", "1" }, protokoll.Take(2));
+                Assert.Contains("UPDATE T_Dokumente SET UDVBezeichnerPfad = '[Ort: Aachen] > [Straße: Ring]' WHERE DokuId = 2", protokoll[2]);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void OhneGewaehlteUmbuchungWirdNichtsUmgebucht()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                form.m_DataGrid.ClearSelection();
+
+                Assert.True(Sonderfunktion(form, "UDV: Bezeichnerpfade umbuchen"));
+
+                Assert.Equal(new[] { "Bitte wählen Sie genau einen Datensatz!" }, Meldungen);
+                Assert.Equal(new[] { "[Ort: Aachen]", "[Ort: Aachen] > [Straße: Ring]", "[Ort: Bonn]" }, Pfade());
+                form.Close();
+            }
+        }
+    }
+}
