@@ -86,7 +86,7 @@ namespace Tests.QuataNia
                 form.Close();
             }
         }
-    
+
         [Fact]
         public void LWLPruefungSchreibtAlleBefunde()
         {
@@ -116,7 +116,7 @@ namespace Tests.QuataNia
                 form.Close();
             }
         }
-    
+
         /// <summary>
         /// IMS-Knoten A, B (zweimal: nur die höhere Id zählt) und C (ohne Belegung); Kabel A–B mit 5 Doppeladern, A–A und A–C.
         /// Belegungen mit zwei Diensten; Zieltabellen der Kupfer-Infrastruktur (Knoten, Kabel, Adern, Dienste; die übrigen leer).

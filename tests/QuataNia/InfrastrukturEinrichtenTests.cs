@@ -102,7 +102,7 @@ namespace Tests.QuataNia
                 form.Close();
             }
         }
-   
+
         [Fact]
         public void LWLInfrastrukturNurMitHerstellerrecht()
         {
@@ -118,7 +118,7 @@ namespace Tests.QuataNia
                 form.Close();
             }
         }
-    
+
         [Fact]
         public void LeerrohrverwaltungNurMitHerstellerrecht()
         {

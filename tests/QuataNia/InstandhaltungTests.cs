@@ -65,7 +65,7 @@ namespace Tests.QuataNia
                 form.Close();
             }
         }
-    
+
         /// <summary>
         /// Hauptfenster auf der UDV-Tabelle der Datenquellen, die Oracle-Datenquelle "IH" gewählt.
         /// </summary>
@@ -163,7 +163,7 @@ namespace Tests.QuataNia
                 form.Close();
             }
         }
-    
+
         [Fact]
         public void SparteVirtuellKommtInDieParameterMdb()
         {

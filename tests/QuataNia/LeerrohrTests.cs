@@ -66,7 +66,7 @@ namespace Tests.QuataNia
                 form.Close();
             }
         }
-    
+
         private static readonly string[] Merkmale = { "DIMENSION", "INNENDM", "AUSSENDM", "WANDSTAERKE", "MATERIAL", "HERSTELLER", "BAUJAHR" };
         private const string AlleMerkmale = "DIMENSION || '/' || INNENDM || '/' || AUSSENDM || '/' || WANDSTAERKE || '/' || MATERIAL || '/' || HERSTELLER || '/' || BAUJAHR || '/' || IFNULL(EIGENTUEMER, '') || '/' || IFNULL(MIETER, '')";
 
