@@ -8,7 +8,8 @@ namespace Tests.QuataNia
     /// <summary>
     /// "UDV: Code ändern" über den Verteiler der Sonderfunktionen auf dem Tabellenbaum (T_Tabellen_Struktur): im Fenster
     /// "UDV Strukturcode aendern" bekommt der gewählte Knoten samt Unterknoten den neuen Code; ein schon vorhandener Code
-    /// wird gemeldet und nichts geändert.
+    /// wird gemeldet und nichts geändert. "UDV: Struktur anpassen" nummeriert die Knoten unter dem gewählten alphabetisch
+    /// sortiert in Zehnerschritten neu.
     /// </summary>
     public class StrukturfunktionenTests : QuataNiaTest
     {
@@ -20,6 +21,7 @@ namespace Tests.QuataNia
             ParameterDatenbank(
                 "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('03', 'Archiv', '');\n" +
                 "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('03.01', 'Orte', 'Orte');\n" +
+                "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('03.04', 'Brücken', 'Bruecken');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
                 "VALUES ('Baum', 'Baum', 'Knoten', 'Para', 'T_Tabellen_Struktur', 'SELECT Struktur, Titel, Tabelle FROM T_Tabellen_Struktur', 'Struktur', 'Titel', FALSE, '');\n" +
@@ -55,7 +57,7 @@ namespace Tests.QuataNia
 
                 Assert.True(Meldungen.Count == 0, string.Join(" | ", Meldungen));
                 Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Name == "FormUDVStrukturcodeAendern");
-                Assert.Equal(new[] { "01|Verwaltung", "01.01|Baum", "05|Archiv", "05.01|Orte" }, Baum());
+                Assert.Equal(new[] { "01|Verwaltung", "01.01|Baum", "05|Archiv", "05.01|Orte", "05.04|Brücken" }, Baum());
                 form.Close();
             }
         }
@@ -69,8 +71,24 @@ namespace Tests.QuataNia
                 CodeEintragen("01");
 
                 Assert.Equal(new[] { "Dieser Strukturcode ist schon vorhanden!" }, Meldungen);
-                Assert.Equal(new[] { "01|Verwaltung", "01.01|Baum", "03|Archiv", "03.01|Orte" }, Baum());
+                Assert.Equal(new[] { "01|Verwaltung", "01.01|Baum", "03|Archiv", "03.01|Orte", "03.04|Brücken" }, Baum());
                 Application.OpenForms.Cast<Form>().Single(f => f.Name == "FormUDVStrukturcodeAendern").Close();
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void UnterknotenWerdenSortiertNeuNummeriert()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Assert.True(Sonderfunktion(form, "UDV: Struktur anpassen"));
+                Form fenster = Application.OpenForms.Cast<Form>().Single(f => f.Name == "FormUDVStrukturAnpassen");
+                fenster.Controls.OfType<CheckBox>().Single(c => c.Text == "Alphabetisch sortieren").Checked = true;
+                fenster.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+
+                Assert.True(Meldungen.Count == 0, string.Join(" | ", Meldungen));
+                Assert.Equal(new[] { "01|Verwaltung", "01.01|Baum", "03|Archiv", "03.10|Brücken", "03.20|Orte" }, Baum());
                 form.Close();
             }
         }
