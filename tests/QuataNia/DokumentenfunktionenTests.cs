@@ -1,0 +1,90 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests.QuataNia
+{
+    /// <summary>
+    /// "Dokumentenfunktionen: Dokumente löschen" über den Verteiler der Sonderfunktionen auf der Liste der
+    /// Dokumentenfunktionen (T_Vwg_Dokumentenfunktionen): die Dokumente, die das SelectSQL der gewählten Funktion in der
+    /// Dokumentenverwaltung findet, werden samt ihrer nicht mehr benutzten Dateien gelöscht und der Lauf wird
+    /// protokolliert; ohne gewählte Funktion wird gemeldet und nichts gelöscht.
+    /// </summary>
+    public class DokumentenfunktionenTests : QuataNiaTest
+    {
+        private string _parameter, _dokuVwg, _dokumente;
+
+        private syneVo.FormHaupt Anlegen()
+        {
+            _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
+            _dokuVwg = Path.Combine(Ordner, "Parameter", "DokuVwg.mdb");
+            _dokumente = Path.Combine(Ordner, "Dokumente");
+            Directory.CreateDirectory(_dokumente);
+            foreach (string datei in new[] { "alt1.pdf", "alt2.pdf", "neu.pdf" })
+                File.WriteAllText(Path.Combine(_dokumente, datei), datei);
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(_dokuVwg,
+                "CREATE TABLE T_Dokumente (DokuId COUNTER PRIMARY KEY, Ordner TEXT(255), Bezeichnung TEXT(255), DateiName TEXT(255), ErstelltAm DATETIME, ErfasstAm DATETIME, " +
+                "ErfasstVon TEXT(255), Bemerkung MEMO, DateiPfadOri MEMO, UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, Aufnahmedatum DATETIME);\n" +
+                "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('alt1.pdf', 'Alt', '[Alt: 1]');\n" +
+                "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('alt2.pdf', 'Alt', '[Alt: 2]');\n" +
+                "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('neu.pdf', 'Neu', '[Neu: 1]');\n" +
+                "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('alt2.pdf', 'Neu', '[Neu: 2]');\n");
+            string spalten = string.Join(", ", new[] { "Datei", "UDVTabId", "UDVBezeichnerPfad", "Ordner", "Bezeichnung", "ErstelltAm", "ErfasstAm", "ErfasstVon", "Bemerkung", "UDVVerweis",
+                                                       "UDVSchluesselFeld", "UDVSchluesselWert", "ObjektBezeichner" }.SelectMany(s => new[] { "Quelle" + s + " MEMO", "Ziel" + s + " MEMO" }));
+            ParameterDatenbank(
+                TabelleFallsFehlend("CREATE TABLE T_Vwg_Dokumentenfunktionen (Id COUNTER PRIMARY KEY, Aktiv BIT DEFAULT 0, Thema TEXT(255), Beschreibung TEXT(255), Funktion TEXT(255), " +
+                                    "Datenquelle TEXT(255), SelectSQL MEMO, SQLs MEMO, Zyklus LONG, " + spalten + ");") +
+                TabelleFallsFehlend("CREATE TABLE T_Vwg_Dokumentenfunktionen_Log (Id COUNTER PRIMARY KEY, IdFunktion LONG, Datum DATETIME, DokuSQLs MEMO, DateienKopiert MEMO, " +
+                                    "DateienGeloescht MEMO, SQLs MEMO, Status TEXT(255), Protokoll MEMO);") +
+                "INSERT INTO T_Vwg_Dokumentenfunktionen (Aktiv, Thema, Beschreibung, Funktion, SelectSQL) VALUES (TRUE, 'Aufräumen', 'Alte Dokumente', 'LÖSCHEN', 'SELECT DokuId, DateiName FROM T_Dokumente WHERE UDVTabId = ''Alt''');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', '" + _dokuVwg + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', '" + _dokumente + "');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
+                "VALUES ('Funktionen', 'Funktionen', 'Funktion', 'Para', 'T_Vwg_Dokumentenfunktionen', 'SELECT Id, Thema, Beschreibung FROM T_Vwg_Dokumentenfunktionen', 'Id', 'Beschreibung', FALSE, '');\n" +
+                Feld("Funktionen", "Id", "Int64", 1) + Feld("Funktionen", "Thema", "String", 2) + Feld("Funktionen", "Beschreibung", "String", 3) + Struktur("Funktionen"));
+            var form = Hauptfenster(_parameter, "Funktionen");
+            Schreibmodus(form);
+            return form;
+        }
+
+        private string[] Dokumente()
+        {
+            return AccessZeilen(_dokuVwg, "SELECT UDVBezeichnerPfad FROM T_Dokumente ORDER BY DokuId").Select(z => z[0]).ToArray();
+        }
+
+        [Fact]
+        public void GefundeneDokumenteWerdenGeloescht()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Waehle(form, "Beschreibung", "Alte Dokumente");
+
+                Assert.True(Sonderfunktion(form, "Dokumentenfunktionen: Dokumente löschen"));
+
+                Assert.Equal(new[] { "Dokumentenfunktionen ausgeführt." }, Meldungen);
+                Assert.Equal(new[] { "[Neu: 1]", "[Neu: 2]" }, Dokumente());
+                // alt2.pdf gehört noch zu einem anderen Eintrag und bleibt
+                Assert.Equal(new[] { "alt2.pdf", "neu.pdf" }, Directory.GetFiles(_dokumente).Select(Path.GetFileName).OrderBy(n => n));
+                Assert.Equal(new[] { "1|OK" }, AccessZeilen(_parameter, "SELECT IdFunktion, Status FROM T_Vwg_Dokumentenfunktionen_Log").Select(z => string.Join("|", z)));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void OhneGewaehlteFunktionWirdNichtsGeloescht()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                form.m_DataGrid.ClearSelection();
+
+                Assert.True(Sonderfunktion(form, "Dokumentenfunktionen: Dokumente löschen"));
+
+                Assert.Equal(new[] { "Bitte wählen Sie mindestens einen Datensatz!" }, Meldungen);
+                Assert.Equal(4, Dokumente().Length);
+                Assert.Equal(3, Directory.GetFiles(_dokumente).Length);
+                form.Close();
+            }
+        }
+    }
+}
