@@ -7,7 +7,9 @@ namespace Tests.QuataNia
     /// <summary>
     /// "UDV: Historisierung: Historie" über den Verteiler der Sonderfunktionen: für das gewählte Feld zeigt das Fenster
     /// "Historie von …" die früheren Werte (jüngster zuerst); ein gewählter früherer Wert wird in den Datensatz übernommen
-    /// und als Aktualisierung historisiert; sind mehrere Felder gewählt, wird gemeldet.
+    /// und als Aktualisierung historisiert; sind mehrere Felder gewählt, wird gemeldet. "UDV: Historisierung: Datensätze
+    /// initialisieren" schreibt je gewähltem Datensatz alle Feldwerte als Einfügung in die Historie, "UDV: Historisierung:
+    /// Alle Änderungen" zeigt die Historie der Tabelle in einem Fenster.
     /// </summary>
     public class HistorieTests : QuataNiaTest
     {
@@ -25,7 +27,9 @@ namespace Tests.QuataNia
                        "INSERT INTO T_HIST (DATENQUELLE, TABELLE, ID_UDV_TABELLE, ID_DATENSATZ, BEZEICHNER_DATENSATZ, FELD, FELD_ALIAS, WERT, AKTION, ART, DATUM, UHRZEIT, BENUTZER) VALUES " +
                        "('OrteQuelle', 'orte', 'Orte', '2', 'Ort: Bonn', 'name', 'name', 'Bonner', 'Initialisierung', 'String', '2024-01-01', '10:00:00', 'test'), " +
                        "('OrteQuelle', 'orte', 'Orte', '2', 'Ort: Bonn', 'name', 'name', 'Bonn', 'Aktualisierung', 'String', '2024-03-01', '09:00:00', 'test');");
-            string parameter = ParameterDatenbank(
+            string hierarchie = SchemaSkript().Contains("Historie_ReferenzFeld") ? "" :
+                "ALTER TABLE T_Sachdaten_Felder_Hierarchie ADD COLUMN Historie_SQL_Auswahl MEMO;\nALTER TABLE T_Sachdaten_Felder_Hierarchie ADD COLUMN Historie_ReferenzFeld TEXT(255);\n";
+            string parameter = ParameterDatenbank(hierarchie +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('OrteQuelle', 'SQLite', '" + _orte + "');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('HistQuelle', 'SQLite', '" + _hist + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId, " +
@@ -79,6 +83,45 @@ namespace Tests.QuataNia
 
                 Assert.Equal(new[] { "Bitte wählen Sie genau ein Feld!" }, Meldungen);
                 Assert.Equal("Bonn", Zeilen(_orte, "SELECT name FROM orte WHERE id = 2").Single()[0]);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void DatensaetzeWerdenInitialisiert()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Waehle(form, "id", "1");
+
+                Assert.True(Sonderfunktion(form, "UDV: Historisierung: Datensätze initialisieren"));
+
+                Assert.Single(Meldungen, m => m.StartsWith("Dauer: "));
+                Assert.Equal(new[] { "1|ID|1|Einfügen", "1|NAME|Aachen|Einfügen", "1|EINWOHNER|250000|Einfügen" },
+                             Zeilen(_hist, "SELECT ID_DATENSATZ, FELD, WERT, AKTION FROM T_HIST WHERE ART = 'manuell (per Sonderfunktion)' ORDER BY rowid").Select(z => string.Join("|", z)));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void AlleAenderungenWerdenGezeigt()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                string[] werte = null;
+                DialogBedienen = f =>
+                {
+                    werte = f.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>()
+                             .SelectMany(z => z.Cells.Cast<DataGridViewCell>().Select(c => System.Convert.ToString(c.Value))).ToArray();
+                    f.Close();
+                };
+
+                Assert.True(Sonderfunktion(form, "UDV: Historisierung: Alle Änderungen"));
+
+                Assert.True(DialogBedienen == null, string.Join(" | ", Meldungen));
+                Assert.Empty(Meldungen);
+                Assert.Contains("Bonner", werte);
+                Assert.Contains("Bonn", werte);
                 form.Close();
             }
         }
