@@ -8,11 +8,13 @@ namespace Tests.QuataNia
     /// "Dokumentenfunktionen: Dokumente löschen" über den Verteiler der Sonderfunktionen auf der Liste der
     /// Dokumentenfunktionen (T_Vwg_Dokumentenfunktionen): die Dokumente, die das SelectSQL der gewählten Funktion in der
     /// Dokumentenverwaltung findet, werden samt ihrer nicht mehr benutzten Dateien gelöscht und der Lauf wird
-    /// protokolliert; ohne gewählte Funktion wird gemeldet und nichts gelöscht.
+    /// protokolliert; ohne gewählte Funktion wird gemeldet und nichts gelöscht. "Dokumentenfunktionen ausführen" mit einer
+    /// Funktion "Kopieren" kopiert die Dokumente, die die Quell-Vorlage mit den Werten des SelectSQL der Datenquelle findet,
+    /// nach der Ziel-Vorlage (Eintrag und Datei).
     /// </summary>
     public class DokumentenfunktionenTests : QuataNiaTest
     {
-        private string _parameter, _dokuVwg, _dokumente;
+        private string _parameter, _dokuVwg, _dokumente, _umzug;
 
         private syneVo.FormHaupt Anlegen()
         {
@@ -20,11 +22,14 @@ namespace Tests.QuataNia
             _dokuVwg = Path.Combine(Ordner, "Parameter", "DokuVwg.mdb");
             _dokumente = Path.Combine(Ordner, "Dokumente");
             Directory.CreateDirectory(_dokumente);
+            _umzug = Path.Combine(Ordner, "umzug.db3");
+            Sql(_umzug, "CREATE TABLE umzug (alt TEXT, neu TEXT); INSERT INTO umzug VALUES ('1', '5');");
             foreach (string datei in new[] { "alt1.pdf", "alt2.pdf", "neu.pdf" })
                 File.WriteAllText(Path.Combine(_dokumente, datei), datei);
             global::JetOleDb.JetDatenbank.SkriptAusfuehren(_dokuVwg,
                 "CREATE TABLE T_Dokumente (DokuId COUNTER PRIMARY KEY, Ordner TEXT(255), Bezeichnung TEXT(255), DateiName TEXT(255), ErstelltAm DATETIME, ErfasstAm DATETIME, " +
-                "ErfasstVon TEXT(255), Bemerkung MEMO, DateiPfadOri MEMO, UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, Aufnahmedatum DATETIME);\n" +
+                "ErfasstVon TEXT(255), Bemerkung MEMO, DateiPfadOri MEMO, UDVVerweis TEXT(255), UDVSchluesselFeld TEXT(255), UDVSchluesselWert TEXT(255), ObjektBezeichner TEXT(255), " +
+                "UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, Aufnahmedatum DATETIME, verschluesselt BIT DEFAULT 0);\n" +
                 "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('alt1.pdf', 'Alt', '[Alt: 1]');\n" +
                 "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('alt2.pdf', 'Alt', '[Alt: 2]');\n" +
                 "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('neu.pdf', 'Neu', '[Neu: 1]');\n" +
@@ -37,6 +42,9 @@ namespace Tests.QuataNia
                 TabelleFallsFehlend("CREATE TABLE T_Vwg_Dokumentenfunktionen_Log (Id COUNTER PRIMARY KEY, IdFunktion LONG, Datum DATETIME, DokuSQLs MEMO, DateienKopiert MEMO, " +
                                     "DateienGeloescht MEMO, SQLs MEMO, Status TEXT(255), Protokoll MEMO);") +
                 "INSERT INTO T_Vwg_Dokumentenfunktionen (Aktiv, Thema, Beschreibung, Funktion, SelectSQL) VALUES (TRUE, 'Aufräumen', 'Alte Dokumente', 'LÖSCHEN', 'SELECT DokuId, DateiName FROM T_Dokumente WHERE UDVTabId = ''Alt''');\n" +
+                "INSERT INTO T_Vwg_Dokumentenfunktionen (Aktiv, Thema, Beschreibung, Funktion, Datenquelle, SelectSQL, QuelleUDVBezeichnerPfad, ZielUDVBezeichnerPfad, ZielUDVTabId, ZielDatei) " +
+                "VALUES (TRUE, 'Umzug', 'Neue Orte', 'Kopieren', 'Umzug', 'SELECT alt, neu FROM umzug', '[Alt: ^ALT$]', '[Neu: ^NEU$]', 'Neu', 'neu^NEU$.pdf');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Umzug', 'SQLite', '" + _umzug + "');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', '" + _dokuVwg + "');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', '" + _dokumente + "');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +
@@ -83,6 +91,24 @@ namespace Tests.QuataNia
                 Assert.Equal(new[] { "Bitte wählen Sie mindestens einen Datensatz!" }, Meldungen);
                 Assert.Equal(4, Dokumente().Length);
                 Assert.Equal(3, Directory.GetFiles(_dokumente).Length);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void DokumenteWerdenNachVorlageKopiert()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Waehle(form, "Beschreibung", "Neue Orte");
+
+                Assert.True(Sonderfunktion(form, "Dokumentenfunktionen ausführen"));
+
+                Assert.Equal(new[] { "Dokumentenfunktionen ausgeführt." }, Meldungen);
+                Assert.Equal(new[] { "[Alt: 1]|alt1.pdf", "[Alt: 2]|alt2.pdf", "[Neu: 1]|neu.pdf", "[Neu: 2]|alt2.pdf", "[Neu: 5]|neu5.pdf" },
+                             AccessZeilen(_dokuVwg, "SELECT UDVBezeichnerPfad, DateiName FROM T_Dokumente ORDER BY UDVBezeichnerPfad").Select(z => string.Join("|", z)));
+                Assert.Equal("alt1.pdf", File.ReadAllText(Path.Combine(_dokumente, "neu5.pdf")));
+                Assert.True(File.Exists(Path.Combine(_dokumente, "alt1.pdf")));
                 form.Close();
             }
         }
