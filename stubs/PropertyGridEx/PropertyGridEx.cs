@@ -61,6 +61,9 @@ namespace PropertyGridEx
         {
             base.OnSelectedObjectsChanged(e);
             LeisteWiederherstellen();
+            // Das Original (unter .NET) meldet den beim Füllen gewählten ersten Eintrag über SelectedGridItemChanged; Mono
+            // wählt ihn still
+            if (SelectedGridItem != null) OnSelectedGridItemChanged(new SelectedGridItemChangedEventArgs(null, SelectedGridItem));
         }
 
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]

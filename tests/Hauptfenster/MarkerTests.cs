@@ -15,11 +15,6 @@ namespace Tests.Hauptfenster
             DataGridViewCell zelle = Form.m_DataGrid.Rows[zeile].Cells["<Marker>"];
             Form.m_DataGrid.CurrentCell = zelle;
             Application.DoEvents();
-            // Die Zeile gibt ihren Schlüssel über das Eigenschaftsfenster weiter: dort einen Eintrag anwählen, wie der
-            // Anwender (Mono wählt beim Füllen keinen Eintrag von selbst)
-            var eigenschaften = Privat<PropertyGrid>(Form, "EigFen");
-            var wurzel = (GridItem)typeof(PropertyGrid).GetProperty("RootGridItem", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(eigenschaften);
-            eigenschaften.SelectedGridItem = wurzel.GridItems[0].GridItems[0];
             Form.m_DataGrid.BeginEdit(true);
             ((IDataGridViewEditingCell)zelle).EditingCellFormattedValue = true;
             Form.m_DataGrid.EndEdit();
