@@ -39,7 +39,8 @@ namespace QuataNia
         private Dictionary<string, CheckBox> m_Schritte = new Dictionary<string, CheckBox>();
 
         /// <summary>
-        /// Ohne das Recht m_fgSYVELIO bleibt das Log null; jeder Log-Aufruf prüft das.
+        /// Ohne das Recht m_fgSYVELIO wird gemeldet und das Log bleibt null; die Einrichtung läuft ohne Log,
+        /// jeder Log-Aufruf prüft das.
         /// </summary>
         public LWLInfrastrukturEinrichten(FormHaupt FormHauptEin)
         {
@@ -60,8 +61,6 @@ namespace QuataNia
         /// </summary>
         public bool Ausfuehren()
         {
-            if (m_Log == null)
-                return false;
             if (m_FormHaupt.m_ModusAktuell != Modus.Schreiben)
             {
                 MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");

@@ -21,7 +21,8 @@ namespace QuataNia
         private bool m_fgZeigeLog;
 
         /// <summary>
-        /// Ohne das Recht m_fgSYVELIO bleibt das Log null; jeder Log-Aufruf prüft das.
+        /// Ohne das Recht m_fgSYVELIO wird gemeldet und das Log bleibt null; die Einrichtung läuft ohne Log,
+        /// jeder Log-Aufruf prüft das.
         /// </summary>
         public LeerrohrverwaltungEinrichten(FormHaupt FormHauptEin)
         {
@@ -40,8 +41,6 @@ namespace QuataNia
         /// </summary>
         public bool Ausfuehren()
         {
-            if (m_Log == null)
-                return false;
             if (m_FormHaupt.m_ModusAktuell != Modus.Schreiben)
             {
                 MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
@@ -78,7 +77,8 @@ namespace QuataNia
             bool fgOk;
             using (new WarteMausZeiger(m_FormHaupt))
             {
-                m_Log.Eintrag(Log.Wichtigkeit.Information, "--- Beginne Einrichtung der Leerrohrverwaltung ---");
+                if (m_Log != null)
+                    m_Log.Eintrag(Log.Wichtigkeit.Information, "--- Beginne Einrichtung der Leerrohrverwaltung ---");
                 fgOk = LeerrohrverwaltungEinrichtenAusfuehren();
                 if (!fgOk)
                     m_fgZeigeLog = true;
@@ -137,18 +137,21 @@ namespace QuataNia
         }
 
         /// <summary>
-        /// Ein UDV-Schritt: Anweisungen nach m_SQLs, auf der Parameter-Datenbank ausführen, protokollieren.
+        /// Ein UDV-Schritt: Anweisungen nach m_SQLs, auf der Parameter-Datenbank ausführen, protokollieren (mit Log).
         /// </summary>
         private bool UDVSchritt(string Bezeichnung, List<string> SQLs)
         {
-            m_Log.Eintrag(Log.Wichtigkeit.Information, string.Format("- {0} anlegen -", Bezeichnung));
+            if (m_Log != null)
+                m_Log.Eintrag(Log.Wichtigkeit.Information, string.Format("- {0} anlegen -", Bezeichnung));
             m_SQLs = SQLs;
             if (!UDVSQLsAusfuehren())
             {
-                m_Log.Eintrag(Log.Wichtigkeit.Fehler, "Fehler beim Ausführen der SQLs!");
+                if (m_Log != null)
+                    m_Log.Eintrag(Log.Wichtigkeit.Fehler, "Fehler beim Ausführen der SQLs!");
                 return false;
             }
-            m_Log.Eintrag(Log.Wichtigkeit.Information, string.Format("- {0} erfolgreich angelegt.", Bezeichnung));
+            if (m_Log != null)
+                m_Log.Eintrag(Log.Wichtigkeit.Information, string.Format("- {0} erfolgreich angelegt.", Bezeichnung));
             return true;
         }
 
