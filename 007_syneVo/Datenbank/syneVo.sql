@@ -81,6 +81,12 @@ CREATE TABLE T_Sachdaten_Tabellen (
   `App_BezeichnerSQL` MEMO,
   `App_ImportIndex` LONG,
   `App_ObjekteNachEntfernung` BIT DEFAULT 0,
+  `App_FormularName_PDF` TEXT(255),
+  `App_PDFErzeugen` BIT DEFAULT 0,
+  `App_Herkunft` TEXT(255),
+  `App_HerkunftReferenzTabellenId` TEXT(255),
+  `WebUDV` BIT DEFAULT 0,
+  `App_FunktionNachImport` TEXT(255),
   `Historisierung_aktiv` BIT DEFAULT 0,
   `Historisierung_Menue_anzeigen` BIT DEFAULT 0,
   `Tabelle_Historisierung` TEXT(255),
@@ -170,7 +176,9 @@ CREATE TABLE T_Sachdaten_Felder_Hierarchie (
   SQL_Auswahl MEMO,
   SQL_Auswahl_Alternativ MEMO,
   SQL_Referenz MEMO,
-  SQL_Referenz_Alternativ MEMO
+  SQL_Referenz_Alternativ MEMO,
+  Historie_SQL_Auswahl MEMO,
+  Historie_ReferenzFeld TEXT(255)
 );
 
 CREATE TABLE T_Sachdaten_Pruefungen (
@@ -228,7 +236,8 @@ CREATE TABLE T_Vwg_Rechte (
   DokuVwgSchreiben MEMO,
   StartTabelle TEXT(255),
   App_Datenaustausch_aktiv BIT DEFAULT 0,
-  verschluesselte_dokus_oeffnen BIT DEFAULT 0
+  verschluesselte_dokus_oeffnen BIT DEFAULT 0,
+  Bemerkung MEMO
 );
 
 CREATE TABLE T_Vwg_Rechte_Tabellen (
@@ -367,6 +376,145 @@ CREATE TABLE T_Vwg_App_Feldbedingungen_Zuordnung (
   Art TEXT(255),
   Beschreibung MEMO,
   Bemerkungen MEMO
+);
+
+CREATE TABLE T_Vwg_AppBereiche (
+  Bereich TEXT(255) PRIMARY KEY,
+  AusspielungDeaktivieren BIT DEFAULT 0
+);
+
+CREATE TABLE T_Vwg_AppBereiche_Parameter (
+  Bereich TEXT(255),
+  Name TEXT(255),
+  Wert MEMO,
+  Bemerkungen MEMO
+);
+
+CREATE TABLE T_Vwg_AppBenutzer (
+  BenutzerName TEXT(255) PRIMARY KEY,
+  Passwort TEXT(255),
+  Nachname TEXT(255),
+  Vorname TEXT(255),
+  Ablaufdatum DATETIME,
+  SpeichernUndUpload BIT DEFAULT 0,
+  AbgleichImHintergrund BIT DEFAULT 0,
+  Bereiche TEXT(255),
+  PasswortAenderungDatum TEXT(255)
+);
+
+CREATE TABLE T_Vwg_AppBenutzer_AppAusblenden (
+  BenutzerName TEXT(255),
+  Tabelle TEXT(255)
+);
+
+CREATE TABLE T_Vwg_AppExporteImporte (
+  Id COUNTER PRIMARY KEY,
+  Datum DATETIME,
+  Art TEXT(255),
+  Status TEXT(255),
+  Protokoll MEMO
+);
+
+CREATE TABLE T_Vwg_AppObjekte (
+  ObjektTyp TEXT(255),
+  `SQL` MEMO,
+  Datenquelle TEXT(255),
+  ObjektHierarchie BIT DEFAULT 0,
+  DatenSQL MEMO
+);
+
+CREATE TABLE T_Vwg_AppObjekte_Daten (
+  ObjektTyp TEXT(255),
+  Thema TEXT(255),
+  `SQL` MEMO,
+  Datenquelle TEXT(255)
+);
+
+CREATE TABLE T_Vwg_AppObjekte_Filter (
+  ObjektTyp TEXT(255),
+  TabellenId TEXT(255),
+  Filter TEXT(255),
+  `SQL` MEMO
+);
+
+CREATE TABLE T_Vwg_DokuImportKonfiguration (
+  Id COUNTER PRIMARY KEY,
+  TabellenId TEXT(255),
+  Thema TEXT(255),
+  Wert MEMO
+);
+
+CREATE TABLE T_Vwg_DokuImportBeschreibungen (
+  Id COUNTER PRIMARY KEY,
+  TabellenId TEXT(255),
+  Teilstring TEXT(255),
+  Beschreibung TEXT(255)
+);
+
+CREATE TABLE T_Vwg_Dokumentenfunktionen (
+  Id COUNTER PRIMARY KEY,
+  Aktiv BIT DEFAULT 0,
+  Thema TEXT(255),
+  Beschreibung TEXT(255),
+  Funktion TEXT(255),
+  Datenquelle TEXT(255),
+  SelectSQL MEMO,
+  SQLs MEMO,
+  Zyklus LONG,
+  QuelleDatei MEMO,
+  ZielDatei MEMO,
+  QuelleUDVTabId MEMO,
+  ZielUDVTabId MEMO,
+  QuelleUDVBezeichnerPfad MEMO,
+  ZielUDVBezeichnerPfad MEMO,
+  QuelleOrdner MEMO,
+  ZielOrdner MEMO,
+  QuelleBezeichnung MEMO,
+  ZielBezeichnung MEMO,
+  QuelleErstelltAm MEMO,
+  ZielErstelltAm MEMO,
+  QuelleErfasstAm MEMO,
+  ZielErfasstAm MEMO,
+  QuelleErfasstVon MEMO,
+  ZielErfasstVon MEMO,
+  QuelleBemerkung MEMO,
+  ZielBemerkung MEMO,
+  QuelleUDVVerweis MEMO,
+  ZielUDVVerweis MEMO,
+  QuelleUDVSchluesselFeld MEMO,
+  ZielUDVSchluesselFeld MEMO,
+  QuelleUDVSchluesselWert MEMO,
+  ZielUDVSchluesselWert MEMO,
+  QuelleObjektBezeichner MEMO,
+  ZielObjektBezeichner MEMO
+);
+
+CREATE TABLE T_Vwg_Dokumentenfunktionen_Log (
+  Id COUNTER PRIMARY KEY,
+  IdFunktion LONG,
+  Datum DATETIME,
+  DokuSQLs MEMO,
+  DateienKopiert MEMO,
+  DateienGeloescht MEMO,
+  SQLs MEMO,
+  Status TEXT(255),
+  Protokoll MEMO
+);
+
+CREATE TABLE T_Vwg_Bezeichnerpfade (
+  IdGuid TEXT(255) PRIMARY KEY,
+  UDVTabelle TEXT(255),
+  PruefungDatenquelle TEXT(255),
+  PruefungSQL MEMO
+);
+
+CREATE TABLE T_Vwg_Bezeichnerpfade_Umbuchungen (
+  IdUmbuchung TEXT(255),
+  Nummer LONG,
+  Datum DATETIME,
+  UpdateSQLs MEMO,
+  RollbackSQLs MEMO,
+  Log MEMO
 );
 
 CREATE TABLE t_verknuepfte_tabellen (

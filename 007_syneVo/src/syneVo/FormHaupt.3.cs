@@ -1017,7 +1017,8 @@ WHERE
             {
                 var TabellenName = "";
                 var DatenbankKuerzel = "";
-                Ergebnis = DatenQuelleVerbinden(m_DokuVwgDatenquelle, ref m_DBDokuAlternativ, ref m_DBMSDoku, ref m_DokuVwgDatenquelle, ref TabellenName, ref DatenbankKuerzel);
+                var DatenquelleVerbunden = "";
+                Ergebnis = DatenQuelleVerbinden(m_DokuVwgDatenquelle, ref m_DBDokuAlternativ, ref m_DBMSDoku, ref DatenquelleVerbunden, ref TabellenName, ref DatenbankKuerzel);
                 if (!Ergebnis)
                 {
                     if(_logger.IsDebugEnabled)
