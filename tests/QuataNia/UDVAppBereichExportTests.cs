@@ -27,7 +27,7 @@ namespace Tests.QuataNia
                 TabelleFallsFehlend("CREATE TABLE T_Vwg_AppBenutzer (BenutzerName TEXT(255) PRIMARY KEY, Passwort TEXT(255), Nachname TEXT(255), Vorname TEXT(255), Ablaufdatum DATETIME, " +
                                     "SpeichernUndUpload BIT DEFAULT 0, AbgleichImHintergrund BIT DEFAULT 0, Bereiche TEXT(255), PasswortAenderungDatum TEXT(255));") +
                 TabelleFallsFehlend("CREATE TABLE T_Vwg_AppBenutzer_AppAusblenden (BenutzerName TEXT(255), Tabelle TEXT(255));") +
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppExporteImporte (Id COUNTER PRIMARY KEY, Datum DATETIME, Art TEXT(255), Status TEXT(255), Protokoll MEMO);") +
+                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppExporteImporte (Id COUNTER PRIMARY KEY, Datum DATETIME, Art TEXT(255), Datei TEXT(255), Status TEXT(255), Protokoll MEMO);") +
                 TabelleFallsFehlend("CREATE TABLE T_Vwg_AppObjekte (ObjektTyp TEXT(255), `SQL` MEMO, Datenquelle TEXT(255), ObjektHierarchie BIT DEFAULT 0, DatenSQL MEMO);") +
                 TabelleFallsFehlend("CREATE TABLE T_Vwg_AppObjekte_Daten (ObjektTyp TEXT(255), Thema TEXT(255), `SQL` MEMO, Datenquelle TEXT(255));") +
                 TabelleFallsFehlend("CREATE TABLE T_Vwg_AppObjekte_Filter (ObjektTyp TEXT(255), TabellenId TEXT(255), Filter TEXT(255), `SQL` MEMO);") +
