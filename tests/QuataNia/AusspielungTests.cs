@@ -17,9 +17,7 @@ namespace Tests.QuataNia
         private syneVo.FormHaupt Anlegen(bool alleZugeordnet)
         {
             _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
-            string bemerkung = System.Text.RegularExpressions.Regex.IsMatch(SchemaSkript(), @"CREATE TABLE T_Vwg_Rechte \([^;]*Bemerkung") ? "" :
-                "ALTER TABLE T_Vwg_Rechte ADD COLUMN Bemerkung MEMO;\n";
-            ParameterDatenbank(bemerkung +
+            ParameterDatenbank(
                 "INSERT INTO T_Vwg_Rechte (AnmeldeName, BenutzerKlarname, Bereich) VALUES ('anna', 'Anna A.', 'Nord');\n" +
                 "INSERT INTO T_Vwg_Rechte (AnmeldeName, BenutzerKlarname, Bereich) VALUES ('bernd', 'Bernd B.', 'Süd');\n" +
                 "CREATE TABLE T_Themen (ID TEXT(255) PRIMARY KEY, Name TEXT(255));\n" +

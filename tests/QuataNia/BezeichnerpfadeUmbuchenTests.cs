@@ -28,8 +28,6 @@ namespace Tests.QuataNia
                 "INSERT INTO T_Dokumente (DateiName, UDVBezeichnerPfad) VALUES ('plan.pdf', '[Ort: Aachen] > [Straße: Ring]');\n" +
                 "INSERT INTO T_Dokumente (DateiName, UDVBezeichnerPfad) VALUES ('foto.jpg', '[Ort: Bonn]');\n");
             ParameterDatenbank(
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_Bezeichnerpfade (IdGuid TEXT(255) PRIMARY KEY, UDVTabelle TEXT(255), PruefungDatenquelle TEXT(255), PruefungSQL MEMO);") +
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_Bezeichnerpfade_Umbuchungen (IdUmbuchung TEXT(255), Nummer LONG, Datum DATETIME, UpdateSQLs MEMO, RollbackSQLs MEMO, Log MEMO);") +
                 "INSERT INTO T_Vwg_Bezeichnerpfade (IdGuid, UDVTabelle) VALUES ('u1', 'Orte');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', '" + _dokuVwg + "');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', '" + Ordner + "');\n" +

@@ -38,8 +38,6 @@ namespace Tests.QuataNia
             }.Select(z => "INSERT INTO T_Vwg_DokuImportKonfiguration (TabellenId, Thema, Wert) VALUES ('Haeuser', '" + z.Split('|')[0] + "', '" + z.Split('|')[1] + "');\n"));
             string parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             ParameterDatenbank(
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_DokuImportKonfiguration (Id COUNTER PRIMARY KEY, TabellenId TEXT(255), Thema TEXT(255), Wert MEMO);") +
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_DokuImportBeschreibungen (Id COUNTER PRIMARY KEY, TabellenId TEXT(255), Teilstring TEXT(255), Beschreibung TEXT(255));") +
                 (mitKonfiguration ? konfiguration : "") +
                 "INSERT INTO T_Vwg_DokuImportBeschreibungen (TabellenId, Teilstring, Beschreibung) VALUES ('Haeuser', 'plan', 'Lageplan');\n" +
                 "INSERT INTO T_Vwg_DokuImportBeschreibungen (TabellenId, Teilstring, Beschreibung) VALUES ('Haeuser', 'foto', 'Foto');\n" +

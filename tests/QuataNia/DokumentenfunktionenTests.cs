@@ -34,13 +34,7 @@ namespace Tests.QuataNia
                 "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('alt2.pdf', 'Alt', '[Alt: 2]');\n" +
                 "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('neu.pdf', 'Neu', '[Neu: 1]');\n" +
                 "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('alt2.pdf', 'Neu', '[Neu: 2]');\n");
-            string spalten = string.Join(", ", new[] { "Datei", "UDVTabId", "UDVBezeichnerPfad", "Ordner", "Bezeichnung", "ErstelltAm", "ErfasstAm", "ErfasstVon", "Bemerkung", "UDVVerweis",
-                                                       "UDVSchluesselFeld", "UDVSchluesselWert", "ObjektBezeichner" }.SelectMany(s => new[] { "Quelle" + s + " MEMO", "Ziel" + s + " MEMO" }));
             ParameterDatenbank(
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_Dokumentenfunktionen (Id COUNTER PRIMARY KEY, Aktiv BIT DEFAULT 0, Thema TEXT(255), Beschreibung TEXT(255), Funktion TEXT(255), " +
-                                    "Datenquelle TEXT(255), SelectSQL MEMO, SQLs MEMO, Zyklus LONG, " + spalten + ");") +
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_Dokumentenfunktionen_Log (Id COUNTER PRIMARY KEY, IdFunktion LONG, Datum DATETIME, DokuSQLs MEMO, DateienKopiert MEMO, " +
-                                    "DateienGeloescht MEMO, SQLs MEMO, Status TEXT(255), Protokoll MEMO);") +
                 "INSERT INTO T_Vwg_Dokumentenfunktionen (Aktiv, Thema, Beschreibung, Funktion, SelectSQL) VALUES (TRUE, 'Aufräumen', 'Alte Dokumente', 'LÖSCHEN', 'SELECT DokuId, DateiName FROM T_Dokumente WHERE UDVTabId = ''Alt''');\n" +
                 "INSERT INTO T_Vwg_Dokumentenfunktionen (Aktiv, Thema, Beschreibung, Funktion, Datenquelle, SelectSQL, QuelleUDVBezeichnerPfad, ZielUDVBezeichnerPfad, ZielUDVTabId, ZielDatei) " +
                 "VALUES (TRUE, 'Umzug', 'Neue Orte', 'Kopieren', 'Umzug', 'SELECT alt, neu FROM umzug', '[Alt: ^ALT$]', '[Neu: ^NEU$]', 'Neu', 'neu^NEU$.pdf');\n" +

@@ -27,9 +27,7 @@ namespace Tests.QuataNia
                        "INSERT INTO T_HIST (DATENQUELLE, TABELLE, ID_UDV_TABELLE, ID_DATENSATZ, BEZEICHNER_DATENSATZ, FELD, FELD_ALIAS, WERT, AKTION, ART, DATUM, UHRZEIT, BENUTZER) VALUES " +
                        "('OrteQuelle', 'orte', 'Orte', '2', 'Ort: Bonn', 'name', 'name', 'Bonner', 'Initialisierung', 'String', '2024-01-01', '10:00:00', 'test'), " +
                        "('OrteQuelle', 'orte', 'Orte', '2', 'Ort: Bonn', 'name', 'name', 'Bonn', 'Aktualisierung', 'String', '2024-03-01', '09:00:00', 'test');");
-            string hierarchie = SchemaSkript().Contains("Historie_ReferenzFeld") ? "" :
-                "ALTER TABLE T_Sachdaten_Felder_Hierarchie ADD COLUMN Historie_SQL_Auswahl MEMO;\nALTER TABLE T_Sachdaten_Felder_Hierarchie ADD COLUMN Historie_ReferenzFeld TEXT(255);\n";
-            string parameter = ParameterDatenbank(hierarchie +
+            string parameter = ParameterDatenbank(
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('OrteQuelle', 'SQLite', '" + _orte + "');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('HistQuelle', 'SQLite', '" + _hist + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId, " +

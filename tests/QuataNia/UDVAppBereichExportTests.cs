@@ -22,15 +22,6 @@ namespace Tests.QuataNia
             string orte = Path.Combine(Ordner, "orte.db3");
             Sql(orte, "CREATE TABLE orte (id INTEGER PRIMARY KEY, name TEXT, einwohner INTEGER); INSERT INTO orte VALUES (1, 'Aachen', 250000), (2, 'Bonn', 330000);");
             ParameterDatenbank(
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppBereiche (Bereich TEXT(255) PRIMARY KEY, AusspielungDeaktivieren BIT DEFAULT 0);") +
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppBereiche_Parameter (Bereich TEXT(255), Name TEXT(255), Wert MEMO, Bemerkungen MEMO);") +
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppBenutzer (BenutzerName TEXT(255) PRIMARY KEY, Passwort TEXT(255), Nachname TEXT(255), Vorname TEXT(255), Ablaufdatum DATETIME, " +
-                                    "SpeichernUndUpload BIT DEFAULT 0, AbgleichImHintergrund BIT DEFAULT 0, Bereiche TEXT(255), PasswortAenderungDatum TEXT(255));") +
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppBenutzer_AppAusblenden (BenutzerName TEXT(255), Tabelle TEXT(255));") +
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppExporteImporte (Id COUNTER PRIMARY KEY, Datum DATETIME, Art TEXT(255), Datei TEXT(255), Status TEXT(255), Protokoll MEMO);") +
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppObjekte (ObjektTyp TEXT(255), `SQL` MEMO, Datenquelle TEXT(255), ObjektHierarchie BIT DEFAULT 0, DatenSQL MEMO);") +
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppObjekte_Daten (ObjektTyp TEXT(255), Thema TEXT(255), `SQL` MEMO, Datenquelle TEXT(255));") +
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppObjekte_Filter (ObjektTyp TEXT(255), TabellenId TEXT(255), Filter TEXT(255), `SQL` MEMO);") +
                 "INSERT INTO T_Vwg_App_Feldbedingungen (BedingungId, SortierIndex, WertArt, WertUnten) VALUES ('Großstadt', 1, 'Zahl', '100000');\n" +
                 // Feld 3 (einwohner) blendet Feld 2 (name) ein: die Felder der Orte werden als erste angelegt
                 "INSERT INTO T_Vwg_App_Feldbedingungen_Zuordnung (FeldId, ZielFeldId, BedingungId, Art) VALUES (3, 2, 'Großstadt', 'Einblenden');\n" +

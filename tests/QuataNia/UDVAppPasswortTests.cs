@@ -18,7 +18,6 @@ namespace Tests.QuataNia
         {
             _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             ParameterDatenbank(
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppBenutzer (BenutzerName TEXT(255) PRIMARY KEY, Passwort TEXT(255), PasswortAenderungDatum TEXT(255));") +
                 "INSERT INTO T_Vwg_AppBenutzer (BenutzerName, Passwort) VALUES ('anna', 'altesPasswort');\n" +
                 "INSERT INTO T_Vwg_AppBenutzer (BenutzerName, Passwort) VALUES ('bernd', 'berndsPasswort');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +

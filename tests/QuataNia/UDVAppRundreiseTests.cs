@@ -1,0 +1,90 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests.QuataNia
+{
+    /// <summary>
+    /// App-Rundreise über den Verteiler der Sonderfunktionen: "UDV Apps: Bereiche exportieren" legt die
+    /// Formular-Datenbank des Bereichs an, in der App erfasste Formularwerte (UDVFormularWerte) kommen mit ihr in den
+    /// Eingangsordner, "UDV Apps: Formulare importieren" schreibt sie als neuen Datensatz in die Tabelle des Formulars,
+    /// legt die Datei ab und protokolliert den Import (den laufenden Import als Fehlerfall prüft UDVAppTests).
+    /// </summary>
+    public class UDVAppRundreiseTests : QuataNiaTest
+    {
+        private string _parameter, _ausgang, _eingang, _orte, _dokuVwg;
+
+        private syneVo.FormHaupt Anlegen()
+        {
+            _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
+            _ausgang = Path.Combine(Ordner, "Ausgang");
+            Directory.CreateDirectory(_ausgang);
+            _eingang = Path.Combine(Ordner, "Eingang");
+            Directory.CreateDirectory(_eingang);
+            string orte = _orte = Path.Combine(Ordner, "orte.db3");
+            Sql(orte, "CREATE TABLE orte (id INTEGER PRIMARY KEY, name TEXT, einwohner INTEGER); INSERT INTO orte VALUES (1, 'Aachen', 250000), (2, 'Bonn', 330000);");
+            _dokuVwg = Path.Combine(Ordner, "DokuVwg.mdb");
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(_dokuVwg,
+                "CREATE TABLE T_Dokumente (DokuId COUNTER PRIMARY KEY, Ordner TEXT(255), Bezeichnung TEXT(255), DateiName TEXT(255), ErstelltAm DATETIME, ErfasstAm DATETIME, " +
+                "ErfasstVon TEXT(255), Bemerkung MEMO, DateiPfadOri MEMO, UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, Aufnahmedatum DATETIME);\n");
+            // das Protokoll des Imports trägt auch die Datei ein
+            string datei = System.Text.RegularExpressions.Regex.IsMatch(SchemaSkript(), @"CREATE TABLE T_Vwg_AppExporteImporte \([^;]*Datei") ? "" :
+                "ALTER TABLE T_Vwg_AppExporteImporte ADD COLUMN Datei TEXT(255);\n";
+            ParameterDatenbank(datei +
+                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppDokuImport (TabellenId TEXT(255), UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, ImportAktiv BIT DEFAULT 0, Spaltenname TEXT(255), " +
+                                    "DateiPraefix TEXT(255), Ordner TEXT(255), Bezeichnung TEXT(255), ErstelltAm TEXT(255), ErfasstAm TEXT(255), ErfasstVon TEXT(255), Bemerkung MEMO, " +
+                                    "UDVVerweis TEXT(255), UDVSchluesselFeld TEXT(255), UDVSchluesselWert TEXT(255), ObjektBezeichner TEXT(255));") +
+                "INSERT INTO T_Vwg_AppBereiche (Bereich) VALUES ('Nord');\n" +
+                "INSERT INTO T_Vwg_AppBereiche (Bereich) VALUES ('Süd');\n" +
+                "INSERT INTO T_Vwg_AppBenutzer (BenutzerName, Passwort, Nachname, Vorname, Bereiche) VALUES ('anna', 'geheim', 'A.', 'Anna', 'Nord');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Export > Aktiv', '0');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Export > Rechte setzen', '0');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Export > Pfad', '" + _ausgang + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Import > Aktiv', '0');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Import > Rechte setzen', '0');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Import > Eingangspfad', '" + _eingang + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Import > Ausgangspfad', '" + _ausgang + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', '" + _dokuVwg + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', '" + Ordner + "');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('OrteQuelle', 'SQLite', '" + orte + "');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId, App_Export, App_ExportBereiche, App_FormularName, App_GruppenName, App_IdFeld) " +
+                "VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', 'SELECT id, name, einwohner FROM orte', 'id', 'name', FALSE, '', TRUE, 'Nord', 'Ortsformular', 'Orte', 'id');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
+                "VALUES ('Bereiche', 'Bereiche', 'Bereich', 'Para', 'T_Vwg_AppBereiche', 'SELECT Bereich FROM T_Vwg_AppBereiche', 'Bereich', 'Bereich', FALSE, '');\n" +
+                Feld("Orte", "id", "Int64", 1) + Feld("Orte", "name", "String", 2) + Feld("Orte", "einwohner", "Int64", 3) +
+                Feld("Bereiche", "Bereich", "String", 1) + Struktur("Bereiche"));
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(Ordner, "Parameter", "syneVo_Kunde.mdb"), "CREATE TABLE T_Allgemeine_Parameter (Name TEXT(255) PRIMARY KEY, Wert MEMO);\n");
+            var form = Hauptfenster(_parameter, "Bereiche");
+            Schreibmodus(form);
+            return form;
+        }
+
+        [Fact]
+        public void ErfassteWerteKommenInDieTabelle()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Waehle(form, "Bereich", "Nord");
+                Assert.True(Sonderfunktion(form, "UDV Apps: Bereiche exportieren"), string.Join(" | ", Meldungen));
+                string db3 = Path.Combine(_eingang, "cvUDV_FormularNord.db3");
+                File.Move(Path.Combine(_ausgang, "cvUDV_FormularNord.db3"), db3);
+                Sql(db3, "INSERT INTO UDVFormularWerte (TabellenId, ObjektId, FeldName, FeldWert, DatumUndUhrzeit) VALUES " +
+                         "('Orte', '7', 'id', '7', '2024-05-01 10:00:00'), ('Orte', '7', 'name', 'Celle', '2024-05-01 10:00:00'), ('Orte', '7', 'einwohner', '70000', '2024-05-01 10:00:00')");
+                Meldungen.Clear();
+
+                Assert.True(Sonderfunktion(form, "UDV Apps: Formulare importieren"), string.Join(" | ", Meldungen));
+
+                Assert.Equal(2, Meldungen.Count);
+                Assert.StartsWith("Dauer: ", Meldungen[0]);
+                Assert.StartsWith("Import durchgeführt. Build: ", Meldungen[1]);
+                Assert.Equal(new[] { "1|Aachen|250000", "2|Bonn|330000", "7|Celle|70000" }, Zeilen(_orte, "SELECT id, name, einwohner FROM orte ORDER BY id").Select(z => string.Join("|", z)));
+                // ohne Verschlüsselungsparameter in der App-Datenbank gilt der Import als Warnung: die Datei kommt dorthin
+                Assert.False(File.Exists(db3));
+                Assert.Single(Directory.GetFiles(Path.Combine(_ausgang, "Warnung"), "cvUDV_FormularNord.db3", SearchOption.AllDirectories));
+                Assert.Contains(AccessZeilen(_parameter, "SELECT Datei FROM T_Vwg_AppExporteImporte"), z => z[0] == "cvUDV_FormularNord.db3");
+                form.Close();
+            }
+        }
+    }
+}
