@@ -8,7 +8,8 @@ namespace Tests.QuataNia
     /// "UDV Apps: Bereiche exportieren" über den Verteiler der Sonderfunktionen auf der Liste der App-Bereiche: für den
     /// gewählten Bereich entsteht im Exportpfad die Formular-Datenbank cvUDV_Formular&lt;Bereich&gt;.db3 mit dem Formular
     /// der Tabelle, die für den Bereich ausgespielt wird, und der Parameter "UDV Apps > Export > Aktiv" ist danach
-    /// wieder frei; ohne gewählten Bereich wird gemeldet und nichts exportiert.
+    /// wieder frei; ohne gewählten Bereich wird gemeldet und nichts exportiert. "UDV Apps: Formulare exportieren" legt die
+    /// Formular-Datenbanken aller Bereiche der Tabellen an und trägt neue Bereiche in T_Vwg_AppBereiche ein.
     /// </summary>
     public class UDVAppBereichExportTests : QuataNiaTest
     {
@@ -34,7 +35,7 @@ namespace Tests.QuataNia
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('OrteQuelle', 'SQLite', '" + orte + "');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId, App_Export, App_ExportBereiche, App_FormularName, App_GruppenName, App_IdFeld) " +
-                "VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', 'SELECT id, name, einwohner FROM orte', 'id', 'name', FALSE, '', TRUE, 'Nord', 'Ortsformular', 'Orte', 'id');\n" +
+                "VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', 'SELECT id, name, einwohner FROM orte', 'id', 'name', FALSE, '', TRUE, 'Nord,Ost', 'Ortsformular', 'Orte', 'id');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
                 "VALUES ('Bereiche', 'Bereiche', 'Bereich', 'Para', 'T_Vwg_AppBereiche', 'SELECT Bereich FROM T_Vwg_AppBereiche', 'Bereich', 'Bereich', FALSE, '');\n" +
                 Feld("Orte", "id", "Int64", 1) + Feld("Orte", "name", "String", 2) + Feld("Orte", "einwohner", "Int64", 3) +
@@ -79,6 +80,23 @@ namespace Tests.QuataNia
                 Assert.Equal(new[] { "Bitte wählen Sie mindestens einen Bereich!" }, Meldungen);
                 Assert.Equal("0", AccessZeilen(_parameter, "SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = 'UDV Apps > Export > Aktiv'").Single()[0]);
                 Assert.Empty(Directory.GetFiles(_ausgang));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void AlleBereicheWerdenExportiertUndEingetragen()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Assert.True(Sonderfunktion(form, "UDV Apps: Formulare exportieren"), string.Join(" | ", Meldungen));
+
+                Assert.Equal(2, Meldungen.Count);
+                Assert.StartsWith("Dauer: ", Meldungen[0]);
+                Assert.StartsWith("Export durchgeführt. Build: ", Meldungen[1]);
+                Assert.Equal(new[] { "cvUDV_FormularNord.db3", "cvUDV_FormularOst.db3" }, Directory.GetFiles(_ausgang).Select(Path.GetFileName).OrderBy(n => n));
+                Assert.Equal(new[] { "Nord", "Ost", "Süd" }, AccessZeilen(_parameter, "SELECT Bereich FROM T_Vwg_AppBereiche ORDER BY Bereich").Select(z => z[0]));
+                Assert.Equal("0", AccessZeilen(_parameter, "SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = 'UDV Apps > Export > Aktiv'").Single()[0]);
                 form.Close();
             }
         }
