@@ -8,7 +8,8 @@ namespace Tests.QuataNia
 {
     /// <summary>
     /// "UDV Apps: Serverskripte anlegen" über den Verteiler der Sonderfunktionen: im gewählten Ordner entstehen die drei
-    /// Web-Handler formularliste*.ashx, download*.ashx und upload*.ashx aus den Vorlagen des Programms; im Lesemodus keiner.
+    /// Web-Handler formularliste*.ashx, download*.ashx und upload*.ashx aus den Vorlagen des Programms (übersetzbar);
+    /// im Lesemodus keiner.
     /// </summary>
     public class UDVAppSkripteTests : QuataNiaTest
     {
@@ -45,6 +46,10 @@ namespace Tests.QuataNia
                     string skript = File.ReadAllText(Directory.GetFiles(Path.Combine(Ordner, "Skripte"), handler + "??????.ashx").Single());
                     Assert.StartsWith("<%@ WebHandler Language=\"C#\" Class=\"" + handler + "\" %>", skript.TrimStart());
                     Assert.Contains("public class " + handler + " : IHttpHandler, IRequiresSessionState", skript);
+                    // der Handler hinter der Direktive übersetzt sich (so wie ihn der Webserver übersetzt)
+                    var parameter = new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll", "System.Web.dll", "System.Net.Http.dll" }) { GenerateInMemory = true };
+                    var ergebnis = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(parameter, skript.Substring(skript.IndexOf("%>") + 2));
+                    Assert.False(ergebnis.Errors.HasErrors, string.Join("\n", ergebnis.Errors.Cast<System.CodeDom.Compiler.CompilerError>().Select(e => e.ToString())));
                 }
                 Assert.Equal(3, Directory.GetFiles(Path.Combine(Ordner, "Skripte")).Length);
                 form.Close();
