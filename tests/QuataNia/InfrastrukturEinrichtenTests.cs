@@ -39,7 +39,7 @@ namespace Tests.QuataNia
             }
         }
 
-        private syneVo.FormHaupt Anlegen(string zusatz = "")
+        private syneVo.FormHaupt Anlegen()
         {
             _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             OracleSql("CREATE TABLE T_VORHANDEN (ID NUMBER(10))");
@@ -47,7 +47,7 @@ namespace Tests.QuataNia
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
                 "VALUES ('Datenquellen', 'Datenquellen', 'Datenquelle', 'Para', 'T_Daten_Quellen', 'SELECT Name, Anmeldename FROM T_Daten_Quellen', 'Name', 'Name', FALSE, '');\n" +
-                Feld("Datenquellen", "Name", "String", 1) + Feld("Datenquellen", "Anmeldename", "String", 2) + Struktur("Datenquellen") + zusatz);
+                Feld("Datenquellen", "Name", "String", 1) + Feld("Datenquellen", "Anmeldename", "String", 2) + Struktur("Datenquellen"));
             var form = Hauptfenster(_parameter, "Datenquellen");
             Waehle(form, "Name", "TK");
             return form;
@@ -108,11 +108,7 @@ namespace Tests.QuataNia
         [Fact]
         public void LWLInfrastrukturWirdEingerichtet()
         {
-            // Spalten, die die LWL-Tabellen eintragen, solange syneVo.sql sie nicht anlegt.
-            string spalten = string.Concat(new[] { "App_FormularName_PDF TEXT(255)", "App_PDFErzeugen BIT", "App_Herkunft TEXT(255)", "App_HerkunftReferenzTabellenId TEXT(255)", "WebUDV BIT", "App_FunktionNachImport TEXT(255)" }
-                .Where(sp => !System.Text.RegularExpressions.Regex.IsMatch(SchemaSkript(), @"CREATE TABLE T_Sachdaten_Tabellen \([^;]*`" + sp.Split(' ')[0] + "`"))
-                .Select(sp => "ALTER TABLE T_Sachdaten_Tabellen ADD COLUMN " + sp + ";\n"));
-            using (syneVo.FormHaupt form = Anlegen(spalten))
+            using (syneVo.FormHaupt form = Anlegen())
             {
                 // Tabellen des Strom- und des Fachschalen-Benutzers (hier der Benutzer des Tests), die Kunden und Fördertatbestände lesen.
                 foreach (string t in new[] { "T_DESKRIPTOR (ENUM NUMBER(10), NAME VARCHAR2(50), WERT VARCHAR2(255))", "T_LAYER (LAYER_ID NUMBER(10), LAYERNAME VARCHAR2(255))",
