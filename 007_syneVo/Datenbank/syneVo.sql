@@ -411,6 +411,7 @@ CREATE TABLE T_Vwg_AppExporteImporte (
   Id COUNTER PRIMARY KEY,
   Datum DATETIME,
   Art TEXT(255),
+  Datei TEXT(255),
   Status TEXT(255),
   Protokoll MEMO
 );
@@ -435,6 +436,25 @@ CREATE TABLE T_Vwg_AppObjekte_Filter (
   TabellenId TEXT(255),
   Filter TEXT(255),
   `SQL` MEMO
+);
+
+CREATE TABLE T_Vwg_AppDokuImport (
+  TabellenId TEXT(255),
+  UDVTabId TEXT(255),
+  UDVBezeichnerPfad MEMO,
+  ImportAktiv BIT DEFAULT 0,
+  Spaltenname TEXT(255),
+  DateiPraefix TEXT(255),
+  Ordner TEXT(255),
+  Bezeichnung TEXT(255),
+  ErstelltAm TEXT(255),
+  ErfasstAm TEXT(255),
+  ErfasstVon TEXT(255),
+  Bemerkung MEMO,
+  UDVVerweis TEXT(255),
+  UDVSchluesselFeld TEXT(255),
+  UDVSchluesselWert TEXT(255),
+  ObjektBezeichner TEXT(255)
 );
 
 CREATE TABLE T_Vwg_DokuImportKonfiguration (

@@ -77,14 +77,6 @@ namespace Tests.QuataNia
         }
 
         /// <summary>
-        /// Die Anweisung "CREATE TABLE Name (...)" mit Zeilenende, solange syneVo.sql die Tabelle nicht selbst anlegt; sonst leer.
-        /// </summary>
-        protected static string TabelleFallsFehlend(string createTable)
-        {
-            return SchemaSkript().Contains(createTable.Substring(0, createTable.IndexOf('(') + 1)) ? "" : createTable + "\n";
-        }
-
-        /// <summary>
         /// Parameter-Datenbank Ordner/Parameter/syneVo.mdb aus syneVo.sql, eigenem Kundennamen und den Zeilen in zusatz.
         /// </summary>
         protected string ParameterDatenbank(string zusatz)

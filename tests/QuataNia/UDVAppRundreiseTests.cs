@@ -27,13 +27,7 @@ namespace Tests.QuataNia
             global::JetOleDb.JetDatenbank.SkriptAusfuehren(_dokuVwg,
                 "CREATE TABLE T_Dokumente (DokuId COUNTER PRIMARY KEY, Ordner TEXT(255), Bezeichnung TEXT(255), DateiName TEXT(255), ErstelltAm DATETIME, ErfasstAm DATETIME, " +
                 "ErfasstVon TEXT(255), Bemerkung MEMO, DateiPfadOri MEMO, UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, Aufnahmedatum DATETIME);\n");
-            // das Protokoll des Imports trägt auch die Datei ein
-            string datei = System.Text.RegularExpressions.Regex.IsMatch(SchemaSkript(), @"CREATE TABLE T_Vwg_AppExporteImporte \([^;]*Datei") ? "" :
-                "ALTER TABLE T_Vwg_AppExporteImporte ADD COLUMN Datei TEXT(255);\n";
-            ParameterDatenbank(datei +
-                TabelleFallsFehlend("CREATE TABLE T_Vwg_AppDokuImport (TabellenId TEXT(255), UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, ImportAktiv BIT DEFAULT 0, Spaltenname TEXT(255), " +
-                                    "DateiPraefix TEXT(255), Ordner TEXT(255), Bezeichnung TEXT(255), ErstelltAm TEXT(255), ErfasstAm TEXT(255), ErfasstVon TEXT(255), Bemerkung MEMO, " +
-                                    "UDVVerweis TEXT(255), UDVSchluesselFeld TEXT(255), UDVSchluesselWert TEXT(255), ObjektBezeichner TEXT(255));") +
+            ParameterDatenbank(
                 "INSERT INTO T_Vwg_AppBereiche (Bereich) VALUES ('Nord');\n" +
                 "INSERT INTO T_Vwg_AppBereiche (Bereich) VALUES ('Süd');\n" +
                 "INSERT INTO T_Vwg_AppBenutzer (BenutzerName, Passwort, Nachname, Vorname, Bereiche) VALUES ('anna', 'geheim', 'A.', 'Anna', 'Nord');\n" +

@@ -46,9 +46,7 @@ namespace Tests.QuataNia
             ParameterDatenbank(
                 "UPDATE T_Vwg_Rechte SET App_Datenaustausch_aktiv = TRUE;\n" +
                 string.Concat(Enumerable.Range(0, werte.GetLength(0)).Select(i => "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > " + werte[i, 0] + "', '" + werte[i, 1] + "');\n")) +
-                "CREATE TABLE T_Vwg_AppBenutzer (BenutzerName TEXT(255) PRIMARY KEY, Passwort TEXT(255), PasswortAenderungDatum TEXT(255));\n" +
-                "INSERT INTO T_Vwg_AppBenutzer VALUES ('monteur', 'alt', '01.12.2026 10:00:00');\n" +
-                "CREATE TABLE T_Vwg_AppExporteImporte (Id COUNTER PRIMARY KEY, Datum DATETIME, Art TEXT(255), Datei TEXT(255), Status TEXT(255), Protokoll MEMO);\n" +
+                "INSERT INTO T_Vwg_AppBenutzer (BenutzerName, Passwort, PasswortAenderungDatum) VALUES ('monteur', 'alt', '01.12.2026 10:00:00');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + Parameter + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
                 "VALUES ('Datenquellen', 'Datenquellen', 'Datenquelle', 'Para', 'T_Daten_Quellen', 'SELECT Name, Provider FROM T_Daten_Quellen', 'Name', 'Name', FALSE, '');\n" +
