@@ -256,6 +256,13 @@ $oracle$";
             }
             for (int i = 0; i < t.Count; i++)
             {
+                if (t[i].Ist("DISTINCT") && Vorher(t, i) != null && Vorher(t, i).Ist("SELECT"))
+                {
+                    DistinctOrderBy(t, i);
+                }
+            }
+            for (int i = 0; i < t.Count; i++)
+            {
                 if (t[i].Ist("ROWNUM"))
                 {
                     Rownum(t, i);
@@ -563,6 +570,147 @@ $oracle$";
                 letzter--;
             }
             t[letzter].Text += " LIMIT " + grenze.ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// SELECT DISTINCT ... ORDER BY mit einem Ausdruck, der weder Ausdruck noch Name noch Nummer der Auswahlliste ist
+        /// (Oracle nimmt auch Ausdrücke, die aus Ausdrücken der Auswahlliste gebildet sind; PostgreSQL nicht): dieselben
+        /// Zeilen ergibt GROUP BY über die Ausdrücke der Auswahlliste vor dem ORDER BY, DISTINCT fällt weg.
+        /// </summary>
+        private static void DistinctOrderBy(List<Token> t, int distinct)
+        {
+            int tiefe = t[distinct].Tiefe;
+            for (int k = distinct - 1; k >= 0 && t[k].Tiefe >= tiefe; k--)
+            {
+                if (t[k].Tiefe == tiefe && IstMengenoperator(t[k]))
+                {
+                    return;   // Teil einer UNION ...: ein ORDER BY gilt dem Ganzen
+                }
+            }
+            int von = -1;
+            int order = -1;
+            int ende = distinct;
+            for (int k = NaechsterIndex(t, distinct); k >= 0 && t[k].Tiefe >= tiefe; k = NaechsterIndex(t, k))
+            {
+                if (t[k].Tiefe == tiefe)
+                {
+                    if (t[k].IstZeichen(";") || IstMengenoperator(t[k]) || t[k].Ist("GROUP") || t[k].Ist("HAVING"))
+                    {
+                        return;
+                    }
+                    if (t[k].Ist("FROM") && von < 0)
+                    {
+                        von = k;
+                    }
+                    else if (t[k].Ist("ORDER"))
+                    {
+                        order = k;
+                    }
+                }
+                ende = k;
+            }
+            int by = order < 0 ? -1 : NaechsterIndex(t, order);
+            if (von < 0 || by < 0 || !t[by].Ist("BY"))
+            {
+                return;
+            }
+            HashSet<string> bekannt = new HashSet<string>();
+            List<string> gruppen = new List<string>();
+            foreach (int[] teil in Teile(t, distinct, von, tiefe))
+            {
+                int a = teil[0];
+                int b = teil[1];
+                string text = TextVon(t, a, b).Trim();
+                if (text == "*" || text.EndsWith(".*", StringComparison.Ordinal))
+                {
+                    return;
+                }
+                // Alias: ... AS name oder ... name
+                int davor = VorherIndex(t, b);
+                int ausdruckEnde = b;
+                if (davor >= a && (t[b].Art == Art.Bezeichner || t[b].Art == Art.Wort && !t[b].Ist("END") && !t[b].Ist("NULL"))
+                    && !(t[davor].Art == Art.Zeichen && !t[davor].IstZeichen(")")))
+                {
+                    bekannt.Add(Vergleichsform(t[b].Text));
+                    ausdruckEnde = t[davor].Ist("AS") ? VorherIndex(t, davor) : davor;
+                }
+                else if (t[b].Art == Art.Wort || t[b].Art == Art.Bezeichner)
+                {
+                    bekannt.Add(Vergleichsform(t[b].Text));   // Spalte: ihr Name ist der Name in der Ergebnisliste
+                }
+                string ausdruck = TextVon(t, a, ausdruckEnde).Trim();
+                bekannt.Add(Vergleichsform(ausdruck));
+                bool konstant = a == ausdruckEnde && (t[a].Art == Art.Text || t[a].Art == Art.Zahl || t[a].Art == Art.Platzhalter || t[a].Ist("NULL"));
+                if (!konstant)
+                {
+                    gruppen.Add(ausdruck);   // PostgreSQL nimmt keine Konstante in GROUP BY
+                }
+            }
+            bool fremd = false;
+            foreach (int[] teil in Teile(t, by, ende + 1, tiefe))
+            {
+                int b = teil[1];
+                while (b > teil[0] && (t[b].Ist("ASC") || t[b].Ist("DESC") || t[b].Ist("FIRST") || t[b].Ist("LAST") || t[b].Ist("NULLS")))
+                {
+                    b = VorherIndex(t, b);
+                }
+                bool nummer = teil[0] == b && t[b].Art == Art.Zahl;
+                fremd |= !nummer && !bekannt.Contains(Vergleichsform(TextVon(t, teil[0], b)));
+            }
+            if (!fremd || gruppen.Count == 0)
+            {
+                return;
+            }
+            t[distinct].Text = "";
+            t[order].Text = "GROUP BY " + string.Join(", ", gruppen) + " " + t[order].Text;
+        }
+
+        /// <summary>Die durch Kommas der Tiefe getrennten Teile zwischen nach und bis (ausschließlich): erstes und letztes Token.</summary>
+        private static List<int[]> Teile(List<Token> t, int nach, int bis, int tiefe)
+        {
+            List<int[]> teile = new List<int[]>();
+            int erstes = -1;
+            int letztes = -1;
+            for (int k = nach + 1; k <= bis; k++)
+            {
+                if (k == bis || t[k].IstZeichen(",") && t[k].Tiefe == tiefe)
+                {
+                    if (erstes >= 0)
+                    {
+                        teile.Add(new[] { erstes, letztes });
+                    }
+                    erstes = -1;
+                    continue;
+                }
+                if (t[k].Art == Art.Leer || t[k].Text == "")
+                {
+                    continue;
+                }
+                if (erstes < 0)
+                {
+                    erstes = k;
+                }
+                letztes = k;
+            }
+            return teile;
+        }
+
+        private static string Vergleichsform(string text)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in text)
+            {
+                if (!char.IsWhiteSpace(c) && c != '"')
+                {
+                    sb.Append(char.ToUpperInvariant(c));
+                }
+            }
+            return sb.ToString();
+        }
+
+        private static bool IstMengenoperator(Token k)
+        {
+            return k.Ist("UNION") || k.Ist("MINUS") || k.Ist("EXCEPT") || k.Ist("INTERSECT");
         }
 
         /// <summary>Eine Unterabfrage in FROM braucht bei PostgreSQL einen Namen: FROM (SELECT ...) bekommt einen.</summary>

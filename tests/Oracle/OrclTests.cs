@@ -140,6 +140,31 @@ namespace Tests.Oracle
         }
 
         [Fact]
+        public void DistinctNachAusdruckDerAuswahlGeordnet()
+        {
+            Datenbankfunktionen.Orcl orcl = NeueOrcl();
+            Assert.True(orcl.ScripteAusführen(new List<string>
+            {
+                "INSERT INTO T_EMAIL_CLIENT (ID, NAME) VALUES (1, 'Fach 10')",
+                "INSERT INTO T_EMAIL_CLIENT (ID, NAME) VALUES (2, 'Fach 9')",
+                "INSERT INTO T_EMAIL_CLIENT (ID, NAME) VALUES (3, 'Fach 10')"
+            }));
+
+            // Oracle ordnet eine DISTINCT-Abfrage auch nach einem Ausdruck, der aus einem Ausdruck der Auswahl gebildet ist
+            OracleCommand cmd = orcl.connOra.CreateCommand();
+            cmd.CommandText = @"SELECT DISTINCT REGEXP_SUBSTR(NAME, '\d+') AS FACH FROM T_EMAIL_CLIENT ORDER BY TO_NUMBER(REGEXP_SUBSTR(NAME, '\d+'))";
+            List<string> faecher = new List<string>();
+            using (OracleDataReader r = cmd.ExecuteReader())
+            {
+                while (r.Read())
+                {
+                    faecher.Add(r.GetString(0));
+                }
+            }
+            Assert.Equal(new[] { "9", "10" }, faecher);
+        }
+
+        [Fact]
         public void MVsAktualisierenRuftProzedurAuf()
         {
             Datenbankfunktionen.Orcl orcl = NeueOrcl();

@@ -13,7 +13,7 @@ namespace Tests.QuataNia
     /// "IMS LWL Migration: Prüfung" schreibt alle Befunde (doppelte Knoten und Kabel, Kabelenden, zweifelhafte
     /// Anschlussnummern und Faseranzahlen) in ein Protokoll. "IMS CU Migration" leert die Kupfer-Tabellen und übernimmt
     /// Knoten mit Belegung (bei doppelter Bezeichnung den mit der höheren Id) und Kabel zwischen zwei verschiedenen
-    /// übernommenen Knoten mit ihren Adern sowie die Dienste; im Lesemodus wird nichts migriert.
+    /// übernommenen Knoten mit ihren Adern sowie die Dienste und die Endverschlüsse; im Lesemodus wird nichts migriert.
     /// </summary>
     public class IMSMigrationTests : QuataNiaTest
     {
@@ -125,7 +125,7 @@ namespace Tests.QuataNia
         {
             OracleSql("CREATE TABLE T_IMS_FERNMELDE_KNOTEN (ID NUMBER(10), BEZEICHNUNG VARCHAR2(255))");
             OracleSql("INSERT INTO T_IMS_FERNMELDE_KNOTEN VALUES (1, 'A'), (2, 'B'), (3, 'B'), (4, 'C')");
-            OracleSql("CREATE TABLE T_IMS_FERNMELDE_KNOTEN_BELEG (ID_KNOTEN VARCHAR2(50), BEZEICHNUNG VARCHAR2(255), ENDVERSCHLUSS VARCHAR2(50), ANSCHLUSSNR VARCHAR2(20), DIENST VARCHAR2(50))");
+            OracleSql("CREATE TABLE T_IMS_FERNMELDE_KNOTEN_BELEG (ID_KNOTEN NUMBER(10), BEZEICHNUNG VARCHAR2(255), ENDVERSCHLUSS VARCHAR2(50), ANSCHLUSSNR VARCHAR2(20), DIENST VARCHAR2(50))");
             OracleSql("INSERT INTO T_IMS_FERNMELDE_KNOTEN_BELEG VALUES ('1', 'A', 'E1', '01', 'Dienst [1|1]'), ('3', 'B', 'E2', '1', 'Dienst [1|1]'), ('1', 'A', 'E1', '2a', 'D2')");
             OracleSql("CREATE TABLE T_IMS_FERNMELDE_KABEL (ID NUMBER(10), FERNMELDEKABEL VARCHAR2(255), VON VARCHAR2(255), NACH VARCHAR2(255), KABELTYP VARCHAR2(50), ANZAHL_DA NUMBER(5), LÄNGE_M NUMBER(10), EIGENTÜMER VARCHAR2(255))");
             OracleSql("INSERT INTO T_IMS_FERNMELDE_KABEL VALUES (10, 'K1', 'A', 'B', 'A-2Y', 5, 120, 'Stadtwerke'), (11, 'K2', 'A', 'A', 'A-2Y', 2, 5, NULL), (12, 'K3', 'A', 'C', 'A-2Y', 2, 5, NULL)");
@@ -133,7 +133,8 @@ namespace Tests.QuataNia
             OracleSql("CREATE TABLE T_CU_KABEL (ID_GUID VARCHAR2(50), NUMMER NUMBER(10), NAME VARCHAR2(255), TYP VARCHAR2(50), ANZ_FASERN NUMBER(5), ID_KNOTEN_VON VARCHAR2(50), ID_KNOTEN_NACH VARCHAR2(50), LAENGE NUMBER(10), EIGENTUEMER VARCHAR2(255))");
             OracleSql("CREATE TABLE T_CU_KABEL_FASERN (ID_GUID VARCHAR2(50), NUMMER NUMBER(5), ID_KABEL VARCHAR2(50))");
             OracleSql("CREATE TABLE T_CU_DIENSTE (ID_GUID VARCHAR2(50), NUMMER NUMBER(10), NAME VARCHAR2(255), ANZAHL_FASERN NUMBER(5))");
-            foreach (string t in new[] { "RANGIER_STECKPLATZ_VERB", "RANGIER_STECKPLAETZE", "RANGIER_FELDER", "DIENSTE_UNTERGEORDNET", "DIENSTE_VERFOLGEN", "DIENSTE_FASERN" })
+            OracleSql("CREATE TABLE T_CU_RANGIER_FELDER (ID_GUID VARCHAR2(50), ID_KNOTEN VARCHAR2(50), NAME VARCHAR2(255), TYP VARCHAR2(10), ANZ_STECKPLAETZE NUMBER(5), BEGINN_NUM_STECKPLATZ NUMBER(5))");
+            foreach (string t in new[] { "RANGIER_STECKPLATZ_VERB", "RANGIER_STECKPLAETZE", "DIENSTE_UNTERGEORDNET", "DIENSTE_VERFOLGEN", "DIENSTE_FASERN" })
                 OracleSql("CREATE TABLE T_CU_" + t + " (ID_GUID VARCHAR2(50))");
             OracleSql("INSERT INTO T_CU_KNOTEN VALUES ('alt', 99, 'aus einem früheren Lauf')");
         }
@@ -160,6 +161,8 @@ namespace Tests.QuataNia
                                           "FROM T_CU_KABEL k JOIN T_CU_KNOTEN v ON v.ID_GUID = k.ID_KNOTEN_VON JOIN T_CU_KNOTEN n ON n.ID_GUID = k.ID_KNOTEN_NACH").Select(z => string.Join("|", z)));
                 // Dienste mit ihrer Faseranzahl (Anschluss ohne Buchstaben: zwei Adern), "|" im Namen wird zu "/"
                 Assert.Equal(new[] { "D2|1", "Dienst [1/1]|2" }, OracleZeilen("SELECT NAME, ANZAHL_FASERN FROM T_CU_DIENSTE ORDER BY NAME").Select(z => string.Join("|", z)));
+                // Endverschlüsse je Knoten: jeder Anschluss zählt als a und b (E1 mit 01 und 2a: vier Steckplätze)
+                Assert.Equal(new[] { "A|E1|4", "B|E2|2" }, OracleZeilen("SELECT kn.NAME, f.NAME, f.ANZ_STECKPLAETZE FROM T_CU_RANGIER_FELDER f JOIN T_CU_KNOTEN kn ON kn.ID_GUID = f.ID_KNOTEN ORDER BY f.NAME").Select(z => string.Join("|", z)));
                 form.Close();
             }
         }
