@@ -106,6 +106,11 @@ CREATE OR REPLACE FUNCTION oracle_kompat.verketten(anynonarray, text) RETURNS te
   'SELECT CASE WHEN $1 IS NULL AND $2 IS NULL THEN NULL ELSE concat($1, $2) END';
 CREATE OR REPLACE FUNCTION oracle_kompat.verketten(text, anynonarray) RETURNS text LANGUAGE sql STABLE AS
   'SELECT CASE WHEN $1 IS NULL AND $2 IS NULL THEN NULL ELSE concat($1, $2) END';
+-- Oracle vergleicht Text mit einer Zahl als Zahl
+CREATE OR REPLACE FUNCTION oracle_kompat.text_gleich_zahl(text, numeric) RETURNS boolean LANGUAGE sql IMMUTABLE AS
+  'SELECT $1::numeric = $2';
+CREATE OR REPLACE FUNCTION oracle_kompat.text_ungleich_zahl(text, numeric) RETURNS boolean LANGUAGE sql IMMUTABLE AS
+  'SELECT $1::numeric <> $2';
 -- Datenwörterbuch: die Sichten, die das Programm liest, über pg_catalog; ungequotete Namen groß wie bei Oracle
 CREATE OR REPLACE FUNCTION oracle_kompat.oname(name) RETURNS text LANGUAGE sql IMMUTABLE AS
   'SELECT CASE WHEN $1::text = lower($1::text) THEN upper($1::text) ELSE $1::text END';
@@ -177,6 +182,12 @@ IF to_regoperator('oracle_kompat.-(timestamp,numeric)') IS NULL THEN
 END IF;
 IF to_regoperator('oracle_kompat.-(timestamp,timestamp)') IS NULL THEN
   CREATE OPERATOR oracle_kompat.- (LEFTARG = timestamp, RIGHTARG = timestamp, FUNCTION = oracle_kompat.datum_differenz);
+END IF;
+IF to_regoperator('oracle_kompat.=(text,numeric)') IS NULL THEN
+  CREATE OPERATOR oracle_kompat.= (LEFTARG = text, RIGHTARG = numeric, FUNCTION = oracle_kompat.text_gleich_zahl);
+END IF;
+IF to_regoperator('oracle_kompat.<>(text,numeric)') IS NULL THEN
+  CREATE OPERATOR oracle_kompat.<> (LEFTARG = text, RIGHTARG = numeric, FUNCTION = oracle_kompat.text_ungleich_zahl);
 END IF;
 -- Oracle: NULL || 'a' ergibt 'a'
 IF to_regoperator('oracle_kompat.||(text,text)') IS NULL THEN
@@ -835,7 +846,8 @@ $oracle$";
 
         /// <summary>
         /// Eine PL/SQL-Funktion, die nur einen Ausdruck zurückgibt (CREATE FUNCTION f (p IN typ) RETURN typ AS BEGIN
-        /// RETURN ausdruck; END f;), wird eine SQL-Funktion gleichen Namens.
+        /// RETURN ausdruck; END f;), wird eine SQL-Funktion gleichen Namens. Wie bei Oracle (die Funktion wird ungültig
+        /// angelegt und beim Aufruf übersetzt) darf sie eine erst danach angelegte Funktion aufrufen: keine Prüfung des Rumpfs.
         /// </summary>
         private static void PlSqlFunktion(List<Token> t)
         {
@@ -904,7 +916,7 @@ $oracle$";
                 return;
             }
             string ausdruck = TextVon(t, NaechsterIndex(t, ret), semikolon - 1).Trim();
-            Ersetzen(t, 0, t.Count - 1, "CREATE OR REPLACE FUNCTION " + name.ToString().Trim() + "(" + string.Join(", ", parameter) +
+            Ersetzen(t, 0, t.Count - 1, "SET LOCAL check_function_bodies = off;\nCREATE OR REPLACE FUNCTION " + name.ToString().Trim() + "(" + string.Join(", ", parameter) +
                                         ") RETURNS " + rueckgabetyp + " LANGUAGE sql STABLE AS $oracle_funktion$ SELECT " + ausdruck + " $oracle_funktion$");
         }
 
