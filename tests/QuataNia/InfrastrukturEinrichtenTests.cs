@@ -117,19 +117,17 @@ namespace Tests.QuataNia
                     OracleSql("CREATE TABLE " + t);
                 Form fenster = Einrichtungsfenster(form, "LWL Infrastruktur einrichten");
                 Steuerelemente(fenster).OfType<TextBox>().First(t => t.Text == "" && !t.ReadOnly).Text = "Netz";
-                // Vorläufig: der Oracle-Ersatz legt eine Funktion, die eine erst danach angelegte aufruft, noch nicht an (Anfrage an oracle).
-                Steuerelemente(fenster).OfType<CheckBox>().Single(c => c.Text == "ORACLE Funktionen anlegen").Checked = false;
                 Steuerelemente(fenster).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
 
                 // Ohne das Herstellerrecht wird gemeldet, die Einrichtung läuft ohne Log weiter.
                 Assert.Equal(new[] { "Sie haben keine Berechtigung diese Funktion auszuführen." }, Meldungen);
                 Assert.DoesNotContain(fenster, Application.OpenForms.Cast<Form>());
                 Assert.Equal(19, OracleTabellen().Count(t => t.StartsWith("t_lwl_")));
+                Assert.Equal(2, System.Convert.ToInt32(OracleSql("SELECT LWL_FASER_INDEX(14) FROM DUAL")));
                 Assert.Equal("Netz", OracleSql("SELECT NAME FROM T_LWL_PROJEKTE"));
                 Assert.Equal(702, System.Convert.ToInt32(OracleSql("SELECT COUNT(*) FROM T_LWL_VWG_REIHENFOLGE")));
                 Assert.Equal(7, Anzahl("SELECT COUNT(*) FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Telekomm > LWL > %'"));
-                // Vorläufig 6: die Abfrage der Strecken vergleicht Text mit Zahl, das kann der Oracle-Ersatz noch nicht (Anfrage an oracle).
-                Assert.Equal(6, Anzahl("SELECT COUNT(*) FROM (SELECT DISTINCT TabellenId FROM T_Sachdaten_Felder WHERE TabellenId LIKE 'Telekomm > LWL > %')"));
+                Assert.Equal(7, Anzahl("SELECT COUNT(*) FROM (SELECT DISTINCT TabellenId FROM T_Sachdaten_Felder WHERE TabellenId LIKE 'Telekomm > LWL > %')"));
                 Assert.Equal(10, Anzahl("SELECT COUNT(*) FROM T_Untertabellen_Referenzen WHERE Id_Muttertabelle LIKE 'Telekomm > LWL > Netz > %'"));
                 Assert.Equal(22, Anzahl("SELECT COUNT(*) FROM T_Vwg_Sonderfunktionen WHERE TabellenId LIKE 'Telekomm > LWL > %'"));
                 Assert.Equal(new[] { "20|LWL-Infrastruktur|", "20.10|Projekte|Telekomm > LWL > Projekte", "20.20|Dienste|Telekomm > LWL > Netz > Dienste", "20.30|Kabel|Telekomm > LWL > Netz > Kabel",
