@@ -438,6 +438,12 @@ CREATE TABLE T_Vwg_AppObjekte_Filter (
   `SQL` MEMO
 );
 
+CREATE TABLE T_Vwg_AppParameter (
+  Name TEXT(255),
+  Wert MEMO,
+  TabellenId TEXT(255)
+);
+
 CREATE TABLE T_Vwg_AppDokuImport (
   TabellenId TEXT(255),
   UDVTabId TEXT(255),

@@ -30,8 +30,6 @@ namespace Tests.QuataNia
             using (var vorlage = WordprocessingDocument.Create(Path.Combine(Ordner, "Parameter", "Vorlage.docx"), DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
                 vorlage.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph()));
             string parameter = ParameterDatenbank(
-                "CREATE TABLE T_Vwg_AppParameter (Name TEXT(255), Wert MEMO, TabellenId TEXT(255));\n" +
-                "CREATE TABLE T_Vwg_AppDokuImport (TabellenId TEXT(255));\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', '" + DokuVwg + "');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', '" + dokumente + "');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > PDF > Vorlage', 'Vorlage.docx');\n" +

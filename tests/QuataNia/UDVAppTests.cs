@@ -5,9 +5,9 @@ using Xunit;
 namespace Tests.QuataNia
 {
     /// <summary>
-    /// "UDV Apps: Formulare exportieren/importieren" über den Verteiler der Sonderfunktionen: der Lauf (hier ohne Formulare
-    /// bzw. ohne Dateien im Eingangspfad) setzt währenddessen den Parameter "UDV Apps > Export/Import > Aktiv" und danach
-    /// zurück und meldet sich mit seiner Version; läuft schon einer (Parameter 1), wird gemeldet und nichts getan.
+    /// "UDV Apps: Formulare exportieren/importieren" über den Verteiler der Sonderfunktionen: läuft schon ein Export bzw.
+    /// Import (Parameter "UDV Apps > Export/Import > Aktiv" = 1), wird gemeldet und nichts getan (die Läufe selbst:
+    /// UDVAppBereichExportTests, UDVAppRundreiseTests).
     /// </summary>
     public class UDVAppTests : QuataNiaTest
     {
@@ -40,21 +40,6 @@ namespace Tests.QuataNia
         private string Aktiv(string art)
         {
             return AccessZeilen(_parameter, "SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = 'UDV Apps > " + art + " > Aktiv'").Single()[0];
-        }
-
-        [Theory]
-        [InlineData("Export", "exportieren")]
-        [InlineData("Import", "importieren")]
-        public void LaufGibtDenParameterFrei(string art, string verb)
-        {
-            using (syneVo.FormHaupt form = Anlegen(art, "0"))
-            {
-                Assert.True(Sonderfunktion(form, "UDV Apps: Formulare " + verb));
-
-                Assert.StartsWith(art + " durchgeführt. Build: ", Meldungen.Single());
-                Assert.Equal("0", Aktiv(art));
-                form.Close();
-            }
         }
 
         [Theory]
