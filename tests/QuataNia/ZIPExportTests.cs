@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -6,9 +5,9 @@ using Xunit;
 namespace Tests.QuataNia
 {
     /// <summary>
-    /// ZIP-Export, wie die Sonderfunktion "UDV: ZIP erstellen" ihn für die gewählten Exporte aufruft
-    /// (new ZIPExport(Parameter-Datenbank, Ids).Ausfuehren()): die Dateien eines Musters aus dem Quellverzeichnis
-    /// landen im Zielordner des Archivs; fehlt das Verzeichnis des Archivs, entsteht keins.
+    /// "UDV: ZIP erstellen" über den Verteiler der Sonderfunktionen auf der Verwaltungstabelle der ZIP-Exporte: die
+    /// Dateien eines Musters aus dem Quellverzeichnis landen im Zielordner des Archivs des gewählten Exports; fehlt das
+    /// Verzeichnis des Archivs, entsteht keins und der Fehler wird gemeldet.
     /// </summary>
     public class ZIPExportTests : QuataNiaTest
     {
@@ -22,42 +21,56 @@ namespace Tests.QuataNia
         }
 
         /// <summary>
-        /// Parameter-Datenbank (und die Kunden-Datenbank daneben) mit einem Export "Pläne" und seinen Dateien.
+        /// Parameter-Datenbank (und die Kunden-Datenbank daneben) mit einem Export "Pläne" und seinen Dateien, die
+        /// Exporte als UDV-Tabelle; Hauptfenster im Schreibmodus, der Export gewählt.
         /// </summary>
-        private string Anlegen(string verzeichnis)
+        private syneVo.FormHaupt Anlegen(string verzeichnis)
         {
-            string parameter = ParameterDatenbank(
+            string parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
+            // Bis syneVo.sql die beiden Tabellen hat (Anfrage an lead: dispatcher-zipexporte.md)
+            ParameterDatenbank(
                 "CREATE TABLE T_Vwg_ZIPExporte (ID_GUID TEXT(50) PRIMARY KEY, Bezeichnung TEXT(255), DateiName TEXT(255), Verzeichnis MEMO, VerzeichnisSYVELIO MEMO);\n" +
                 "CREATE TABLE T_Vwg_ZIPExporte_Dateien (ID_GUID TEXT(50) PRIMARY KEY, ID_EXPORT TEXT(50), Dateien TEXT(255), Quellverzeichnis MEMO, QuellverzeichnisSYVELIO MEMO, Zielverzeichnis TEXT(255));\n" +
                 "INSERT INTO T_Vwg_ZIPExporte VALUES ('E1', 'Pläne', 'plaene.zip', '" + verzeichnis + "', '');\n" +
-                "INSERT INTO T_Vwg_ZIPExporte_Dateien VALUES ('D1', 'E1', '*.pdf', '" + Path.Combine(Ordner, "Quelle") + "', '', 'Pläne');\n");
+                "INSERT INTO T_Vwg_ZIPExporte_Dateien VALUES ('D1', 'E1', '*.pdf', '" + Path.Combine(Ordner, "Quelle") + "', '', 'Pläne');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + parameter + "');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
+                "VALUES ('ZIPExporte', 'ZIP-Exporte', 'Export', 'Para', 'T_Vwg_ZIPExporte', 'SELECT ID_GUID, Bezeichnung FROM T_Vwg_ZIPExporte', 'ID_GUID', 'Bezeichnung', FALSE, '');\n" +
+                Feld("ZIPExporte", "ID_GUID", "String", 1, "Id") + Feld("ZIPExporte", "Bezeichnung", "String", 2) + Struktur("ZIPExporte"));
             global::JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(Ordner, "Parameter", "syneVo_Kunde.mdb"), "CREATE TABLE T_Allgemeine_Parameter (Name TEXT(255) PRIMARY KEY, Wert MEMO);\n");
-            return parameter;
+            var form = Hauptfenster(parameter, "ZIPExporte");
+            Schreibmodus(form);
+            Waehle(form, "Id", "E1");
+            return form;
         }
 
         [Fact]
         public void ArchivEnthaeltDieDateienDesMusters()
         {
-            string parameter = Anlegen(Path.Combine(Ordner, "Export"));
-
-            Assert.True(new global::QuataNia.ZIPExport(parameter, new List<string> { "E1" }).Ausfuehren());
-
-            using (var zip = Ionic.Zip.ZipFile.Read(Path.Combine(Ordner, "Export", "plaene.zip")))
+            using (syneVo.FormHaupt form = Anlegen(Path.Combine(Ordner, "Export")))
             {
-                Assert.Equal(new[] { "Pläne/plan1.pdf", "Pläne/plan2.pdf" }, zip.Entries.Where(e => !e.IsDirectory).Select(e => e.FileName).OrderBy(n => n));
+                Assert.True(Sonderfunktion(form, "UDV: ZIP erstellen"));
+
+                Assert.Equal(new[] { "ZIP Export erstellt." }, Meldungen);
+                using (var zip = Ionic.Zip.ZipFile.Read(Path.Combine(Ordner, "Export", "plaene.zip")))
+                {
+                    Assert.Equal(new[] { "Pläne/plan1.pdf", "Pläne/plan2.pdf" }, zip.Entries.Where(e => !e.IsDirectory).Select(e => e.FileName).OrderBy(n => n));
+                }
+                form.Close();
             }
         }
 
         [Fact]
         public void OhneVerzeichnisDesArchivsEntstehtKeins()
         {
-            string fehlt = Path.Combine(Ordner, "gibtsnicht");
-            string parameter = Anlegen(fehlt);
+            using (syneVo.FormHaupt form = Anlegen(Path.Combine(Ordner, "gibtsnicht")))
+            {
+                Assert.False(Sonderfunktion(form, "UDV: ZIP erstellen"));
 
-            Assert.False(new global::QuataNia.ZIPExport(parameter, new List<string> { "E1" }).Ausfuehren());
-
-            Assert.False(File.Exists(Path.Combine(fehlt, "plaene.zip")));
-            Assert.Empty(Directory.GetFiles(Ordner, "*.zip", SearchOption.AllDirectories));
+                Assert.Equal(new[] { "Fehler beim Erstellen des ZIP Exportes!" }, Meldungen);
+                Assert.Empty(Directory.GetFiles(Ordner, "*.zip", SearchOption.AllDirectories));
+                form.Close();
+            }
         }
     }
 }
