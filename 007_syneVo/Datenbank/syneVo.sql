@@ -543,6 +543,23 @@ CREATE TABLE T_Vwg_Bezeichnerpfade_Umbuchungen (
   Log MEMO
 );
 
+CREATE TABLE T_Vwg_ZIPExporte (
+  ID_GUID TEXT(50) PRIMARY KEY,
+  Bezeichnung TEXT(255),
+  DateiName TEXT(255),
+  Verzeichnis MEMO,
+  VerzeichnisSYVELIO MEMO
+);
+
+CREATE TABLE T_Vwg_ZIPExporte_Dateien (
+  ID_GUID TEXT(50) PRIMARY KEY,
+  ID_EXPORT TEXT(50),
+  Dateien TEXT(255),
+  Quellverzeichnis MEMO,
+  QuellverzeichnisSYVELIO MEMO,
+  Zielverzeichnis TEXT(255)
+);
+
 CREATE TABLE t_verknuepfte_tabellen (
   id_mastertabelle TEXT(255),
   id_detailtabelle TEXT(255),

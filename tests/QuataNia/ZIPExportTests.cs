@@ -27,10 +27,7 @@ namespace Tests.QuataNia
         private syneVo.FormHaupt Anlegen(string verzeichnis)
         {
             string parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
-            // Bis syneVo.sql die beiden Tabellen hat (Anfrage an lead: dispatcher-zipexporte.md)
             ParameterDatenbank(
-                "CREATE TABLE T_Vwg_ZIPExporte (ID_GUID TEXT(50) PRIMARY KEY, Bezeichnung TEXT(255), DateiName TEXT(255), Verzeichnis MEMO, VerzeichnisSYVELIO MEMO);\n" +
-                "CREATE TABLE T_Vwg_ZIPExporte_Dateien (ID_GUID TEXT(50) PRIMARY KEY, ID_EXPORT TEXT(50), Dateien TEXT(255), Quellverzeichnis MEMO, QuellverzeichnisSYVELIO MEMO, Zielverzeichnis TEXT(255));\n" +
                 "INSERT INTO T_Vwg_ZIPExporte VALUES ('E1', 'Pläne', 'plaene.zip', '" + verzeichnis + "', '');\n" +
                 "INSERT INTO T_Vwg_ZIPExporte_Dateien VALUES ('D1', 'E1', '*.pdf', '" + Path.Combine(Ordner, "Quelle") + "', '', 'Pläne');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + parameter + "');\n" +
