@@ -560,6 +560,35 @@ CREATE TABLE T_Vwg_ZIPExporte_Dateien (
   Zielverzeichnis TEXT(255)
 );
 
+CREATE TABLE T_Vwg_DBRechte (
+  Id COUNTER PRIMARY KEY,
+  Datenquelle TEXT(255),
+  `SQL` MEMO,
+  Log MEMO
+);
+
+CREATE TABLE T_Vwg_DBRechteLog (
+  Id COUNTER PRIMARY KEY,
+  Datum DATETIME,
+  Status TEXT(50),
+  Log MEMO
+);
+
+CREATE TABLE T_Vwg_MaterialisierteSichten (
+  Id LONG PRIMARY KEY,
+  Thema TEXT(255),
+  Prioritaet LONG,
+  Datenquelle TEXT(255),
+  Sicht TEXT(255),
+  SQLs MEMO,
+  Art TEXT(50),
+  Zyklus TEXT(50),
+  Datum DATETIME,
+  Dauer DOUBLE,
+  Stand TEXT(50),
+  Log MEMO
+);
+
 CREATE TABLE t_verknuepfte_tabellen (
   id_mastertabelle TEXT(255),
   id_detailtabelle TEXT(255),

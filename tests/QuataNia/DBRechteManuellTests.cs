@@ -59,7 +59,6 @@ namespace Tests.QuataNia
             _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             string grant = "GRANT SELECT ON " + _schema + ".{0} TO " + _rolle;
             ParameterDatenbank(
-                "CREATE TABLE T_Vwg_DBRechte (Id COUNTER PRIMARY KEY, Datenquelle TEXT(255), `SQL` MEMO, Log MEMO);\n" +
                 "INSERT INTO T_Vwg_DBRechte (Datenquelle, `SQL`) VALUES ('PG', '" + string.Format(grant, "t_kabel") + " # " + string.Format(grant, "t_knoten") + "');\n" +
                 "INSERT INTO T_Vwg_DBRechte (Datenquelle, `SQL`) VALUES ('Fehlt', '" + string.Format(grant, "t_kabel") + "');\n" +
                 "INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS) VALUES ('PgTest', 'Npgsql', '" + Server + "', 'Postgres');\n" +

@@ -61,8 +61,6 @@ namespace Tests.QuataNia
         private string Anlegen(bool mitDatenquellen)
         {
             return ParameterDatenbank(
-                "CREATE TABLE T_Vwg_DBRechte (Id TEXT(255) PRIMARY KEY, Datenquelle TEXT(255), `SQL` MEMO);\n" +
-                "CREATE TABLE T_Vwg_DBRechteLog (Id COUNTER PRIMARY KEY, Datum DATETIME, Status TEXT(50), Log MEMO);\n" +
                 "INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS) VALUES ('PgTest', 'Npgsql', '" + Server + ";Database=^Datenquelle', 'Postgres');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle, Anmeldename) VALUES ('KD_SACHINFO.NET', 'PgTest', '" + _datenbank + "', 'kd_sachinfo');\n" +
                 Parameter("Kunde > Kürzel", "KD") +

@@ -29,8 +29,6 @@ namespace Tests.QuataNia
         {
             _parameter = System.IO.Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             ParameterDatenbank(
-                "CREATE TABLE T_Vwg_MaterialisierteSichten (Id LONG PRIMARY KEY, Thema TEXT(255), Prioritaet LONG, Datenquelle TEXT(255), Sicht TEXT(255), SQLs MEMO, " +
-                "Art TEXT(50), Zyklus TEXT(50), Datum DATETIME, Dauer DOUBLE, Stand TEXT(50), Log MEMO);\n" +
                 "INSERT INTO T_Vwg_MaterialisierteSichten (Id, Thema, Prioritaet, Datenquelle, Sicht, Art, Zyklus) VALUES (7, 'TK', 1, 'MvOracle', '" + sicht + "', 'nur Sicht', 'täglich');\n" +
                 OracleDatenquelle("MvOracle") +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +
