@@ -32,6 +32,9 @@ namespace Tests.QuataNia
         protected QuataNiaTest()
         {
             Directory.CreateDirectory(Path.Combine(Ordner, "Parameter"));
+            // Monos Dateiauswahl fällt auf den Desktop-Ordner zurück, wenn ihr zuletzt benutzter Ordner (ein gelöschter
+            // Test-Ordner) fehlt, und meldet einen fehlenden Desktop modal: den Ordner gibt es auf jedem Arbeitsplatz
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Desktop"));
             _fensterFaenger.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
