@@ -130,7 +130,7 @@ ORDER BY
 
 		private Label lbRangierfeld;
 		private ComboBox cbRangierfeld;
-		private Label lbSteckplatz;
+		protected Label lbSteckplatz;
 		private ComboBox cbSteckplatz;
 		private Button bnOk;
 		private Button bnAbbrechen;
