@@ -8,10 +8,28 @@ namespace QuataNia
 {
     /// <summary>
     /// Gemeinsame Teile der Infrastruktur-Einrichtungen (Kupfer, LWL), die sich aus den angelegten
-    /// Tabellen ableiten: die UDV-Felder je Spalte und die Reihenfolge-Tabelle.
+    /// Tabellen ableiten: die UDV-Felder je Spalte und die Reihenfolge-Tabelle; dazu die gewählte Datenquelle.
     /// </summary>
     internal static class InfrastrukturEinrichtenHelfer
     {
+        /// <summary>
+        /// Die Datenquelle (Spalte "Name") der einen gewählten Zeile im Grid; null, wenn nicht genau eine Zeile
+        /// gewählt ist (gemeldet) oder die Spalte fehlt.
+        /// </summary>
+        internal static string GewaehlteDatenquelle(syneVo.FormHaupt FormHaupt)
+        {
+            System.Windows.Forms.DataGridViewSelectedRowCollection rows = FormHaupt.m_DataGrid.SelectedRows;
+            if (rows.Count != 1)
+            {
+                MeldungsFenster.Zeigen("Bitte wählen Sie genau eine Datenquelle!");
+                return null;
+            }
+            int IndexSpalteDatenquelle = syneVo.Sonderfunktionen.SpaltenIndex(FormHaupt, "Name", true);
+            if (IndexSpalteDatenquelle == -1)
+                return null;
+            return Convert.ToString(rows[0].Cells[IndexSpalteDatenquelle].Value).Trim();
+        }
+
         /// <summary>
         /// Die Ids der Tabellen, die die INSERT-Anweisungen in T_Sachdaten_Tabellen anlegen (der erste Wert).
         /// </summary>

@@ -46,16 +46,9 @@ namespace QuataNia
                 MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
                 return true;
             }
-            DataGridViewSelectedRowCollection rows = m_FormHaupt.m_DataGrid.SelectedRows;
-            if (rows.Count != 1)
-            {
-                MeldungsFenster.Zeigen("Bitte wählen Sie genau eine Datenquelle!");
+            m_Datenquelle = InfrastrukturEinrichtenHelfer.GewaehlteDatenquelle(m_FormHaupt);
+            if (m_Datenquelle == null)
                 return false;
-            }
-            int IndexSpalteDatenquelle = Sonderfunktionen.SpaltenIndex(m_FormHaupt, "Name", true);
-            if (IndexSpalteDatenquelle == -1)
-                return false;
-            m_Datenquelle = Convert.ToString(rows[0].Cells[IndexSpalteDatenquelle].Value).Trim();
 
             if (!HoleDBBenutzer())
             {
