@@ -531,7 +531,7 @@ $oracle$";
 
         private static bool IstKlauselEnde(Token k)
         {
-            return k.Ist("UNION") || k.Ist("MINUS") || k.Ist("EXCEPT") || k.Ist("INTERSECT") || k.Ist("ORDER") || k.Ist("GROUP");
+            return IstMengenoperator(k) || k.Ist("ORDER") || k.Ist("GROUP");
         }
 
         /// <summary>
