@@ -5,6 +5,26 @@ using Xunit;
 
 namespace Tests
 {
+    /// <summary>Text eines PDFs, wie pdftotext (poppler-utils) ihn mit -layout liest</summary>
+    internal static class Pdf
+    {
+        internal static string Text(string pdf)
+        {
+            var start = new System.Diagnostics.ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -")
+            {
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+                StandardOutputEncoding = System.Text.Encoding.UTF8,
+            };
+            using (var p = System.Diagnostics.Process.Start(start))
+            {
+                string text = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return text;
+            }
+        }
+    }
+
     public class Grundlagen
     {
         [Fact]

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml.Packaging;
@@ -45,17 +44,6 @@ namespace Tests.QuataNia
             return form;
         }
 
-        private static string PdfText(string pdf)
-        {
-            var start = new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -") { RedirectStandardOutput = true, UseShellExecute = false, StandardOutputEncoding = System.Text.Encoding.UTF8 };
-            using (var p = Process.Start(start))
-            {
-                string text = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return text;
-            }
-        }
-
         public override void Dispose()
         {
             // Das Log des Laufs (Temp-Ordner) nennt die Vorlage im Ordner des Tests
@@ -74,7 +62,7 @@ namespace Tests.QuataNia
                 Assert.Equal(new[] { "Bericht erzeugen erfolgreich." }, Meldungen);
                 Assert.Equal(new[] { "PDF Bericht", "UDVAppsBericht_P1.pdf", "P1", "Protokolle", "[Protokoll: Begehung]" },
                     AccessZeilen(DokuVwg, "SELECT Bezeichnung, DateiName, UDVSchluesselWert, UDVTabId, UDVBezeichnerPfad FROM T_Dokumente").Single());
-                string[] zeilen = PdfText(Path.Combine(Ordner, "Dokumente", "UDVAppsBericht_P1.pdf")).Split('\n').Select(z => z.Trim()).Where(z => z != "").ToArray();
+                string[] zeilen = Pdf.Text(Path.Combine(Ordner, "Dokumente", "UDVAppsBericht_P1.pdf")).Split('\n').Select(z => z.Trim()).Where(z => z != "").ToArray();
                 Assert.Equal("Begehungsprotokoll", zeilen[0]);
                 Assert.Contains(zeilen, z => z.StartsWith("Bemerkung") && z.EndsWith("Zaun schief"));
                 form.Close();

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -49,22 +48,6 @@ namespace Tests.QuataNia
             base.Dispose();
         }
 
-        private static string PdfText(string pdf)
-        {
-            var start = new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -")
-            {
-                RedirectStandardOutput = true,
-                UseShellExecute = false,
-                StandardOutputEncoding = System.Text.Encoding.UTF8,
-            };
-            using (var p = Process.Start(start))
-            {
-                string text = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return text;
-            }
-        }
-
         [Fact]
         public void PdfMitVerteilerUndLeisten()
         {
@@ -73,7 +56,7 @@ namespace Tests.QuataNia
                 Assert.True(Sonderfunktion(form, "Strom-Verteiler: Bericht erstellen"));
 
                 Assert.Equal(new[] { "Der Bericht wurde erstellt:\r\n\r\n" + Pdf }, Meldungen);
-                string[] zeilen = PdfText(Pdf).Split('\n').Select(z => z.Trim()).Where(z => z != "").ToArray();
+                string[] zeilen = Tests.Pdf.Text(Pdf).Split('\n').Select(z => z.Trim()).Where(z => z != "").ToArray();
                 Assert.Equal(new[] { _vorlage, "KVS 4711 | Hauptstraße", "Leisten: 2", "L1 | NH00", "L2 | NH1" }, zeilen.Select(z => System.Text.RegularExpressions.Regex.Replace(z, @"\s+\|\s+", " | ")));
                 form.Close();
             }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
@@ -51,22 +50,6 @@ namespace Tests.syvaVio
             TestOrdner.Sql(db, sql.ToArray());
         }
 
-        private static string PdfText(string pdf)
-        {
-            var start = new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -")
-            {
-                RedirectStandardOutput = true,
-                UseShellExecute = false,
-                StandardOutputEncoding = System.Text.Encoding.UTF8,
-            };
-            using (var p = Process.Start(start))
-            {
-                string text = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return text;
-            }
-        }
-
         [Fact]
         public void ProtokollWirdAlsPdfGeschriebenUndGelesen()
         {
@@ -86,7 +69,7 @@ namespace Tests.syvaVio
                 PdfDocument gelesen = PdfReader.Open(pdf, PdfDocumentOpenMode.Import);
                 Assert.Equal(1, gelesen.PageCount);
 
-                string text = PdfText(pdf);
+                string text = Pdf.Text(pdf);
                 Assert.Contains("H-4711", text);
                 Assert.Contains("Lindenstraße", text);
                 Assert.Contains("Schacht oben: S-10", text);
@@ -113,7 +96,7 @@ namespace Tests.syvaVio
                 Assert.True(sqlite.Protokollerstellen(db, ordner.Datei("Protokoll.txt"), pdfOrdner, new List<string> { "4711", "4712" }, "Standard"));
 
                 Assert.Equal(new[] { "Bestandsgrafik_H_4711__03_05_2021_v1.pdf", "Bestandsgrafik_H_4712__04_05_2021_v1.pdf" }, sqlite.pdfDateiListe.ToArray());
-                string zweites = PdfText(ordner.Datei(sqlite.pdfDateiListe[1]));
+                string zweites = Pdf.Text(ordner.Datei(sqlite.pdfDateiListe[1]));
                 Assert.Contains("H-4712", zweites);
                 Assert.Contains("Ahornweg", zweites);
                 Assert.DoesNotContain("Lindenstraße", zweites);
