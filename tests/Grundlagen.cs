@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 // SQLite (dllmap, Funktionsregistrierung) verträgt unter Mono keine parallel laufenden Testklassen
@@ -5,18 +9,28 @@ using Xunit;
 
 namespace Tests
 {
+    /// <summary>Fenster der Tests</summary>
+    internal static class Fenster
+    {
+        /// <summary>Alle Steuerelemente unter c, in die Tiefe</summary>
+        internal static IEnumerable<Control> Steuerelemente(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(Steuerelemente(k)));
+        }
+    }
+
     /// <summary>Text eines PDFs, wie pdftotext (poppler-utils) ihn mit -layout liest</summary>
     internal static class Pdf
     {
         internal static string Text(string pdf)
         {
-            var start = new System.Diagnostics.ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -")
+            var start = new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -")
             {
                 RedirectStandardOutput = true,
                 UseShellExecute = false,
                 StandardOutputEncoding = System.Text.Encoding.UTF8,
             };
-            using (var p = System.Diagnostics.Process.Start(start))
+            using (var p = Process.Start(start))
             {
                 string text = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();

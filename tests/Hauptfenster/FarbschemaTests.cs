@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static Tests.Fenster;
 
 namespace Tests.Hauptfenster
 {

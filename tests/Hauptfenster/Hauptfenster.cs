@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using static Tests.Fenster;
 
 namespace Tests.Hauptfenster
 {
@@ -105,12 +106,6 @@ namespace Tests.Hauptfenster
                 }
                 return true;
             });
-        }
-
-        /// <summary>Alle Steuerelemente unter c, in die Tiefe</summary>
-        protected static IEnumerable<Control> Steuerelemente(Control c)
-        {
-            return c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(Steuerelemente(k)));
         }
 
         /// <summary>Schaltfläche eines Fensters nach ihrer Beschriftung anklicken</summary>

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static Tests.Fenster;
 
 namespace Tests.Hauptfenster
 {

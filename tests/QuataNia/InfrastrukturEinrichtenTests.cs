@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static Tests.Fenster;
 
 namespace Tests.QuataNia
 {
@@ -28,15 +29,6 @@ namespace Tests.QuataNia
             Form fenster = Application.OpenForms.Cast<Form>().Single(f => f.Text == titel);
             Steuerelemente(fenster).OfType<TextBox>().Last(t => t.Text == "" && !t.ReadOnly).Text = "20";
             return fenster;
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> Steuerelemente(Control c)
-        {
-            foreach (Control k in c.Controls)
-            {
-                yield return k;
-                foreach (Control e in Steuerelemente(k)) yield return e;
-            }
         }
 
         private syneVo.FormHaupt Anlegen()

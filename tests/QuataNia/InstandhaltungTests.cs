@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static Tests.Fenster;
 
 namespace Tests.QuataNia
 {
@@ -81,15 +82,6 @@ namespace Tests.QuataNia
             Waehle(form, "Name", "IH");
             Schreibmodus(form);
             return form;
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> Steuerelemente(Control c)
-        {
-            foreach (Control k in c.Controls)
-            {
-                yield return k;
-                foreach (Control e in Steuerelemente(k)) yield return e;
-            }
         }
 
         private string[] OracleObjekte()
