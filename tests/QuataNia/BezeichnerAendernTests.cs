@@ -50,11 +50,6 @@ namespace Tests.QuataNia
             };
         }
 
-        private string[] Pfade()
-        {
-            return AccessZeilen(_dokuVwg, "SELECT UDVBezeichnerPfad FROM T_Dokumente ORDER BY DokuId").Select(z => z[0]).ToArray();
-        }
-
         [Fact]
         public void WertUndBezeichnerWerdenInDenDokumentpfadenErsetzt()
         {
@@ -63,14 +58,14 @@ namespace Tests.QuataNia
                 Eingeben("Aachen", "Aix");
                 Assert.True(Sonderfunktion(form, "Bezeichner: Wert ersetzen"));
                 Assert.True(DialogBedienen == null, string.Join(" | ", Meldungen));
-                Assert.Equal(new[] { "[Ort: Aix]", "[Ort: Aix] > [Straße: Ring]", "[Ort: Bonn]" }, Pfade());
+                Assert.Equal(new[] { "[Ort: Aix]", "[Ort: Aix] > [Straße: Ring]", "[Ort: Bonn]" }, Bezeichnerpfade(_dokuVwg));
 
                 Eingeben("Stadt");
                 Assert.True(Sonderfunktion(form, "Bezeichner: Ändern"));
                 Assert.True(DialogBedienen == null, string.Join(" | ", Meldungen));
 
                 Assert.Empty(Meldungen);
-                Assert.Equal(new[] { "[Stadt: Aix]", "[Stadt: Aix] > [Straße: Ring]", "[Stadt: Bonn]" }, Pfade());
+                Assert.Equal(new[] { "[Stadt: Aix]", "[Stadt: Aix] > [Straße: Ring]", "[Stadt: Bonn]" }, Bezeichnerpfade(_dokuVwg));
                 Assert.Equal("Stadt", AccessZeilen(_parameter, "SELECT Bezeichner FROM T_Sachdaten_Tabellen WHERE Id = 'Orte'").Single()[0]);
                 form.Close();
             }
@@ -86,7 +81,7 @@ namespace Tests.QuataNia
 
                 Assert.True(DialogBedienen == null, string.Join(" | ", Meldungen));
                 Assert.Empty(Meldungen);
-                Assert.Equal(new[] { "[Ort: Aachen]", "[Ort: Aachen] > [Straße: Ring]", "[Ort: Bonn]" }, Pfade());
+                Assert.Equal(new[] { "[Ort: Aachen]", "[Ort: Aachen] > [Straße: Ring]", "[Ort: Bonn]" }, Bezeichnerpfade(_dokuVwg));
                 form.Close();
             }
         }

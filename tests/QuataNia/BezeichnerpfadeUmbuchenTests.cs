@@ -43,11 +43,6 @@ namespace Tests.QuataNia
             return form;
         }
 
-        private string[] Pfade()
-        {
-            return AccessZeilen(_dokuVwg, "SELECT UDVBezeichnerPfad FROM T_Dokumente ORDER BY DokuId").Select(z => z[0]).ToArray();
-        }
-
         [Fact]
         public void DokumenteBekommenDenNeuenPfad()
         {
@@ -58,7 +53,7 @@ namespace Tests.QuataNia
                 Assert.True(Sonderfunktion(form, "UDV: Bezeichnerpfade umbuchen"));
 
                 Assert.Equal(new[] { "Es werden 2 Dokumente umgebucht.\r\n\r\nWollen Sie dies wirklich tun?", "Umbuchungen durchgeführt." }, Meldungen);
-                Assert.Equal(new[] { "[Stadt: Aachen]", "[Stadt: Aachen] > [Straße: Ring]", "[Ort: Bonn]" }, Pfade());
+                Assert.Equal(new[] { "[Stadt: Aachen]", "[Stadt: Aachen] > [Straße: Ring]", "[Ort: Bonn]" }, Bezeichnerpfade(_dokuVwg));
                 string[] protokoll = AccessZeilen(_parameter, "SELECT IdUmbuchung, Nummer, RollbackSQLs FROM T_Vwg_Bezeichnerpfade_Umbuchungen").Single();
                 Assert.Equal(new[] { "u1", "1" }, protokoll.Take(2));
                 Assert.Contains("UPDATE T_Dokumente SET UDVBezeichnerPfad = '[Ort: Aachen] > [Straße: Ring]' WHERE DokuId = 2", protokoll[2]);
@@ -76,7 +71,7 @@ namespace Tests.QuataNia
                 Assert.True(Sonderfunktion(form, "UDV: Bezeichnerpfade umbuchen"));
 
                 Assert.Equal(new[] { "Bitte wählen Sie genau einen Datensatz!" }, Meldungen);
-                Assert.Equal(new[] { "[Ort: Aachen]", "[Ort: Aachen] > [Straße: Ring]", "[Ort: Bonn]" }, Pfade());
+                Assert.Equal(new[] { "[Ort: Aachen]", "[Ort: Aachen] > [Straße: Ring]", "[Ort: Bonn]" }, Bezeichnerpfade(_dokuVwg));
                 form.Close();
             }
         }

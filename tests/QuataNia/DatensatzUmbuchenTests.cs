@@ -49,11 +49,6 @@ namespace Tests.QuataNia
             return form;
         }
 
-        private string[] Pfade()
-        {
-            return AccessZeilen(_dokuVwg, "SELECT UDVBezeichnerPfad FROM T_Dokumente ORDER BY DokuId").Select(z => z[0]).ToArray();
-        }
-
         [Fact]
         public void StrasseKommtMitIhrenDokumentenNachBonn()
         {
@@ -73,7 +68,7 @@ namespace Tests.QuataNia
                 Assert.True(DialogBedienen == null, string.Join(" | ", Meldungen));
                 Assert.Empty(Meldungen);
                 Assert.Equal("2", Zeilen(_daten, "SELECT ort_id FROM strassen WHERE id = 10").Single()[0]);
-                Assert.Equal(new[] { "[Ort: Bonn] > [Straße: Ring]", "[Ort: Bonn] > [Straße: Ring] > [Haus: 1]", "[Ort: Aachen]" }, Pfade());
+                Assert.Equal(new[] { "[Ort: Bonn] > [Straße: Ring]", "[Ort: Bonn] > [Straße: Ring] > [Haus: 1]", "[Ort: Aachen]" }, Bezeichnerpfade(_dokuVwg));
                 form.Close();
             }
         }
@@ -87,7 +82,7 @@ namespace Tests.QuataNia
 
                 Assert.Equal(new[] { "Funktion ist nur im Schreibmodus ausführbar!" }, Meldungen);
                 Assert.Equal("1", Zeilen(_daten, "SELECT ort_id FROM strassen WHERE id = 10").Single()[0]);
-                Assert.Equal("[Ort: Aachen] > [Straße: Ring]", Pfade()[0]);
+                Assert.Equal("[Ort: Aachen] > [Straße: Ring]", Bezeichnerpfade(_dokuVwg)[0]);
                 form.Close();
             }
         }

@@ -50,11 +50,6 @@ namespace Tests.QuataNia
             return form;
         }
 
-        private string[] Dokumente()
-        {
-            return AccessZeilen(_dokuVwg, "SELECT UDVBezeichnerPfad FROM T_Dokumente ORDER BY DokuId").Select(z => z[0]).ToArray();
-        }
-
         [Fact]
         public void GefundeneDokumenteWerdenGeloescht()
         {
@@ -65,7 +60,7 @@ namespace Tests.QuataNia
                 Assert.True(Sonderfunktion(form, "Dokumentenfunktionen: Dokumente löschen"));
 
                 Assert.Equal(new[] { "Dokumentenfunktionen ausgeführt." }, Meldungen);
-                Assert.Equal(new[] { "[Neu: 1]", "[Neu: 2]" }, Dokumente());
+                Assert.Equal(new[] { "[Neu: 1]", "[Neu: 2]" }, Bezeichnerpfade(_dokuVwg));
                 // alt2.pdf gehört noch zu einem anderen Eintrag und bleibt
                 Assert.Equal(new[] { "alt2.pdf", "neu.pdf" }, Directory.GetFiles(_dokumente).Select(Path.GetFileName).OrderBy(n => n));
                 Assert.Equal(new[] { "1|OK" }, AccessZeilen(_parameter, "SELECT IdFunktion, Status FROM T_Vwg_Dokumentenfunktionen_Log").Select(z => string.Join("|", z)));
@@ -83,7 +78,7 @@ namespace Tests.QuataNia
                 Assert.True(Sonderfunktion(form, "Dokumentenfunktionen: Dokumente löschen"));
 
                 Assert.Equal(new[] { "Bitte wählen Sie mindestens einen Datensatz!" }, Meldungen);
-                Assert.Equal(4, Dokumente().Length);
+                Assert.Equal(4, Bezeichnerpfade(_dokuVwg).Length);
                 Assert.Equal(3, Directory.GetFiles(_dokumente).Length);
                 form.Close();
             }

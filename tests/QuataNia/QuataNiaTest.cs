@@ -175,6 +175,14 @@ namespace Tests.QuataNia
         }
 
         /// <summary>
+        /// Die Bezeichnerpfade der Dokumente einer Dokumentenverwaltung (T_Dokumente) in der Reihenfolge ihrer Ids.
+        /// </summary>
+        protected static string[] Bezeichnerpfade(string dokuVwg)
+        {
+            return AccessZeilen(dokuVwg, "SELECT UDVBezeichnerPfad FROM T_Dokumente ORDER BY DokuId").Select(z => z[0]).ToArray();
+        }
+
+        /// <summary>
         /// Zeilen einer Abfrage auf eine Access-Datei (Access-Ersatz).
         /// </summary>
         protected static List<string[]> AccessZeilen(string mdb, string sql)
