@@ -9,19 +9,28 @@ namespace Tests.QuataNia
     /// gewählten Bereich entsteht im Exportpfad die Formular-Datenbank cvUDV_Formular&lt;Bereich&gt;.db3 mit dem Formular
     /// der Tabelle, die für den Bereich ausgespielt wird, und der Parameter "UDV Apps > Export > Aktiv" ist danach
     /// wieder frei; ohne gewählten Bereich wird gemeldet und nichts exportiert. "UDV Apps: Formulare exportieren" legt die
-    /// Formular-Datenbanken aller Bereiche der Tabellen an und trägt neue Bereiche in T_Vwg_AppBereiche ein.
+    /// Formular-Datenbanken aller Bereiche der Tabellen an und trägt neue Bereiche in T_Vwg_AppBereiche ein. Rundreise: in
+    /// der App erfasste Formularwerte (UDVFormularWerte) kommen mit der Formular-Datenbank in den Eingangsordner, "UDV Apps:
+    /// Formulare importieren" schreibt sie als neuen Datensatz in die Tabelle des Formulars, legt die Datei ab und
+    /// protokolliert den Import (den laufenden Import als Fehlerfall prüft UDVAppTests).
     /// </summary>
     public class UDVAppBereichExportTests : QuataNiaTest
     {
-        private string _parameter, _ausgang;
+        private string _parameter, _ausgang, _eingang, _orte, _dokuVwg;
 
         private syneVo.FormHaupt Anlegen()
         {
             _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             _ausgang = Path.Combine(Ordner, "Ausgang");
             Directory.CreateDirectory(_ausgang);
-            string orte = Path.Combine(Ordner, "orte.db3");
+            _eingang = Path.Combine(Ordner, "Eingang");
+            Directory.CreateDirectory(_eingang);
+            string orte = _orte = Path.Combine(Ordner, "orte.db3");
             Sql(orte, "CREATE TABLE orte (id INTEGER PRIMARY KEY, name TEXT, einwohner INTEGER); INSERT INTO orte VALUES (1, 'Aachen', 250000), (2, 'Bonn', 330000);");
+            _dokuVwg = Path.Combine(Ordner, "DokuVwg.mdb");
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(_dokuVwg,
+                "CREATE TABLE T_Dokumente (DokuId COUNTER PRIMARY KEY, Ordner TEXT(255), Bezeichnung TEXT(255), DateiName TEXT(255), ErstelltAm DATETIME, ErfasstAm DATETIME, " +
+                "ErfasstVon TEXT(255), Bemerkung MEMO, DateiPfadOri MEMO, UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, Aufnahmedatum DATETIME);\n");
             ParameterDatenbank(
                 "INSERT INTO T_Vwg_App_Feldbedingungen (BedingungId, SortierIndex, WertArt, WertUnten) VALUES ('Großstadt', 1, 'Zahl', '100000');\n" +
                 // Feld 3 (einwohner) blendet Feld 2 (name) ein: die Felder der Orte werden als erste angelegt
@@ -32,6 +41,12 @@ namespace Tests.QuataNia
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Export > Aktiv', '0');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Export > Rechte setzen', '0');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Export > Pfad', '" + _ausgang + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Import > Aktiv', '0');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Import > Rechte setzen', '0');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Import > Eingangspfad', '" + _eingang + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Import > Ausgangspfad', '" + _ausgang + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', '" + _dokuVwg + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', '" + Ordner + "');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('OrteQuelle', 'SQLite', '" + orte + "');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId, App_Export, App_ExportBereiche, App_FormularName, App_GruppenName, App_IdFeld) " +
@@ -97,6 +112,33 @@ namespace Tests.QuataNia
                 Assert.Equal(new[] { "cvUDV_FormularNord.db3", "cvUDV_FormularOst.db3" }, Directory.GetFiles(_ausgang).Select(Path.GetFileName).OrderBy(n => n));
                 Assert.Equal(new[] { "Nord", "Ost", "Süd" }, AccessZeilen(_parameter, "SELECT Bereich FROM T_Vwg_AppBereiche ORDER BY Bereich").Select(z => z[0]));
                 Assert.Equal("0", AccessZeilen(_parameter, "SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = 'UDV Apps > Export > Aktiv'").Single()[0]);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void ErfassteWerteKommenInDieTabelle()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Waehle(form, "Bereich", "Nord");
+                Assert.True(Sonderfunktion(form, "UDV Apps: Bereiche exportieren"), string.Join(" | ", Meldungen));
+                string db3 = Path.Combine(_eingang, "cvUDV_FormularNord.db3");
+                File.Move(Path.Combine(_ausgang, "cvUDV_FormularNord.db3"), db3);
+                Sql(db3, "INSERT INTO UDVFormularWerte (TabellenId, ObjektId, FeldName, FeldWert, DatumUndUhrzeit) VALUES " +
+                         "('Orte', '7', 'id', '7', '2024-05-01 10:00:00'), ('Orte', '7', 'name', 'Celle', '2024-05-01 10:00:00'), ('Orte', '7', 'einwohner', '70000', '2024-05-01 10:00:00')");
+                Meldungen.Clear();
+
+                Assert.True(Sonderfunktion(form, "UDV Apps: Formulare importieren"), string.Join(" | ", Meldungen));
+
+                Assert.Equal(2, Meldungen.Count);
+                Assert.StartsWith("Dauer: ", Meldungen[0]);
+                Assert.StartsWith("Import durchgeführt. Build: ", Meldungen[1]);
+                Assert.Equal(new[] { "1|Aachen|250000", "2|Bonn|330000", "7|Celle|70000" }, Zeilen(_orte, "SELECT id, name, einwohner FROM orte ORDER BY id").Select(z => string.Join("|", z)));
+                // ohne Verschlüsselungsparameter in der App-Datenbank gilt der Import als Warnung: die Datei kommt dorthin
+                Assert.False(File.Exists(db3));
+                Assert.Single(Directory.GetFiles(Path.Combine(_ausgang, "Warnung"), "cvUDV_FormularNord.db3", SearchOption.AllDirectories));
+                Assert.Contains(AccessZeilen(_parameter, "SELECT Datei FROM T_Vwg_AppExporteImporte"), z => z[0] == "cvUDV_FormularNord.db3");
                 form.Close();
             }
         }

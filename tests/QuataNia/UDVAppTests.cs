@@ -7,7 +7,7 @@ namespace Tests.QuataNia
     /// <summary>
     /// "UDV Apps: Formulare exportieren/importieren" über den Verteiler der Sonderfunktionen: läuft schon ein Export bzw.
     /// Import (Parameter "UDV Apps > Export/Import > Aktiv" = 1), wird gemeldet und nichts getan (die Läufe selbst:
-    /// UDVAppBereichExportTests, UDVAppRundreiseTests).
+    /// UDVAppBereichExportTests).
     /// </summary>
     public class UDVAppTests : QuataNiaTest
     {
