@@ -20,7 +20,7 @@ namespace syneVo
 
         private CspParameters cspp;
         private RSACryptoServiceProvider rsa;
-        private string FullKey = "<RSAKeyValue>RSA_PRIVATE_KEY_XML_PLACEHOLDER</RSAKeyValue>";
+        private string FullKey = "<RSAKeyValue><Modulus>r7TcSO+qiGzf2BcFrsbRqMk7L7djmRj8qF6XIQ6jZbKPYiWlPUgGQn41F0xjphFySFa/B1FicQk2wXvf72/X0PTIiV/sdjR9PTdBuzssNLsFuGaw5Xy+cyHgmEG1pI8eY2WcIuqdUC467VEjq7ZsiXtwzM2aAj2twc2dAlqlZURMZ5GaBpJE31mi7UhmpXnlRFgsUM0a5qbxut0PhUHaOhv0r5AJLOnwETq0J8iJNwjDuglo500OlQyDkvJGn6FPAkCJMGWiVmoRbWuLwDNEcEsjGblUUcxMNcmYbMpQGJanDqnCmPw0ZRc2hxBKpof0tUymZS8McXV1w9ulKP96tw==</Modulus><Exponent>AQAB</Exponent><P>xis7n25hxj2fP7p6J0moo3H8yHLr5DBebrKsYwkKrk7dBPVUlmCKvDA4eIgYS3I+OuQ0xypesuZh5BJZnSMijCg9IVMUKc5hyfQJFaMJquJHE9UggrwXf/Gty/eu7J/Gv18VShT0rDJh//NyEev89GisFwN5gI6mOTWq5/naACE=</P><Q>4vuCz7HXpCCNME9iMt/4/hNiz3ZvtqqlljsUhFgwSFsn+1JQfbswOWaUf0fszfQwTcio5wzTfAiknk7Etea5/AFdXx7aMVNWNRB0oY3K4VPsa3ovUphtAXLNBtShiGFAPAml6bLVwQ+OsBwk84XhX2LVLFJvIjLOJeh8hnW5f9c=</Q><DP>PSTHv7hyKJWI1kP2PrsGcm/QPBThXcXizSsJ74Cxr/ibT1VW5RMim1ARjHcJb/Xu54LUGgOjtnVJDPLwfYCCv1YHDoowtXl9SK+oQenNKNGqdp8S6eOZKJvsMPvaGB5wV0nCKtpuZ9cfz7ZQouD6ansFZhBnY9gfx5Uch3ja36E=</DP><DQ>d8E87fmljTmDZFatt6vFgb+WpWCWZii4fn+jPoQMzVAS0x1FzGBDfDVr6Y94F91a0t8oheaVed5RhBiI3nPh8lyB99qeQeH3HL4W2tmljaaqmLX5W7mB4X7BP3ZV10+ABW0NtTQeZOKhZLcko7siAiJx2BWR/tgRPZzgfkyEVzc=</DQ><InverseQ>XpStA2+2sFQZEzczdRNH3E17Y4AVIywvfZhfToGzdUTc7/O+c0LpPOadRltB8y8H4pwwm+N66eVGKU8H6QEUQpHVXBQ2UN4Nk4y1LYnAkNSKovhNB1cWO94ydukiMG/BCHHzqVlR1hlXT1yiT501z6Smf01s4kLnJPby5X2SzeU=</InverseQ><D>V8QfxM7yf/LiXS4iyIrHb2gVCGCyf2bbzb5x/zEwrTvkI0Jqp5GyjsQ8AMdHf0x3qWqrQRyF77CKiVs3IILdaqLbCMPBecn+RPW0/7EvA6fn05R4CCmneBsT9PndobVbmIrI0ygeLE7rYF+HUd5tmL7wOVz58OSeRpBOPT7KHyqKIXdZlnYLrzrEkJUIJ1R/goTonEM1kppvboUCB/zo7rCIpN/YSh0NQNpPmgclcy2XEZ0mQ5Eo5eVZ82nL4qPIL6+/7mPmTYwlZgRmiLbnjxz/07uekyWpSaPvU5mKttotA1WGQTh8IDK+OC97QjL5Dc9qS9cAM8pXZa3/J9+oAQ==</D></RSAKeyValue>";
 
         public string Endung = ".syvelio";
         #endregion
@@ -100,7 +100,7 @@ namespace syneVo
             m_fgZeigeLog = false;
             m_fgLogAngezeigt = false;
 
-            //Schluessel laden (nur bei aktivierter Verschlüsselung: der Schlüssel ist hier ein Platzhalter)
+            //Schluessel laden (nur bei aktivierter Verschlüsselung)
             if( !m_fgVerschluesselungAktiviert )
             {
                 return;
