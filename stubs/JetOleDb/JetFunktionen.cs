@@ -121,12 +121,16 @@ namespace JetOleDb
         }
     }
 
-    /// <summary>Textvergleich wie Jet: ohne Groß-/Kleinschreibung, auch bei Umlauten (ersetzt NOCASE dieser Verbindung).</summary>
+    /// <summary>
+    /// Textvergleich wie Jet: ohne Groß-/Kleinschreibung, auch bei Umlauten (ersetzt NOCASE dieser Verbindung). Sonst nach
+    /// Zeichencode wie SQLites eigenes NOCASE: danach sind die Indizes der Datei sortiert, auch die von anderen
+    /// SQLite-Programmen geschriebenen; eine andere Reihenfolge (Ü bei U) ließe die Suche im Index Zeilen verfehlen.
+    /// </summary>
     internal sealed class JetVergleich : SQLiteFunction
     {
         public override int Compare(string param1, string param2)
         {
-            return string.Compare(param1, param2, CultureInfo.InvariantCulture, CompareOptions.IgnoreCase);
+            return string.CompareOrdinal(param1.ToLowerInvariant(), param2.ToLowerInvariant());
         }
     }
 

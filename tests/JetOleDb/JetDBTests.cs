@@ -81,6 +81,29 @@ namespace Tests.JetOleDb
         }
 
         [Fact]
+        public void UmlautFindetAndereSchreibweiseAuchImIndexEinesAnderenSQLiteProgramms()
+        {
+            using (DB db = Verbinden())
+            {
+                Assert.True(db.SQLAktion("CREATE TABLE T_Tabellen (Id TEXT(255) PRIMARY KEY, Titel TEXT(255))"), db.AusStatus);
+                // Zeilen, wie sie sqlite3 in die Datei schreibt: der Index des Schlüssels nach SQLites eigenem NOCASE sortiert
+                using (var fremd = new System.Data.SQLite.SQLiteConnection("Data Source=" + Path.Combine(m_Ordner, "Test.mdb")))
+                using (var befehl = fremd.CreateCommand())
+                {
+                    fremd.Open();
+                    befehl.CommandText = "INSERT INTO T_Tabellen VALUES ('MoRE > Uebersetzungen', 'ue'), ('MoRE > Zahl', 'z'), ('MoRE > übersetzungen', 'ü'), ('Orte', 'o')";
+                    befehl.ExecuteNonQuery();
+                }
+
+                Assert.True(db.SQLAbfrage("SELECT Titel FROM T_Tabellen WHERE Id = 'MoRE > Übersetzungen'"), db.AusStatus);
+                Assert.True(db.Reader.Read());
+                Assert.Equal("ü", db.Reader[0]);
+                Assert.False(db.Reader.Read());
+                db.Reader.Close();
+            }
+        }
+
+        [Fact]
         public void TransaktionAbbrechenNimmtAenderungenZurueck()
         {
             using (DB db = Verbinden())
