@@ -100,27 +100,12 @@ namespace syneVo
             m_fgZeigeLog = false;
             m_fgLogAngezeigt = false;
 
-            //Schluessel laden (nur bei aktivierter Verschlüsselung)
-            if( !m_fgVerschluesselungAktiviert )
-            {
-                return;
-            }
+            //Schluessel laden
             cspp = new CspParameters();
             cspp.KeyContainerName = "Key01";
             rsa = new RSACryptoServiceProvider( cspp );
 
-            try
-            {
-                rsa.FromXmlString( FullKey );
-            }
-            catch (System.Exception ex)
-            {
-                // Without a valid key nothing is encrypted (EncryptFile logs each file), never
-                // with a key of the container's own
-                m_Log.Eintrag( SYVELIO.Log.Wichtigkeit.Hoch, string.Format( "      \t  Fehler beim Laden des Schluessels!\r\nAusnahme:\r\n\r\n{0}\r\n", ex.ToString() ) );
-                rsa = null;
-                return;
-            }
+            rsa.FromXmlString( FullKey );
 
             rsa.PersistKeyInCsp = true;
         }
