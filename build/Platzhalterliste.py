@@ -5,7 +5,7 @@ def designer(pfade):
     out = []
     for p in pfade:
         s = open(p, encoding='utf-8').read()
-        for typ, key in re.findall(r'\(\(([A-Za-z.]+)\)\(resources\.GetObject\("([^"]+)"\)\)\)', s):
+        for typ, key in re.findall(r'\(\(?([A-Za-z.]+)\)\(?resources\.GetObject\("([^"]+)"\)', s):
             if typ.endswith('ImageListStreamer'):
                 name = key.rsplit('.', 1)[0]
                 n = len(re.findall(r'this\.' + re.escape(name) + r'\.Images\.SetKeyName\(', s)) or 1
