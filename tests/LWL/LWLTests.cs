@@ -185,6 +185,23 @@ namespace Tests.LWL
             Steuerelement<Button>(dialog, "bnOk").PerformClick();
         }
 
+        /// <summary>
+        /// Jedes Steuerelement des Dialogs liegt mit seiner Größe in seinem Behälter und überdeckt keines daneben
+        /// (Lage und Größe aus den Platzhalter-Ressourcen, ohne sie lägen alle auf 0,0)
+        /// </summary>
+        private static void LageGeprueft(Form dialog)
+        {
+            foreach (Control behaelter in new Control[] { dialog }.Concat(Fenster.Steuerelemente(dialog)))
+            {
+                List<Control> kinder = behaelter.Controls.Cast<Control>().ToList();
+                foreach (Control k in kinder)
+                    Assert.True(!k.Size.IsEmpty && behaelter.ClientRectangle.Contains(k.Bounds), k.Name + " " + k.Bounds + " nicht in " + behaelter.Name + " " + behaelter.ClientRectangle);
+                foreach (Control a in kinder)
+                    foreach (Control b in kinder)
+                        Assert.False(a != b && a.Bounds.IntersectsWith(b.Bounds), a.Name + " überdeckt " + b.Name);
+            }
+        }
+
         [Fact]
         public void KuerzesterWegMitGenugFreienFasern()
         {
@@ -213,7 +230,7 @@ namespace Tests.LWL
                 Waehle(form, "Nummer", "1", "4");
 
                 // 0 freie Fasern weist der Dialog zurück und bleibt offen; mit 8 Fasern geht es weiter
-                _dialogSchritte.Enqueue(d => { Steuerelement<TextBox>(d, "tbFreieFasern").Text = "0"; Ok(d); });
+                _dialogSchritte.Enqueue(d => { LageGeprueft(d); Steuerelement<TextBox>(d, "tbFreieFasern").Text = "0"; Ok(d); });
                 _dialogSchritte.Enqueue(d => { Steuerelement<TextBox>(d, "tbFreieFasern").Text = "8"; Ok(d); });
                 Assert.True(Sonderfunktion(form, "LWL: kürzester Weg"));
 
@@ -273,6 +290,7 @@ namespace Tests.LWL
                 var auswahl = new List<string>();
                 _dialogSchritte.Enqueue(d =>
                 {
+                    LageGeprueft(d);
                     auswahl.AddRange(Steuerelement<ComboBox>(d, "cbSplitter").Items.Cast<string>());
                     auswahl.AddRange(Steuerelement<ComboBox>(d, "cbSplitterAusgang").Items.Cast<string>());
                     Steuerelement<ComboBox>(d, "cbSplitterAusgang").SelectedIndex = 1;
@@ -319,6 +337,7 @@ namespace Tests.LWL
                 var ziele = new List<string>();
                 _dialogSchritte.Enqueue(d =>
                 {
+                    LageGeprueft(d);
                     ziele.AddRange(Steuerelement<ComboBox>(d, "cbRangierheitZiel").Items.Cast<string>());
                     Steuerelement<ComboBox>(d, "cbSteckplatz").SelectedIndex = 2;
                     Ok(d);
