@@ -1,6 +1,6 @@
 // Ersatz für DevExpress.XtraEditors.BreadCrumbEdit: Pfadauswahl in einem Knotenbaum. Das Feld zeigt den Pfad;
 // die Liste bietet den übergeordneten Pfad und die Kindknoten des gewählten Knotens an (bei PopulateOnDemand über
-// QueryChildNodes nachgeladen). Ein eingegebener Pfad wird über ValidatePath geprüft.
+// QueryChildNodes nachgeladen). Ein Pfad, zu dem es keinen Knoten gibt, wird über ValidatePath geprüft.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -253,22 +253,22 @@ namespace DevExpress.XtraEditors
 
         public object SelectedItem => _knoten;
 
-        /// <summary>Der Pfad des gewählten Knotens; ein gesetzter Pfad wird geprüft und Knoten für Knoten gesucht.</summary>
+        /// <summary>Der Pfad des gewählten Knotens; ein gesetzter Pfad wird Knoten für Knoten gesucht, über ValidatePath
+        /// geprüft nur, wenn es keinen Knoten mit diesem Pfad gibt.</summary>
         public string Path
         {
             get { return _knoten?.Path ?? string.Empty; }
             set
             {
-                if (string.IsNullOrEmpty(value) || !Properties.PfadPruefen(this, value))
-                {
-                    ComboBox.Text = Path;
-                    return;
-                }
-                var knoten = Suchen(value);
+                var knoten = string.IsNullOrEmpty(value) ? null : Suchen(value);
                 if (knoten != null)
                     KnotenSetzen(knoten);
                 else
+                {
+                    if (!string.IsNullOrEmpty(value))
+                        Properties.PfadPruefen(this, value);
                     ComboBox.Text = Path;
+                }
             }
         }
 
