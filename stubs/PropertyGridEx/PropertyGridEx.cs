@@ -21,9 +21,10 @@ namespace PropertyGridEx
         private bool _showCustomProperties;
 
         // Die Werkzeugleiste des Originals hat vor den Einträgen des Programms fünf eigene Einträge (das Programm entfernt
-        // den fünften über seine Position); Monos PropertyGrid hat vier: ein Trenner steht für den fünften. Mono baut die
-        // Leiste bei jedem Wechsel des angezeigten Objekts neu auf und verliert dabei die Einträge des Programms: sie werden
-        // danach wieder angehängt.
+        // den fünften über seine Position); Monos PropertyGrid hat vier: ein Trenner steht für den fünften. Die Schaltfläche
+        // "Eigenschaftsseiten" zeigt das Original nicht (das Programm legt sein Suchfeld gleich hinter seine Einträge), Monos
+        // stets gesperrte wird ausgeblendet. Mono baut die Leiste bei jedem Wechsel des angezeigten Objekts neu auf und
+        // verliert dabei die Einträge des Programms: sie werden danach wieder angehängt.
         private readonly List<ToolStripItem> _eintraegeDesProgramms = new List<ToolStripItem>();
         private readonly ToolStripSeparator _fuenfterEintrag = new ToolStripSeparator { Name = "PropertyGridExTrenner" };
         private bool _fuenfterEintragEntfernt;
@@ -32,7 +33,14 @@ namespace PropertyGridEx
         {
             ToolStrip leiste = ToolStrip;
             if (leiste == null) return;
-            if (leiste.Items.Count == 4) leiste.Items.Add(_fuenfterEintrag);
+            if (leiste.Items.Count == 4)
+            {
+                leiste.Items[3].Visible = false;
+                leiste.Items.Add(_fuenfterEintrag);
+            }
+            // Das Original legt seine Leiste selbst oben hin, auch wenn das Programm sie auf DockStyle.None setzt; Monos
+            // PropertyGrid ordnet nur über Dock an, ohne es lägen die Eigenschaftszeilen über der Leiste
+            leiste.DockChanged += (s, e) => leiste.Dock = DockStyle.Top;
             leiste.ItemAdded += (s, e) =>
             {
                 if (e.Item != _fuenfterEintrag && !e.Item.GetType().Name.StartsWith("PropertyToolBar") && !_eintraegeDesProgramms.Contains(e.Item))
