@@ -39,10 +39,44 @@ namespace DGVColumnSelector
             get { return _grid; }
             set
             {
-                if (_grid != null) _grid.CellMouseClick -= Grid_CellMouseClick;
+                if (_grid != null)
+                {
+                    _grid.CellMouseClick -= Grid_CellMouseClick;
+                    _grid.ColumnHeaderMouseClick -= Grid_CellMouseClick;
+                    _grid.MouseDown -= Grid_MouseDown;
+                    _grid.MouseUp -= Grid_MouseUp;
+                }
                 _grid = value;
-                if (_grid != null) _grid.CellMouseClick += Grid_CellMouseClick;
+                if (_grid != null)
+                {
+                    _grid.CellMouseClick += Grid_CellMouseClick;
+                    _grid.ColumnHeaderMouseClick += Grid_CellMouseClick;
+                    _grid.MouseDown += Grid_MouseDown;
+                    _grid.MouseUp += Grid_MouseUp;
+                }
             }
+        }
+
+        // Mono meldet einen Klick auf die Kopfzeile nicht als CellMouseClick, nur als ColumnHeaderMouseClick, und sortiert
+        // die Spalte davor bei jeder Maustaste; unter .NET sortiert nur die linke. Für die rechte ist das Sortieren der
+        // Spalte bis zum Loslassen ausgesetzt.
+        private DataGridViewColumn _spalteOhneSortieren;
+        private DataGridViewColumnSortMode _sortierart;
+
+        private void Grid_MouseDown(object sender, MouseEventArgs e)
+        {
+            DataGridView.HitTestInfo treffer = _grid.HitTest(e.X, e.Y);
+            if (e.Button != MouseButtons.Right || treffer.Type != DataGridViewHitTestType.ColumnHeader) return;
+            _spalteOhneSortieren = _grid.Columns[treffer.ColumnIndex];
+            _sortierart = _spalteOhneSortieren.SortMode;
+            _spalteOhneSortieren.SortMode = DataGridViewColumnSortMode.NotSortable;
+        }
+
+        private void Grid_MouseUp(object sender, MouseEventArgs e)
+        {
+            if (_spalteOhneSortieren == null) return;
+            _spalteOhneSortieren.SortMode = _sortierart;
+            _spalteOhneSortieren = null;
         }
 
         private void Grid_CellMouseClick(object sender, DataGridViewCellMouseEventArgs e)

@@ -414,8 +414,9 @@ namespace syneVo
                     // Every run of whitespace becomes a line break before measuring, so each word
                     // of the header sits on its own line. The width measured is therefore that of
                     // the longest single word in the header, not of the whole header text, in the
-                    // column's own default cell font.
-                    Size formattedHeaderTextSize = TextRenderer.MeasureText(regexWhitespace.Replace(column.HeaderText, Environment.NewLine), column.DefaultCellStyle.Font);
+                    // column's own default cell font (without one in the grid's font: Mono's
+                    // TextRenderer throws without a font).
+                    Size formattedHeaderTextSize = TextRenderer.MeasureText(regexWhitespace.Replace(column.HeaderText, Environment.NewLine), column.DefaultCellStyle.Font ?? m_DataGrid.Font);
                     if (formattedHeaderTextSize.Width > maxHeaderTextSize)
                     {
                         maxHeaderTextSize = formattedHeaderTextSize.Width;
