@@ -620,6 +620,11 @@ CREATE TABLE t_verknuepfte_tabellen_konstellationen_detailtabellen (
   detailtabelle_fenster_maximiert BIT DEFAULT 0
 );
 
+CREATE TABLE t_filter_referenzen (
+  id_tabelle TEXT(255),
+  id_referenztabelle TEXT(255)
+);
+
 INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('Parameter > Version', '91', 'Version der Parameter-Datenbank (FormHaupt.m_ParameterVersionProgramm)');
 INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('Kunde > Name', 'syneVo', 'Name des Kunden (Fenstertitel, Ordner der Kundeneinstellungen)');
 INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('Kunde > Einstellungen > MdbErstellen', 'CREATE TABLE T_Vwg_DataGrid_Spalten ( AnmeldeName TEXT(255), TabellenId TEXT(255), FeldAlias TEXT(255), Width DOUBLE, DisplayIndex LONG, Visible BIT )#CREATE TABLE T_Form_Einstellungen ( AnmeldeName TEXT(255), FormName TEXT(255), ParaName TEXT(255), ParaWert TEXT(255) )', 'Tabellen der Datenbank mit den Kundeneinstellungen, durch # getrennt');

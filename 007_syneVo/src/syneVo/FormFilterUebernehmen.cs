@@ -46,7 +46,13 @@ namespace syneVo
             tabelle.Controls.Add(cbFeld, 1, 1);
             var panel = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
             var bnAbbrechen = new Button { Text = "Abbrechen", DialogResult = DialogResult.Cancel };
-            var bnOk = new Button { Text = "OK", DialogResult = DialogResult.OK, Name = "bnOk" };
+            var bnOk = new Button { Text = "OK", Name = "bnOk" };
+            // ohne gewähltes Feld bleibt die Auswahl offen
+            bnOk.Click += (s, e) =>
+            {
+                if (cbFeld.SelectedItem == null) return;
+                DialogResult = DialogResult.OK;
+            };
             panel.Controls.Add(bnAbbrechen);
             panel.Controls.Add(bnOk);
             Controls.Add(tabelle);
