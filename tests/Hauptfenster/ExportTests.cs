@@ -9,12 +9,13 @@ namespace Tests.Hauptfenster
 {
     /// <summary>
     /// Excel-Export des Grids (bnExcel: xlsx im Temp-Ordner, ohne Excel in der eingebauten Tabellenansicht), Excel-Export
-    /// des Datensatzes (bnExcelEigFen: ohne Excel eine Meldung), SQLite-Export (bnSQLiteExport → MoRE.db3)
+    /// des Datensatzes (bnExcelEigFen: die Shell nennt für xls den Excel-Ersatz, der Office-Ersatz legt die Mappe beim
+    /// Sichtbarmachen im Temp-Ordner ab), SQLite-Export (bnSQLiteExport → MoRE.db3)
     /// </summary>
     public class ExportTests : Hauptfenster
     {
         [Fact]
-        public void ExcelExportDesGridsUndDesDatensatzesOhneExcel()
+        public void ExcelExportDesGridsUndDesDatensatzes()
         {
             Starten();
             Form.m_DataGrid.CurrentCell = Zelle(1, "Name");
@@ -28,9 +29,18 @@ namespace Tests.Hauptfenster
             ansicht.Close();
             Assert.Empty(Meldungen);
 
-            // Der Datensatz geht nur in ein laufendes Excel; ohne Standardprogramm für xls meldet das Programm das
+            // der gezeigte Datensatz (Bonn) in eine neue Mappe: Überschrift, Feldgruppe, je Feld Name und Wert
+            string mappe = Path.Combine(Path.GetTempPath(), "Excel-Ersatz", "Mappe1.xlsx");
+            File.Delete(mappe);
             Klick("bnExcelEigFen");
-            Assert.Equal(new[] { "MS Excel nicht installiert!" }, Meldungen);
+            Assert.Empty(Meldungen);
+            using (var xl = new ClosedXML.Excel.XLWorkbook(mappe))
+            {
+                var blatt = xl.Worksheets.Single();
+                Assert.Equal(new[] { "Ort: Bonn", "01-Allgemein" }, new[] { blatt.Cell(1, 1).GetString(), blatt.Cell(4, 1).GetString() });
+                Assert.Equal(new[] { "Nummer|2", "Name|Bonn", "Einwohner|330000" },
+                    Enumerable.Range(5, 3).Select(z => blatt.Cell(z, 1).GetString() + "|" + blatt.Cell(z, 2).GetString()));
+            }
         }
 
         [Fact]
