@@ -6,7 +6,8 @@ namespace Tests.Hauptfenster
 {
     /// <summary>
     /// Marker (Tags): Markerspalte einblenden (btnTagsAktivieren), Datensätze über das Häkchen markieren, die Marker als
-    /// Filter übernehmen (btnTagsUebernehmen → FormFilterUebernehmen: Tabelle mit Markern und Feld mit deren Schlüssel)
+    /// Filter übernehmen (btnTagsUebernehmen, frei, sobald eine Referenztabelle aus t_filter_referenzen Marker hat →
+    /// FormFilterUebernehmen: Tabelle mit Markern und Feld mit deren Schlüssel)
     /// </summary>
     public class MarkerTests : Hauptfenster
     {
@@ -24,17 +25,11 @@ namespace Tests.Hauptfenster
         [Fact]
         public void MarkierteOrteAlsFilterUebernehmen()
         {
-            Starten("INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Marker verwenden', 'ja');\n");
-            // noch kein Marker: keine Tabelle zur Auswahl, OK ändert nichts
-            bool ohneMarkerLeer = false;
-            Bei<syneVo.FormFilterUebernehmen>(f =>
-            {
-                ohneMarkerLeer = ((ComboBox)f.Controls.Find("cbTabelle", true)[0]).Items.Count == 0;
-                ((Button)f.Controls.Find("bnOk", true)[0]).PerformClick();
-            });
-            Klick("btnTagsUebernehmen");
-            Assert.True(ohneMarkerLeer);
-            Assert.Equal(3, Spalte("Name").Count);
+            Starten("INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Marker verwenden', 'ja');\n" +
+                    "INSERT INTO t_filter_referenzen (id_tabelle, id_referenztabelle) VALUES ('Orte', 'Orte');\n");
+            // noch kein Marker in der Referenztabelle: nichts zu übernehmen
+            ToolStripItem uebernehmen = Privat<ToolStripItem>(Form, "btnTagsUebernehmen");
+            Assert.False(uebernehmen.Enabled);
 
             DataGridViewColumn marker = Form.m_DataGrid.Columns["<Marker>"];
             Assert.False(marker.Visible);
@@ -43,17 +38,25 @@ namespace Tests.Hauptfenster
 
             Markieren(2);
             Markieren(0);
+            Taste(Keys.F5);
+            Assert.True(uebernehmen.Enabled);
 
-            // Marker von "Orte" auf das Feld "Nummer" der eigenen Tabelle: nur die markierten bleiben
+            // Marker von "Orte" auf das Feld "Nummer" der eigenen Tabelle: ohne Feld bleibt die Auswahl offen, danach
+            // bleiben nur die markierten
+            bool ohneFeldOffen = false;
             Bei<syneVo.FormFilterUebernehmen>(f =>
             {
                 var tabelle = (ComboBox)f.Controls.Find("cbTabelle", true)[0];
                 var feld = (ComboBox)f.Controls.Find("cbFeld", true)[0];
+                var ok = (Button)f.Controls.Find("bnOk", true)[0];
                 Assert.Equal("Orte", tabelle.SelectedItem.ToString());
+                ok.PerformClick();
+                ohneFeldOffen = f.DialogResult == DialogResult.None;
                 feld.SelectedIndex = feld.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == "Nummer");
-                ((Button)f.Controls.Find("bnOk", true)[0]).PerformClick();
+                ok.PerformClick();
             });
             Klick("btnTagsUebernehmen");
+            Assert.True(ohneFeldOffen);
             Assert.Equal(new[] { "Aachen", "Celle" }, Spalte("Name"));
             Assert.Empty(Meldungen);
         }

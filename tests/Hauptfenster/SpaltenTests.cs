@@ -1,4 +1,6 @@
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using static Tests.Fenster;
@@ -7,7 +9,8 @@ namespace Tests.Hauptfenster
 {
     /// <summary>
     /// Spaltenanordnungen: im Dialog "verwalten" (QuataNia.Spaltenfunktionen) die aktuelle Darstellung unter einem Namen
-    /// anlegen; das Menü "Spaltenanordnungen" wechselt zwischen Standardsicht und der Anordnung
+    /// anlegen; das Menü "Spaltenanordnungen" wechselt zwischen Standardsicht und der Anordnung. Rechtsklick auf eine
+    /// Spaltenüberschrift öffnet das Menü der Überschriften (ohne zu sortieren)
     /// </summary>
     public class SpaltenTests : Hauptfenster
     {
@@ -47,6 +50,27 @@ namespace Tests.Hauptfenster
             Application.DoEvents();
             Assert.False(Form.m_DataGrid.Columns[Zelle(0, "Einwohner").ColumnIndex].Visible);
             Assert.Equal("Ohne Einwohner (aktiv)", anordnung.Text);
+            Assert.Empty(Meldungen);
+        }
+
+        [Fact]
+        public void RechtsklickAufDieUeberschriftOeffnetIhrMenue()
+        {
+            Starten();
+            DataGridView grid = Form.m_DataGrid;
+            Rectangle kopf = grid.GetCellDisplayRectangle(Zelle(0, "Name").ColumnIndex, -1, false);
+            var rechts = new MouseEventArgs(MouseButtons.Right, 1, kopf.X + kopf.Width / 2, kopf.Y + kopf.Height / 2, 0);
+            // Monos Reihenfolge beim Loslassen: erst der Klick, dann MouseUp
+            foreach (string ereignis in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
+                typeof(DataGridView).GetMethod(ereignis, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { rechts });
+            Assert.True(Privat<ContextMenuStrip>(Form, "contextMenuSpaltenueberschrift").Visible);
+            Assert.Null(grid.SortedColumn);
+
+            // senkrechte Überschriften: die Kopfzeile wird so hoch wie das längste Wort
+            int hoehe = grid.ColumnHeadersHeight;
+            Privat<ToolStripItem>(Form, "linksAusgerichtetToolStripMenuItem").PerformClick();
+            Application.DoEvents();
+            Assert.True(grid.ColumnHeadersHeight > hoehe);
             Assert.Empty(Meldungen);
         }
     }
