@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
 
@@ -16,6 +19,23 @@ namespace Tests
         internal static IEnumerable<Control> Steuerelemente(Control c)
         {
             return c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(Steuerelemente(k)));
+        }
+    }
+
+    /// <summary>
+    /// Die Tests laufen aus Schattenkopien der Assemblies: neben deren SYVELIO.dll fände Mono libShlwapiErsatz.so (Ersatz der
+    /// Shell-Dateizuordnungen, dllmap in SYVELIO.dll.config) nicht und merkte sich den Fehlschlag. Wie neben dem Programm
+    /// wird sie beim Laden der Tests aus dem Ausgabeordner geladen; Mono findet sie danach über ihren Namen.
+    /// </summary>
+    internal static class NativeErsatzteile
+    {
+        [DllImport("libdl.so.2")]
+        private static extern IntPtr dlopen(string datei, int modus);
+
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Laden()
+        {
+            dlopen(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libShlwapiErsatz.so"), 0x102); // RTLD_NOW | RTLD_GLOBAL
         }
     }
 
@@ -54,5 +74,14 @@ namespace Tests
                 }
             }
         }
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>Für [ModuleInitializer] unter net48 (das Attribut kennt erst .NET 5)</summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
     }
 }
