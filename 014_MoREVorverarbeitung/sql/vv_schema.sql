@@ -94,3 +94,37 @@ CREATE TABLE vv_basis.t_auswahlfelder (
   schluessel text,
   wert text
 );
+
+-- Löschscripte der Unterstruktur je Importdatei (impdatei), die "Zurücksetzen Importdatei" (UDV_Unterstruktur.Löschen)
+-- nach reihenfolge ausführt: loeschtyp 'geometriedaten' (Raster, GeoTIFFs, Vektorgeometrien, ihre Formate) und 'gesamt'
+-- (dazu Kanäle und Tags; manuelle Tags bleiben). Zeilen mit typ 'importdatenpakete > tiff-Dateien' nennen in script
+-- eine GeoTIFF-Datei, die gelöscht wird; sonst ist script ein SQL-Befehl über den Tag-Baum der Datei (baum).
+CREATE VIEW vv_daten.v_raster_unterstruktur AS
+WITH RECURSIVE baum AS (
+  SELECT id_guid AS impdatei, id_guid FROM vv_daten.t_imp_dateien WHERE rasterodervektor = 'r'
+  UNION
+  SELECT b.impdatei, t.id_guid FROM vv_daten.t_datenpakete_tags t JOIN baum b ON t.id_upper = b.id_guid
+)
+SELECT DISTINCT b.impdatei, 'importdatenpakete > tiff-Dateien'::text AS typ, f.datei AS script, 'geometriedaten'::text AS loeschtyp, 1 AS reihenfolge
+FROM baum b JOIN vv_daten.t_datenpakete_formate f ON b.id_guid IN (f.id_guid, f.id_upper)
+WHERE COALESCE(f.datei, '') <> ''
+UNION ALL
+SELECT i.id_guid, s.typ, format('WITH RECURSIVE baum AS (SELECT %L::text AS id_guid UNION SELECT t.id_guid FROM vv_daten.t_datenpakete_tags t ' ||
+         'JOIN baum b ON t.id_upper = b.id_guid) DELETE FROM %s WHERE %s', i.id_guid, s.typ, s.bedingung), s.loeschtyp, s.reihenfolge
+FROM vv_daten.t_imp_dateien i CROSS JOIN (VALUES
+  ('vv_daten.t_raster_tiff', 'id_guid IN (SELECT id_guid FROM baum) OR id_upper IN (SELECT id_guid FROM baum)', 'geometriedaten', 2),
+  ('vv_daten.t_raster_rast', 'id_guid IN (SELECT id_guid FROM baum) OR id_upper IN (SELECT id_guid FROM baum)', 'geometriedaten', 3),
+  ('vv_daten.t_datenpakete_formate', 'id_guid IN (SELECT id_guid FROM baum) OR id_upper IN (SELECT id_guid FROM baum)', 'geometriedaten', 4),
+  ('vv_daten.t_kanaele', 'id_upper IN (SELECT id_guid FROM baum)', 'gesamt', 5),
+  ('vv_daten.t_datenpakete_tags', 'id_guid IN (SELECT id_guid FROM baum) AND NOT manuell', 'gesamt', 6)) s(typ, bedingung, loeschtyp, reihenfolge)
+WHERE i.rasterodervektor = 'r';
+
+CREATE VIEW vv_daten.v_vektor_unterstruktur AS
+SELECT i.id_guid AS impdatei, s.typ, format('WITH RECURSIVE baum AS (SELECT %L::text AS id_guid UNION SELECT t.id_guid FROM vv_daten.t_datenpakete_tags t ' ||
+         'JOIN baum b ON t.id_upper = b.id_guid) DELETE FROM %s WHERE %s', i.id_guid, s.typ, s.bedingung) AS script, s.loeschtyp, s.reihenfolge
+FROM vv_daten.t_imp_dateien i CROSS JOIN (VALUES
+  ('vv_daten.tt_vektor_geom', 'id_guid IN (SELECT id_guid FROM baum)', 'geometriedaten', 1),
+  ('vv_daten.t_datenpakete_formate', 'id_guid IN (SELECT id_guid FROM baum) OR id_upper IN (SELECT id_guid FROM baum)', 'geometriedaten', 2),
+  ('vv_daten.t_kanaele', 'id_upper IN (SELECT id_guid FROM baum)', 'gesamt', 3),
+  ('vv_daten.t_datenpakete_tags', 'id_guid IN (SELECT id_guid FROM baum) AND NOT manuell', 'gesamt', 4)) s(typ, bedingung, loeschtyp, reihenfolge)
+WHERE i.rasterodervektor = 'v';

@@ -56,6 +56,12 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
 
         private static bool Erstanalyse(string ordner, string anwendung = "r")
         {
+            return Vorverarbeiten(ordner, anwendung, vorverarbeitung => vorverarbeitung.Importdatei_Erstanalyse(Id));
+        }
+
+        /// <summary>ein Schritt der Vorverarbeitung im Arbeitsordner (cvUDV.mdb), Meldungsfenster werden geschlossen</summary>
+        private static bool Vorverarbeiten(string ordner, string anwendung, Func<VV, bool> schritt)
+        {
             string vorher = Environment.CurrentDirectory;
             bool ok = false;
             try
@@ -66,7 +72,7 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
                 {
                     var vorverarbeitung = new VV(parAnwendung: anwendung);
                     Assert.True(vorverarbeitung.GdalStatus);
-                    ok = vorverarbeitung.Importdatei_Erstanalyse(Id);
+                    ok = schritt(vorverarbeitung);
                 });
             }
             finally
@@ -100,6 +106,34 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
                 // Kanäle der X-Dimension (Rechtswerte der Spalten) und das Koordinatensystem der Datei
                 Assert.Equal(3L, pg.Wert("SELECT count(*) FROM vv_daten.t_kanaele k JOIN vv_daten.t_datenpakete_tags d ON k.id_upper = d.id_guid WHERE d.p1name = 'X'"));
                 Assert.Contains("25832", Convert.ToString(pg.Wert($"SELECT quell_spatialref_wkt FROM vv_daten.t_imp_dateien WHERE id_guid = '{Id}'")));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void ZuruecksetzenLoeschtGesamteUnterstrukturDerRasterdatei()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ordner = Arbeitsordner(pg);
+                GeoTiffSchreiben(pg, Path.Combine(ordner, "hoehe.tif"));
+                pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Höhe', '{ordner}', 'hoehe.tif', 'r', '{ordner}')");
+                Assert.True(Erstanalyse(ordner));
+
+                // wie syneVo ("MoRE: VV: Raster: Zurücksetzen Importdatei: Gesamte Unterstruktur löschen")
+                Assert.True(Vorverarbeiten(ordner, "r", vorverarbeitung =>
+                {
+                    vorverarbeitung.Instanziiere(Id, "VorvLoeschProt");
+                    var meldungen = vorverarbeitung.ImportDateiR.Prot.Meldungsliste;
+                    bool erg = vorverarbeitung.ImportDateiR.UDVUnterstruktur.Löschen(Id, vorverarbeitung._rasterodervektor, "gesamt", meldungen, out meldungen);
+                    vorverarbeitung.Beenden_MitMeldung_Logdatei(erg, "Löschen der Unterstruktur", meldungen.Last().Meldung_Text, meldungen.Last().Meldung_Text);
+                    return erg;
+                }));
+
+                Assert.Equal(0L, pg.Wert("SELECT count(*) FROM vv_daten.t_datenpakete_tags"));
+                Assert.Equal(0L, pg.Wert("SELECT count(*) FROM vv_daten.t_kanaele"));
+                // die Erstanalyse lässt sich wieder ausführen
+                Assert.True(Erstanalyse(ordner));
                 Directory.Delete(ordner, true);
             }
         }
