@@ -21,7 +21,4 @@ CREATE TABLE uebersetzung.t_uebersetzungen (
 
 -- Zeilen in cvUDV.mdb, die die Übersetzung liest:
 --   T_Daten_Quellen/T_Daten_Provider: Datenquelle "postgres" mit dem Npgsql-Verbindungsstring
---   T_Allgemeine_Parameter 'Übersetzung > Trigger': Abfrage der Trigger (Spalten schema, tabelle, trigger_name), die während
---   der Übersetzung abgeschaltet werden, z. B.
---     SELECT DISTINCT event_object_schema AS schema, event_object_table AS tabelle, trigger_name
---     FROM information_schema.triggers WHERE event_object_schema NOT IN ('pg_catalog', 'information_schema')
+--   T_Allgemeine_Parameter 'Übersetzung > Trigger': uebersetzung_parameter.sql

@@ -1,7 +1,8 @@
 // MoRE: Sprachumstellung der PostgreSQL-Daten (013), wie syneVo ("MoRE: Übersetzung ins Englische", "Fehlerprüfung vor …")
-// MoRE_UebersetzungDaten.Haupt aufruft: Arbeitsverzeichnis eines Kunden mit cvUDV.mdb, Datenbank mit Übersetzungstabelle.
+// MoRE_UebersetzungDaten.Haupt aufruft: Arbeitsverzeichnis eines Kunden mit cvUDV.mdb, Datenbank aus den ausgelieferten Schemas.
 using System;
 using System.IO;
+using System.Linq;
 using PRJ_MoRE_UebersetzungDaten;
 using Xunit;
 
@@ -17,21 +18,29 @@ namespace Tests.MoRE
             string pgHost = Environment.GetEnvironmentVariable("PGHOST") ?? "127.0.0.1";
             string pgPort = Environment.GetEnvironmentVariable("PGPORT") ?? "55432";
             string pgUser = Environment.GetEnvironmentVariable("PGUSER") ?? "postgres";
+            string parameter = string.Join("\n", File.ReadAllLines(PgDatenbank.Pfad("013_PRJMoREUebersetzungDaten/sql/uebersetzung_parameter.sql"))
+                                                   .Where(z => !z.StartsWith("--")));
             global::JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(ordner, "cvUDV.mdb"), $@"
 CREATE TABLE T_Daten_Quellen (Name TEXT(255), Datenquelle TEXT(255), Anmeldename TEXT(255), Kennwort TEXT(255), Provider TEXT(255));
 CREATE TABLE T_Daten_Provider (Name TEXT(255), Verbindungsstring MEMO);
 CREATE TABLE T_Allgemeine_Parameter (Name TEXT(255), Wert MEMO);
 INSERT INTO T_Daten_Quellen VALUES ('postgres', '{pg.Name}', '{pgUser}', '', 'Npgsql');
 INSERT INTO T_Daten_Provider VALUES ('Npgsql', 'Host={pgHost};Port={pgPort};Database=^Datenquelle;Username=^Anmeldename;Pooling=false');
-INSERT INTO T_Allgemeine_Parameter VALUES ('Übersetzung > Trigger',
-  'SELECT DISTINCT event_object_schema AS schema, event_object_table AS tabelle, trigger_name FROM information_schema.triggers WHERE event_object_schema NOT IN (''pg_catalog'', ''information_schema'')');");
+" + parameter);
             return ordner;
         }
 
-        private const string Daten = @"
-CREATE SCHEMA metadaten;
-CREATE TABLE metadaten.t_auswahlfelder (thema text, schluessel text, wert text, geaendert int DEFAULT 0);
-INSERT INTO metadaten.t_auswahlfelder VALUES ('Probenart','S','Stichprobe',0),('Probenart','M','Mischprobe',0);
+        private static PgDatenbank Datenbank()
+        {
+            return new PgDatenbank("010_MoRE/sql/more_schema.sql", "014_MoREVorverarbeitung/sql/vv_schema.sql", "013_PRJMoREUebersetzungDaten/sql/uebersetzung_schema.sql");
+        }
+
+        // geaendert zählt, wie oft der Trigger lief
+        private const string Werte = @"
+ALTER TABLE metadaten.t_auswahlfelder ADD COLUMN geaendert int DEFAULT 0;
+INSERT INTO metadaten.t_auswahlfelder VALUES ('Probenart','S','Stichprobe',0),('Probenart','M','Mischprobe',0);";
+
+        private const string Daten = Werte + @"
 CREATE FUNCTION metadaten.merke() RETURNS trigger LANGUAGE plpgsql AS $$ BEGIN NEW.geaendert := NEW.geaendert + 1; RETURN NEW; END $$;
 CREATE TRIGGER tr_auswahlfelder BEFORE UPDATE ON metadaten.t_auswahlfelder FOR EACH ROW EXECUTE FUNCTION metadaten.merke();";
 
@@ -54,7 +63,7 @@ CREATE TRIGGER tr_auswahlfelder BEFORE UPDATE ON metadaten.t_auswahlfelder FOR E
         [Fact]
         public void DatenWerdenInsEnglischeUebersetzt()
         {
-            using (var pg = new PgDatenbank("013_PRJMoREUebersetzungDaten/sql/uebersetzung_schema.sql"))
+            using (var pg = Datenbank())
             {
                 pg.Sql(Daten + @"
 INSERT INTO uebersetzung.t_uebersetzungen (tabelle, spalte, ars, sprache_de, sprache_eng) VALUES
@@ -77,7 +86,7 @@ INSERT INTO uebersetzung.t_uebersetzungen (tabelle, spalte, ars, sprache_de, spr
         [Fact]
         public void FehlendeUebersetzungVerhindertUmstellung()
         {
-            using (var pg = new PgDatenbank("013_PRJMoREUebersetzungDaten/sql/uebersetzung_schema.sql"))
+            using (var pg = Datenbank())
             {
                 pg.Sql(Daten + @"
 INSERT INTO uebersetzung.t_uebersetzungen (tabelle, spalte, ars, sprache_de, sprache_eng) VALUES
@@ -89,6 +98,26 @@ INSERT INTO uebersetzung.t_uebersetzungen (tabelle, spalte, ars, sprache_de, spr
 
                 Assert.Equal("_de", pg.Wert("SELECT aktuelle_sprache FROM uebersetzung.t_aktuelle_sprache"));
                 Assert.Equal("Stichprobe", pg.Wert("SELECT wert FROM metadaten.t_auswahlfelder WHERE schluessel = 'S'"));
+                Directory.Delete(Path.GetDirectoryName(ordner), true);
+            }
+        }
+
+        [Fact]
+        public void OhneTriggerBrichtUebersetzungAbUndSchreibtProtokoll()
+        {
+            using (var pg = Datenbank())
+            {
+                pg.Sql(Werte + @"
+INSERT INTO uebersetzung.t_uebersetzungen (tabelle, spalte, ars, sprache_de, sprache_eng) VALUES
+  ('metadaten.t_auswahlfelder','wert','Auswahlfeld','Stichprobe','grab sample');");
+                string ordner = Kundenordner(pg);
+
+                Umstellen(ordner, "_eng", 1);
+
+                Assert.Equal("_de", pg.Wert("SELECT aktuelle_sprache FROM uebersetzung.t_aktuelle_sprache"));
+                // die Meldung verweist auf den letzten Eintrag der Protokolldatei im Arbeitsverzeichnis
+                string protokoll = File.ReadAllText(Path.Combine(ordner, "MoRE_ÜbersetzungDaten.txt"));
+                Assert.Contains("postgres-Abfrage 'Triggerattribute' liefert keine Daten zurück!", protokoll);
                 Directory.Delete(Path.GetDirectoryName(ordner), true);
             }
         }

@@ -358,6 +358,7 @@ namespace PRJ_MoRE_UebersetzungDaten
             if (!postgress.Status)
             {
                 MeldungsFenster.Zeigen(postgress.AbschlussmeldungenBeiAbbruch());
+                postgress.Schreibe();
                 postgress.connPostgres.Close();
                 return false;
             }
