@@ -655,7 +655,7 @@ WHERE
   AND sz.art = {23} ", anfuehrungszeichen, istMethodeFuerKkmPraedikat, anfuehrungszeichen, anfuehrungszeichen, istMethodeFuerKkmPraedikat, anfuehrungszeichen,
  anfuehrungszeichen, istMethodeFuerKkmPraedikat, anfuehrungszeichen, szenarioPraefix.AlsTextFuerSql(), szenario.Art, 
  m_FormHaupt.Anwender.AlsTextFuerSql(), m_FormHaupt.Bereich.AlsTextFuerSql(), klammernVorDatum, DateTime.Today, klammernHintenDatum,
- anfuehrungszeichen, istMethodeFuerKkmPraedikat, anfuehrungszeichen, anfuehrungszeichen, istMethodeFuerKkmPraedikat, anfuehrungszeichen, anfuehrungszeichen,
+ anfuehrungszeichen, istMethodeFuerKkmPraedikat, anfuehrungszeichen, anfuehrungszeichen, istMethodeFuerKkmPraedikat, anfuehrungszeichen,
  szenario.Name.AlsTextFuerSql(), szenario.Art);
 
         if (!db.SQLAktion(sql))
