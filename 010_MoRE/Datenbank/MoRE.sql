@@ -887,19 +887,19 @@ INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Datenimport > Temp-Messdate
 INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Datenimport > Temp-Tabellen analysieren', 'ANALYZE', 'ANALYZE');
 
 -- Rechenkern: Rechenstapel, Formeln, Metadaten und Eingangsdaten lesen, Protokoll und Ergebnisse schreiben
-INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenwege nach Rechenstapel', 'SELECT CASE WHEN rw.id_rechenstapel_als_schritt IS NULL THEN rw.id END AS id_rechenweg, rw.id_rechenstapel_als_schritt, rw.thema, COALESCE(rw.stoffgruppe, '''') AS stoffgruppe, COALESCE(rw.variante, '''') AS variante
-FROM berechnung.t_rechenwege rw JOIN berechnung.t_rechenstapel_vwg rs ON rs.id = rw.id_rechenstapel
-WHERE rs.bezeichnung = ''^Rechenstapel''
-ORDER BY rw.thema, rw.id', NULL);
-INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenwege nach RechenstapelId', 'SELECT CASE WHEN rw.id_rechenstapel_als_schritt IS NULL THEN rw.id END AS id_rechenweg, rw.id_rechenstapel_als_schritt, rw.thema, COALESCE(rw.stoffgruppe, '''') AS stoffgruppe, COALESCE(rw.variante, '''') AS variante
-FROM berechnung.t_rechenwege rw JOIN berechnung.t_rechenstapel_vwg rs ON rs.id = rw.id_rechenstapel
-WHERE rs.id = ^RechenstapelId
-ORDER BY rw.thema, rw.id', NULL);
-INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenschritte nach Rechenwegen', 'SELECT id_rechenweg, id_formel AS id_formelinhalt, schritt FROM berechnung.t_rechenschritte WHERE id_rechenweg IN (^RechenwegIds) ORDER BY schritt', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenwege nach Rechenstapel', 'SELECT rr.id_rechenweg, rr.id_rechenstapel_als_schritt, COALESCE(rw.thema, rr.schritt) AS thema, COALESCE(rw.stoffgruppe, '''') AS stoffgruppe, COALESCE(rw.variante, '''') AS variante
+FROM berechnung.t_rechenstapel_rechenwege rr JOIN berechnung.t_rechenstapel_vwg rs ON rs.id = rr.id_rechenstapel LEFT JOIN berechnung.t_rechenwege rw ON rw.id = rr.id_rechenweg
+WHERE rs.bezeichnung = ''^Rechenstapel'' AND COALESCE(rr.aktiv, true)
+ORDER BY rr.schritt, rr.id', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenwege nach RechenstapelId', 'SELECT rr.id_rechenweg, rr.id_rechenstapel_als_schritt, COALESCE(rw.thema, rr.schritt) AS thema, COALESCE(rw.stoffgruppe, '''') AS stoffgruppe, COALESCE(rw.variante, '''') AS variante
+FROM berechnung.t_rechenstapel_rechenwege rr LEFT JOIN berechnung.t_rechenwege rw ON rw.id = rr.id_rechenweg
+WHERE rr.id_rechenstapel = ^RechenstapelId AND COALESCE(rr.aktiv, true)
+ORDER BY rr.schritt, rr.id', NULL);
+INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Rechenschritte nach Rechenwegen', 'SELECT id_rechenweg, id_formelinhalt, schritt FROM berechnung.t_rechenschritte WHERE id_rechenweg IN (^RechenwegIds) AND COALESCE(aktiv, true) ORDER BY schritt', NULL);
 INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Formeln nach Rechenwegen', 'SELECT f.id, COALESCE(f.titel, f.ergebnis_variable) AS titel, f.formel, COALESCE(f.variante, '''') AS variante, f.ergebnis_variable AS ergebnisvariable,
   vg.art AS artergebvar, COALESCE(vg.punktquellentyp, 0) AS artpunktquelle
 FROM berechnung.t_formeln f JOIN metadaten.t_variablen_gesamt vg ON vg.name = f.ergebnis_variable
-WHERE f.id IN (SELECT id_formel FROM berechnung.t_rechenschritte WHERE id_rechenweg IN (^RechenwegIds))', NULL);
+WHERE f.id IN (SELECT id_formelinhalt FROM berechnung.t_rechenschritte WHERE id_rechenweg IN (^RechenwegIds) AND COALESCE(aktiv, true))', NULL);
 INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Variablenfamilen lesen', 'SELECT familie, stoff AS stoff_lang, name FROM metadaten.t_variablen_gesamt WHERE familie IS NOT NULL AND stoff IS NOT NULL ORDER BY familie, stoff', NULL);
 INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('Variablennamen aus Metadaten', 'SELECT name, COALESCE(einheit, '''') AS einheit FROM metadaten.t_variablen_gesamt ORDER BY name', NULL);
 INSERT INTO T_SQL (Name, `SQL`, SQL_SQLite) VALUES ('zeitabhängige Variablen ohne Stoffbezug', 'SELECT name FROM metadaten.t_variablen_gesamt WHERE art IN (3, 5) AND stoff IS NULL ORDER BY name', NULL);

@@ -85,10 +85,24 @@ CREATE TABLE metadaten.t_stoffzuordnung (
   stoff_lang text NOT NULL
 );
 
--- zeitbezogene Flächenvariablen mit Stoffbezug (Stoffe eines Rechenwegs)
+-- Metadaten der zeitbezogenen Flächen- und Punktquellenvariablen: Stoff (eines Rechenwegs), Beschreibung, Einheit,
+-- Kategorie ('2' Endergebnis) und ob das Ergebnis in den Ergebnissatz geschrieben wird
 CREATE TABLE metadaten.t_variablen_flaeche_zeit (
   id_var integer NOT NULL,
-  id_stoff integer
+  id_stoff integer,
+  beschreibung text,
+  iwg_einheit text,
+  iwg_kategorie text,
+  ergebnis_schreiben boolean,
+  id_spezifikation integer
+);
+
+CREATE TABLE metadaten.t_variablen_punkt_zeit (
+  id_var integer NOT NULL,
+  beschreibung text,
+  iwg_einheit text,
+  iwg_kategorie text,
+  ergebnis_schreiben boolean
 );
 
 -- Variablenfamilien, zu denen für einen Stoff keine Variable angelegt ist
@@ -114,7 +128,9 @@ CREATE TABLE eingangsdaten.t_punktquellen (
   id_punktquelle integer PRIMARY KEY,
   id_analysegebiet integer,
   typ text,
-  gueltigkeit text
+  gueltigkeit text,
+  anlage_id text,
+  anlage_id_art text
 );
 
 CREATE TABLE eingangsdaten.t_variablen_punktquelle (
@@ -132,23 +148,44 @@ CREATE TABLE eingangsdaten.t_variablen_punktquelle_zeit (
   wert double precision
 );
 
--- Rechenstapel des Rechenkerns: Rechenwege (oder ein anderer Stapel als Schritt) aus Rechenschritten mit je einer Formel
+-- Rechenstapel des Rechenkerns: je Schritt (t_rechenstapel_rechenwege) ein Rechenweg oder ein anderer Stapel; ein Rechenweg
+-- besteht aus Rechenschritten mit je einer Formel (id_formelinhalt). Die Kopier- und Nummerierfunktionen von syneVo
+-- schreiben die Spalten erstellt_durch/angelegt_*.
 CREATE TABLE berechnung.t_rechenstapel_vwg (
   id serial PRIMARY KEY,
   bezeichnung text NOT NULL,
   id_bilanzgroesse text,
   id_stoffgruppe text,
   zeitbezug text,
-  bilanz_zeitraum boolean DEFAULT false
+  bilanz_zeitraum boolean DEFAULT false,
+  erstellt_durch text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
 );
 
 CREATE TABLE berechnung.t_rechenwege (
   id integer PRIMARY KEY,
-  id_rechenstapel integer NOT NULL,
-  id_rechenstapel_als_schritt integer,
   thema text,
   variante text,
-  stoffgruppe text
+  stoffgruppe text,
+  erstellt_durch text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
+);
+
+CREATE TABLE berechnung.t_rechenstapel_rechenwege (
+  id integer PRIMARY KEY,
+  id_rechenstapel integer NOT NULL,
+  id_rechenweg integer,
+  aktiv boolean DEFAULT true,
+  bemerkungen text,
+  schritt text,
+  id_rechenstapel_als_schritt integer,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
 );
 
 CREATE TABLE berechnung.t_formeln (
@@ -160,13 +197,44 @@ CREATE TABLE berechnung.t_formeln (
 );
 
 CREATE TABLE berechnung.t_rechenschritte (
+  id integer PRIMARY KEY,
   id_rechenweg integer NOT NULL,
-  id_formel integer NOT NULL,
-  schritt text NOT NULL
+  id_formelinhalt integer NOT NULL,
+  aktiv boolean DEFAULT true,
+  bemerkungen text,
+  schritt text NOT NULL,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
 );
 
--- Szenarien: Varianten von Variablen
+-- Szenarien (Maßnahmenkombinationen art 1, Varianten art 2) mit ihren Maßnahmen, wie "Szenario kopieren" sie liest und schreibt
 CREATE TABLE szenarien.t_szenarien (
+  id integer PRIMARY KEY,
+  name text NOT NULL,
+  bearbeiter text,
+  erstellt_am date,
+  bemerkungen text,
+  art integer NOT NULL,
+  id_quelle integer,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am date
+);
+
+CREATE TABLE szenarien.t_massnahmen_referenzen (
+  id integer PRIMARY KEY,
+  id_massnahme integer,
+  id_szenario integer NOT NULL,
+  nummer integer,
+  bemerkungen text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am date
+);
+
+-- die Varianten von Variablen je Szenario, die der Rechenkern über v_szenarien liest
+CREATE TABLE szenarien.t_szenario_varianten (
   szenario_art integer NOT NULL,
   szenario_name text NOT NULL,
   wirkung_name text,
@@ -177,7 +245,7 @@ CREATE TABLE szenarien.t_szenarien (
   variante_beschreibung text
 );
 
-CREATE VIEW szenarien.v_szenarien AS SELECT * FROM szenarien.t_szenarien;
+CREATE VIEW szenarien.v_szenarien AS SELECT * FROM szenarien.t_szenario_varianten;
 
 CREATE TABLE eingangsdaten.t_variablen_flaeche (
   id_flaeche integer NOT NULL,
@@ -245,6 +313,7 @@ CREATE TABLE ergebnisse.t_rechenlauf_ergebnisse (
 );
 
 CREATE TABLE ergebnisse.t_protokoll_details (
+  id bigserial,
   id_rechenlauf integer,
   schritt integer,
   flaechen_id integer,
@@ -269,7 +338,8 @@ CREATE TABLE ergebnisse.t_protokoll_details (
 
 CREATE TABLE ergebnisse.t_ergebnissaetze (
   id serial PRIMARY KEY,
-  bezeichnung text
+  bezeichnung text,
+  datum timestamp DEFAULT now()
 );
 
 CREATE TABLE ergebnisse.t_ergebnisse (
@@ -277,7 +347,12 @@ CREATE TABLE ergebnisse.t_ergebnisse (
   id_flaeche integer,
   jahr integer,
   id_var integer,
-  wert double precision
+  wert double precision,
+  var_name text,
+  bilanz_zeitraum text,
+  id_rechenlauf integer,
+  id_punktquelle integer,
+  flaeche_bezeichnung text
 );
 
 -- KKM: Gewässernetz aus Kanten (Segmenten) zwischen Knoten
@@ -464,7 +539,9 @@ CREATE TABLE immissionsmodul.t_guetemessstellen_abflusspegel (
 CREATE TABLE immissionsmodul.t_abflussmessungen (
   id_abflusspegel text NOT NULL,
   datum date NOT NULL,
-  abfluss double precision
+  abfluss double precision,
+  bemerkungen text,
+  messung_verwenden boolean DEFAULT true
 );
 
 CREATE TABLE immissionsmodul.t_guetemessungen_stoffe (
@@ -482,7 +559,8 @@ CREATE TABLE immissionsmodul.t_guetemessungen (
   bestimmungsgrenze double precision DEFAULT 0,
   bezug_bg boolean DEFAULT false,
   einheit text,
-  mischprobendauer integer
+  mischprobendauer integer,
+  messung_verwenden boolean DEFAULT true
 );
 
 CREATE TABLE immissionsmodul.t_rechenlaeufe (

@@ -19,9 +19,10 @@ INSERT INTO metadaten.t_variablen_gesamt (id, name, art, kategorie, einheit, erg
 INSERT INTO eingangsdaten.t_variablen_flaeche_zeit (id_flaeche, id_var, jahr, wert) VALUES (1, 1, 2020, 3), (2, 1, 2020, 5), (1, 1, 2021, 4);
 INSERT INTO eingangsdaten.t_modellkonstanten (id_var, wert) VALUES (2, 2);
 INSERT INTO berechnung.t_rechenstapel_vwg (id, bezeichnung) VALUES (1, 'Test');
-INSERT INTO berechnung.t_rechenwege (id, id_rechenstapel, thema, variante) VALUES (10, 1, '1 Fracht', 'Basis');
+INSERT INTO berechnung.t_rechenwege (id, thema, variante) VALUES (10, '1 Fracht', 'Basis');
+INSERT INTO berechnung.t_rechenstapel_rechenwege (id, id_rechenstapel, id_rechenweg, schritt) VALUES (1, 1, 10, '1');
 INSERT INTO berechnung.t_formeln (id, titel, variante, formel, ergebnis_variable) VALUES (100, 'C', 'Basis', 'A * K', 'C'), (101, 'B', 'Basis', 'C + 1', 'B');
-INSERT INTO berechnung.t_rechenschritte (id_rechenweg, id_formel, schritt) VALUES (10, 100, '1'), (10, 101, '2');";
+INSERT INTO berechnung.t_rechenschritte (id, id_rechenweg, id_formelinhalt, schritt) VALUES (1, 10, 100, '1'), (2, 10, 101, '2');";
 
         private static Rechenkern Kern(DBFactory db)
         {
@@ -104,9 +105,10 @@ INSERT INTO eingangsdaten.t_variablen_flaeche_zeit (id_flaeche, id_var, jahr, we
 INSERT INTO eingangsdaten.t_modellkonstanten (id_var, wert) VALUES (2, 2);
 INSERT INTO metadaten.t_bilanz_zeitraeume VALUES ('P1', 2020, 2021);
 INSERT INTO berechnung.t_rechenstapel_vwg (id, bezeichnung, bilanz_zeitraum) VALUES (1, 'Jahr', false), (2, 'Periode', true);
-INSERT INTO berechnung.t_rechenwege (id, id_rechenstapel, id_rechenstapel_als_schritt, thema) VALUES (10, 1, NULL, '1'), (20, 2, 1, '1'), (21, 2, NULL, '2');
+INSERT INTO berechnung.t_rechenwege (id, thema) VALUES (10, '1'), (21, '2');
+INSERT INTO berechnung.t_rechenstapel_rechenwege (id, id_rechenstapel, id_rechenweg, id_rechenstapel_als_schritt, schritt) VALUES (1, 1, 10, NULL, '1'), (2, 2, NULL, 1, '1'), (3, 2, 21, NULL, '2');
 INSERT INTO berechnung.t_formeln (id, formel, ergebnis_variable) VALUES (100, 'A * K + 1', 'B'), (200, 'more_bpmean(B) * 10', 'M');
-INSERT INTO berechnung.t_rechenschritte VALUES (10, 100, '1'), (21, 200, '1');");
+INSERT INTO berechnung.t_rechenschritte (id, id_rechenweg, id_formelinhalt, schritt) VALUES (1, 10, 100, '1'), (2, 21, 200, '1');");
                 DatenImportTests.HilfsdatenbankNebenMoRE();
                 var db = new DBFactory();
                 Assert.True(db.Verbinden("Npgsql", pg.Verbindungsstring), db.AusStatus);
