@@ -877,7 +877,8 @@ ORDER BY
                     ? "(COALESCE(vg.name, e.var_name) = '{0}' AND e.zeit = {1})"
                     : "(COALESCE(vg.name, e.var_name) = '{0}' AND e.jahr = {1})";
 
-            foreach (KeyValuePair<string, int> kp in lstergvariable_lstzielsatz)
+            // Year pairs hold an int, balance-period pairs a string.
+            foreach (dynamic kp in lstergvariable_lstzielsatz)
             {
                 // Each pair contributes "(name AND time) OR ". Example for two pairs: (A AND
                 // jahr=2) OR (B AND jahr=3) OR .

@@ -67,12 +67,13 @@ namespace syneVo
             foreach (DataGridViewColumn column in m_FormHaupt.m_DataGrid.Columns)
             {
                 // The header is matched against the translated and the German labels for year,
-                // time reference and time, case-insensitive. The first matching column wins, and
-                // because "Zeit" is a plain substring pattern, any header containing it also
-                // matches.
+                // time reference and time, case-insensitive. The first matching column wins;
+                // "Zeit" is a plain substring pattern, so the balance-period column ("Bilanzzeitraum")
+                // is skipped here.
                 if (Regex.IsMatch(column.HeaderText,
                     $"{dol.Ueb("UDV", "Jahr")}|Jahr|{dol.Ueb("UDV", "Zeitbezug")}|Zeitbezug|{dol.Ueb("UDV", "Zeit")}|Zeit",
-                    RegexOptions.IgnoreCase))
+                    RegexOptions.IgnoreCase)
+                    && !Regex.IsMatch(column.HeaderText, dol.Ueb("UDV", "Bilanzzeitraum") + "|Bilanzzeitraum", RegexOptions.IgnoreCase))
                 {
                     idx_jahr = column.Index;
                     // This flag is set only when a matching column exists; if no column matches,
