@@ -16,6 +16,57 @@ CREATE SCHEMA IF NOT EXISTS kkm_berechnung;
 CREATE SCHEMA IF NOT EXISTS kkm_ergebnisse;
 CREATE SCHEMA IF NOT EXISTS kkm_szenarien;
 
+-- Planungseinheiten: Analysegebiete, die ganz oder (mit Faktor je Variable) teilweise in einer Planungseinheit liegen;
+-- "Planungseinheiten Ergebnisse berechnen" summiert die aggregierbaren Endergebnisse eines Ergebnissatzes darauf
+CREATE TABLE eingangsdaten.t_planungseinheiten (
+  id integer PRIMARY KEY,
+  kennung text,
+  name text
+);
+
+CREATE TABLE eingangsdaten.t_planungseinheiten_analysegebiete_vollstaendig (
+  id_planungseinheit integer NOT NULL,
+  id_analysegebiet integer NOT NULL
+);
+
+CREATE TABLE eingangsdaten.t_planungseinheiten_analysegebiete_teilweise (
+  id integer PRIMARY KEY,
+  id_planungseinheit integer NOT NULL,
+  id_analysegebiet integer NOT NULL
+);
+
+CREATE TABLE eingangsdaten.t_planungseinheiten_analysegebiete_teilweise_faktoren (
+  id_planungseinheit_analysegebiet_teilweise integer NOT NULL,
+  id_var integer NOT NULL,
+  faktor double precision
+);
+
+CREATE TABLE metadaten.t_bilanzgroessen (
+  id integer PRIMARY KEY,
+  aggregierbar boolean
+);
+
+CREATE TABLE metadaten.t_spezifikationen (
+  id integer PRIMARY KEY,
+  id_bilanzgroesse integer,
+  aggregierbar boolean
+);
+
+-- weitere Summen je Planungseinheit: die Werte der Eintragspfad-Variablen ergeben zusammen die Endergebnis-Variable
+CREATE TABLE metadaten.t_planungseinheiten_aggregierung_zuordnung_variablen (
+  id_eintragspfad integer NOT NULL,
+  id_endergebnis integer NOT NULL
+);
+
+CREATE TABLE ergebnisse.t_ergebnisse_planungseinheiten (
+  id_ergebnissatz integer,
+  id_var integer,
+  id_flaeche integer,
+  jahr integer,
+  bilanz_zeitraum text,
+  wert double precision
+);
+
 -- Analysegebiete (Flächen) und ihr Abfluss: jedes Gebiet entwässert in id_unterlieger, bei Aufteilung zusätzlich in id_split
 -- (Spalten wie der Datenimport "Analysegebiete" sie schreibt)
 CREATE TABLE eingangsdaten.t_flaechen (
@@ -89,20 +140,67 @@ CREATE TABLE metadaten.t_stoffzuordnung (
 -- Kategorie ('2' Endergebnis) und ob das Ergebnis in den Ergebnissatz geschrieben wird
 CREATE TABLE metadaten.t_variablen_flaeche_zeit (
   id_var integer NOT NULL,
+  name text,
   id_stoff integer,
   beschreibung text,
   iwg_einheit text,
   iwg_kategorie text,
   ergebnis_schreiben boolean,
-  id_spezifikation integer
+  id_spezifikation integer,
+  bilanz_zeitraum boolean
 );
 
 CREATE TABLE metadaten.t_variablen_punkt_zeit (
   id_var integer NOT NULL,
+  name text,
   beschreibung text,
   iwg_einheit text,
   iwg_kategorie text,
   ergebnis_schreiben boolean
+);
+
+-- dasselbe für die Variablen ohne Zeitbezug und die Modellkonstanten (Export und Löschen von Eingangsdaten)
+CREATE TABLE metadaten.t_variablen_flaeche (
+  id_var integer NOT NULL,
+  name text,
+  beschreibung text,
+  iwg_einheit text,
+  iwg_kategorie text,
+  ergebnis_schreiben boolean
+);
+
+CREATE TABLE metadaten.t_variablen_punkt (
+  id_var integer NOT NULL,
+  name text,
+  beschreibung text,
+  iwg_einheit text,
+  iwg_kategorie text,
+  ergebnis_schreiben boolean
+);
+
+CREATE TABLE metadaten.t_modellkonstanten (
+  id_var integer NOT NULL,
+  name text,
+  beschreibung text,
+  einheit text
+);
+
+-- Herkunft der Eingangsdaten (id_dokumentation_eingangsdatensatz der Eingangsdaten) und Literatur, die der Import anlegt
+CREATE TABLE dokumentation.t_eingangsdaten (
+  id integer PRIMARY KEY,
+  beschreibung text,
+  name text,
+  bemerkungen text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text
+);
+
+CREATE TABLE metadaten.t_literatur (
+  id integer PRIMARY KEY,
+  reference_short text,
+  bemerkung text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text
 );
 
 -- Variablenfamilien, zu denen für einen Stoff keine Variable angelegt ist
@@ -121,7 +219,13 @@ CREATE TABLE metadaten.t_gw_trans_topologie (
 CREATE TABLE eingangsdaten.t_modellkonstanten (
   id_var integer NOT NULL,
   id_variante integer NOT NULL DEFAULT 1,
-  wert double precision
+  wert double precision,
+  id_dokumentation_eingangsdatensatz integer,
+  datum date,
+  bemerkungen text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
 );
 
 CREATE TABLE eingangsdaten.t_punktquellen (
@@ -137,7 +241,13 @@ CREATE TABLE eingangsdaten.t_variablen_punktquelle (
   id_punktquelle integer NOT NULL,
   id_var integer NOT NULL,
   id_variante integer NOT NULL DEFAULT 1,
-  wert double precision
+  wert double precision,
+  id_dokumentation_eingangsdatensatz integer,
+  datum date,
+  bemerkungen text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
 );
 
 CREATE TABLE eingangsdaten.t_variablen_punktquelle_zeit (
@@ -145,7 +255,13 @@ CREATE TABLE eingangsdaten.t_variablen_punktquelle_zeit (
   id_var integer NOT NULL,
   id_variante integer NOT NULL DEFAULT 1,
   jahr integer NOT NULL,
-  wert double precision
+  wert double precision,
+  id_dokumentation_eingangsdatensatz integer,
+  datum date,
+  bemerkungen text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
 );
 
 -- Rechenstapel des Rechenkerns: je Schritt (t_rechenstapel_rechenwege) ein Rechenweg oder ein anderer Stapel; ein Rechenweg
@@ -251,7 +367,13 @@ CREATE TABLE eingangsdaten.t_variablen_flaeche (
   id_flaeche integer NOT NULL,
   id_var integer NOT NULL,
   id_variante integer NOT NULL DEFAULT 1,
-  wert double precision
+  wert double precision,
+  id_dokumentation_eingangsdatensatz integer,
+  datum date,
+  bemerkungen text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
 );
 
 CREATE TABLE eingangsdaten.t_variablen_flaeche_zeit (
@@ -259,7 +381,13 @@ CREATE TABLE eingangsdaten.t_variablen_flaeche_zeit (
   id_var integer NOT NULL,
   id_variante integer NOT NULL DEFAULT 1,
   jahr integer NOT NULL,
-  wert double precision
+  wert double precision,
+  id_dokumentation_eingangsdatensatz integer,
+  datum date,
+  bemerkungen text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
 );
 
 CREATE TABLE metadaten.t_bilanz_zeitraeume (
@@ -358,14 +486,30 @@ CREATE TABLE ergebnisse.t_ergebnisse (
 -- KKM: Gewässernetz aus Kanten (Segmenten) zwischen Knoten
 CREATE TABLE kkm_eingangsdaten.t_knoten (
   id integer PRIMARY KEY,
-  name text
+  name text,
+  rechts double precision,
+  hoch double precision,
+  hoehe double precision,
+  koordinatensystem text,
+  id_guetemessstelle text,
+  id_pegel text,
+  id_biologiemessstelle text,
+  id_wasserkraftanlage text
 );
 
 CREATE TABLE kkm_eingangsdaten.t_kanten (
   id integer PRIMARY KEY,
   name text,
   id_knoten_oberlieger integer,
-  id_knoten_unterlieger integer
+  id_knoten_unterlieger integer,
+  id_analysegebiet integer,
+  laenge double precision,
+  km_von double precision,
+  km_bis double precision,
+  art text,
+  aus_oder_ueberleitung text,
+  id_gewaesser integer,
+  id_basisgebiet integer
 );
 
 -- Zuordnung der MoRE-Analysegebiete (Flächenanteil) zu den Kanten
@@ -403,7 +547,51 @@ CREATE TABLE kkm_eingangsdaten.t_variablen_knoten_zeit (
 
 CREATE TABLE kkm_metadaten.t_modellkonstanten (
   name text PRIMARY KEY,
-  wert double precision
+  wert double precision,
+  id_var integer,
+  einheit text
+);
+
+-- alle KKM-Variablen und ihre Metadaten je Kante bzw. Knoten, ohne und mit Zeit (kategorie '2' Endergebnis)
+CREATE TABLE kkm_metadaten.t_variablen_gesamt (
+  id integer PRIMARY KEY,
+  name text NOT NULL
+);
+
+CREATE TABLE kkm_metadaten.t_variablen_kante (
+  id_var integer NOT NULL,
+  name text,
+  beschreibung text,
+  einheit text,
+  kategorie text,
+  ergebnis_schreiben boolean
+);
+
+CREATE TABLE kkm_metadaten.t_variablen_knoten (
+  id_var integer NOT NULL,
+  name text,
+  beschreibung text,
+  einheit text,
+  kategorie text,
+  ergebnis_schreiben boolean
+);
+
+CREATE TABLE kkm_metadaten.t_variablen_kante_zeit (
+  id_var integer NOT NULL,
+  name text,
+  beschreibung text,
+  einheit text,
+  kategorie text,
+  ergebnis_schreiben boolean
+);
+
+CREATE TABLE kkm_metadaten.t_variablen_knoten_zeit (
+  id_var integer NOT NULL,
+  name text,
+  beschreibung text,
+  einheit text,
+  kategorie text,
+  ergebnis_schreiben boolean
 );
 
 CREATE TABLE kkm_metadaten.t_stoffzuordnung (
@@ -418,22 +606,43 @@ CREATE TABLE kkm_metadaten.t_variablenfamilien (
   var_suffix text
 );
 
--- KKM-Rechenstapel: Rechenwege aus Rechenschritten, jeder Schritt rechnet eine Formel
+-- KKM-Rechenstapel: wie berechnung.* je Schritt ein Rechenweg aus Rechenschritten, jeder Schritt rechnet eine Formel
 CREATE TABLE kkm_berechnung.t_rechenstapel_vwg (
   id serial PRIMARY KEY,
   bezeichnung text NOT NULL,
   id_bilanzgroesse text,
   id_stoffgruppe text,
   zeitbezug text,
-  bilanz_zeitraum boolean DEFAULT false
+  bilanz_zeitraum boolean DEFAULT false,
+  erstellt_durch text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
 );
 
 CREATE TABLE kkm_berechnung.t_rechenwege (
-  id_rechenweg text PRIMARY KEY,
-  id_rechenstapel integer NOT NULL,
+  id integer PRIMARY KEY,
   thema text,
   variante text,
-  stoffgruppe text
+  stoffgruppe text,
+  topologie_bezug text,
+  erstellt_durch text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
+);
+
+CREATE TABLE kkm_berechnung.t_rechenstapel_rechenwege (
+  id integer PRIMARY KEY,
+  id_rechenstapel integer NOT NULL,
+  id_rechenweg integer,
+  aktiv boolean DEFAULT true,
+  bemerkungen text,
+  schritt text,
+  id_rechenstapel_als_schritt integer,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
 );
 
 CREATE TABLE kkm_berechnung.t_formeln (
@@ -447,9 +656,15 @@ CREATE TABLE kkm_berechnung.t_formeln (
 );
 
 CREATE TABLE kkm_berechnung.t_rechenschritte (
-  id_rechenweg text NOT NULL,
-  id_formel integer NOT NULL,
-  schritt text NOT NULL
+  id integer PRIMARY KEY,
+  id_rechenweg integer NOT NULL,
+  id_formelinhalt integer NOT NULL,
+  aktiv boolean DEFAULT true,
+  bemerkungen text,
+  schritt text NOT NULL,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am timestamp
 );
 
 -- KKM-Szenarien: Werte, die für ein Szenario an die Stelle der Eingangsdaten treten
@@ -464,6 +679,30 @@ CREATE TABLE kkm_szenarien.t_szenario_werte (
 );
 
 CREATE VIEW kkm_szenarien.v_szenarien AS SELECT * FROM kkm_szenarien.t_szenario_werte;
+
+CREATE TABLE kkm_szenarien.t_szenarien (
+  id integer PRIMARY KEY,
+  name text NOT NULL,
+  bearbeiter text,
+  erstellt_am date,
+  bemerkungen text,
+  art integer NOT NULL,
+  id_quelle integer,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am date
+);
+
+CREATE TABLE kkm_szenarien.t_massnahmen_referenzen (
+  id integer PRIMARY KEY,
+  id_massnahme integer,
+  id_szenario integer NOT NULL,
+  nummer integer,
+  bemerkungen text,
+  angelegt_durch_anwender text,
+  angelegt_durch_institut text,
+  angelegt_am date
+);
 
 -- KKM-Ergebnisse
 CREATE TABLE kkm_ergebnisse.t_abfluss_baum (
@@ -494,33 +733,63 @@ CREATE TABLE kkm_ergebnisse.t_rechenlaeufe (
 );
 
 CREATE TABLE kkm_ergebnisse.t_rechenlauf_ergebnisse (
+  id bigserial,
   id_rechenlauf bigint NOT NULL,
   objekt_typ integer NOT NULL,
-  id_objekt bigint NOT NULL,
+  objekt_id bigint NOT NULL,
   zeit integer NOT NULL,
   var_name text NOT NULL,
   var_wert double precision,
-  stoff text
+  stoff text,
+  id_var integer,
+  einheit text,
+  beschreibung text,
+  kategorie text
 );
 
 CREATE TABLE kkm_ergebnisse.t_protokoll_details (
   id_rechenlauf bigint,
+  schritt integer,
   objekt_typ integer,
-  id_objekt bigint,
+  objekt_id bigint,
   zeit integer,
   rechenweg_thema text,
   rechenweg_variante text,
-  stoffgruppe text,
-  stoff text,
-  id_formel bigint,
+  rechenweg_stoffgruppe text,
+  formel_stoff text,
+  formel_id bigint,
   formel_name text,
-  formel text,
-  variablen text,
+  formel_variante text,
+  formel_inhalt text,
+  formel_variablen text,
   ergebnis_variable text,
   ergebnis_wert double precision,
+  ergebnis_variable_einheit text,
   status text,
   status_text text
 );
+
+-- KKM-Ergebnissätze (objekt_typ als Text: Gewässerknoten oder Gewässersegment)
+CREATE TABLE kkm_ergebnisse.t_ergebnissaetze (
+  id serial PRIMARY KEY,
+  bezeichnung text,
+  datum timestamp DEFAULT now()
+);
+
+CREATE TABLE kkm_ergebnisse.t_ergebnisse (
+  id_ergebnissatz integer,
+  id_rechenlauf integer,
+  id_var integer,
+  var_name text,
+  objekt_id bigint,
+  objekt_typ text,
+  zeit integer,
+  wert double precision
+);
+
+-- Zeitbezug als Text: Jahr (2020) oder Jahr-Monat (202003 wird 2020-03)
+CREATE FUNCTION public.more_zeit_text(zeit integer) RETURNS text LANGUAGE sql IMMUTABLE AS
+$$ SELECT CASE WHEN zeit > 9999 THEN (zeit / 100)::text || '-' || lpad((zeit % 100)::text, 2, '0') ELSE zeit::text END $$;
 
 -- Auswahlfelder (Schlüssel/Wert je Thema)
 CREATE TABLE metadaten.t_auswahlfelder (

@@ -73,10 +73,11 @@ INSERT INTO ergebnisse.t_ergebnisse VALUES (1,7,2020,1,100),(1,8,2020,1,60),(1,7
                                            (1,7,2021,1,200),(1,8,2021,1,0),(1,7,2021,2,20),(1,8,2021,2,0);
 INSERT INTO kkm_eingangsdaten.t_basisgebiete VALUES (12,7,0.5),(12,8,0.5);
 INSERT INTO kkm_berechnung.t_rechenstapel_vwg (id, bezeichnung) VALUES (1,'Frachten');
-INSERT INTO kkm_berechnung.t_rechenwege VALUES ('RW1',1,'1 Fracht','Basis','Nährstoffe'),('RW2',1,'2 Kennzahl','Basis',NULL);
+INSERT INTO kkm_berechnung.t_rechenwege (id, thema, variante, stoffgruppe) VALUES (1,'1 Fracht','Basis','Nährstoffe'),(2,'2 Kennzahl','Basis',NULL);
+INSERT INTO kkm_berechnung.t_rechenstapel_rechenwege (id, id_rechenstapel, id_rechenweg, schritt) VALUES (1,1,1,'1'),(2,1,2,'2');
 INSERT INTO kkm_berechnung.t_formeln VALUES (1,'Fracht','Basis','EINTRAG * (1 - RETENTION)','FRACHT','Jahreswert',true),
                                            (2,'Abflussspende','Basis','ABFLUSS / LAENGE','SPENDE','Jahreswert',false);
-INSERT INTO kkm_berechnung.t_rechenschritte VALUES ('RW1',1,'1'),('RW2',2,'1');");
+INSERT INTO kkm_berechnung.t_rechenschritte (id, id_rechenweg, id_formelinhalt, schritt) VALUES (1,1,1,'1'),(2,2,2,'1');");
 
                 DBFactory dbf;
                 KKM_Rechenkern kern = NeuerKern(db, out dbf);
@@ -112,9 +113,10 @@ INSERT INTO kkm_berechnung.t_rechenschritte VALUES ('RW1',1,'1'),('RW2',2,'1');"
             {
                 db.Sql(Netz + @"
 INSERT INTO kkm_berechnung.t_rechenstapel_vwg (id, bezeichnung) VALUES (1,'Spende');
-INSERT INTO kkm_berechnung.t_rechenwege VALUES ('RW',1,'Kennzahl','Basis',NULL);
+INSERT INTO kkm_berechnung.t_rechenwege (id, thema, variante) VALUES (1,'Kennzahl','Basis');
+INSERT INTO kkm_berechnung.t_rechenstapel_rechenwege (id, id_rechenstapel, id_rechenweg, schritt) VALUES (1,1,1,'1');
 INSERT INTO kkm_berechnung.t_formeln VALUES (1,'Abflussspende','Basis','ABFLUSS / LAENGE','SPENDE','Jahreswert',false);
-INSERT INTO kkm_berechnung.t_rechenschritte VALUES ('RW',1,'1');
+INSERT INTO kkm_berechnung.t_rechenschritte (id, id_rechenweg, id_formelinhalt, schritt) VALUES (1,1,1,'1');
 INSERT INTO kkm_eingangsdaten.t_variablen_kante VALUES (13,'ABFLUSS',2);");
 
                 DBFactory dbf;

@@ -183,16 +183,17 @@ namespace MoRE.KKM_Rechenkern
                 m_RechenstapelId = Convert.ToInt64(stapel[0][0]);
                 EinRechenstapel = Text(stapel[0][1]);
 
-                foreach (object[] z in Lesen($"SELECT id_rechenweg, thema, variante, stoffgruppe FROM {Q}kkm_berechnung.t_rechenwege{Q} WHERE id_rechenstapel = @p0 ORDER BY thema, id_rechenweg", m_RechenstapelId))
+                foreach (object[] z in Lesen($@"SELECT rr.id_rechenweg, rw.thema, rw.variante, rw.stoffgruppe FROM {Q}kkm_berechnung.t_rechenstapel_rechenwege{Q} rr 
+JOIN {Q}kkm_berechnung.t_rechenwege{Q} rw ON rw.id = rr.id_rechenweg WHERE rr.id_rechenstapel = @p0 AND COALESCE(rr.aktiv, TRUE) ORDER BY rr.schritt, rr.id", m_RechenstapelId))
                     m_Rechenwege.Add(new RechenwegInfo { RechenstapelName = EinRechenstapel, Id_Rechenweg = Text(z[0]), Thema = Text(z[1]), Variante = Text(z[2]), Stoffgruppe = Text(z[3]) });
 
-                foreach (object[] z in Lesen($@"SELECT rs.id_rechenweg, rs.id_formel, rs.schritt FROM {Q}kkm_berechnung.t_rechenschritte{Q} rs 
-JOIN {Q}kkm_berechnung.t_rechenwege{Q} rw ON rw.id_rechenweg = rs.id_rechenweg WHERE rw.id_rechenstapel = @p0 ORDER BY rs.schritt", m_RechenstapelId))
+                foreach (object[] z in Lesen($@"SELECT rs.id_rechenweg, rs.id_formelinhalt, rs.schritt FROM {Q}kkm_berechnung.t_rechenschritte{Q} rs 
+JOIN {Q}kkm_berechnung.t_rechenstapel_rechenwege{Q} rr ON rr.id_rechenweg = rs.id_rechenweg WHERE rr.id_rechenstapel = @p0 AND COALESCE(rs.aktiv, TRUE) ORDER BY rs.schritt", m_RechenstapelId))
                     m_Rechenschritte.Add(new RechenschrittInfo { Id_Rechenweg = Text(z[0]), Id_Formel = Convert.ToInt64(z[1]), Schritt = Text(z[2]) });
 
                 foreach (object[] z in Lesen($@"SELECT DISTINCT f.id, f.name, f.variante, f.formel_inhalt, f.ergebnis_variable, f.zeiteinheit, f.variablenfamilien 
-FROM {Q}kkm_berechnung.t_formeln{Q} f JOIN {Q}kkm_berechnung.t_rechenschritte{Q} rs ON rs.id_formel = f.id 
-JOIN {Q}kkm_berechnung.t_rechenwege{Q} rw ON rw.id_rechenweg = rs.id_rechenweg WHERE rw.id_rechenstapel = @p0", m_RechenstapelId))
+FROM {Q}kkm_berechnung.t_formeln{Q} f JOIN {Q}kkm_berechnung.t_rechenschritte{Q} rs ON rs.id_formelinhalt = f.id 
+JOIN {Q}kkm_berechnung.t_rechenstapel_rechenwege{Q} rr ON rr.id_rechenweg = rs.id_rechenweg WHERE rr.id_rechenstapel = @p0", m_RechenstapelId))
                 {
                     FormelInfo fi = new FormelInfo();
                     fi.Name = Text(z[1]);
@@ -476,8 +477,12 @@ WHERE szenario_art = @p0 AND szenario_name = @p1 AND objekt_typ = @p2 AND id_obj
                         if (protokoll.Status == ProtokollStatus.Fehler) ++AusFehler;
                         else if (protokoll.Status == ProtokollStatus.Warnungen) ++AusWarnungen;
 
+                        // Id, Einheit, Beschreibung und Kategorie (als Text der Auswahlliste) aus den Metadaten der Variablen
                         using (DbCommand cmd = Befehl($@"INSERT INTO {Q}kkm_ergebnisse.t_rechenlauf_ergebnisse{Q} 
-( id_rechenlauf, objekt_typ, id_objekt, zeit, var_name, var_wert, stoff ) VALUES ( @p0, @p1, @p2, @p3, @p4, @p5, @p6 )",
+( id_rechenlauf, objekt_typ, objekt_id, zeit, var_name, var_wert, stoff, id_var, einheit, beschreibung, kategorie ) 
+SELECT @p0, @p1, @p2, @p3, @p4, @p5, @p6, m.id_var, m.einheit, m.beschreibung, COALESCE(a.wert, m.kategorie) 
+FROM (SELECT 1 AS x) x LEFT JOIN {Q}kkm_metadaten.t_variablen_{(obj.typ == ObjektTyp.Kante ? "kante" : "knoten")}_zeit{Q} m ON m.name = @p4 
+LEFT JOIN {Q}metadaten.t_auswahlfelder{Q} a ON a.thema = 'Raum- und zeitbezogene Variablen > Kategorie' AND a.schluessel = m.kategorie",
                             AusRechenlaufId, (int)obj.typ, obj.id, zeit, protokoll.Ergebnis_Variable,
                             double.IsNaN(ergebnis) || double.IsInfinity(ergebnis) ? (object)null : ergebnis, stoff))
                             cmd.ExecuteNonQuery();
@@ -485,8 +490,8 @@ WHERE szenario_art = @p0 AND szenario_name = @p1 AND objekt_typ = @p2 AND id_obj
                         if (EinProtokollAusfuehrlich || protokoll.Status != ProtokollStatus.ok)
                         {
                             using (DbCommand cmd = Befehl($@"INSERT INTO {Q}kkm_ergebnisse.t_protokoll_details{Q} 
-( id_rechenlauf, objekt_typ, id_objekt, zeit, rechenweg_thema, rechenweg_variante, stoffgruppe, stoff, id_formel, formel_name, formel, 
-  variablen, ergebnis_variable, ergebnis_wert, status, status_text ) 
+( id_rechenlauf, objekt_typ, objekt_id, zeit, rechenweg_thema, rechenweg_variante, rechenweg_stoffgruppe, formel_stoff, formel_id, formel_name, formel_inhalt, 
+  formel_variablen, ergebnis_variable, ergebnis_wert, status, status_text ) 
 VALUES ( @p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15 )",
                                 AusRechenlaufId, (int)obj.typ, obj.id, zeit, protokoll.Rechenweg_Thema, protokoll.Rechenweg_Variante,
                                 protokoll.Rechenweg_Stoffgruppe, stoff, protokoll.FormelId, protokoll.FormelName, protokoll.FormelInhaltFormatiert,
