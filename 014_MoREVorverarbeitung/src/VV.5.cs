@@ -83,6 +83,7 @@ namespace MoRE.Vorverarbeitung
                     var importer = new GeoTiff_Raster_Importdatei("DimensionskanaleTif",Datei,Dbpg,MDB);
                     importer.Datei = Datei;
                     importer.ID_Guid = ID_Guid;
+                    importer.HtmlProt = new HtmlProtokollierung();
                     if (importer.UDV_LeseDimensionen(migrierteAttributemüssenvorhandensein: true, mitKanälen: false) == false)
                     {
                         Prot.Meldungsliste.AddRange(importer.Prot.Meldungsliste);
