@@ -82,16 +82,38 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
             return ok;
         }
 
+        /// <summary>GeoTIFF hoehe.tif als Importdatei, Raster-Erstanalyse</summary>
+        private static string HoeheErstanalysieren(PgDatenbank pg)
+        {
+            string ordner = Arbeitsordner(pg);
+            GeoTiffSchreiben(pg, Path.Combine(ordner, "hoehe.tif"));
+            pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Höhe', '{ordner}', 'hoehe.tif', 'r', '{ordner}')");
+            Assert.True(Erstanalyse(ordner));
+            return ordner;
+        }
+
+        /// <summary>Shapedatei mit zwei Gebieten (Nord, Sued) als Importdatei, Vektor-Erstanalyse</summary>
+        private static string GebieteErstanalysieren(PgDatenbank pg)
+        {
+            string ordner = Arbeitsordner(pg);
+            ShapeDatei.Schreiben(Path.Combine(ordner, "gebiete"), new List<Tuple<string, int, double[][]>>
+            {
+                Tuple.Create("Nord", 1, new[] { new[] { 500000.0, 5600000 }, new[] { 500000.0, 5600100 }, new[] { 500100.0, 5600100 }, new[] { 500100.0, 5600000 }, new[] { 500000.0, 5600000 } }),
+                Tuple.Create("Sued", 2, new[] { new[] { 500000.0, 5599800 }, new[] { 500000.0, 5599900 }, new[] { 500200.0, 5599900 }, new[] { 500200.0, 5599800 }, new[] { 500000.0, 5599800 } })
+            });
+            pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Gebiete', '{ordner}', 'gebiete.shp', 'v', '{ordner}')");
+
+            // Die Erstanalyse von Vektordateien liest und schreibt alles, meldet aber (wie im Original) kein Erfolg zurück.
+            Erstanalyse(ordner, "v");
+            return ordner;
+        }
+
         [Fact]
         public void GeoTiffErstanalyseSchreibtBaenderUndStatistik()
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
             {
-                string ordner = Arbeitsordner(pg);
-                GeoTiffSchreiben(pg, Path.Combine(ordner, "hoehe.tif"));
-                pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Höhe', '{ordner}', 'hoehe.tif', 'r', '{ordner}')");
-
-                Assert.True(Erstanalyse(ordner));
+                string ordner = HoeheErstanalysieren(pg);
 
                 // Dimensionen X und Y (mit Arraygröße und Startwert) und das Band stehen unter der Datei
                 var tags = pg.Zeilen($"SELECT p1name FROM vv_daten.t_datenpakete_tags WHERE id_upper = '{Id}' AND ebene = 2")
@@ -115,10 +137,7 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
             {
-                string ordner = Arbeitsordner(pg);
-                GeoTiffSchreiben(pg, Path.Combine(ordner, "hoehe.tif"));
-                pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Höhe', '{ordner}', 'hoehe.tif', 'r', '{ordner}')");
-                Assert.True(Erstanalyse(ordner));
+                string ordner = HoeheErstanalysieren(pg);
 
                 // wie syneVo ("MoRE: VV: Raster: Zurücksetzen Importdatei: Gesamte Unterstruktur löschen")
                 Assert.True(Vorverarbeiten(ordner, "r", vorverarbeitung =>
@@ -170,16 +189,7 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
             {
-                string ordner = Arbeitsordner(pg);
-                ShapeDatei.Schreiben(Path.Combine(ordner, "gebiete"), new List<Tuple<string, int, double[][]>>
-                {
-                    Tuple.Create("Nord", 1, new[] { new[] { 500000.0, 5600000 }, new[] { 500000.0, 5600100 }, new[] { 500100.0, 5600100 }, new[] { 500100.0, 5600000 }, new[] { 500000.0, 5600000 } }),
-                    Tuple.Create("Sued", 2, new[] { new[] { 500000.0, 5599800 }, new[] { 500000.0, 5599900 }, new[] { 500200.0, 5599900 }, new[] { 500200.0, 5599800 }, new[] { 500000.0, 5599800 } })
-                });
-                pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Gebiete', '{ordner}', 'gebiete.shp', 'v', '{ordner}')");
-
-                // Die Erstanalyse von Vektordateien liest und schreibt alles, meldet aber (wie im Original) kein Erfolg zurück.
-                Erstanalyse(ordner, "v");
+                string ordner = GebieteErstanalysieren(pg);
 
                 var flaechen = pg.Zeilen("SELECT featureid, ST_Area(geom), GeometryType(geom) FROM vv_daten.tt_vektor_geom ORDER BY ST_Area(geom)");
                 Assert.Equal(2, flaechen.Count);
@@ -203,6 +213,51 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
 
                 Assert.False(Erstanalyse(ordner));
                 Assert.Equal(0L, pg.Wert("SELECT count(*) FROM vv_daten.t_datenpakete_tags"));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void KanalbezeichnungLiestDieDimensionenDerRasterdatei()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ordner = HoeheErstanalysieren(pg);
+
+                // wie syneVo ("MoRE: VV: Raster: Kanalbezeichnung")
+                Assert.True(Vorverarbeiten(ordner, "r", vorverarbeitung =>
+                {
+                    vorverarbeitung.Instanziiere(Id, "VorvProt_via_Program_MoRE");
+                    return vorverarbeitung.ImportDateiR.DimensionskanäleBezeichnen();
+                }));
+
+                Assert.Contains("Für 2 Dimensionen wurden die Kanäle analysiert", File.ReadAllText(Path.Combine(ordner, "VorvProt_via_Program_MoRE.txt")));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void VektorgeometrienValidierenHeiltUngueltigeGeometrie()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ordner = GebieteErstanalysieren(pg);
+                pg.Sql("UPDATE vv_daten.tt_vektor_geom SET geom = ST_GeomFromText('MULTIPOLYGON(((500000 5599800,500200 5599900,500200 5599800,500000 5599900,500000 5599800)))', ST_SRID(geom)) WHERE featureid = '1'");
+                string layer = Convert.ToString(pg.Wert($"SELECT id_guid FROM vv_daten.t_datenpakete_tags WHERE id_upper = '{Id}' AND objekttyp = 4"));
+
+                // wie syneVo ("MoRE: VV: Vektorgeometrien validieren")
+                string meldung = null;
+                Assert.True(Vorverarbeiten(ordner, "v", vorverarbeitung =>
+                {
+                    vorverarbeitung.Instanziiere("", "GeometrieValidierungen");
+                    bool erg = vorverarbeitung.Vektor_DatenValidieren(layer, out meldung);
+                    vorverarbeitung.Beenden_MitMeldung(erg, "\nValidierung nicht erfolgreich!!\r\n" + meldung, "\nValidierung erfolgreich!!\r\n" + meldung);
+                    return erg;
+                }));
+
+                Assert.StartsWith("1 von 1 ungültigen Features wurden erfolgreich validiert", meldung);
+                Assert.Equal(0L, pg.Wert("SELECT count(*) FROM vv_daten.tt_vektor_geom WHERE NOT ST_IsValid(geom)"));
+                Assert.Equal("Self-intersection", pg.Wert("SELECT split_part(p2wert, '[', 1) FROM vv_daten.t_datenpakete_tags WHERE p1name = 'Geometrie-Validierung'"));
                 Directory.Delete(ordner, true);
             }
         }
