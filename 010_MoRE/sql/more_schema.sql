@@ -522,27 +522,35 @@ CREATE TABLE kkm_eingangsdaten.t_basisgebiete (
 CREATE TABLE kkm_eingangsdaten.t_variablen_kante (
   id_kante integer NOT NULL,
   var_name text NOT NULL,
-  wert double precision
+  wert double precision,
+  id_var integer,
+  id_variante integer
 );
 
 CREATE TABLE kkm_eingangsdaten.t_variablen_kante_zeit (
   id_kante integer NOT NULL,
   zeit integer NOT NULL,
   var_name text NOT NULL,
-  wert double precision
+  wert double precision,
+  id_var integer,
+  id_variante integer
 );
 
 CREATE TABLE kkm_eingangsdaten.t_variablen_knoten (
   id_knoten integer NOT NULL,
   var_name text NOT NULL,
-  wert double precision
+  wert double precision,
+  id_var integer,
+  id_variante integer
 );
 
 CREATE TABLE kkm_eingangsdaten.t_variablen_knoten_zeit (
   id_knoten integer NOT NULL,
   zeit integer NOT NULL,
   var_name text NOT NULL,
-  wert double precision
+  wert double precision,
+  id_var integer,
+  id_variante integer
 );
 
 CREATE TABLE kkm_metadaten.t_modellkonstanten (
@@ -555,7 +563,8 @@ CREATE TABLE kkm_metadaten.t_modellkonstanten (
 -- alle KKM-Variablen und ihre Metadaten je Kante bzw. Knoten, ohne und mit Zeit (kategorie '2' Endergebnis)
 CREATE TABLE kkm_metadaten.t_variablen_gesamt (
   id integer PRIMARY KEY,
-  name text NOT NULL
+  name text NOT NULL,
+  art integer
 );
 
 CREATE TABLE kkm_metadaten.t_variablen_kante (
