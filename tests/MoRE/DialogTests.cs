@@ -40,6 +40,10 @@ namespace Tests.MoRE
                     var meldungen = Dialoge.Schliessend(() => { f = dialog(db); f.Show(); Application.DoEvents(); });
                     Assert.True(f.Visible, f.GetType().Name + ": " + string.Join(" | ", meldungen));
                     f.Close();
+                    // die Verbindung ist danach frei (das Hauptfenster lädt seine Tabelle über dieselbe)
+                    bool frei = false;
+                    meldungen = Dialoge.Schliessend(() => frei = db.SQLAktion("SELECT 1"));
+                    Assert.True(frei, f.GetType().Name + ": " + string.Join(" | ", meldungen));
                     db.Dispose();
                 }
             }

@@ -118,6 +118,7 @@ ORDER BY
         Close();
         return;
       }
+      EinDB.Reader.Close();
 
     }
 
