@@ -234,7 +234,6 @@ namespace MoRE.Vorverarbeitung {
       FileInfo fiexport = new FileInfo(TiffExportPfadAufPGServer + "Raster1Neuberechnet.tiff");
       FileInfo fikopieauflokalemlaufwerk = new FileInfo(TiffKopienPfadLokal + "Raster1Neuberechnet.tiff");
 
-      formel = formel.Replace("WERT", "[rast]");
       List<Protokollierung.Ereignis> meldungsliste2;
       if (rasterquelle.Raster_Rechner_1_Raster(rasteroutput.Id_Guid, rasteroutput, "neuberechnetes Raster", formel, meldlisteretour, out meldungsliste2, new FileInfo[3] { fiexport, fikopieauflokalemlaufwerk, fikopieauflokalemlaufwerk })==false) {
         meldlisteretour.Add(new Protokollierung.Ereignis(true, "Fehler bei Funktion Raster_1_Raster_neuberechnen"));

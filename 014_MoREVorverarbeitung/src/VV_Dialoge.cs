@@ -120,7 +120,7 @@ namespace PRJ_MoRE_Vorverarbeitung.Forms
 
         public VV_Raster_Rasterrechner_1_Raster() : base("Raster: Rasterrechner (1 Raster)")
         {
-            Zeile("Formel (z. B. [rast]*2):", tbFormel);
+            Zeile("Formel (z. B. WERT*2):", tbFormel);
             Zeile("Bezeichner:", tbBezeichner);
         }
 
@@ -154,8 +154,8 @@ namespace PRJ_MoRE_Vorverarbeitung.Forms
 
         public VV_Raster_Rasterrechner_2_Raster() : base("Raster: Rasterrechner (2 Raster)")
         {
-            Zeile("Raster 1 ([rast1]):", tbRaster1);
-            Zeile("Raster 2 ([rast2]):", tbRaster2);
+            Zeile("Raster 1 (WERT1):", tbRaster1);
+            Zeile("Raster 2 (WERT2):", tbRaster2);
             Zeile("Formel:", tbFormel);
             Zeile("Bezeichner:", tbBezeichner);
         }
