@@ -317,9 +317,10 @@ namespace MoRE.Vorverarbeitung
                 {
                     try
                     {
-                        // Reads the authority code under PROJCS|GEOGCS. For a purely geographic
-                        // system without PROJCS this path is empty and the conversion throws.
-                        _srid = Convert.ToInt32(_spatref.GetAttrValue("PROJCS|GEOGCS|AUTHORITY", 1));
+                        // Reads the authority code of the projected system (the coordinates of the
+                        // features are in it, not in its GEOGCS). For a purely geographic system
+                        // without PROJCS this path is empty and the SRID becomes 0.
+                        _srid = Convert.ToInt32(_spatref.GetAttrValue("PROJCS|AUTHORITY", 1));
                     }
                     catch (Exception e)
                     {
