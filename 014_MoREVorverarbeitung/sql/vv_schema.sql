@@ -3,6 +3,8 @@
 
 CREATE EXTENSION IF NOT EXISTS postgis;
 CREATE EXTENSION IF NOT EXISTS postgis_raster;
+-- ST_AsTIFF (GeoTIFFs der Datenpakete) braucht den GDAL-Treiber GTiff, den PostGIS sonst nicht lädt
+DO $$ BEGIN EXECUTE format('ALTER DATABASE %I SET postgis.gdal_enabled_drivers = %L', current_database(), 'GTiff'); END $$;
 
 CREATE SCHEMA IF NOT EXISTS vv_daten;
 CREATE SCHEMA IF NOT EXISTS vv_basis;
@@ -38,17 +40,24 @@ CREATE TABLE vv_daten.t_datenpakete_tags (
   manuell boolean DEFAULT false
 );
 
+-- Formate (Tabellen, Dateien) eines Datenpakets (id_upper), wie Tabelle_oder_Datei.get_INSERT_Script sie schreibt
 CREATE TABLE vv_daten.t_datenpakete_formate (
   id_guid text,
   id_upper text,
-  entstehung text,
-  beschreibung text,
+  entstehungsvorgang_kurz text,
+  entstehungsvorgang_lang text,
+  index integer,
+  bezeichner text,
   format text,
+  beschreibung text,
+  bemerkung text,
+  erstelldatum date,
+  erstelluhrzeit time,
   datei text,
+  tabelle_sql text,
   tabelle text,
-  nummer_im_stapel integer,
-  einheit_original text,
-  einheit text
+  einheit text,
+  einheit_original text
 );
 
 -- Kanäle (Werte entlang einer Dimension, z. B. Rechts-/Hochwerte, Zeitschritte) einer Dimension (id_upper)
@@ -128,3 +137,132 @@ FROM vv_daten.t_imp_dateien i CROSS JOIN (VALUES
   ('vv_daten.t_kanaele', 'id_upper IN (SELECT id_guid FROM baum)', 'gesamt', 3),
   ('vv_daten.t_datenpakete_tags', 'id_guid IN (SELECT id_guid FROM baum) AND NOT manuell', 'gesamt', 4)) s(typ, bedingung, loeschtyp, reihenfolge)
 WHERE i.rasterodervektor = 'v';
+
+-- Datenpakete (Subsets und aus ihnen berechnete Pakete), wie 'Importdateien > SchreibeInfoszumDatenpaketinDatenpaketetabelle'
+-- sie anlegt, und ihre Vorgänger (Importpaket oder Datenpakete), wie 'Importdateien > VerknüpfeDatenpaketmitVorgänger' sie verknüpft
+CREATE TABLE vv_daten.t_datenpakete (
+  id_guid text PRIMARY KEY,
+  name text,
+  rasterodervektor text,
+  ausgabepfad text,
+  angelegt_durch text,
+  angelegt_am timestamp DEFAULT now()
+);
+
+CREATE TABLE vv_daten.t_datenpakete_abfolge (
+  id_guid text,
+  id_upper text
+);
+
+-- Ausschnitte für die Subsets: geografischer Bereich (Rechteck der Rechts-/Hochwerte), Feldbereich (Attributfilter eines
+-- Vektorlayers in OGR-SQL), Variablenbereich (Variablen einer Rasterdatei, bei GeoTIFFs die Bänder "Band 1", ...)
+CREATE TABLE vv_daten.t_geobereiche (
+  id_guid text PRIMARY KEY,
+  name text,
+  kurzname text,
+  von_rechts double precision,
+  bis_rechts double precision,
+  von_hoch double precision,
+  bis_hoch double precision
+);
+
+CREATE TABLE vv_daten.t_feldbereiche (
+  id_guid text PRIMARY KEY,
+  name text,
+  bereich_sql text
+);
+
+CREATE TABLE vv_daten.t_variablenbereiche (
+  id_guid text PRIMARY KEY,
+  name text,
+  variablenname text,
+  regel_ungueltige_werte text
+);
+
+CREATE TABLE vv_daten.t_variablenbereiche_variablen (
+  id_guid text PRIMARY KEY,
+  id_upper text,
+  name text,
+  bezeichner text,
+  formel text DEFAULT '',
+  von text,
+  bis text,
+  einheit_original text,
+  einheit_neu text
+);
+
+-- Importpakete (in syneVo "Exportpaket"): welcher Ausschnitt einer Importdatei (id_upper) als Subset in die Datenpakete
+-- übernommen wird; Raster über die Zellindizes der Rechts-/Hochachse, Vektor über Layer, Geo- und Feldbereich
+CREATE TABLE vv_daten.t_importpakete (
+  id_guid text PRIMARY KEY,
+  id_upper text,
+  bezeichner text,
+  id_guid_geobereich text,
+  raumbereich text,
+  srid_ziel integer,
+  id_guid_layer text,
+  id_guid_feldbereich text,
+  feldname_feature_bezeichner text,
+  feldname_feature_id text,
+  feldname_feature_nummer text,
+  rechtsachsename text,
+  hochachsename text,
+  von_rechts_index integer,
+  bis_rechts_index integer,
+  von_hoch_index integer,
+  bis_hoch_index integer,
+  rescale_x text,
+  rescale_y text,
+  raum_resampling_methode text,
+  raum_regel_ungueltige_werte text,
+  zeitachsenname text,
+  zeitbereich text,
+  aufloesung_zeit text,
+  aufloesung_zeit_einheit text,
+  index_start integer,
+  index_end integer,
+  sampling_naming text,
+  sampling_unit text,
+  wdh_anzahl integer,
+  wdh_intervall_templatekette integer,
+  wdh_intervall_templatekette_einheit text,
+  wdh_intervall_benennungsmuster text,
+  zeit_aggregierung_methode text,
+  zeit_regel_ungueltige_werte text,
+  id_guid_variablenbereich text
+);
+
+-- das zuletzt entstandene Raster (vv_daten.t_raster_rast) jedes Datenpakets, über seine Formate
+CREATE VIEW vv_daten.v_datenpakete_endraster AS
+SELECT DISTINCT ON (f.id_upper) f.id_upper AS id_datenpaket, f.id_guid, f.einheit, f.einheit_original, r.r
+FROM vv_daten.t_datenpakete_formate f JOIN vv_daten.t_raster_rast r ON r.id_guid = f.id_guid
+ORDER BY f.id_upper, f.index DESC, f.erstelldatum DESC, f.erstelluhrzeit DESC;
+
+-- Ergebnisse der Vektor/Raster-Verschneidung (Datenpaket 1 Vektor, 2 Raster) mit der Formel, die 'Formel auswerten'
+-- je Feature rechnet, und die Rasterstatistik je Feature (wert: Ergebnis der Formel)
+CREATE TABLE vv_daten.t_verschneiderg (
+  id_guid text PRIMARY KEY,
+  id_guid_dp1 text,
+  id_guid_dp2 text,
+  name_dp1 text,
+  name_dp2 text,
+  erstelldatum date,
+  erstelluhrzeit time,
+  einheit_raster_original text,
+  formel text,
+  formel_einheiten text
+);
+
+CREATE TABLE vv_daten.t_verschneiderg_variablen (
+  id_guid text PRIMARY KEY,
+  id_upper text,
+  featureid text,
+  bezeichner text,
+  stat_count bigint,
+  stat_sum double precision,
+  stat_mean double precision,
+  stat_sigma double precision,
+  stat_min double precision,
+  stat_max double precision,
+  wert double precision
+);

@@ -12,7 +12,8 @@ namespace Tests.MoRE
 
     public static class Dialoge
     {
-        public static List<string> Schliessend(Action aktion)
+        /// <param name="ausfuellen">bekommt jedes modale Fenster vor dem Schließen (z. B. Eingaben setzen, DialogResult = OK)</param>
+        public static List<string> Schliessend(Action aktion, Action<Form> ausfuellen = null)
         {
             var texte = new List<string>();
             var vorher = new HashSet<Form>(Application.OpenForms.Cast<Form>());
@@ -29,6 +30,7 @@ namespace Tests.MoRE
                         string meldung = string.Join(" ", f.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                                                             .Where(x => x.FieldType == typeof(string)).Select(x => x.GetValue(f) as string).Where(x => !string.IsNullOrEmpty(x)));
                         texte.Add(f.Text + ": " + meldung + " " + string.Join(" ", Alle(f).Select(c => c.Text)));
+                        ausfuellen?.Invoke(f);
                         f.Close();
                     }
                 };

@@ -30,11 +30,12 @@ namespace Tests.MoRE
             string pgPort = Environment.GetEnvironmentVariable("PGPORT") ?? "55432";
             string pgUser = Environment.GetEnvironmentVariable("PGUSER") ?? "postgres";
             string parameter = string.Join("\n", File.ReadAllLines(PgDatenbank.Pfad("014_MoREVorverarbeitung/sql/vv_parameter.sql"))
-                                                   .Where(z => !z.StartsWith("--"))).Replace("AUSGABEPFAD", ordner);
+                                                   .Where(z => !z.StartsWith("--"))).Replace("'AUSGABEPFAD'", "'" + ordner + "/'");
             global::JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(ordner, "cvUDV.mdb"), $@"
 CREATE TABLE T_Daten_Quellen (Name TEXT(255), Datenquelle TEXT(255), Anmeldename TEXT(255), Kennwort TEXT(255), Provider TEXT(255));
 CREATE TABLE T_Daten_Provider (Name TEXT(255), Verbindungsstring MEMO);
 CREATE TABLE T_Allgemeine_Parameter (Name TEXT(255), Wert MEMO);
+CREATE TABLE T_Sachdaten_Tabellen (Id TEXT(255), [SQL] MEMO, SQL_MutterIdKlausel MEMO);
 INSERT INTO T_Daten_Quellen VALUES ('postgres', '{pg.Name}', '{pgUser}', '', 'Npgsql');
 INSERT INTO T_Daten_Provider VALUES ('Npgsql', 'Host={pgHost};Port={pgPort};Database=^Datenquelle;Username=^Anmeldename;Pooling=false');
 " + parameter);
@@ -60,7 +61,7 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
         }
 
         /// <summary>ein Schritt der Vorverarbeitung im Arbeitsordner (cvUDV.mdb), Meldungsfenster werden geschlossen</summary>
-        private static bool Vorverarbeiten(string ordner, string anwendung, Func<VV, bool> schritt)
+        private static bool Vorverarbeiten(string ordner, string anwendung, Func<VV, bool> schritt, params string[] eingaben)
         {
             string vorher = Environment.CurrentDirectory;
             bool ok = false;
@@ -73,6 +74,13 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
                     var vorverarbeitung = new VV(parAnwendung: anwendung);
                     Assert.True(vorverarbeitung.GdalStatus);
                     ok = schritt(vorverarbeitung);
+                }, f =>
+                {
+                    // Eingaben eines VV-Dialogs in seine beschreibbaren Felder, dann OK
+                    if (!(f is PRJ_MoRE_Vorverarbeitung.Forms.VV_Dialog)) return;
+                    var felder = f.Controls.OfType<System.Windows.Forms.TextBox>().Where(t => !t.ReadOnly).ToList();
+                    for (int i = 0; i < eingaben.Length; i++) felder[i].Text = eingaben[i];
+                    f.DialogResult = System.Windows.Forms.DialogResult.OK;
                 });
             }
             finally
@@ -106,6 +114,56 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
             // Die Erstanalyse von Vektordateien liest und schreibt alles, meldet aber (wie im Original) kein Erfolg zurück.
             Erstanalyse(ordner, "v");
             return ordner;
+        }
+
+        /// <summary>Importpaket ip-1 (Zellen 0..2 rechts, 1..2 hoch, nach EPSG:25833) von hoehe.tif, Raster-Subset wie syneVo
+        /// ("MoRE: VV: Raster: Erzeuge Subsets ..."); gibt das entstandene Datenpaket zurück</summary>
+        private static string HoeheSubsetErzeugen(PgDatenbank pg, out string ordner)
+        {
+            ordner = HoeheErstanalysieren(pg);
+            pg.Sql($@"UPDATE vv_daten.t_imp_dateien SET srid = 25832;
+INSERT INTO vv_daten.t_geobereiche VALUES ('geo-1', 'Testgebiet', 'tg', 499990, 500310, 5599790, 5600010);
+INSERT INTO vv_daten.t_variablenbereiche VALUES ('vb-1', 'Höhe', 'hoehe', '');
+INSERT INTO vv_daten.t_variablenbereiche_variablen (id_guid, id_upper, name, bezeichner, einheit_original, einheit_neu) VALUES ('var-1', 'vb-1', 'Band 1', 'Höhe', 'm', 'm');
+INSERT INTO vv_daten.t_importpakete (id_guid, id_upper, bezeichner, id_guid_geobereich, raumbereich, srid_ziel, rechtsachsename, hochachsename,
+  von_rechts_index, bis_rechts_index, von_hoch_index, bis_hoch_index, raum_resampling_methode, id_guid_variablenbereich)
+  VALUES ('ip-1', '{Id}', 'Hoehe Testgebiet', 'geo-1', 'gesamt', 25833, 'X', 'Y', 0, 2, 1, 2, 'NearestNeighbour', 'vb-1')");
+            Assert.True(Vorverarbeiten(ordner, "r", vorverarbeitung =>
+            {
+                vorverarbeitung.Instanziiere(Id, "ImportdateiErzeugeSubsets_Raster");
+                bool erg = vorverarbeitung.ImportDateiR.ErzeugeSubsets(Id, "ip-1", "", vorverarbeitung.TiffExportPfadAufPGServer, vorverarbeitung.TiffKopienPfadLokal);
+                vorverarbeitung.Beenden_MitMeldung_Logdatei(erg, "Erzeugung von Subsets", "Fehler", "Erzeugung von Subsets erfolgreich beendet");
+                return erg;
+            }));
+            return Convert.ToString(pg.Wert("SELECT id_guid FROM vv_daten.t_datenpakete_abfolge WHERE id_upper = 'ip-1'"));
+        }
+
+        /// <summary>Werte des letzten Rasters eines Datenpakets (Band 1, zeilenweise)</summary>
+        private static double[] Rasterwerte(PgDatenbank pg, string datenpaket)
+        {
+            return pg.Zeilen($"SELECT unnest(ST_DumpValues(r, 1)) FROM vv_daten.v_datenpakete_endraster WHERE id_datenpaket = '{datenpaket}'")
+                     .Select(z => Convert.ToDouble(z[0])).ToArray();
+        }
+
+        /// <summary>Vektor-Datenpaket (ein Gebiet "Mitte" über beiden Zellen des Höhen-Subsets, EPSG:25832) und Verschneidung mit dem
+        /// Raster-Subset wie syneVo ("MoRE: VV: Vektor/Raster: Datenpakete: Verschneidung"); gibt das Ergebnis zurück</summary>
+        private static string Verschneiden(PgDatenbank pg, out string ordner)
+        {
+            string raster = HoeheSubsetErzeugen(pg, out ordner);
+            pg.Sql(@"CREATE TABLE vv_daten.tt_vektor_geom_v1 (bezeichner varchar(200), featureid varchar(200), nummer varchar(200), wert double precision, geom geometry, id_guid varchar(60));
+INSERT INTO vv_daten.tt_vektor_geom_v1 VALUES ('Mitte', '0', '3', NULL, ST_GeomFromText('MULTIPOLYGON(((500000 5599900,500200 5599900,500200 5600000,500000 5600000,500000 5599900)))', 25832), 'f-0');
+INSERT INTO vv_daten.t_datenpakete (id_guid, name, rasterodervektor) VALUES ('dp-v', 'Gebiete', 'v');
+INSERT INTO vv_daten.t_datenpakete_formate (id_guid, id_upper, index, format, tabelle) VALUES ('v1', 'dp-v', 0, 'pg_geomTabelle', 'vv_daten.tt_vektor_geom_v1');
+INSERT INTO vv_daten.t_datenpakete_tags (id_guid, id_upper, objekttyp, ebene, p1name, p1wert, p2name, p2wert) VALUES ('a-0', 'dp-v', 7, 4, 'NR', '3', 'feldname_feature_id', '0')");
+            Assert.True(Vorverarbeiten(ordner, "r", vorverarbeitung =>
+            {
+                vorverarbeitung.Instanziiere("VorvRasterverschneidungProt");
+                var meldungen = vorverarbeitung.ImportDateiR.Prot.Meldungsliste;
+                bool erg = vorverarbeitung.Vektor_Raster_Verschneidung("Verschneidungspolygone", new List<string> { "dp-v", raster }, meldungen, out meldungen);
+                vorverarbeitung.Beenden_MitMeldung_Logdatei(erg, "Verschneidung", meldungen.Last().Meldung_Text, meldungen.Last().Meldung_Text);
+                return erg;
+            }));
+            return Convert.ToString(pg.Wert("SELECT id_guid FROM vv_daten.t_verschneiderg"));
         }
 
         [Fact]
@@ -196,6 +254,9 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
                 Assert.Equal(10000.0, Convert.ToDouble(flaechen[0][1]), 3);
                 Assert.Equal(20000.0, Convert.ToDouble(flaechen[1][1]), 3);
                 Assert.Equal("MULTIPOLYGON", flaechen[0][2]);
+                // das Koordinatensystem der Datei (ETRS89/UTM 32N), nicht das geografische, auf dem es beruht
+                Assert.Equal(25832, pg.Wert("SELECT DISTINCT ST_SRID(geom) FROM vv_daten.tt_vektor_geom"));
+                Assert.Equal(25832, pg.Wert($"SELECT srid FROM vv_daten.t_imp_dateien WHERE id_guid = '{Id}'"));
                 // die Sachdaten der Features (Feld NAME) stehen als Tags
                 var namen = pg.Zeilen("SELECT DISTINCT p1wert FROM vv_daten.t_datenpakete_tags WHERE p1name = 'NAME' AND p1wert <> '' ORDER BY p1wert").Select(z => Convert.ToString(z[0])).ToArray();
                 Assert.Equal(new[] { "Nord", "Sued" }, namen);
@@ -258,6 +319,181 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
                 Assert.StartsWith("1 von 1 ungültigen Features wurden erfolgreich validiert", meldung);
                 Assert.Equal(0L, pg.Wert("SELECT count(*) FROM vv_daten.tt_vektor_geom WHERE NOT ST_IsValid(geom)"));
                 Assert.Equal("Self-intersection", pg.Wert("SELECT split_part(p2wert, '[', 1) FROM vv_daten.t_datenpakete_tags WHERE p1name = 'Geometrie-Validierung'"));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void RasterSubsetWirdAlsDatenpaketMitRasterAbgelegt()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string datenpaket = HoeheSubsetErzeugen(pg, out string ordner);
+
+                Assert.Equal("Hoehe Testgebiet", pg.Wert($"SELECT name FROM vv_daten.t_datenpakete WHERE id_guid = '{datenpaket}'"));
+                Assert.Equal(new double[] { 1, 2 }, Rasterwerte(pg, datenpaket));
+                Assert.Equal(25833, pg.Wert($"SELECT ST_SRID(r) FROM vv_daten.v_datenpakete_endraster WHERE id_datenpaket = '{datenpaket}'"));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void VektorSubsetUebernimmtDieGefiltertenFeatures()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ordner = GebieteErstanalysieren(pg);
+                pg.Sql($@"INSERT INTO vv_daten.t_feldbereiche VALUES ('fb-1', 'nur Nord', 'NAME = ''Nord''');
+INSERT INTO vv_daten.t_importpakete (id_guid, id_upper, bezeichner, id_guid_layer, id_guid_feldbereich, feldname_feature_bezeichner, feldname_feature_id)
+  SELECT 'ip-v', '{Id}', 'Gebiete Nord', id_guid, 'fb-1', 'NAME', 'Feature ID' FROM vv_daten.t_datenpakete_tags WHERE id_upper = '{Id}' AND objekttyp = 4");
+
+                // wie syneVo ("MoRE: VV: Vektor: Erzeuge Subset aus geograf. Bereich und Feldbereich")
+                Assert.True(Vorverarbeiten(ordner, "v", vorverarbeitung =>
+                {
+                    vorverarbeitung.DatenquellenVerbinden("UBA");
+                    vorverarbeitung.Mdb.Abfrage("AllgParameter", "SELECT * FROM T_Allgemeine_Parameter WHERE name LIKE 'Vorverarbeitung >%'", "Name");
+                    string sql = vorverarbeitung.Mdb.AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Importdatenpaket > Vektor > Hole Datei-id_guid und Layername"]["Wert"];
+                    vorverarbeitung.Dbpg.Abfrage("HoleDateiIdUndLayernamen", sql.Replace("PHIdGuid", "ip-v"), "id_guid_imp");
+                    var paket = vorverarbeitung.Dbpg.AbfragenDict["HoleDateiIdUndLayernamen"]["ip-v"];
+                    var subset = new VV(parAnwendung: "v");
+                    subset.Instanziiere(paket["id_guid_datei"], "ImportdateiErzeugeSubsets_Vektor");
+                    bool erg = subset.ImportDateiV.ErzeugeSubsets("Analysegebiete_1", "shape", "ip-v", paket["layername"], paket["id_guid_datei"]);
+                    subset.Beenden_MitMeldung_Logdatei(erg, "Erzeugen von Subsets", "Fehler", "erfolgreich");
+                    return erg;
+                }));
+
+                string tabelle = Convert.ToString(pg.Wert("SELECT f.tabelle FROM vv_daten.t_datenpakete d JOIN vv_daten.t_datenpakete_formate f ON f.id_upper = d.id_guid WHERE d.name = 'Gebiete Nord'"));
+                var features = pg.Zeilen($"SELECT bezeichner, ST_SRID(geom), ST_Area(geom) FROM {tabelle}");
+                Assert.Single(features);
+                Assert.Equal(new object[] { "Nord", 25832, 10000.0 }, features[0]);
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void RescalingHalbiertDieZellgroesse()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string datenpaket = HoeheSubsetErzeugen(pg, out string ordner);
+
+                // wie syneVo ("MoRE: VV: Raster: Datenpaket: Rescaling"), Auflösung 50 x 50 im Dialog
+                Assert.True(Vorverarbeiten(ordner, "r", vorverarbeitung =>
+                {
+                    vorverarbeitung.Instanziiere("VorvRasterRescalingProt");
+                    var meldungen = vorverarbeitung.ImportDateiR.Prot.Meldungsliste;
+                    bool erg = vorverarbeitung.Raster_Rescaling("Ergebnisraster", datenpaket, meldungen, out meldungen);
+                    vorverarbeitung.Beenden_MitMeldung_Logdatei(erg, "VorvRasterRescalingProt", meldungen.Last().Meldung_Text, meldungen.Last().Meldung_Text);
+                    return erg;
+                }, "50", "50", "Hoehe50"));
+
+                string neu = Convert.ToString(pg.Wert("SELECT id_guid FROM vv_daten.t_datenpakete WHERE name = 'Hoehe50'"));
+                Assert.Equal(new object[] { 4, 2, 50.0, -50.0 }, pg.Zeilen($"SELECT ST_Width(r), ST_Height(r), ST_ScaleX(r), ST_ScaleY(r) FROM vv_daten.v_datenpakete_endraster WHERE id_datenpaket = '{neu}'")[0]);
+                Assert.Equal(new double[] { 1, 1, 2, 2, 1, 1, 2, 2 }, Rasterwerte(pg, neu));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void Rasterrechner1RechnetDieFormelMitWERT()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string datenpaket = HoeheSubsetErzeugen(pg, out string ordner);
+
+                // wie syneVo ("MoRE: VV: Raster: Datenpaket: Rasterrechner1Raster"), Formel WERT*2
+                Assert.True(Vorverarbeiten(ordner, "r", vorverarbeitung =>
+                {
+                    vorverarbeitung.Instanziiere("VorvRasterverschneidungProt");
+                    var meldungen = vorverarbeitung.ImportDateiR.Prot.Meldungsliste;
+                    bool erg = vorverarbeitung.Raster_Rechner_1_Raster(datenpaket, meldungen, out meldungen);
+                    vorverarbeitung.Beenden_MitMeldung_Logdatei(erg, "Rasterrechner 1 Raster", meldungen.Last().Meldung_Text, meldungen.Last().Meldung_Text);
+                    return erg;
+                }, "WERT*2", "Doppelt"));
+
+                string neu = Convert.ToString(pg.Wert("SELECT id_guid FROM vv_daten.t_datenpakete WHERE name LIKE 'Doppelt%'"));
+                Assert.Equal(new double[] { 2, 4 }, Rasterwerte(pg, neu));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void Rasterrechner2VerknuepftZweiDatenpakete()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string datenpaket = HoeheSubsetErzeugen(pg, out string ordner);
+
+                // wie syneVo ("MoRE: VV: Raster: Datenpaket: Rasterrechner2Raster"), das Datenpaket mit sich selbst: WERT1*WERT2+1
+                Assert.True(Vorverarbeiten(ordner, "r", vorverarbeitung =>
+                {
+                    vorverarbeitung.Instanziiere("VorvRasterverschneidungProt");
+                    var meldungen = vorverarbeitung.ImportDateiR.Prot.Meldungsliste;
+                    bool erg = vorverarbeitung.Raster_Rechner_2_Raster(datenpaket, datenpaket, meldungen, out meldungen);
+                    vorverarbeitung.Beenden_MitMeldung_Logdatei(erg, "Rasterrechner 2 Raster", meldungen.Last().Meldung_Text, meldungen.Last().Meldung_Text);
+                    return erg;
+                }, "WERT1*WERT2+1", "Quadrat"));
+
+                string neu = Convert.ToString(pg.Wert("SELECT id_guid FROM vv_daten.t_datenpakete WHERE name LIKE 'Quadrat%'"));
+                Assert.Equal(new double[] { 2, 5 }, Rasterwerte(pg, neu));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void VerschneidungAggregiertDieRasterwerteJeFeature()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ergebnis = Verschneiden(pg, out string ordner);
+
+                Assert.Equal(new object[] { "0", "Mitte", 2L, 3.0, 1.5 },
+                             pg.Zeilen($"SELECT featureid, bezeichner, stat_count, stat_sum, stat_mean FROM vv_daten.t_verschneiderg_variablen WHERE id_upper = '{ergebnis}'")[0]);
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void FormelauswertungRechnetJeFeatureMitAttributUndStatistik()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ergebnis = Verschneiden(pg, out string ordner);
+                pg.Sql("UPDATE vv_daten.t_verschneiderg SET formel = '$NR$ * #Summe#'");
+
+                // wie syneVo ("MoRE: VV: Ergebnisse: Formel auswerten, Ergebnisse berechnen")
+                Assert.True(Vorverarbeiten(ordner, "e", vorverarbeitung =>
+                {
+                    vorverarbeitung.Instanziiere(parWerkzeug: "Formelauswertung");
+                    var meldungen = new List<SYVELIO.Protokollierung.Ereignis>();
+                    bool erg = vorverarbeitung.Ergebnis_Formelauswertung(ergebnis, meldungen, out meldungen);
+                    vorverarbeitung.Beenden_MitMeldung_Logdatei(erg, "Ergebnis_Formelauswertung", meldungen.Last().Meldung_Text, meldungen.Last().Meldung_Text);
+                    return erg;
+                }));
+
+                Assert.Equal(9.0, pg.Wert($"SELECT wert FROM vv_daten.t_verschneiderg_variablen WHERE id_upper = '{ergebnis}'"));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void ErgebnisseLoeschenEntferntErgebnisUndWerte()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ergebnis = Verschneiden(pg, out string ordner);
+
+                // wie syneVo ("MoRE: VV: Ergebnisse: Ergebnisse löschen")
+                Assert.True(Vorverarbeiten(ordner, "v", vorverarbeitung =>
+                {
+                    vorverarbeitung.Instanziiere("VorvErgebnisLoeschProt");
+                    var erg = vorverarbeitung.Ergebnisse_Loeschen(new List<string> { ergebnis }, vorverarbeitung.ImportDateiV.Prot.Meldungsliste);
+                    vorverarbeitung.Beenden_MitMeldung_Logdatei(erg.Status, "Löschen der Ergebnisse", "", erg.Meldungen.Last().Meldung_Text);
+                    return erg.Status;
+                }));
+
+                Assert.Equal(0L, pg.Wert("SELECT count(*) FROM vv_daten.t_verschneiderg"));
+                Assert.Equal(0L, pg.Wert("SELECT count(*) FROM vv_daten.t_verschneiderg_variablen"));
                 Directory.Delete(ordner, true);
             }
         }
