@@ -632,3 +632,20 @@ INSERT INTO T_Vwg_Rechte (AnmeldeName, BenutzerKlarname, Bereich, TabellenEinble
 INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS, Bemerkungen) VALUES ('Access', 'System.Data.OleDb', '^JetProvider;Data Source=^Datenquelle;Persist Security Info=False', 'Jet', 'Access-Datenbank (.mdb)');
 INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS, Bemerkungen) VALUES ('SQLite', 'System.Data.SQLite', 'Data Source=^Datenquelle', 'SQLite', 'SQLite-Datenbank');
 INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS, Bemerkungen) VALUES ('PostgreSQL', 'Npgsql', 'Host=127.0.0.1;Database=^Datenquelle;Username=^Anmeldename;Password=^Kennwort', 'Postgres', 'PostgreSQL');
+CREATE TABLE `T_MoRE_SQLite-Export` (
+  `Tabelle` TEXT(255),
+  `WhereKlausel` MEMO
+);
+
+INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('SQLite-Export > Schemata', 'SELECT nspname FROM pg_namespace WHERE nspname IN (''berechnung'', ''dokumentation'', ''eingangsdaten'', ''ergebnisse'', ''immissionsmodul'', ''kkm_berechnung'', ''kkm_eingangsdaten'', ''kkm_ergebnisse'', ''kkm_metadaten'', ''kkm_szenarien'', ''messdaten'', ''metadaten'', ''szenarien'') ORDER BY 1', 'Schemata, deren Tabellen, Sichten und Indizes der MoRE-SQLite-Export übernimmt (Spalte 1: Name)');
+INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('SQLite-Export > Tabellen', 'SELECT schemaname || ''.'' || tablename FROM pg_tables WHERE schemaname IN (^Schemata) ORDER BY 1', 'Tabellen der Schemata (^Schemata) für den MoRE-SQLite-Export (Spalte 1: schema.tabelle)');
+INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('SQLite-Export > Sichten', 'SELECT schemaname || ''.'' || viewname, rtrim(definition, '';'') FROM pg_views WHERE schemaname IN (^Schemata) ORDER BY 1', 'Sichten der Schemata (^Schemata) für den MoRE-SQLite-Export (Spalte 1: schema.sicht, Spalte 2: Definition)');
+INSERT INTO T_Allgemeine_Parameter (Name, Wert, Bemerkungen) VALUES ('SQLite-Export > Indizes', 'SELECT schemaname, tablename, indexname, indexdef FROM pg_indexes WHERE schemaname IN (^Schemata) ORDER BY 1, 2, 3', 'Indizes der Schemata (^Schemata) für den MoRE-SQLite-Export');
+INSERT INTO `T_MoRE_SQLite-Export` (`Tabelle`, `WhereKlausel`) VALUES ('eingangsdaten.t_flaechen', 'id IN (^EzgIds)');
+INSERT INTO `T_MoRE_SQLite-Export` (`Tabelle`, `WhereKlausel`) VALUES ('eingangsdaten.t_variablen_flaeche', 'id_flaeche IN (^EzgIds)');
+INSERT INTO `T_MoRE_SQLite-Export` (`Tabelle`, `WhereKlausel`) VALUES ('eingangsdaten.t_variablen_flaeche_zeit', 'id_flaeche IN (^EzgIds) AND jahr BETWEEN ^JahrVon AND ^JahrBis');
+INSERT INTO `T_MoRE_SQLite-Export` (`Tabelle`, `WhereKlausel`) VALUES ('eingangsdaten.t_punktquellen', 'id_analysegebiet IN (^EzgIds)');
+INSERT INTO `T_MoRE_SQLite-Export` (`Tabelle`, `WhereKlausel`) VALUES ('ergebnisse.t_ergebnisse', 'id_flaeche IN (^EzgIds) AND jahr BETWEEN ^JahrVon AND ^JahrBis AND id_ergebnissatz IN (SELECT id FROM ergebnisse.t_ergebnissaetze WHERE bezeichnung = ''^ErgebnisSatz'')');
+INSERT INTO `T_MoRE_SQLite-Export` (`Tabelle`, `WhereKlausel`) VALUES ('kkm_eingangsdaten.t_kanten', 'id IN (^KantenIds)');
+INSERT INTO `T_MoRE_SQLite-Export` (`Tabelle`, `WhereKlausel`) VALUES ('kkm_eingangsdaten.t_variablen_kante', 'id_kante IN (^KantenIds)');
+INSERT INTO `T_MoRE_SQLite-Export` (`Tabelle`, `WhereKlausel`) VALUES ('kkm_eingangsdaten.t_variablen_kante_zeit', 'id_kante IN (^KantenIds) AND zeit BETWEEN ^JahrVon AND ^JahrBis');

@@ -110,11 +110,11 @@ FROM eingangsdaten.t_flaechen f1;
 
 -- Abflüsse: 0 ohne Aufteilung, 1 Hauptabfluss bei Aufteilung, 2 abgeteilter Abfluss
 CREATE VIEW eingangsdaten.v_flaechen_abfluss AS
-SELECT id, id_unterlieger, 0 AS split_modus FROM eingangsdaten.t_flaechen WHERE id_split IS NULL
+SELECT f.id, f.id_unterlieger, 0 AS split_modus FROM eingangsdaten.t_flaechen f WHERE f.id_split IS NULL
 UNION ALL
-SELECT id, id_unterlieger, 1 AS split_modus FROM eingangsdaten.t_flaechen WHERE id_split IS NOT NULL
+SELECT f.id, f.id_unterlieger, 1 AS split_modus FROM eingangsdaten.t_flaechen f WHERE f.id_split IS NOT NULL
 UNION ALL
-SELECT id, id_split AS id_unterlieger, 2 AS split_modus FROM eingangsdaten.t_flaechen WHERE id_split IS NOT NULL;
+SELECT f.id, f.id_split AS id_unterlieger, 2 AS split_modus FROM eingangsdaten.t_flaechen f WHERE f.id_split IS NOT NULL;
 
 -- alle Variablen (art: 1 Modellkonstante, 2/3 Fläche ohne/mit Jahr, 4/5 Punktquelle ohne/mit Jahr; VariablenArt)
 CREATE TABLE metadaten.t_variablen_gesamt (
@@ -361,7 +361,7 @@ CREATE TABLE szenarien.t_szenario_varianten (
   variante_beschreibung text
 );
 
-CREATE VIEW szenarien.v_szenarien AS SELECT * FROM szenarien.t_szenario_varianten;
+CREATE VIEW szenarien.v_szenarien AS SELECT v.* FROM szenarien.t_szenario_varianten v;
 
 CREATE TABLE eingangsdaten.t_variablen_flaeche (
   id_flaeche integer NOT NULL,
@@ -687,7 +687,7 @@ CREATE TABLE kkm_szenarien.t_szenario_werte (
   wert double precision
 );
 
-CREATE VIEW kkm_szenarien.v_szenarien AS SELECT * FROM kkm_szenarien.t_szenario_werte;
+CREATE VIEW kkm_szenarien.v_szenarien AS SELECT w.* FROM kkm_szenarien.t_szenario_werte w;
 
 CREATE TABLE kkm_szenarien.t_szenarien (
   id integer PRIMARY KEY,
@@ -869,4 +869,28 @@ CREATE TABLE immissionsmodul.t_rechenlauf_meldungen (
   stoff text,
   datum timestamp,
   meldung text
+);
+
+-- Varianten der Variablen (Import: Name/Nummer; SQLite-Export: Trigger beim Löschen und Umnummerieren), Modellkonstanten
+-- und Maßnahmenwirkungen des KKM (Trigger des SQLite-Exports)
+CREATE TABLE metadaten.t_variablen_varianten (
+  id_var integer NOT NULL,
+  nummer integer NOT NULL
+);
+
+CREATE TABLE kkm_metadaten.t_variablen_varianten (
+  id_var integer NOT NULL,
+  nummer integer NOT NULL
+);
+
+CREATE TABLE kkm_eingangsdaten.t_modellkonstanten (
+  id_var integer NOT NULL,
+  id_variante integer NOT NULL DEFAULT 1,
+  wert double precision
+);
+
+CREATE TABLE kkm_szenarien.t_massnahmen_wirkungen (
+  id integer PRIMARY KEY,
+  id_var integer,
+  variablen_name text
 );
