@@ -514,6 +514,7 @@ namespace MoRE.Vorverarbeitung
 				VV.GdalWarp(tiffdatei_transformiert[1].FullName, gdalwarp_transformiert[0].FullName, warpoptions, null);
 
 			}
+			else File.Copy(tiffdatei_transformiert[1].FullName, gdalwarp_transformiert[0].FullName, true);
 			Allgemein.DateiUmspeichern(gdalwarp_transformiert[0].DirectoryName, gdalwarp_transformiert[1].DirectoryName, gdalwarp_transformiert[0].Name, out umspeichernMeldungen, false);
 			raster_dp.Datenformate.Add("TiffDatei" + datacap, new Allgemein.Tabelle_oder_Datei("Transformation", "Export nach Tiffdatei", System.Guid.NewGuid().ToString(), raster_dp.Id_Guid, "Tiffdatei", gdalwarp_transformiert[1].FullName, "", raster_dp.NummerImStapel, raster_dp.Einheit_original, raster_dp.Einheit));
 			#endregion

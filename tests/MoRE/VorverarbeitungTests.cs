@@ -116,9 +116,9 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
             return ordner;
         }
 
-        /// <summary>Importpaket ip-1 (Zellen 0..2 rechts, 1..2 hoch, nach EPSG:25833) von hoehe.tif, Raster-Subset wie syneVo
+        /// <summary>Importpaket ip-1 (Zellen 0..2 rechts, 1..2 hoch, nach EPSG:sridZiel) von hoehe.tif, Raster-Subset wie syneVo
         /// ("MoRE: VV: Raster: Erzeuge Subsets ..."); gibt das entstandene Datenpaket zurück</summary>
-        private static string HoeheSubsetErzeugen(PgDatenbank pg, out string ordner)
+        private static string HoeheSubsetErzeugen(PgDatenbank pg, out string ordner, int sridZiel = 25833)
         {
             ordner = HoeheErstanalysieren(pg);
             pg.Sql($@"UPDATE vv_daten.t_imp_dateien SET srid = 25832;
@@ -127,7 +127,7 @@ INSERT INTO vv_daten.t_variablenbereiche VALUES ('vb-1', 'Höhe', 'hoehe', '');
 INSERT INTO vv_daten.t_variablenbereiche_variablen (id_guid, id_upper, name, bezeichner, einheit_original, einheit_neu) VALUES ('var-1', 'vb-1', 'Band 1', 'Höhe', 'm', 'm');
 INSERT INTO vv_daten.t_importpakete (id_guid, id_upper, bezeichner, id_guid_geobereich, raumbereich, srid_ziel, rechtsachsename, hochachsename,
   von_rechts_index, bis_rechts_index, von_hoch_index, bis_hoch_index, raum_resampling_methode, id_guid_variablenbereich)
-  VALUES ('ip-1', '{Id}', 'Hoehe Testgebiet', 'geo-1', 'gesamt', 25833, 'X', 'Y', 0, 2, 1, 2, 'NearestNeighbour', 'vb-1')");
+  VALUES ('ip-1', '{Id}', 'Hoehe Testgebiet', 'geo-1', 'gesamt', {sridZiel}, 'X', 'Y', 0, 2, 1, 2, 'NearestNeighbour', 'vb-1')");
             Assert.True(Vorverarbeiten(ordner, "r", vorverarbeitung =>
             {
                 vorverarbeitung.Instanziiere(Id, "ImportdateiErzeugeSubsets_Raster");
@@ -333,6 +333,20 @@ INSERT INTO vv_daten.t_datenpakete_tags (id_guid, id_upper, objekttyp, ebene, p1
                 Assert.Equal("Hoehe Testgebiet", pg.Wert($"SELECT name FROM vv_daten.t_datenpakete WHERE id_guid = '{datenpaket}'"));
                 Assert.Equal(new double[] { 1, 2 }, Rasterwerte(pg, datenpaket));
                 Assert.Equal(25833, pg.Wert($"SELECT ST_SRID(r) FROM vv_daten.v_datenpakete_endraster WHERE id_datenpaket = '{datenpaket}'"));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void RasterSubsetOhneProjektionswechselBehaeltDieZellwerte()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string datenpaket = HoeheSubsetErzeugen(pg, out string ordner, 25832);
+
+                // die Zellen 0..1 der oberen Zeile von hoehe.tif, an ihrer Lage im Quellsystem
+                Assert.Equal(new double[] { 1, 2 }, Rasterwerte(pg, datenpaket));
+                Assert.Equal(new object[] { 500000.0, 5600000.0, 100.0, -100.0, 25832 }, pg.Zeilen($"SELECT ST_UpperLeftX(r), ST_UpperLeftY(r), ST_ScaleX(r), ST_ScaleY(r), ST_SRID(r) FROM vv_daten.v_datenpakete_endraster WHERE id_datenpaket = '{datenpaket}'")[0]);
                 Directory.Delete(ordner, true);
             }
         }
