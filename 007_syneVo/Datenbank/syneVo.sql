@@ -337,8 +337,9 @@ CREATE TABLE T_Vwg_Farbschemata_Zuordnung (
 
 CREATE TABLE T_Vwg_Referenzdokumente_Verknuepfungen (
   Id COUNTER PRIMARY KEY,
-  TabellenId TEXT(255),
-  DokuId LONG,
+  DateiName TEXT(255),
+  UDVBezeichnerPfad MEMO,
+  Aktion TEXT(255),
   Bemerkungen MEMO
 );
 

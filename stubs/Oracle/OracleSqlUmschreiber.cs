@@ -958,7 +958,10 @@ $oracle$";
             t[index].Text += " " + t[name].Text;
         }
 
-        /// <summary>MODIFY (sp NOT NULL, sp2 NULL, sp3 typ) wird ALTER COLUMN sp SET NOT NULL, ... TYPE typ.</summary>
+        /// <summary>
+        /// MODIFY (sp NOT NULL, sp2 NULL, sp3 typ) wird ALTER COLUMN sp SET NOT NULL, ... TYPE typ; MODIFY (sp GENERATED ... AS
+        /// IDENTITY (START WITH n)) wird ALTER COLUMN sp RESTART WITH n.
+        /// </summary>
         private static void Modify(List<Token> t, int i)
         {
             int auf = NaechsterIndex(t, i);
@@ -987,6 +990,10 @@ $oracle$";
                 else if (restGross == "NULL")
                 {
                     neu.Add("ALTER COLUMN " + spalte + " DROP NOT NULL");
+                }
+                else if (restGross.StartsWith("GENERATED") && restGross.Contains("START WITH"))
+                {
+                    neu.Add("ALTER COLUMN " + spalte + " RESTART WITH " + restGross.Substring(restGross.IndexOf("START WITH") + 10).Trim(' ', ')'));
                 }
                 else
                 {

@@ -133,14 +133,14 @@ namespace Tests.Hauptfenster
             });
         }
 
-        protected static string SchemaSkript()
+        protected static string SchemaSkript(string skript = "syneVo.sql")
         {
             for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
             {
-                string pfad = Path.Combine(d.FullName, "007_syneVo", "Datenbank", "syneVo.sql");
+                string pfad = Path.Combine(d.FullName, "007_syneVo", "Datenbank", skript);
                 if (File.Exists(pfad)) return File.ReadAllText(pfad);
             }
-            throw new FileNotFoundException("007_syneVo/Datenbank/syneVo.sql");
+            throw new FileNotFoundException("007_syneVo/Datenbank/" + skript);
         }
 
         protected static string Feld(string tabelle, string feld, string typ, int index, string alias)

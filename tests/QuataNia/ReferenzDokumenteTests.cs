@@ -10,7 +10,9 @@ namespace Tests.QuataNia
     /// "Referenzdokumente: Neue Version hinterlegen" und "Referenzdokumente: Dokument referenzieren" über den Verteiler
     /// der Sonderfunktionen auf der Tabelle der Referenzdokumente: die gewählte Datei kommt in den Ordner der
     /// Referenz-Dokumentenverwaltung und in deren T_Dokumente; angehakte UDV-Tabellen werden mit ihr verknüpft und
-    /// bekommen einen Eintrag in der Dokumentenverwaltung; ohne hinterlegte Datei wird nichts verknüpft.
+    /// bekommen einen Eintrag in der Dokumentenverwaltung, vorgemerkt für den Abgleich beim nächsten Start, der ihn in die
+    /// Dokumentenverwaltung übernimmt (hier in eine, der er fehlt) und die Vormerkung löscht; ohne hinterlegte Datei wird
+    /// nichts verknüpft.
     /// </summary>
     public class ReferenzDokumenteTests : QuataNiaTest
     {
@@ -83,9 +85,31 @@ namespace Tests.QuataNia
 
                 Assert.True(DialogBedienen == null, string.Join(" | ", Meldungen));
                 Assert.Empty(Meldungen);
-                Assert.Equal(new[] { "Orte|1" }, AccessZeilen(_parameter, "SELECT TabellenId, DokuId FROM T_Vwg_Referenzdokumente_Verknuepfungen").Select(z => string.Join("|", z)));
+                Assert.Equal(new[] { "Referenzdokument:anleitung.pdf|[Tabelle: Orte]|Einfügen" },
+                             AccessZeilen(_parameter, "SELECT DateiName, UDVBezeichnerPfad, Aktion FROM T_Vwg_Referenzdokumente_Verknuepfungen").Select(z => string.Join("|", z)));
                 Assert.Equal(new[] { "Referenzdokument:anleitung.pdf|Orte|[Tabelle: Orte]" },
                              AccessZeilen(_dokuVwg, "SELECT DateiName, UDVTabId, UDVBezeichnerPfad FROM T_Dokumente").Select(z => string.Join("|", z)));
+                form.Close();
+            }
+
+            // Neustart mit einer Dokumentenverwaltung, der der Eintrag fehlt: der Abgleich trägt ihn ein
+            Sql(_dokuVwg, "DELETE FROM T_Dokumente");
+            using (syneVo.FormHaupt form = Hauptfenster(_parameter, Tabelle))
+            {
+                Assert.Equal(new[] { "Referenzdokument:anleitung.pdf|[Tabelle: Orte]" },
+                             AccessZeilen(_dokuVwg, "SELECT DateiName, UDVBezeichnerPfad FROM T_Dokumente").Select(z => string.Join("|", z)));
+                Assert.Empty(AccessZeilen(_parameter, "SELECT DateiName FROM T_Vwg_Referenzdokumente_Verknuepfungen"));
+
+                // der Dialog zeigt "Orte" weiter als verknüpft
+                Waehle(form, "Name", "Anleitung");
+                string[] angehakt = null;
+                DialogBedienen = f =>
+                {
+                    angehakt = f.Controls.OfType<CheckedListBox>().Single().CheckedItems.Cast<string>().ToArray();
+                    f.Controls.OfType<Button>().Single().PerformClick();
+                };
+                Assert.True(Sonderfunktion(form, "Referenzdokumente: Dokument referenzieren"));
+                Assert.Equal(new[] { "Orte" }, angehakt);
                 form.Close();
             }
         }
@@ -98,7 +122,7 @@ namespace Tests.QuataNia
                 Assert.False(Sonderfunktion(form, "Referenzdokumente: Dokument referenzieren"));
 
                 Assert.Equal(new[] { "Zu diesem Referenzdokument ist noch keine Datei hinterlegt!" }, Meldungen);
-                Assert.Empty(AccessZeilen(_parameter, "SELECT TabellenId FROM T_Vwg_Referenzdokumente_Verknuepfungen"));
+                Assert.Empty(AccessZeilen(_parameter, "SELECT DateiName FROM T_Vwg_Referenzdokumente_Verknuepfungen"));
                 form.Close();
             }
         }

@@ -12,8 +12,9 @@ namespace QuataNia
     /// <summary>
     /// Referenzdokumente (Anleitungen, Vorlagen) der Tabelle der Referenzdokumente: eine neue Version
     /// eines Dokuments hinterlegen (Referenz-Dokumentenverwaltung "ReferenzDokuVwg > ...") und ein
-    /// Dokument an UDV-Tabellen referenzieren (T_Vwg_Referenzdokumente_Verknuepfungen und je Tabelle ein
-    /// Eintrag "Referenzdokument:&lt;Datei&gt;" unter "[Tabelle: &lt;Id&gt;]" in der Dokumentenverwaltung).
+    /// Dokument an UDV-Tabellen referenzieren (je Tabelle ein Eintrag "Referenzdokument:&lt;Datei&gt;" unter
+    /// "[Tabelle: &lt;Id&gt;]" in der Dokumentenverwaltung; dieselbe Änderung mit Aktion "Einfügen"/"Löschen" in
+    /// T_Vwg_Referenzdokumente_Verknuepfungen, die der Start in die Dokumentenverwaltung des Arbeitsplatzes übernimmt).
     /// </summary>
     public class ReferenzDokumente
     {
@@ -97,19 +98,18 @@ namespace QuataNia
                     Referenz.TransaktionBeenden();
                     DataRow Neu = AktuelleVersion(Referenz, Pfad);
 
-                    if (Alt != null && Neu != null)
+                    // die Verknüpfungen der alten Version stehen in der Dokumentenverwaltung (ohne sie gibt es keine)
+                    if (Alt != null && Neu != null && (m_FormHaupt.m_fgDokuAlternativ || m_FormHaupt.m_DokuVwgMdb != ""))
                     {
-                        DataTable Verknuepfungen = Para.Abfrage("SELECT TabellenId FROM T_Vwg_Referenzdokumente_Verknuepfungen WHERE DokuId = @p0", Alt["DokuId"]);
-                        Para.Ausfuehren("UPDATE T_Vwg_Referenzdokumente_Verknuepfungen SET DokuId = @p0 WHERE DokuId = @p1", Neu["DokuId"], Alt["DokuId"]);
-
-                        if (Verknuepfungen.Rows.Count > 0)
+                        using (DatenbankZugriff Doku = new DatenbankZugriff(m_FormHaupt))
                         {
-                            using (DatenbankZugriff Doku = new DatenbankZugriff(m_FormHaupt))
+                            string AltName = "Referenzdokument:" + Alt["DateiName"];
+                            foreach (DataRow v in Doku.Abfrage("SELECT UDVBezeichnerPfad FROM T_Dokumente WHERE DateiName = @p0", AltName).Rows)
                             {
-                                foreach (DataRow v in Verknuepfungen.Rows)
-                                    Doku.Ausfuehren("UPDATE T_Dokumente SET DateiName = @p0 WHERE UDVBezeichnerPfad = @p1 AND DateiName = @p2",
-                                        "Referenzdokument:" + Name, "[Tabelle: " + v["TabellenId"] + "]", "Referenzdokument:" + Alt["DateiName"]);
+                                Vormerken(Para, AltName, Convert.ToString(v[0]), "Löschen");
+                                Vormerken(Para, "Referenzdokument:" + Name, Convert.ToString(v[0]), "Einfügen");
                             }
+                            Doku.Ausfuehren("UPDATE T_Dokumente SET DateiName = @p0 WHERE DateiName = @p1", "Referenzdokument:" + Name, AltName);
                         }
                     }
                 }
@@ -122,6 +122,15 @@ namespace QuataNia
 
             MeldungsFenster.Zeigen(string.Format("Neue Version hinterlegt: {0}", Name));
             return true;
+        }
+
+        /// <summary>
+        /// Merkt eine Verknüpfung für den Abgleich beim Start vor (eine frühere zum selben Eintrag entfällt).
+        /// </summary>
+        private static void Vormerken(DatenbankZugriff Para, string DateiName, string Pfad, string Aktion)
+        {
+            Para.Ausfuehren("DELETE FROM T_Vwg_Referenzdokumente_Verknuepfungen WHERE DateiName = @p0 AND UDVBezeichnerPfad = @p1", DateiName, Pfad);
+            Para.Ausfuehren("INSERT INTO T_Vwg_Referenzdokumente_Verknuepfungen (DateiName, UDVBezeichnerPfad, Aktion) VALUES (@p0, @p1, @p2)", DateiName, Pfad, Aktion);
         }
 
         /// <summary>
@@ -145,33 +154,39 @@ namespace QuataNia
                         return false;
                     }
 
-                    List<string> Tabellen = new List<string>();
-                    foreach (DataRow row in Para.Abfrage("SELECT Id FROM T_Sachdaten_Tabellen ORDER BY Id").Rows)
-                        Tabellen.Add(Convert.ToString(row[0]));
-                    HashSet<string> Verknuepft = new HashSet<string>();
-                    foreach (DataRow row in Para.Abfrage("SELECT TabellenId FROM T_Vwg_Referenzdokumente_Verknuepfungen WHERE DokuId = @p0", Dokument["DokuId"]).Rows)
-                        Verknuepft.Add(Convert.ToString(row[0]));
-
-                    List<string> Gewaehlt = TabellenWaehlen(Tabellen, Verknuepft, Convert.ToString(Dokument["DateiName"]));
-                    if (Gewaehlt == null)
-                        return false;
-
+                    string DateiName = "Referenzdokument:" + Dokument["DateiName"];
                     using (DatenbankZugriff Doku = new DatenbankZugriff(m_FormHaupt))
                     {
+                        HashSet<string> Pfade = new HashSet<string>();
+                        foreach (DataRow row in Doku.Abfrage("SELECT UDVBezeichnerPfad FROM T_Dokumente WHERE DateiName = @p0", DateiName).Rows)
+                            Pfade.Add(Convert.ToString(row[0]));
+                        List<string> Tabellen = new List<string>();
+                        HashSet<string> Verknuepft = new HashSet<string>();
+                        foreach (DataRow row in Para.Abfrage("SELECT Id FROM T_Sachdaten_Tabellen ORDER BY Id").Rows)
+                        {
+                            Tabellen.Add(Convert.ToString(row[0]));
+                            if (Pfade.Contains("[Tabelle: " + row[0] + "]"))
+                                Verknuepft.Add(Convert.ToString(row[0]));
+                        }
+
+                        List<string> Gewaehlt = TabellenWaehlen(Tabellen, Verknuepft, Convert.ToString(Dokument["DateiName"]));
+                        if (Gewaehlt == null)
+                            return false;
+
                         foreach (string TabId in Gewaehlt)
                         {
                             if (Verknuepft.Contains(TabId))
                                 continue;
-                            Para.Ausfuehren("INSERT INTO T_Vwg_Referenzdokumente_Verknuepfungen (TabellenId, DokuId) VALUES (@p0, @p1)", TabId, Dokument["DokuId"]);
+                            Vormerken(Para, DateiName, "[Tabelle: " + TabId + "]", "Einfügen");
                             Doku.Ausfuehren("INSERT INTO T_Dokumente (Bezeichnung, DateiName, ErfasstAm, ErfasstVon, UDVTabId, UDVBezeichnerPfad) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
-                                Pfad, "Referenzdokument:" + Dokument["DateiName"], DateTime.Now, Environment.UserName, TabId, "[Tabelle: " + TabId + "]");
+                                Pfad, DateiName, DateTime.Now, Environment.UserName, TabId, "[Tabelle: " + TabId + "]");
                         }
                         foreach (string TabId in Verknuepft)
                         {
                             if (Gewaehlt.Contains(TabId))
                                 continue;
-                            Para.Ausfuehren("DELETE FROM T_Vwg_Referenzdokumente_Verknuepfungen WHERE TabellenId = @p0 AND DokuId = @p1", TabId, Dokument["DokuId"]);
-                            Doku.Ausfuehren("DELETE FROM T_Dokumente WHERE UDVBezeichnerPfad = @p0 AND DateiName = @p1", "[Tabelle: " + TabId + "]", "Referenzdokument:" + Dokument["DateiName"]);
+                            Vormerken(Para, DateiName, "[Tabelle: " + TabId + "]", "Löschen");
+                            Doku.Ausfuehren("DELETE FROM T_Dokumente WHERE UDVBezeichnerPfad = @p0 AND DateiName = @p1", "[Tabelle: " + TabId + "]", DateiName);
                         }
                     }
                 }

@@ -5,7 +5,10 @@ namespace syneVo
     /// </summary>
     public enum DokumentenEbene
     {
+        /// <summary>die Dokumente der Tabelle selbst ("[Tabelle: &lt;Id&gt;]")</summary>
         Tabelle,
-        Historisierung
+        Historisierung,
+        /// <summary>die Dokumente des aktuellen Datensatzes</summary>
+        Datensatz
     }
 }

@@ -12,7 +12,8 @@ using SYVELIO;
 namespace syneVo
 {
     /// <summary>
-    /// Dokumentenverwaltung: die Dokumente (T_Dokumente) des aktuellen Datensatzes anzeigen, öffnen und hinzufügen
+    /// Dokumentenverwaltung: die Dokumente (T_Dokumente) des aktuellen Datensatzes oder der Tabelle anzeigen, öffnen und
+    /// hinzufügen
     /// </summary>
     public class FormDokuVwg : Form
     {
@@ -23,14 +24,15 @@ namespace syneVo
         /// </summary>
         public bool m_fgFormGeoeffnet = false;
         /// <summary>
-        /// Bezeichnerpfad und Bezeichner, deren Dokumente gezeigt werden (leer: die des aktuellen Datensatzes)
+        /// Bezeichnerpfad und Bezeichner, deren Dokumente gezeigt werden (leer: die des aktuellen Datensatzes bzw. der Tabelle)
         /// </summary>
         public string m_UDVBezeichnerPfad;
         public string m_UDVBezeichner;
 
         private ListView liste;
+        private const string Referenz = "Referenzdokument:";
 
-        public FormDokuVwg(FormHaupt formHaupt) : this(formHaupt, DokumentenEbene.Tabelle)
+        public FormDokuVwg(FormHaupt formHaupt) : this(formHaupt, DokumentenEbene.Datensatz)
         {
         }
 
@@ -67,11 +69,19 @@ namespace syneVo
 
         private string Ordner
         {
-            get { return m_Ebene == DokumentenEbene.Tabelle && m_FormHaupt.m_ReferenzDokuVwgOrdner != "" && m_FormHaupt.m_TabellenInfo.Tabelle == "T_Vwg_Referenzdokumente" ? m_FormHaupt.m_ReferenzDokuVwgOrdner : m_FormHaupt.m_DokuVwgOrdner; }
+            get { return m_Ebene == DokumentenEbene.Datensatz && m_FormHaupt.m_ReferenzDokuVwgOrdner != "" && m_FormHaupt.m_TabellenInfo.Tabelle == "T_Vwg_Referenzdokumente" ? m_FormHaupt.m_ReferenzDokuVwgOrdner : m_FormHaupt.m_DokuVwgOrdner; }
         }
 
         /// <summary>
-        /// Zeigt die Dokumente des aktuellen Datensatzes (nach einem Datensatzwechsel im Hauptfenster)
+        /// Bezeichnerpfad der gezeigten Dokumente: der gesetzte, sonst der der Tabelle bzw. des aktuellen Datensatzes
+        /// </summary>
+        private string Pfad
+        {
+            get { return !string.IsNullOrEmpty(m_UDVBezeichnerPfad) ? m_UDVBezeichnerPfad : m_Ebene == DokumentenEbene.Tabelle ? "[Tabelle: " + m_FormHaupt.m_TabellenInfo.Id + "]" : m_FormHaupt.BezeichnerPfadErmitteln(); }
+        }
+
+        /// <summary>
+        /// Zeigt die Dokumente des aktuellen Datensatzes bzw. der Tabelle (nach einem Wechsel im Hauptfenster)
         /// </summary>
         public void DokumenteAnzeigen()
         {
@@ -81,14 +91,17 @@ namespace syneVo
         private void Fuellen()
         {
             liste.Items.Clear();
-            string pfad = string.IsNullOrEmpty(m_UDVBezeichnerPfad) ? m_FormHaupt.BezeichnerPfadErmitteln() : m_UDVBezeichnerPfad;
+            string pfad = Pfad;
             Text = m_FormHaupt.m_Dol.Ueb("UDV", "Dokumente") + ": " + (string.IsNullOrEmpty(m_UDVBezeichner) ? pfad : m_UDVBezeichner);
             var reader = Abfrage(string.Format("SELECT Ordner, Bezeichnung, DateiName, ErfasstAm FROM T_Dokumente WHERE UDVBezeichnerPfad = '{0}' ORDER BY Bezeichnung", pfad.AlsTextFuerSql()));
             if (reader == null) return;
             while (reader.Read())
             {
                 string dateiName = reader["DateiName"].ToString();
-                var item = new ListViewItem(reader["Bezeichnung"].ToString()) { Tag = IstLink(dateiName) ? dateiName : Path.Combine(Ordner, dateiName) };
+                // ein Tabellendokument "Referenzdokument:<Datei>" liegt im Ordner der Referenz-Dokumentenverwaltung
+                string datei = dateiName.StartsWith(Referenz) ? Path.Combine(m_FormHaupt.m_ReferenzDokuVwgOrdner, dateiName.Substring(Referenz.Length))
+                    : IstLink(dateiName) ? dateiName : Path.Combine(Ordner, dateiName);
+                var item = new ListViewItem(reader["Bezeichnung"].ToString()) { Tag = datei };
                 item.SubItems.Add(reader["DateiName"].ToString());
                 item.SubItems.Add(reader["ErfasstAm"].ToString());
                 liste.Items.Add(item);
@@ -101,7 +114,12 @@ namespace syneVo
             if (liste.SelectedItems.Count == 0) return;
             try
             {
-                Process.Start((string)liste.SelectedItems[0].Tag);
+                // Mono 6.8 sucht für ein Dokument den Dateiöffner des Desktops (xdg-open) im PATH, startet ihn aber nicht
+                // ("Access denied"): unter Unix wird er selbst aufgerufen
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    Process.Start("xdg-open", "\"" + liste.SelectedItems[0].Tag + "\"");
+                else
+                    Process.Start((string)liste.SelectedItems[0].Tag);
             }
             catch (Exception ex)
             {
@@ -119,8 +137,7 @@ namespace syneVo
             using (var dialog = new OpenFileDialog())
             {
                 if (dialog.ShowDialog(this) != DialogResult.OK) return;
-                string pfad = string.IsNullOrEmpty(m_UDVBezeichnerPfad) ? m_FormHaupt.BezeichnerPfadErmitteln() : m_UDVBezeichnerPfad;
-                DokumenteHinzufuegen(new[] { dialog.FileName }, new List<string> { Path.GetFileNameWithoutExtension(dialog.FileName) }, pfad, null, null);
+                DokumenteHinzufuegen(new[] { dialog.FileName }, new List<string> { Path.GetFileNameWithoutExtension(dialog.FileName) }, Pfad, null, null);
                 if (FehlerhafteDokumente.Count > 0)
                 {
                     MeldungsFenster.Zeigen(string.Format(m_FormHaupt.m_Dol.Ueb("UDV", "Das Dokument '{0}' konnte nicht hinzugefügt werden!"), dialog.FileName));
@@ -141,7 +158,7 @@ namespace syneVo
         public void DokumenteHinzufuegen(IEnumerable<string> dateien, List<string> beschreibungen, string importPfad = null,
                                          string unterordner = null, List<string> kategorien = null, string strQuelle = null)
         {
-            string udvBezeichner = importPfad ?? (string.IsNullOrEmpty(m_UDVBezeichnerPfad) ? m_FormHaupt.BezeichnerPfadErmitteln() : m_UDVBezeichnerPfad);
+            string udvBezeichner = importPfad ?? Pfad;
             FehlerhafteDokumente.Clear();
             string zielOrdner = string.IsNullOrEmpty(unterordner) ? Ordner : Path.Combine(Ordner, unterordner);
             int i = 0;

@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tests.Hauptfenster
+{
+    /// <summary>
+    /// Dokumentenverwaltung des Hauptfensters auf der ausgelieferten cvDokuVwg.mdb (aus cvDokuVwg.sql, "DokuVwg > MdbPfad"
+    /// relativ zur Parameterdatenbank): der Start prüft ihre Parameterversion ohne Meldung und ohne Update, das Fenster des
+    /// Datensatzes (bnDokuVwg) nimmt ein Dokument auf; der Knopf der Tabellendokumente (bnTabellenDokumente) zeigt die
+    /// Dokumente der Tabelle ("[Tabelle: Orte]", Verweise auf Dateien der Referenz-Dokumentenverwaltung), der des
+    /// Datensatzes die des Datensatzes; ein Doppelklick übergibt das Dokument dem Dateiöffner des Desktops
+    /// (stubs/XdgOpen im PATH) ohne Fehlermeldung.
+    /// </summary>
+    public class DokumentenverwaltungTests : Hauptfenster
+    {
+        private string _dokuVwg;
+
+        private void DokuVwgStarten(string eintraege = "")
+        {
+            _dokuVwg = Path.Combine(Ordner, "Parameter", "cvDokuVwg.mdb");
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(_dokuVwg, SchemaSkript("cvDokuVwg.sql") + eintraege);
+            Starten("INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', 'cvDokuVwg.mdb');\n" +
+                    "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', 'Dokumente');\n");
+        }
+
+        private string[] Wert(string sql)
+        {
+            using (var verbindung = new global::JetOleDb.OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + _dokuVwg))
+            {
+                verbindung.Open();
+                using (var befehl = new global::JetOleDb.OleDbCommand(sql, verbindung))
+                using (var leser = befehl.ExecuteReader())
+                    return leser.Read() ? Enumerable.Range(0, leser.FieldCount).Select(i => Convert.ToString(leser[i])).ToArray() : null;
+            }
+        }
+
+        private ListView Liste(string knopf, string fenster)
+        {
+            Klick(knopf);
+            return Privat<ListView>(Privat<syneVo.FormDokuVwg>(Form, fenster), "liste");
+        }
+
+        [Fact]
+        public void AusgelieferteDokumentenverwaltungNimmtDokumenteAuf()
+        {
+            DokuVwgStarten();
+            Assert.Empty(Meldungen);
+            Assert.Equal(new[] { "4", "Version der Dokumentenverwaltung (FormHaupt.ParameterVersionDokuVwgPruefen)" },
+                         Wert("SELECT ParaWert, Bemerkung FROM T_Parameter_Allgemein WHERE ParaName = 'Parameter > Version'"));
+
+            string datei = Path.Combine(Ordner, "plan.pdf");
+            File.WriteAllText(datei, "Plan");
+            ListView liste = Liste("bnDokuVwg", "m_FormDoku");
+            var fenster = (syneVo.FormDokuVwg)liste.FindForm();
+            fenster.DokumenteHinzufuegen(new[] { datei }, null);
+            fenster.DokumenteAnzeigen();
+
+            Assert.Empty(fenster.FehlerhafteDokumente);
+            Assert.Equal(new[] { "plan" }, liste.Items.Cast<ListViewItem>().Select(e => e.Text));
+            Assert.Equal(new[] { "plan.pdf", "Orte", "[Ort: Aachen]", "False" }, Wert("SELECT DateiName, UDVTabId, UDVBezeichnerPfad, verschluesselt FROM T_Dokumente"));
+            Assert.True(File.Exists(Path.Combine(Ordner, "Parameter", "Dokumente", "plan.pdf")));
+            fenster.Close();
+        }
+
+        [Fact]
+        public void TabellenknopfZeigtDieDokumenteDerTabelle()
+        {
+            DokuVwgStarten("INSERT INTO T_Dokumente (Bezeichnung, DateiName, UDVBezeichnerPfad) VALUES ('Foto', 'foto.jpg', '[Ort: Aachen]');\n" +
+                           "INSERT INTO T_Dokumente (Bezeichnung, DateiName, UDVBezeichnerPfad) VALUES ('Anleitung', 'Referenzdokument:anleitung.pdf', '[Tabelle: Orte]');\n");
+
+            ListView datensatz = Liste("bnDokuVwg", "m_FormDoku");
+            ListView tabelle = Liste("bnTabellenDokumente", "m_FormReferenzDoku");
+
+            Assert.Equal(new[] { "Foto" }, datensatz.Items.Cast<ListViewItem>().Select(e => e.Text));
+            Assert.Equal(new[] { "Anleitung" }, tabelle.Items.Cast<ListViewItem>().Select(e => e.Text));
+            Assert.Equal(Path.Combine(Ordner, "Dokumentenverwaltung", "Referenzdokumente", "Dokumente", "anleitung.pdf"), tabelle.Items[0].Tag);
+            datensatz.FindForm().Close();
+            tabelle.FindForm().Close();
+        }
+
+        [Fact]
+        public void DoppelklickOeffnetDasDokument()
+        {
+            DokuVwgStarten("INSERT INTO T_Dokumente (Bezeichnung, DateiName, UDVBezeichnerPfad) VALUES ('Foto', 'foto.jpg', '[Ort: Aachen]');\n");
+            ListView liste = Liste("bnDokuVwg", "m_FormDoku");
+
+            liste.Items[0].Selected = true;
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(liste, new object[] { EventArgs.Empty });
+            Application.DoEvents();
+
+            Assert.Empty(Meldungen);
+            liste.FindForm().Close();
+        }
+    }
+}
