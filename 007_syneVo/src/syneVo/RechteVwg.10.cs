@@ -213,7 +213,8 @@ namespace syneVo
             }
             else
             {
-                Benutzer benutzer = m_NichtZugewieseneBenutzer.FirstOrDefault(b => b.m_BenutzerName == m_cbBenutzer.Text);
+                // die Auswahl zeigt die Benutzer in der Reihenfolge der Liste ("Nachname, Vorname (Anmeldename)")
+                Benutzer benutzer = m_cbBenutzer.SelectedIndex > -1 ? m_NichtZugewieseneBenutzer[m_cbBenutzer.SelectedIndex] : null;
                 if (benutzer == null)
                 {
                     SYVELIO.MeldungsFenster.Zeigen("Bitte wählen Sie einen Benutzer!");

@@ -127,7 +127,8 @@ namespace DevExpress.XtraEditors.Repository
         public event ButtonPressedEventHandler ButtonClick;
         public event ButtonPressedEventHandler ButtonPressed;
 
-        public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
+        // wie bei DevExpress beginnt jedes Feld mit Knöpfen mit einem vorgegebenen Knopf
+        public EditorButtonCollection Buttons { get; } = new EditorButtonCollection { new EditorButton() };
 
         public TextEditStyles TextEditStyle
         {
