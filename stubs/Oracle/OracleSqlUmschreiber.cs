@@ -106,11 +106,13 @@ CREATE OR REPLACE FUNCTION oracle_kompat.verketten(anynonarray, text) RETURNS te
   'SELECT CASE WHEN $1 IS NULL AND $2 IS NULL THEN NULL ELSE concat($1, $2) END';
 CREATE OR REPLACE FUNCTION oracle_kompat.verketten(text, anynonarray) RETURNS text LANGUAGE sql STABLE AS
   'SELECT CASE WHEN $1 IS NULL AND $2 IS NULL THEN NULL ELSE concat($1, $2) END';
--- Oracle vergleicht Text mit einer Zahl als Zahl
+-- Oracle vergleicht Text mit einer Zahl (und Zahl mit Text) als Zahl
 CREATE OR REPLACE FUNCTION oracle_kompat.text_gleich_zahl(text, numeric) RETURNS boolean LANGUAGE sql IMMUTABLE AS
   'SELECT $1::numeric = $2';
 CREATE OR REPLACE FUNCTION oracle_kompat.text_ungleich_zahl(text, numeric) RETURNS boolean LANGUAGE sql IMMUTABLE AS
   'SELECT $1::numeric <> $2';
+CREATE OR REPLACE FUNCTION oracle_kompat.zahl_gleich_text(numeric, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS
+  'SELECT $1 = $2::numeric';
 -- Datenwörterbuch: die Sichten, die das Programm liest, über pg_catalog; ungequotete Namen groß wie bei Oracle
 CREATE OR REPLACE FUNCTION oracle_kompat.oname(name) RETURNS text LANGUAGE sql IMMUTABLE AS
   'SELECT CASE WHEN $1::text = lower($1::text) THEN upper($1::text) ELSE $1::text END';
@@ -188,6 +190,9 @@ IF to_regoperator('oracle_kompat.=(text,numeric)') IS NULL THEN
 END IF;
 IF to_regoperator('oracle_kompat.<>(text,numeric)') IS NULL THEN
   CREATE OPERATOR oracle_kompat.<> (LEFTARG = text, RIGHTARG = numeric, FUNCTION = oracle_kompat.text_ungleich_zahl);
+END IF;
+IF to_regoperator('oracle_kompat.=(numeric,text)') IS NULL THEN
+  CREATE OPERATOR oracle_kompat.= (LEFTARG = numeric, RIGHTARG = text, FUNCTION = oracle_kompat.zahl_gleich_text);
 END IF;
 -- Oracle: NULL || 'a' ergibt 'a'
 IF to_regoperator('oracle_kompat.||(text,text)') IS NULL THEN
