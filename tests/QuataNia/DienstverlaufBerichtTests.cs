@@ -24,12 +24,13 @@ namespace Tests.QuataNia
                 "CREATE TABLE T_LWL_DIENSTE_FASERN (ID_GUID TEXT, ID_DIENST TEXT, NUMMER INTEGER); " +
                 "CREATE TABLE T_LWL_DIENSTE_VERFOLGEN (ID_DIENST_FASER TEXT, ID_KABEL_FASER TEXT, SCHRITT INTEGER, VERLAUF_IN_KABELRICHTUNG INTEGER, IST_ENDE INTEGER); " +
                 "CREATE TABLE T_LWL_KABEL_FASERN (ID_GUID TEXT, ID_KABEL TEXT, NUMMER INTEGER); " +
-                "CREATE TABLE T_LWL_KABEL (ID_GUID TEXT, NAME TEXT, ID_KNOTEN_VON TEXT, ID_KNOTEN_NACH TEXT); " +
+                // Kabel wie die LWL-Einrichtung sie anlegt: mit Nummer, ohne Namen
+                "CREATE TABLE T_LWL_KABEL (ID_GUID TEXT, NUMMER INTEGER, ID_KNOTEN_VON TEXT, ID_KNOTEN_NACH TEXT); " +
                 "CREATE TABLE T_LWL_KNOTEN (ID_GUID TEXT, NAME TEXT); " +
                 "INSERT INTO T_LWL_DIENSTE VALUES ('d1', 'D-1', '" + _dienst + "', 'Stadtwerke', 'SW-7', NULL, NULL, 1), ('d2', 'D-2', 'Andere', '', '', NULL, NULL, 1); " +
                 "INSERT INTO T_LWL_DIENSTE_FASERN VALUES ('df1', 'd1', 1); " +
                 "INSERT INTO T_LWL_KNOTEN VALUES ('a', 'Zentrale'), ('b', 'Verteiler'), ('c', 'Kunde'); " +
-                "INSERT INTO T_LWL_KABEL VALUES ('k1', 'K-1', 'a', 'b'), ('k2', 'K-2', 'c', 'b'); " +
+                "INSERT INTO T_LWL_KABEL VALUES ('k1', 11, 'a', 'b'), ('k2', 12, 'c', 'b'); " +
                 "INSERT INTO T_LWL_KABEL_FASERN VALUES ('kf1', 'k1', 3), ('kf2', 'k2', 5); " +
                 "INSERT INTO T_LWL_DIENSTE_VERFOLGEN VALUES ('df1', 'kf1', 1, 1, 0), ('df1', 'kf2', 2, 0, 1);");
             string parameter = ParameterDatenbank(
@@ -77,7 +78,7 @@ namespace Tests.QuataNia
                     Assert.Contains("Betreiber: Stadtwerke SW-7", body.InnerText);
                     var zeilen = body.Descendants<DocumentFormat.OpenXml.Wordprocessing.TableRow>().Skip(1)
                         .Select(z => string.Join("|", z.Descendants<DocumentFormat.OpenXml.Wordprocessing.TableCell>().Select(c => c.InnerText))).ToArray();
-                    Assert.Equal(new[] { "1|1|K-1|3|Zentrale|Verteiler|mit|", "1|2|K-2|5|Verteiler|Kunde|gegen|x" }, zeilen);
+                    Assert.Equal(new[] { "1|1|11|3|Zentrale|Verteiler|mit|", "1|2|12|5|Verteiler|Kunde|gegen|x" }, zeilen);
                 }
                 form.Close();
             }

@@ -62,9 +62,9 @@ namespace QuataNia
         /// <summary>
         /// Je Spalte der Abfrage einer Tabelle (SQL aus T_Sachdaten_Tabellen, nur das Schema auf DB) ein
         /// Eintrag in T_Sachdaten_Felder, soweit das Feld noch nicht eingetragen ist. Id-Felder (ID...)
-        /// kommen unsichtbar in die Gruppe 99-Unsichtbar.
+        /// kommen unsichtbar in die Gruppe 99-Unsichtbar. Alias (Tabelle, Feld) gibt eine eigene Überschrift oder null.
         /// </summary>
-        internal static List<string> GibUDVFelder(syneVo.FormHaupt FormHaupt, SYVELIO.DBFactory DB, IEnumerable<string> TabellenIds, Log Log)
+        internal static List<string> GibUDVFelder(syneVo.FormHaupt FormHaupt, SYVELIO.DBFactory DB, IEnumerable<string> TabellenIds, Log Log, Func<string, string, string> Alias = null)
         {
             List<string> SQLs = new List<string>();
             foreach (string TabId in TabellenIds)
@@ -108,7 +108,7 @@ namespace QuataNia
                     bool fgId = Feld == "ID" || Feld.StartsWith("ID_");
                     SQLs.Add(string.Format("INSERT INTO `T_Sachdaten_Felder` (`TabellenId`,`FeldName`,`FeldTyp`,`FeldGruppe`,`FeldIndex`,`FeldAlias`,`fixiert`,`editierbar`,`sichtbar`,`NichtLeer`,`gruppierbar`,`Steuerelement`) VALUES ({0},{1},{2},{3},{4},{5},0,{6},{6},0,0,'Eingabefeld_einzeilig')",
                         Text(TabId), Text(Feld), Text(FeldTyp(DB.Reader.GetFieldType(i))), Text(fgId ? "99-Unsichtbar" : "01-Allgemeines"), fgId ? 0 : (i + 1) * 10,
-                        fgId ? "NULL" : Text(Feld.Substring(0, 1) + Feld.Substring(1).ToLower().Replace("_", " ")), fgId ? 0 : 1));
+                        fgId ? "NULL" : Text((Alias == null ? null : Alias(TabId, Feld)) ?? Feld.Substring(0, 1) + Feld.Substring(1).ToLower().Replace("_", " ")), fgId ? 0 : 1));
                 }
                 DB.Reader.Close();
             }

@@ -526,17 +526,17 @@ V_DIJKSTRA as
 
 
 SELECT
-    to_char(dij.SORTIERINDEX) as lfde. Nr,
-    kVon.Nummer || '' - '' || KVon.Name as von Knoten,
-    kNach.Nummer || '' - '' || KNach.Name as nach Knoten,    
+    to_char(dij.SORTIERINDEX) as ""lfde. Nr"",
+    kVon.Nummer || '' - '' || KVon.Name as ""von Knoten"",
+    kNach.Nummer || '' - '' || KNach.Name as ""nach Knoten"",    
   
     to_char(k.Nummer) as Kabelnummer, 
     k.Typ as Kabeltyp, 
-    k.Laenge as Kabellänge (m),
-    to_char(Anz_Fasern_Frei) as Fasern frei,
-    to_char(Anz_Fasern) as Fasern gesamt,
-    to_char(Anz_Fasern_Dienst) as Fasern belegt,
-    to_char(Anz_Fasern_Defekt) as Fasern defekt,
+    k.Laenge as ""Kabellänge (m)"",
+    to_char(Anz_Fasern_Frei) as ""Fasern frei"",
+    to_char(Anz_Fasern) as ""Fasern gesamt"",
+    to_char(Anz_Fasern_Dienst) as ""Fasern belegt"",
+    to_char(Anz_Fasern_Defekt) as ""Fasern defekt"",
     
     concat_list
     ( CURSOR
@@ -560,7 +560,7 @@ SELECT
             dv.id_kabel_faser  = kf.id_guid
            )
        )
-      ) AS Fasern verfügbar   
+      ) AS ""Fasern verfügbar""   
 
     
 FROM
