@@ -134,6 +134,24 @@ namespace JetOleDb
         }
     }
 
+    /// <summary>
+    /// Vergleich der GUID-Spalten (COLLATE JETGUID): Jet vergleicht dort GUIDs, der Code schreibt sie als "{7A…}" und als
+    /// "7a…" (Guid.ToString); beide Formen in jeder Schreibweise sind derselbe Wert.
+    /// </summary>
+    internal sealed class JetGuidVergleich : SQLiteFunction
+    {
+        public override int Compare(string param1, string param2)
+        {
+            return string.CompareOrdinal(Form(param1), Form(param2));
+        }
+
+        static string Form(string s)
+        {
+            string t = s.Trim('{', '}');
+            return t.Length == 36 ? "{" + t.ToUpperInvariant() + "}" : s.ToUpperInvariant();
+        }
+    }
+
     internal static class JetFunktionen
     {
         static readonly Dictionary<string, Regex> LikeMuster = new Dictionary<string, Regex>();
@@ -196,6 +214,7 @@ namespace JetOleDb
             foreach (var f in Skalare) con.BindFunction(new SQLiteFunctionAttribute("JET_" + f.Key, -1, FunctionType.Scalar), new JetSkalar(f.Value));
             foreach (var f in Aggregate) con.BindFunction(new SQLiteFunctionAttribute("JET_" + f.Key, 1, FunctionType.Aggregate), new JetAggregat(f.Value));
             con.BindFunction(new SQLiteFunctionAttribute("NOCASE", 0, FunctionType.Collation), new JetVergleich());
+            con.BindFunction(new SQLiteFunctionAttribute("JETGUID", 0, FunctionType.Collation), new JetGuidVergleich());
             con.BindFunction(new SQLiteFunctionAttribute("like", 2, FunctionType.Scalar), new JetSkalar(Like));
             con.BindFunction(new SQLiteFunctionAttribute("like", 3, FunctionType.Scalar), new JetSkalar(Like));
             con.BindFunction(new SQLiteFunctionAttribute("JET_CONCAT", -1, FunctionType.Scalar), new JetSkalar(a => string.Concat(a.Select(x => JetWerte.AlsText(x) ?? ""))));

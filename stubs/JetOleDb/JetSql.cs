@@ -51,6 +51,8 @@ namespace JetOleDb
         /// <summary>Art der Anweisung (erstes Wort), für die Jet-Fehlertexte.</summary>
         public string Verb = "";
         public string Tabelle;
+        /// <summary>CREATE VIEW/PROCEDURE name AS …: die Abfrage als Jet-SQL (JetAbfragen legt sie bei Bedarf als gespeicherte Abfrage ab).</summary>
+        public string Abfrage;
     }
 
     internal static class JetSql
@@ -302,6 +304,9 @@ namespace JetOleDb
             {
                 case "CREATE":
                     CreateUmsetzen(ebene, erg);
+                    var abfrage = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*CREATE\s+(?:VIEW|PROCEDURE)\s+(?:`[^`]*`|\[[^\]]*\]|[\w$]+)\s+AS\s+(.*)$",
+                        System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
+                    if (abfrage.Success) erg.Abfrage = abfrage.Groups[1].Value;
                     return erg;
                 case "ALTER":
                     AlterUmsetzen(ebene, erg);
@@ -871,6 +876,7 @@ namespace JetOleDb
             public string Sql;
             public bool Zaehler;
             public bool JaNein;
+            public bool Guid;
             public bool IstPk;
             public bool Eindeutig;
         }
@@ -887,6 +893,7 @@ namespace JetOleDb
             if (typ == null) { def.Sql = Schreibe(b); return def; }
             def.Zaehler = zaehler;
             def.JaNein = janein;
+            def.Guid = typ == "GUID";
             var sb = new StringBuilder();
             sb.Append(b[0].T.Text).Append(' ');
             int typPos = sb.Length;
@@ -950,7 +957,7 @@ namespace JetOleDb
                 if (k.IstWort("UNIQUE")) def.Eindeutig = true;
                 zusatz.Add(k);
             }
-            if (text && !hatCollate) sb.Append(" COLLATE NOCASE");
+            if (text && !hatCollate) sb.Append(def.Guid ? " COLLATE JETGUID" : " COLLATE NOCASE");
             // Ein Ja/Nein-Feld ist bei Jet nie Null, sondern Nein (0)
             if (janein && !hatDefault) sb.Append(" DEFAULT 0");
             string z = Schreibe(zusatz).Trim();
@@ -1003,6 +1010,20 @@ namespace JetOleDb
             {
                 string name = "[" + (tab + "$janein$" + spalte + "$" + art.Split(' ')[0]).Replace("]", "]]") + "]";
                 yield return string.Format("CREATE TRIGGER {0} AFTER {1} ON {2} FOR EACH ROW WHEN NEW.{3} <> 0 AND NEW.{3} <> -1 BEGIN UPDATE {2} SET {3} = -1 WHERE rowid = NEW.rowid; END", name, art, t, s);
+            }
+        }
+
+        /// <summary>Jet hält in einem GUID-Feld den Wert, nicht den Text: geschrieben als "7a…" oder "{7a…}", steht er als
+        /// "{7A…}" da (so liefert ihn auch UCase); verglichen wird mit der Sortierfolge JETGUID.</summary>
+        static IEnumerable<string> GuidTrigger(string tabelle, string spalte)
+        {
+            string tab = Entklammern(tabelle);
+            string t = "[" + tab.Replace("]", "]]") + "]";
+            string s = "[" + spalte.Replace("]", "]]") + "]";
+            foreach (string art in new[] { "INSERT", "UPDATE OF " + s })
+            {
+                string name = "[" + (tab + "$guid$" + spalte + "$" + art.Split(' ')[0]).Replace("]", "]]") + "]";
+                yield return string.Format("CREATE TRIGGER {0} AFTER {1} ON {2} FOR EACH ROW WHEN length(trim(NEW.{3}, '{{}}')) = 36 AND (NEW.{3} COLLATE BINARY) <> ('{{' || upper(trim(NEW.{3}, '{{}}')) || '}}') BEGIN UPDATE {2} SET {3} = '{{' || upper(trim({3}, '{{}}')) || '}}' WHERE rowid = NEW.rowid; END", name, art, t, s);
             }
         }
 
@@ -1092,6 +1113,7 @@ namespace JetOleDb
                 erg.Anweisungen.Add(sb.ToString());
                 erg.Anweisungen.AddRange(trigger);
                 foreach (var d in defs.Where(d => d.JaNein)) erg.Anweisungen.AddRange(JaNeinTrigger(erg.Tabelle, d.Name));
+                foreach (var d in defs.Where(d => d.Guid)) erg.Anweisungen.AddRange(GuidTrigger(erg.Tabelle, d.Name));
                 return;
             }
             if (w >= 0 && l[w].IstWort("INDEX"))
@@ -1108,6 +1130,13 @@ namespace JetOleDb
                 erg.Anweisungen.Add(string.Format("CREATE {0}INDEX {1} ON {2} {3}", unique || primaer ? "UNIQUE " : "",
                     IndexName(l[t].T.Text, l[n].T.Text), l[t].T.Text, l[g].ToString()));
                 return;
+            }
+            if (w >= 0 && (l[w].IstWort("VIEW") || l[w].IstWort("PROCEDURE")))
+            {
+                // Eine gespeicherte Abfrage ohne Parameter (CREATE PROCEDURE name AS SELECT …) ist hier eine Sicht
+                int n = Naechstes(l, w + 1);
+                if (n >= 0) erg.Tabelle = Entklammern(l[n].T.Text);
+                l[w].T.Text = "VIEW";
             }
             erg.Anweisungen.Add(Schreibe(l));
         }
@@ -1152,6 +1181,7 @@ namespace JetOleDb
                         erg.Anweisungen.Add(ZaehlerTrigger(tabelle, def.Name));
                     }
                     if (def.JaNein) erg.Anweisungen.AddRange(JaNeinTrigger(tabelle, def.Name));
+                    if (def.Guid) erg.Anweisungen.AddRange(GuidTrigger(tabelle, def.Name));
                     if (def.IstPk || def.Eindeutig)
                     {
                         erg.Anweisungen.Add(string.Format("CREATE UNIQUE INDEX {0} ON {1} ([{2}])", IndexName(tabelle, def.Name), tabelle, def.Name.Replace("]", "]]")));
@@ -1175,8 +1205,8 @@ namespace JetOleDb
                     var b = Beschnitten(teil);
                     if (b.Count == 0) continue;
                     // SQLite löscht keine Spalte, die ein Trigger nennt
-                    foreach (string art in new[] { "INSERT", "UPDATE" })
-                        erg.Anweisungen.Add(string.Format("DROP TRIGGER IF EXISTS [{0}]", (Entklammern(tabelle) + "$janein$" + Entklammern(b[0].T.Text) + "$" + art).Replace("]", "]]")));
+                    foreach (string art in new[] { "$janein$", "$guid$" }.SelectMany(t => new[] { t + Entklammern(b[0].T.Text) + "$INSERT", t + Entklammern(b[0].T.Text) + "$UPDATE" }))
+                        erg.Anweisungen.Add(string.Format("DROP TRIGGER IF EXISTS [{0}]", (Entklammern(tabelle) + art).Replace("]", "]]")));
                     erg.Anweisungen.Add(string.Format("ALTER TABLE {0} DROP COLUMN {1}", tabelle, b[0].T.Text));
                 }
                 return;
@@ -1211,6 +1241,8 @@ namespace JetOleDb
                 int t = Naechstes(l, w + 1);
                 if (t >= 0) erg.Tabelle = Entklammern(l[t].T.Text);
                 if (l[w].IstWort("PROCEDURE")) l[w].T.Text = "VIEW";
+                // eine gespeicherte Abfrage über andere Dateien hat auf dieser Verbindung auch eine TEMP-Sicht (JetAbfragen)
+                if (t >= 0 && l[w].IstWort("VIEW")) erg.Anweisungen.Add("DROP VIEW IF EXISTS temp." + l[t].T.Text);
             }
             erg.Anweisungen.Add(Schreibe(l));
         }

@@ -112,6 +112,7 @@ namespace JetOleDb
 
         private void Vorbereiten(JetAnweisung anw)
         {
+            JetAbfragen.Vorbereiten(m_Verbindung, anw);
             if (anw.Anhaenge.Count > 0) m_Verbindung.Einbinden(anw.Anhaenge);
         }
 

@@ -142,6 +142,8 @@ namespace JetOleDb
                 throw OleDbException.AusSQLite(ex, null, pfad);
             }
             JetFunktionen.Anmelden(m_Innen);
+            // Jet schreibt jede Änderung in die Datei selbst (das Programm kopiert .mdb-Dateien mit File.Copy): nach jedem Commit zurückschreiben
+            using (var cmd = m_Innen.CreateCommand()) { cmd.CommandText = "PRAGMA wal_autocheckpoint = 1"; cmd.ExecuteNonQuery(); }
             m_Innen.StateChange += InnenStatus;
             OnStateChange(new StateChangeEventArgs(ConnectionState.Closed, ConnectionState.Open));
         }
