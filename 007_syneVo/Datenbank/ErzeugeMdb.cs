@@ -1,6 +1,7 @@
 // Legt die Parameter-Datenbank syneVo.mdb aus dem Schema-Skript an, über den Access-Ersatz (JetOleDb); ebenso die
 // Dokumentenverwaltung cvDokuVwg.mdb aus cvDokuVwg.sql (T_Dokumente mit den Spalten, die die Dokumentenfunktionen lesen
-// und schreiben, und in T_Parameter_Allgemein die Version 4, die das Programm beim Start prüft).
+// und schreiben, und in T_Parameter_Allgemein die Version 4, die das Programm beim Start prüft), die Rechte-Datenbank
+// cvMapGuideVwg.mdb aus cvMapGuideVwg.sql.
 // syneVo.sql: die Tabellen, die das Hauptfenster beim Laden, im Tabellenbaum, in der Tabelle, bei Filtern, Rechten,
 // Farbschemata, Sonderfunktionen und Berichten liest, mit den Zeilen für den Start (Jet-SQL, Anweisungen mit ";" getrennt).
 // Anmeldung: syneVo.exe.config setzt "Standardanwender" = Standard (die Zeile in T_Vwg_Rechte).
