@@ -87,7 +87,7 @@ namespace Tests.Hauptfenster
             Bei(f => f.Name == name, aktion);
         }
 
-        private void Bei(Func<Form, bool> passt, Action<Form> aktion)
+        protected void Bei(Func<Form, bool> passt, Action<Form> aktion)
         {
             Wiederholt(() =>
             {
@@ -141,6 +141,18 @@ namespace Tests.Hauptfenster
                 if (File.Exists(pfad)) return File.ReadAllText(pfad);
             }
             throw new FileNotFoundException("007_syneVo/Datenbank/" + skript);
+        }
+
+        /// <summary>Sobald eine Dateiauswahl offen ist, den Pfad eintragen und Öffnen drücken (Monos Dialogfenster kennt seinen Dialog)</summary>
+        protected void Dateiwahl(string pfad)
+        {
+            Bei(f => f.GetType().Name == "DialogForm", f =>
+            {
+                const BindingFlags privat = BindingFlags.Instance | BindingFlags.NonPublic;
+                var dialog = (FileDialog)f.GetType().GetField("owner", privat).GetValue(f);
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", privat).GetValue(dialog)).Text = pfad;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", privat).GetValue(dialog)).PerformClick();
+            });
         }
 
         protected static string Feld(string tabelle, string feld, string typ, int index, string alias)

@@ -19,17 +19,12 @@ namespace Tests.Hauptfenster
         private const string ProjektB = "{6F1C2A10-0000-4000-8000-0000000000E5}";
         private string _rechteDatei;
 
+        /// <summary>Rechte-Datenbank aus dem ausgelieferten Schema (cvMapGuideVwg.sql) mit zwei Projekten, zwei Rechtegruppen
+        /// und drei Benutzern (einer dem Projekt Nord zugeordnet); das Hauptfenster mit der Aufruftabelle</summary>
         private void RechteStarten(string aufruf)
         {
             _rechteDatei = Path.Combine(Ordner, "rechte.mdb");
-            global::JetOleDb.JetDatenbank.SkriptAusfuehren(_rechteDatei,
-                "CREATE TABLE T_Rechte_Gruppen (GruppenId GUID PRIMARY KEY, GruppenName TEXT(255), Bemerkung TEXT(255), ProjektId GUID);\n" +
-                "CREATE TABLE T_Rechte_Gruppen_Rechte (GruppenId GUID, RechteArt TEXT(50), RechteId TEXT(255), Wert LONG);\n" +
-                "CREATE TABLE T_Anmerkung_Gruppen_Zuweisung (GruppenId GUID, Ebene TEXT(50), ObjektId GUID);\n" +
-                "CREATE TABLE T_Projekte_Benutzer (ProjektBenutzerId GUID DEFAULT GenGUID() PRIMARY KEY, ProjektId GUID, BenutzerId GUID, GruppenId GUID, SichtId GUID, IstStandardprojekt BIT);\n" +
-                "CREATE TABLE T_Benutzer (BenutzerId GUID PRIMARY KEY, BenutzerName TEXT(255), Passwort TEXT(255), PasswortTemp TEXT(255), Nachname TEXT(255), Vorname TEXT(255));\n" +
-                "CREATE TABLE T_Projekte (ProjektId GUID PRIMARY KEY, ProjektName TEXT(255));\n" +
-                "CREATE TABLE T_Sichten (SichtId GUID PRIMARY KEY, ProjektId GUID, SichtName TEXT(255));\n" +
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(_rechteDatei, SchemaSkript("cvMapGuideVwg.sql") +
                 $"INSERT INTO T_Projekte (ProjektId, ProjektName) VALUES ('{ProjektA}', 'Nord');\n" +
                 $"INSERT INTO T_Projekte (ProjektId, ProjektName) VALUES ('{ProjektB}', 'Süd');\n" +
                 $"INSERT INTO T_Rechte_Gruppen (GruppenId, GruppenName, ProjektId) VALUES ('{GruppeA}', 'Planer', '{ProjektA}');\n" +
@@ -46,20 +41,28 @@ namespace Tests.Hauptfenster
                     "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) VALUES ('Benutzer', 'Benutzer', 'Benutzer', 'RechteQuelle', 'T_Benutzer', 'SELECT BenutzerId, BenutzerName FROM T_Benutzer', 'BenutzerId', 'BenutzerName', FALSE, '');\n" +
                     "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) VALUES ('Projektbenutzer', 'Projektbenutzer', 'Projektbenutzer', 'RechteQuelle', 'T_Projekte_Benutzer', 'SELECT ProjektBenutzerId, BenutzerId FROM T_Projekte_Benutzer', 'ProjektBenutzerId', 'BenutzerId', FALSE, '');\n" +
                     Feld("Projektbenutzer", "ProjektBenutzerId", "Guid", 1, "Id") + Feld("Projektbenutzer", "BenutzerId", "Guid", 2, "Benutzer") +
+                    "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) VALUES ('Projekte', 'Projekte', 'Projekt', 'RechteQuelle', 'T_Projekte', 'SELECT ProjektId, ProjektName FROM T_Projekte', 'ProjektId', 'ProjektName', FALSE, '');\n" +
                     Feld("Rechtegruppen", "GruppenId", "Guid", 1, "Id") + Feld("Rechtegruppen", "GruppenName", "String", 2, "Gruppe") +
                     Feld("Benutzer", "BenutzerId", "Guid", 1, "Id") + Feld("Benutzer", "BenutzerName", "String", 2, "Anmeldename") +
+                    Feld("Projekte", "ProjektId", "Guid", 1, "Id") + Feld("Projekte", "ProjektName", "String", 2, "Projekt") +
                     "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('01.02', 'Rechtegruppen', 'Rechtegruppen');\n" +
                     "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('01.03', 'Benutzer', 'Benutzer');\n" +
+                    "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('01.04', 'Projekte', 'Projekte');\n" +
                     "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('01.05', 'Projektbenutzer', 'Projektbenutzer');\n" +
                     "INSERT INTO T_Vwg_Sonderfunktionen (TabellenId, Pfad, FunktionsId, Beschreibung) VALUES ('Rechtegruppen', 'Rechte > Rechtegruppe löschen', 'AksRechteVwg: Rechtegruppe löschen', 'löscht die Gruppe samt ihren Rechten');\n" +
-                    "INSERT INTO T_Vwg_Sonderfunktionen (TabellenId, Pfad, FunktionsId, Beschreibung) VALUES ('Benutzer', 'Rechte > Passwort zurücksetzen', 'AksRechteVwg: Passwort zurücksetzen', '');\n",
+                    "INSERT INTO T_Vwg_Sonderfunktionen (TabellenId, Pfad, FunktionsId, Beschreibung) VALUES ('Benutzer', 'Rechte > Passwort zurücksetzen', 'AksRechteVwg: Passwort zurücksetzen', '');\n" +
+                    "INSERT INTO T_Vwg_Sonderfunktionen (TabellenId, Pfad, FunktionsId, Beschreibung) VALUES ('Benutzer', 'Rechte > Passwörter verschlüsseln', 'AksRechteVwg: Passwoerter verschluesseln (komplett)', '');\n" +
+                    "INSERT INTO T_Vwg_Sonderfunktionen (TabellenId, Pfad, FunktionsId, Beschreibung) VALUES ('Projekte', 'Rechte > Projekte exportieren', 'AksRechteVwg: Projekte exportieren', '');\n" +
+                    "INSERT INTO T_Vwg_Sonderfunktionen (TabellenId, Pfad, FunktionsId, Beschreibung) VALUES ('Projekte', 'Rechte > Sachdaten einbinden', 'AksRechteVwg: Sachdaten einbinden', '');\n" +
+                    "INSERT INTO T_Vwg_Sonderfunktionen (TabellenId, Pfad, FunktionsId, Beschreibung) VALUES ('Projekte', 'Rechte > Sachdaten entfernen', 'AksRechteVwg: Sachdaten entfernen', '');\n" +
+                    "INSERT INTO T_Vwg_Sonderfunktionen (TabellenId, Pfad, FunktionsId, Beschreibung) VALUES ('Projekte', 'Rechte > Projekt-Verknüpfungen anpassen', 'AksRechteVwg: Projekt-Verknüpfungen anpassen', '');\n",
                     aufruf: aufruf);
             Assert.Equal(aufruf, Form.m_TabellenInfo?.Id);
         }
 
-        private object Wert(string sql)
+        private object Wert(string sql, string datei = null)
         {
-            using (var verbindung = new global::JetOleDb.OleDbConnection("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + _rechteDatei))
+            using (var verbindung = new global::JetOleDb.OleDbConnection("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + (datei ?? _rechteDatei)))
             {
                 verbindung.Open();
                 using (var befehl = new global::JetOleDb.OleDbCommand(sql, verbindung)) return befehl.ExecuteScalar();
@@ -72,11 +75,36 @@ namespace Tests.Hauptfenster
             Form.m_DataGrid.Rows[zeile].Selected = true;
         }
 
-        /// <summary>Sonderfunktion aus dem Dialog starten (das erste Blatt ist vorgewählt)</summary>
-        private void SonderfunktionAusfuehren()
+        /// <summary>Sonderfunktion aus dem Dialog starten (ohne Namen das vorgewählte erste Blatt)</summary>
+        private void SonderfunktionAusfuehren(string funktion = null)
         {
-            Bei<syneVo.FormSonderfunktion>(f => Privat<Button>(f, "bnOK").PerformClick());
+            Bei<syneVo.FormSonderfunktion>(f =>
+            {
+                TreeView baum = Privat<TreeView>(f, "Baum");
+                if (funktion != null) baum.SelectedNode = baum.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).Single(n => n.Text == funktion);
+                Privat<Button>(f, "bnOK").PerformClick();
+            });
             Klick("bnSonderfunktionen");
+        }
+
+        /// <summary>Eine cvUDV.mdb (Parameter-Datenbank eines Projekts) mit einer Sachdatentabelle</summary>
+        private string CvUdv(string ordner, string tabelle)
+        {
+            string datei = Path.Combine(Ordner, ordner, "cvUDV.mdb");
+            Directory.CreateDirectory(Path.GetDirectoryName(datei));
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(datei, SchemaSkript() +
+                $"INSERT INTO T_Sachdaten_Tabellen (Id, Titel) VALUES ('{tabelle}', '{tabelle}');\n");
+            return datei;
+        }
+
+        /// <summary>abgelegt ist der gesalzene Hash des Kennworts (0x00 | Salz | PBKDF2-Schlüssel)</summary>
+        private static void IstHashVon(string kennwort, string hash)
+        {
+            byte[] abgelegt = Convert.FromBase64String(hash);
+            using (var pbkdf2 = new System.Security.Cryptography.Rfc2898DeriveBytes(kennwort, abgelegt.Skip(1).Take(16).ToArray(), 1000))
+            {
+                Assert.Equal(abgelegt.Skip(17), pbkdf2.GetBytes(32));
+            }
         }
 
         [Fact]
@@ -136,12 +164,82 @@ namespace Tests.Hauptfenster
             string hash = (string)Wert($"SELECT Passwort FROM T_Benutzer WHERE BenutzerId = '{Benutzer}'");
             Assert.False(string.IsNullOrEmpty(temporaer));
             Assert.NotEqual("alt", hash);
-            // abgelegt ist der gesalzene Hash des temporären Passworts (0x00 | Salz | PBKDF2-Schlüssel)
-            byte[] abgelegt = Convert.FromBase64String(hash);
-            using (var pbkdf2 = new System.Security.Cryptography.Rfc2898DeriveBytes(temporaer, abgelegt.Skip(1).Take(16).ToArray(), 1000))
+            IstHashVon(temporaer, hash);
+        }
+
+        [Fact]
+        public void ProjekteExportierenBehaeltNurDieGewaehltenProjekte()
+        {
+            RechteStarten("Projekte");
+            ZeileWaehlen(0);
+            SonderfunktionAusfuehren("Projekte exportieren");
+
+            // Die Kopie verliert Projekt "Süd" samt Gruppe; die zusammenfassenden Abfragen (CREATE PROCEDURE) sind neu angelegt
+            Assert.Equal(new[] { "Export durchgeführt." }, Meldungen);
+            string export = Directory.GetFiles(Ordner, "rechte_Export_*.mdb").Single();
+            Assert.Equal("Nord", Wert("SELECT ProjektName FROM T_Projekte", export));
+            Assert.Equal(1, Convert.ToInt32(Wert("SELECT COUNT(*) FROM T_Rechte_Gruppen", export)));
+            Assert.Equal("-1", Wert("SELECT ProjektId FROM cvUDV_T_Sachdaten_Tabellen", export));
+            Assert.Equal(2, Convert.ToInt32(Wert("SELECT COUNT(*) FROM T_Projekte")));
+        }
+
+        [Fact]
+        public void SachdatenEinbindenLiestDieTabellenDerCvUdvBeiJedemLesen()
+        {
+            string cvUdv = CvUdv("Nord", "Leitungen");
+            RechteStarten("Projekte");
+            ZeileWaehlen(0);
+            Dateiwahl(cvUdv);
+            SonderfunktionAusfuehren("Sachdaten einbinden");
+
+            Assert.Equal(new[] { "cvUDV.mdb erfolgreich eingebunden!" }, Meldungen);
+            Assert.Equal("Leitungen", Wert($"SELECT Id FROM cvUDV_T_Sachdaten_Tabellen WHERE ProjektId = '{ProjektA}'"));
+            // die gespeicherte Abfrage liest die Datei, wenn sie gelesen wird
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(cvUdv, "INSERT INTO T_Sachdaten_Tabellen (Id, Titel) VALUES ('Schächte', 'Schächte')");
+            Assert.Equal(2, Convert.ToInt32(Wert($"SELECT COUNT(*) FROM cvUDV_T_Sachdaten_Tabellen WHERE ProjektId = '{ProjektA}'")));
+
+            Meldungen.Clear();
+            ZeileWaehlen(0);
+            SonderfunktionAusfuehren("Sachdaten entfernen");
+            Assert.Equal(new[] { "Verknüpfung zu cvUDV.mdb erfolgreich entfernt!" }, Meldungen);
+            Assert.Equal(0, Convert.ToInt32(Wert($"SELECT COUNT(*) FROM cvUDV_T_Sachdaten_Tabellen WHERE ProjektId = '{ProjektA}'")));
+            Assert.Equal(0, Convert.ToInt32(Wert("SELECT COUNT(*) FROM T_ViewPfade")));
+        }
+
+        [Fact]
+        public void PasswoerterVerschluesselnFindetDieBenutzerUeberIhreGuid()
+        {
+            RechteStarten("Benutzer");
+            SonderfunktionAusfuehren("Passwörter verschlüsseln");
+
+            // BenutzerId kommt als "6f1c…" aus dem Leser und trifft die abgelegte "{6F1C…}"
+            Assert.Equal(new[] { "1 Passwörter verschlüsselt." }, Meldungen);
+            IstHashVon("alt", (string)Wert($"SELECT Passwort FROM T_Benutzer WHERE BenutzerId = '{Benutzer}'"));
+        }
+
+        [Fact]
+        public void ProjektVerknuepfungenAnpassenStelltDieSichtenAufDenNeuenOrdnerUm()
+        {
+            CvUdv("alt", "Leitungen");
+            string neu = CvUdv("neu", "Kabel");
+            RechteStarten("Projekte");
+            ZeileWaehlen(0);
+            Dateiwahl(Path.Combine(Ordner, "alt", "cvUDV.mdb"));
+            SonderfunktionAusfuehren("Sachdaten einbinden");
+            Assert.Equal(new[] { "cvUDV.mdb erfolgreich eingebunden!" }, Meldungen);
+
+            // Die Sichten V_SachdatenTabellenProjekte/V_ThemenProjekte des Schemas nennen die eingebundenen Projekte
+            Meldungen.Clear();
+            Bei(f => f.Text == "Pfade global anpassen", f =>
             {
-                Assert.Equal(abgelegt.Skip(17), pbkdf2.GetBytes(32));
-            }
+                f.Controls.OfType<TextBox>().Single().Text = Path.GetDirectoryName(neu);
+                f.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            });
+            SonderfunktionAusfuehren("Projekt-Verknüpfungen anpassen");
+            Assert.Empty(Meldungen);
+            Assert.EndsWith("cvUDV.mdb", (string)Wert("SELECT Pfad FROM T_ViewPfade"));
+            Assert.Contains("neu", (string)Wert("SELECT Pfad FROM T_ViewPfade"));
+            Assert.Equal("Kabel", Wert($"SELECT Id FROM cvUDV_T_Sachdaten_Tabellen WHERE ProjektId = '{ProjektA}'"));
         }
 
         [Fact]
