@@ -74,6 +74,20 @@ namespace PropertyGridEx
             if (SelectedGridItem != null) OnSelectedGridItemChanged(new SelectedGridItemChangedEventArgs(null, SelectedGridItem));
         }
 
+        // Mono baut das Raster bei Refresh neu auf, auch wenn ein modaler Dialog (Editor "...") das Fenster sperrt, und wählt
+        // dann den ersten Eintrag; .NET behält den gewählten, dessen Wert das Programm nach dem Editor liest
+        public override void Refresh()
+        {
+            GridItem vorher = SelectedGridItem;
+            base.Refresh();
+            if (vorher == null || SelectedGridItem == null || SelectedGridItem.Label == vorher.Label) return;
+            GridItem wurzel = SelectedGridItem;
+            while (wurzel.Parent != null) wurzel = wurzel.Parent;
+            IEnumerable<GridItem> Alle(GridItem g) => g.GridItems.Cast<GridItem>().SelectMany(k => new[] { k }.Concat(Alle(k)));
+            GridItem gleich = Alle(wurzel).FirstOrDefault(g => g.Label == vorher.Label && g.Parent?.Label == vorher.Parent?.Label);
+            if (gleich != null) SelectedGridItem = gleich;
+        }
+
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public CustomPropertyCollection Item
         {
