@@ -109,7 +109,10 @@ namespace syneVo
 
                 case "DateTime":
                     DateTime datum;
-                    if (!DateTime.TryParse(FeldWert, CultureInfo.GetCultureInfo("de-DE"), DateTimeStyles.None, out datum)
+                    // Die Historisierung übergibt das Datum fest als dd.MM.yyyy, Grid, Eigenschaftsfenster und Kalender in der
+                    // aktuellen Kultur (ToShortDateString)
+                    if (!DateTime.TryParseExact(FeldWert, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out datum)
+                        && !DateTime.TryParse(FeldWert, CultureInfo.CurrentCulture, DateTimeStyles.None, out datum)
                         && !DateTime.TryParse(FeldWert, CultureInfo.InvariantCulture, DateTimeStyles.None, out datum))
                     {
                         MeldungsFenster.Zeigen(string.Format(m_Dol.Ueb("UDV", "Konnte {0} nicht als Datum interpretieren"), FeldWert));

@@ -8,7 +8,7 @@ namespace syneVo
 {
     /// <summary>
     /// Mehrfachauswahl für ein Feld: die Zeilen des Auswahl-SQL des Feldes (Spalte 0 Schlüssel, Spalte 1 Bezeichnung)
-    /// zum Ankreuzen; das Ergebnis sind die gewählten Schlüssel, durch Komma getrennt.
+    /// zum Ankreuzen; das Ergebnis sind die gewählten Schlüssel, durch "; " getrennt wie im Mehrfachauswahl-Feld des Grids.
     /// </summary>
     public class FormMehrfachAuswahl : Form
     {
@@ -34,7 +34,7 @@ namespace syneVo
             var bnOk = new Button { Text = "OK", Name = "bnOk" };
             bnOk.Click += (s, e) =>
             {
-                m_WertAus = string.Join(",", liste.CheckedItems.Cast<Eintrag>().Select(i => i.Schluessel));
+                m_WertAus = string.Join("; ", liste.CheckedItems.Cast<Eintrag>().Select(i => i.Schluessel));
                 DialogResult = DialogResult.OK;
                 Close();
             };
@@ -51,7 +51,7 @@ namespace syneVo
 
         private void FormMehrfachAuswahl_Load(object sender, EventArgs e)
         {
-            var gewaehlt = new HashSet<string>((m_WertEin ?? "").Split(',').Select(w => w.Trim()).Where(w => w != ""));
+            var gewaehlt = new HashSet<string>((m_WertEin ?? "").Split(';').Select(w => w.Trim()).Where(w => w != ""));
             string sql = m_FeldInfoEin.Auswahl_SQL;
             if (!string.IsNullOrEmpty(m_FormHaupt.m_TabellenInfo.MutterId))
                 sql = m_FormHaupt.ErsetzeMutterId(sql, m_FormHaupt.m_TabellenInfo.MutterIdWert, m_FormHaupt.m_TabellenInfo.MutterIdFeld_Typ);
