@@ -72,8 +72,12 @@ namespace DGVColumnSelector
             _spalteOhneSortieren.SortMode = DataGridViewColumnSortMode.NotSortable;
         }
 
+        // Die linke obere Ecke meldet Mono weder als CellMouseClick noch als ColumnHeaderMouseClick: der Rechtsklick dort
+        // öffnet die Spaltenliste beim Loslassen.
         private void Grid_MouseUp(object sender, MouseEventArgs e)
         {
+            if (e.Button == MouseButtons.Right && _grid.HitTest(e.X, e.Y).Type == DataGridViewHitTestType.TopLeftHeader)
+                Grid_CellMouseClick(_grid, new DataGridViewCellMouseEventArgs(-1, -1, e.X, e.Y, e));
             if (_spalteOhneSortieren == null) return;
             _spalteOhneSortieren.SortMode = _sortierart;
             _spalteOhneSortieren = null;

@@ -10,7 +10,7 @@ namespace Tests.Hauptfenster
     /// <summary>
     /// Spaltenanordnungen: im Dialog "verwalten" (QuataNia.Spaltenfunktionen) die aktuelle Darstellung unter einem Namen
     /// anlegen; das Menü "Spaltenanordnungen" wechselt zwischen Standardsicht und der Anordnung. Rechtsklick auf eine
-    /// Spaltenüberschrift öffnet das Menü der Überschriften (ohne zu sortieren)
+    /// Spaltenüberschrift öffnet das Menü der Überschriften (ohne zu sortieren), auf die linke obere Ecke die Spaltenauswahl
     /// </summary>
     public class SpaltenTests : Hauptfenster
     {
@@ -71,6 +71,30 @@ namespace Tests.Hauptfenster
             Privat<ToolStripItem>(Form, "linksAusgerichtetToolStripMenuItem").PerformClick();
             Application.DoEvents();
             Assert.True(grid.ColumnHeadersHeight > hoehe);
+            Assert.Empty(Meldungen);
+        }
+
+        [Fact]
+        public void RechtsklickAufDieLinkeObereEckeBlendetSpaltenAusUndEin()
+        {
+            Starten();
+            DataGridView grid = Form.m_DataGrid;
+            var rechts = new MouseEventArgs(MouseButtons.Right, 1, grid.RowHeadersWidth / 2, grid.ColumnHeadersHeight / 2, 0);
+            foreach (string ereignis in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
+                typeof(DataGridView).GetMethod(ereignis, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { rechts });
+
+            // die Spaltenauswahl, die FormHaupt an das Grid gehängt hat (sie hört auf dessen MouseUp)
+            var ereignisse = (System.ComponentModel.EventHandlerList)typeof(System.ComponentModel.Component).GetProperty("Events", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(grid);
+            object mausHoch = typeof(Control).GetField("MouseUpEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            object auswahl = ereignisse[mausHoch].GetInvocationList().Select(d => d.Target).OfType<DGVColumnSelector.DataGridViewColumnSelector>().Single();
+            Assert.True(Privat<ToolStripDropDown>(auswahl, "_popup").Visible);
+            CheckedListBox liste = Privat<CheckedListBox>(auswahl, "_spaltenListe");
+            Assert.Equal(new[] { "Nummer", "Name", "Einwohner" }, liste.Items.Cast<object>().Select(i => i.ToString()));
+            DataGridViewColumn einwohner = grid.Columns[Zelle(0, "Einwohner").ColumnIndex];
+            liste.SetItemChecked(2, false);
+            Assert.False(einwohner.Visible);
+            liste.SetItemChecked(2, true);
+            Assert.True(einwohner.Visible);
             Assert.Empty(Meldungen);
         }
     }
