@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Tests.QuataNia
@@ -12,13 +14,15 @@ namespace Tests.QuataNia
     /// Formular-Datenbanken aller Bereiche der Tabellen an und trägt neue Bereiche in T_Vwg_AppBereiche ein. Rundreise: in
     /// der App erfasste Formularwerte (UDVFormularWerte) kommen mit der Formular-Datenbank in den Eingangsordner, "UDV Apps:
     /// Formulare importieren" schreibt sie als neuen Datensatz in die Tabelle des Formulars, legt die Datei ab und
-    /// protokolliert den Import (den laufenden Import als Fehlerfall prüft UDVAppTests).
+    /// protokolliert den Import (den laufenden Import als Fehlerfall prüft UDVAppTests). Benutzer und Parameter der
+    /// Formular-Datenbank sind immer verschlüsselt, mit "DB verschlüsseln" auch das Übrige; "UDV Apps: Datenbank
+    /// entschlüsseln" liest sie wieder im Klartext.
     /// </summary>
     public class UDVAppBereichExportTests : QuataNiaTest
     {
         private string _parameter, _ausgang, _eingang, _orte, _dokuVwg;
 
-        private syneVo.FormHaupt Anlegen()
+        private syneVo.FormHaupt Anlegen(string dbVerschluesseln = "0")
         {
             _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             _ausgang = Path.Combine(Ordner, "Ausgang");
@@ -37,7 +41,8 @@ namespace Tests.QuataNia
                 "INSERT INTO T_Vwg_App_Feldbedingungen_Zuordnung (FeldId, ZielFeldId, BedingungId, Art) VALUES (3, 2, 'Großstadt', 'Einblenden');\n" +
                 "INSERT INTO T_Vwg_AppBereiche (Bereich) VALUES ('Nord');\n" +
                 "INSERT INTO T_Vwg_AppBereiche (Bereich) VALUES ('Süd');\n" +
-                "INSERT INTO T_Vwg_AppBenutzer (BenutzerName, Passwort, Nachname, Vorname, Bereiche) VALUES ('anna', 'geheim', 'A.', 'Anna', 'Nord');\n" +
+                "INSERT INTO T_Vwg_AppBenutzer (BenutzerName, Passwort, Nachname, Vorname, Bereiche) VALUES ('anna', '" + syneVo.StringCipher.Encrypt("geheim") + "', 'A.', 'Anna', 'Nord');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Allgemein > DB verschlüsseln', '" + dbVerschluesseln + "');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Export > Aktiv', '0');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Export > Rechte setzen', '0');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('UDV Apps > Export > Pfad', '" + _ausgang + "');\n" +
@@ -77,8 +82,37 @@ namespace Tests.QuataNia
                 Assert.Equal(new[] { "Orte|Ortsformular|Orte|id" }, Zeilen(db3, "SELECT TabellenId, FormularName, GruppenName, IdFeld FROM UDVFormulare").Select(z => string.Join("|", z)));
                 Assert.Equal(new[] { "id", "name", "einwohner" }, Zeilen(db3, "SELECT FeldName FROM UDVFelder WHERE TabellenId = 'Orte' ORDER BY Id").Select(z => z[0]));
                 Assert.Equal(new[] { "name|einwohner|Einblenden|Zahl|100000" }, Zeilen(db3, "SELECT Zielfeld, Quellenfeld, BedingungArt, WertArt, WertUnten FROM UDVFeldbedingungen").Select(z => string.Join("|", z)));
-                Assert.Equal(new[] { "anna" }, Zeilen(db3, "SELECT BenutzerName FROM UDVBenutzer").Select(z => z[0]));
-                Assert.Equal("Nord", Zeilen(db3, "SELECT ParameterWert FROM UDVParameter WHERE ParameterName = 'Exportbereich'").Single()[0]);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void VerschluesselteFormularDatenbankWirdEntschluesselt()
+        {
+            using (syneVo.FormHaupt form = Anlegen("1"))
+            {
+                Waehle(form, "Bereich", "Nord");
+                Assert.True(Sonderfunktion(form, "UDV Apps: Bereiche exportieren"), string.Join(" | ", Meldungen));
+                string db3 = Path.Combine(_ausgang, "cvUDV_FormularNord.db3");
+                Assert.NotEqual("anna", Zeilen(db3, "SELECT BenutzerName FROM UDVBenutzer").Single()[0]);
+                Assert.Empty(Zeilen(db3, "SELECT ParameterWert FROM UDVParameter WHERE ParameterName = 'Exportbereich'"));
+                Assert.NotEqual("Orte", Zeilen(db3, "SELECT TabellenId FROM UDVFormulare").Single()[0]);
+
+                // dem Hersteller vorbehalten; Monos Dateiauswahl: Pfad eintragen und Öffnen drücken
+                form.m_fgSYVELIO = true;
+                Meldungen.Clear();
+                const BindingFlags privat = BindingFlags.Instance | BindingFlags.NonPublic;
+                DialogBedienen = f =>
+                {
+                    var dialog = (FileDialog)f.GetType().GetField("owner", privat).GetValue(f);
+                    ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", privat).GetValue(dialog)).Text = db3;
+                    ((Button)typeof(FileDialog).GetField("openSaveButton", privat).GetValue(dialog)).PerformClick();
+                };
+                Assert.True(Sonderfunktion(form, "UDV Apps: Datenbank entschlüsseln"));
+
+                Assert.Equal(new[] { "Entschlüsseln erfolgreich." }, Meldungen);
+                Assert.Equal(new[] { "anna|geheim" }, Zeilen(db3, "SELECT BenutzerName, Passwort FROM UDVBenutzer_UV").Select(z => string.Join("|", z)));
+                Assert.Equal("Nord", Zeilen(db3, "SELECT ParameterWert FROM UDVParameter_UV WHERE ParameterName = 'Exportbereich'").Single()[0]);
                 form.Close();
             }
         }
@@ -119,14 +153,17 @@ namespace Tests.QuataNia
         [Fact]
         public void ErfassteWerteKommenInDieTabelle()
         {
-            using (syneVo.FormHaupt form = Anlegen())
+            using (syneVo.FormHaupt form = Anlegen("1"))
             {
                 Waehle(form, "Bereich", "Nord");
                 Assert.True(Sonderfunktion(form, "UDV Apps: Bereiche exportieren"), string.Join(" | ", Meldungen));
                 string db3 = Path.Combine(_eingang, "cvUDV_FormularNord.db3");
                 File.Move(Path.Combine(_ausgang, "cvUDV_FormularNord.db3"), db3);
+                // die App verschlüsselt ihre Werte wie die Formular-Datenbank
+                string W(string feld, string wert) => string.Format("('{0}', '{1}', '{2}', '{3}', '2024-05-01 10:00:00')",
+                    syneVo.StringCipher.Encrypt("Orte"), syneVo.StringCipher.Encrypt("7"), syneVo.StringCipher.Encrypt(feld), syneVo.StringCipher.Encrypt(wert));
                 Sql(db3, "INSERT INTO UDVFormularWerte (TabellenId, ObjektId, FeldName, FeldWert, DatumUndUhrzeit) VALUES " +
-                         "('Orte', '7', 'id', '7', '2024-05-01 10:00:00'), ('Orte', '7', 'name', 'Celle', '2024-05-01 10:00:00'), ('Orte', '7', 'einwohner', '70000', '2024-05-01 10:00:00')");
+                         W("id", "7") + ", " + W("name", "Celle") + ", " + W("einwohner", "70000"));
                 Meldungen.Clear();
 
                 Assert.True(Sonderfunktion(form, "UDV Apps: Formulare importieren"), string.Join(" | ", Meldungen));
@@ -135,9 +172,8 @@ namespace Tests.QuataNia
                 Assert.StartsWith("Dauer: ", Meldungen[0]);
                 Assert.StartsWith("Import durchgeführt. Build: ", Meldungen[1]);
                 Assert.Equal(new[] { "1|Aachen|250000", "2|Bonn|330000", "7|Celle|70000" }, Zeilen(_orte, "SELECT id, name, einwohner FROM orte ORDER BY id").Select(z => string.Join("|", z)));
-                // ohne Verschlüsselungsparameter in der App-Datenbank gilt der Import als Warnung: die Datei kommt dorthin
                 Assert.False(File.Exists(db3));
-                Assert.Single(Directory.GetFiles(Path.Combine(_ausgang, "Warnung"), "cvUDV_FormularNord.db3", SearchOption.AllDirectories));
+                Assert.True(File.Exists(Path.Combine(_ausgang, "Archiv", "Eingang.zip")));
                 Assert.Contains(AccessZeilen(_parameter, "SELECT Datei FROM T_Vwg_AppExporteImporte"), z => z[0] == "cvUDV_FormularNord.db3");
                 form.Close();
             }

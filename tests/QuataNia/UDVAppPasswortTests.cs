@@ -8,7 +8,8 @@ namespace Tests.QuataNia
     /// <summary>
     /// "UDV Apps: Passwort ändern/zurücksetzen" über den Verteiler der Sonderfunktionen auf einer Tabelle der App-Benutzer
     /// (T_Vwg_AppBenutzer in der Access-Datenbank der Tabelle): das Fenster "Passwort setzen" speichert das neue Passwort,
-    /// wenn das alte stimmt; Zurücksetzen leert es nach der Rückfrage; ein falsches altes Passwort ändert nichts.
+    /// wenn das alte stimmt; Zurücksetzen leert es nach der Rückfrage; ein falsches altes Passwort ändert nichts. Die
+    /// Passwörter stehen verschlüsselt in der Tabelle (StringCipher, wie die App sie bekommt).
     /// </summary>
     public class UDVAppPasswortTests : QuataNiaTest
     {
@@ -18,8 +19,8 @@ namespace Tests.QuataNia
         {
             _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             ParameterDatenbank(
-                "INSERT INTO T_Vwg_AppBenutzer (BenutzerName, Passwort) VALUES ('anna', 'altesPasswort');\n" +
-                "INSERT INTO T_Vwg_AppBenutzer (BenutzerName, Passwort) VALUES ('bernd', 'berndsPasswort');\n" +
+                "INSERT INTO T_Vwg_AppBenutzer (BenutzerName, Passwort) VALUES ('anna', '" + Geheim("altesPasswort") + "');\n" +
+                "INSERT INTO T_Vwg_AppBenutzer (BenutzerName, Passwort) VALUES ('bernd', '" + Geheim("berndsPasswort") + "');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
                 "VALUES ('AppBenutzer', 'AppBenutzer', 'Benutzer', 'Para', 'T_Vwg_AppBenutzer', 'SELECT BenutzerName FROM T_Vwg_AppBenutzer', 'BenutzerName', 'BenutzerName', FALSE, '');\n" +
@@ -29,6 +30,8 @@ namespace Tests.QuataNia
             Waehle(form, "Benutzer", "anna");
             return form;
         }
+
+        private static string Geheim(string passwort) => syneVo.StringCipher.Encrypt(passwort);
 
         private string[] Passwoerter()
         {
@@ -58,7 +61,8 @@ namespace Tests.QuataNia
 
                 Assert.Equal(new[] { "Neues Passwort gespeichert." }, Meldungen);
                 Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Name == "FormUDVAppPasswortAendern");
-                Assert.Equal(new[] { "neuesPasswort", "berndsPasswort" }, Passwoerter());
+                Assert.Equal(new[] { Geheim("neuesPasswort"), Geheim("berndsPasswort") }, Passwoerter());
+                Assert.NotEqual("neuesPasswort", Passwoerter()[0]);
                 Assert.NotEmpty(AccessZeilen(_parameter, "SELECT PasswortAenderungDatum FROM T_Vwg_AppBenutzer WHERE BenutzerName = 'anna'").Single()[0]);
 
                 Meldungen.Clear();
@@ -66,7 +70,7 @@ namespace Tests.QuataNia
                 Assert.True(Sonderfunktion(form, "UDV Apps: Passwort zurücksetzen"));
 
                 Assert.Equal(new[] { "Möchten Sie das Passwort für diesen Benutzer wirklich zurücksetzen?", "Passwort zurückgesetzt!" }, Meldungen);
-                Assert.Equal(new[] { "", "berndsPasswort" }, Passwoerter());
+                Assert.Equal(new[] { "", Geheim("berndsPasswort") }, Passwoerter());
                 form.Close();
             }
         }
@@ -80,7 +84,7 @@ namespace Tests.QuataNia
                 PasswortSetzen("geraten", "neuesPasswort");
 
                 Assert.Equal(new[] { "Das alte Passwort ist falsch!" }, Meldungen);
-                Assert.Equal(new[] { "altesPasswort", "berndsPasswort" }, Passwoerter());
+                Assert.Equal(new[] { Geheim("altesPasswort"), Geheim("berndsPasswort") }, Passwoerter());
                 Application.OpenForms.Cast<Form>().Single(f => f.Name == "FormUDVAppPasswortAendern").Close();
                 form.Close();
             }

@@ -22,7 +22,7 @@ namespace Tests.QuataNia
         private DialogResult _ergebnis;
 
         /// <summary>
-        /// Upload der App (unverschlüsselt, ohne Formularwerte, App-Benutzer "monteur" mit neuem Passwort) und Hauptfenster;
+        /// Upload der App (nur Parameter und Benutzer verschlüsselt, ohne Formularwerte, App-Benutzer "monteur" mit neuem Passwort) und Hauptfenster;
         /// der Dialog wird mit "Datenaustausch durchführen" und "Schliessen" bedient.
         /// </summary>
         private syneVo.FormHaupt Starten(string importAktiv)
@@ -31,8 +31,8 @@ namespace Tests.QuataNia
             Directory.CreateDirectory(Upload);
             Directory.CreateDirectory(ausgang);
             Sql(Path.Combine(Upload, "app.db3"),
-                "CREATE TABLE UDVParameter (ParameterName TEXT, ParameterWert TEXT); INSERT INTO UDVParameter VALUES ('UDV Apps > Allgemein > DB verschlüsseln', '0'); " +
-                "CREATE TABLE UDVBenutzer (BenutzerName TEXT, Passwort TEXT, PasswortAenderungDatum TEXT); INSERT INTO UDVBenutzer VALUES ('monteur', 'neu', '13.12.2026 10:00:00'); " +
+                "CREATE TABLE UDVParameter (ParameterName TEXT, ParameterWert TEXT); INSERT INTO UDVParameter VALUES ('" + App("UDV Apps > Allgemein > DB verschlüsseln") + "', '" + App("0") + "'); " +
+                "CREATE TABLE UDVBenutzer (BenutzerName TEXT, Passwort TEXT, PasswortAenderungDatum TEXT); INSERT INTO UDVBenutzer VALUES ('" + App("monteur") + "', 'neu', '" + App("13.12.2026 10:00:00") + "'); " +
                 "CREATE TABLE UDVFormulare (TabellenId TEXT, ImportIndex INTEGER, ObjektFeld TEXT, IdFeld TEXT, ObjektTyp TEXT, ObjektBezeichnungFeld TEXT); " +
                 "CREATE TABLE UDVFormularWerte (TabellenId TEXT, ObjektId TEXT, FeldName TEXT, FeldWert TEXT); " +
                 "CREATE TABLE UDVAuswahlfelder (Id INTEGER, TabellenId TEXT, FeldName TEXT, Wert TEXT, Schluessel TEXT);");
@@ -62,6 +62,9 @@ namespace Tests.QuataNia
             };
             return Hauptfenster(Parameter, "Datenquellen");
         }
+
+        /// <summary>Wie die App Parameter und Benutzer in ihrer Datenbank ablegt: verschlüsselt</summary>
+        private static string App(string text) => syneVo.StringCipher.Encrypt(text);
 
         private string Wert(string name)
         {
