@@ -698,8 +698,9 @@ namespace SYVELIO
                         m_fgSQLiteFunktionenRegistriert = true;
                     }
                 }
-                // Unter Mono liefert DbProviderFactories für "System.Data.OleDb" nur den nicht umgesetzten OleDb-Stub: hier der Access-Ersatz.
-                m_DbFactory = provider == "System.Data.OleDb" ? OleDbFactory.Instance : DbProviderFactories.GetFactory(provider);
+                // Unter Mono liefert DbProviderFactories für "System.Data.OleDb" nur den nicht umgesetzten OleDb-Stub: hier der
+                // Access-Ersatz, bei einem Oracle-Provider im Verbindungsstring der Oracle-Ersatz.
+                m_DbFactory = provider == "System.Data.OleDb" ? OleDbFactory.Fuer(VerbStr) : DbProviderFactories.GetFactory(provider);
                 m_Verbindung = m_DbFactory.CreateConnection();
                 bool isOracleConnection = m_Verbindung.GetType().FullName == "Oracle.DataAccess.Client.OracleConnection" ||
                                           m_Verbindung.GetType().FullName == "Oracle.ManagedDataAccess.Client.OracleConnection";

@@ -137,6 +137,17 @@ namespace JetOleDb
         public override DbDataAdapter CreateDataAdapter() { return new OleDbDataAdapter(); }
 
         public override DbParameter CreateParameter() { return new OleDbParameter(); }
+
+        /// <summary>
+        /// Die Fabrik zum Verbindungsstring, wie OleDb den Provider wählt: ein Oracle-Provider (OraOLEDB, MSDAORA) geht an
+        /// den Oracle-Ersatz (DbProviderFactories "Oracle.ManagedDataAccess.Client"), jeder andere an diesen Access-Ersatz.
+        /// </summary>
+        public static DbProviderFactory Fuer(string verbindungsString)
+        {
+            string provider = new OleDbConnectionStringBuilder(verbindungsString).Provider;
+            return Regex.IsMatch(provider, @"^\s*(OraOLEDB\.Oracle|MSDAORA)(\.\d+)?\s*$", RegexOptions.IgnoreCase)
+                ? DbProviderFactories.GetFactory("Oracle.ManagedDataAccess.Client") : Instance;
+        }
     }
 
     public sealed class OleDbConnectionStringBuilder : DbConnectionStringBuilder

@@ -6,8 +6,9 @@ using Xunit;
 namespace Tests.QuataNia
 {
     /// <summary>
-    /// "Strom-Power-Factory: Prüfung" über den Verteiler der Sonderfunktionen auf der Tabelle der Prüfungen (Oracle-Ersatz
-    /// auf dem lokalen PostgreSQL): die Trafodaten aus den Abfragen der Parameter werden geprüft, der Stand des Tages wird
+    /// "Strom-Power-Factory: Prüfung" über den Verteiler der Sonderfunktionen auf der Tabelle der Prüfungen, deren Datenquelle
+    /// wie in PowerFactoryDatenpruefung über OleDb mit dem Provider OraOLEDB verbunden ist (Oracle-Ersatz auf dem lokalen
+    /// PostgreSQL): die Trafodaten aus den Abfragen der Parameter werden geprüft, der Stand des Tages wird
     /// eingetragen und das Protokoll als Dokument abgelegt; ein Stationstrafo mit unbekannter Schaltgruppe wird im
     /// Protokoll und im Stand vermerkt, die gültigen nicht.
     /// </summary>
@@ -34,7 +35,9 @@ namespace Tests.QuataNia
                 "CREATE TABLE T_Dokumente (DokuId COUNTER PRIMARY KEY, Ordner TEXT(255), Bezeichnung TEXT(255), DateiName TEXT(255), ErstelltAm DATETIME, ErfasstAm DATETIME, " +
                 "ErfasstVon TEXT(255), Bemerkung MEMO, DateiPfadOri MEMO, UDVVerweis TEXT(255), UDVSchluesselFeld TEXT(255), UDVSchluesselWert TEXT(255), ObjektBezeichner TEXT(255), " +
                 "UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, Aufnahmedatum DATETIME);\n");
-            string parameter = ParameterDatenbank(OracleDatenquelle("Strom") +
+            string parameter = ParameterDatenbank(
+                "INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS) VALUES ('OraOLEDB', 'System.Data.OleDb', 'Provider=OraOLEDB.Oracle.1;Data Source=^Datenquelle;User Id=^Anmeldename;Password=^Kennwort', 'Oracle');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle, Anmeldename, Kennwort) VALUES ('Strom', 'OraOLEDB', 'oradb.example', '" + OracleBenutzer + "', 'kennwort');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', '" + dokuVwg + "');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', '" + dokumente + "');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Strom > Power Factory Prüfung > SQL Stationstrafos', 'SELECT * FROM T_PF_STAT ORDER BY ID');\n" +
