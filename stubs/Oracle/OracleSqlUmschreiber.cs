@@ -321,12 +321,23 @@ $oracle$";
         private static string Bezeichner(string text)
         {
             string innen = text.Substring(1, text.Length - 2);
-            return innen == innen.ToUpperInvariant() ? "\"" + innen.ToLowerInvariant() + "\"" : text;
+            return innen == innen.ToUpperInvariant() && !Systemspalten.Contains(innen) ? "\"" + innen.ToLowerInvariant() + "\"" : text;
         }
+
+        /// <summary>
+        /// Die Systemspalten jeder PostgreSQL-Tabelle, bei Oracle gewöhnliche Spaltennamen (XMIN, XMAX ...): sie bleiben groß
+        /// und gequotet, wie Oracle sie führt, und sind so keine Systemspalten.
+        /// </summary>
+        private static readonly HashSet<string> Systemspalten = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "xmin", "xmax", "cmin", "cmax", "ctid", "tableoid" };
 
         private static void Wort(List<Token> tokens, int i, bool ddl)
         {
             Token t = tokens[i];
+            if (Systemspalten.Contains(t.Text))
+            {
+                t.Text = "\"" + t.Text.ToUpperInvariant() + "\"";
+                return;
+            }
             Token vor = Vorher(tokens, i);
             if (vor != null && vor.IstZeichen("."))
             {
@@ -361,6 +372,11 @@ $oracle$";
                     if (stern >= 0 && tokens[auf].IstZeichen("(") && tokens[stern].IstZeichen("*"))
                     {
                         tokens[stern].Text = "38";
+                    }
+                    else if (w == "FLOAT" && stern >= 0 && tokens[auf].IstZeichen("("))
+                    {
+                        // FLOAT(126): Stellen im Binärsystem, keine Nachkommastellen wie bei numeric(126)
+                        Ersetzen(tokens, auf, Schliessende(tokens, auf), "");
                     }
                     break;
                 case "DATE":

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -7,33 +8,36 @@ using static Tests.Fenster;
 namespace Tests.QuataNia
 {
     /// <summary>
-    /// "Instandhaltung: Intervalle (mit Meldung)" über den Verteiler der Sonderfunktionen (Datenquelle
-    /// &lt;Kürzel&gt;_SACHINFO.NET im Oracle-Ersatz auf dem lokalen PostgreSQL): für ein Objekt ohne Durchführung wird der
-    /// nächste Intervallbeginn als individueller Zeitpunkt eingetragen; ein Intervallbeginn, der kein Tag und Monat
-    /// "TT.MM." ist, wird gemeldet und es wird nichts eingetragen. "Instandhaltung: Einrichtung" legt auf der gewählten
-    /// Oracle-Datenquelle über das Einrichtungsfenster die Tabellen, Sichten und Auswahlfelder, in der Parameter-Datenbank
-    /// die UDV-Tabellen mit Feldern und die Struktur unter dem Strukturcode an; ohne virtuellen Benutzer (Pflichtfeld)
-    /// bleibt das Fenster offen und es wird nichts angelegt. Aus dem Einrichtungsfenster kommt die Sparte VIRTUELL in die
-    /// Parameter.mdb des Auskunftssystems.
+    /// "Instandhaltung: Einrichtung" legt auf der gewählten Oracle-Datenquelle &lt;Kürzel&gt;_SACHINFO.NET (Oracle-Ersatz auf
+    /// dem lokalen PostgreSQL) über das Einrichtungsfenster die Tabellen, Sichten und Auswahlfelder, in der
+    /// Parameter-Datenbank die UDV-Tabellen mit Feldern und die Struktur unter dem Strukturcode an; zuvor legt das Skript
+    /// "ORA Tabellen" des Fensters die Tabellen des virtuellen Benutzers an. Ohne virtuellen Benutzer (Pflichtfeld) bleibt
+    /// das Fenster offen und es wird nichts angelegt. Aus dem Einrichtungsfenster kommt die Sparte VIRTUELL in die
+    /// Parameter.mdb des Auskunftssystems. "Instandhaltung: Intervalle (mit Meldung)" über den Verteiler der
+    /// Sonderfunktionen auf dem Eingerichteten: für ein Objekt ohne Durchführung wird der nächste Intervallbeginn als
+    /// individueller Zeitpunkt eingetragen; ein Intervallbeginn, der kein Tag und Monat "TT.MM." ist, wird gemeldet und es
+    /// wird nichts eingetragen.
     /// </summary>
     public class InstandhaltungTests : QuataNiaTest
     {
-        private syneVo.FormHaupt Anlegen(string vonDatum)
+        /// <summary>
+        /// Eingerichtete Instandhaltung mit einer Arbeit samt Intervallbeginn vonDatum für die Objektart der eingerichteten
+        /// Objekte; objekt ist deren UDV-Tabelle und Id.
+        /// </summary>
+        private syneVo.FormHaupt Anlegen(string vonDatum, out string objekt)
         {
-            OracleSql("CREATE TABLE T_IH_ARBEITEN_DURCHFUEHRUNG (ID_GUID VARCHAR2(50), IH_OBJEKT VARCHAR2(255), IH_ARBEIT VARCHAR2(255))");
-            OracleSql("CREATE TABLE T_IH_ARBEITEN_INTERVALLE (ID_GUID VARCHAR2(50), ID_DURCHFUEHRUNG VARCHAR2(50), VON_DATUM VARCHAR2(20), BIS_DATUM VARCHAR2(20), ZEITRAHMEN VARCHAR2(20), ZEITRAHMEN_MANUELL VARCHAR2(20))");
-            OracleSql("CREATE TABLE MV_IH_OBJEKTE (UDV_OBJEKTTABELLE VARCHAR2(255), UDV_OBJEKTNAME VARCHAR2(255), UDV_OBJEKTID VARCHAR2(50), IH_OBJEKTART VARCHAR2(255))");
-            OracleSql("CREATE TABLE V_IH_ARBEITEN (IH_ARBEITART VARCHAR2(255), UDV_OBJEKTNAME VARCHAR2(255), IH_LETZTE_DURCHFUEHRUNG DATE)");
-            OracleSql("CREATE TABLE T_IH_ZEITEN_INDIVIDUELL (ID_GUID VARCHAR2(50) DEFAULT 'neu', UDV_OBJEKTTABELLE VARCHAR2(255), UDV_OBJEKTID VARCHAR2(50), IH_ARBEITART VARCHAR2(255), ZEITPUNKT_INDIVIDUELL DATE, ZEITRAHMEN_MANUELL VARCHAR2(20))");
-            OracleSql("INSERT INTO T_IH_ARBEITEN_DURCHFUEHRUNG VALUES ('D1', 'Pumpwerk', 'Wartung')");
-            OracleSql("INSERT INTO T_IH_ARBEITEN_INTERVALLE (ID_GUID, ID_DURCHFUEHRUNG, VON_DATUM) VALUES ('I1', 'D1', '" + vonDatum + "')");
-            OracleSql("INSERT INTO MV_IH_OBJEKTE VALUES ('Pumpwerke', 'PW Nord', 'P1', 'Pumpwerk')");
-            string parameter = ParameterDatenbank(OracleDatenquelle("QN_SACHINFO.NET") +
-                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Kunde > Kürzel', 'QN');\n" +
-                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
-                "VALUES ('Objekte', 'Objekte', 'Objekt', 'QN_SACHINFO.NET', 'MV_IH_OBJEKTE', 'SELECT UDV_OBJEKTID, UDV_OBJEKTNAME FROM MV_IH_OBJEKTE', 'UDV_OBJEKTID', 'UDV_OBJEKTNAME', TRUE, '');\n" +
-                Feld("Objekte", "UDV_OBJEKTID", "String", 1, "Id") + Feld("Objekte", "UDV_OBJEKTNAME", "String", 2, "Name") + Struktur("Objekte"));
-            return Hauptfenster(parameter, "Objekte");
+            string parameter;
+            syneVo.FormHaupt form = Datenquellen(out parameter);
+            Einrichten(form, f =>
+            {
+                Steuerelemente(f).OfType<TextBox>().Single(t => t.Text == "").Text = "30";
+                Klicken(f, "OK");
+            });
+            string[] o = OracleZeilen("SELECT DISTINCT IH_OBJEKTART, UDV_OBJEKTTABELLE, UDV_OBJEKTID FROM MV_IH_OBJEKTE").Single();
+            OracleSql("INSERT INTO T_IH_ARBEITEN_DURCHFUEHRUNG (ID_GUID, NAME, IH_OBJEKT, IH_ARBEIT, ZEITRAHMEN, ZYKLISCH) VALUES ('D1', 'Wartung', '" + o[0] + "', 'Wartung', '1J', 1)");
+            OracleSql("INSERT INTO T_IH_ARBEITEN_INTERVALLE (ID_DURCHFUEHRUNG, VON_DATUM) VALUES ('D1', '" + vonDatum + "')");
+            objekt = o[1] + "|" + o[2];
+            return form;
         }
 
         private string[] Zeiten()
@@ -44,12 +48,13 @@ namespace Tests.QuataNia
         [Fact]
         public void NaechsterIntervallbeginnWirdEingetragen()
         {
-            using (syneVo.FormHaupt form = Anlegen("01.01."))
+            string objekt;
+            using (syneVo.FormHaupt form = Anlegen("01.01.", out objekt))
             {
                 Assert.True(Sonderfunktion(form, "Instandhaltung: Intervalle (mit Meldung)"));
 
                 Assert.Equal(new[] { "Intervalle setzen durchgeführt." }, Meldungen);
-                Assert.Equal(new[] { "Pumpwerke|P1|Wartung|01.01." + (DateTime.Now.Year + 1) }, Zeiten());
+                Assert.Equal(new[] { objekt + "|Wartung|01.01." + (DateTime.Now.Year + 1) }, Zeiten());
                 form.Close();
             }
         }
@@ -57,7 +62,7 @@ namespace Tests.QuataNia
         [Fact]
         public void IntervallbeginnOhneTagUndMonatWirdGemeldet()
         {
-            using (syneVo.FormHaupt form = Anlegen("1.1."))
+            using (syneVo.FormHaupt form = Anlegen("1.1.", out _))
             {
                 Assert.True(Sonderfunktion(form, "Instandhaltung: Intervalle (mit Meldung)"));
 
@@ -68,18 +73,19 @@ namespace Tests.QuataNia
         }
 
         /// <summary>
-        /// Hauptfenster auf der UDV-Tabelle der Datenquellen, die Oracle-Datenquelle "IH" gewählt.
+        /// Hauptfenster auf der UDV-Tabelle der Datenquellen, die Oracle-Datenquelle "QN_SACHINFO.NET" (Kundenkürzel QN) gewählt.
         /// </summary>
         private syneVo.FormHaupt Datenquellen(out string parameter)
         {
             parameter = System.IO.Path.Combine(Ordner, "Parameter", "syneVo.mdb");
-            ParameterDatenbank(OracleDatenquelle("IH") +
+            ParameterDatenbank(OracleDatenquelle("QN_SACHINFO.NET") +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Kunde > Kürzel', 'QN');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + parameter + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
                 "VALUES ('Datenquellen', 'Datenquellen', 'Datenquelle', 'Para', 'T_Daten_Quellen', 'SELECT Name, Anmeldename FROM T_Daten_Quellen', 'Name', 'Name', FALSE, '');\n" +
                 Feld("Datenquellen", "Name", "String", 1) + Feld("Datenquellen", "Anmeldename", "String", 2) + Struktur("Datenquellen"));
             var form = Hauptfenster(parameter, "Datenquellen");
-            Waehle(form, "Name", "IH");
+            Waehle(form, "Name", "QN_SACHINFO.NET");
             Schreibmodus(form);
             return form;
         }
@@ -90,16 +96,40 @@ namespace Tests.QuataNia
         }
 
         /// <summary>
-        /// "Instandhaltung: Einrichtung" auf der gewählten Datenquelle; bedienen bekommt das Einrichtungsfenster, sobald es
-        /// modal offen ist (ausgeführt nach dem Takt des Fensterfängers, damit Meldungen dabei mitgelesen werden).
+        /// "Instandhaltung: Einrichtung" auf der gewählten Datenquelle; sobald das Einrichtungsfenster modal offen ist
+        /// (ausgeführt nach dem Takt des Fensterfängers, damit Meldungen dabei mitgelesen werden), wird sein Skript
+        /// "ORA Tabellen" (Deskriptoren, Elemente der Grafik usw., auf die die Sichten verweisen) Anweisung für Anweisung im
+        /// Schema des virtuellen Benutzers (hier derselbe) ausgeführt, wie der Benutzer es aus dem Editor tut; dann bekommt
+        /// bedienen das Fenster.
         /// </summary>
         private void Einrichten(syneVo.FormHaupt form, System.Action<Form> bedienen)
         {
-            // Deskriptoren und Elemente der Grafik im Schema des virtuellen Benutzers (hier derselbe), auf die die Sichten verweisen
-            OracleSql("CREATE TABLE T_DESKRIPTOR (ENUM NUMBER(15), NAME VARCHAR2(255), WERT VARCHAR2(2000))");
-            OracleSql("CREATE TABLE T_ELEMENTE (ENUM NUMBER(15), XA NUMBER, YA NUMBER)");
-            DialogBedienen = f => f.BeginInvoke((Action)(() => bedienen(f)));
+            Exception skriptFehler = null;
+            DialogBedienen = f => f.BeginInvoke((Action)(() =>
+            {
+                string[] vorher = Directory.GetFiles(Path.GetTempPath(), "*.txt");
+                Label skript = Steuerelemente(f).OfType<Label>().Single(l => l.Text == "ORA Tabellen");
+                skript.Parent.Controls.OfType<Button>().Single(b => b.Top == skript.Top).PerformClick();
+                string datei = Directory.GetFiles(Path.GetTempPath(), "*.txt").Except(vorher).Single(d => File.ReadAllText(d).Contains("CREATE TABLE T_DESKRIPTOR"));
+                try
+                {
+                    foreach (string sql in File.ReadAllText(datei).Split(';').Where(a => !string.IsNullOrWhiteSpace(a)))
+                        OracleSql(sql);
+                }
+                catch (Exception ex)
+                {
+                    skriptFehler = ex;
+                    Klicken(f, "Abbrechen");
+                    return;
+                }
+                finally
+                {
+                    File.Delete(datei);
+                }
+                bedienen(f);
+            }));
             Assert.True(Sonderfunktion(form, "Instandhaltung: Einrichtung"));
+            Assert.Null(skriptFehler);
         }
 
         private static void Klicken(Form f, string text)
@@ -121,9 +151,9 @@ namespace Tests.QuataNia
 
                 Assert.Empty(Meldungen);
                 Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == "Instandhaltung einrichten");
-                Assert.Equal(new[] { "t_deskriptor", "t_elemente", "t_ih_arbeiten_durchfuehrung", "t_ih_auswahlfelder", "t_ih_handbuecher", "t_ih_zeiten_individuell",
+                Assert.Equal(new[] { "t_ih_arbeiten_durchfuehrung", "t_ih_arbeiten_intervalle", "t_ih_auswahlfelder", "t_ih_handbuecher", "t_ih_zeiten_individuell",
                                      "v_ih_arbeiten", "v_ih_arbeiten_dummy", "v_ih_aufwand_dummy", "v_ih_aufwand_gesamt", "v_ih_aufwand_zutun", "v_ih_gesamt", "v_ih_gesamt_dummy",
-                                     "v_ih_objekte", "v_iha_dummy", "v_iho_dummy" }, OracleObjekte());
+                                     "v_ih_objekte", "v_iha_dummy", "v_iho_dummy" }, OracleObjekte().Where(t => t.Contains("_ih")));
                 Assert.True(System.Convert.ToInt32(OracleSql("SELECT COUNT(*) FROM T_IH_AUSWAHLFELDER")) > 0);
                 Assert.Equal(9, AccessZeilen(parameter, "SELECT Id FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Instandhaltung > %'").Count);
                 Assert.True(AccessZeilen(parameter, "SELECT FeldName FROM T_Sachdaten_Felder WHERE TabellenId = 'Instandhaltung > anstehende Arbeiten'").Count > 0);
@@ -150,7 +180,7 @@ namespace Tests.QuataNia
 
                 Assert.True(offenGeblieben);
                 Assert.Equal(new[] { "Bitte füllen Sie die mit * gekennzeichneten Felder!" }, Meldungen);
-                Assert.Equal(new[] { "t_deskriptor", "t_elemente" }, OracleObjekte());
+                Assert.Empty(OracleObjekte().Where(t => t.Contains("_ih")));
                 Assert.Empty(AccessZeilen(parameter, "SELECT Id FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Instandhaltung > %'"));
                 form.Close();
             }

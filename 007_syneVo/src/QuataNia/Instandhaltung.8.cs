@@ -126,6 +126,15 @@ GROUP BY
 
 ", m_DBBenutzer, m_DBTabellenPraefix, m_DBBenutzerVirtuell));
 
+            // Copy of V_IH_OBJEKTE taken at creation, like MV_IHO_DUMMY of V_IHO_DUMMY. "Instandhaltung: Intervalle" reads
+            // the objects of each object kind from it, so it must follow V_IH_OBJEKTE.
+            m_SQLs.Add(string.Format(@"
+
+  CREATE MATERIALIZED VIEW {0}.MV{1}OBJEKTE (UDV_GEWERK, UDV_OBJEKTART, UDV_OBJEKTNAME, UDV_OBJEKTID, UDV_OBJEKTTABELLE, UDV_ZUSTAND, UDV_MUTTER_OBJEKTART, UDV_MUTTER_OBJEKTNAME, UDV_MUTTER_OBJEKTID, UDV_MUTTER_OBJEKTTABELLE, IH_OBJEKTART, BESCHREIBUNG, GEMEINDE, STRASSE, HAUSNUMMER, LAGEINFO, UDV_OBJEKTSICHTBAR, DATENBANK, ENUM, XA, YA, ID_GUID)
+  AS SELECT * FROM V_IH_OBJEKTE
+
+", m_DBBenutzer, m_DBTabellenPraefix, m_DBBenutzerVirtuell));
+
 
             // UNION ALL keeps duplicates, and V_IH_GESAMT joins each row here that matches on
             // IH_ArbeitArt and UDV_ObjektName. A task row present twice here therefore gives two
