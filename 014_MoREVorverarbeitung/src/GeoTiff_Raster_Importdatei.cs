@@ -463,6 +463,7 @@ namespace MoRE.Vorverarbeitung
 				{
 
 					dataset3 = Gdal.wrapper_GDALTranslate(tiffdatei_transformiert[0].FullName, _dataset, work_options3, null, null);
+					dataset3.Dispose();
 				}
 				catch (Exception exc)
 				{

@@ -42,15 +42,15 @@ INSERT INTO T_Daten_Provider VALUES ('Npgsql', 'Host={pgHost};Port={pgPort};Data
             return ordner;
         }
 
-        /// <summary>ein GeoTIFF 3 x 2 Pixel (EPSG:25832), von PostGIS geschrieben</summary>
-        private static void GeoTiffSchreiben(PgDatenbank pg, string datei)
+        /// <summary>ein GeoTIFF (Vorgabe: 3 x 2 Pixel, EPSG:25832), von PostGIS geschrieben</summary>
+        private static void GeoTiffSchreiben(PgDatenbank pg, string datei, string raster = null)
         {
             using (var c = new NpgsqlConnection(pg.Verbindungsstring))
             {
                 c.Open();
                 using (var cmd = new NpgsqlCommand(@"SET postgis.gdal_enabled_drivers = 'GTiff';
-SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 5600000, 100, -100, 0, 0, 25832), '32BF'::text, 1, -9999),
-       1, 1, 1, ARRAY[[1,2,3],[4,5,6]]::double precision[][]))", c))
+SELECT ST_AsTIFF(" + (raster ?? @"ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 5600000, 100, -100, 0, 0, 25832), '32BF'::text, 1, -9999),
+       1, 1, 1, ARRAY[[1,2,3],[4,5,6]]::double precision[][])") + ")", c))
                     File.WriteAllBytes(datei, (byte[])cmd.ExecuteScalar());
             }
         }
@@ -91,10 +91,10 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
         }
 
         /// <summary>GeoTIFF hoehe.tif als Importdatei, Raster-Erstanalyse</summary>
-        private static string HoeheErstanalysieren(PgDatenbank pg)
+        private static string HoeheErstanalysieren(PgDatenbank pg, string raster = null)
         {
             string ordner = Arbeitsordner(pg);
-            GeoTiffSchreiben(pg, Path.Combine(ordner, "hoehe.tif"));
+            GeoTiffSchreiben(pg, Path.Combine(ordner, "hoehe.tif"), raster);
             pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Höhe', '{ordner}', 'hoehe.tif', 'r', '{ordner}')");
             Assert.True(Erstanalyse(ordner));
             return ordner;
@@ -116,18 +116,18 @@ SELECT ST_AsTIFF(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 560000
             return ordner;
         }
 
-        /// <summary>Importpaket ip-1 (Zellen 0..2 rechts, 1..2 hoch, nach EPSG:sridZiel) von hoehe.tif, Raster-Subset wie syneVo
+        /// <summary>Importpaket ip-1 (Vorgabe: Zellen 0..2 rechts, 1..2 hoch, nach EPSG:sridZiel) von hoehe.tif, Raster-Subset wie syneVo
         /// ("MoRE: VV: Raster: Erzeuge Subsets ..."); gibt das entstandene Datenpaket zurück</summary>
-        private static string HoeheSubsetErzeugen(PgDatenbank pg, out string ordner, int sridZiel = 25833)
+        private static string HoeheSubsetErzeugen(PgDatenbank pg, out string ordner, int sridZiel = 25833, string raster = null, string indizes = "0, 2, 1, 2")
         {
-            ordner = HoeheErstanalysieren(pg);
+            ordner = HoeheErstanalysieren(pg, raster);
             pg.Sql($@"UPDATE vv_daten.t_imp_dateien SET srid = 25832;
 INSERT INTO vv_daten.t_geobereiche VALUES ('geo-1', 'Testgebiet', 'tg', 499990, 500310, 5599790, 5600010);
 INSERT INTO vv_daten.t_variablenbereiche VALUES ('vb-1', 'Höhe', 'hoehe', '');
 INSERT INTO vv_daten.t_variablenbereiche_variablen (id_guid, id_upper, name, bezeichner, einheit_original, einheit_neu) VALUES ('var-1', 'vb-1', 'Band 1', 'Höhe', 'm', 'm');
 INSERT INTO vv_daten.t_importpakete (id_guid, id_upper, bezeichner, id_guid_geobereich, raumbereich, srid_ziel, rechtsachsename, hochachsename,
   von_rechts_index, bis_rechts_index, von_hoch_index, bis_hoch_index, raum_resampling_methode, id_guid_variablenbereich)
-  VALUES ('ip-1', '{Id}', 'Hoehe Testgebiet', 'geo-1', 'gesamt', {sridZiel}, 'X', 'Y', 0, 2, 1, 2, 'NearestNeighbour', 'vb-1')");
+  VALUES ('ip-1', '{Id}', 'Hoehe Testgebiet', 'geo-1', 'gesamt', {sridZiel}, 'X', 'Y', {indizes}, 'NearestNeighbour', 'vb-1')");
             Assert.True(Vorverarbeiten(ordner, "r", vorverarbeitung =>
             {
                 vorverarbeitung.Instanziiere(Id, "ImportdateiErzeugeSubsets_Raster");
@@ -347,6 +347,22 @@ INSERT INTO vv_daten.t_datenpakete_tags (id_guid, id_upper, objekttyp, ebene, p1
                 // die Zellen 0..1 der oberen Zeile von hoehe.tif, an ihrer Lage im Quellsystem
                 Assert.Equal(new double[] { 1, 2 }, Rasterwerte(pg, datenpaket));
                 Assert.Equal(new object[] { 500000.0, 5600000.0, 100.0, -100.0, 25832 }, pg.Zeilen($"SELECT ST_UpperLeftX(r), ST_UpperLeftY(r), ST_ScaleX(r), ST_ScaleY(r), ST_SRID(r) FROM vv_daten.v_datenpakete_endraster WHERE id_datenpaket = '{datenpaket}'")[0]);
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void RasterSubsetAusMehrerenStreifenBehaeltDieZellwerte()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                // 200 x 150 Zellen mit Wert = Zeile * 1000 + Spalte; GDAL schreibt sie in 15 Streifen zu 10 Zeilen
+                string datenpaket = HoeheSubsetErzeugen(pg, out string ordner, 25832,
+                    "ST_MapAlgebra(ST_AddBand(ST_MakeEmptyRaster(200, 150, 500000, 5600000, 100, -100, 0, 0, 25832), '32BF'::text, 0, -9999), 1, '32BF', '([rast.y] - 1) * 1000 + [rast.x] - 1')",
+                    "10, 59, 20, 79");
+
+                // Hochwert-Indizes 20..79 zählen von unten: Zeilen 71..129, Spalten 10..58, keine Zelle NODATA
+                Assert.Equal(Enumerable.Range(71, 59).SelectMany(zeile => Enumerable.Range(10, 49).Select(spalte => zeile * 1000.0 + spalte)), Rasterwerte(pg, datenpaket));
                 Directory.Delete(ordner, true);
             }
         }
