@@ -13,11 +13,21 @@ namespace Tests.Hauptfenster
     /// Datensatzes (bnDokuVwg) nimmt ein Dokument auf; der Knopf der Tabellendokumente (bnTabellenDokumente) zeigt die
     /// Dokumente der Tabelle ("[Tabelle: Orte]", Verweise auf Dateien der Referenz-Dokumentenverwaltung), der des
     /// Datensatzes die des Datensatzes; ein Doppelklick übergibt das Dokument dem Dateiöffner des Desktops
-    /// (stubs/XdgOpen im PATH) ohne Fehlermeldung.
+    /// (stubs/XdgOpen im PATH) ohne Fehlermeldung. Mit der Dokumentenverwaltung in einer Datenquelle ("DokuVwg >
+    /// Datenquelle", Oracle-Ersatz, eigener Benutzer) nimmt "Hinzufügen..." des Fensters ein Dokument dort auf.
     /// </summary>
     public class DokumentenverwaltungTests : Hauptfenster
     {
         private string _dokuVwg;
+        private readonly string _oracle = "T_HF_" + Guid.NewGuid().ToString("N").Substring(0, 10).ToUpperInvariant();
+
+        public override void Dispose()
+        {
+            // das Schema des Oracle-Benutzers über die Verbindung des Programms löschen
+            if (Form != null && Form.m_fgDokuAlternativ)
+                Form.m_DBDokuAlternativ.SQLAktion("DROP SCHEMA " + _oracle + " CASCADE");
+            base.Dispose();
+        }
 
         private void DokuVwgStarten(string eintraege = "")
         {
@@ -64,6 +74,25 @@ namespace Tests.Hauptfenster
             Assert.Equal(new[] { "plan.pdf", "Orte", "[Ort: Aachen]", "False" }, Wert("SELECT DateiName, UDVTabId, UDVBezeichnerPfad, verschluesselt FROM T_Dokumente"));
             Assert.True(File.Exists(Path.Combine(Ordner, "Parameter", "Dokumente", "plan.pdf")));
             fenster.Close();
+        }
+
+        [Fact]
+        public void DatenquelleNimmtDokumenteAuf()
+        {
+            Starten("INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS) VALUES ('Ora', 'Oracle.ManagedDataAccess.Client', 'Data Source=^Datenquelle;User Id=^Anmeldename;Password=^Kennwort', 'Oracle');\n" +
+                    "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle, Anmeldename, Kennwort) VALUES ('Doku', 'Ora', 'ORCL', '" + _oracle + "', 'kennwort');\n" +
+                    "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > Datenquelle', 'Doku');\n");
+            Assert.True(new syneVo.Sonderfunktionen(Form, "DokuVwg: Tabellen erzeugen", Form.pbSQLite, Form.lbProgressBar).Ausfuehren());
+            string datei = Path.Combine(Ordner, "plan.pdf");
+            File.WriteAllText(datei, "Plan");
+            ListView liste = Liste("bnDokuVwg", "m_FormDoku");
+            Dateiwahl(datei);
+            Schaltflaeche(liste.FindForm(), "Hinzufügen...");
+
+            // keine Meldung nach der des Anlegens (der Start meldet die noch fehlenden Tabellen)
+            Assert.Equal("In der Datenquelle 'Doku' angelegt: T_Dokumente, T_Parameter_Allgemein", Meldungen.Last());
+            Assert.Equal(new[] { "plan" }, liste.Items.Cast<ListViewItem>().Select(e => e.Text));
+            liste.FindForm().Close();
         }
 
         [Fact]

@@ -177,18 +177,9 @@ namespace syneVo
                         dateiName = string.IsNullOrEmpty(unterordner) ? Path.GetFileName(datei) : Path.Combine(unterordner, Path.GetFileName(datei));
                         File.Copy(datei, Path.Combine(Ordner, dateiName), true);
                     }
-                    DbConnection verbindung = m_FormHaupt.m_fgDokuAlternativ ? m_FormHaupt.m_DBDokuAlternativ.Verbindung : m_FormHaupt.m_DBDoku.Verbindung;
-                    using (DbCommand befehl = verbindung.CreateCommand())
-                    {
-                        befehl.CommandText = "INSERT INTO T_Dokumente (Ordner, Bezeichnung, DateiName, ErfasstAm, ErfasstVon, DateiPfadOri, UDVTabId, UDVBezeichnerPfad, Bemerkung) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)";
-                        foreach (object wert in new object[] { "", beschreibung, dateiName, DateTime.Now, Environment.UserName, datei, m_FormHaupt.m_TabellenInfo.Id, udvBezeichner, bemerkung == "" ? (object)DBNull.Value : bemerkung })
-                        {
-                            DbParameter parameter = befehl.CreateParameter();
-                            parameter.Value = wert;
-                            befehl.Parameters.Add(parameter);
-                        }
-                        befehl.ExecuteNonQuery();
-                    }
+                    using (QuataNia.DatenbankZugriff doku = new QuataNia.DatenbankZugriff(m_FormHaupt))
+                        doku.Ausfuehren("INSERT INTO T_Dokumente (Ordner, Bezeichnung, DateiName, ErfasstAm, ErfasstVon, DateiPfadOri, UDVTabId, UDVBezeichnerPfad, Bemerkung) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8)",
+                                        "", beschreibung, dateiName, DateTime.Now, Environment.UserName, datei, m_FormHaupt.m_TabellenInfo.Id, udvBezeichner, bemerkung == "" ? null : bemerkung);
                 }
                 catch (Exception)
                 {
