@@ -71,7 +71,7 @@ namespace Tests.QuataNia
                 Assert.Equal(new[] { "Sie haben keine Berechtigung diese Funktion auszuführen." }, Meldungen);
                 Assert.DoesNotContain(fenster, Application.OpenForms.Cast<Form>());
                 Assert.Equal(new[] { "t_cu_auswahlfelder", "t_cu_dienste", "t_cu_dienste_fasern", "t_cu_dienste_untergeordnet", "t_cu_dienste_verfolgen", "t_cu_kabel", "t_cu_kabel_fasern",
-                                     "t_cu_knoten", "t_cu_rangier_felder", "t_cu_rangier_steckplaetze", "t_cu_rangier_steckplatz_verb", "t_cu_vwg_reihenfolge", "t_vorhanden" }, OracleTabellen());
+                                     "t_cu_knoten", "t_cu_rangier_felder", "t_cu_rangier_steckplaetze", "t_cu_rangier_steckplatz_verb", "t_cu_vwg_farbcode", "t_cu_vwg_reihenfolge", "t_vorhanden" }, OracleTabellen());
                 Assert.Equal(702, System.Convert.ToInt32(OracleSql("SELECT COUNT(*) FROM T_CU_VWG_REIHENFOLGE")));
                 Assert.Equal(31, Anzahl("SELECT COUNT(*) FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Telekomm > Kupfer > %'"));
                 Assert.True(Anzahl("SELECT COUNT(*) FROM T_Sachdaten_Felder WHERE TabellenId = 'Telekomm > Kupfer > Kabel > Fasern'") > 0);
@@ -101,16 +101,23 @@ namespace Tests.QuataNia
             }
         }
 
+        /// <summary>
+        /// Tabellen des Strom- und des Fachschalen-Benutzers (hier der Benutzer des Tests), die Kunden, Fördertatbestände und Kupfer-Kabel lesen.
+        /// </summary>
+        private void StromTabellen()
+        {
+            foreach (string t in new[] { "T_DESKRIPTOR (ENUM NUMBER(10), NAME VARCHAR2(50), WERT VARCHAR2(255))", "T_LAYER (LAYER_ID NUMBER(10), LAYERNAME VARCHAR2(255))",
+                                         "T_ELEMENTE (ENUM NUMBER(10), TYP VARCHAR2(2), LAYER_ID NUMBER(10), PAR_T_01 VARCHAR2(50), PAR_D_01 VARCHAR2(50), PAR_D_02 NUMBER(10), PAR_D_03 NUMBER(10))",
+                                         "T_RELATION (ENUM_MASTER NUMBER(10), ENUM_DETAIL NUMBER(10))", "T_LTGDEF (LBZ VARCHAR2(50), TYP VARCHAR2(50), QUERSCHNITT VARCHAR2(50), AUFBAU VARCHAR2(50))" })
+                OracleSql("CREATE TABLE " + t);
+        }
+
         [Fact]
         public void LWLInfrastrukturWirdEingerichtet()
         {
+            StromTabellen();
             using (syneVo.FormHaupt form = Anlegen())
             {
-                // Tabellen des Strom- und des Fachschalen-Benutzers (hier der Benutzer des Tests), die Kunden und Fördertatbestände lesen.
-                foreach (string t in new[] { "T_DESKRIPTOR (ENUM NUMBER(10), NAME VARCHAR2(50), WERT VARCHAR2(255))", "T_LAYER (LAYER_ID NUMBER(10), LAYERNAME VARCHAR2(255))",
-                                             "T_ELEMENTE (ENUM NUMBER(10), TYP VARCHAR2(2), LAYER_ID NUMBER(10), PAR_T_01 VARCHAR2(50), PAR_D_01 VARCHAR2(50), PAR_D_02 NUMBER(10), PAR_D_03 NUMBER(10))",
-                                             "T_RELATION (ENUM_MASTER NUMBER(10), ENUM_DETAIL NUMBER(10))", "T_LTGDEF (LBZ VARCHAR2(50), TYP VARCHAR2(50), QUERSCHNITT VARCHAR2(50))" })
-                    OracleSql("CREATE TABLE " + t);
                 Form fenster = Einrichtungsfenster(form, "LWL Infrastruktur einrichten");
                 Steuerelemente(fenster).OfType<TextBox>().First(t => t.Text == "" && !t.ReadOnly).Text = "Netz";
                 Steuerelemente(fenster).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
@@ -269,6 +276,34 @@ namespace Tests.QuataNia
                 foreach (string t in new[] { "CU", "LWL" })
                     Assert.Equal(new[] { "MUX 1|1|Kunde X" }, OracleZeilen("SELECT d.NAME, u.NUMMER, u.NAME FROM T_" + t + "_DIENSTE_UNTERGEORDNET u JOIN T_" + t + "_DIENSTE d ON d.ID_GUID = u.ID_DIENST")
                                                                   .Select(z => string.Join("|", z)));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void KupferTabellenOeffnenNachLWL()
+        {
+            StromTabellen();
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                // wie im Fehlerbericht: erst LWL (eigener Strukturcode), dann Kupfer (ohne die gleichen Druck-Parameter) auf derselben Datenquelle
+                Form fenster = Einrichtungsfenster(form, "LWL Infrastruktur einrichten");
+                Steuerelemente(fenster).OfType<TextBox>().Single(t => t.Text == "20").Text = "30";
+                Steuerelemente(fenster).OfType<TextBox>().First(t => t.Text == "" && !t.ReadOnly).Text = "Netz";
+                Steuerelemente(fenster).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                fenster = Einrichtungsfenster(form, "Kupfer Infrastruktur einrichten");
+                Steuerelemente(fenster).OfType<CheckBox>().Single(c => c.Text.StartsWith("Druck Parameter")).Checked = false;
+                Steuerelemente(fenster).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                Assert.All(Meldungen, m => Assert.Equal("Sie haben keine Berechtigung diese Funktion auszuführen.", m));
+
+                // jede eingerichtete Kupfer-Tabelle hat Felder, und ihre Abfrage öffnet ohne fehlende Spalte, Funktion oder Tabelle (ORA-00904, ORA-00942)
+                Assert.Empty(AccessZeilen(_parameter, "SELECT Id FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Telekomm > Kupfer%' EXCEPT SELECT TabellenId FROM T_Sachdaten_Felder"));
+                foreach (string id in AccessZeilen(_parameter, "SELECT Id FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Telekomm > Kupfer%'").Select(z => z[0]))
+                {
+                    Assert.True(form.TabellenInfoLesen(id, ref form.m_TabellenInfo), id);
+                    Assert.True(form.DataGridFuellen("", false, false, true), id);
+                }
+                Assert.DoesNotContain(Meldungen, m => m.Contains("ORA-00904") || m.Contains("ORA-00942"));
                 form.Close();
             }
         }

@@ -61,7 +61,8 @@ namespace QuataNia
 	VERTRAG_ENDE DATE, 
 	BETREIBER VARCHAR2(255 BYTE), 
 	NUMMER_BETREIBER VARCHAR2(50 BYTE),
-    ID_DIENST VARCHAR2(50 BYTE)
+    ID_DIENST VARCHAR2(50 BYTE),
+    SERVICENUMMER VARCHAR2(510 BYTE)
    ) ;
 --------------------------------------------------------
 --  DDL for Table T{1}DIENSTE_FASERN
@@ -114,7 +115,8 @@ namespace QuataNia
 	BEMERKUNGEN VARCHAR2(255 BYTE), 
 	ID_GUID VARCHAR2(50 BYTE), 
 	EIGENTUEMER VARCHAR2(255 BYTE), 
-	NAME VARCHAR2(255 BYTE)
+	NAME VARCHAR2(255 BYTE), 
+	FARBCODE VARCHAR2(4000 BYTE)
    ) ;
 --------------------------------------------------------
 --  DDL for Table T{1}KABEL_FASERN
@@ -151,6 +153,8 @@ namespace QuataNia
    (	NAME VARCHAR2(255 BYTE), 
 	TYP VARCHAR2(20 BYTE), 
 	ANZ_STECKPLAETZE NUMBER(*,0), 
+	ANZ_STECKPLAETZE2 NUMBER(*,0), 
+	STECKPLATZ_TYP VARCHAR2(255 BYTE), 
 	BEMERKUNGEN VARCHAR2(1000 BYTE), 
 	ID_KNOTEN VARCHAR2(50 BYTE), 
 	ID_GUID VARCHAR2(50 BYTE) DEFAULT NULL, 
@@ -194,7 +198,15 @@ namespace QuataNia
 
    COMMENT ON COLUMN {0}.T{1}RANGIER_STECKPLATZ_VERB.ID_RANGIER_STECKPLATZ_NACH IS 'Verbindung zu Steckplatz';
    COMMENT ON COLUMN {0}.T{1}RANGIER_STECKPLATZ_VERB.ID_RANGIER_STECKPLATZ_VON IS 'MutterId';
+--------------------------------------------------------
+--  DDL for Table T{1}VWG_FARBCODE
+--------------------------------------------------------
 
+  CREATE TABLE {0}.T{1}VWG_FARBCODE 
+   (	FARBCODE VARCHAR2(4000 BYTE), 
+	FASERNUMMER NUMBER, 
+	FARBE VARCHAR2(255 BYTE)
+   ) ;
 --------------------------------------------------------
 --  DDL for Table T{1}VWG_REIHENFOLGE
 --------------------------------------------------------
