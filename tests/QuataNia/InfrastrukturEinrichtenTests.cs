@@ -22,14 +22,25 @@ namespace Tests.QuataNia
         private string _parameter;
 
         /// <summary>
-        /// Einrichtungsfenster für die gewählte Oracle-Datenquelle "TK", Strukturcode 20.
+        /// Einrichtungsfenster für die gewählte Oracle-Datenquelle "TK", Strukturcode 20 (oder strukturcode).
         /// </summary>
-        private Form Einrichtungsfenster(syneVo.FormHaupt form, string titel)
+        private Form Einrichtungsfenster(syneVo.FormHaupt form, string titel, string strukturcode = "20")
         {
             Schreibmodus(form);
             Assert.True(Sonderfunktion(form, titel.Substring(0, titel.IndexOf(' ')) + ": Infrastruktur einrichten"));
             Form fenster = Application.OpenForms.Cast<Form>().Single(f => f.Text == titel);
-            Steuerelemente(fenster).OfType<TextBox>().Last(t => t.Text == "" && !t.ReadOnly).Text = "20";
+            Steuerelemente(fenster).OfType<TextBox>().Last(t => t.Text == "" && !t.ReadOnly).Text = strukturcode;
+            return fenster;
+        }
+
+        /// <summary>
+        /// "LWL: Infrastruktur einrichten" über seinen Dialog mit dem Projekt "Netz"; gibt den Dialog zurück.
+        /// </summary>
+        private Form LWLEinrichten(syneVo.FormHaupt form, string strukturcode = "20")
+        {
+            Form fenster = Einrichtungsfenster(form, "LWL Infrastruktur einrichten", strukturcode);
+            Steuerelemente(fenster).OfType<TextBox>().First(t => t.Text == "" && !t.ReadOnly).Text = "Netz";
+            Steuerelemente(fenster).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
             return fenster;
         }
 
@@ -118,9 +129,7 @@ namespace Tests.QuataNia
             StromTabellen();
             using (syneVo.FormHaupt form = Anlegen())
             {
-                Form fenster = Einrichtungsfenster(form, "LWL Infrastruktur einrichten");
-                Steuerelemente(fenster).OfType<TextBox>().First(t => t.Text == "" && !t.ReadOnly).Text = "Netz";
-                Steuerelemente(fenster).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                Form fenster = LWLEinrichten(form);
 
                 // Ohne das Herstellerrecht wird gemeldet, die Einrichtung läuft ohne Log weiter.
                 Assert.Equal(new[] { "Sie haben keine Berechtigung diese Funktion auszuführen." }, Meldungen);
@@ -156,9 +165,7 @@ namespace Tests.QuataNia
         {
             using (syneVo.FormHaupt form = Anlegen())
             {
-                Form fenster = Einrichtungsfenster(form, "LWL Infrastruktur einrichten");
-                Steuerelemente(fenster).OfType<TextBox>().First(t => t.Text == "" && !t.ReadOnly).Text = "Netz";
-                Steuerelemente(fenster).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                LWLEinrichten(form);
                 form.Close();
             }
             string p = OracleSql("SELECT ID_GUID FROM T_LWL_PROJEKTE").ToString();
@@ -260,8 +267,7 @@ namespace Tests.QuataNia
             {
                 Steuerelemente(Einrichtungsfenster(form, "Kupfer Infrastruktur einrichten")).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
                 // die LWL-Migration legt alles im Projekt "Stadtwerke Mellenor" an; eigener Strukturcode, die Druck-Parameter hat Kupfer schon angelegt
-                Form fenster = Einrichtungsfenster(form, "LWL Infrastruktur einrichten");
-                Steuerelemente(fenster).OfType<TextBox>().Single(t => t.Text == "20").Text = "30";
+                Form fenster = Einrichtungsfenster(form, "LWL Infrastruktur einrichten", "30");
                 Steuerelemente(fenster).OfType<TextBox>().First(t => t.Text == "" && !t.ReadOnly).Text = "Stadtwerke Mellenor";
                 Steuerelemente(fenster).OfType<CheckBox>().Single(c => c.Text == "Druck Parameter anlegen").Checked = false;
                 Meldungen.Clear();
@@ -287,11 +293,8 @@ namespace Tests.QuataNia
             using (syneVo.FormHaupt form = Anlegen())
             {
                 // wie im Fehlerbericht: erst LWL (eigener Strukturcode), dann Kupfer (ohne die gleichen Druck-Parameter) auf derselben Datenquelle
-                Form fenster = Einrichtungsfenster(form, "LWL Infrastruktur einrichten");
-                Steuerelemente(fenster).OfType<TextBox>().Single(t => t.Text == "20").Text = "30";
-                Steuerelemente(fenster).OfType<TextBox>().First(t => t.Text == "" && !t.ReadOnly).Text = "Netz";
-                Steuerelemente(fenster).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
-                fenster = Einrichtungsfenster(form, "Kupfer Infrastruktur einrichten");
+                LWLEinrichten(form, "30");
+                Form fenster = Einrichtungsfenster(form, "Kupfer Infrastruktur einrichten");
                 Steuerelemente(fenster).OfType<CheckBox>().Single(c => c.Text.StartsWith("Druck Parameter")).Checked = false;
                 Steuerelemente(fenster).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
                 Assert.All(Meldungen, m => Assert.Equal("Sie haben keine Berechtigung diese Funktion auszuführen.", m));
