@@ -286,19 +286,38 @@ namespace Tests.QuataNia
             }
         }
 
+        /// <summary>
+        /// Wie im Fehlerbericht: erst LWL (eigener Strukturcode), dann Kupfer (ohne die gleichen Druck-Parameter) auf
+        /// derselben Datenquelle über ihre Dialoge eingerichtet; danach sind die Meldungen geleert.
+        /// </summary>
+        private syneVo.FormHaupt KupferNachLWL()
+        {
+            StromTabellen();
+            syneVo.FormHaupt form = Anlegen();
+            LWLEinrichten(form, "30");
+            Form fenster = Einrichtungsfenster(form, "Kupfer Infrastruktur einrichten");
+            Steuerelemente(fenster).OfType<CheckBox>().Single(c => c.Text.StartsWith("Druck Parameter")).Checked = false;
+            Steuerelemente(fenster).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            Assert.All(Meldungen, m => Assert.Equal("Sie haben keine Berechtigung diese Funktion auszuführen.", m));
+            Meldungen.Clear();
+            return form;
+        }
+
+        /// <summary>
+        /// Öffnet die eingerichtete Tabelle id unter dem Mutterdatensatz mutterId, wie der Strukturbaum sie öffnet.
+        /// </summary>
+        private static void Oeffnen(syneVo.FormHaupt form, string id, string mutterId)
+        {
+            Assert.True(form.TabellenInfoLesen(id, ref form.m_TabellenInfo), id);
+            form.m_TabellenInfo.MutterIdWert = mutterId;
+            Assert.True(form.DataGridFuellen("", false, false, true), id);
+        }
+
         [Fact]
         public void KupferTabellenOeffnenNachLWL()
         {
-            StromTabellen();
-            using (syneVo.FormHaupt form = Anlegen())
+            using (syneVo.FormHaupt form = KupferNachLWL())
             {
-                // wie im Fehlerbericht: erst LWL (eigener Strukturcode), dann Kupfer (ohne die gleichen Druck-Parameter) auf derselben Datenquelle
-                LWLEinrichten(form, "30");
-                Form fenster = Einrichtungsfenster(form, "Kupfer Infrastruktur einrichten");
-                Steuerelemente(fenster).OfType<CheckBox>().Single(c => c.Text.StartsWith("Druck Parameter")).Checked = false;
-                Steuerelemente(fenster).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
-                Assert.All(Meldungen, m => Assert.Equal("Sie haben keine Berechtigung diese Funktion auszuführen.", m));
-
                 // jede eingerichtete Kupfer-Tabelle hat Felder, und ihre Abfrage öffnet ohne fehlende Spalte, Funktion oder Tabelle (ORA-00904, ORA-00942)
                 Assert.Empty(AccessZeilen(_parameter, "SELECT Id FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Telekomm > Kupfer%' EXCEPT SELECT TabellenId FROM T_Sachdaten_Felder"));
                 foreach (string id in AccessZeilen(_parameter, "SELECT Id FROM T_Sachdaten_Tabellen WHERE Id LIKE 'Telekomm > Kupfer%'").Select(z => z[0]))
@@ -307,6 +326,47 @@ namespace Tests.QuataNia
                     Assert.True(form.DataGridFuellen("", false, false, true), id);
                 }
                 Assert.DoesNotContain(Meldungen, m => m.Contains("ORA-00904") || m.Contains("ORA-00942"));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void KupferAdernFolgenDerAnzahlFasern()
+        {
+            using (syneVo.FormHaupt form = KupferNachLWL())
+            {
+                // das SQL vor dem Laden der Adern legt fehlende Adern bis zur Anzahl an und löscht die darüber
+                OracleSql("INSERT INTO T_CU_DIENSTE (ID_GUID, NUMMER, NAME, ANZAHL_FASERN) VALUES ('D1', 1, 'Kunde A', 4)");
+                Oeffnen(form, "Telekomm > Kupfer > Dienste > Fasern", "D1");
+                Assert.Equal(new[] { "1", "2", "3", "4" }, OracleZeilen("SELECT NUMMER FROM T_CU_DIENSTE_FASERN ORDER BY NUMMER").Select(z => z[0]));
+                OracleSql("UPDATE T_CU_DIENSTE SET ANZAHL_FASERN = 2");
+                Oeffnen(form, "Telekomm > Kupfer > Dienste > Fasern", "D1");
+                Assert.Equal(new[] { "1", "2" }, OracleZeilen("SELECT NUMMER FROM T_CU_DIENSTE_FASERN ORDER BY NUMMER").Select(z => z[0]));
+                Assert.Empty(Meldungen);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void KupferTrennleisteWirdUnterDemKnotenAngelegt()
+        {
+            using (syneVo.FormHaupt form = KupferNachLWL())
+            {
+                OracleSql("INSERT INTO T_CU_KNOTEN (ID_GUID, NUMMER) VALUES ('K1', 1)");
+                Schreibmodus(form);
+                Oeffnen(form, "Telekomm > Kupfer > Knoten > Trennleisten", "K1");
+                // DN, Name und Anzahl der Klemmen im Eigenschaftsfenster, DO
+                T Privat<T>(string name) => (T)typeof(syneVo.FormHaupt).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form);
+                void Setzen(string feld, string wert) => Privat<PropertyGridEx.PropertyGridEx>("EigFen").Item.Cast<PropertyGridEx.CustomProperty>().Single(p => p.Name == feld).Value = wert;
+                Privat<ToolStripItem>("bnDatensatzNeu").PerformClick();
+                Setzen("Name", "TL 1");
+                Setzen("Anz steckplaetze", "10");
+                Privat<ToolStripItem>("bnDatensatzOk").PerformClick();
+
+                // die Zeile mit dem Leistentyp der Vorlage ('Reihenleiste') und ihre zehn Klemmen
+                Assert.Empty(Meldungen);
+                Assert.Equal(new[] { "TL 1|4|Reihenleiste|K1|10" }, OracleZeilen("SELECT f.NAME, f.TYP, f.LEISTEN_TYP, f.ID_KNOTEN, COUNT(s.ID_GUID) FROM T_CU_RANGIER_FELDER f " +
+                                                                                 "JOIN T_CU_RANGIER_STECKPLAETZE s ON s.ID_RANGIER_FELD = f.ID_GUID GROUP BY f.NAME, f.TYP, f.LEISTEN_TYP, f.ID_KNOTEN").Select(z => string.Join("|", z)));
                 form.Close();
             }
         }

@@ -125,6 +125,7 @@ WHERE
   ID_Dienst = ''^MutterId''
   AND Nummer > ( SELECT Anzahl_Fasern FROM T{1}DIENSTE WHERE ID_GUID = ''^MutterId'' )
 
+#
 
 /* Wenn geloescht wurde muessen die moegliche aufgelegt Fasern aus den Steckplaetzen korrigiert werden */
 UPDATE
