@@ -226,9 +226,7 @@ namespace Tests.QuataNia
             using (syneVo.FormHaupt form = LWLNetz("S"))
             {
                 // die Steckplätze des Splitterfelds, wie sie der Objektbaum unter dem Knoten 1 öffnet
-                form.TabellenInfoLesen("Telekomm > LWL > Knoten > Splitter > Steckplätze", ref form.m_TabellenInfo);
-                form.m_TabellenInfo.MutterIdWert = "F1";
-                form.DataGridFuellen("", false, false, true);
+                Oeffnen(form, "Telekomm > LWL > Knoten > Splitter > Steckplätze", "F1");
                 Schreibmodus(form);
                 WaehleAlle(form, "Steckplatz: Nummer", "1", "2");
                 var ausgaenge = new System.Collections.Generic.List<string>();
