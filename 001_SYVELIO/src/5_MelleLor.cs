@@ -102,6 +102,7 @@ namespace SYVELIO
             double Angle;
             if (Station(ZEin, out Angle, out AbstandAus))
             {
+                AbstandAus = Math.Abs(AbstandAus);
                 return true;
             }
             // der Geometrische Abstand zum kürzesten Eckpunkt der Folge ist gefragt
@@ -304,13 +305,13 @@ namespace SYVELIO
 
         public static void ZeigeFehler(string Meldung, System.Exception exe)
         {
-            // These overloads show the text and exception without masking the password.
-            MessageBox.Show(Meldung + "\n------------------\n" + exe?.ToString(), Assembly.GetCallingAssembly().GetName().Name, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            // The text and exception are shown with the password masked.
+            MessageBox.Show((Meldung + "\n------------------\n" + exe?.ToString()).Replace(m_Pw, "***"), Assembly.GetCallingAssembly().GetName().Name, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
 
         public static void ZeigeIgnorierbarenFehler(string Meldung, System.Exception exe)
         {
-            Meldung = Meldung + "\n------------------\n" + exe?.ToString();
+            Meldung = (Meldung + "\n------------------\n" + exe?.ToString()).Replace(m_Pw, "***");
             ZeigeWennNichtGestartetPerInvoke(Meldung);
         }
 
@@ -497,8 +498,8 @@ namespace SYVELIO
         //INI IniReadValue
         public string IniReadValue(string Section, string Key, string Default)
         {
-            System.Text.StringBuilder temp = new System.Text.StringBuilder(255);
-            // The size passed is 1024 while the builder starts with capacity 255. A missing key
+            System.Text.StringBuilder temp = new System.Text.StringBuilder(1024);
+            // The size passed is 1024, matching the builder's capacity. A missing key
             // and an empty value both come back as an empty buffer, so both return Default.
             int i = GetPrivateProfileString(Section, Key, string.Empty, temp, 1024, m_IniPfad);
             if (temp.Length > 0)
