@@ -402,7 +402,7 @@ ADD " + spalteBzw + " " + spaltenDefinition + " ";
             // Splits the invariant-culture text at the point. Values in exponent form, such as
             // 1E-05, have no point to split and so give wrong digit counts.
             string[] sTeile = Regex.Split(Convert.ToString(dWertEin,CultureInfo.InvariantCulture), @"\.");
-            string sVorkomma = sTeile[0];
+            string sVorkomma = sTeile[0].TrimStart('-');
             string sNachkomma = string.Empty;
             if (sTeile.Length > 1)
             {
@@ -1017,6 +1017,13 @@ ADD " + spalteBzw + " " + spaltenDefinition + " ";
             }
             
 
+            //Dateiname des zippfiles prüfen, bevor Dateien verschoben werden
+            if(zipdatei.FullName.Contains("ZIP_PH1"))
+            {
+                meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Der Dateiname für die Zipdatei" + "\r\n" + "\r\n" + zipdatei + "\r\n" + "\r\n" + "enthält noch Platzhalter." + "\r\n" + "Diese müssen aber ersetzt werden!" + "\r\n" + "\r\n" + "Wurden dazu im Aufgaben-SQL die Felder ZIP_PH1 und ZIP_PH2 erzeugt/abgefragt?"));
+                return false;
+            }
+
             // The staging folder sits beside the zip target. Anything already in it also goes into
             // the archive.
             tempunterorder = zipdatei.DirectoryName + @"\originale";
@@ -1058,15 +1065,6 @@ ADD " + spalteBzw + " " + spaltenDefinition + " ";
             }
 
             
-
-            //bevor gezippt wird, Dateiname des zippfiles prüfen
-            if(zipdatei.FullName.Contains("ZIP_PH1"))
-            {
-                meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Der Dateiname für die Zipdatei" + "\r\n" + "\r\n" + zipdatei + "\r\n" + "\r\n" + "enthält noch Platzhalter." + "\r\n" + "Diese müssen aber ersetzt werden!" + "\r\n" + "\r\n" + "Wurden dazu im Aufgaben-SQL die Felder ZIP_PH1 und ZIP_PH2 erzeugt/abgefragt?"));
-                return false;
-            }
-
-
 
             // Errors from here on are not caught and reach the caller.
             System.IO.Compression.ZipFile.CreateFromDirectory(tempunterorder, zipdatei.FullName);
