@@ -212,10 +212,10 @@ namespace SYVELIO
             catch (Exception ex)
             {
                 // The password value in the connection string is masked before it is shown or
-                // stored. Only word characters are replaced, so with "Password=ab;cd" the result
-                // is "Password=***;cd".
+                // stored. The whole value up to the next ";" (or the quoted value) is replaced,
+                // so with "Password=ab!cd;x" the result is "Password=***;x".
                 String ErrMsg = String.Format("kann Verbindung '{0}' nicht herstellen!\n{1}\n\n{2})",
-                    Regex.Replace(VerbStr, @"((Jet\s*OLEDB:Database\s*)?Password\s*=\s*)(\w*)", "$1***", RegexOptions.IgnoreCase), ex.Message, ex.StackTrace);
+                    Regex.Replace(VerbStr, @"((Jet\s*OLEDB:Database\s*)?(Password|Pwd)\s*=\s*)(""[^""]*""|'[^']*'|[^;]*)", "$1***", RegexOptions.IgnoreCase), ex.Message, ex.StackTrace);
                 if (m_fgFlrMdg)
                 {
                     MeldungsFenster.Zeigen(ErrMsg);
@@ -267,10 +267,13 @@ namespace SYVELIO
                         // bool.Parse throws if AllowDBNull is DBNull, because its string is empty.
                         // The catch below then shows the error and returns null.
                         pFeldInfo.Nullable = bool.Parse(Spalte[SchemaTableColumn.AllowDBNull].ToString());
-                        // A Decimal with scale 0 is reported as Int32. For example, NUMBER(10,0)
-                        // becomes Int32 even when its precision goes beyond the range of Int32.
+                        // A Decimal with scale 0 is reported as Int32 only when its precision
+                        // fits into Int32 (at most 9 digits); otherwise it stays Decimal.
+                        int praezision;
                         if (pFeldInfo.Typ == "Decimal"
-                            && pFeldInfo.NumericScale == "0")
+                            && pFeldInfo.NumericScale == "0"
+                            && int.TryParse(pFeldInfo.NumericPrecision, out praezision)
+                            && praezision <= 9)
                         {
                             pFeldInfo.Typ = "Int32";
                         }
@@ -482,11 +485,18 @@ namespace SYVELIO
         {
             if (m_Transaktion != null)
             {
-                m_Transaktion.Rollback();
-                // The transaction is reopened after the rollback so later statements still run
-                // inside a transaction. If BeginTransaction fails here, the error is shown or
-                // stored by TransaktionBeginnen and m_Transaktion keeps the rolled-back object.
-                TransaktionBeginnen();
+                try
+                {
+                    m_Transaktion.Rollback();
+                    // The transaction is reopened after the rollback so later statements still run
+                    // inside a transaction. If BeginTransaction fails here, the error is shown or
+                    // stored by TransaktionBeginnen and m_Transaktion keeps the rolled-back object.
+                    TransaktionBeginnen();
+                }
+                catch
+                {
+                    // A failing rollback must not hide the original statement error.
+                }
             }
         }
 

@@ -121,6 +121,27 @@ namespace Tests.JetOleDb
         }
 
         [Fact]
+        public void KennwortImVerbindungsfehlerGanzMaskiert()
+        {
+            Assert.True(OleDbDienste.GibJetOleDbProvider(out string provider));
+            var db = new DB { FehlerMeldungAusgeben = false };
+            Assert.False(db.Verbinden(string.Format("{0};Data Source={1};Jet OLEDB:Database Password=ge!heim;Persist Security Info=False",
+                provider, Path.Combine(m_Ordner, "fehlt", "Test.mdb"))));
+            Assert.Contains("Jet OLEDB:Database Password=***;Persist Security Info=False", db.AusStatus);
+            Assert.DoesNotContain("heim", db.AusStatus);
+        }
+
+        [Fact]
+        public void DezimalfeldOhneNachkommaNurBisNeunStellenAlsInt32()
+        {
+            using (DB db = Verbinden())
+            {
+                Assert.True(db.SQLAktion("CREATE TABLE T_Zaehler (Stand DECIMAL(12,0), Stelle DECIMAL(4,0))"), db.AusStatus);
+                Assert.Equal(new[] { "Decimal", "Int32" }, db.Felder("T_Zaehler").Select(f => f.Typ).ToArray());
+            }
+        }
+
+        [Fact]
         public void FalscherTabellennameWieJetGemeldet()
         {
             using (DB db = Verbinden())
