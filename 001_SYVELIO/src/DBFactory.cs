@@ -117,6 +117,7 @@ namespace SYVELIO
             kloneDBFactory.m_DbFactory = this.Provider == "System.Data.OleDb" ? OleDbFactory.Instance : DbProviderFactories.GetFactory(this.Provider);
             kloneDBFactory.m_Rdr = null;
             kloneDBFactory.m_Transaktion = null;
+            kloneDBFactory._istInTransaktion = false;
             kloneDBFactory.m_Verbindung = null;
             return kloneDBFactory;
         }
@@ -556,7 +557,14 @@ namespace SYVELIO
         {
             if (m_Transaktion != null)
             {
-                m_Transaktion.Rollback();
+                try
+                {
+                    m_Transaktion.Rollback();
+                }
+                catch
+                {
+                    // A failing rollback must not hide the original statement error.
+                }
                 _istInTransaktion = false;
                 Verbinden(this.Provider, this.VerbindungsString);
                 TransaktionBeginnen();
@@ -759,7 +767,7 @@ namespace SYVELIO
             {
                 // The password value is masked before the connection string is put into the
                 // message and the log.
-                string VerbStrAusgabe = Regex.Replace(VerbStr, @"((Jet\s*OLEDB:Database\s*)?Password\s*=\s*)(.+)(?!;)", "$1***", RegexOptions.IgnoreCase);
+                string VerbStrAusgabe = Regex.Replace(VerbStr, @"((Jet\s*OLEDB:Database\s*)?(Password|Pwd)\s*=\s*)(.+)(?!;)", "$1***", RegexOptions.IgnoreCase);
                 string Fehler = String.Format("Kann Verbindung '{0}' nicht herstellen!\n{1}\n\n{2})", VerbStrAusgabe,
                                                                                                      ex.InnerException != null ? ex.InnerException.Message : ex.Message,
                                                                                                      ex.StackTrace);

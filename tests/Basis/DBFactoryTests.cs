@@ -78,6 +78,42 @@ namespace Tests.Basis
         }
 
         [Fact]
+        public void KlonInnerhalbEinerTransaktionBeginntEigeneTransaktion()
+        {
+            using (var db = Verbinden())
+            {
+                Assert.True(db.TransaktionBeginnen(), db.AusStatus);
+                // Wie HaltungenKlassifizieren: Klon der Verbindung, neu verbunden, mit eigener Transaktion
+                using (var klon = db.Klonen())
+                {
+                    Assert.True(db.TransaktionBeenden(), db.AusStatus);
+                    Assert.True(klon.Verbinden(klon.Provider, klon.VerbindungsString), klon.AusStatus);
+                    Assert.True(klon.TransaktionBeginnen(), klon.AusStatus);
+                    Assert.True(klon.SQLAktion("DELETE FROM t_messung"), klon.AusStatus);
+                    Assert.True(klon.TransaktionAbbrechen(), klon.AusStatus);
+                    Assert.Equal(3L, Wert(klon, "SELECT COUNT(*) FROM t_messung"));
+                }
+            }
+        }
+
+        [Fact]
+        public void ScheiterndesZuruecksetzenVerdecktNichtDenFehler()
+        {
+            using (var db = Verbinden())
+            {
+                // ON CONFLICT ROLLBACK: SQLite beendet die Transaktion selbst, das Rollback danach scheitert
+                Assert.True(db.SQLAktion("CREATE TABLE t_ort (name TEXT UNIQUE ON CONFLICT ROLLBACK)"), db.AusStatus);
+                Assert.True(db.SQLAktion("INSERT INTO t_ort (name) VALUES ('Nord')"), db.AusStatus);
+                Assert.True(db.TransaktionBeginnen(), db.AusStatus);
+                Assert.False(db.SQLAktion("INSERT INTO t_ort (name) VALUES ('Nord')"));
+                Assert.Contains("UNIQUE constraint failed", db.AusStatus);
+                Assert.True(db.SQLAktion("INSERT INTO t_ort (name) VALUES ('Süd')"), db.AusStatus);
+                Assert.True(db.TransaktionBeenden(), db.AusStatus);
+                Assert.Equal(2L, Wert(db, "SELECT COUNT(*) FROM t_ort"));
+            }
+        }
+
+        [Fact]
         public void FalscherTabellennameWirdGemeldetOderUebergangen()
         {
             using (var db = Verbinden())
