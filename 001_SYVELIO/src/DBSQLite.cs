@@ -213,6 +213,7 @@ namespace SYVELIO
             catch (Exception exc)
             {
                 MeldungsFenster.Zeigen(exc);
+                return false;
             }
             finally
             {
@@ -442,6 +443,7 @@ namespace SYVELIO
                 if (m_Transaktion != null)
                 {
                     m_Transaktion.Dispose();
+                    m_Transaktion = null;
                 }
 
                 if (m_Verbindung != null)
@@ -618,7 +620,14 @@ namespace SYVELIO
         {
             if (m_Transaktion != null)
                 {
-                   m_Transaktion.Rollback();
+                    try
+                    {
+                        m_Transaktion.Rollback();
+                    }
+                    catch
+                    {
+                        // A failing rollback must not hide the original statement error.
+                    }
                     TransaktionBeginnen();
                 }
         }

@@ -97,6 +97,21 @@ namespace Tests.Basis
         }
 
         [Fact]
+        public void DBSQLiteNachSchliessenInTransaktionNeuVerbinden()
+        {
+            using (Verbinden()) { }
+            using (var sqlite = new DBSQLite { FehlerMeldungAusgeben = false })
+            {
+                Assert.True(sqlite.Verbinden("Data Source=" + m_Datei), sqlite.AusStatus);
+                Assert.True(sqlite.TransaktionBeginnen(), sqlite.AusStatus);
+                sqlite.Schliessen();
+                Assert.True(sqlite.Verbinden("Data Source=" + m_Datei), sqlite.AusStatus);
+                Assert.True(sqlite.SQLAktion("DELETE FROM t_messung WHERE ort = 'Nord'"), sqlite.AusStatus);
+                Assert.Equal(2, sqlite.DatensaetzeBetroffen);
+            }
+        }
+
+        [Fact]
         public void ScheiterndesZuruecksetzenVerdecktNichtDenFehler()
         {
             using (var db = Verbinden())
