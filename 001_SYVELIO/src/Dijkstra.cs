@@ -153,7 +153,7 @@ namespace SYVELIO
             KantenListe = KantenListeEin;
 
             // Menge aller Knoten
-            List<Knoten> KnotenListe = new List<Knoten>();
+            KnotenListe = new List<Knoten>();
 
             // Menge von Knoten die wir noch nicht betrachtet haben
             KnotenBasisListe = new List<Knoten>();
@@ -271,6 +271,15 @@ namespace SYVELIO
          * */
         private void DistanzenBerechnen(Knoten start)
         {
+            // Datenstrukturen für jeden Aufruf neu initialisieren
+            KnotenBasisListe.Clear();
+            foreach (Knoten Kn in KnotenListe)
+            {
+                KnotenVorherListe[Kn.Name] = null;
+                KnotenBasisListe.Add(Kn);
+                Dist[Kn.Name] = Double.MaxValue;
+            }
+
             // Distanzdictionary setzen auf null zum Start - Bezug - 0 Distanz zum Startpunkt
             Dist[start.Name] = 0.0;
 
