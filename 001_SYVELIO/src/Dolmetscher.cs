@@ -133,6 +133,7 @@ namespace SYVELIO
                     return DeutscherBegriff;
                 }
             }
+            m_DB.Reader.Close();
             // Unknown terms are inserted with an empty translation column so they can be filled in
             // later. Caching the German term prevents a second insert in this session.
             strSQL = string.Format("INSERT INTO T_Dolmetscher ( Deutsch ) VALUES( '{0}' )", Erweiterungen.AlsTextFuerSql(DeutscherBegriff));
@@ -193,6 +194,7 @@ namespace SYVELIO
                 m_Map[strKey] = strAusSpracheSql;
                 return strAusSpracheSql;
             }
+            m_DB.Reader.Close();
             strSQL = string.Format("INSERT INTO T_Dolmetscher ( Kontext, Deutsch ) VALUES( '{0}', '{1}' )", Erweiterungen.AlsTextFuerSql(Kontext), Erweiterungen.AlsTextFuerSql(DeutscherBegriff));
             m_DB.SQLAktion(strSQL);
             m_Map[strKey] = DeutscherBegriff;
