@@ -124,19 +124,18 @@ namespace SYVELIO
                 BinaryWriter schreiber = new BinaryWriter(zieldatei, Encoding.UTF8);
                 // Each pass reads up to 1024 characters. 1024 is a multiple of 4, so a full block
                 // is a whole number of Base64 groups and decodes alone: 1024 characters give 256
-                // groups, which give 768 bytes. The last, shorter block still decodes the leftover
-                // bytes from the previous read, because Read does not clear the buffer.
-                while (base64datei.Read(puffer, 0, puffer.Length) > 0)
+                // groups, which give 768 bytes. Only the characters read in the current pass are
+                // decoded.
+                int gelesen;
+                while ((gelesen = base64datei.Read(puffer, 0, puffer.Length)) > 0)
                 {
                     // The bytes are turned back into text with the system code page before
                     // decoding. The Base64 alphabet is ASCII, so any ASCII-compatible code page
                     // gives the same characters.
-                    string base64block = Encoding.Default.GetString(puffer);
+                    string base64block = Encoding.Default.GetString(puffer, 0, gelesen);
                     try
                     {
-                        byte[] dekodiert = Convert.FromBase64String(base64block);
-                        string dekodierterText = Encoding.Default.GetString(dekodiert);
-                        byte[] bytes = Encoding.Default.GetBytes(dekodierterText);
+                        byte[] bytes = Convert.FromBase64String(base64block);
                         schreiber.Write(bytes, 0, bytes.Length);
                     }
                     catch
@@ -396,10 +395,17 @@ namespace SYVELIO
                 // and this loop throws.
                 foreach (Dictionary<string, string> datensatz in _oracletabelledereinzelthemen.Values)
                 {
-                    // parameter is the same object as MaileingangsparasAllgemein, not a copy.
-                    // Every loop pass overwrites its Themenname, AufgabenOrdner and filter fields,
-                    // and every EingangsThema created here holds that one shared instance.
-                    parameter = this.MaileingangsparasAllgemein;
+                    // parameter is a new copy of MaileingangsparasAllgemein for each loop pass, so
+                    // every EingangsThema created here keeps its own Themenname, AufgabenOrdner
+                    // and filter fields.
+                    parameter = new EingangsParameter
+                    {
+                        MailOrdnerFilterScript = this.MaileingangsparasAllgemein.MailOrdnerFilterScript,
+                        Kundensachinfo = this.MaileingangsparasAllgemein.Kundensachinfo,
+                        Projektordner = this.MaileingangsparasAllgemein.Projektordner,
+                        UDVTabellenId = this.MaileingangsparasAllgemein.UDVTabellenId,
+                        ZipFehlerScript = this.MaileingangsparasAllgemein.ZipFehlerScript
+                    };
                     parameter.Themenname = datensatz["THEMA"];
                     parameter.AufgabenOrdner = datensatz["AUFGABENORDNER"];
                     parameter.BetreffFilter = datensatz["BETREFFFILTER"];
@@ -522,11 +528,12 @@ namespace SYVELIO
                     {
                         Directory.CreateDirectory(this._ablageordnerAllgemein);
                     }
-                    // POP3 message indices run from 0 to count-1. MailIndexPop3 is only set when a
-                    // Message-ID header is present, so a mail without one keeps the default 0.
+                    // POP3 message indices run from 0 to count-1. MailIndexPop3 is set for every
+                    // mail, with or without a Message-ID header.
                     for (int i = 0; i < count; i++)
                     {
                         mailEssenz = new EingangsEMail();
+                        mailEssenz.MailIndexPop3 = i;
                         var headers = _pop3client.GetMessageHeaders(i);
                         foreach (var header in headers)
                         {
@@ -542,8 +549,9 @@ namespace SYVELIO
                             else if (header.Field == "Date")
                             {
                                 DateTimeOffset d_t;
-                                if (DateTimeOffset.TryParse(mailEssenz.MimeNachricht.Date.ToString(), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out d_t))
+                                if (MimeKit.Utils.DateUtils.TryParse(header.Value, out d_t))
                                 {
+                                    mailEssenz.MimeNachricht.Date = d_t;
                                     var TempEingangsdatum = d_t.ToString("dd.MM.yyyy HH:mm:ss");
                                 }
                                 else
@@ -714,6 +722,7 @@ namespace SYVELIO
                 foreach (var m in messi)
                 {
                     mail = new EingangsEMail(m);
+                    ordnererfolgreichangelegt = true;
                     Meldungsliste.Add(new Ereignis(false, "\r\nBetreff:         " + m.Subject));
                     Meldungsliste.Add(new Ereignis(false, "Absender:        " + m.From?.ToString()));
                     Meldungsliste.Add(new Ereignis(false, "Eingangsdatum:   " + m.Date.ToString()));
@@ -741,9 +750,8 @@ namespace SYVELIO
                             ordnererfolgreichangelegt = false;
                         }
                     }
-                    // ordnererfolgreichangelegt is not reset at the start of each mail. Once a
-                    // folder creation fails, later mails whose folder already exists are also
-                    // skipped.
+                    // ordnererfolgreichangelegt is reset at the start of each mail, so a failed
+                    // folder creation skips only that mail.
                     if (ordnererfolgreichangelegt)
                     {
                         // Every header is written, one per line, as "Field > Value", including
@@ -852,7 +860,7 @@ namespace SYVELIO
                             + _mimeMessage.Date.Day.ToString().PadLeft(2, '0') + "_"
                             + _mimeMessage.Date.Hour.ToString().PadLeft(2, '0') + "h"
                             + _mimeMessage.Date.Minute.ToString().PadLeft(2, '0') + "_"
-                            + Regex.Replace(OhneUngueltigeZeichen(_mimeMessage.Subject), " ", ""));
+                            + Regex.Replace(OhneUngueltigeZeichen(_mimeMessage.Subject ?? ""), " ", ""));
                     }
                 }
                 public string MailUnterordnerIndex { get; internal set; }
@@ -879,8 +887,8 @@ namespace SYVELIO
                 {
                     get
                     {
-                        // Throws if the mail has no subject.
-                        return this._mimeMessage.Subject.ToString();
+                        // Gives an empty text if the mail has no subject.
+                        return (this._mimeMessage.Subject ?? "").ToString();
                     }
                 }
                 public string Eingangsdatum
@@ -903,8 +911,8 @@ namespace SYVELIO
                     string[] zeilen = File.ReadAllLines(nampath.FullName);
                     string base64String = String.Join("", zeilen);
                     // Up to two trailing '=' are removed, and only at the very end of the joined
-                    // string. A payload ending in "==" ends up with no padding, and one ending in
-                    // "=" loses that single character.
+                    // string. The padding is then added back, so the length is a whole number of
+                    // four-character groups again.
                     if (base64String.EndsWith("="))
                     {
                         base64String = base64String.Remove(base64String.Count() - 1, 1);
@@ -913,6 +921,7 @@ namespace SYVELIO
                             base64String = base64String.Remove(base64String.Count() - 1, 1);
                         }
                     }
+                    base64String = base64String.PadRight((base64String.Length + 3) / 4 * 4, '=');
                     FileInfo namBereinigt = new FileInfo(this._ordner + "BASE64_bereinigt_" + attachementnummer.ToString() + ".txt");
                     File.WriteAllText(namBereinigt.FullName, base64String);
                     File.Delete(nampath.FullName);
