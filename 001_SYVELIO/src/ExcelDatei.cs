@@ -240,6 +240,7 @@ namespace SYVELIO
 
                     // These separators apply to the whole Excel application, not only to this
                     // workbook.
+                    _arbeitsbuch.Application.UseSystemSeparators = false;
                     _arbeitsbuch.Application.ThousandsSeparator = ".";
                     _arbeitsbuch.Application.DecimalSeparator = ",";
                 }
@@ -283,7 +284,7 @@ namespace SYVELIO
         /// </summary>
         public void SchliessenOhneSpeichern()
         {
-            _arbeitsbuch.Close();
+            _arbeitsbuch.Close(false);
             _applikation.Quit();
 
             // Waits for COM finalizers so the Excel process can end. The loop stops once nothing
