@@ -26,10 +26,10 @@ namespace SYVELIO
         /// </summary>
         public static string WandleZahlZuExcelEuro(string zahlalsstring)
         {
-            // With the dot as separator, parsing depends on the current culture. Under de-DE a dot
-            // is a group separator, so "12.5" may parse as 125.
+            // With the dot as separator, the text is parsed with the invariant culture, so the
+            // result does not depend on the current culture.
             if (zahlalsstring.Contains(",")) { zahlalsstring = zahlalsstring.Replace(",", "."); }
-            double zDouble = Convert.ToDouble(zahlalsstring);
+            double zDouble = Convert.ToDouble(zahlalsstring, CultureInfo.InvariantCulture);
             string test = "";
 
             // The numeric value is passed back through NVL_Extrascharf as text. Only an empty

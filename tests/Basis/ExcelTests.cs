@@ -78,5 +78,21 @@ namespace Tests.Basis
                 File.Delete(schreiber.AusExcelPfad);
             }
         }
+
+        /// <summary>Betrag als Text mit Komma unter deutscher Kultur wird zum Euro-Text desselben Betrags.</summary>
+        [Fact]
+        public void EuroTextAusKommazahlUnterDeutscherKultur()
+        {
+            var kultur = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("'1.234,50 €", ExcelText.WandleZahlZuExcelEuro("1234,5"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = kultur;
+            }
+        }
     }
 }
