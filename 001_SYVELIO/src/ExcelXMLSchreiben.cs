@@ -381,15 +381,17 @@ namespace SYVELIO
 											{
 												// The reader value is written with its own CLR type,
 												// so numbers and dates stay typed in the csv. Any
-												// other type is read with GetString.
+												// other type is converted to a string.
 												switch (Type.GetTypeCode(EinDBFactory.Reader.GetFieldType(t)))
 												{
 													case TypeCode.Single:
 														excelCell.Value = EinDBFactory.Reader.GetFloat(t);
 														break;
 													case TypeCode.Double:
-													case TypeCode.Decimal:
 														excelCell.Value = EinDBFactory.Reader.GetDouble(t);
+														break;
+													case TypeCode.Decimal:
+														excelCell.Value = Convert.ToDouble(EinDBFactory.Reader.GetDecimal(t));
 														break;
 													case TypeCode.Byte:
 														excelCell.Value = EinDBFactory.Reader.GetByte(t);
@@ -413,7 +415,7 @@ namespace SYVELIO
 														excelCell.Value = EinDBFactory.Reader.GetDateTime(t);
 														break;
 													default:
-														excelCell.Value = EinDBFactory.Reader.GetString(t);
+														excelCell.Value = Convert.ToString(EinDBFactory.Reader.GetValue(t));
 														break;
 												}
 											}
@@ -793,6 +795,7 @@ namespace SYVELIO
 				// being written.
 				_logger.Error(string.Format("Fehler in ErzeugeXlsx() in Zeile {0}", index + 1), ex);
 				MessageBox.Show(ex.Message);
+				return false;
 			}
 			finally
 			{
@@ -1053,15 +1056,15 @@ namespace SYVELIO
 	                // ReSharper disable once UnusedVariable ArrangeStaticMemberQualifier
 	                using (var excelCell = excelRow.CreateCell())
                     {
-                        // When a factory is set, the names come from the open reader. The reader
+                        // When no DataTable is given, the names come from the open reader. The reader
                         // must still be open while further sheets are created.
-                        excelCell.Value = EinDBFactory == null ? DataTable.Columns[t].Caption : EinDBFactory.Reader.GetName(t);
+                        excelCell.Value = DataTable != null ? DataTable.Columns[t].Caption : EinDBFactory.Reader.GetName(t);
 
                         if (SpaltenUeberschriftVertikal)
                         {
                             // Rotation and line breaks at whitespace are applied together, so long
                             // captions stay narrow.
-                            excelCell.Formatting.Alignment.TextRotation = 90;
+                            excelCell.ApplyFormatting(new XlCellFormatting { Alignment = new XlCellAlignment { HorizontalAlignment = XlHorizontalAlignment.Center, VerticalAlignment = XlVerticalAlignment.Bottom, TextRotation = 90 } });
 
                             excelCell.Value = Regex.Replace(excelCell.Value.TextValue, @"\s+", Environment.NewLine);
                         }
@@ -1539,8 +1542,8 @@ namespace SYVELIO
                 case "System.UInt16":
                 case "System.UInt32":
                 case "System.UInt64":
-                    if (!String.IsNullOrEmpty(wert))
-						return new WorksheetCell(long.Parse(wert, NumberStyles.Any).ToString(), DataType.Number, "styleInteger");
+                    if (!String.IsNullOrEmpty(wert) && long.TryParse(wert, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out long ganzZahl))
+						return new WorksheetCell(ganzZahl.ToString(), DataType.Number, "styleInteger");
                     else
                         return new WorksheetCell(wert, DataType.String, "styleText");
                 case "System.Single":

@@ -94,5 +94,30 @@ namespace Tests.Basis
                 System.Threading.Thread.CurrentThread.CurrentCulture = kultur;
             }
         }
+
+        /// <summary>CSV-Export einer SQLite-Abfrage: eine GUID-Spalte steht als GUID-Text in der Datei.</summary>
+        [Fact]
+        public void CsvMitGuidSpalte()
+        {
+            string datei = Path.Combine(Path.GetTempPath(), "csvexport_" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                using (var db = new DBFactory { FehlerMeldungAusgeben = false })
+                {
+                    Assert.True(db.Verbinden("System.Data.SQLite", "Data Source=" + datei + ".db3"), db.AusStatus);
+                    Assert.True(db.SQLAktion("CREATE TABLE t_ort (id GUID, name TEXT)"), db.AusStatus);
+                    Assert.True(db.SQLAktion("INSERT INTO t_ort VALUES (X'00112233445566778899AABBCCDDEEFF', 'Nord')"), db.AusStatus);
+                    var schreiber = new ExcelXMLSchreiben { EinSQL = "SELECT id, name FROM t_ort", EinDBFactory = db, EinDateiName = datei + ".csv" };
+                    Assert.True(schreiber.ErzeugeCsv(false));
+                }
+                Assert.Equal(new[] { "id,name", "33221100-5544-7766-8899-aabbccddeeff,Nord" }, File.ReadAllLines(datei + ".csv").Where(z => z != "").ToArray());
+            }
+            finally
+            {
+                System.Data.SQLite.SQLiteConnection.ClearAllPools();
+                File.Delete(datei + ".db3");
+                File.Delete(datei + ".csv");
+            }
+        }
     }
 }
