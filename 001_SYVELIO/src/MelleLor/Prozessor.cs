@@ -76,6 +76,13 @@ namespace MelleLor
                     SchreibeMeldung(meldung, Meldungstyp.Info);
                 }
             }
+
+            // Ausgabefenster nachträglich erzeugen, falls ein früherer Prozessor keines hatte
+            if (AusgabefensterAnzeigen && (_ausgabefenster == null || _ausgabefenster.IsDisposed))
+            {
+                _ausgabefenster = new AusgabefensterDatenaustausch();
+                _ausgabefenster.Show();
+            }
         }
 
 
