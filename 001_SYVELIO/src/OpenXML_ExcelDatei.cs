@@ -175,11 +175,20 @@ namespace SYVELIO
                     scoutMergeCells = new MergeCells();
 
                     // The schema fixes the order of worksheet children, and mergeCells has to come
-                    // after sheetData or customSheetViews, otherwise the file may fail to open.
-                    if (_aktuellesarbeitsblatt.Elements<CustomSheetView>().Count() > 0)
-                        _aktuellesarbeitsblatt.InsertAfter(scoutMergeCells, _aktuellesarbeitsblatt.Elements<CustomSheetView>().First());
+                    // after sheetData and any elements that follow it up to customSheetViews,
+                    // otherwise the file may fail to open.
+                    if (_aktuellesarbeitsblatt.Elements<CustomSheetViews>().Count() > 0)
+                        _aktuellesarbeitsblatt.InsertAfter(scoutMergeCells, _aktuellesarbeitsblatt.Elements<CustomSheetViews>().First());
                     else
-                        _aktuellesarbeitsblatt.InsertAfter(scoutMergeCells, _aktuellesarbeitsblatt.Elements<SheetData>().First());
+                        _aktuellesarbeitsblatt.InsertAfter(scoutMergeCells,
+                            (OpenXmlElement)_aktuellesarbeitsblatt.Elements<DataConsolidate>().FirstOrDefault()
+                            ?? (OpenXmlElement)_aktuellesarbeitsblatt.Elements<SortState>().FirstOrDefault()
+                            ?? (OpenXmlElement)_aktuellesarbeitsblatt.Elements<AutoFilter>().FirstOrDefault()
+                            ?? (OpenXmlElement)_aktuellesarbeitsblatt.Elements<Scenarios>().FirstOrDefault()
+                            ?? (OpenXmlElement)_aktuellesarbeitsblatt.Elements<ProtectedRanges>().FirstOrDefault()
+                            ?? (OpenXmlElement)_aktuellesarbeitsblatt.Elements<SheetProtection>().FirstOrDefault()
+                            ?? (OpenXmlElement)_aktuellesarbeitsblatt.Elements<SheetCalculationProperties>().FirstOrDefault()
+                            ?? (OpenXmlElement)_aktuellesarbeitsblatt.Elements<SheetData>().First());
                 }
 
                 // Only the first three columns of the title row are merged, however wide the table
@@ -229,18 +238,33 @@ namespace SYVELIO
             var cols = _columns;
 
             int i = 0;
-            // Every call appends new column entries and never replaces the earlier ones, so
-            // running it twice leaves duplicate ranges.
+            // An existing column entry that covers a measured column gets the new width and keeps
+            // its other settings; a range over several columns is split around it. New entries
+            // are kept in ascending order.
             foreach(var item in maxWidths)
             {
-                cols.Append(
-                new Column
+                uint spalte = (uint)(item.Key + 1);
+                Column alt = cols.Elements<Column>().FirstOrDefault(x => x.Min.Value <= spalte && x.Max.Value >= spalte);
+                if (alt != null)
                 {
-                    Min = (uint)(item.Key + 1),
-                    Max = (uint)(item.Key + 1),
-                    Width = item.Value,
-                    CustomWidth = true
-                });
+                    if (alt.Min.Value < spalte) { Column vor = (Column)alt.CloneNode(true); vor.Max = spalte - 1; alt.InsertBeforeSelf(vor); }
+                    if (alt.Max.Value > spalte) { Column nach = (Column)alt.CloneNode(true); nach.Min = spalte + 1; alt.InsertAfterSelf(nach); }
+                    alt.Min = spalte;
+                    alt.Max = spalte;
+                    alt.Width = item.Value;
+                    alt.CustomWidth = true;
+                }
+                else
+                {
+                    cols.InsertBefore(
+                    new Column
+                    {
+                        Min = (uint)(item.Key + 1),
+                        Max = (uint)(item.Key + 1),
+                        Width = item.Value,
+                        CustomWidth = true
+                    }, cols.Elements<Column>().FirstOrDefault(x => x.Min.Value > spalte));
+                }
                 i++;
             }
             
@@ -504,7 +528,7 @@ namespace SYVELIO
 
                         // The font is cloned so that fonts shared with other formats stay as they
                         // are.
-                        Font f = (Font)_stylesheetfonts.ElementAt((int)cellFormat.FontId.Value).CloneNode(true);
+                        Font f = (Font)_stylesheetfonts.ElementAt((int)(cellFormat.FontId != null ? cellFormat.FontId.Value : 0)).CloneNode(true);
        
                         
                         switch (typ)
