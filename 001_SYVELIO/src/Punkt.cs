@@ -20,11 +20,13 @@ namespace SYVELIO
 
         public static bool operator !=(Punkt P1, Punkt P2)
         {
-            return P1.x != P2.x || P1.y != P2.y || P1.z != P2.z;
+            return !(P1 == P2);
         }
 
         public static bool operator ==(Punkt P1, Punkt P2)
         {
+            if (ReferenceEquals(P1, null) || ReferenceEquals(P2, null))
+                return ReferenceEquals(P1, P2);
             return P1.x == P2.x && P1.y == P2.y && P1.z == P2.z;
         }
 
