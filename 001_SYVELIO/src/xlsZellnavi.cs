@@ -48,13 +48,14 @@ namespace SYVELIO
             return false;
         }
         /// <summary>
-        /// Column difference between this cell and Vergleichszelle. _spaltechar is set only after
-        /// gehexSpaltenweiter; before that column "A" is assumed.
+        /// Column difference between this cell and Vergleichszelle. The column is read from the
+        /// current Zelle; if it has no column letters, column "A" is assumed.
         /// </summary>
         public int deltazuZelle(xlsZellnavi Vergleichszelle)
         {
-            if (string.IsNullOrEmpty(_spaltechar)) { return GetExcelColumnNumber("A") - GetExcelColumnNumber(Vergleichszelle.Spalte); }
-            return GetExcelColumnNumber(_spaltechar) - GetExcelColumnNumber(Vergleichszelle.Spalte);
+            string spalte = string.IsNullOrEmpty(_zelle) ? "" : Spalte;
+            if (string.IsNullOrEmpty(spalte)) { return GetExcelColumnNumber("A") - GetExcelColumnNumber(Vergleichszelle.Spalte); }
+            return GetExcelColumnNumber(spalte) - GetExcelColumnNumber(Vergleichszelle.Spalte);
         }
         /// <summary>
         /// Moves by anz columns, e.g. "Z3" with 1 gives "AA3". If the result has no column letters,
