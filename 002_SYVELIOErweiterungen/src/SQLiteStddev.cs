@@ -39,8 +39,8 @@ namespace SYVELIOErweiterungen
             // Final runs with null context when every row was NULL or no rows existed, so an empty
             // list here is not reached by Step alone.
             if (((List<double>)contextData).Count == 0) { return 0; }
-            // A single value returns itself rather than a deviation, since n - 1 would be zero.
-            if (((List<double>)contextData).Count == 1) { return ((List<double>)contextData)[0]; }
+            // A single value has no deviation, as Oracle's STDDEV gives 0; n - 1 would be zero.
+            if (((List<double>)contextData).Count == 1) { return 0.0; }
 
             double avg = ((List<double>)contextData).Average();
             int length = ((List<double>)contextData).Count();

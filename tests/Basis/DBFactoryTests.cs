@@ -163,5 +163,15 @@ namespace Tests.Basis
                 Assert.Equal("2024-03-05 00:00:00", Wert(db, "SELECT TO_DATE('05.03.2024', 'DD.MM.YYYY')"));
             }
         }
+
+        [Fact]
+        public void StddevEinerGruppeMitEinemWertIst0()
+        {
+            using (var db = Verbinden())
+            {
+                // Wie Oracle: eine Gruppe mit nur einem Wert weicht nicht ab.
+                Assert.Equal(0.0, Convert.ToDouble(Wert(db, "SELECT STDDEV(wert) FROM t_messung GROUP BY ort ORDER BY ort DESC")), 10);
+            }
+        }
     }
 }
