@@ -312,7 +312,7 @@ namespace LanlaNix
             catch (Exception exc)
             {
                 _logger.Error("Fehler beim Herunterladen des Updates", exc);
-                throw;
+                return string.Empty;
             }
         }
 

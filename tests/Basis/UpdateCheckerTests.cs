@@ -16,13 +16,14 @@ namespace Tests.Basis
     public class UpdateDienst : IUpdater
     {
         public byte[] UpdaterArchiv { get; set; }
+        public bool DownloadBrichtAb { get; set; }
 
         public int LiegtUpdateVor(string anwendung, int version) => anwendung == "syneVo" ? version + 1 : 0;
         public bool LiegtUpdateFuerDatenbankenVor(string anwendungUndDatenbankversionen) => false;
         public Stream GibUpdateFuerDatenbanken(string anwendungUndDatenbankversionen) => throw new NotSupportedException();
         public bool LiegtUpdateFuerUpdaterVor(LanlaNix.CyraRiaMoreService.Version version) => UpdaterArchiv != null;
         public Stream GibUpdateFuerUpdater(LanlaNix.CyraRiaMoreService.Version version) => new MemoryStream(UpdaterArchiv);
-        public Stream GibUpdateDatenbank(string anwendung, int version) => new MemoryStream(Zip(anwendung + ".sqlite", "Version " + version));
+        public Stream GibUpdateDatenbank(string anwendung, int version) => DownloadBrichtAb ? throw new IOException("Verbindung abgebrochen") : new MemoryStream(Zip(anwendung + ".sqlite", "Version " + version));
 
         public static byte[] Zip(params string[] namenUndInhalte)
         {
@@ -67,11 +68,11 @@ namespace Tests.Basis
         }
 
         /// <summary>
-        /// Wie im Programm: UpdateChecker fragt den Dienst, lädt das Zip und entpackt die Datenbank als .db3 nach Updates
-        /// neben LanlaNix.dll; der Updater selbst fehlt hier.
+        /// Wie im Programm: UpdateChecker (syneVo, Version 7) fragt den Dienst; die LanlaNix.dll.config neben LanlaNix.dll
+        /// setzt dabei nur das Aktualisierungsintervall. Danach prüft <paramref name="pruefen"/> (Ordner, .config), zuletzt
+        /// kommt die alte .config zurück.
         /// </summary>
-        [Fact]
-        public void UpdateCheckerLaedtDatenbankUpdate()
+        private void UpdatePruefen(UpdateDienst dienst, Action<string, string> pruefen)
         {
             string bin = Path.GetDirectoryName(typeof(LanlaNix.UpdateChecker).Assembly.Location);
             string config = Path.Combine(bin, "LanlaNix.dll.config");
@@ -80,13 +81,9 @@ namespace Tests.Basis
                 "<add key=\"Aktualisierungsintervall\" value=\"01:00:00\" /></appSettings></configuration>");
             try
             {
-                MitDienst(new UpdateDienst(), () =>
+                MitDienst(dienst, () =>
                     new LanlaNix.UpdateChecker { Anwendung = "syneVo", VersionAnwendung = 7, UpdaterVerzeichnis = m_UpdaterOrdner }.PruefeAufUpdate());
-                string[] db3 = Directory.GetFiles(bin, "syneVo.db3", SearchOption.AllDirectories);
-                Assert.Single(db3);
-                Assert.Equal("Version 7", File.ReadAllText(db3[0]));
-                Assert.Contains("Letzte Prüfung", File.ReadAllText(config));
-                File.Delete(db3[0]);
+                pruefen(bin, config);
             }
             finally
             {
@@ -95,6 +92,34 @@ namespace Tests.Basis
                 else
                     File.WriteAllText(config, vorher);
             }
+        }
+
+        /// <summary>
+        /// Wie im Programm: UpdateChecker fragt den Dienst, lädt das Zip und entpackt die Datenbank als .db3 nach Updates
+        /// neben LanlaNix.dll; der Updater selbst fehlt hier.
+        /// </summary>
+        [Fact]
+        public void UpdateCheckerLaedtDatenbankUpdate()
+        {
+            UpdatePruefen(new UpdateDienst(), (bin, config) =>
+            {
+                string[] db3 = Directory.GetFiles(bin, "syneVo.db3", SearchOption.AllDirectories);
+                Assert.Single(db3);
+                Assert.Equal("Version 7", File.ReadAllText(db3[0]));
+                Assert.Contains("Letzte Prüfung", File.ReadAllText(config));
+                File.Delete(db3[0]);
+            });
+        }
+
+        /// <summary>
+        /// Bricht das Herunterladen ab, meldet die Prüfung das nur im Log: PruefeAufUpdate kehrt ohne Ausnahme zurück,
+        /// es entsteht keine Update-Datenbank.
+        /// </summary>
+        [Fact]
+        public void UpdateCheckerUebergehtAbgebrochenenDownload()
+        {
+            UpdatePruefen(new UpdateDienst { DownloadBrichtAb = true }, (bin, config) =>
+                Assert.Empty(Directory.GetFiles(bin, "syneVo.db3", SearchOption.AllDirectories)));
         }
 
         /// <summary>
