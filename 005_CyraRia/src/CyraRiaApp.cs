@@ -1167,9 +1167,9 @@ namespace  CyraRia
 				MeldungsFenster.Zeigen("ungültiges Element gewählt!");
 				return;
 			}
-			// Only Status.Error is rejected here. If the pick is cancelled, ObIdLeit and myLayer
+			// Only a successful pick is read here. If the pick is cancelled, ObIdLeit and myLayer
 			// stay empty, and the layer pattern check below decides.
-			if (res2.Status != PromptStatus.Error)
+			if (res2.Status == PromptStatus.OK)
 			{
 				ADB.ObjectId objId = res2.ObjectId;
 				ADB.TransactionManager myTM = db.TransactionManager;
@@ -1892,7 +1892,7 @@ namespace  CyraRia
 			Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
 			// "_none" turns off object snap for the typed centre point. 100 is the zoom height in
 			// drawing units.
-			string StrBefehl = String.Format("_zoom _c _none {0},{1} 100 ", ic.X, ic.Y );
+			string StrBefehl = String.Format(System.Globalization.CultureInfo.InvariantCulture, "_zoom _c _none {0},{1} 100 ", ic.X, ic.Y );
 			doc.SendStringToExecute(StrBefehl, true, false, false);
 
 		}
