@@ -289,15 +289,15 @@ namespace CyraRia
         }
 
         /// <summary>
-        /// Converts a point from the coordinate system coded 1 to the one coded 0 in acedTrans
-        /// terms (UCS to WCS). The 0 passed as disp makes the input a point, not a displacement, so
+        /// Converts a point from the coordinate system coded 0 to the one coded 1 in acedTrans
+        /// terms (WCS to UCS). The 0 passed as disp makes the input a point, not a displacement, so
         /// the UCS origin offset is applied. The acedTrans return value is not checked, so a failed
         /// call yields (0,0,0).
         /// </summary>
         public static Point3d TransToBKS(Point3d PAlt)
         {
-            ResultBuffer Rb1 = new ResultBuffer(new TypedValue[] { new TypedValue((int)LispDataType.Int16, 1) });
-            ResultBuffer Rb2 = new ResultBuffer(new TypedValue[] { new TypedValue((int)LispDataType.Int16, 0) });
+            ResultBuffer Rb1 = new ResultBuffer(new TypedValue[] { new TypedValue((int)LispDataType.Int16, 0) });
+            ResultBuffer Rb2 = new ResultBuffer(new TypedValue[] { new TypedValue((int)LispDataType.Int16, 1) });
             double[] e = new double[3];
             // The result is written into e by the native call, so e must have room for exactly
             // three doubles.
