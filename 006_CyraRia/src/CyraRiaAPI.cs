@@ -292,10 +292,9 @@ namespace CyraRia
 								   fgDesk = false;
 							   }
 
-						   // Because i is incremented before the test, only the very first XData
-						   // entry is examined; that entry is normally the application name, so an
-						   // Int32 is accepted only if it is first in the buffer.
-						   if (fgDesk && i == 1)
+						   // Every entry after the CYRARIA header is examined, and the first Int32
+						   // found there is returned.
+						   if (fgDesk)
 							   {
 							   if (Typ.TypeCode == (int)DxfCode.ExtendedDataInteger32) 
 								   {
