@@ -326,9 +326,9 @@ namespace Hausanschlussangebote
         private string _name = "";
         private string _sqlbefehl;
         /// <summary>
-        /// The connection is static, so every Baufirma shares the Orcl passed last. The field
-        /// initialisers below run before the constructor body, so they see the value from the
-        /// previous instance, or null for the first one.
+        /// The connection is static, so every Baufirma shares the Orcl passed last. The
+        /// constructor with a connection rebuilds FirmenFelder after setting it, so the fields
+        /// use the passed connection.
         /// </summary>
         private static Orcl _orcl;
 
@@ -357,7 +357,11 @@ namespace Hausanschlussangebote
             set { _name = value; }
         }
 
-        public Dictionary<string, OracleFeld> FirmenFelder = new Dictionary<string, OracleFeld>()
+        public Dictionary<string, OracleFeld> FirmenFelder = ErstelleFirmenFelder();
+
+        private static Dictionary<string, OracleFeld> ErstelleFirmenFelder()
+        {
+            return new Dictionary<string, OracleFeld>()
         {
             { "Id", new OracleFeld("ID", false, _orcl) },
             { "Termin", new OracleFeld("TERMIN", false, _orcl) },
@@ -367,10 +371,12 @@ namespace Hausanschlussangebote
             { "Tel1", new OracleFeld("TEL", false, _orcl) },
             
         };
+        }
 
         public Baufirma(Orcl _Orcl)
         {
             _orcl = _Orcl;
+            FirmenFelder = ErstelleFirmenFelder();
         }
 
         public Baufirma()
@@ -392,8 +398,12 @@ namespace Hausanschlussangebote
                 return false;
             }
 
-            // This takes the first row of the result, and it throws when the query returned no
-            // rows.
+            // This takes the first row of the result. When the query returned no rows, the
+            // fields are left as they are.
+            if (!_orcl.AbfragenDict[Name].Values.Any())
+            {
+                return true;
+            }
             FirmenFelder["Id"].Wert_original = _orcl.AbfragenDict[Name].Values.First()["ID"];
             ID = FirmenFelder["Id"].Wert_original;
 
