@@ -115,16 +115,16 @@ namespace Hausanschlussangebote
                             // first. Gaps are therefore filled from the back, last word first, and
                             // each later pass handles the next gap to the left.
                             zeilenliste = Regex.Replace(zeilenliste, @"(.*)(\.{" + anzpunkte.ToString() + @"})(.*)(\.{" + anzpunkte.ToString() + "})(.*)",
-                                "$1 $2 $3" + ltext.Split(' ')[1] + "$5");
+                                "$1 $2 ${3}" + ltext.Split(' ')[1] + "$5");
                             zeilenliste = Regex.Replace(zeilenliste,
                                 @"(.*)(\.{" + anzpunkte.ToString() + "})(.*)", "$1 " + ltext.Split(' ')[0] + "$3");
                             break;
 
                         case 3:
                             zeilenliste = Regex.Replace(zeilenliste, @"(.*)(\.{" + anzpunkte.ToString() + @"})(.*)(\.{" + anzpunkte.ToString() + @"})(.*)(\.{" + anzpunkte.ToString() + "})(.*)",
-                                "$1 $2 $3 $4 $5" + ltext.Split(' ')[2] + "$7");
+                                "$1 $2 $3 $4 ${5}" + ltext.Split(' ')[2] + "$7");
                             zeilenliste = Regex.Replace(zeilenliste, @"(.*)(\.{" + anzpunkte.ToString() + @"})(.*)(\.{" + anzpunkte.ToString() + "})(.*)",
-                                "$1 $2 $3" + ltext.Split(' ')[1] + "$5");
+                                "$1 $2 ${3}" + ltext.Split(' ')[1] + "$5");
                             zeilenliste = Regex.Replace(zeilenliste,
                                 @"(.*)(\.{" + anzpunkte.ToString() + "})(.*)", "$1 " + ltext.Split(' ')[0] + "$3");
 
