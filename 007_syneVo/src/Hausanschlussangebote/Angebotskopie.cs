@@ -16,7 +16,7 @@ namespace Hausanschlussangebote
     /// </summary>
     public class Angebotskopie
     {
-        Excel.Worksheet _xlws_beauftragung = new Excel.Worksheet();
+        Excel.Worksheet _xlws_beauftragung = null;
         public Excel.Worksheet xlws_beauftragung
         {
             get { return _xlws_beauftragung; }
