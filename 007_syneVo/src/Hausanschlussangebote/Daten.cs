@@ -577,10 +577,11 @@ namespace Hausanschlussangebote
                     #endregion
 
                     #region allgemein MwSt je Gewerk, die dann zu den obigen Summen jeweils dazukommt
-                    // Fibre VAT is always added here, even when fibre net costs were left out
-                    // above. Only the multi-service VAT is guarded against null.
-                    double gesamt_mwst_otb = Convert.ToDouble(_gelesen.wasser.mwst_otb) + Convert.ToDouble(_gelesen.gas.mwst_otb) + Convert.ToDouble(_gelesen.strom.mwst_otb) + Convert.ToDouble(_gelesen.lwl.mwst_otb) + Convert.ToDouble(_gelesen.fernw.mwst_otb) + Convert.ToDouble(NVL(_gelesen.mehrsp.mwst_otb, "0"));
-                    double gesamt_mwst_mtb = Convert.ToDouble(_gelesen.wasser.mwst_mtb) + Convert.ToDouble(_gelesen.gas.mwst_mtb) + Convert.ToDouble(_gelesen.strom.mwst_mtb) + Convert.ToDouble(_gelesen.lwl.mwst_mtb) + Convert.ToDouble(_gelesen.fernw.mwst_mtb) + Convert.ToDouble(NVL(_gelesen.mehrsp.mwst_mtb, "0"));
+                    // Fibre VAT is added under the same condition as the fibre net costs above.
+                    // Only the multi-service VAT is guarded against null.
+                    bool lwl_in_summe = (_gelesen.lwl.auftragsart == "Leerrohrverlegung und Fertigstellung" || _gelesen.lwl.auftragsart == "Fertigstellung") && _gelesen.lwl.weiterberechnung == "Ja";
+                    double gesamt_mwst_otb = Convert.ToDouble(_gelesen.wasser.mwst_otb) + Convert.ToDouble(_gelesen.gas.mwst_otb) + Convert.ToDouble(_gelesen.strom.mwst_otb) + (lwl_in_summe ? Convert.ToDouble(_gelesen.lwl.mwst_otb) : 0) + Convert.ToDouble(_gelesen.fernw.mwst_otb) + Convert.ToDouble(NVL(_gelesen.mehrsp.mwst_otb, "0"));
+                    double gesamt_mwst_mtb = Convert.ToDouble(_gelesen.wasser.mwst_mtb) + Convert.ToDouble(_gelesen.gas.mwst_mtb) + Convert.ToDouble(_gelesen.strom.mwst_mtb) + (lwl_in_summe ? Convert.ToDouble(_gelesen.lwl.mwst_mtb) : 0) + Convert.ToDouble(_gelesen.fernw.mwst_mtb) + Convert.ToDouble(NVL(_gelesen.mehrsp.mwst_mtb, "0"));
                     #endregion
 
 
