@@ -180,9 +180,8 @@ namespace Hausanschlussangebote
 
                 schreibzelle.gehexZeilenweiter(3);
                 AllgMethoden.xlsSchreibeInfoZeileMitOhneTB_NORMAL(schreibzelle, xlws);
-                // Unlike the other sections, this one moves across by five columns rather than one
-                // row down before the BKZ line.
-                schreibzelle.gehexSpaltenweiter(5);
+                // Like the other sections, this one moves one row down before the BKZ line.
+                schreibzelle.gehexZeilenweiter(1);
                 if (fw.bkz == "0") { xlsEinzelkosten.SchreibeKostenZeileBKZ(xlws, fw, schreibzelle, "Baukostenzuschuss entfällt", fw.bkz, fw.bkz); }
                 else if (fw.reines_fw_angebot) { xlsEinzelkosten.SchreibeKostenZeileBKZ(xlws, fw, schreibzelle, "Baukostenzuschuss (BKZ)", fw.bkz, fw.bkz); }
                 else { xlsEinzelkosten.SchreibeKostenZeileBKZ(xlws, fw, schreibzelle, "Baukostenzuschuss", fw.bkz, fw.bkz); }
