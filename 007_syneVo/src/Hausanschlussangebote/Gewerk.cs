@@ -260,9 +260,9 @@ namespace Hausanschlussangebote {
             abtrennungsart_text = abtren_janein;
 
             // With no order type the text is only the disconnection, capitalised because it starts
-            // the sentence; here a null abtren_janein makes Regex.Replace throw.
+            // the sentence; a null abtren_janein is treated as empty.
             if (auftragsart == null || auftragsart == "") {
-                abtrennungsart_text = Regex.Replace(Regex.Replace(abtrennungsart_text, "provisorisch", "Provisorische Abtrennung"), "endgültig", "Endgültige Abtrennung");
+                abtrennungsart_text = Regex.Replace(Regex.Replace(NVL(abtrennungsart_text, ""), "provisorisch", "Provisorische Abtrennung"), "endgültig", "Endgültige Abtrennung");
                 auftrags_und_abtrennungsart_text = abtrennungsart_text;
            } else {
                 // A null or "nein" disconnection is cleared, and the combined text is then built
@@ -270,6 +270,7 @@ namespace Hausanschlussangebote {
                 if (NVL(abtren_janein, "nein") == "nein") {
                     abtren_janein = "";
                     abtrennungsart_text = abtren_janein;
+                    auftrags_und_abtrennungsart_text = auftragsart_text;
 
                 } else {
                     // After an order type the disconnection is written in lower case because it
@@ -289,7 +290,7 @@ namespace Hausanschlussangebote {
                 // " then gets the connection-line phrase, and for the last two the trench phrase
                 // is put back at the end. A bare verb such as "Umlegung" becomes "Umlegung einer
                 // ...hausanschlussleitung". Last, "endgültige" and "provisorische" are shortened.
-                string auftrags_und_abtrennungsart_text_hilfsvariable = Regex.Replace(Regex.Replace(Regex.Replace(Regex.Replace(Regex.Replace(Regex.Replace(Regex.Replace(auftragsart_text, @"GW im gemeins. Graben", ""), @"mit  ", ""), @"Abtrennung$", "Abtrennung " + hausanschlussleitung_als_hilfsvariable), "(, $| mit $)", " " + hausanschlussleitung_als_hilfsvariable + ", GW im gemeins. Graben"), "^(Neuerstellung|Vorverlegung|Verlängerung|Umlegung|Änderung)$", "$1 " + hausanschlussleitung_als_hilfsvariable), "endgültige", "endg."), "provisorische", "prov.");
+                string auftrags_und_abtrennungsart_text_hilfsvariable = Regex.Replace(Regex.Replace(Regex.Replace(Regex.Replace(Regex.Replace(Regex.Replace(Regex.Replace(auftrags_und_abtrennungsart_text, @"GW im gemeins. Graben", ""), @"mit  ", ""), @"Abtrennung$", "Abtrennung " + hausanschlussleitung_als_hilfsvariable), "(, $| mit $)", " " + hausanschlussleitung_als_hilfsvariable + ", GW im gemeins. Graben"), "^(Neuerstellung|Vorverlegung|Verlängerung|Umlegung|Änderung)$", "$1 " + hausanschlussleitung_als_hilfsvariable), "endgültige", "endg."), "provisorische", "prov.");
                 auftrags_und_abtrennungsart_text = auftrags_und_abtrennungsart_text_hilfsvariable;
             } else {
                 // The same chain without the verb and shortening steps runs on the disconnection
