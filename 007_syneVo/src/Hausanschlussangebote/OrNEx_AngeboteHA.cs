@@ -251,10 +251,10 @@ namespace Hausanschlussangebote
                     orcl.VerbSchliessen();
                     return false;
                 } // gescheitert
-                xcl_application = new Xcl.Application();
                 // Opens the copy with manual calculation and German separators, then takes over
                 // the messages of that step.
                 bool test_dat = _xlsAngebot.OeffneXlDateiFormelnDeaktiviertKommaAlsDezimaltrennzeichen();
+                xcl_application = _xlsAngebot.Applikation;
                 try
                 {
                     protokoll.Meldungsliste.AddRange(_xlsAngebot.Meldungsliste);
@@ -719,13 +719,13 @@ namespace Hausanschlussangebote
                 if (!new Zusatzvereinbarung().ErstelleZusatzvereinbarungen(this.ExcelAngebot, xlws, xlsnav, d.Gelesen.projekt, d.Gelesen.kontakte,
                                                                       gstzus, strstzus, d.Gelesen.mehrsp))
                 {
-                    // If the additional agreements fail, Excel is closed and the first process
-                    // named "Excel" is killed.
+                    // If the additional agreements fail, Excel is closed and the Excel process
+                    // of this offer is ended.
+                    int excelFenster = this.ExcelAngebot.Applikation.Hwnd;
                     this.ExcelAngebot.Applikation.Workbooks.Close();
                     this.ExcelAngebot.Applikation.Quit();
 
-                    if (this.ExcelAngebot.Applikation != null)
-                        Process.GetProcessesByName("Excel")[0].Kill();
+                    SYVELIO.Allgemein.TryKillProcessByMainWindowHwnd(excelFenster);
 
                     return false;
                 }
@@ -1033,6 +1033,7 @@ namespace Hausanschlussangebote
             {                    
                 try
                 {
+                    int excelFensterEnde = _xlsAngebot.Applikation.Hwnd;
                     _xlsAngebot.Applikation.Workbooks.Close();
                     _xlsAngebot.Applikation.Quit();
                     MeldungsFenster.Zeigen("Fehler 856: \n" + ex +
@@ -1040,8 +1041,7 @@ namespace Hausanschlussangebote
                                             "\r\nunter\r\n" + meinFileInfo?.FullName);
                     Cursor.Current = Cursors.Default;
 
-                    if (_xlsAngebot.Applikation != null)
-                        Process.GetProcessesByName("Excel")[0].Kill();
+                    SYVELIO.Allgemein.TryKillProcessByMainWindowHwnd(excelFensterEnde);
 
 
                     protokoll.Schreibe();
@@ -1164,6 +1164,7 @@ namespace Hausanschlussangebote
                     // set to "." and ",", so numbers written into the sheet are read as German
                     // values.
                     xlsAngebot.Arbeitsbuch.Application.Calculation = Xcl.XlCalculation.xlCalculationManual;
+                    xlsAngebot.Arbeitsbuch.Application.UseSystemSeparators = false;
                     xlsAngebot.Arbeitsbuch.Application.ThousandsSeparator = ".";
                     xlsAngebot.Arbeitsbuch.Application.DecimalSeparator = ",";
 

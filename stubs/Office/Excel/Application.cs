@@ -24,6 +24,8 @@ namespace Microsoft.Office.Interop.Excel
         public string StandardFont { get; set; } = "Calibri";
         public double StandardFontSize { get; set; } = 11;
         public string Name => "Microsoft Excel";
+        /// <summary>Es gibt hier kein Excel-Fenster: 0.</summary>
+        public int Hwnd => 0;
         private bool _sichtbar;
 
         /// <summary>
