@@ -478,7 +478,7 @@ namespace Hausanschlussangebote
                             Steuerberechnung_gas = xlsEinzelkosten.xlsSchreibeMWSt_Titelblatt(daten.gas.MWSt_xProzentMWSt() + " (Gas)", daten.gas.mwst_otb, daten.gas.mwst_mtb, rg, schreibzelle, xlws);
                             break;
                         case "Auftragsart mit Abtrennung, gleicher MWSt-Satz":
-                            xlsEinzelkosten.xlsSchreibeMWSt_Titelblatt(daten.gas.MWSt_xProzentMWSt() + " (Gas)", "" + (Convert.ToDouble(daten.gas.mwst_otb) + Convert.ToDouble(daten.gas.kosten_abtrennung.mwst_otb)), "" + (Convert.ToDouble(daten.gas.mwst_mtb) + Convert.ToDouble(daten.gas.kosten_abtrennung.mwst_mtb)), rg, schreibzelle, xlws);
+                            Steuerberechnung_gas = xlsEinzelkosten.xlsSchreibeMWSt_Titelblatt(daten.gas.MWSt_xProzentMWSt() + " (Gas)", "" + (Convert.ToDouble(daten.gas.mwst_otb) + Convert.ToDouble(daten.gas.kosten_abtrennung.mwst_otb)), "" + (Convert.ToDouble(daten.gas.mwst_mtb) + Convert.ToDouble(daten.gas.kosten_abtrennung.mwst_mtb)), rg, schreibzelle, xlws);
                             break;
                         case "Auftragsart mit Abtrennung, unterschiedlicher MWSt-Satz":
                             Steuerberechnung_gas = xlsEinzelkosten.xlsSchreibeMWSt_Titelblatt(daten.gas.MWSt_xProzentMWSt() + " (Gas)", daten.gas.mwst_otb, daten.gas.mwst_mtb, rg, schreibzelle, xlws);
