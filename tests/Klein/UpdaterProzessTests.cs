@@ -75,6 +75,31 @@ namespace Tests.Klein
         }
 
         [Fact]
+        public void UpdatePruefungOhneEinstellungUpdaterVerzeichnisSuchtDenUpdater()
+        {
+            // Die .config des Programms nennt keinen Updater-Ordner: er ist der Ordner des LanlaNix.Updater.exe unter dem Programm
+            string config = typeof(LanlaNix.UpdaterProzess).Assembly.Location + ".config";
+            byte[] configVorher = File.ReadAllBytes(config);
+            string updater = Path.Combine(_programmOrdner, "Updater");
+            Directory.CreateDirectory(updater);
+            File.WriteAllText(Path.Combine(updater, "LanlaNix.Updater.exe"), "");
+            string sicherung = Path.Combine(updater, "0123456789abcdef0123456789abcdef.backup");
+            File.WriteAllText(sicherung, "alt");
+            try
+            {
+                File.WriteAllText(config, File.ReadAllText(config).Replace("<add key=\"UpdaterVerzeichnis\" value=\"Updater\" />", ""));
+
+                var fehler = Assert.Throws<Exception>(() => LanlaNix.UpdaterProzess.StarteUpdateChecker());
+                Assert.Contains("ist_aktualisierbar", fehler.Message);
+                Assert.False(File.Exists(sicherung));
+            }
+            finally
+            {
+                File.WriteAllBytes(config, configVorher);
+            }
+        }
+
+        [Fact]
         public void UpdatePruefungOhneUpdaterOrdnerBrichtMitMeldungAb()
         {
             string updater = Path.Combine(_programmOrdner, "Updater");

@@ -106,7 +106,7 @@ namespace LanlaNix
              _updaterVerzeichnis = AssemblyHelfer.LiesAppSettingsEintrag("UpdaterVerzeichnis", typeof (UpdaterProzess));
                     if (String.IsNullOrEmpty(_updaterVerzeichnis))
                     {
-                        throw new Exception("Keine Eintrag \"UpdaterVerzeichnis\" in app.config angegeben");
+                        _logger.Info("Keine Eintrag \"UpdaterVerzeichnis\" in app.config angegeben");
                     }
 
             _applikationsName = ErmittleApplikationsName();
@@ -419,8 +419,8 @@ FROM
             };
 
             var updateInfo = new UpdateInfoService();
-            // The UDV check is made only for non-MoRE applications. For MoRE applications
-            // IstUdvAnwendung keeps its default value.
+            // The UDV check is made only for non-MoRE applications. For MoRE applications the
+            // IstMoreAnwendung setter already sets IstUdvAnwendung.
             updateChecker.IstMoreAnwendung = updateInfo.IstMoreApplikation();
 
             if (!updateChecker.IstMoreAnwendung)
