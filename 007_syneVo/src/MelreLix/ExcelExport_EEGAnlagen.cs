@@ -219,7 +219,7 @@ namespace MelreLix
 
             try
             {
-                arbeitsblatt.Application.ActiveWorkbook.SaveAs(this.Ausgabedatei, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, XlSaveAsAccessMode.xlNoChange, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                arbeitsblatt.Application.ActiveWorkbook.SaveAs(this.Ausgabedatei.FullName, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, XlSaveAsAccessMode.xlNoChange, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                 // The working copy is deleted only after a successful save. The method returns
                 // true even when saving fails.
                 File.Delete(this.vorlagenkopie_temp.DateiInfo.FullName);
