@@ -104,7 +104,7 @@ namespace MelreLix
         }
 
         // Prüfvariable
-        if (fg_Zieltabelle)
+        if (fg_Zieltabelle && fg_Zielbenutzer)
         {
           // Both values are trimmed. HoleImportkonfiguration rejects them if they are empty.
           m_ZielBenutzer = m_FormHaupt.m_DBPara.Reader["Zielbenutzer"].ToString().Trim();
@@ -442,6 +442,9 @@ namespace MelreLix
 
       }
 
+      // DB Reader schliessen
+      m_FormHaupt.m_DBPara.Reader.Close();
+
       // 2. Prüfen
       if (!fgThemaLoeschen)
       {
@@ -687,9 +690,6 @@ namespace MelreLix
 
         return false;
       }
-
-      // DB Reader schliessen
-      m_FormHaupt.m_DBPara.Reader.Close();
 
       // Logbucheintrag
       if (m_Log != null)
