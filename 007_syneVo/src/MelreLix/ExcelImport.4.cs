@@ -381,11 +381,12 @@ namespace MelreLix {
             // table and column names are taken as they stand. Both sides are trimmed, so "Abc "
             // and " Abc" count as the same record.
             string strSQL = string.Format("SELECT 1 FROM \"{0}\".\"{1}\" WHERE TRIM(\"{0}\".\"{1}\".\"{2}\") = TRIM('{3}')", m_ZielBenutzer, m_ZielTabelle, m_BezeichnungSpalte, BezeichnungMaskiert);
-            // A failed query reports "not present", so the caller cannot tell an error from a
-            // missing record and may import a duplicate.
+            // A failed query is logged and reported as "present", so the caller skips the record
+            // rather than importing a possible duplicate.
             if (!m_ZielDB.SQLAbfrage(strSQL)) {
+                m_Log?.Eintrag(SYVELIO.Log.Wichtigkeit.Hoch, "      \t   Pruefen auf vorhandenen Datensatz fehlgeschlagen! SQL:\r\n\r\n" + strSQL + "\r\n");
                 m_ZielDB.Reader.Close();
-                return false;
+                return true;
             }
             // One row is enough; the caller only gets "exists" back, not how many matches there
             // are.
