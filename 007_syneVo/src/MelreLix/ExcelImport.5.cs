@@ -97,8 +97,8 @@ namespace MelreLix
 			}
 
 			string sql = "";
-			// With no column flagged for update, sql stays empty and an empty string is still
-			// added to m_SQLs below, so ZielDBDatenSchreiben will also send that empty statement.
+			// With no column flagged for update, sql stays empty and nothing is added to m_SQLs
+			// below.
 			if (fgIstUpdate)
 			{
 				//Gibt es Updatefelder???
@@ -312,7 +312,10 @@ namespace MelreLix
 				}
 			}
 
-			m_SQLs.Add(sql);
+			if (sql.Length > 0)
+			{
+				m_SQLs.Add(sql);
+			}
 			return true;
 		}
 
