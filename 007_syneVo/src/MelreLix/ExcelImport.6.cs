@@ -148,7 +148,11 @@ namespace MelreLix
                 m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Info, "  START:\t-- DOKUMENTEN DATEIEN KOPIEREN --");
             // alte dateien umbenennen
             if (AlteDateienUmbenennen() == false)
+            {
+                // bereits umbenannte Dateien zurückbenennen
+                AlteDateienZurueckbenennen();
                 return false;
+            }
 
             // neue Dateien kopieren
             if (NeueDateienKopieren() == false)
@@ -221,7 +225,7 @@ namespace MelreLix
                         m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, "      \t   Ausgeloeste Ausnahme:\r\n\r\n" + ex.ToString() + "\r\n");
 
                     FehlerUndWarnmeldungAusgeben(string.Format("Excel-Datei: {0}. Fehler beim Umbenennen der alten Dateien! Zieldatei: {1}", m_AktuelleExcelDatei, zielpfad));
-                    // Stops at the first failure. Files renamed before it keep their ".old" name,
+                    // Stops at the first failure. The caller renames files renamed before it back,
                     // and the copy step is not reached.
                     return false;
                 }
@@ -495,6 +499,7 @@ namespace MelreLix
                     Marshal.ReleaseComObject(doc);
                     app.Quit();
                     Marshal.ReleaseComObject(app);
+                    return null;
                 }
 
                 System.GC.Collect();
@@ -579,6 +584,7 @@ namespace MelreLix
 
 
                     ExcelObjektFreigeben(app, doc, null, null);
+                    return null;
                 }
 
                 ExcelObjektFreigeben(app, doc, null, null);
@@ -613,6 +619,7 @@ namespace MelreLix
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t   Datei nicht vorhanden: " + Datei.FullName));
 
                 FehlerUndWarnmeldungAusgeben(string.Format("Fehler beim Konvertieren der Excel-Datei! Datei nicht vorhanden: {0}", Datei.FullName));
+                return false;
             }
 
             //Start Excel and open the workbook
@@ -626,7 +633,7 @@ namespace MelreLix
             Microsoft.Office.Interop.Excel.Range range = ws.UsedRange;
 
             // Spalten in Text umwandeln
-            for (int i = 1; i < ws.UsedRange.Columns.Count; i++)
+            for (int i = 1; i <= ws.UsedRange.Columns.Count; i++)
             {
                 foreach (ImportSpalte s in m_Spalten)
                 {
@@ -669,6 +676,7 @@ namespace MelreLix
                 FehlerUndWarnmeldungAusgeben(string.Format("Fehler beim Speichern der Excel-Datei! Pfad: {0}", Datei.FullName));
 
                 ExcelObjektFreigeben(app, doc, ws, range);
+                return false;
             }
 
             ExcelObjektFreigeben(app, doc, ws, range);

@@ -227,6 +227,11 @@ namespace MelreLix
                     // alle konvertierten .xls Excelfiles durchwandern
                     foreach (String sExcelDateiPfad in m_ExcelDateien)
                     {
+                        // ConvertiereXLSX gives null when the conversion failed; it has reported
+                        // the error already.
+                        if (sExcelDateiPfad == null)
+                            continue;
+
                         // This flag is set once a history record has been created for the current
                         // workbook. It makes sure SQLErzeugenHistorisierung runs at most once per
                         // workbook, whichever path ends the loop body.
