@@ -142,9 +142,9 @@ namespace MelreLix
                     // unpacked; it goes down the branch for plain workbooks instead.
                     if (FiImportDatei.Extension == ".zip")
                     {
-                        using (ZipFile ZipDatei = ZipFile.Read(sImportDatei))
+                        try
                         {
-                            try
+                            using (ZipFile ZipDatei = ZipFile.Read(sImportDatei))
                             {
                                 //xls und xlxs Datein aus ZIP-Datei entpacken falls in der ZIP noch Verzeichnisse vorhanden sind werden sie übergangen
                                 string sTempBasis = Path.GetFullPath(sTempPath);
@@ -188,14 +188,13 @@ namespace MelreLix
                                         m_ExcelDateien.Add(ConvertiereXLSX(sExcelFile));
                                 }
                             }
-                            catch (Exception ex)
-                            {
-                                MeldungsFenster.Zeigen(ex);
-                                // This break leaves the loop over the selected files, not just
-                                // this archive. An error while unpacking or converting one zip
-                                // therefore skips every file chosen after it.
-                                break;
-                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            MeldungsFenster.Zeigen(ex);
+                            // Only this archive is skipped. An error while reading, unpacking or
+                            // converting one zip leaves the files chosen after it to be imported.
+                            continue;
                         }
                     }
                     else // nicht zip files die xls/xlsx files direkt übergeben
