@@ -412,12 +412,11 @@ namespace MelreLix
           foreach (Pruefung p in m_Pruefungen)
           {
             // The check placeholders are ^Name without a closing $. A column name that is a prefix
-            // of another, for example A and AB, can replace part of the longer placeholder,
-            // depending on the column order.
+            // of another, for example A and AB, leaves the longer placeholder untouched.
             if (p.m_fgTrim)
-              p.m_ExcelSpalten = p.m_ExcelSpalten.Replace("^" + sName, spw.Trim());
+              p.m_ExcelSpalten = PruefPlatzhalterErsetzen(p.m_ExcelSpalten, sName, spw.Trim());
             else
-              p.m_ExcelSpalten = p.m_ExcelSpalten.Replace("^" + sName, spw);
+              p.m_ExcelSpalten = PruefPlatzhalterErsetzen(p.m_ExcelSpalten, sName, spw);
           }
         }
         foreach (ImportSpalte sp in m_Spalten)
@@ -725,6 +724,32 @@ namespace MelreLix
       if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Information, "  ENDE: \t-- DATEN AUS EXCEL LESEN --");
       if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Information, "  ------\t---------------------------");
       return true;
+    }
+
+    /// <summary>
+    /// Ersetzt ^Name im Text, außer wenn an der Stelle ein längerer Spaltenname steht
+    /// </summary>
+    private string PruefPlatzhalterErsetzen(string sText, string sName, string sWert)
+    {
+      string sPlatzhalter = "^" + sName;
+      int iPos = sText.IndexOf(sPlatzhalter, StringComparison.Ordinal);
+      while (iPos >= 0)
+      {
+        int iStart = iPos;
+        bool fgLaenger = m_ExcelSpaltennamen.Any(n => n.Length > sName.Length
+          && sText.Length - iStart - 1 >= n.Length
+          && string.CompareOrdinal(sText, iStart + 1, n, 0, n.Length) == 0);
+        if (fgLaenger)
+        {
+          iPos = sText.IndexOf(sPlatzhalter, iPos + sPlatzhalter.Length, StringComparison.Ordinal);
+        }
+        else
+        {
+          sText = sText.Substring(0, iPos) + sWert + sText.Substring(iPos + sPlatzhalter.Length);
+          iPos = sText.IndexOf(sPlatzhalter, iPos + sWert.Length, StringComparison.Ordinal);
+        }
+      }
+      return sText;
     }
     #endregion
   }
