@@ -195,9 +195,9 @@ namespace MelreLix {
                             ExcelRange.NumberFormat = "0";
                             break;
                         case "Datum":
-                            // The minimum date is today, given as d/m/yyyy; how Excel reads this
+                            // The minimum date is today, given as m/d/yyyy; how Excel reads this
                             // string depends on the locale of the Excel instance.
-                            string MaxDatum = string.Format( "{0}/{1}/{2}", DateTime.Now.Day, DateTime.Now.Month, DateTime.Now.Year );
+                            string MaxDatum = string.Format( "{0}/{1}/{2}", DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Year );
                             ExcelRange.NumberFormat = "m/d/yyyy";
                             // An existing validation is deleted first because Add fails on a range
                             // that already has one.
@@ -250,6 +250,15 @@ namespace MelreLix {
             return true;
         }
 
+        private bool ImportAbbrechen( DBFactory DB_XLS ) {
+            m_FormHaupt.m_DB.TransaktionAbbrechen();
+            if ( DB_XLS.Reader != null && !DB_XLS.Reader.IsClosed ) {
+                DB_XLS.Reader.Close();
+            }
+            DB_XLS.Schliessen();
+            return false;
+        }
+
         public bool Liste_importieren() {
             string SQL = "";
 
@@ -280,6 +289,7 @@ namespace MelreLix {
                                         m_FormHaupt.m_JetProvider, UmspeicherPfad );
             }
             else if ( Path.GetExtension( UmspeicherPfad ) == ".xlsx" ) {
+                HashSet<int> VorhandeneExcel = new HashSet<int>( Process.GetProcessesByName( "Excel" ).Select( p => p.Id ) );
                 SYVELIO.ExcelDatei ExcelDatei = new SYVELIO.ExcelDatei( new FileInfo( UmspeicherPfad ) );
                 // The workbook is opened with formulas turned off and a comma as the decimal
                 // separator, so the saved .xls holds plain values.
@@ -312,11 +322,11 @@ namespace MelreLix {
                 ExcelDatei.SchliessenOhneSpeichern();
                 // versehentlich im Zweifelsfall Excel´s löschen
                 if ( ExcelDatei.Applikation != null ) {
-                    // Kills every Excel process that has no main window title, not only the one
-                    // opened here; a hidden instance from another program is killed too.
+                    // Kills Excel processes without a main window title that were started after
+                    // the file was opened here; instances running before are left alone.
                     Process[] Prozesse = Process.GetProcessesByName( "Excel" );
                     for ( int i = Prozesse.Count() - 1; i >= 0; i-- ) {
-                        if ( Prozesse[i].MainWindowTitle == "" ) {
+                        if ( Prozesse[i].MainWindowTitle == "" && !VorhandeneExcel.Contains( Prozesse[i].Id ) ) {
                             Prozesse[i].Kill();
                         }
                     }
@@ -352,9 +362,9 @@ FROM `MIVOTRA-Hydranten$` WHERE 1 = 2" );
                 @"SELECT count(*) as Anzahl 
 FROM `MIVOTRA-Hydranten$` WHERE 
 ( 
- ( `Funktionsprüfung` is null OR trim(`Funktionsprüfung`) = '' ) 
+ ( `Funktionsprüfung` is not null AND trim(`Funktionsprüfung`) <> '' ) 
  OR 
- ( `Beschilderung` is null OR trim(`Beschilderung`) = '' ) 
+ ( `Beschilderung` is not null AND trim(`Beschilderung`) <> '' ) 
 )
 AND 
 ( 
@@ -400,8 +410,8 @@ FROM T_WAS_HYDRANTEN_WARTUNGEN";
             // the user describe changes that are still pending and can be rolled back.
             m_FormHaupt.m_DB.TransaktionBeginnen();
 
-            // Every early return false inside this block leaves the transaction open and DB_XLS
-            // connected.
+            // Every early return false inside this block rolls back the transaction and closes
+            // DB_XLS.
             using ( new WarteMausZeiger( m_FormHaupt ) ) {
                 SQL = string.Format(
                     @"SELECT `Nummer`,`Datum`,`Funktionsprüfung`,`Beschilderung`,`Lagekorrektur`, `Bemerkungen` 
@@ -415,7 +425,7 @@ FROM `MIVOTRA-Hydranten$` WHERE
 ) " );
                 if ( !( DB_XLS.SQLAbfrage( SQL ) ) ) {
                     SYVELIO.MeldungsFenster.Zeigen( DB_XLS.AusStatus );
-                    return false;
+                    return ImportAbbrechen( DB_XLS );
                 }
                 // DB_XLS.Reader stays open across the loop while m_FormHaupt.m_DB runs its own
                 // queries; the two use separate connections, so the readers do not clash.
@@ -446,7 +456,7 @@ FROM `MIVOTRA-Hydranten$` WHERE
                     SQL = string.Format( "SELECT ID FROM T_WAS_HYDRANTEN WHERE Nummer = {0}", Nr );
                     if ( !m_FormHaupt.m_DB.SQLAbfrage( SQL ) ) {
                         SYVELIO.MeldungsFenster.Zeigen( m_FormHaupt.m_DB.AusStatus );
-                        return false;
+                        return ImportAbbrechen( DB_XLS );
                     }
                     // A number with no hydrant in T_WAS_HYDRANTEN is skipped without a message and
                     // is not counted.
@@ -461,7 +471,7 @@ WHERE Datum = to_date( '{0}', 'DD.MM.YYYY')
 AND ID_HYDRANT = {1}", Datum, IdHyd );
                         if ( !m_FormHaupt.m_DB.SQLAktion( SQL ) ) {
                             SYVELIO.MeldungsFenster.Zeigen( m_FormHaupt.m_DB.AusStatus );
-                            return false;
+                            return ImportAbbrechen( DB_XLS );
                         }
                         // A deleted row counts as overwritten, otherwise as new; these counts are
                         // what the confirmation dialog reports.
@@ -478,7 +488,7 @@ AND ID_HYDRANT = {1}", Datum, IdHyd );
 VALUES( {0}, {1}, to_date( '{2}', 'DD.MM.YYYY' ) )", ++MembId, IdHyd, Datum );
                         if ( !m_FormHaupt.m_DB.SQLAktion( SQL ) ) {
                             SYVELIO.MeldungsFenster.Zeigen( m_FormHaupt.m_DB.AusStatus );
-                            return false;
+                            return ImportAbbrechen( DB_XLS );
                         }
 
                         // Both arrays are paired by index: sheet column i is written to table
@@ -497,7 +507,7 @@ SET {0} = '{1}'
 WHERE Id = {2}", SpaltenDB, Wert.Replace( "'", "''" ), MembId );
                                 if ( !m_FormHaupt.m_DB.SQLAktion( SQL ) ) {
                                     SYVELIO.MeldungsFenster.Zeigen( m_FormHaupt.m_DB.AusStatus );
-                                    return false;
+                                    return ImportAbbrechen( DB_XLS );
                                 }
                             }
                         }
