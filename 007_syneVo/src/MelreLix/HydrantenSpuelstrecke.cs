@@ -74,9 +74,13 @@ namespace MelreLix
 				return false;
 			}
 
-			// The cell value must hold an integer. An empty or non-numeric value throws here,
-			// since Convert.ToInt32 does not return a fallback.
-			m_Spuelnummer = Convert.ToInt32(Zeilen[0].Cells[TsIndexSpueln].Value.ToString().Trim());
+			// The cell value must hold an integer. An empty or non-numeric value is reported
+			// and ends the function.
+			if (!int.TryParse(Convert.ToString(Zeilen[0].Cells[TsIndexSpueln].Value).Trim(), out m_Spuelnummer))
+			{
+				MeldungsFenster.Zeigen(string.Format("Spülnummer ist keine gültige Zahl!"));
+				return false;
+			}
 
             // Hydranten holen 
 
@@ -282,6 +286,12 @@ ORDER BY
                 // The renumbering runs and commits before the insert in its own transaction. If
                 // the insert then fails, the shifted numbers stay and leave a gap at m_Spuelnummer
                 // + 1.
+                if (!m_Hydranten.Any(h => h.m_Nummer == m_cbHydrant.Text))
+                {
+                    MeldungsFenster.Zeigen(string.Format("Fehler beim Einfügen des Hydranten!"));
+                    return;
+                }
+
                 if (!NummernErhoehen())
                 {
                     MeldungsFenster.Zeigen(string.Format("Nummern konnten nicht erhöht werden!"));
