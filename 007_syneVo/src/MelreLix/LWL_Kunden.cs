@@ -88,8 +88,10 @@ namespace MelreLix
 
       // Vorhandene Daten löschen
       syneVo.DBFactory DB = m_FormHaupt.m_DB;
+      DB.TransaktionBeginnen();
       if ( !DB.SQLAktion( "DELETE FROM T_LWL_KUNDEN" ) )
       {
+        DB.TransaktionAbbrechen();
         return false;
       }
 
@@ -139,9 +141,15 @@ VALUES
               SQLText( Ausgabe.Inbetriebnahme_erledigt_am ) );
         if ( !DB.SQLAktion( Dateiname ) )
         {
+          DB.TransaktionAbbrechen();
           return false;
         }
         Anzahl++;
+      }
+
+      if ( !DB.TransaktionBeenden() )
+      {
+        return false;
       }
 
       // Datatabelle aktualisieren
