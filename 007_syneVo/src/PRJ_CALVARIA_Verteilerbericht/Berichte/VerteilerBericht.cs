@@ -35,7 +35,7 @@ namespace PRJ_CALVARIA_Verteilerbericht.Berichte
 
 			// This must name a relation in the DataSet so the detail table lists only the current
 			// cabinet's circuits.
-			DetailReport.DataMember = "verteiler_abgaenge_relation";
+			DetailReport.DataMember = "v_verteiler_bericht.verteiler_abgaenge_relation";
 
             Parameter param = new Parameter();
 			param.Name = "id";
