@@ -65,7 +65,7 @@ namespace PRJ_RueckbauDIG_Bericht
                 {
                     return;
                 }
-                dst.Image = (Image)pictureSrc;
+                dst.Image = new Bitmap(pictureSrc);
                 // Pictures no taller than wide get the short frame, taller ones the long one. In
                 // tenths of a millimetre, a 3000×2000 px image (ratio 0.67) gets 172 × 122.5 mm.
                 // The long frame's 2450 fits the 2470 left on A4 once the margins (99 + 127),
