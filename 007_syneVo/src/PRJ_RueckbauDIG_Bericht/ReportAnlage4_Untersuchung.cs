@@ -59,9 +59,8 @@ namespace PRJ_RueckbauDIG_Bericht {
             tcDetailAnzahlDaten.DataBindings.Add("Text", DataSource, "anzahl");
         }
         private void tcDetailProbe_Analytik_Anzahl_Daten_EvaluateBinding(object sender, DevExpress.XtraReports.UI.BindingEventArgs e) {
-            // Null or DBNull rows add nothing to any list, which leaves that list shorter than the
-            // others.
-            if (e.Value == null || e.Value == DBNull.Value) { return; }
+            // Null or DBNull rows add a null entry or a count of 0, so all lists stay in step.
+            var leer = e.Value == null || e.Value == DBNull.Value;
 
             // These names must match the Name values set in InitializeComponent, or values are
             // silently not collected.
@@ -75,7 +74,7 @@ namespace PRJ_RueckbauDIG_Bericht {
                 case "tcDetailAnzahlDaten":
                     // The anzahl value must arrive as decimal, or the cast throws. Fractions are
                     // truncated toward zero, and values outside the int range throw.
-                    _anzahl.Add(Decimal.ToInt32((decimal)e.Value));
+                    _anzahl.Add(leer ? 0 : Decimal.ToInt32((decimal)e.Value));
                     break;
             }
         }
@@ -87,6 +86,7 @@ namespace PRJ_RueckbauDIG_Bericht {
         private List<string> MultipliziereEintraege(List<string> liste) {
             var text = new List<string>();
             for (var i = 0; i < liste.Count; i++) {
+                if (liste[i] == null) { continue; }
                 for (var x = 0; x < _anzahl[i]; x++) {
                     // The whole split list is added once per count, so a count of 0 adds nothing
                     // for that row.
@@ -817,7 +817,7 @@ namespace PRJ_RueckbauDIG_Bericht {
             this.PageHeader.Dpi = 254F;
             this.PageHeader.HeightF = 149F;
             this.PageHeader.Name = "PageHeader";
-            this.PageHeader.PrintOn = DevExpress.XtraReports.UI.PrintOnPages.NotWithReportFooter;
+            this.PageHeader.PrintOn = DevExpress.XtraReports.UI.PrintOnPages.NotWithReportHeader;
             // 
             // BottomMargin
             // 
