@@ -467,7 +467,7 @@ namespace PRJ_RueckbauDIG_Bericht
 			this.PageHeader.Dpi = 254f;
 			this.PageHeader.HeightF = 149f;
 			this.PageHeader.Name = "PageHeader";
-			this.PageHeader.PrintOn = DevExpress.XtraReports.UI.PrintOnPages.NotWithReportFooter;
+			this.PageHeader.PrintOn = DevExpress.XtraReports.UI.PrintOnPages.NotWithReportHeader;
 			this.pbLandeswappenPageHeader.Dpi = 254f;
 			this.pbLandeswappenPageHeader.Image = (System.Drawing.Image)resources.GetObject("pbLandeswappenPageHeader.Image");
 			this.pbLandeswappenPageHeader.LocationFloat = new DevExpress.Utils.PointFloat(0.0004037221f, 0f);
