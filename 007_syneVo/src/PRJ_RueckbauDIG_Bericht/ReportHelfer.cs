@@ -1523,11 +1523,15 @@ WHERE
                 using (OracleConnection conn = new OracleConnection(_verbindungsStringDb))
                 {
                     // All tables share one DataSet per instance. Fill adds rows to an existing
-                    // table with the same name, so filling the same table name twice on one
-                    // instance holds the rows of both fills.
+                    // table with the same name, so an existing table is cleared before it is
+                    // filled again.
                     if (_dataSet == null)
                     {
                         _dataSet = new DataSet();
+                    }
+                    else if (_dataSet.Tables.Contains(tabellenName))
+                    {
+                        _dataSet.Tables[tabellenName].Clear();
                     }
 
                     adapter.SelectCommand = new OracleCommand(sql, conn);
