@@ -71,11 +71,16 @@ WHERE
 			// confirmation. Any failed update rolls everything back and returns false.
 			m_FormHaupt.m_DB.TransaktionBeginnen();
 
-			for (int i = 0; i < liDataGridViewSelectedRowCollection.Count; i++) {
-				if (!m_FormHaupt.m_DB.SQLAktion(UpdateSQL(liDataGridViewSelectedRowCollection[i].Cells[liDGV_Column_Adr].Value.ToString()))) {
-					m_FormHaupt.m_DB.TransaktionAbbrechen();
-					return false;
+			try {
+				for (int i = 0; i < liDataGridViewSelectedRowCollection.Count; i++) {
+					if (!m_FormHaupt.m_DB.SQLAktion(UpdateSQL(liDataGridViewSelectedRowCollection[i].Cells[liDGV_Column_Adr].Value.ToString()))) {
+						m_FormHaupt.m_DB.TransaktionAbbrechen();
+						return false;
+					}
 				}
+			} catch {
+				m_FormHaupt.m_DB.TransaktionAbbrechen();
+				throw;
 			}
 
 			// Yes commits and reloads the grid; No rolls back. Either way the method returns true.
