@@ -420,6 +420,15 @@ namespace PrjCalvaRia
                     m_Ids.Add(ExpObj);
                 }
             }
+            else if (m_fgDokuImport)
+            {
+                tstErg = DokuDBVerbindungHerstellen();
+                if (!tstErg)
+                {
+                    MeldungsFenster.Zeigen(string.Format("Verbindung zur Dokumentendatenbank fehlgeschlagen!"));
+                    return false;
+                }
+            }
 
             m_ExcelPfadNeu = GibExportPfad();
 
@@ -1506,29 +1515,12 @@ namespace PrjCalvaRia
             string Titel = string.Format("Klemmleistenübersicht vom {0}", DateTime.Now.ToString("dd.MM.yyyy"));
             string Bemerkung = "Automatisch erzeugte Klemmleistenübersicht";
             List<string> SQLs = new List<string>();
+            List<string> Dateinamen = null;
 
             //Alte Dateien löschen
             if (!m_fgDateienBehalten)
             {
-                List<string> Dateinamen = HoleDateinamen(Id, TabellenId, Bemerkung);
-                if (Dateinamen != null)
-                {
-                    foreach (string s in Dateinamen)
-                    {
-                        try
-                        {
-                            // Old files are deleted before the database transaction runs. If the
-                            // transaction then fails, the rows may still point to files that are
-                            // gone.
-                            File.Delete(Path.Combine(m_DokuVwgOrdner, s));
-                        }
-                        catch (Exception)
-                        {
-                            if (m_Log != null)
-                                m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
-                        }
-                    }
-                }
+                Dateinamen = HoleDateinamen(Id, TabellenId, Bemerkung);
                 // Old rows are matched by Id, table and the fixed Bemerkung text. Changing that
                 // text would stop earlier overviews from being found and replaced. The delete is
                 // queued ahead of the inserts so both run in the same transaction.
@@ -1599,6 +1591,24 @@ namespace PrjCalvaRia
                 if (m_Log != null)
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Bericht konnte nicht in DokuVwg eingetragen werden!"));
                 return false;
+            }
+
+            // Old files are deleted only after the database transaction has run, so rows that a
+            // failed transaction keeps still find their files.
+            if (Dateinamen != null)
+            {
+                foreach (string s in Dateinamen)
+                {
+                    try
+                    {
+                        File.Delete(Path.Combine(m_DokuVwgOrdner, s));
+                    }
+                    catch (Exception)
+                    {
+                        if (m_Log != null)
+                            m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
+                    }
+                }
             }
 
             return true;
