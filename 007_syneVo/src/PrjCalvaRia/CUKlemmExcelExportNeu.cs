@@ -457,6 +457,14 @@ namespace PrjCalvaRia
                     this.m_Ids.Add(eo);
                 }
             }
+            else if (m_fgDokuImport)
+            {
+                if (!DokuDBVerbindungHerstellen())
+                {
+                    MeldungsFenster.Zeigen(string.Format("Verbindung zur Dokumentendatenbank fehlgeschlagen!"));
+                    return false;
+                }
+            }
 
             // This is resolved once for all records. Without import, a missing or invalid folder
             // falls back to the desktop after a message.
@@ -1536,31 +1544,13 @@ namespace PrjCalvaRia
             string Bezeichnung = String.Format("Klemmleistenübersicht vom {0}", DateTime.Now.ToString("dd.MM.yyyy"));
             string SuchbareBemerkung = "Automatisch erzeugte Klemmleistenübersicht";
             List<string> SQLs = new List<string>();
-            // Unless old exports are kept, earlier files of this record are deleted from disk
-            // first. Their rows are deleted in the same transaction as the new inserts. The rows
+            List<string> AlteDateien = null;
+            // Unless old exports are kept, the rows of earlier files of this record are deleted in
+            // the same transaction as the new inserts, and the files once it has run. The rows
             // are matched by record id, table id and the fixed remark text.
             if (!m_fgDateienBehalten)
             {
-                List<string> AlteDateien = this.HoleDateinamen(Id, TabId, SuchbareBemerkung);
-                if (AlteDateien != null)
-                {
-                    foreach (string d in AlteDateien)
-                    {
-                        try
-                        {
-                            // A file that cannot be deleted is logged, and the remaining files are
-                            // still tried.
-                            File.Delete(Path.Combine(m_DokuVwgOrdner, d));
-                        }
-                        catch (Exception ex)
-                        {
-                            if (m_Log != null)
-                            {
-                                m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
-                            }
-                        }
-                    }
-                }
+                AlteDateien = this.HoleDateinamen(Id, TabId, SuchbareBemerkung);
                 // The DELETE is queued first, so the new rows inserted afterwards are not removed
                 // by it.
                 SQLs.Add(string.Format("DELETE FROM T_Dokumente WHERE UDVSchluesselWert = '{0}' AND UDVTabId = '{1}' AND Bemerkung = '{2}'", SQLWert(Id), SQLWert(TabId), SQLWert(SuchbareBemerkung)));
@@ -1649,7 +1639,7 @@ namespace PrjCalvaRia
             }
 
             // All statements run in one transaction. If any one fails, the DELETE and all inserts
-            // are rolled back, while files already deleted from disk stay deleted.
+            // are rolled back, and the old files stay on disk.
             if (!DokuDBSQLsAusfuehren(SQLs))
             {
                 if (m_Log != null)
@@ -1657,6 +1647,25 @@ namespace PrjCalvaRia
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Bericht konnte nicht in DokuVwg eingetragen werden!"));
                 }
                 return false;
+            }
+            if (AlteDateien != null)
+            {
+                foreach (string d in AlteDateien)
+                {
+                    try
+                    {
+                        // A file that cannot be deleted is logged, and the remaining files are
+                        // still tried.
+                        File.Delete(Path.Combine(m_DokuVwgOrdner, d));
+                    }
+                    catch (Exception ex)
+                    {
+                        if (m_Log != null)
+                        {
+                            m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
+                        }
+                    }
+                }
             }
             return true;
         }
