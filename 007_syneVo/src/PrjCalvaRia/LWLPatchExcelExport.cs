@@ -515,6 +515,13 @@ namespace PrjCalvaRia
                 }
             }
 
+            //Open DB Connection for externally passed ids
+            if (m_fgExtern && m_fgDokuImport && !DokuDBVerbindungHerstellen())
+            {
+                SYVELIO.MeldungsFenster.Zeigen("Verbindung zur Dokumentendatenbank fehlgeschlagen!");
+                return false;
+            }
+
             //Get Export-Path
             m_ExcelPfadNeu = GibExportPfad();
 
@@ -1827,34 +1834,14 @@ namespace PrjCalvaRia
 
             //Alle alten Einträge löschen
             List<string> SQLs = new List<string>();
+            List<string> Loeschdateien = null;
 
-            // Unless old exports are to be kept, earlier overview files and rows for the same
-            // record are removed first. They are matched by Id, table id and the fixed Bemerkung
+            // Unless old exports are to be kept, earlier overview rows for the same record are
+            // removed first, their files once the new rows are written. They are matched by Id, table id and the fixed Bemerkung
             // text, so changing that text would stop the cleanup from finding entries made before.
             if (!m_fgDateienBehalten)
             {
-                List<string> Loeschdateien = HoleDateinamen(Id, TabId, Bemerkung);
-
-                // A null list means the query failed. The files are then left in place, but the
-                // DELETE below is still queued.
-                if (Loeschdateien != null)
-                {
-                    foreach (string s in Loeschdateien)
-                    {
-                        try
-                        {
-                            File.Delete(Path.Combine(m_DokuVwgOrdner, s));
-                        }
-                        catch (Exception)
-                        {
-                            if (m_Log != null)
-                            {
-                                m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Mittel, string.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!", s));
-                            }
-
-                        }
-                    }
-                }
+                Loeschdateien = HoleDateinamen(Id, TabId, Bemerkung);
 
                 // The DELETE runs in the same transaction as the INSERTs, so a failed insert also
                 // restores the old rows.
@@ -1967,6 +1954,27 @@ namespace PrjCalvaRia
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Mittel, string.Format("      \t  Bericht konnte nicht in DokuVwg eingetragen werden!"));
                 }
                 return false;
+            }
+
+            // A null list means the query failed. The files are then left in place, although the
+            // DELETE above has run.
+            if (Loeschdateien != null)
+            {
+                foreach (string s in Loeschdateien)
+                {
+                    try
+                    {
+                        File.Delete(Path.Combine(m_DokuVwgOrdner, s));
+                    }
+                    catch (Exception)
+                    {
+                        if (m_Log != null)
+                        {
+                            m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Mittel, string.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!", s));
+                        }
+
+                    }
+                }
             }
 
             return true;
