@@ -180,9 +180,9 @@ namespace PrjDALRARIX
             }
             catch (Exception ex)
             {
-                // After any exception the error is shown, but execution falls through to return
-                // true.
+                // After any exception the error is shown and false is returned.
                 SYVELIO.MeldungsFenster.ZeigeFehler("Fehler bei SchreibeDokument", ex);
+                return false;
             }
             return true;
         }
@@ -352,7 +352,7 @@ namespace PrjDALRARIX
                 platzhalter_allgemein.Add("BemerkungenTexte", sbBems[1].ToString().TrimEnd());
                 platzhalter_allgemein.Add("AngebotDatum", DateTime.Now.ToShortDateString());
 
-                if (projekt.TiefbauJaNein == "ohne Tiefbau")
+                if (ohnemitTiefbau == "ohne Tiefbau")
                 {
                     platzhalter_allgemein.Add("AnlageTiefbauHinweis", "3. Merkblatt Tiefbau"); // wird nur gefüllt, wenn kein Tiefbau ist
                 }
