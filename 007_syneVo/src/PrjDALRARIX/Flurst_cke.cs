@@ -14,6 +14,7 @@ namespace PrjDALRARIX
             SYVELIO.Datenbankfunktionen.Orcl _orcl = new SYVELIO.Datenbankfunktionen.Orcl(_mdb.HoleVerbindungsstring("LORBEVEL_SACHINFO"));
 
             ids = Regex.Replace(flstIds.ToString(), ",$", "");
+            ids = Regex.Replace(ids, @"\s*,\s*", "','");
 
             string _statement = 
                 @" INSERT INTO LORBEVEL_SACHINFO.T_DALRARIX_HA_FLST_UND_GEBAEUDE (ID_FLSTOGEB, GEMEINDE, GEMARKUNG, FLURSTUECKSNUMMER, DATENSATZHERKUNFT, FLSTOGEB) " +
