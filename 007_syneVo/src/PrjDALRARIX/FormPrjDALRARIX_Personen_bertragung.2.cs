@@ -18,7 +18,13 @@ namespace PrjDALRARIX
 		{
 			// --> Fehlerbehandlung fuer TaskDialog.cs: Unterstuetzung nativer Windows-Aufgabenrahmen
 			System.Windows.Forms.Application.EnableVisualStyles();
-			System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
+			try
+			{
+				System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
+			}
+			catch (InvalidOperationException)
+			{
+			}
 			InitializeComponent();
 			MeldeKurzenGewaltsamenTod = true;
 			this.KeyDown += Global_EventHandler;
@@ -52,9 +58,9 @@ namespace PrjDALRARIX
 		{
 			get
 			{
-				// EditValue is read without a null check, so every getter assumes the combo box
-				// holds a value when the caller reads it after the dialog.
-				return cmbGemeinde.EditValue.ToString();
+				// The municipality getters return an empty string for an unset EditValue; the other
+				// getters assume the combo box holds a value when the caller reads it after the dialog.
+				return Convert.ToString(cmbGemeinde.EditValue);
 			}
 		}
 		public string Ausgewaehlte_Geb_Straße
@@ -85,7 +91,7 @@ namespace PrjDALRARIX
 		{
 			get
 			{
-				return cmbGemeinde_Flst.EditValue.ToString();
+				return Convert.ToString(cmbGemeinde_Flst.EditValue);
 			}
 		}
 		public string Ausgewaehlte_Flst_Gemarkung
