@@ -113,6 +113,7 @@ namespace PrjDALRARIX
             // Cleared first so districts of the previously chosen municipality do not remain in
             // the list.
             comboBox_Flst_Gemarkung.Items.Clear();
+            Ausgewaehlte_Flst_Gemarkung = null;
 
             if (Ausgewaehlte_Flst_Gemeinde != null)
             {
@@ -155,6 +156,7 @@ namespace PrjDALRARIX
 
             // Cleared first so streets of the previously chosen town do not remain in the list.
             comboBox_Geb_Straße.Items.Clear();
+            Ausgewaehlte_Geb_Straße = null;
 
             if (Ausgewaehlte_Geb_Gemeinde != null)
             {
