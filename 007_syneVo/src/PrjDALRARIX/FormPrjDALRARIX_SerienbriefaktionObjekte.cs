@@ -110,6 +110,7 @@ namespace PrjDALRARIX
         {
 
             Ausgewaehlte_Flst_Gemeinde = comboBox_Flst_Gemeinde.SelectedItem.ToString();
+            Ausgewaehlte_Flst_Gemarkung = null;
 
 
             auswaehlbare_flst_gemarkungen = new List<string>();
@@ -160,6 +161,7 @@ namespace PrjDALRARIX
         {
             
             Ausgewaehlte_Geb_Gemeinde = comboBox_Geb_Ort.SelectedItem.ToString();
+            Ausgewaehlte_Geb_Straße = null;
 
 
             auswaehlbare_geb_straßen = new List<string>();
