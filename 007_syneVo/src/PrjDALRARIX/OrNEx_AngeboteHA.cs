@@ -269,8 +269,9 @@ namespace PrjDALRARIX
 				Proto.Meldungsliste.AddRange(Angebotsprotokoll.Meldungsliste);
 				return true;
 			}
-			catch
+			catch (Exception ex)
 			{
+				Proto.Meldungsliste.Add(new Ereignis(true, ex.ToString(), true, true, 1));
 				AufräumenBeiAbbruch();
 				Cursor.Current = Cursors.Default;
 				Proto.Schreibe();
