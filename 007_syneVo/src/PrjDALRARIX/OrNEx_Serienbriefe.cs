@@ -546,7 +546,8 @@ namespace PrjDALRARIX
             if (!File.Exists(vorlagedoc.FullName))
             {
                 SYVELIO.MeldungsFenster.Zeigen("Vorlagendatei\r\n" + vorlagedoc.FullName + "\r\nexistiert nicht!\r\nSerienbrief kann nicht erstellt werden!");
-
+                Application.UseWaitCursor = false;
+                return false;
             }
 
             Dictionary<string, Dictionary<string, string>> listPHAdressaten = new Dictionary<string, Dictionary<string, string>>();
@@ -679,6 +680,13 @@ namespace PrjDALRARIX
                 // questionnaire is passed null, so no signature is inserted into it.
                 FileInfo FwdAnschreiben = FuegePlatzhalterhinzu_ErsetzeTextmarken(vorlagedoc, platzhalter.Value, BE, "Anschreiben", platzhalter.Key);
                 FileInfo FwdFA = FuegePlatzhalterhinzu_ErsetzeTextmarken(FA_file, platzhalter.Value, null, "Fragebogen", platzhalter.Key);
+
+                if (FwdAnschreiben == null || FwdFA == null)
+                {
+                    SYVELIO.MeldungsFenster.Zeigen("Textmarken konnten nicht ersetzt werden!\r\nSerienbrief kann nicht erstellt werden!");
+                    Application.UseWaitCursor = false;
+                    return false;
+                }
 
                 FileInfo FADSE = new FileInfo(DSE_kundennr);
 
