@@ -102,12 +102,12 @@ namespace PrjDALRARIX
             x_Ziel.Applikation.Visible = true;
 
             // The order matters: SchreibeBearbeiterbericht loads the clerk query results that
-            // ErstelleBearbeiterGrafiken reads. Each step's bool result is ignored, so Exportiere
-            // returns true even when a step fails.
-            SchreibeInbetriebnahmestatistik();
-            SchreibeMonatsbericht();
-            SchreibeBearbeiterbericht();
-            ErstelleBearbeiterGrafiken();
+            // ErstelleBearbeiterGrafiken reads. A step runs only if the previous one succeeded,
+            // and Exportiere returns false when a step fails.
+            erfolg = SchreibeInbetriebnahmestatistik()
+                && SchreibeMonatsbericht()
+                && SchreibeBearbeiterbericht()
+                && ErstelleBearbeiterGrafiken();
             return erfolg;
         }
 
