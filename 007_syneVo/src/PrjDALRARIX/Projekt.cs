@@ -72,7 +72,7 @@ namespace PrjDALRARIX
                 Kopfstring.Append(NVL(base.Strasse, Gebietsname) + " " + base.HNr + ", " + base.PLZ + " " + base.Gemeinde);
                 //to be able to compare if Gemeinde and Strasse correspond to the Gebäude (and not to the following Flst) we have to add the Gemeinde... in the correct order:
               
-                if (_Kopfstring != "")
+                if (NVL(Flurstücke_kommagetrennt, "") != "")
                 {
                     if (_gemeinde_flst == base.Gemeinde)
                     {
