@@ -71,6 +71,10 @@ vollständig eingegeben?
 Falls nicht, bitte nachholen!
 
 @SYVELIO: ist das Package PKG_DALRARIX_ARRAYS funktionsfähig?");
+                _txAktualisiereDB.Rollback();
+                _orclAkt.VerbSchliessen();
+                _mDBPrj.VerbSchliessen();
+                _txAktualisiereDB.Dispose();
                 return false;
             }
 
