@@ -227,6 +227,8 @@ namespace PrjDALRARIX
                 // CommandText still holds the statement that failed, so the message shows exactly
                 // which SQL broke.
                 MeldungsFenster.Zeigen("Projektkopien konnten nicht angelegt werden; Fehler bei SQL\n\n " + cmd1.CommandText + " \n----------------------\n" + ex);
+                _mdb.VerbSchliessen(); _orcl.VerbSchliessen();
+                return false;
             }
 
             Oracle.ManagedDataAccess.Client.OracleTransaction transaction2 = _orcl.connOra.BeginTransaction();
@@ -267,7 +269,9 @@ namespace PrjDALRARIX
 
                 // The range ends at maxprojektid + counter - 1, which is the last id assigned in
                 // the loop. The 'E' condition limits the delete to single projects.
-                _orcl.ScriptAusführen("DELETE FROM T_DALRARIX_HA_HAUSANSCHLUESSE WHERE ID_PROJEKT BETWEEN " + maxprojektid  + " AND " + (maxprojektid + counter - 1) + " AND EINZELODERSAMMELPROJEKT = 'E'");
+                _orcl.ScriptAusführen("DELETE FROM T_DALRARIX_HA_HAUSANSCHLUESSE WHERE ID_PROJEKT BETWEEN " + (maxprojektid + 1) + " AND " + (maxprojektid + counter - 1) + " AND EINZELODERSAMMELPROJEKT = 'E'");
+                _mdb.VerbSchliessen(); _orcl.VerbSchliessen();
+                return false;
             }
 
 
