@@ -270,10 +270,10 @@ namespace PrjDALRARIX
 
                 if (dokumententyp == 3) // Auftragsbestätigung
                 {
-                    if (gewgas.GewerksdatenGas.Gewerksdatenliste["Schriftverkehr"].Wert_original != gewgas.GewerksdatenGas.Gewerksdatenliste["Vertragspartner"].Wert_original && schriftstParas.NameVorlageAnschreibenWeiterleitung != null)
+                    if (gewgas.GewerksdatenGas.Gewerksdatenliste["Schriftverkehr"].Wert_original != gewgas.GewerksdatenGas.Gewerksdatenliste["Vertragspartner"].Wert_original && schriftstParas.NameVorlageAnschreibenWeiterleitung != null && schriftstParas.NameVorlageAnschreibenWeiterleitung_Auftragsbestätigung != null)
                     {
-                        // Relies on VORLAGE_WEITERL_AUFTRBEST_BH having been filled; only the
-                        // plain forwarding template is checked for null above.
+                        // Runs only when both the plain forwarding template and
+                        // VORLAGE_WEITERL_AUFTRBEST_BH have been filled.
                         _vorlagenvonnach.Add(new FileInfo[] { new FileInfo(_vorlagenpfad_angebote + NameVorlageAnschreibenWeiterleitung_Auftragsbestätigung.Name),
                                                                   new FileInfo(TempPfad + NameVorlageAnschreibenWeiterleitung_Auftragsbestätigung.Name) });
                     }
