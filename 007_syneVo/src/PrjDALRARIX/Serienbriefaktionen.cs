@@ -160,6 +160,7 @@ namespace PrjDALRARIX
                          "                         ON cyraria_ha.bezeichner = GEB.GEMEINDE||';'||GEB.STRASSE||';'||REGEXP_REPLACE(GEB.HNR,' ','') \n" +
                          "             WHERE GEB.ID_FLSTOGEB IS NOT NULL \n" +
                          "             GROUP BY GEB.ID_FLSTOGEB, GEB.STRASSE, GEB.GEMEINDE, GEB.HNR, NVL(cyraria_ha.BEZEICHNER,'x') \n" +
+                         "             ORDER BY GEB.ID_FLSTOGEB \n" +
                          "         ) A ");
             // With this option, only objects that have no existing gas connection are kept.
             if (Form_Objekteholen.nurGebaeudeOhneHA)
