@@ -167,10 +167,11 @@ WHERE
     name = '{name_basis_sql}'
 
 ";
-            // A failed insert returns at once, without ending the transaction that was begun
-            // above.
+            // A failed insert ends the transaction that was begun above before returning;
+            // nothing has been written at this point.
             if (!m_DB.SQLAktion(sql))
             {
+                m_DB.TransaktionBeenden();
                 return false;
             }
 
@@ -231,6 +232,7 @@ WHERE
 ";
             if (!m_DB.SQLAktion(sql))
             {
+                m_DB.TransaktionBeenden();
                 return false;
             }
 
@@ -262,10 +264,11 @@ FROM
 ";
             if (!m_DB.SQLAktion(sql))
             {
+                m_DB.TransaktionBeenden();
                 return false;
             }
 
-            // The transaction is only ended after all three inserts have succeeded.
+            // The copy is only committed after all three inserts have succeeded.
             m_DB.TransaktionBeenden();
 
             // am Ende
