@@ -94,7 +94,7 @@ public class Haltungsbestandsprotokolle_Oracle : SYVELIO.Protokollierung
         {
             if (Haltung_oder_Inspektion == "HL")       // steuert die Einlesung der Inspektionen, wo denn eine Haltungsnummer angegeben wurde
             {           
-                foreach (HaltungUndInspektion singleHalungUndInsp in Datenlesen_InspektionsIDsAusHaltungenOderLeitungen(db.AbfragenDict["HBPScripte"]["RennoLix > Verwaltung > Haltungsbestandsprotokolle > SoFu > aktuelleInspektionen"]["SQL"], user, pwd, ID_GUIDS_oder_NUMMER))
+                foreach (HaltungUndInspektion singleHalungUndInsp in Datenlesen_InspektionsIDsAusHaltungenOderLeitungen(db.AbfragenDict["HBPScripte"]["RennoLix > Verwaltung > Haltungsbestandsprotokolle > SoFu > aktuelleInspektionen"]["SQL"], user, pwd, ID_GUIDS_oder_NUMMER) ?? new List<HaltungUndInspektion>())
                 {
                     Insp_ID_GUIDS.Add(singleHalungUndInsp.ID_GUID_INSPEKTION);
                 }
@@ -382,8 +382,7 @@ public class Haltungsbestandsprotokolle_Oracle : SYVELIO.Protokollierung
     }
     /// <summary>
     /// This returns one entry per inspection row for the given line number. It returns null on a
-    /// query error or exception; the caller iterates the result directly, so a null would throw
-    /// there.
+    /// query error or exception; the caller treats a null as an empty list.
     /// </summary>
     public List<HaltungUndInspektion> Datenlesen_InspektionsIDsAusHaltungenOderLeitungen(string OracleScript, string user, string pwd, string nummer_Haltung_oder_Leitung)
     {
