@@ -95,6 +95,8 @@ namespace PrjKanal.Hydraulikergebnisse
             _schachtHydraulikErgebnisse = new List<EySchachthydraulik>();
             _haltungsHydraulikErgebnisse = new List<EyHaltungshydraulik>();
 
+            try
+            {
             using (var reader = new StreamReader(eyDatei))
             {
                 // Only lines starting with "EA", "ES" or "EH 1" are used, and all others are
@@ -126,6 +128,17 @@ namespace PrjKanal.Hydraulikergebnisse
                         BearbeiteEyRecordHaltung(_haltungsHydraulikErgebnisse, zeile, record2);
                     }
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                if (_formHaupt.SplashScreenManager.IsSplashFormVisible)
+                {
+                    _formHaupt.SplashScreenManager.CloseWaitForm();
+                }
+
+                MeldungsFenster.Zeigen(ex.Message);
+                return false;
             }
 
             try
