@@ -545,7 +545,7 @@ namespace PrjKanal
       "FROM\r\n" +
       "    T_Dokumente\r\n" +
       "WHERE\r\n" +
-      "    UdvBezeichnerPfad LIKE '[{0}: {1}]%'\r\n", DokuName, SQLText(NummerNeuEin));
+      "    UdvBezeichnerPfad LIKE '[[]{0}: {1}]%'\r\n", DokuName, SQLText(NummerNeuEin));
       if (!m_DbDokuVwg.SQLAbfrage(SQLBefehl)) { return false; }
       if (m_DbDokuVwg.Reader.Read())
       {
