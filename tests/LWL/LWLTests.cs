@@ -552,5 +552,52 @@ namespace Tests.LWL
                 form.Close();
             }
         }
+
+        [Fact]
+        public void LwlDienstAnSteckplatzOhneKnotenUeberspringen()
+        {
+            // Dienst D1 am Steckplatz S1 in K1 auf Faser A1 (Kabel K1→K2); Dienst D2 am Steckplatz S2 eines Rangierfelds,
+            // das noch keinem Knoten zugeordnet ist
+            Sql("CREATE TABLE T_LWL_PROJEKTE (ID_GUID NUMBER, NAME VARCHAR2(255));\n" +
+                "CREATE TABLE T_LWL_KNOTEN (ID_GUID VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_RANGIER_FELDER (ID_GUID VARCHAR2(50), ID_KNOTEN VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_RANGIER_STECKPLAETZE (ID_GUID VARCHAR2(50), ID_RANGIER_FELD VARCHAR2(50), ID_FASER_LINKS VARCHAR2(50), ID_DIENST_FASER VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_KABEL (ID_GUID VARCHAR2(50), ID_KNOTEN_VON VARCHAR2(50), ID_KNOTEN_NACH VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_KABEL_FASERN (ID_GUID VARCHAR2(50), ID_KABEL VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_SPLEISSE (VON VARCHAR2(50), NACH VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_DIENSTE_FASERN (ID_GUID VARCHAR2(50), ID_DIENST VARCHAR2(50), NUMMER NUMBER);\n" +
+                "CREATE TABLE T_LWL_DIENSTE_UNTERGEORDNET (ID_DIENST VARCHAR2(50), ID_DIENST_UNTERGEORDNET VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_DIENSTE_VERFOLGEN (ID_KABEL_FASER VARCHAR2(50), ID_DIENST_FASER VARCHAR2(50), VERLAUF_IN_KABELRICHTUNG INTEGER, SCHRITT NUMBER, IST_ENDE NUMBER);\n" +
+                "INSERT INTO T_LWL_PROJEKTE VALUES (1, 'Bestand');\n" +
+                "INSERT INTO T_LWL_DIENSTE_FASERN VALUES ('DF1', 'D1', 1);\n" +
+                "INSERT INTO T_LWL_DIENSTE_FASERN VALUES ('DF2', 'D2', 1);\n" +
+                "INSERT INTO T_LWL_KNOTEN VALUES ('K1');\n" +
+                "INSERT INTO T_LWL_KNOTEN VALUES ('K2');\n" +
+                "INSERT INTO T_LWL_RANGIER_FELDER VALUES ('F1', 'K1');\n" +
+                "INSERT INTO T_LWL_RANGIER_FELDER VALUES ('F2', NULL);\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('S1', 'F1', 'A1', 'DF1');\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('S2', 'F2', 'A2', 'DF2');\n" +
+                "INSERT INTO T_LWL_KABEL VALUES ('C1', 'K1', 'K2');\n" +
+                "INSERT INTO T_LWL_KABEL_FASERN VALUES ('A1', 'C1');\n" +
+                "INSERT INTO T_LWL_KABEL_FASERN VALUES ('A2', 'C1')");
+            string parameter = ParameterDatenbankAnlegen("Steckplaetze", "SELECT ID_GUID, ID_RANGIER_FELD FROM T_LWL_RANGIER_STECKPLAETZE", "ID_GUID",
+                Feld("Steckplaetze", "ID_GUID", "String", 1, "ID_GUID") + Feld("Steckplaetze", "ID_RANGIER_FELD", "String", 2, "ID_RANGIER_FELD"),
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('LWL > Dienste verfolgen > 1. SQL: Dienste', " +
+                "'SELECT ID_DIENST_FASER AS id_dienst_faser, ID_FASER_LINKS AS id_kabel_faser, ID_GUID AS id_steckplatz FROM T_LWL_RANGIER_STECKPLAETZE');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('LWL > Dienste verfolgen > 2. SQL: Faser verfolgen', " +
+                "'SELECT NACH FROM T_LWL_SPLEISSE WHERE VON = :ID_KABEL_FASER');\n");
+
+            using (syneVo.FormHaupt form = Hauptfenster(parameter, "Steckplaetze"))
+            {
+                // D2 wird übergangen, D1 wie sonst verfolgt
+                Assert.True(Sonderfunktion(form, "LWL: Dienste verfolgen"), string.Join(" | ", _meldungen));
+
+                Assert.Equal(new[] { "1 Fasern mit Diensten versehen!" }, _meldungen);
+                Assert.Equal(new[] { "DF1|A1|1|1|1" },
+                    Zeilen("SELECT ID_DIENST_FASER, ID_KABEL_FASER, VERLAUF_IN_KABELRICHTUNG, SCHRITT, IST_ENDE FROM T_LWL_DIENSTE_VERFOLGEN ORDER BY 1, 4"));
+
+                form.Close();
+            }
+        }
     }
 }

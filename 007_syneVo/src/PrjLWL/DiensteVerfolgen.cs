@@ -259,9 +259,9 @@ FROM
                 diensteFaser.id_dienst_faser = DB.Reader["id_dienst_faser"].ToString();
                 diensteFaser.id_kabel_faser = DB.Reader["id_kabel_faser"].ToString();
                 diensteFaser.id_steckplatz_von = DB.Reader["id_steckplatz"].ToString();
-                // Throws KeyNotFoundException if the socket of a service row is missing from
-                // knotenMap, which aborts the whole run.
-                diensteFaser.id_knoten_von = knotenMap[diensteFaser.id_steckplatz_von];
+                // Service rows whose socket has no node in knotenMap are neither written nor
+                // traced further.
+                if (!knotenMap.TryGetValue(diensteFaser.id_steckplatz_von, out diensteFaser.id_knoten_von)) continue;
 
                 // Service fibres whose cable fibre has no known end nodes are neither written nor
                 // traced further.
