@@ -20,6 +20,8 @@ namespace Tests.LWL
         private readonly string _ordner = Path.Combine(Path.GetTempPath(), "syneVoLWL_" + Guid.NewGuid().ToString("N"));
         private readonly string _benutzer = "T_LWL_" + Guid.NewGuid().ToString("N").Substring(0, 10).ToUpperInvariant();
         private readonly List<string> _meldungen = new List<string>();
+        // Fragen, die der Test mit "Ja" beantwortet; jede andere Meldung wird geschlossen
+        private readonly List<string> _mitJa = new List<string>();
         private readonly Queue<Action<Form>> _dialogSchritte = new Queue<Action<Form>>();
         private readonly Timer _fensterFaenger = new Timer { Interval = 100 };
         private bool _imSchritt;
@@ -36,7 +38,8 @@ namespace Tests.LWL
                     if (text != null)
                     {
                         _meldungen.Add((string)text.GetValue(f));
-                        f.Close();
+                        Button ja = Fenster.Steuerelemente(f).OfType<Button>().FirstOrDefault(k => _mitJa.Contains(_meldungen.Last()) && (k.Text.Replace("&", "") == "Yes" || k.Text.Replace("&", "") == "Ja"));
+                        if (ja != null) ja.PerformClick(); else f.Close();
                     }
                     else if (!_imSchritt && f.Modal && f.GetType().Name.StartsWith("FormPrjLWL") && _dialogSchritte.Count > 0)
                     {
@@ -240,6 +243,70 @@ namespace Tests.LWL
                 var knoten = strecke.Select(z => z.Split('|')[0]).Concat(new[] { strecke.Last().Split('|')[1] }).ToList();
                 if (knoten[0] == "4") knoten.Reverse();
                 Assert.Equal(new[] { "1", "2", "3", "4" }, knoten);
+
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList()) f.Close();
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void KuerzestenWegMitFehlerhafterRangierungNichtUebernehmen()
+        {
+            // Kette K1 - K2 - K3 - K4 - K5, je Kabel eine Faser; in K2 und K4 liegen die Fasern auf zwei festen
+            // Patchfeld-Steckplätzen, in K3 kommt die eine Faser auf einem Spleißmodul an, die andere auf einem Patchfeld
+            Sql("CREATE TABLE T_LWL_KNOTEN (ID_GUID VARCHAR2(50), NUMMER NUMBER, NAME VARCHAR2(255));\n" +
+                "CREATE TABLE T_LWL_KABEL (ID_GUID VARCHAR2(50), NUMMER NUMBER, ID_KNOTEN_VON VARCHAR2(50), ID_KNOTEN_NACH VARCHAR2(50), LAENGE NUMBER, ANZ_FASERN NUMBER);\n" +
+                "CREATE TABLE T_LWL_KABEL_FASERN (ID_GUID VARCHAR2(50), ID_KABEL VARCHAR2(50), NUMMER NUMBER);\n" +
+                "CREATE TABLE T_LWL_DIJKSTRA (SORTIERINDEX NUMBER, ID_KNOTEN_VON VARCHAR2(50), ID_KNOTEN_NACH VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_RANGIER_FELDER (ID_GUID VARCHAR2(50), ID_KNOTEN VARCHAR2(50), TYP VARCHAR2(20));\n" +
+                "CREATE TABLE T_LWL_RANGIER_STECKPLAETZE (ID_GUID VARCHAR2(50), ID_RANGIER_FELD VARCHAR2(50), NUMMER NUMBER, ID_FASER_LINKS VARCHAR2(50), ID_FASER_RECHTS VARCHAR2(50), FASER_VERBUNDEN VARCHAR2(1));\n" +
+                "CREATE TABLE T_LWL_RANGIER_STECKPLATZ_VERB (ID_GUID VARCHAR2(50), ID_RANGIER_STECKPLATZ_VON VARCHAR2(50), ID_RANGIER_STECKPLATZ_NACH VARCHAR2(50));\n" +
+                string.Join(";\n", Enumerable.Range(1, 5).Select(n => "INSERT INTO T_LWL_KNOTEN VALUES ('K" + n + "', " + n + ", 'Knoten " + n + "')")) + ";\n" +
+                string.Join(";\n", Enumerable.Range(1, 4).Select(n => "INSERT INTO T_LWL_KABEL VALUES ('C" + n + "', " + n + ", 'K" + n + "', 'K" + (n + 1) + "', 100, 12);\n" +
+                                                                     "INSERT INTO T_LWL_KABEL_FASERN VALUES ('C" + n + "-1', 'C" + n + "', 1)")) + ";\n" +
+                "INSERT INTO T_LWL_RANGIER_FELDER VALUES ('R2', 'K2', '1');\n" +
+                "INSERT INTO T_LWL_RANGIER_FELDER VALUES ('R3S', 'K3', '2');\n" +
+                "INSERT INTO T_LWL_RANGIER_FELDER VALUES ('R3P', 'K3', '1');\n" +
+                "INSERT INTO T_LWL_RANGIER_FELDER VALUES ('R4', 'K4', '1');\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('R2-1', 'R2', 1, 'C1-1', NULL, NULL);\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('R2-2', 'R2', 2, 'C2-1', NULL, NULL);\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('R3S-1', 'R3S', 1, 'C2-1', NULL, NULL);\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('R3P-1', 'R3P', 1, 'C3-1', NULL, NULL);\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('R4-1', 'R4', 1, 'C3-1', NULL, NULL);\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('R4-2', 'R4', 2, 'C4-1', NULL, NULL)");
+            string parameter = ParameterDatenbankAnlegen("Knoten", "SELECT NUMMER, NAME FROM T_LWL_KNOTEN", "NUMMER",
+                Feld("Knoten", "NUMMER", "Int64", 1, "Nummer") + Feld("Knoten", "NAME", "String", 2, "Name"),
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('LWL > kürzester Pfad > 1. SQL: Kabel', " +
+                "'SELECT kv.NUMMER AS Id_Knoten_von, kn.NUMMER AS Id_Knoten_nach, k.LAENGE AS Laenge FROM T_LWL_KABEL k " +
+                "JOIN T_LWL_KNOTEN kv ON kv.ID_GUID = k.ID_KNOTEN_VON JOIN T_LWL_KNOTEN kn ON kn.ID_GUID = k.ID_KNOTEN_NACH WHERE k.ANZ_FASERN >= :Anz_Fasern_Frei');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('LWL > kürzester Pfad > 2. SQL: Knoten', 'SELECT NUMMER, NAME FROM T_LWL_KNOTEN');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('LWL > kürzester Pfad > 3. SQL: Ergebnisse', 'SELECT SORTIERINDEX, ID_KNOTEN_VON, ID_KNOTEN_NACH FROM T_LWL_DIJKSTRA ORDER BY SORTIERINDEX');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('LWL > kürzester Pfad > 4. SQL: Ergebnis schreiben', " +
+                "'SELECT d.SORTIERINDEX AS LFD_NR, kv.ID_GUID AS ID_KNOTEN_VON, kn.ID_GUID AS ID_KNOTEN_NACH, k.ID_GUID AS ID_KABEL, f.NUMMER AS DIENST_FASER_NUMMER, " +
+                "f.NUMMER AS KABEL_FASER_NUMMER, f.ID_GUID AS ID_KABEL_FASER FROM T_LWL_DIJKSTRA d JOIN T_LWL_KNOTEN kv ON kv.NUMMER = d.ID_KNOTEN_VON " +
+                "JOIN T_LWL_KNOTEN kn ON kn.NUMMER = d.ID_KNOTEN_NACH JOIN T_LWL_KABEL k ON (k.ID_KNOTEN_VON = kv.ID_GUID AND k.ID_KNOTEN_NACH = kn.ID_GUID) " +
+                "OR (k.ID_KNOTEN_VON = kn.ID_GUID AND k.ID_KNOTEN_NACH = kv.ID_GUID) JOIN T_LWL_KABEL_FASERN f ON f.ID_KABEL = k.ID_GUID AND f.NUMMER <= :AnzahlFasern " +
+                "ORDER BY 5, 1');\n");
+            _mitJa.Add("Möchten Sie das Ergebnis direkt übernehmen?");
+
+            using (syneVo.FormHaupt form = Hauptfenster(parameter, "Knoten"))
+            {
+                // K3 kann nicht rangiert werden: auch die Verbindungen in K2 oder K4 werden nicht geschrieben
+                Waehle(form, "Nummer", "1", "5");
+                _dialogSchritte.Enqueue(d => { Steuerelement<TextBox>(d, "tbFreieFasern").Text = "1"; Ok(d); });
+                Assert.True(Sonderfunktion(form, "LWL: kürzester Weg"));
+                Assert.Equal(new[] { "Möchten Sie das Ergebnis direkt übernehmen?", "Optimaler Pfad konnte nicht übernommen werden!" }, _meldungen);
+                Assert.Empty(Zeilen("SELECT * FROM T_LWL_RANGIER_STECKPLATZ_VERB"));
+                _meldungen.Clear();
+
+                // K3 auf zwei Patchfeldern, aber in K4 liegt die Faser von Kabel 4 auf keinem Steckplatz: nicht übernommen
+                Sql("UPDATE T_LWL_RANGIER_FELDER SET TYP = '1' WHERE ID_GUID = 'R3S';\n" +
+                    "DELETE FROM T_LWL_RANGIER_STECKPLAETZE WHERE ID_GUID = 'R4-2'");
+                Waehle(form, "Nummer", "1", "5");
+                _dialogSchritte.Enqueue(d => { Steuerelement<TextBox>(d, "tbFreieFasern").Text = "1"; Ok(d); });
+                Assert.True(Sonderfunktion(form, "LWL: kürzester Weg"));
+                Assert.Equal(new[] { "Möchten Sie das Ergebnis direkt übernehmen?", "Optimaler Pfad konnte nicht übernommen werden!" }, _meldungen);
+                Assert.Empty(Zeilen("SELECT * FROM T_LWL_RANGIER_STECKPLATZ_VERB"));
 
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList()) f.Close();
                 form.Close();

@@ -397,7 +397,7 @@ WHERE
                     {
                         if (Log != null) Log.Eintrag(Log.Wichtigkeit.Info, string.Format("        \t  Keine Daten fuer Steckplatz von vorhanden. SQL:\r\n\r\n{0}\r\n", SQLSteckplatzVon));
                         if (m_FormHaupt.m_DB.Reader != null) m_FormHaupt.m_DB.Reader.Close();
-                        return true;
+                        return false;
                     }
                     while (m_FormHaupt.m_DB.Reader.Read())
                     {
@@ -461,7 +461,7 @@ WHERE
                     {
                         if (Log != null) Log.Eintrag(Log.Wichtigkeit.Info, string.Format("        \t  Keine Daten fuer Steckplatz nach vorhanden. SQL:\r\n\r\n{0}\r\n", SQLSteckplatzNach));
                         if (m_FormHaupt.m_DB.Reader != null) m_FormHaupt.m_DB.Reader.Close();
-                        return true;
+                        return false;
                     }
                     while (m_FormHaupt.m_DB.Reader.Read())
                     {
@@ -655,6 +655,7 @@ WHERE
 
             // Only statements gathered above are executed here. The first failure rolls back all
             // of them.
+            if (Fehler) return false;
             m_FormHaupt.m_DB.TransaktionBeginnen();
 
             foreach (string sql in SQLs)
@@ -674,8 +675,7 @@ WHERE
 
 #endregion
 
-            // The transaction has committed by this point, so the return value only reports
-            // whether a check flagged an error.
+            // The transaction has committed by this point, and no check flagged an error.
             return !Fehler;
         }
         #endregion
