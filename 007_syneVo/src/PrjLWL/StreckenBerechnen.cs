@@ -431,10 +431,12 @@ WHERE
  id_faser_links is not null
  AND
  id_faser_rechts is not null
+ORDER BY
+ 1
 ";
 
-            // This query has no ORDER BY. Rows of one source slot that arrive apart form separate
-            // groups, and the last group overwrites the earlier ones in the map.
+            // The grouping below relies on ORDER BY 1. All rows of one source slot must arrive
+            // consecutively, or a later group would overwrite the earlier list in the map.
             if (!db.SQLAbfrage(sql))
                 return false;
 
