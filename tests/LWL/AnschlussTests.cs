@@ -72,5 +72,38 @@ namespace Tests.LWL
                 form.Close();
             }
         }
+
+        [Fact]
+        public void AbgelehntesAuflegenLaesstKeineTransaktionOffen()
+        {
+            // Splitter S1 (1x2) ist in Rangierfeld F1 eingebaut; Steckplatz 1 hat links schon eine Faser
+            string parameter = SteckplaetzeAnlegen("Spleißmodul 1", "4", "Patchfeld", "1");
+            Sql("CREATE TABLE T_LWL_SPLITTER (ID_GUID VARCHAR2(50), ID_KNOTEN VARCHAR2(50), NAME VARCHAR2(255), ANZ_AUSGAENGE NUMBER);\n" +
+                "CREATE TABLE T_LWL_SPLITTER_AUSGAENGE (ID_GUID VARCHAR2(50), ID_SPLITTER VARCHAR2(50), NUMMER NUMBER, ID_UNTERDIENST VARCHAR2(50));\n" +
+                "CREATE TABLE T_LWL_DIENSTE (ID_GUID VARCHAR2(50), NAME VARCHAR2(255));\n" +
+                "INSERT INTO T_LWL_SPLITTER VALUES ('SP1', 'K1', 'S1', 2);\n" +
+                "INSERT INTO T_LWL_SPLITTER_AUSGAENGE VALUES ('A1', 'SP1', 1, NULL);\n" +
+                "INSERT INTO T_LWL_SPLITTER_AUSGAENGE VALUES ('A2', 'SP1', 2, NULL);\n" +
+                "UPDATE T_LWL_RANGIER_STECKPLAETZE SET ID_SPLITTER = 'SP1' WHERE ID_RANGIER_FELD = 'F1';\n" +
+                "UPDATE T_LWL_RANGIER_STECKPLAETZE SET ID_FASER_LINKS = 'ALT' WHERE ID_GUID = 'F1-1'");
+
+            using (syneVo.FormHaupt form = Hauptfenster(parameter, "Steckplaetze"))
+            {
+                Taste(form, Keys.Control | Keys.M);
+                Waehle(form, "ID_GUID", "F1-1");
+                _dialogSchritte.Enqueue(d => Ok(d));
+                Assert.False(Sonderfunktion(form, "LWL: Splitter: Dienst auflegen"));
+                Assert.Equal(new[] { "Sie haben 1 Steckplätze gewählt, die bereits einen linken Anschluss besitzen!" }, _meldungen);
+                _meldungen.Clear();
+
+                // das Lösen danach ist sofort gespeichert, nicht in einer offen gebliebenen Transaktion
+                Waehle(form, "ID_GUID", "F1-1");
+                Assert.True(Sonderfunktion(form, "LWL: Anschluss Kabelfaser von Steckplatz lösen"), string.Join(" | ", _meldungen));
+                Assert.Equal(new[] { "1 Fasern von Steckplätzen gelöst!" }, _meldungen);
+                Assert.Equal(new[] { "F1-1|" }, Zeilen("SELECT ID_GUID, ID_FASER_LINKS FROM T_LWL_RANGIER_STECKPLAETZE WHERE ID_GUID = 'F1-1'"));
+
+                form.Close();
+            }
+        }
     }
 }

@@ -1520,7 +1520,7 @@ ORDER BY
      WHERE
       id_guid = '{rFeldGuid}'
    )";
-                if (DB.SQLAbfrage(sqlAbfrage) == false) { return false; }
+                if (DB.SQLAbfrage(sqlAbfrage) == false) { DB.TransaktionAbbrechen(); return false; }
                 while (DB.Reader.Read())
                 {
                     if (RFeldGuidsStr.Length != 0) { RFeldGuidsStr.Append(", "); }
@@ -1561,7 +1561,7 @@ ORDER BY
  sa.Nummer
 ";
                 if (!DB.SQLAbfrage(sqlAbfrage))
-                { return false; }
+                { DB.TransaktionAbbrechen(); return false; }
                 while (DB.Reader.Read())
                 {
                     string tmpTktGuid = DB.Reader["id_guid"].ToString();
@@ -1590,7 +1590,7 @@ WHERE
  id_guid IN ( {faserGuids} )
  AND id_faser_links IS NOT NULL";
                     if (!DB.SQLAbfrage(sqlAbfrage))
-                    { return false; }
+                    { DB.TransaktionAbbrechen(); return false; }
                     if (DB.Reader.Read())
                     {
                         int tmpAnzahl = Convert.ToInt32(DB.Reader["Anzahl"]);
@@ -1598,6 +1598,7 @@ WHERE
 
                         if (tmpAnzahl > 0)
                         {
+                            DB.TransaktionAbbrechen();
                             MeldungsFenster.Zeigen($"Sie haben {tmpAnzahl} Steckplätze gewählt, die bereits einen linken Anschluss besitzen!");
                             return false;
                         }
@@ -1618,7 +1619,7 @@ WHERE
  AND id_faser_links IN ( {AusgangIdsStr2.ToString()} )
 ";
                     if (!DB.SQLAbfrage(sqlAbfrage))
-                    { return false; }
+                    { DB.TransaktionAbbrechen(); return false; }
                     if (DB.Reader.Read())
                     {
                         int tmpAnzahl = Convert.ToInt32(DB.Reader["Anzahl"]);
@@ -1626,6 +1627,7 @@ WHERE
 
                         if (tmpAnzahl > 0)
                         {
+                            DB.TransaktionAbbrechen();
                             MeldungsFenster.Zeigen($"Sie haben {tmpAnzahl} Splitterausgänge gewählt, die bereits aufgelegt sind!");
                             return false;
 
@@ -1647,6 +1649,7 @@ WHERE id_guid = '{faserGuid}'
 ";
                     if (!DB.SQLAktion(sqlAbfrage))
                     { 
+                        DB.TransaktionAbbrechen();
                         return false; 
                     }
 
