@@ -1201,6 +1201,10 @@ WHERE
           AbnehmerInfo Entry_ = new AbnehmerInfo();
           Entry_.ENum           = Convert.ToInt32( R.Cells[ ENumColInd_ ].Value );
           Entry_.Nummer         = Convert.ToInt32( R.Cells[ NumColInd_ ].Value );
+
+          if( R.Cells[ FaserbedarfColInd_ ].Value == System.DBNull.Value )
+            continue;
+
           Entry_.Faserbedarf    = Convert.ToInt32( R.Cells[ FaserbedarfColInd_ ].Value );
 
           if( Entry_.Faserbedarf <= 0 )
