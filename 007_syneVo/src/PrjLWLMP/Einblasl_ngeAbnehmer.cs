@@ -275,7 +275,11 @@ namespace PrjLWLMP
                 }
 
                 // prüfe, ob es Muffen in der übergeordneteten MRV gibt
-                UnterMRV_Muffe(MRVNummer, out ZMRV_End);
+                Komplex ZMuffeUnter;
+                if (UnterMRV_Muffe(MRVNummer, out ZMuffeUnter))
+                {
+                    ZMRV_End = ZMuffeUnter;
+                }
                 // aktuelle MRV zum Weitersuchen der Übergeordneten benötigt
                 MRVNummer = MRVNummer.Substring(0, MRVNummer.Length - 1);
             }
