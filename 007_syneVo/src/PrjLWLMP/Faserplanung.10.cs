@@ -346,9 +346,8 @@ namespace PrjLWLMP
                 }
 
                 // Outputs that did not fit on this panel spill over onto fibre-1 slots of the
-                // following panels. The check uses Count - 1, so exactly one missing output does
-                // not start the spill-over.
-                if ((anzahlAusgaengeEingebaut < (splitterkassette.m_Ausgaenge.Count - 1)) &&
+                // following panels. A single missing output already starts the spill-over.
+                if ((anzahlAusgaengeEingebaut < splitterkassette.m_Ausgaenge.Count) &&
                     (spleissmodulIndex < (verteilbereich.m_Rangierfelder.Count-1)))
                 {
                     for (int sp = spleissmodulIndex + 1; sp < verteilbereich.m_Rangierfelder.Count; sp++)
