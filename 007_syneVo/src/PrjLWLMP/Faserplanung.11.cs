@@ -61,7 +61,8 @@ namespace PrjLWLMP
 			// A null number stays null.
 			string masterplanNummer = pop.m_MasterplanNummer?.Replace( "'", "''" );
 
-			// The query text is built only once per instance and reused on later calls.
+			// The query text contains the node's number, so it is built anew for every node.
+			m_SQLPOP_Backbone = null;
 			if( string.IsNullOrWhiteSpace( m_SQLPOP_Backbone ) )
 			{
 				m_SQLPOP_Backbone =
@@ -1201,6 +1202,7 @@ WHERE
 
 			if( m_Log != null ) m_Log.Eintrag( Wichtigkeit.Information, string.Format( "        \t  Verteiler Kabel eintragen" ) );
 
+			m_SQLPOP_Verteiler = null;
 			if( string.IsNullOrWhiteSpace( m_SQLPOP_Verteiler ) )
 			{
 				m_SQLPOP_Verteiler =
