@@ -194,8 +194,8 @@ namespace PrjLWLMP
                 int nrFaser = 1;
 
                 // Fibres are numbered 1..m_ANZ_FASERN; after each fibre nrFaser advances and wraps
-                // to 1 once it passes the number of colour codes, which also steps to the next
-                // bundle. Example: 12 codes and 24 fibres give fibres 1-12 in bundle colour 1 and
+                // to 1 once it passes m_AnzahlBuendelFasern, which also steps to the next
+                // bundle. Example: 12 codes, 12 per bundle and 24 fibres give fibres 1-12 in bundle colour 1 and
                 // fibres 13-24 in bundle colour 2, each cycling fibre colours 1..12.
                 for ( int i = 1; i <= m_ANZ_FASERN; i++)
                 {
@@ -208,20 +208,17 @@ namespace PrjLWLMP
                     {
                         F.m_BUENDELFARBE = m_KabelFarbcodes[nrBuendel - 1];
                     }
-                    // Only the first m_AnzahlBuendelFasern positions of a bundle get a fibre
-                    // colour; with 5 per bundle and 12 codes, positions 6-12 keep an empty fibre
-                    // colour while still counting towards the wrap at 12.
-                    if (nrFaser <= m_AnzahlBuendelFasern)
+                    // A bundle position gets the fibre colour of the same index; positions past
+                    // the end of the colour code list keep an empty fibre colour.
+                    if (nrFaser <= m_KabelFarbcodes.Count)
                     {
                         F.m_FASERFARBE = m_KabelFarbcodes[nrFaser - 1];
                     }
                     m_Fasern.Add(F);
                     nrFaser++;
-                    // The wrap is driven by the colour code count, not by m_AnzahlBuendelFasern,
-                    // so the bundle size seen here is always the length of m_KabelFarbcodes. An
-                    // empty code list makes every fibre wrap at once, so each fibre starts a new
-                    // bundle.
-                    if (nrFaser > m_KabelFarbcodes.Count)
+                    // The wrap is driven by m_AnzahlBuendelFasern, so each bundle holds that many
+                    // fibres.
+                    if (nrFaser > m_AnzahlBuendelFasern)
                     {
                         nrBuendel++;
                         nrFaser = 1;
