@@ -162,8 +162,9 @@ WHERE
     )
   )", m_BenutzerSachinfo, sIdPlanung));
 
-            // Only the right-hand side is cleared for whole cables here. Fibres assigned directly
-            // to the plan, and splitter outputs, are cleared only on the left-hand side.
+            // Only the right-hand side is cleared for whole cables and for the outputs of whole
+            // splitters here. Fibres and splitter outputs assigned directly to the plan are
+            // cleared only on the left-hand side.
             m_SQLs.Add(string.Format(@"
 UPDATE
   {0}.T_LWL_RANGIER_STECKPLAETZE
@@ -189,6 +190,27 @@ WHERE
         f.ID_GUID IS NOT NULL
         AND p.ID_PLANUNG = '{1}'
         AND (SELECT COUNT(*) FROM {0}.T_LWL_ZUORDNUNG_FASERPLANUNGEN pp WHERE pp.ID_PLANUNG <> '{1}' AND pp.ID_OBJEKT = k.ID_GUID) = 0
+    )
+
+  UNION
+
+  SELECT
+    s.ID_GUID
+  FROM
+    {0}.T_LWL_RANGIER_STECKPLAETZE s
+  WHERE
+    s.ID_FASER_RECHTS IN
+    (
+      SELECT
+        a.ID_GUID
+      FROM
+        {0}.T_LWL_ZUORDNUNG_FASERPLANUNGEN p
+        LEFT JOIN {0}.T_LWL_SPLITTER sp ON sp.ID_GUID = p.ID_OBJEKT
+        LEFT JOIN {0}.T_LWL_SPLITTER_AUSGAENGE a ON a.ID_SPLITTER = sp.ID_GUID
+      WHERE
+        a.ID_GUID IS NOT NULL
+        AND p.ID_PLANUNG = '{1}'
+        AND (SELECT COUNT(*) FROM {0}.T_LWL_ZUORDNUNG_FASERPLANUNGEN pp WHERE pp.ID_PLANUNG <> '{1}' AND pp.ID_OBJEKT = sp.ID_GUID) = 0
     )
   )", m_BenutzerSachinfo, sIdPlanung));
 
@@ -225,7 +247,7 @@ WHERE
 
             // Links are deleted before their slots, since a link refers to slots on both ends. The
             // "from" side matches patch fields by their own id, while the "to" side matches patch
-            // fields whose node is the plan object.
+            // fields by their own id or whose node is the plan object.
             m_SQLs.Add(string.Format(@"
 DELETE FROM {0}.T_LWL_RANGIER_STECKPLATZ_VERB
 WHERE
@@ -258,7 +280,7 @@ WHERE
         s.ID_GUID
       FROM
         {0}.T_LWL_ZUORDNUNG_FASERPLANUNGEN p
-        LEFT JOIN {0}.T_LWL_RANGIER_FELDER f ON f.ID_KNOTEN = p.ID_OBJEKT
+        LEFT JOIN {0}.T_LWL_RANGIER_FELDER f ON (f.ID_GUID = p.ID_OBJEKT OR f.ID_KNOTEN = p.ID_OBJEKT)
         LEFT JOIN {0}.T_LWL_RANGIER_STECKPLAETZE s ON s.ID_RANGIER_FELD = f.ID_GUID
       WHERE
         s.ID_GUID IS NOT NULL
@@ -463,9 +485,9 @@ WHERE
             }
 
 
-            // m_SQLs is appended to without being cleared first, so any statements still held from
-            // an earlier call run again with this batch. m_IdPlanung ends up holding the id of the
-            // last row.
+            // m_SQLs starts empty, so only the statements of this batch run. m_IdPlanung ends up
+            // holding the id of the last row.
+            m_SQLs = new List<string>();
             for (int i = 0; i < rows.Count; i++)
             {
                 // A null cell value would throw here.
