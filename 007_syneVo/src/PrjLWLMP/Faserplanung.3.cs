@@ -135,8 +135,12 @@ namespace PrjLWLMP
                             if (m_FormHaupt.m_DB.Reader != null)
                                 m_FormHaupt.m_DB.Reader.Close();
                         }
+                        else if (m_FormHaupt.m_DB.Reader != null)
+                            m_FormHaupt.m_DB.Reader.Close();
                     }
                 }
+                else if (m_FormHaupt.m_DB.Reader != null)
+                    m_FormHaupt.m_DB.Reader.Close();
 
                 // The node is added only after all its child lookups have succeeded.
                 KnotenIds.Add(KnotenId);
@@ -710,8 +714,12 @@ namespace PrjLWLMP
                             if(m_FormHaupt.m_DB.Reader != null)
                                 m_FormHaupt.m_DB.Reader.Close();
                         }
+                        else if(m_FormHaupt.m_DB.Reader != null)
+                            m_FormHaupt.m_DB.Reader.Close();
                     }
                 }
+                else if(m_FormHaupt.m_DB.Reader != null)
+                    m_FormHaupt.m_DB.Reader.Close();
 
                 // Splitter ermitteln
                 SQL = string.Format("SELECT ID_GUID FROM {0}.T_LWL_SPLITTER WHERE ID_KNOTEN = '{1}'", m_BenutzerSachinfo, SQLWertMaskieren(KnotenId));
@@ -759,8 +767,12 @@ namespace PrjLWLMP
                             if(m_FormHaupt.m_DB.Reader != null)
                                 m_FormHaupt.m_DB.Reader.Close();
                         }
+                        else if(m_FormHaupt.m_DB.Reader != null)
+                            m_FormHaupt.m_DB.Reader.Close();
                     }
                 }
+                else if(m_FormHaupt.m_DB.Reader != null)
+                    m_FormHaupt.m_DB.Reader.Close();
 
                 KnotenIds.Add(KnotenId);
             }
