@@ -174,9 +174,11 @@ namespace PrjLWLMP
                             }
                             if (m_FormHaupt.m_DB.Reader != null) { m_FormHaupt.m_DB.Reader.Close(); }
                         }
+                        else if (m_FormHaupt.m_DB.Reader != null) { m_FormHaupt.m_DB.Reader.Close(); }
                     }
 
                 }
+                else if (m_FormHaupt.m_DB.Reader != null) { m_FormHaupt.m_DB.Reader.Close(); }
 
                 KnotenIds.Add(KnotenId);
             }
