@@ -706,8 +706,8 @@ WHERE
                     {
                         fgLinksRechtsUmdrehen = false;
                     }
-                    // iFaser is the resume position only for the first cable visited, yet it is
-                    // never reset to 0, so every later cable also starts at that index.
+                    // iFaser is the resume position only for the first cable visited; it is reset
+                    // to 0 after that cable, so every later cable starts at its first fibre.
                     for (int j = iFaser; j < kabel[i].m_Fasern.Count; j++)
                     {
                         liste[jkl].m_ID_FASER_LINKS = kabel[i].m_Fasern[j].m_ID_GUID;
@@ -752,6 +752,7 @@ WHERE
                             break;
                         }
                     }
+                    iFaser = 0;
                     if (fgVorhandeneFaserReichen)
                     {
                         break;
