@@ -391,17 +391,21 @@ ORDER BY
 										ausgang.m_Steckplatz = steckplatz;
 										steckplatz.m_fgFaserLinksAufgelegt = true;
 									}
-									else
-									{
-										if (m_Log != null)
-										{
-											m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.POSITIV, String.Format("        	  Splitterkassettenausgang nicht auf Spleisskassette aufgelegt! Knoten: {0}, Splitterkassette: {1}, Ausgang: {2}", verteilbereich.m_NAME, splitterkassette.m_NAME, ausgang.m_NUMMER));
-										}
-
-										m_fgWarnungAufgetreten = true;
-									}
 								}
 							}
+						}
+					}
+
+					foreach (Ausgang ausgang in splitterkassette.m_Ausgaenge)
+					{
+						if (ausgang.m_Steckplatz == null)
+						{
+							if (m_Log != null)
+							{
+								m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.POSITIV, String.Format("        	  Splitterkassettenausgang nicht auf Spleisskassette aufgelegt! Knoten: {0}, Splitterkassette: {1}, Ausgang: {2}", verteilbereich.m_NAME, splitterkassette.m_NAME, ausgang.m_NUMMER));
+							}
+
+							m_fgWarnungAufgetreten = true;
 						}
 					}
 
@@ -711,10 +715,10 @@ ORDER BY
 							iNrKassetteFaserSE = 1;
 							// The height counter advances once per completed SE cassette inside
 							// the splitter area. The code moves to the next splitter once the
-							// counter exceeds that splitter's m_HOEHEN_EINHEITEN.
-							if (iNrKassetteSECounter > m_AnzahlSEKassetten - iAnzahlSteckplaetzeSE && verteilbereich.m_Splitterkassetten != null && verteilbereich.m_Splitterkassetten.Count > 0)
+							// counter reaches that splitter's m_HOEHEN_EINHEITEN.
+							if (iNrKassetteSECounter - 1 > m_AnzahlSEKassetten - iAnzahlSteckplaetzeSE && verteilbereich.m_Splitterkassetten != null && verteilbereich.m_Splitterkassetten.Count > 0)
 							{
-								if (iNrKassetteSplitterHoehe > verteilbereich.m_Splitterkassetten[iNrKassetteSplitter - 1].m_HOEHEN_EINHEITEN)
+								if (iNrKassetteSplitterHoehe >= verteilbereich.m_Splitterkassetten[iNrKassetteSplitter - 1].m_HOEHEN_EINHEITEN)
 								{
 									iNrKassetteSplitter++;
 									iNrKassetteSplitterHoehe = 1;
