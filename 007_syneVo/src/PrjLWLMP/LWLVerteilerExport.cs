@@ -802,6 +802,14 @@ namespace PrjLWLMP
                     m_Ids.Add(expTemp);
                 }
             }
+            else if (m_fgDokuImport)
+            {
+                // verbindung aufbauen
+                if (!DokuDBVerbindungHerstellen())
+                {
+                    return false;
+                }
+            }
 
             // Pfad
             m_ExcelPfadNeu = GibExportPfad();
@@ -2438,28 +2446,11 @@ namespace PrjLWLMP
             string Bezeichnung = String.Format("LWL-Masterplan Verteilerübersicht vom {0}", DateTime.Now.ToString("dd.MM.yyyy"));
             string Bemerkung = "Automatisch erzeugte LWL-Masterplan Verteilerübersicht";
             List<string> SQLs = new List<string>();
+            List<string> AltDateinamen = null;
 
             if (!m_fgDateienBehalten)
             {
-                List<string> AltDateinamen = HoleDateinamen(Id, TabId, Bemerkung);
-                if (AltDateinamen != null)
-                {
-                    foreach (string Datei in AltDateinamen)
-                    {
-                        try
-                        {
-                            // datei loeschen
-                            File.Delete(Path.Combine(m_DokuVwgOrdner, Datei));
-                        }
-                        catch (Exception)
-                        {
-                            if (m_Log != null)
-                            {
-                                m_Log.Eintrag(Log.Wichtigkeit.Warnung, String.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
-                            }
-                        }
-                    }
-                }
+                AltDateinamen = HoleDateinamen(Id, TabId, Bemerkung);
                 SQLs.Add(String.Format("DELETE FROM T_Dokumente WHERE UDVSchluesselWert = '{0}' AND UDVTabId = '{1}' AND Bemerkung = '{2}'", SQLText(Id), SQLText(TabId), SQLText(Bemerkung)));
             }
 
@@ -2482,6 +2473,25 @@ namespace PrjLWLMP
                     m_Log.Eintrag(Log.Wichtigkeit.Warnung, String.Format("      \t  Bericht konnte nicht in DokuVwg eingetragen werden!"));
                 }
                 return false;
+            }
+
+            if (AltDateinamen != null)
+            {
+                foreach (string Datei in AltDateinamen)
+                {
+                    try
+                    {
+                        // datei loeschen
+                        File.Delete(Path.Combine(m_DokuVwgOrdner, Datei));
+                    }
+                    catch (Exception)
+                    {
+                        if (m_Log != null)
+                        {
+                            m_Log.Eintrag(Log.Wichtigkeit.Warnung, String.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
+                        }
+                    }
+                }
             }
 
             return true;
