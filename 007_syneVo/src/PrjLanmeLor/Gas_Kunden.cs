@@ -101,9 +101,10 @@ namespace PrjLanmeLor
             #region in Datenbank schreiben
             //Liste in T_Gas_Kunden schreiben
             syneVo.DBFactory aktDB = m_FormHaupt.m_DB;
-            // The table is emptied before any insert. A failed insert therefore leaves it only
-            // partly filled.
-            if (!aktDB.SQLAktion("DELETE FROM T_GAS_KUNDEN")) return false;
+            // The table is emptied and refilled in one transaction. A failed insert rolls the
+            // delete back.
+            aktDB.TransaktionBeginnen();
+            if (!aktDB.SQLAktion("DELETE FROM T_GAS_KUNDEN")) { aktDB.TransaktionAbbrechen(); return false; }
             sSQL = @"
 INSERT INTO t_gas_kunden 
 (
@@ -130,9 +131,10 @@ VALUES
                 // Single quotes are doubled because the values are put straight into the SQL text.
                 string sSQL2 = string.Format(sSQL, aktKunde.ID.Replace("'", "''"), aktKunde.STRASSE.Replace("'", "''"),
                         aktKunde.HAUSNUMMER.Replace("'", "''"), aktKunde.HAUSNUMMERZUSATZ.Replace("'", "''"), aktKunde.PLZ.Replace("'", "''"), aktKunde.ORT.Replace("'", "''"));
-                if (!aktDB.SQLAktion(sSQL2)) return false;
+                if (!aktDB.SQLAktion(sSQL2)) { aktDB.TransaktionAbbrechen(); return false; }
                 iAnzahl++;
             }
+            if (!aktDB.TransaktionBeenden()) return false;
             #endregion
 
             // wieder im Formular anzeigen
@@ -281,6 +283,7 @@ WHERE
             else
             {
                 // keine Höhe im DGM gefunden
+                aktDB.Reader.Close();
                 return true;
             }
         }
