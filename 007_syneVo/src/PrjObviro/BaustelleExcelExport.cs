@@ -502,10 +502,10 @@ namespace PrjObviro
             }
 
             r = ((Range)ws.Range[SYVELIO.Excel.ZellenName(iMstart + 2, iSpColAnsprechpartner), SYVELIO.Excel.ZellenName(iMstart + 2, iSpColAnsprechpartner)]);
-            string sAnsprechpartner = r.Value2.ToString();
+            string sAnsprechpartner = Convert.ToString((object)r.Value2);
 
             r = ((Range)ws.Range[SYVELIO.Excel.ZellenName(iMstart + 2, iSpColPhone), SYVELIO.Excel.ZellenName(iMstart + 2, iSpColPhone)]);
-            string sTelefon = r.Value2.ToString();
+            string sTelefon = Convert.ToString((object)r.Value2);
 
             // Removes a fixed dialling prefix in four spellings, with and without a space and with
             // "+" or "00", so that only the local part of the number remains.
@@ -516,7 +516,7 @@ namespace PrjObviro
 
             r = ((Range)ws.Range[SYVELIO.Excel.ZellenName(iMstart + 2, iSpColVerkBehAktuell), SYVELIO.Excel.ZellenName(iMstart + 2, iSpColVerkBehAktuell)]);
             string sVerkehrsbehinderungBis = "";
-            if (!string.IsNullOrEmpty(r.Value2.ToString().Trim()))
+            if (!string.IsNullOrEmpty(Convert.ToString((object)r.Value2).Trim()))
             {
                 // Value returns the cell as a date, while Value2 would give Excel's serial number.
                 // The date is then written back as text in the short date format of the current
@@ -526,7 +526,7 @@ namespace PrjObviro
 
             r = ((Range)ws.Range[SYVELIO.Excel.ZellenName(iMstart + 2, iSpColStrasseAusbeschreibung), SYVELIO.Excel.ZellenName(iMstart + 2, iSpColStrasseAusbeschreibung)]);
             string sZeit = "";
-            if (!string.IsNullOrEmpty(r.Value2.ToString().Trim()))
+            if (!string.IsNullOrEmpty(Convert.ToString((object)r.Value2).Trim()))
             {
                 sZeit = Convert.ToDateTime(r.Value).ToShortDateString();
             }
