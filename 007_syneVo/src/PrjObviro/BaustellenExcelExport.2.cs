@@ -1296,10 +1296,10 @@ namespace PrjObviro
 
             app = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, (spalteRandRechts + 1))];
             app.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThick, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
-            app.Borders[XlBordersIndex.xlEdgeBottom].Color = Color.DarkTurquoise;
-            app.Borders[XlBordersIndex.xlEdgeLeft].Color = Color.DarkTurquoise;
-            app.Borders[XlBordersIndex.xlEdgeRight].Color = Color.DarkTurquoise;
-            app.Borders[XlBordersIndex.xlEdgeTop].Color = Color.DarkTurquoise;
+            app.Borders[XlBordersIndex.xlEdgeBottom].Color = ColorTranslator.ToOle(Color.DarkTurquoise);
+            app.Borders[XlBordersIndex.xlEdgeLeft].Color = ColorTranslator.ToOle(Color.DarkTurquoise);
+            app.Borders[XlBordersIndex.xlEdgeRight].Color = ColorTranslator.ToOle(Color.DarkTurquoise);
+            app.Borders[XlBordersIndex.xlEdgeTop].Color = ColorTranslator.ToOle(Color.DarkTurquoise);
 
             // Row 17 is where data rows start once every insert is done: two top rows, three
             // header rows, seven title rows and four heading rows above the original data.
