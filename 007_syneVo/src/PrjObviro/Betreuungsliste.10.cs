@@ -62,10 +62,10 @@ namespace PrjObviro
                     {
                         // These person columns are not stored as fields on T_GEBAEUDE_BETREUUNG.
                         // They are stored as rows in T_GEBAEUDE_BETREUUNG_BETREUER, where BETREUER
-                        // starts with the column name. That is why they are matched with LIKE
-                        // 'NAME%' instead of being updated directly. A new person column must be
-                        // added both here and in HoleBerechtigungen, otherwise it falls into the
-                        // UPDATE branch.
+                        // is the column name, ';' and the person id. That is why they are matched
+                        // with LIKE 'NAME;%' instead of being updated directly. A new person column
+                        // must be added both here and in HoleBerechtigungen, otherwise it falls into
+                        // the UPDATE branch.
                         if (m_BearbeitenDgv.Columns[j].DataPropertyName == "BETRIEB_LEITER" ||
                             m_BearbeitenDgv.Columns[j].DataPropertyName == "BETRIEB_ING" ||
                             m_BearbeitenDgv.Columns[j].DataPropertyName == "KOO_HKS" ||
@@ -105,7 +105,7 @@ namespace PrjObviro
                             // ones already present. The delete must be queued before the insert,
                             // because the statements run in list order.
                             if(m_fgBetreuerLoeschen)
-                                m_SQLs.Add($"DELETE FROM T_GEBAEUDE_BETREUUNG_BETREUER WHERE ID_BETREUUNG = {("'" + Id?.Replace("'", "''") + "'")} AND BETREUER LIKE '{m_BearbeitenDgv.Columns[j].DataPropertyName}%'");
+                                m_SQLs.Add($"DELETE FROM T_GEBAEUDE_BETREUUNG_BETREUER WHERE ID_BETREUUNG = {("'" + Id?.Replace("'", "''") + "'")} AND BETREUER LIKE '{m_BearbeitenDgv.Columns[j].DataPropertyName};%'");
 
 
                             // Copies every source person row for this column to the target
@@ -124,7 +124,7 @@ FROM
   T_GEBAEUDE_BETREUUNG_BETREUER bq
 WHERE
   bq.ID_BETREUUNG = {("'" + strId.Replace("'", "''") + "'")}
-  AND bq.BETREUER LIKE '{m_BearbeitenDgv.Columns[j].DataPropertyName}%'
+  AND bq.BETREUER LIKE '{m_BearbeitenDgv.Columns[j].DataPropertyName};%'
   AND bq.BETREUER IS NOT NULL
   AND NOT EXISTS
   (
@@ -194,7 +194,7 @@ ORDER BY
                         m_FormHaupt.m_DB.Reader.Close();
                     return false;
                 }
-                else if (m_FormHaupt.m_DB.Reader.HasRows && fgKeineRechte && !m_fgAlleRechte)
+                else if (m_FormHaupt.m_DB.Reader.HasRows && !fgKeineRechte && !m_fgAlleRechte)
                 {
                     while (m_FormHaupt.m_DB.Reader.Read())
                     {
@@ -384,6 +384,9 @@ ORDER BY
                     m_Spalten.Add(new ImportSpalte("MRE_KOORD", "MRE Koordinator/Firma", Color.FromArgb(255, 168, 168)));
                     if (!m_fgNurBetreuer)
                         m_Spalten.Add(new ImportSpalte("VIP_RAEUME", "Räume mit VIP-Status", Color.FromArgb(255, 168, 168)));
+                    // The reader must be closed before m_DB can run another query.
+                    if (m_FormHaupt.m_DB.Reader != null)
+                        m_FormHaupt.m_DB.Reader.Close();
                 }
             }
 
