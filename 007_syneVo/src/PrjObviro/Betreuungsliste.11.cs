@@ -300,6 +300,8 @@ ORDER BY
                 }
                 else
                 {
+                    if (m_FormHaupt.m_DB.Reader != null) m_FormHaupt.m_DB.Reader.Close();
+
                     // With full rights, or with no matching person row, all columns of m_Id are
                     // loaded.
                     sql = m_SQLPersonen +  string.Format(
@@ -424,9 +426,9 @@ ORDER BY
 
                             item.m_Betreuer.Add(B);
                         }
-
-                        if (m_FormHaupt.m_DB.Reader != null) m_FormHaupt.m_DB.Reader.Close();
                     }
+
+                    if (m_FormHaupt.m_DB.Reader != null) m_FormHaupt.m_DB.Reader.Close();
                 }
 
                 // The ORDER BY sorts building numbers by their letter part first and then by the
