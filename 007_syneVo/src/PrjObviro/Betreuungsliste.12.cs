@@ -193,9 +193,9 @@ namespace PrjObviro
                         string Quali = m_cbQualifikation.Items[m_cbQualifikation.SelectedIndex].ToString();
                         for (int i = 0; i < m_BearbeitenDgv.Rows.Count; i++)
                         {
-                            // The checkbox value is compared as text because rows are filled with
-                            // 1 or 0, while user clicks store true or false. "1"/"TRUE" and
-                            // "0"/"FALSE" therefore mean the same.
+                            // The checkbox value is compared as text. Rows are filled with true or
+                            // false, and user clicks store true or false. "1"/"TRUE" and
+                            // "0"/"FALSE" are still treated as the same.
                             string zuordnen = m_BearbeitenDgv.Rows[i].Cells[0].Value.ToString().ToUpper().Trim();
                             if (zuordnen != "TRUE" && zuordnen != "1")
                             {
@@ -506,8 +506,8 @@ namespace PrjObviro
         private bool DataGridViewBetreuungenBearbeitenAufbauen()
         {
             DataGridViewCheckBoxColumn colZuordnung = new DataGridViewCheckBoxColumn();
-            // A Boolean column type lets the checkbox cell accept both true/false and the 1/0
-            // values used when filling.
+            // A Boolean column type lets the checkbox cell hold the true/false values used when
+            // filling.
             colZuordnung.ValueType = System.Type.GetType("System.Boolean");
             colZuordnung.HeaderText = "Zugeordnet";
             colZuordnung.ToolTipText = "";
@@ -649,10 +649,10 @@ namespace PrjObviro
                         if (Bea.QUALIFIKATION == Quali && Bea.ID_BETREUUNG == ListeAlle.ID)
                         {
                             fgAendern = true;
-                            // The values follow the column order 0 to 5. The checkbox gets 1 for
-                            // assigned buildings and 0 below, which is why the comparisons also
-                            // accept "1" and "0".
-                            m_BearbeitenDgv.Rows.Add(1, ListeAlle.GEBAEUDENR, Bea.ZUGEHOERIGKEIT, Bea.ZUSATZINFO_PRAE, Bea.ZUSATZINFO_POST,Bea.BEMERKUNGEN);
+                            // The values follow the column order 0 to 5. The checkbox gets true for
+                            // assigned buildings and false below, so all cells hold Boolean values.
+                            // The comparisons still accept "1" and "0" as well.
+                            m_BearbeitenDgv.Rows.Add(true, ListeAlle.GEBAEUDENR, Bea.ZUGEHOERIGKEIT, Bea.ZUSATZINFO_PRAE, Bea.ZUSATZINFO_POST,Bea.BEMERKUNGEN);
                             m_BearbeitenDgv.Rows[m_BearbeitenDgv.Rows.Count - 1].DefaultCellStyle.BackColor = m_HellBlau;
                             break;
                         }
@@ -661,7 +661,7 @@ namespace PrjObviro
                     // Unassigned buildings appear only without the filter.
                     if (!fgAendern && !m_chkAuswahl.Checked)
                     {
-                        m_BearbeitenDgv.Rows.Add(0, ListeAlle.GEBAEUDENR,"","","","");
+                        m_BearbeitenDgv.Rows.Add(false, ListeAlle.GEBAEUDENR,"","","","");
                         m_BearbeitenDgv.Rows[m_BearbeitenDgv.Rows.Count - 1].DefaultCellStyle.BackColor = System.Drawing.Color.White;
                     }
                 }
