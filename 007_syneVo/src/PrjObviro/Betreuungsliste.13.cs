@@ -118,19 +118,19 @@ namespace PrjObviro
                                     {
                                         return true;
                                     }
-                                    if (r.Cells[2].Value.ToString().Trim() != b.ZUGEHOERIGKEIT.Trim())
+                                    if ((r.Cells[2].Value?.ToString() ?? "").Trim() != b.ZUGEHOERIGKEIT.Trim())
                                     {
                                         return true;
                                     }
-                                    if (r.Cells[3].Value.ToString().Trim() != b.ZUSATZINFO_PRAE.Trim())
+                                    if ((r.Cells[3].Value?.ToString() ?? "").Trim() != b.ZUSATZINFO_PRAE.Trim())
                                     {
                                         return true;
                                     }
-                                    if (r.Cells[4].Value.ToString().Trim() != b.ZUSATZINFO_POST.Trim())
+                                    if ((r.Cells[4].Value?.ToString() ?? "").Trim() != b.ZUSATZINFO_POST.Trim())
                                     {
                                         return true;
                                     }
-                                    if (r.Cells[5].Value.ToString().Trim() != b.BEMERKUNGEN.Trim())
+                                    if ((r.Cells[5].Value?.ToString() ?? "").Trim() != b.BEMERKUNGEN.Trim())
                                     {
                                         return true;
                                     }
@@ -201,6 +201,7 @@ WHERE
                 m_FormHaupt.m_DB.Reader?.Close();
                 return true;
             }
+            m_FormHaupt.m_DB.Reader?.Close();
             return false;
         }
 
@@ -373,7 +374,7 @@ WHERE
                                 // The new row is first inserted with m_Id as the person. The
                                 // update or delete below refers to sIDG, so it must stay after
                                 // this insert in the list to find the row.
-                                m_SQLs.Add($"INSERT INTO T_GEBAEUDE_BETREUUNG_BETREUER (ID_GUID,ID_BETREUUNG,BETREUER,ZUGEHOERIGKEIT,ZUSATZINFO_PRAE,ZUSATZINFO_POST,BEMERKUNGEN) VALUES({"'" + sIDG + "'"},{"'" + g.ID + "'"},{"'" + sSpalte + ";" + m_Id + "'"},{"'" + SqlMaskieren(r.Cells[2].Value.ToString()) + "'"},{"'" + SqlMaskieren(r.Cells[3].Value.ToString()) + "'"},{"'" + SqlMaskieren(r.Cells[4].Value.ToString()) + "'"},{"'" + SqlMaskieren(r.Cells[5].Value.ToString()) + "'"})");
+                                m_SQLs.Add($"INSERT INTO T_GEBAEUDE_BETREUUNG_BETREUER (ID_GUID,ID_BETREUUNG,BETREUER,ZUGEHOERIGKEIT,ZUSATZINFO_PRAE,ZUSATZINFO_POST,BEMERKUNGEN) VALUES({"'" + sIDG + "'"},{"'" + g.ID + "'"},{"'" + sSpalte + ";" + m_Id + "'"},{"'" + SqlMaskieren(r.Cells[2].Value?.ToString()) + "'"},{"'" + SqlMaskieren(r.Cells[3].Value?.ToString()) + "'"},{"'" + SqlMaskieren(r.Cells[4].Value?.ToString()) + "'"},{"'" + SqlMaskieren(r.Cells[5].Value?.ToString()) + "'"})");
 
                                 if (m_BearbeitenDgv.Columns.Count > 6 && r.Cells[6].Value != null)
                                 {
