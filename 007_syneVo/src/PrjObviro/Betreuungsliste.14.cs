@@ -247,6 +247,9 @@ WHERE
             else
                 fgVorhanden = true;
 
+            if (m_FormHaupt.m_DB.Reader != null)
+                m_FormHaupt.m_DB.Reader.Close();
+
             return true;
         }
 
@@ -427,9 +430,9 @@ WHERE
                     Eintrag.KEINE_PERSON = m_FormHaupt.m_DB.Reader["KEINE_PERSON"].ToString().Trim();
                     m_Personen.Add(Eintrag);
                 }
-                if (m_FormHaupt.m_DB.Reader != null)
-                    m_FormHaupt.m_DB.Reader.Close();
             }
+            if (m_FormHaupt.m_DB.Reader != null)
+                m_FormHaupt.m_DB.Reader.Close();
 
             return true;
         }
