@@ -66,7 +66,8 @@ ORDER BY
           _Betreuer.BEMERKUNGEN = m_FormHaupt.m_DB.Reader["BEMERKUNGEN"].ToString().Trim();
           _Betreuer.BETREUER = m_FormHaupt.m_DB.Reader["BETREUER"].ToString().Trim();
           _Betreuer.SPALTE = m_FormHaupt.m_DB.Reader["SPALTE"].ToString().Trim();
-          m_BearbeitungsBetreuer.Add(_Betreuer);
+          if (!string.IsNullOrWhiteSpace(_Betreuer.ID_BETREUUNG))
+            m_BearbeitungsBetreuer.Add(_Betreuer);
           // m_BetreuerSpalten keeps each SPALTE value only once, in first-seen order (sorted by
           // SORTIERUNG), so the target person gets one UPDATE per column.
           if (!m_BetreuerSpalten.Contains(_Betreuer.SPALTE))
