@@ -539,10 +539,10 @@ ORDER BY
 
       private double DoubleAusString(string s)
       {
-         // On a parse failure TryParse sets the out value to 0, not to MinValue, so callers
-         // testing for MinValue see 0 instead.
+         // On a parse failure TryParse sets the out value to 0, so MinValue is set again
+         // afterwards for callers testing for it.
          double convertedValue = double.MinValue;
-         Double.TryParse(s, out convertedValue);
+         if (!Double.TryParse(s, out convertedValue)) convertedValue = double.MinValue;
          return convertedValue;
       }
 
@@ -836,6 +836,7 @@ ORDER BY
                   m_DBPara.Reader.Close();
                   return true;
                }
+               m_DBPara.Reader.Close();
             }
          }
 
@@ -849,6 +850,7 @@ ORDER BY
             m_DBPara.Reader.Close();
             return true;
          }
+         m_DBPara.Reader.Close();
          if (fgFlrMdg)
          {
             MeldungsFenster.Zeigen(string.Format("kann Parameter '{0}' nicht in T_Allgemeine_Parameter finden!", ParaName));
