@@ -102,12 +102,27 @@ namespace PrjObviro
 			return "'" + (strWert ?? "").Replace("'", "''") + "'";
 		}
 
+		private static string KooHKSName(string strPerson)
+		{
+			// Splits one name the same way as HoleKooHKSPersonen and returns first name plus
+			// last name joined without the space.
+			string strVorname = "";
+			string strNachname = strPerson;
+			string[] strPersonArray = strPerson.Split('.');
+			if (strPersonArray.Length > 1)
+			{
+				strVorname = strPersonArray[0] + ".";
+				strNachname = strPersonArray[1];
+			}
+			return strVorname.Trim() + strNachname.Trim();
+		}
+
 		private bool HoleKooHKSPersonen()
 		{
 			// Rebuilt on every call. HoleKooHKS matches against this list, so it must run first.
 			m_Personen = new List<Person>();
 			// DISTINCT works on the whole cell text, so the same person can appear in several
-			// distinct cells and be added to m_Personen more than once.
+			// distinct cells; such a person is added to m_Personen only once.
 			string strSql = @"
 SELECT DISTINCT
   KOO_HKS
@@ -166,7 +181,8 @@ ORDER BY
 						objPerson.VORNAME = strVorname.Trim();
 						objPerson.KOO_HKS = "1";
 
-						m_Personen.Add(objPerson);
+						if (!m_Personen.Any(p => p.VORNAME == objPerson.VORNAME && p.NACHNAME == objPerson.NACHNAME))
+							m_Personen.Add(objPerson);
 					}
 				}
 			}
@@ -253,13 +269,12 @@ ORDER BY
 				string strKooHKS = m_FormHaupt.m_DB.Reader["KOO_HKS"].ToString().Trim();
 				foreach (Person objPerson in m_Personen)
 				{
-					// Cells that name several people are matched with substring tests on first and
-					// last name. A single name must equal first name plus last name exactly as
-					// concatenated, without the space, so "A. Meier" matches only if the trim gave
-					// "A." and "Meier" joined as "A.Meier".
+					// Cells that name several people are split at '/'. Each name is read the same
+					// way as in HoleKooHKSPersonen and must equal first name plus last name joined
+					// without the space, so "A. Meier" matches "A." and "Meier".
 					if (strKooHKS.Contains('/'))
 					{
-						if (strKooHKS.Contains(objPerson.VORNAME) && strKooHKS.Contains(objPerson.NACHNAME))
+						if (strKooHKS.Split('/').Any(s => KooHKSName(s) == objPerson.VORNAME + objPerson.NACHNAME))
 						{
 							BearbeitungsBetreuer objBearbeitungsBetreuer = new BearbeitungsBetreuer
 							{
@@ -272,7 +287,7 @@ ORDER BY
 					}
 					else
 					{
-						if (strKooHKS.Trim() == objPerson.VORNAME + objPerson.NACHNAME)
+						if (KooHKSName(strKooHKS) == objPerson.VORNAME + objPerson.NACHNAME)
 						{
 							BearbeitungsBetreuer objBearbeitungsBetreuer = new BearbeitungsBetreuer
 							{
