@@ -101,6 +101,7 @@ ORDER BY
                     }
                     else
                     {
+                        m_FormHaupt.m_DB.Reader?.Close();
                         sql = m_SQLPersonen + string.Format(@"
 SELECT
   p.QUALIFIKATION,
@@ -156,8 +157,8 @@ ORDER BY
 
                             m_BearbeitungsBetreuer.Add(betreuer);
                         }
-                        m_FormHaupt.m_DB.Reader?.Close();
                     }
+                    m_FormHaupt.m_DB.Reader?.Close();
                 }
             }
             return true;
@@ -333,8 +334,7 @@ ORDER BY
             spalteQualifikation.HeaderText = "Qualifikation";
             spalteQualifikation.ToolTipText = "";
             spalteQualifikation.DataPropertyName = "QUALIFIKATION";
-            // Qualification and name are read-only because saving finds the matching record by
-            // these two values.
+            // Qualification and name are read-only because they identify the carer of each row.
             spalteQualifikation.ReadOnly = true;
             spalteQualifikation.DefaultCellStyle.ForeColor = Color.DimGray;
             spalteQualifikation.Frozen = true;
@@ -411,10 +411,11 @@ ORDER BY
 
             foreach (BearbeitungsBetreuer betreuer in m_BearbeitungsBetreuer)
             {
-                // The leading 0 is the unchecked delete box. The values must follow the column
-                // order set in DataGridViewBetreuerBearbeitenAufbauen. The carer column shows
-                // NAME.
-                m_BearbeitenDgv.Rows.Add(0, betreuer.QUALIFIKATION, betreuer.NAME, betreuer.ZUGEHOERIGKEIT, betreuer.ZUSATZINFO_PRAE, betreuer.ZUSATZINFO_POST, betreuer.BEMERKUNGEN);
+                // The leading false is the unchecked delete box, so all cells of the sortable
+                // box column hold Boolean values. The values must follow the column order set in
+                // DataGridViewBetreuerBearbeitenAufbauen. The carer column shows NAME.
+                int index = m_BearbeitenDgv.Rows.Add(false, betreuer.QUALIFIKATION, betreuer.NAME, betreuer.ZUGEHOERIGKEIT, betreuer.ZUSATZINFO_PRAE, betreuer.ZUSATZINFO_POST, betreuer.BEMERKUNGEN);
+                m_BearbeitenDgv.Rows[index].Tag = betreuer;
             }
 
             HoleQualifikationen();
@@ -444,8 +445,8 @@ ORDER BY
         {
             foreach (DataGridViewRow row in m_BearbeitenDgv.Rows)
             {
-                // An untouched box still holds the initial 0. A ticked box holds true, so both
-                // "TRUE" and "1" mean delete.
+                // An untouched box still holds the initial false. A ticked box holds true;
+                // "TRUE" and "1" both mean delete.
                 string loeschen = row.Cells[0].Value.ToString().ToUpper().Trim();
                 string qualifikation = "";
                 string name = "";
@@ -482,9 +483,9 @@ ORDER BY
 
                 foreach (BearbeitungsBetreuer betreuer in m_BearbeitungsBetreuer)
                 {
-                    // A row is matched to a record by qualification and name, not by ID. The first
-                    // record in list order with the same pair is the one deleted or updated.
-                    if (betreuer.QUALIFIKATION.Trim() == qualifikation.Trim() && betreuer.NAME.Trim() == name.Trim())
+                    // A row is matched to the record it was filled from, which is kept in the
+                    // row's Tag. That record is the one deleted or updated.
+                    if (ReferenceEquals(row.Tag, betreuer))
                     {
                         if (loeschen == "TRUE" || loeschen == "1")
                         {
