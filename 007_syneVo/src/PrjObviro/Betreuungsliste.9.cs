@@ -297,8 +297,8 @@ ORDER BY
 					else ids += ",'" + guid.Replace("'", "''") + "'";
 				}
 
-				// If m_Ids is empty, the text becomes "NOT IN ()", which Oracle rejects. The query
-				// then fails and the method returns false.
+				// If m_Ids is empty, the condition is replaced by one that is always true, so no
+				// entry is excluded.
 				string s = string.Format(@"
 SELECT
   b.ID_GUID,
@@ -307,14 +307,14 @@ FROM
   T_GEBAEUDE_BETREUUNG b
   LEFT JOIN T_GEBAEUDE g ON g.ID = b.ID_GEBAEUDE
 WHERE
-  b.ID_GUID NOT IN ({0})
+  {0}
 ORDER BY
   b.LIEGENSCHAFT,
   regexp_substr(g.gebaeudenr,'[A-Z]+'),
   to_number(regexp_substr(g.gebaeudenr,'\d+') ),
   g.gebaeudenr,
   b.GEBAEUDETEIL NULLS FIRST
-"								, ids);
+"								, string.IsNullOrEmpty(ids) ? "1 = 1" : "b.ID_GUID NOT IN (" + ids + ")");
 
 				// The second query has the same failure handling as the first: it logs the
 				// statement, closes the reader and returns false.
