@@ -290,7 +290,7 @@ namespace PrjObviro
                                 tmp.LIEGENSCHAFT = "Darmstadt";
                                 break;
                             }
-                            else if (ZellenText.Contains(" "))
+                            else if (ZellenText.Contains(" ") && ZellenText.Split(' ')[0].ToUpper().Trim() == g.GEBAEUDENR.ToUpper().Trim())
                             {
                                 if (ZellenText.Split(' ')[0].ToUpper().Trim() == g.GEBAEUDENR.ToUpper().Trim())
                                 {
