@@ -105,9 +105,9 @@ namespace PrjObviro
                             if (m_fgBetreuerLoeschen)
                             {
                                 // The LIKE prefix match removes every staff entry whose BETREUER
-                                // value starts with the column name, so entries of any other role
-                                // whose name begins with the same text are removed too.
-                                m_SQLs.Add(string.Format("DELETE FROM T_GEBAEUDE_BETREUUNG_BETREUER WHERE ID_BETREUUNG = {0} AND BETREUER LIKE '{1}%'",
+                                // value starts with the column name and ';', so entries of other
+                                // roles whose name begins with the same text stay.
+                                m_SQLs.Add(string.Format("DELETE FROM T_GEBAEUDE_BETREUUNG_BETREUER WHERE ID_BETREUUNG = {0} AND BETREUER LIKE '{1};%'",
                                                                 SqlText(item), m_BearbeitenDgv.Columns[i].DataPropertyName));
                             }
 
@@ -126,7 +126,7 @@ namespace PrjObviro
                                                                 "  T_GEBAEUDE_BETREUUNG_BETREUER bq\r\n" +
                                                                 "WHERE\r\n" +
                                                                 "  bq.ID_BETREUUNG = {1}\r\n" +
-                                                                "  AND bq.BETREUER LIKE '{2}%'\r\n" +
+                                                                "  AND bq.BETREUER LIKE '{2};%'\r\n" +
                                                                 "  AND bq.BETREUER IS NOT NULL\r\n" +
                                                                 "  AND NOT EXISTS\r\n" +
                                                                 "  (\r\n" +
