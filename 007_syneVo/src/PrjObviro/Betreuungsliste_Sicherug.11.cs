@@ -66,7 +66,7 @@ ORDER BY
                 // nothing. Unknown names are ignored. If the same name appears in more than one
                 // row, the column is added more than once. Column order follows SORTIERUNG from
                 // the query and not the order of this chain.
-                if (m_FormHaupt.m_DB.Reader.HasRows && fgAlleEinlesen && !m_fgAlleRechte)
+                if (m_FormHaupt.m_DB.Reader.HasRows && !fgAlleEinlesen && !m_fgAlleRechte)
                 {
                     while (m_FormHaupt.m_DB.Reader.Read())
                     {
@@ -221,6 +221,11 @@ ORDER BY
                     m_Spalten.Add(new ImportSpalte("DOKU_TGA_APA", "Ansprechpartner Dokumentation TGA", System.Drawing.Color.FromArgb(176, 255, 216)));
                     m_Spalten.Add(new ImportSpalte("MRE_KOORD", "MRE Koordinator/Firma", System.Drawing.Color.FromArgb(255, 168, 168)));
                     if (!m_fgNurBetreuer) { m_Spalten.Add(new ImportSpalte("VIP_RAEUME", "Räume mit VIP-Status", System.Drawing.Color.FromArgb(255, 168, 168))); }
+
+                    if (m_FormHaupt.m_DB.Reader != null)
+                    {
+                        m_FormHaupt.m_DB.Reader.Close();
+                    }
                 }
             }
 
