@@ -177,6 +177,7 @@ namespace PrjObviro
                 }
                 else
                 {
+                    if (m_FormHaupt.m_DB.Reader != null) m_FormHaupt.m_DB.Reader.Close();
                     sql = m_SQLPersonen + string.Format("\r\nSELECT\r\n  p.QUALIFIKATION,\r\n  b.ID_GUID,\r\n  b.ID_BETREUUNG,\r\n  b.ZUGEHOERIGKEIT,\r\n  b.ZUSATZINFO_PRAE,\r\n  b.ZUSATZINFO_POST,\r\n  b.BEMERKUNGEN,\r\n  b.BETREUER,\r\n  p.SORTIERUNG,\r\n  p.SPALTE\r\nFROM\r\n  V_PERSONEN p\r\n  LEFT JOIN T_GEBAEUDE_BETREUUNG_BETREUER b ON p.BETREUER = b.BETREUER\r\nWHERE\r\n  p.ID_PERSON = '{0}'\r\nORDER BY\r\n  p.SORTIERUNG\r\n", (m_Id ?? "").Replace("'", "''"));
                 }
 
@@ -252,9 +253,9 @@ namespace PrjObviro
 
                             bs.m_Betreuer.Add(b);
                         }
-
-                        if (m_FormHaupt.m_DB.Reader != null) m_FormHaupt.m_DB.Reader.Close();
                     }
+
+                    if (m_FormHaupt.m_DB.Reader != null) m_FormHaupt.m_DB.Reader.Close();
                 }
 
                 // Gebäude Infos holen
