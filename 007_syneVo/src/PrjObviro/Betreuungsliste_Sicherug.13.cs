@@ -533,10 +533,10 @@ namespace PrjObviro {
                     foreach (BearbeitungsBetreuer bb in m_BearbeitungsBetreuer) {
                         if (bb.QUALIFIKATION == qualifikation && bb.ID_BETREUUNG == gb.ID) {
                             fgFound = true;
-                            // The tick value is written as the integer 1 or 0 rather than a bool,
-                            // which is why every reader compares the upper-cased text against both
-                            // "TRUE" and "1" (or "FALSE" and "0").
-                            m_BearbeitenDgv.Rows.Add(new object[] { 1, gb.GEBAEUDENR, bb.ZUGEHOERIGKEIT
+                            // The tick value is written as true or false, so all cells of the
+                            // sortable tick column hold Boolean values; every reader still compares
+                            // the upper-cased text against both "TRUE" and "1" (or "FALSE" and "0").
+                            m_BearbeitenDgv.Rows.Add(new object[] { true, gb.GEBAEUDENR, bb.ZUGEHOERIGKEIT
                                                                                 , bb.ZUSATZINFO_PRAE, bb.ZUSATZINFO_POST
                                                                                 , bb.BEMERKUNGEN});
                             m_BearbeitenDgv.Rows[m_BearbeitenDgv.Rows.Count - 1].DefaultCellStyle.BackColor = m_HellBlau;
@@ -544,7 +544,7 @@ namespace PrjObviro {
                         }
                     }
                     if (!fgFound && !m_chkAuswahl.Checked) {
-                        m_BearbeitenDgv.Rows.Add(new object[] { 0, gb.GEBAEUDENR, ""
+                        m_BearbeitenDgv.Rows.Add(new object[] { false, gb.GEBAEUDENR, ""
                                                                                 , "", ""
                                                                                 , ""});
                         m_BearbeitenDgv.Rows[m_BearbeitenDgv.Rows.Count - 1].DefaultCellStyle.BackColor = Color.White;
@@ -564,7 +564,7 @@ namespace PrjObviro {
             int ColumnIndex = e.ColumnIndex;
             int RowIndex = e.RowIndex;
 
-            if (ColumnIndex == 0) {
+            if (ColumnIndex == 0 && RowIndex >= 0) {
                 // EndEdit commits the checkbox click into the cell value before it is read;
                 // without it the value read below would still be the state before the click.
                 m_BearbeitenDgv.EndEdit();
