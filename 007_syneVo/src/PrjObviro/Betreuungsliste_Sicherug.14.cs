@@ -133,21 +133,21 @@ namespace PrjObviro
                                     // From here on the comparison trims both sides, so a change in
                                     // leading or trailing spaces alone is not counted as a change.
                                     // BetreuungenUebernehmen compares without trimming, so it can
-                                    // still write such a row. If a cell is null and the stored
-                                    // value is blank, this ToString throws.
-                                    if(r.Cells[2].Value.ToString().Trim() != b.ZUGEHOERIGKEIT.Trim())
+                                    // still write such a row. A null cell reads as an empty
+                                    // string here.
+                                    if(Convert.ToString(r.Cells[2].Value).Trim() != b.ZUGEHOERIGKEIT.Trim())
                                     {
                                         return true;
                                     }
-                                    if (r.Cells[3].Value.ToString().Trim() != b.ZUSATZINFO_PRAE.Trim())
+                                    if (Convert.ToString(r.Cells[3].Value).Trim() != b.ZUSATZINFO_PRAE.Trim())
                                     {
                                         return true;
                                     }
-                                    if (r.Cells[4].Value.ToString().Trim() != b.ZUSATZINFO_POST.Trim())
+                                    if (Convert.ToString(r.Cells[4].Value).Trim() != b.ZUSATZINFO_POST.Trim())
                                     {
                                         return true;
                                     }
-                                    if (r.Cells[5].Value.ToString().Trim() != b.BEMERKUNGEN.Trim())
+                                    if (Convert.ToString(r.Cells[5].Value).Trim() != b.BEMERKUNGEN.Trim())
                                     {
                                         return true;
                                     }
@@ -215,7 +215,7 @@ namespace PrjObviro
                     this.m_FormHaupt.m_DB.Reader.Close();
                 return false;
             }
-            // The reader is left open on the false path.
+            // The reader is closed on both paths.
             if (this.m_FormHaupt.m_DB.Reader.HasRows)
             {
                 if (this.m_FormHaupt.m_DB.Reader != null)
@@ -224,6 +224,8 @@ namespace PrjObviro
             }
             else
             {
+                if (this.m_FormHaupt.m_DB.Reader != null)
+                    this.m_FormHaupt.m_DB.Reader.Close();
                 return false;
             }            
         }
@@ -387,16 +389,16 @@ namespace PrjObviro
                                 // The new key is an uppercase GUID with no braces or hyphens, 32
                                 // hex characters, matching the form used in the WHERE clauses.
                                 string zGUID = Guid.NewGuid().ToString().ToUpper().Replace("{", "").Replace("}", "").Replace("-", "");
-                                // The new row is assigned to m_Id. Cells 2 to 5 must not be null
-                                // here, or ToString throws before anything is queued.
+                                // The new row is assigned to m_Id. A null cell of 2 to 5 is
+                                // written as an empty string.
                                 zSQL = string.Format("INSERT INTO T_GEBAEUDE_BETREUUNG_BETREUER (ID_GUID,ID_BETREUUNG,BETREUER,ZUGEHOERIGKEIT,ZUSATZINFO_PRAE,ZUSATZINFO_POST,BEMERKUNGEN) VALUES({0},{1},{2},{3},{4},{5},{6})",
                                     "'" + zGUID + "'",
                                     "'" + SqlTextMaskieren(g.ID) + "'",
                                     "'" + SqlTextMaskieren(zSpalte + ";" + m_Id) + "'",
-                                    "'" + SqlTextMaskieren(r.Cells[2].Value.ToString()) + "'",
-                                    "'" + SqlTextMaskieren(r.Cells[3].Value.ToString()) + "'",
-                                    "'" + SqlTextMaskieren(r.Cells[4].Value.ToString()) + "'",
-                                    "'" + SqlTextMaskieren(r.Cells[5].Value.ToString()) + "'");
+                                    "'" + SqlTextMaskieren(Convert.ToString(r.Cells[2].Value)) + "'",
+                                    "'" + SqlTextMaskieren(Convert.ToString(r.Cells[3].Value)) + "'",
+                                    "'" + SqlTextMaskieren(Convert.ToString(r.Cells[4].Value)) + "'",
+                                    "'" + SqlTextMaskieren(Convert.ToString(r.Cells[5].Value)) + "'");
                                 m_SQLs.Add(zSQL);
                                 if (m_BearbeitenDgv.Columns.Count > 6)
                                 {
