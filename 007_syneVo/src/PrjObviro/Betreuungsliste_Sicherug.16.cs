@@ -67,7 +67,8 @@ ORDER BY
                     Betreuer.BEMERKUNGEN = m_FormHaupt.m_DB.Reader["BEMERKUNGEN"].ToString().Trim();
                     Betreuer.BETREUER = m_FormHaupt.m_DB.Reader["BETREUER"].ToString().Trim();
                     Betreuer.SPALTE = m_FormHaupt.m_DB.Reader["SPALTE"].ToString().Trim();
-                    m_BearbeitungsBetreuer.Add(Betreuer);
+                    if (!string.IsNullOrWhiteSpace(Betreuer.ID_BETREUUNG))
+                        m_BearbeitungsBetreuer.Add(Betreuer);
 
                     // SPALTE is kept once per value, so each column's UPDATE is issued only once
                     // even when many rows share it.
