@@ -492,11 +492,11 @@ ORDER BY
         /// <returns>Double-Wert.</returns>
         private double DoubleAusString(string s)
         {
-            // TryParse sets the out value to 0 on failure, so the MinValue start value is
-            // overwritten; an unparsable text returns 0, not MinValue.
+            // TryParse sets the out value to 0 on failure, so MinValue is set again afterwards;
+            // an unparsable text returns MinValue.
             double d = double.MinValue;
 
-            Double.TryParse(s, out d);
+            if (!Double.TryParse(s, out d)) d = double.MinValue;
 
             return d;
         }
@@ -508,8 +508,8 @@ ORDER BY
         /// <returns>Int-Wert.</returns>
         private int IntAusString(string s)
         {
-            // As with doubles, a failed parse returns 0; the int.MinValue checks of callers only
-            // match a real MinValue input.
+            // A failed parse returns 0; the int.MinValue checks of callers only match a real
+            // MinValue input.
             int i = int.MinValue;
 
             Int32.TryParse(s, out i);
@@ -891,7 +891,7 @@ ORDER BY
                     "SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = '{0}'",
                     ParaName + @"_SYVELIO"
                 );
-                // When the _SYVELIO query finds no row, its reader is left open before the next query.
+                // When the _SYVELIO query finds no row, its reader is closed before the next query.
                 if (m_DBPara.SQLAbfrage(SQL))
                 {
                     if (m_DBPara.Reader.Read())
@@ -900,6 +900,7 @@ ORDER BY
                         m_DBPara.Reader.Close();
                         return true;
                     }
+                    m_DBPara.Reader.Close();
                 }
             }
 
@@ -918,6 +919,7 @@ ORDER BY
             }
             else
             {
+                m_DBPara.Reader.Close();
                 if (fgFlrMdg)
                 {
                     MeldungsFenster.Zeigen(String.Format(
@@ -958,6 +960,7 @@ ORDER BY
                             DatenQuellenName = DatenQuellenName + @"_SYVELIO";
                             m_DBPara.Reader.Close();
                         }
+                        m_DBPara.Reader.Close();
                     }
                 }
 
