@@ -467,34 +467,17 @@ ORDER BY
             // Auslesen von Tabellenparameter
             string TabId = m_FormHaupt.m_TabellenInfo.Id;
 
-            string bezeichnung = string.Format("Spleissübersicht vom {0}", DateTime.Now.ToString("dd.MM.yyyy"));
+            string bezeichnung = string.Format("Betreuungsliste vom {0}", DateTime.Now.ToString("dd.MM.yyyy"));
+            // The note keeps its earlier text: entries written before are found by it below.
             string bemerkung = "Automatisch erzeugte Spleissübersicht";
 
             List<string> SQLs = new List<string>();
+            List<string> dateinamen = null;
 
             // Prüfen welche Dateien schon vorhanden sind
             if (m_fgDateienBehalten == false) // Wenn vorhandene Dateien gelöscht werden sollen
             {
-                // null means the lookup failed. In that case no files are deleted, but the DELETE
-                // of the rows below is still queued.
-                List<string> dateinamen = HoleDateinamen(Id, TabId, bemerkung); // Dateinamen aller vorhandenen Eintragungen holen 
-
-                if (dateinamen != null) // Wenn Dateinamen holen auch nicht fehlgeschlagen ist
-                {
-                    foreach(string d in dateinamen) // Dateinamen durchlaufen
-                    {
-                        // Each file is deleted on its own, so one locked or missing file only logs
-                        // a warning and the rest are still attempted.
-                        try // Dateien löschen
-                        {
-                            File.Delete(Path.Combine(m_DokuVwgOrdner, d));
-                        }
-                        catch (Exception)
-                        {
-                            if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Warnung, string.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
-                        }
-                    }
-                }
+                dateinamen = HoleDateinamen(Id, TabId, bemerkung); // Dateinamen aller vorhandenen Eintragungen holen 
 
                 // Einträge löschen
                 SQLs.Add($@"DELETE FROM T_Dokumente WHERE UDVSchluesselWert = '{SqlText(Id)}' AND UDVTabId = '{SqlText(TabId)}' AND Bemerkung = '{SqlText(bemerkung)}'");
@@ -511,6 +494,25 @@ ORDER BY
             {
                 if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Warnung, string.Format("      \t  Bericht konnte nicht in DokuVwg eingetragen werden!"));
                 return false;
+            }
+
+            // null means the lookup failed. In that case no files are deleted, although the DELETE
+            // of the rows above has run.
+            if (dateinamen != null) // Wenn Dateinamen holen auch nicht fehlgeschlagen ist
+            {
+                foreach(string d in dateinamen) // Dateinamen durchlaufen
+                {
+                    // Each file is deleted on its own, so one locked or missing file only logs
+                    // a warning and the rest are still attempted.
+                    try // Dateien löschen
+                    {
+                        File.Delete(Path.Combine(m_DokuVwgOrdner, d));
+                    }
+                    catch (Exception)
+                    {
+                        if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Warnung, string.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
+                    }
+                }
             }
 
             return true;
