@@ -2054,7 +2054,7 @@ namespace PrjObviro
             // normal
             try
             {
-                if (fgFehlerName0 == true)
+                if (fgFehlerName0 == true && m_fgDokuImport == false)
                 {
                     ExcelMappe.SaveAs(Datei2Di,
                                       Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbook,
@@ -2123,7 +2123,7 @@ namespace PrjObviro
 
                 try
                 {
-                    if (fgFehlerName0 == true)
+                    if (fgFehlerName0 == true && m_fgDokuImport == false)
                     {
                         ExcelMappe.SaveAs(Datei2Di,
                                           Microsoft.Office.Interop.Excel.XlFileFormat.xlExcel5,
