@@ -435,6 +435,8 @@ ORDER BY
             {
                // Users with full rights, and users with no person row for their login, get all
                // entries of V_PERSONEN unfiltered.
+               if (m_FormHaupt.m_DB.Reader != null)
+                  m_FormHaupt.m_DB.Reader.Close();
                sql = m_SQLPersonen + $@"
 SELECT
   SPALTE,
@@ -779,9 +781,9 @@ ORDER BY
             {
                foreach (Betreuer betreuer in bearbeitungsspalte.m_Betreuer)
                {
-                  // Every row starts unticked as 0, and the three text columns after the name
+                  // Every row starts unticked as false, and the three text columns after the name
                   // start empty for the user to fill in.
-                  m_BearbeitenDgv.Rows.Add(new object[] { 0, betreuer.NAME, "", "", "", "" });
+                  m_BearbeitenDgv.Rows.Add(new object[] { false, betreuer.NAME, "", "", "", "" });
                }
                break;
             }
