@@ -212,14 +212,14 @@ FROM
   T_GEBAEUDE_BETREUUNG b
   LEFT JOIN T_GEBAEUDE g ON g.ID = b.ID_GEBAEUDE
 WHERE
-  b.ID_GUID NOT IN ({0})
+  {0}
 ORDER BY
   b.LIEGENSCHAFT,
   regexp_substr(g.gebaeudenr,'[A-Z]+'),
   to_number(regexp_substr(g.gebaeudenr,'\d+') ),
   g.gebaeudenr,
   b.GEBAEUDETEIL NULLS FIRST
-", GUIDS);
+", string.IsNullOrWhiteSpace(GUIDS) ? "1=1" : "b.ID_GUID NOT IN (" + GUIDS + ")");
 
                 if (!m_FormHaupt.m_DB.SQLAbfrage(SQL))
                 {
