@@ -288,7 +288,8 @@ namespace PrjObviro
             {
                 Datensatz atz = new Datensatz();
 
-                m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.mittel, "\t----------------------------------------------------------------------");
+                if (m_Log != null)
+                    m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.mittel, "\t----------------------------------------------------------------------");
                 for (int iSpalte = 1; iSpalte <= m_Spalten.Count; iSpalte++)
                 {
                     range = WSDaten.Range[SYVELIO.Excel.ZellenName(iZeile, iSpalte), SYVELIO.Excel.ZellenName(iZeile, iSpalte)];
@@ -314,7 +315,7 @@ namespace PrjObviro
                                 atz.LIEGENSCHAFT = "Darmstadt";
                                 break;
                             }
-                            else if (strZelle.Contains(' '))
+                            else if (strZelle.Contains(' ') && strZelle.Split(' ')[0].ToUpper().Trim() == atzGebaeude.GEBAEUDENR.ToUpper().Trim())
                             {
                                 // "Number Part" cells are matched on the first word. The building
                                 // number is then removed, and the rest becomes the building part.
