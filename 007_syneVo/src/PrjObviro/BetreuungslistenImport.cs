@@ -1199,15 +1199,15 @@ ORDER BY
 
                                                 s.fgGefunden = true;
                                                 m_SpaltenGrid[jj].fgGefunden = true;
-                                                if (s.FeldAlias == @"Liegenschaft")
+                                                if (m_SpaltenGrid[jj].FeldAlias == @"Liegenschaft")
                                                 {
                                                     m_IndexLiegenschaftExcel = ii;
                                                 }
-                                                else if (s.FeldAlias == @"Gebäude")
+                                                else if (m_SpaltenGrid[jj].FeldAlias == @"Gebäude")
                                                 {
                                                     m_IndexGebaeudeExcel = ii;
                                                 }
-                                                else if (s.FeldAlias == @"Gebäudeteil")
+                                                else if (m_SpaltenGrid[jj].FeldAlias == @"Gebäudeteil")
                                                 {
                                                     m_IndexGebaeudeteilExcel = ii;
                                                 }
@@ -1633,6 +1633,11 @@ ORDER BY
                                                     }
 
 
+                                                    if (!string.IsNullOrWhiteSpace(p2.Kennung))
+                                                    {
+                                                        zusatz2 = zusatz2.Replace(p2.Kennung, zusatzTrenner).Trim();
+                                                    }
+
                                                     // Prüfen, ob eine andere Person enthalten ist
                                                     foreach (Person p3 in m_Personen)
                                                     {
@@ -1940,6 +1945,10 @@ ORDER BY
                                     {
                                         wert = "0";
                                     }
+                                }
+                                else
+                                {
+                                    wert = "'" + SQLStringAusString(e.ZellenwertExcel.Trim()) + "'";
                                 }
 
                                 if (!string.IsNullOrWhiteSpace(e.Spalte.Referenz_SQL))
