@@ -311,6 +311,11 @@ ORDER BY
             }
 
             while (m_DB.Reader.Read()) {
+                if (m_DB.Reader["MASS_AM"] is DBNull) {
+                    m_Log?.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, String.Format("      \t  Eintrag ohne Datum wird uebersprungen! Pflegebereich: {0}, ID: {1}", m_DB.Reader["PFLEGEBEREICH"].ToString().Trim(), m_DB.Reader["ID_GUID"].ToString().Trim()));
+                    m_fgZeigeLog = true;
+                    continue;
+                }
                 Pflegebereichsmassnahmen pb = new Pflegebereichsmassnahmen {
                     m_Pflegebereich = m_DB.Reader["PFLEGEBEREICH"].ToString().Trim(),
                     m_MassnahmenGesamt = m_DB.Reader["PFLEGEBEREICHMASSNAHMEN"].ToString().Trim().Split(m_DatensatzTrenner.ToCharArray()).ToList(),
