@@ -495,7 +495,7 @@ WHERE
                 daten.TRAFO5_UK_PROZENT = m_DB.Reader["TRAFO5_UK_PROZENT"].ToString();
                 daten.TRAFO5_SCHALTGRUPPE = m_DB.Reader["TRAFO5_SCHALTGRUPPE"].ToString();
                 daten.TRAFO5_BEMERKUNGEN = m_DB.Reader["TRAFO5_BEMERKUNGEN"].ToString();
-                daten.UEBERNAHMEDATUM = m_DB.Reader["ID_GUID"].ToString();
+                daten.UEBERNAHMEDATUM = m_DB.Reader["UEBERNAHMEDATUM"].ToString();
 
                 // The record is added only after every column has been read. If a column lookup
                 // throws, the current row is not added, the exception leaves the method, and the
