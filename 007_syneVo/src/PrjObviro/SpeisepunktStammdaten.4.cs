@@ -560,10 +560,10 @@ ORDER BY
                 return -1;
             }
             Int32 Index = -1;
-            foreach (DataGridViewColumn col in m_FormHaupt.m_DataGrid.Columns)
+            foreach (DataGridViewColumn col in dgv.Columns)
             {
                 // Überschrift gefunden?
-                if (Regex.IsMatch(col.HeaderText, SpaltenName + "|" + m_FormHaupt.m_Dol.Ueb("UDV", SpaltenName), RegexOptions.IgnoreCase))
+                if (Regex.IsMatch(col.HeaderText, "^(?:" + Regex.Escape(SpaltenName) + "|" + Regex.Escape(m_FormHaupt.m_Dol.Ueb("UDV", SpaltenName)) + ")$", RegexOptions.IgnoreCase))
                 {
                     Index = col.Index;
                     break;
