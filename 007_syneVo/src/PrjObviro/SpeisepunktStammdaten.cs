@@ -242,9 +242,10 @@ namespace PrjObviro
                 }
 
                 // Only the first selected row is read, and its cell value is turned into a string
-                // without a null check; with zero selected rows, indexing SelectedRows[0] throws,
-                // since the count check rejects only more than one.
-                m_IdPruefung =  SelectedRows[0].Cells[SpaltenNr].Value.ToString() ;
+                // without a null check; with zero selected rows no ID is read and the run
+                // continues without one.
+                if (SelectedRows.Count > 0)
+                    m_IdPruefung =  SelectedRows[0].Cells[SpaltenNr].Value.ToString() ;
             }
 
             /******************************************
@@ -351,9 +352,10 @@ namespace PrjObviro
                 }
 
                 // Only the first selected row is read, and its cell value is turned into a string
-                // without a null check; with zero selected rows, indexing AuswahlZeilen[0] throws,
-                // since the count check rejects only more than one.
-                m_IdPruefung = AuswahlZeilen[0].Cells[IdSpaltenNr].Value.ToString();
+                // without a null check; with zero selected rows no ID is read and the run
+                // continues without one.
+                if (AuswahlZeilen.Count > 0)
+                    m_IdPruefung = AuswahlZeilen[0].Cells[IdSpaltenNr].Value.ToString();
             }
 
             /******************************************
