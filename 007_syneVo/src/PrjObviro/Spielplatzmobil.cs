@@ -299,6 +299,7 @@ VALUES( {_id}, '{SqlText(_schaden.Value)}', CDATE('{_dtSchaden.ToShortDateString
                             string _Pflegemassnahme = m_FormHaupt.m_DB.Reader["PFLEGEMASSNAHME"].ToString().Trim();
                             string _Beschreibung = m_FormHaupt.m_DB.Reader["BESCHREIBUNG"].ToString().Trim();
                             string _zuErledigenBis = m_FormHaupt.m_DB.Reader["ZUERLEDIGENBIS"].ToString().Trim();
+                            _zuErledigenBis = String.IsNullOrEmpty(_zuErledigenBis) ? "NULL" : "CDATE( '" + _zuErledigenBis + "')";
                             string _ausfuehrDatum = m_FormHaupt.m_DB.Reader["AUSFUEHRDATUM"].ToString().Trim();
                             // Without an execution date, a bare NULL is written, because CDATE of
                             // an empty string would not be a valid date.
@@ -313,8 +314,8 @@ VALUES( {_id}, '{SqlText(_schaden.Value)}', CDATE('{_dtSchaden.ToShortDateString
                             string _ausfuehrFirma = m_FormHaupt.m_DB.Reader["AUSFUEHRFIRMA"].ToString().Trim();
                             string _mBemmerkung = m_FormHaupt.m_DB.Reader["M_BEMERKUNG"].ToString().Trim();
                             _sql = $@"INSERT INTO `Maßnahmen` 
-( Baum_ID,   LV_PosNr, Pflegemassnahme, Erfassungsdatum, Erfassungsfirma, Erfassungsmitarbeiter, Ausfuehrdatum, Ausfuehrfirma, M_Bemerkung, Beschreibung )
-VALUES( {_id}, '{SqlText(_Lv_Posnr)}',   '{SqlText(_Pflegemassnahme)}',            CDATE('{_dtSchaden.ToShortDateString()}'),    '{SqlText(_firma)}',           '{SqlText(_mitarbeiter)}',                 {_ausfuehrDatum},           '{SqlText(_ausfuehrFirma)}',         '{SqlText(_mBemmerkung)}',       '{SqlText(_Beschreibung)}'     )";
+( Baum_ID,   LV_PosNr, Pflegemassnahme, Erfassungsdatum, Erfassungsfirma, Erfassungsmitarbeiter, ZuErledigenBis, Ausfuehrdatum, Ausfuehrfirma, M_Bemerkung, Beschreibung )
+VALUES( {_id}, '{SqlText(_Lv_Posnr)}',   '{SqlText(_Pflegemassnahme)}',            CDATE('{_dtSchaden.ToShortDateString()}'),    '{SqlText(_firma)}',           '{SqlText(_mitarbeiter)}',                 {_zuErledigenBis},           {_ausfuehrDatum},           '{SqlText(_ausfuehrFirma)}',         '{SqlText(_mBemmerkung)}',       '{SqlText(_Beschreibung)}'     )";
                             // Measures take the control date, firm and employee from the control
                             // record.
                             if (!_db.SQLAktion(_sql))
