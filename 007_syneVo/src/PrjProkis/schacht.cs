@@ -61,8 +61,28 @@ namespace PrjProkis
                 }
                 //Erstellen einer einheitlichen temporaeren Tabelle
                 S = @"create table TEMP_KAN_SCHACHT_US as 
-                   SELECT * FROM [OBVIRO_KANAL:T_KAN_SCHACHT_US]
-                   WHERE 1=2";
+                   SELECT * FROM [OBVIRO_KANAL:T_KAN_SCHACHT_US]";
+                if (!DB.SQLAktion(S, false))
+                {
+                    return false;
+                }
+                // Tabelle der geaenderten Schachtnummern, gefuellt durch Trigger
+                S = "drop table if exists [TEMP_KAN_SCHACHT_US_NR]";
+                if (!DB.SQLAktion(S, false))
+                {
+                    return false;
+                }
+                S = "create table TEMP_KAN_SCHACHT_US_NR ( NUMMER )";
+                if (!DB.SQLAktion(S, false))
+                {
+                    return false;
+                }
+                S = "create trigger TEMP_KAN_SCHACHT_US_I after insert on TEMP_KAN_SCHACHT_US begin insert into TEMP_KAN_SCHACHT_US_NR values ( NEW.NUMMER ); end";
+                if (!DB.SQLAktion(S, false))
+                {
+                    return false;
+                }
+                S = "create trigger TEMP_KAN_SCHACHT_US_U after update on TEMP_KAN_SCHACHT_US begin insert into TEMP_KAN_SCHACHT_US_NR values ( NEW.NUMMER ); end";
                 if (!DB.SQLAktion(S, false))
                 {
                     return false;
@@ -95,7 +115,7 @@ namespace PrjProkis
                 }
 
                 // SQLs gesammeln aus temporaerer Tabelle
-                S = string.Format(@"SELECT DISTINCT NUMMER FROM [TEMP_KAN_SCHACHT_US]");
+                S = string.Format(@"SELECT DISTINCT NUMMER FROM [TEMP_KAN_SCHACHT_US_NR]");
                 if (!DB.SQLAbfrage(S))
                 {
                     return false;
@@ -118,6 +138,11 @@ namespace PrjProkis
                 S = "drop table if exists [TEMP_KAN_SCHACHT_US]";
                 // The temp table is dropped only on success; an early return leaves it behind
                 // until the next run drops it at the start.
+                if (!DB.SQLAktion(S, false))
+                {
+                    return false;
+                }
+                S = "drop table if exists [TEMP_KAN_SCHACHT_US_NR]";
                 if (!DB.SQLAktion(S, false))
                 {
                     return false;
