@@ -398,9 +398,12 @@ WHERE id_guid not in (
 				// existing copy with a different GUID is removed before the insert.
 				strMySql = String.Format(@"DELETE FROM T_Gebaeude WHERE id_guid in (   SELECT   g.id_guid   FROM   T_Liegenschaften l,   T_Gebaeude g   WHERE   g.id_liegenschaft = l.id_guid   AND   l.Pin = '{0}'   AND   g.SAP_Nummer = '{1}' ) ", SQLText(Info.LiegenschaftNr), SQLText(Info.GebaeudeNr));
 				fgOk = m_FormHaupt.m_DB.SQLAktion(strMySql);
-				// Returns with the transaction still open.
+				// Rolls back the transaction and returns.
 				if (!fgOk)
+				{
+					m_FormHaupt.m_DB.TransaktionAbbrechen();
 					return;
+				}
 			}
 
 			if (m_fgZentraleDatenbank)
@@ -415,7 +418,10 @@ eingecheckt_am =  CDATE( '{1}' )
 WHERE id_gebaeude = {2} AND eingecheckt_am IS NULL", SQLText(importAuswahl.AusProjektPartner), DateTime.Now.ToShortDateString(), SYVELIO.Allgemein.SQLGuidListe(Info.GebaeudeId));
 					fgOk = m_FormHaupt.m_DB.SQLAktion(strMySql);
 					if (!fgOk)
-						break;
+					{
+						m_FormHaupt.m_DB.TransaktionAbbrechen();
+						return;
+					}
 
 					// Zero rows means no open checkout row for this building.
 					if (m_FormHaupt.m_DB.DatensaetzeBetroffen == 0)
@@ -426,6 +432,11 @@ WHERE id_gebaeude = {2} AND eingecheckt_am IS NULL", SQLText(importAuswahl.AusPr
                                             VALUES ({0}, '{1}', CDATE('{2}'))
                                             ", SYVELIO.Allgemein.SQLGuidListe(Info.GebaeudeId), SQLText(importAuswahl.AusProjektPartner), DateTime.Now.ToShortDateString());
 						fgOk = m_FormHaupt.m_DB.SQLAktion(strMySql);
+						if (!fgOk)
+						{
+							m_FormHaupt.m_DB.TransaktionAbbrechen();
+							return;
+						}
 					}
 
 				}
@@ -437,8 +448,7 @@ WHERE id_gebaeude = {2} AND eingecheckt_am IS NULL", SQLText(importAuswahl.AusPr
 			//Daten aus den ausgewählten Tabellen einfügen, vorhandene nicht überschreiben
 			foreach (string tabId in m_TabIdFeld)
 			{
-				// Stops at the first failing table; the transaction is not rolled back on this
-				// path.
+				// Stops at the first failing table; the transaction is rolled back below.
 				fgOk = DatensaetzeEinfuegen(tabId);
 				if (!fgOk)
 					break;
@@ -447,6 +457,7 @@ WHERE id_gebaeude = {2} AND eingecheckt_am IS NULL", SQLText(importAuswahl.AusPr
 			//Im Fehlerfall abbrechen
 			if (!fgOk)
 			{
+				m_FormHaupt.m_DB.TransaktionAbbrechen();
 				return;
 			}
 
