@@ -162,7 +162,7 @@ namespace PrjRÜV
 
                     // Next id is the highest DokuId plus one, or 1 when the table is empty. It is
                     // read outside the transaction, so a concurrent insert could get the same id.
-                    string sql = "SELECT IIF(MAX(DokuId) <> NULL, MAX(DokuId) + 1, 1) " + Environment.NewLine +
+                    string sql = "SELECT IIF(MAX(DokuId) IS NOT NULL, MAX(DokuId) + 1, 1) " + Environment.NewLine +
                         "FROM T_Dokumente ";
 
                     if (!m_FormHaupt.m_DBDoku.SQLAbfrage(sql))
@@ -315,7 +315,7 @@ WHERE
                                 string bildPfad = rdrBildDaten["dateiname"].ToString();
                                 // Dictionary.Add throws on a duplicate file name, which aborts the
                                 // whole run before any update.
-                                datenListe.Add(bildPfad, BildHelfer.GibExifDatum(bildPfad));
+                                datenListe.Add(bildPfad, BildHelfer.GibExifDatum(Path.Combine(m_FormHaupt.m_DokuVwgOrdner, bildPfad)));
                             }
                         }
 
