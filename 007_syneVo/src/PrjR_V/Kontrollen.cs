@@ -133,9 +133,9 @@ order by
             int iIdIndex = Sonderfunktionen.SpaltenIndex(m_FormHaupt, sFiedlName, true);
             // Key-Spalte nicht im Grid sichtbar oder ganz ausgeblendet
             // entweder hinzufügen oder abfrage deaktivieren
-            if (iIdIndex == -1 & mitEinschraenkung)
+            if (iIdIndex == -1)
             {
-                return null;
+                return mitEinschraenkung ? null : regKlausel.Replace(sql, sPattern);
             }
 
             StringBuilder auffaelligkeitsIdForSql = new StringBuilder();
