@@ -200,8 +200,8 @@ namespace PrjRückbau
             // when that building has no units yet, e.g. numbers 1 to 4 give 5.
             if (!Regex.IsMatch(TabellenNameZielEin, "_MUSTER$", RegexOptions.IgnoreCase))
             {
-                FeldInhaltNeuMap["LFDNR"] = string.Format("(SELECT COALESCE( MAX(LFDNR)+1, 1 ) FROM {0} WHERE ID_GEBAEUDE = '{1}')",
-                    TabellenNameZielEin, IdGebNeuEin);
+                FeldInhaltNeuMap["LFDNR"] = string.Format("(SELECT COALESCE( MAX(t.LFDNR)+1, 1 ) FROM {0} t WHERE t.ID_GEBAEUDE = {1})",
+                    TabellenNameZielEin, IdGebNeuEin != "" ? "'" + IdGebNeuEin + "'" : TabellenNameZielEin + ".ID_GEBAEUDE");
             }
             
             FeldInhaltNeuMap["ID_GUID"] = "'" + IdGebeinheitNeuAus + "'";
@@ -400,7 +400,7 @@ namespace PrjRückbau
             // attached directly to the reference. All of them go to IdLiegeschaft as the new
             // ID_GEBAEUDE.
             SQL = string.Format("SELECT ID_GUID FROM T_GEBEINHEIT_REF WHERE ID_GEBAEUDE = '{0}'", IdMustergebaeude);
-            if (!m_DB.SQLAbfrage(SQL)) { return false; }
+            if (!m_DB.SQLAbfrage(SQL)) { m_DB.TransaktionAbbrechen(); return false; }
 
             while (m_DB.Reader.Read())
             {
@@ -418,6 +418,7 @@ namespace PrjRückbau
                     "T_GEBEINHEIT_REF", IdLiegeschaft, "T_GEBEINHEIT_REF", 2,
                     out IdGebeinheitNeu))
                 {
+                    m_DB.TransaktionAbbrechen();
                     return false;
                 }
 
@@ -426,7 +427,7 @@ namespace PrjRückbau
             IdGebeinheitAltList.Clear();
 
             SQL = string.Format("SELECT ID_GUID FROM T_GEBEINHEIT_REAL WHERE ID_GEBAEUDE = '{0}'", IdMustergebaeude);
-            if (!m_DB.SQLAbfrage(SQL)) { return false; }
+            if (!m_DB.SQLAbfrage(SQL)) { m_DB.TransaktionAbbrechen(); return false; }
 
             while (m_DB.Reader.Read())
             {
@@ -444,6 +445,7 @@ namespace PrjRückbau
                     "T_GEBEINHEIT_REAL", IdLiegeschaft, "T_GEBEINHEIT_REAL", 2,
                     out IdGebeinheitNeu))
                 {
+                    m_DB.TransaktionAbbrechen();
                     return false;
                 }
             }
@@ -452,7 +454,7 @@ namespace PrjRückbau
             IdGebeinheitAltList.Clear();
 
             SQL = string.Format("SELECT ID_GUID FROM T_GEBEINHEIT_REAL WHERE ID_GEBAEUDE = '{0}'", IdGebaeudeRef);
-            if (!m_DB.SQLAbfrage(SQL)) { return false; }
+            if (!m_DB.SQLAbfrage(SQL)) { m_DB.TransaktionAbbrechen(); return false; }
 
             while (m_DB.Reader.Read())
             {
@@ -470,6 +472,7 @@ namespace PrjRückbau
                     "T_GEBEINHEIT_REAL", IdLiegeschaft, "T_GEBEINHEIT_REAL", 2,
                     out IdGebeinheitNeu))
                 {
+                    m_DB.TransaktionAbbrechen();
                     return false;
                 }
             }
@@ -477,7 +480,7 @@ namespace PrjRückbau
             IdGebeinheitAltList.Clear();
 
             SQL = string.Format("SELECT ID_GUID FROM T_GEBEINHEIT_REF WHERE ID_GEBAEUDE = '{0}'", IdGebaeudeRef);
-            if (!m_DB.SQLAbfrage(SQL)) { return false; }
+            if (!m_DB.SQLAbfrage(SQL)) { m_DB.TransaktionAbbrechen(); return false; }
 
             while (m_DB.Reader.Read())
             {
@@ -495,6 +498,7 @@ namespace PrjRückbau
                     "T_GEBEINHEIT_REF", IdLiegeschaft, "T_GEBEINHEIT_REF", 2,
                     out IdGebeinheitNeu))
                 {
+                    m_DB.TransaktionAbbrechen();
                     return false;
                 }
             }
@@ -589,7 +593,7 @@ namespace PrjRückbau
             if (m_DB.Reader.Read())
             {
                 Bezeichnung = m_DB.Reader[0].ToString();
-                Grundflaeche = m_DB.Reader[1].ToString();
+                Grundflaeche = Convert.ToString(m_DB.Reader[1], System.Globalization.CultureInfo.InvariantCulture);
                 // An empty floor area becomes the SQL keyword NULL. It is inserted without quotes,
                 // which is also how numeric values are written into the statement.
                 if (string.IsNullOrEmpty(Grundflaeche)) { Grundflaeche = "NULL"; }
@@ -841,9 +845,8 @@ namespace PrjRückbau
             {
                 Bezeichnung = m_DB.Reader[0].ToString();
                 IdGebaeudeMusterUneu = m_DB.Reader[1].ToString();
-                // The map is keyed by label, so when two template units share a label, only the
-                // last one read is kept.
-                GebInfoMap[Bezeichnung] = IdGebaeudeMusterUneu;
+                // The map is keyed by the template unit key, so every template unit is kept once.
+                GebInfoMap[IdGebaeudeMusterUneu] = Bezeichnung;
             }
             m_DB.Reader.Close();
 
@@ -854,8 +857,8 @@ namespace PrjRückbau
                 // Test ob es Gebäudeeinheiten mit dieser Bezeichnung schon gibt
                 foreach (KeyValuePair<string, string> GebInfo in GebInfoMap)
                 {
-                    Bezeichnung = GebInfo.Key;
-                    IdGebaeudeMusterUneu = GebInfo.Value;
+                    Bezeichnung = GebInfo.Value;
+                    IdGebaeudeMusterUneu = GebInfo.Key;
                     string BezeichnungNeu = Bezeichnung + ": " + LiegenschaftAlt;
 
                     SQL = string.Format("SELECT 1 FROM T_GEBEINHEIT_MUSTER " +
@@ -915,8 +918,8 @@ namespace PrjRückbau
 
                 foreach (KeyValuePair<string, string> GebInfo in GebInfoMap)
                 {
-                    Bezeichnung = GebInfo.Key;
-                    IdGebaeudeMusterUneu = GebInfo.Value;
+                    Bezeichnung = GebInfo.Value;
+                    IdGebaeudeMusterUneu = GebInfo.Key;
 
                     string BezeichnungNeu = Bezeichnung + ": " + LiegenschaftAlt;
                     string IdGebaeudeMustereinheitNeu = Guid.NewGuid().ToString();
@@ -933,6 +936,7 @@ namespace PrjRückbau
 
                     if (!m_DB.SQLAktion(SQL))
                     {
+                        m_DB.TransaktionAbbrechen();
                         return false;
                     }
 
@@ -944,6 +948,7 @@ namespace PrjRückbau
 
                     if (!m_DB.SQLAbfrage(SQL))
                     {
+                        m_DB.TransaktionAbbrechen();
                         return false;
                     }
 
@@ -960,6 +965,7 @@ namespace PrjRückbau
                         string idNeu;
                         if (!RaumKopieren(IdRaum, IdGebaeudeMustereinheitNeu, 2, out idNeu))
                         {
+                            m_DB.TransaktionAbbrechen();
                             return false;
                         }
                     }
@@ -974,6 +980,7 @@ namespace PrjRückbau
 
             if (!m_DB.SQLAbfrage(SQL))
             {
+                m_DB.TransaktionAbbrechen();
                 return false;
             }
 
@@ -1004,6 +1011,7 @@ namespace PrjRückbau
 
                 if (!m_DB.SQLAktion(SQL))
                 {
+                    m_DB.TransaktionAbbrechen();
                     return false;
                 }
             }
@@ -1016,6 +1024,7 @@ namespace PrjRückbau
 
             if (!m_DB.SQLAbfrage(SQL))
             {
+                m_DB.TransaktionAbbrechen();
                 return false;
             }
 
@@ -1032,6 +1041,7 @@ namespace PrjRückbau
                        "T_GEBEINHEIT_REAL", IdGebaeudeMusterNeu, "T_GEBEINHEIT_REAL",
                        2, out IdGebaeudeeinheitRealUneu))
                 {
+                    m_DB.TransaktionAbbrechen();
                     return false;
                 }
             }
@@ -1119,6 +1129,7 @@ namespace PrjRückbau
             {
                 if (!m_DB.SQLAktion(mySQL))
                 {
+                    m_DB.TransaktionAbbrechen();
                     return false;
                 }
             }
@@ -1190,6 +1201,7 @@ namespace PrjRückbau
             {
                 if (!m_DB.SQLAktion(mySQL))
                 {
+                    m_DB.TransaktionAbbrechen();
                     return false;
                 }
             }
