@@ -161,9 +161,8 @@ namespace QuataNia
         
         private void VerbindungenSchliessen()
         {
-            // The null check is on m_DB, but the call closes m_DBPara. m_DB itself is not closed
-            // by this method.
-            if( m_DB != null ) m_DBPara.Schliessen();
+            // Each connection is closed only if it exists.
+            if( m_DB != null ) m_DB.Schliessen();
             if( m_DBPara != null ) m_DBPara.Schliessen();
             if( m_DBDoku != null ) m_DBDoku.Schliessen();
             if( m_Log != null ) m_Log.Schliessen();
