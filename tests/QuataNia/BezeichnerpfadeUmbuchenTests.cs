@@ -62,6 +62,22 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void AnderesLeerzeichenImAltenPfad()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Sql(Path.Combine(Ordner, "orte.db3"), "UPDATE orte SET pfad_alt = '[Ort: Aachen]>[Straße: Ring]', pfad_neu = '[Ort: Aachen] > [Straße: Damm]' WHERE id = 1");
+                Waehle(form, "IdGuid", "u1");
+
+                Assert.True(Sonderfunktion(form, "UDV: Bezeichnerpfade umbuchen"));
+
+                Assert.Equal("Umbuchungen durchgeführt.", Meldungen.Last());
+                Assert.Equal(new[] { "[Ort: Aachen]", "[Ort: Aachen] > [Straße: Damm]", "[Ort: Bonn]" }, Bezeichnerpfade(_dokuVwg));
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void OhneGewaehlteUmbuchungWirdNichtsUmgebucht()
         {
             using (syneVo.FormHaupt form = Anlegen())

@@ -573,10 +573,9 @@ namespace QuataNia
                     }
                     // An empty check result is only a warning. HoleDaten still continues and loads
                     // all candidate rows without any check.
-                    return true;
                 }
 
-                while (m_DB.Reader.Read())
+                while (!m_DB.Reader.IsClosed && m_DB.Reader.Read())
                 {
                     umbuchung.BezeichnerpfadePruefung.Add(m_DB.Reader[0].ToString().Trim());
                 }
@@ -758,6 +757,7 @@ namespace QuataNia
                 // literal brackets are written as "[[]" and "[]]". For example, "[A] > [B]"
                 // becomes "[[]A[]] > [[]B[]]". The trailing '%' appended below makes the query
                 // also match documents whose stored path continues below the old path.
+                string altNorm = "[" + string.Join("] > [", alt) + "]";
                 string altExp = "[[]" + alt[0] + "[]]";
                 if (alt.Length > 1)
                 {
@@ -797,7 +797,7 @@ namespace QuataNia
                         // Every occurrence of the old path inside the stored document path is
                         // replaced, not only the leading one. The rollback script restores the
                         // full stored path as it was read.
-                        dokuEintrag.BezeichnerpfadNeu = dokuEintrag.BezeichnerpfadAlt.Replace(bezeichnerpfad.Alt, bezeichnerpfad.Neu);
+                        dokuEintrag.BezeichnerpfadNeu = dokuEintrag.BezeichnerpfadAlt.Replace(altNorm, bezeichnerpfad.Neu);
                         bezeichnerpfad.DokuEintraege.Add(dokuEintrag);
                     }
                 }
