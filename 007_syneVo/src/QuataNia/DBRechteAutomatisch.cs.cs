@@ -56,6 +56,7 @@ namespace QuataNia
 		private bool m_fgDebug;
 		private bool m_fgLogSchreiben;
 		private bool m_fgOraPooling;
+		private bool m_fgFinalisierung;
 
 		public DBRechteAutomatisch(string MDBParaPfad)
 		{
@@ -82,6 +83,7 @@ namespace QuataNia
 		/// </summary>
 		~DBRechteAutomatisch()
 		{
+			m_fgFinalisierung = true;
 			Dispose();
 		}
 
@@ -328,9 +330,12 @@ namespace QuataNia
 
 			// Pending finalizers are run between two collections so objects waiting for
 			// finalization release their resources before the log is written.
-			System.GC.Collect();
-			System.GC.WaitForPendingFinalizers();
-			System.GC.Collect();
+			if (!m_fgFinalisierung)
+			{
+				System.GC.Collect();
+				System.GC.WaitForPendingFinalizers();
+				System.GC.Collect();
+			}
 
 			return true;
 		}
@@ -468,7 +473,7 @@ namespace QuataNia
 				// This is logged before the placeholders are filled in, so the log shows the
 				// template with ^Kennwort and not the password.
 				if (m_Log != null)
-					m_Log.Eintrag(Log.Wichtigkeit.Info, string.Format("      \t  Verbindungsstring: " + VerbindungsString));
+					m_Log.Eintrag(Log.Wichtigkeit.Info, string.Format("      \t  Verbindungsstring: {0}", VerbindungsString));
 				VerbindungsString = VerbindungsString.Replace("^Datenquelle", DatenQuelle);
 				VerbindungsString = VerbindungsString.Replace("^Anmeldename", Anmeldename);
 				VerbindungsString = VerbindungsString.Replace("^Kennwort", Kennwort);
