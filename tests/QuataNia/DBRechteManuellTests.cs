@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Npgsql;
 using Xunit;
 
@@ -54,11 +55,11 @@ namespace Tests.QuataNia
             return (bool)Pg(string.Format("SELECT has_table_privilege('{0}', '{1}.{2}', 'SELECT')", _rolle, _schema, tabelle));
         }
 
-        private syneVo.FormHaupt Anlegen()
+        private syneVo.FormHaupt Anlegen(string zusatz = "")
         {
             _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             string grant = "GRANT SELECT ON " + _schema + ".{0} TO " + _rolle;
-            ParameterDatenbank(
+            ParameterDatenbank(zusatz +
                 "INSERT INTO T_Vwg_DBRechte (Datenquelle, `SQL`) VALUES ('PG', '" + string.Format(grant, "t_kabel") + " # " + string.Format(grant, "t_knoten") + "');\n" +
                 "INSERT INTO T_Vwg_DBRechte (Datenquelle, `SQL`) VALUES ('Fehlt', '" + string.Format(grant, "t_kabel") + "');\n" +
                 "INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS) VALUES ('PgTest', 'Npgsql', '" + Server + "', 'Postgres');\n" +
@@ -88,6 +89,42 @@ namespace Tests.QuataNia
 
                 Assert.Equal(new[] { "Rechte setzen durchgeführt." }, Meldungen);
                 Assert.True(Leserecht("t_kabel"));
+                Assert.True(Leserecht("t_knoten"));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void ZweiEintraegeDerselbenDatenquelle()
+        {
+            using (syneVo.FormHaupt form = Anlegen("INSERT INTO T_Vwg_DBRechte (Datenquelle, `SQL`) VALUES ('PG', 'GRANT INSERT ON " + _schema + ".t_kabel TO " + _rolle + "');\n"))
+            {
+                int spalte = form.m_DataGrid.Columns.Cast<DataGridViewColumn>().First(c => c.HeaderText == "Datenquelle").Index;
+                foreach (DataGridViewRow zeile in form.m_DataGrid.Rows)
+                    zeile.Selected = !zeile.IsNewRow && Convert.ToString(zeile.Cells[spalte].Value) == "PG";
+
+                Assert.True(Sonderfunktion(form, "UDV: DB Rechte setzen"));
+
+                Assert.Equal(new[] { "Rechte setzen durchgeführt." }, Meldungen);
+                Assert.True(Leserecht("t_kabel"));
+                Assert.True((bool)Pg(string.Format("SELECT has_table_privilege('{0}', '{1}.t_kabel', 'INSERT')", _rolle, _schema)));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void VerbindungsstringMitGeschweiftenKlammern()
+        {
+            using (syneVo.FormHaupt form = Anlegen(
+                "INSERT INTO T_Vwg_DBRechte (Datenquelle, `SQL`) VALUES ('PGK', 'GRANT SELECT ON " + _schema + ".t_knoten TO " + _rolle + "');\n" +
+                "INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS) VALUES ('PgKlammer', 'Npgsql', '" + Server + ";Application Name={syneVo}', 'Postgres');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('PGK', 'PgKlammer', 'postgres');\n"))
+            {
+                Waehle(form, "Datenquelle", "PGK");
+
+                Assert.True(Sonderfunktion(form, "UDV: DB Rechte setzen"));
+
+                Assert.Equal(new[] { "Rechte setzen durchgeführt." }, Meldungen);
                 Assert.True(Leserecht("t_knoten"));
                 form.Close();
             }

@@ -279,7 +279,6 @@ namespace QuataNia {
         DBReaderTemp.Close();
 
         // Den Pfad der Access-Quelle anpassen:
-        m_DatenQuellenName = DatenQuellenName;
         m_SubSQLAlias = "";
         if(DBMS == "Jet") {
           // A bare file name is placed next to the parameter database. For example,
@@ -324,7 +323,7 @@ namespace QuataNia {
         if(m_Log != null) {
           // This is logged before the ^-placeholders are replaced, so the stored login name and
           // password stay out of the log.
-          m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Info, string.Format("      \t  Verbindungsstring: " + VerbStr, Array.Empty<object>()));
+          m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Info, string.Format("      \t  Verbindungsstring: {0}", VerbStr));
         }
 
         // Den Verbindungsstring anpassen:
@@ -344,6 +343,7 @@ namespace QuataNia {
           }
           return false;
         }
+        m_DatenQuellenName = DatenQuellenName;
       }
       catch(Exception ex) {
         if(m_Log != null) {
@@ -465,6 +465,10 @@ namespace QuataNia {
                 if(m_Log != null) {
                   m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, String.Format("      \t  Fehler bei SQL:\r\n\r\n{0}\r\n", SQLTemp));
                 }
+                if(m_RechteLog != null) {
+                  m_RechteLog.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, String.Format("      \t  Fehler bei SQL:\r\n\r\n{0}\r\n", SQLTemp));
+                }
+                m_fgZeigeLog = true;
               }
               m_DB.TransaktionBeenden();
             }
@@ -483,6 +487,7 @@ namespace QuataNia {
           }
           if(m_DB != null) {
             m_DB.Schliessen();
+            m_DatenQuellenName = "";
           }
           if(!LogSchreiben(Id)) {
             if(m_Log != null) {
@@ -552,9 +557,9 @@ namespace QuataNia {
         m_Log.Schliessen();
       }
       // m_fgLogAngezeigt ensures the editor opens at most once, even if this is reached again.
-      if(m_Log != null && m_fgZeigeLog && !m_fgLogAngezeigt) {
+      if(m_fgZeigeLog && !m_fgLogAngezeigt) {
         m_fgLogAngezeigt = true;
-        Process.Start("notepad.exe", m_Log.m_LogDateiPfad);
+        Process.Start("notepad.exe", m_LogDatei);
       }
     }
 
