@@ -16,7 +16,7 @@ namespace Tests.QuataNia
     {
         private string _dokuVwg, _dokumente;
 
-        private syneVo.FormHaupt Anlegen(bool mitKonfiguration)
+        private syneVo.FormHaupt Anlegen(bool mitKonfiguration, string beschreibung = "TABELLE")
         {
             string quelle = Path.Combine(Ordner, "Quelle");
             _dokumente = Path.Combine(Ordner, "Dokumente");
@@ -32,7 +32,7 @@ namespace Tests.QuataNia
             string konfiguration = string.Concat(new[]
             {
                 "Dateien > Quelle|ORDNER", "Dateien > Unterordner|0", "Dateien > Typen|*.pdf", "Struktur > Datentypen|NUMBER", "Datenbank > SQLs vor Import|",
-                "Deskriptorwert > Quelle|", "Deskriptorwert > Ziel|", "Dokument > Beschreibung > Quelle|TABELLE", "Datenbank > Tabelle > Name|",
+                "Deskriptorwert > Quelle|", "Deskriptorwert > Ziel|", "Dokument > Beschreibung > Quelle|" + beschreibung, "Datenbank > Tabelle > Name|",
                 "Datenbank > Spalten > Dateipfad|", "Datenbank > Spalten > Dateiname|", "Datenbank > Spalten > ErstelltAm|", "Datenbank > Spalten > ErfasstAm|",
                 "Datenbank > Spalten > ErfasstVon|"
             }.Select(z => "INSERT INTO T_Vwg_DokuImportKonfiguration (TabellenId, Thema, Wert) VALUES ('Haeuser', '" + z.Split('|')[0] + "', '" + z.Split('|')[1] + "');\n"));
@@ -78,6 +78,21 @@ namespace Tests.QuataNia
                 Assert.EndsWith("_Haus_12_plan.pdf", datei);
                 Assert.Equal("Plan 12", File.ReadAllText(Path.Combine(_dokumente, datei)));
                 Assert.Equal(2, Directory.GetFiles(_dokumente).Length);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void LangeNummerUndBeschreibungAusDemDateinamen()
+        {
+            using (syneVo.FormHaupt form = Anlegen(true, "DATEINAME"))
+            {
+                File.WriteAllText(Path.Combine(Ordner, "Quelle", "250048006014_01.pdf"), "Plan 250048006014");
+
+                Assert.True(Sonderfunktion(form, "Dokumentenimport"));
+
+                Assert.Equal(new[] { "Dokumentenimport durchgeführt." }, Meldungen);
+                Assert.Equal(new[] { "Haus_12_plan|Haeuser|[Haus: 12]", "250048006014_01|Haeuser|[Haus: 250048006014]", "Haus_7_foto|Haeuser|[Haus: 7]" }, Dokumente());
                 form.Close();
             }
         }

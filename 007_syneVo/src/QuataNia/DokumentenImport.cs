@@ -950,9 +950,8 @@ namespace QuataNia
 
                     // In NUMBER mode the label value is the first run of digits in the file name.
                     // Example: "250048006014_01.pdf" splits into "250048006014", "01", so the
-                    // value would be 250048006014, but that exceeds int and TryParse fails. The
-                    // whole import then stops, so digit runs must fit in an int (at most
-                    // 2147483647). Leading zeros are lost: "007_x.pdf" gives "7".
+                    // value is 250048006014. A digit run that does not fit in a long stops the
+                    // whole import. Leading zeros are lost: "007_x.pdf" gives "7".
                     if (m_ImportKonfig.m_StrukturDatentypen.ToUpper() == "NUMBER")
                     {
                         string[] substrings = Regex.Split(quellDateiInfo.Name, @"\D+");
@@ -962,11 +961,11 @@ namespace QuataNia
                             {
                                 if (!string.IsNullOrWhiteSpace(substrings[i]))
                                 {
-                                    int parsedNumber = 0;
+                                    long parsedNumber = 0;
 
                                     // Only the first non-empty digit run is tried. A failure there
                                     // aborts the import rather than moving on to the next run.
-                                    if (int.TryParse(substrings[i], out parsedNumber))
+                                    if (long.TryParse(substrings[i], out parsedNumber))
                                     {
                                         bezeichnerWert = parsedNumber.ToString();
                                         break;
@@ -1004,9 +1003,12 @@ namespace QuataNia
                     zwImportDatei.m_Dateiname = String.Format("{0}_{1}", Guid.NewGuid(), quellDateiInfo.Name);
                     zwImportDatei.m_ZielPfad = Path.Combine(m_DokuVwgOrdner, zwImportDatei.m_Dateiname);
                     zwImportDatei.m_BezeichnerPfad = bezeichnerPfad;
-                    // Here the substring table is always used, case-insensitively, and the first
-                    // match in Id order wins. When no substring matches, the description stays
-                    // empty.
+                    // In Dateiname mode the file name without extension is used. Otherwise the
+                    // substring table is used, case-insensitively, and the first match in Id
+                    // order wins. When no substring matches, the description stays empty.
+                    if (m_ImportKonfig.m_Dokumentbeschreibung == Dokumentbeschreibung.Dateiname)
+                        zwImportDatei.m_Beschreibung = Path.GetFileNameWithoutExtension(quellDateiInfo.Name);
+                    else
                     foreach (DokuBeschreibung beschreibung in m_ImportKonfig.m_Beschreibungen)
                     {
                         if (quellDateiInfo.Name.ToUpper().Contains(beschreibung.m_Teilstring.ToUpper()))
@@ -1151,7 +1153,7 @@ namespace QuataNia
                 zwImportDatei.m_BezeichnerPfad = bezeichnerPfad;
 
                 if (m_ImportKonfig.m_Dokumentbeschreibung == Dokumentbeschreibung.Dateiname)
-                    zwImportDatei.m_Beschreibung = quellDateiInfo.Name.Replace(quellDateiInfo.Extension, "");
+                    zwImportDatei.m_Beschreibung = Path.GetFileNameWithoutExtension(quellDateiInfo.Name);
                 else if (m_ImportKonfig.m_Dokumentbeschreibung == Dokumentbeschreibung.Tabelle)
                     foreach (DokuBeschreibung beschreibung in m_ImportKonfig.m_Beschreibungen)
                     {
@@ -1462,7 +1464,7 @@ namespace QuataNia
 
         private void VerbindungenSchliessen()
         {
-            if (m_DB != null) m_DBPara.Schliessen();
+            if (m_DB != null) m_DB.Schliessen();
             if (m_DBQuelle != null) m_DBQuelle.Schliessen();
             if (m_DBPara != null) m_DBPara.Schliessen();
             if (m_DBDoku != null) m_DBDoku.Schliessen();
