@@ -16,7 +16,7 @@ namespace Tests.QuataNia
     {
         private string _parameter, _dokuVwg, _dokumente, _umzug;
 
-        private syneVo.FormHaupt Anlegen()
+        private syneVo.FormHaupt Anlegen(string zusatz = "")
         {
             _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             _dokuVwg = Path.Combine(Ordner, "Parameter", "DokuVwg.mdb");
@@ -34,7 +34,7 @@ namespace Tests.QuataNia
                 "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('alt2.pdf', 'Alt', '[Alt: 2]');\n" +
                 "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('neu.pdf', 'Neu', '[Neu: 1]');\n" +
                 "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('alt2.pdf', 'Neu', '[Neu: 2]');\n");
-            ParameterDatenbank(
+            ParameterDatenbank(zusatz +
                 "INSERT INTO T_Vwg_Dokumentenfunktionen (Aktiv, Thema, Beschreibung, Funktion, SelectSQL) VALUES (TRUE, 'Aufräumen', 'Alte Dokumente', 'LÖSCHEN', 'SELECT DokuId, DateiName FROM T_Dokumente WHERE UDVTabId = ''Alt''');\n" +
                 "INSERT INTO T_Vwg_Dokumentenfunktionen (Aktiv, Thema, Beschreibung, Funktion, Datenquelle, SelectSQL, QuelleUDVBezeichnerPfad, ZielUDVBezeichnerPfad, ZielUDVTabId, ZielDatei) " +
                 "VALUES (TRUE, 'Umzug', 'Neue Orte', 'Kopieren', 'Umzug', 'SELECT alt, neu FROM umzug', '[Alt: ^ALT$]', '[Neu: ^NEU$]', 'Neu', 'neu^NEU$.pdf');\n" +
@@ -98,6 +98,38 @@ namespace Tests.QuataNia
                              AccessZeilen(_dokuVwg, "SELECT UDVBezeichnerPfad, DateiName FROM T_Dokumente ORDER BY UDVBezeichnerPfad").Select(z => string.Join("|", z)));
                 Assert.Equal("alt1.pdf", File.ReadAllText(Path.Combine(_dokumente, "neu5.pdf")));
                 Assert.True(File.Exists(Path.Combine(_dokumente, "alt1.pdf")));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void VerschiebenInEineHerkunftLoeschtDenQuelleintrag()
+        {
+            string projekt = Path.Combine(Ordner, "Projekt");
+            string projektDokuVwg = Path.Combine(projekt, "Dokumentenverwaltung", "cvDokuVwg.mdb");
+            Directory.CreateDirectory(Path.Combine(projekt, "cvUDV"));
+            Directory.CreateDirectory(Path.Combine(projekt, "Dokumentenverwaltung", "Dokumente"));
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(projekt, "cvUDV", "cvUDV.mdb"), "CREATE TABLE T_Allgemeine_Parameter (Name TEXT(255), Wert TEXT(255));\n");
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(projektDokuVwg,
+                "CREATE TABLE T_Dokumente (DokuId COUNTER PRIMARY KEY, Ordner TEXT(255), Bezeichnung TEXT(255), DateiName TEXT(255), ErstelltAm DATETIME, ErfasstAm DATETIME, " +
+                "ErfasstVon TEXT(255), Bemerkung MEMO, DateiPfadOri MEMO, UDVVerweis TEXT(255), UDVSchluesselFeld TEXT(255), UDVSchluesselWert TEXT(255), ObjektBezeichner TEXT(255), " +
+                "UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, Aufnahmedatum DATETIME, verschluesselt BIT DEFAULT 0);\n" +
+                "INSERT INTO T_Dokumente (DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('fremd.pdf', 'Fremd', '[Fremd: 1]');\n");
+            using (syneVo.FormHaupt form = Anlegen(
+                "CREATE TABLE T_Vwg_AppHerkunft (Herkunft TEXT(255), ProjektOrdner TEXT(255), ProjektOrdnerSYVELIO TEXT(255));\n" +
+                "INSERT INTO T_Vwg_AppHerkunft VALUES ('Projekt', '" + projekt + "', '" + projekt + "');\n" +
+                "INSERT INTO T_Vwg_Dokumentenfunktionen (Aktiv, Thema, Beschreibung, Funktion, Datenquelle, SelectSQL, QuelleUDVBezeichnerPfad, ZielUDVBezeichnerPfad, ZielUDVTabId, ZielDatei) " +
+                "VALUES (TRUE, 'Umzug', 'Ins Projekt', 'Verschieben', 'Umzug', 'SELECT alt, neu, ''Projekt'' AS OBJEKTHERKUNFT FROM umzug', '[Alt: ^ALT$]', '[Neu: ^NEU$]', 'Neu', 'neu^NEU$.pdf');\n"))
+            {
+                Waehle(form, "Beschreibung", "Ins Projekt");
+
+                Assert.True(Sonderfunktion(form, "Dokumentenfunktionen ausführen"));
+
+                Assert.Equal(new[] { "Dokumentenfunktionen ausgeführt." }, Meldungen);
+                Assert.Equal(new[] { "[Alt: 2]", "[Neu: 1]", "[Neu: 2]" }, Bezeichnerpfade(_dokuVwg));
+                Assert.Equal(new[] { "[Fremd: 1]", "[Neu: 5]" }, Bezeichnerpfade(projektDokuVwg));
+                Assert.Equal("alt1.pdf", File.ReadAllText(Path.Combine(projekt, "Dokumentenverwaltung", "Dokumente", "neu5.pdf")));
+                Assert.False(File.Exists(Path.Combine(_dokumente, "alt1.pdf")));
                 form.Close();
             }
         }

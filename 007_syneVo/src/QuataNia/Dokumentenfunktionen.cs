@@ -837,6 +837,12 @@ namespace QuataNia
         }
       }
 
+      if (string.IsNullOrWhiteSpace(strIds))
+      {
+        if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Information, string.Format("        \t  Keine aktiven Dokumentenfunktionen vorhanden!"));
+        return true;
+      }
+
       string strGewaehlteZyklus = "";
       if (m_fgZyklus == true)
       {
@@ -1898,11 +1904,11 @@ WHERE
                 {
                   if (string.IsNullOrWhiteSpace(strV))
                   {
-                    strV = strV + SQLAusDate(d.Ziel.ErstelltAm);
+                    strV = strV + SQLAusDateHerkunft(d.Ziel.ErstelltAm, h.fgDokuAlternativ);
                   }
                   else
                   {
-                    strV = strV + "," + SQLAusDate(d.Ziel.ErstelltAm);
+                    strV = strV + "," + SQLAusDateHerkunft(d.Ziel.ErstelltAm, h.fgDokuAlternativ);
                   }
                 }
                 else
@@ -1923,11 +1929,11 @@ WHERE
                 {
                   if (string.IsNullOrWhiteSpace(strV))
                   {
-                    strV = strV + SQLAusDate(d.Ziel.ErfasstAm);
+                    strV = strV + SQLAusDateHerkunft(d.Ziel.ErfasstAm, h.fgDokuAlternativ);
                   }
                   else
                   {
-                    strV = strV + "," + SQLAusDate(d.Ziel.ErfasstAm);
+                    strV = strV + "," + SQLAusDateHerkunft(d.Ziel.ErfasstAm, h.fgDokuAlternativ);
                   }
                 }
                 else
@@ -2048,11 +2054,11 @@ WHERE
                 {
                   if (string.IsNullOrWhiteSpace(strV))
                   {
-                    strV = strV + SQLAusDate(d.Ziel.Aufnahmedatum);
+                    strV = strV + SQLAusDateHerkunft(d.Ziel.Aufnahmedatum, h.fgDokuAlternativ);
                   }
                   else
                   {
-                    strV = strV + "," + SQLAusDate(d.Ziel.Aufnahmedatum);
+                    strV = strV + "," + SQLAusDateHerkunft(d.Ziel.Aufnahmedatum, h.fgDokuAlternativ);
                   }
                 }
                 else
@@ -2101,7 +2107,15 @@ WHERE
               {
                 LogEintrag(SYVELIO.Log.Wichtigkeit.Information, string.Format("        \t  DeleteSQL: {0}", strDelete));
               }
-              h.DokuSQLs.Add(strDelete);
+              // With origins the source record belongs to the main document store.
+              if (funktion.fgHerkuenfteVorhanden == true)
+              {
+                h.DokuSQLsQuelle.Add(strDelete);
+              }
+              else
+              {
+                h.DokuSQLs.Add(strDelete);
+              }
               // A failed file check aborts the function before any queued action runs.
               if (DateiLoeschenVormerken(d, funktion, h) == false)
               {
@@ -2428,9 +2442,11 @@ WHERE
       string strOrdner = "";
       SYVELIO.DB DBDoku = herkunft.DBDoku;
       SYVELIO.DBFactory DBDokuAlternativ = herkunft.DBDokuAlternativ;
-      // Delete mode uses the origin's folder. A move without origins needs a file check only when
-      // the target name differs, because an unchanged name keeps the same file.
-      if (funktion.Funktion.ToUpper().Contains("Löschen".ToUpper()))
+      bool fgDokuAlternativ = herkunft.fgDokuAlternativ;
+      // Without origins the single origin is the main store. Delete mode uses its folder, and a
+      // move needs a file check only when the target name differs, because an unchanged name keeps
+      // the same file.
+      if (funktion.Funktion.ToUpper().Contains("Löschen".ToUpper()) && !funktion.fgHerkuenfteVorhanden)
       {
         strOrdner = herkunft.DokuVwgOrdner;
       }
@@ -2438,14 +2454,15 @@ WHERE
       {
         strOrdner = herkunft.DokuVwgOrdner;
       }
-      else if (funktion.Funktion.ToUpper().Contains("Verschieben".ToUpper()) && funktion.fgHerkuenfteVorhanden)
+      else if ((funktion.Funktion.ToUpper().Contains("Verschieben".ToUpper()) || funktion.Funktion.ToUpper().Contains("Löschen".ToUpper())) && funktion.fgHerkuenfteVorhanden)
       {
-        // When moving across origins, the source file and record belong to the main document
-        // store. The reference check therefore uses the main connections and folder instead of the
-        // origin's.
+        // When moving or deleting across origins, the source file and record belong to the main
+        // document store. The reference check therefore uses the main connections, folder and
+        // DBMS instead of the origin's.
         strOrdner = m_DokuVwgOrdner;
         DBDoku = m_DBDoku;
         DBDokuAlternativ = m_DBDokuAlternativ;
+        fgDokuAlternativ = m_fgDokuAlternativ;
       }
       if (!string.IsNullOrWhiteSpace(strOrdner))
       {
@@ -2464,7 +2481,7 @@ WHERE
           }
         }
         string strSQL = "";
-        if (herkunft.fgDokuAlternativ == false)
+        if (fgDokuAlternativ == false)
         {
           // A LIKE pattern of '%name%' finds every other record whose file name contains this one,
           // not just exact matches. For example, a source "A.PDF" is also matched by "XA.PDF", so
@@ -2477,10 +2494,10 @@ WHERE
           // Jet uses UCASE, and the other DBMS use UPPER.
           strSQL = string.Format("SELECT * FROM T_Dokumente WHERE UPPER(DateiName) LIKE '%{0}%' AND DokuId <> {1}", dokument.Quelle.DateiName.ToUpper().Replace("'", "''"), dokument.Quelle.DokuId);
         }
-        if ((!herkunft.fgDokuAlternativ) ? (DBDoku.SQLAbfrage(strSQL) == false) : (DBDokuAlternativ.SQLAbfrage(strSQL) == false))
+        if ((!fgDokuAlternativ) ? (DBDoku.SQLAbfrage(strSQL) == false) : (DBDokuAlternativ.SQLAbfrage(strSQL) == false))
         {
           LogEintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  SQL fehlgeschlagen:\r\n\r\n{0}\r\n", strSQL));
-          if (!herkunft.fgDokuAlternativ)
+          if (!fgDokuAlternativ)
           {
             if (DBDoku.Reader != null && !DBDoku.Reader.IsClosed)
             {
@@ -2496,7 +2513,7 @@ WHERE
           }
           return false;
         }
-        if ((!herkunft.fgDokuAlternativ) ? (DBDoku.Reader.HasRows == false) : (DBDokuAlternativ.Reader.HasRows == false))
+        if ((!fgDokuAlternativ) ? (DBDoku.Reader.HasRows == false) : (DBDokuAlternativ.Reader.HasRows == false))
         {
           // The file is queued only when no other record matches. The deletion itself happens in
           // AktionenDurchfuehren after the copies.
@@ -2506,7 +2523,7 @@ WHERE
         {
           LogEintrag(SYVELIO.Log.Wichtigkeit.Information, string.Format("        \t  Dokument wird noch referenziert: {0}", newpath));
         }
-        if (!herkunft.fgDokuAlternativ)
+        if (!fgDokuAlternativ)
         {
           if (DBDoku.Reader != null && !DBDoku.Reader.IsClosed)
           {
@@ -2547,7 +2564,8 @@ WHERE
         DBDokuAlternativ.TransaktionBeginnen();
       }
       // Steps run in a fixed order: document SQLs, then file copies, then file deletions, then the
-      // extra SQLs, with transactions open on the document DB and on the data source. Any failure
+      // extra SQLs, then source record deletions in the main document store, with transactions
+      // open on the document DB and on the data source. Any failure
       // aborts both transactions. Files already copied or deleted by File.Copy and File.Delete are
       // not part of either transaction and stay as they are.
       m_DB.TransaktionBeginnen();
@@ -2678,6 +2696,51 @@ WHERE
           return false;
         }
       }
+      // Source records of moved or deleted documents belong to the main document store.
+      if (herkunft.DokuSQLsQuelle.Count > 0)
+      {
+        if (!m_fgDokuAlternativ)
+        {
+          m_DBDoku.TransaktionBeginnen();
+        }
+        else
+        {
+          m_DBDokuAlternativ.TransaktionBeginnen();
+        }
+        foreach (string strDokuSQL in herkunft.DokuSQLsQuelle)
+        {
+          if ((!m_fgDokuAlternativ) ? (m_DBDoku.SQLAktion(strDokuSQL) == false) : (m_DBDokuAlternativ.SQLAktion(strDokuSQL) == false))
+          {
+            LogEintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Fehler beim Ausfuehern des Dokumenten SQLs: {0}", strDokuSQL));
+            if (!m_fgDokuAlternativ)
+            {
+              m_DBDoku.TransaktionAbbrechen();
+            }
+            else
+            {
+              m_DBDokuAlternativ.TransaktionAbbrechen();
+            }
+            if (!herkunft.fgDokuAlternativ)
+            {
+              DBDoku.TransaktionAbbrechen();
+            }
+            else
+            {
+              DBDokuAlternativ.TransaktionAbbrechen();
+            }
+            m_DB.TransaktionAbbrechen();
+            return false;
+          }
+        }
+        if (!m_fgDokuAlternativ)
+        {
+          m_DBDoku.TransaktionBeenden();
+        }
+        else
+        {
+          m_DBDokuAlternativ.TransaktionBeenden();
+        }
+      }
       // Transaktionen beenden
       if (!herkunft.fgDokuAlternativ)
       {
@@ -2774,11 +2837,24 @@ WHERE
       {
         return "NULL";
       }
-      // The choice depends on the main store's setting, also for SQL sent to an origin store.
+      // The choice depends on the main store's setting.
       if (m_fgDokuAlternativ == false)
       {
         // Jet gets CDATE. Other DBMS get TO_DATE, which expects the text in the form DD.MM.YYYY
         // HH24:MI:SS. A blank value becomes NULL.
+        return "CDATE('" + dt + "')";
+      }
+      return "TO_DATE('" + dt + "', 'DD.MM.YYYY HH24:MI:SS')";
+    }
+
+    private string SQLAusDateHerkunft(string dt, bool fgDokuAlternativ)
+    {
+      if (string.IsNullOrWhiteSpace(dt))
+      {
+        return "NULL";
+      }
+      if (fgDokuAlternativ == false)
+      {
         return "CDATE('" + dt + "')";
       }
       return "TO_DATE('" + dt + "', 'DD.MM.YYYY HH24:MI:SS')";
@@ -2820,6 +2896,10 @@ WHERE
           {
             strDokuSQLs = strDokuSQLs + sql + Environment.NewLine;
           }
+        }
+        foreach (string sql in h.DokuSQLsQuelle)
+        {
+          strDokuSQLs = strDokuSQLs + sql + Environment.NewLine;
         }
       }
       if (strDokuSQLs.Length > MaxLen)
@@ -3087,6 +3167,7 @@ WHERE
       public bool                     fgDokuAlternativ;
       public List<Datensatz>          Datensaetze;
       public List<string>             DokuSQLs;
+      public List<string>             DokuSQLsQuelle;
       public List<string>             DateienLoeschen;
       public List<DokumentenDatensatz> DateienKopieren;
 
@@ -3099,6 +3180,7 @@ WHERE
         MDBParaPfad = "";
         Datensaetze = new List<Datensatz>();
         DokuSQLs = new List<string>();
+        DokuSQLsQuelle = new List<string>();
         DateienLoeschen = new List<string>();
         DateienKopieren = new List<DokumentenDatensatz>();
       }
