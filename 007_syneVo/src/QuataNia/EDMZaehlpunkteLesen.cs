@@ -95,7 +95,7 @@ namespace QuataNia
             {
                 m_BeginnSpalte = IntAusString(Beginn);
 
-                if (m_BeginnSpalte == Int32.MinValue)
+                if (m_BeginnSpalte < 1)
                 {
                     m_BeginnSpalte = 8;
                 }
