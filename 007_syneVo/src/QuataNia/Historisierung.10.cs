@@ -320,7 +320,7 @@ namespace QuataNia {
 
           l_SQLVerschiebung.Add(l_SQLVerschiebWiederholen);
 
-          string l_SQLHistWiederholen = GibHistSQL(l_ArchDat.m_Id, l_ArchDat.m_Bezeichner, l_ArchDat.m_Datenquelle, l_ArchDat.m_DBTabelle, l_ArchDat.m_SchluesselFeld);
+          string l_SQLHistWiederholen = GibHistSQL(l_ArchDat.m_Id, l_ArchDat.m_Bezeichner, l_ArchDat.m_Datenquelle, l_ArchDat.m_UDVTabelle, l_ArchDat.m_SchluesselFeld);
           if (String.IsNullOrWhiteSpace(l_SQLHistWiederholen))
             return false;
 
@@ -445,10 +445,11 @@ namespace QuataNia {
           else if (l_Res == System.Windows.Forms.DialogResult.Cancel) {
             m_FormHaupt.m_DB.TransaktionAbbrechen();
             m_DBHist.TransaktionAbbrechen();
+            return false;
           }
         }
 
-        // Reached after Yes or No, and also after Cancel.
+        // Reached after Yes or No.
         m_FormHaupt.m_DB.TransaktionBeenden();
         m_DBHist.TransaktionBeenden();
       }
