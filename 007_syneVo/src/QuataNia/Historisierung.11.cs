@@ -485,10 +485,6 @@ WHERE
                 }
                 Reader.Close();
 
-                // The name is stored before the connection attempt. After a failed Verbinden, the
-                // next call with the same name returns true at the check above.
-                m_DatenquelleHist = DatenquelleHist;
-
                 m_SubSQLAlias = "";
 
                 if (DBMS == "Jet")
@@ -569,6 +565,29 @@ WHERE
                 {
                     return false;
                 }
+
+                // SQL "nach Verbindung" ausführen:
+                //
+                if (!string.IsNullOrEmpty(SQLNachVerbindung.Trim()))
+                {
+                    // Befehlstrennzeichen = #
+                    //
+                    string[] einzelneSQLs = Regex.Split(SQLNachVerbindung, @"^\s*#\s*$", RegexOptions.Multiline);
+
+                    foreach (string SQL2 in einzelneSQLs)
+                    {
+                        if (!m_DBHist.SQLAktion(SQL2))
+                        {
+                            m_Log?.Eintrag(Log.Wichtigkeit.Fehler, $"Fehler beim Ausführen des SQLs! SQL:\r\n\r\n{SQL2}\r\n");
+
+                            return false;
+                        }
+                    }
+                }
+
+                // The name is stored only after the connection and its setup SQL succeeded, so
+                // a failed attempt is retried on the next call with the same name.
+                m_DatenquelleHist = DatenquelleHist;
             }
             catch (Exception ex)
             {
