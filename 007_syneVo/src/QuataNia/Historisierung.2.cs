@@ -231,9 +231,7 @@ namespace QuataNia
                 if (m_Log != null)
                     m_Log.Schliessen();
 
-                // m_fgLogAngezeigt keeps notepad from opening twice, since both the OK path and
-                // Beenden can reach this step, and closing the form from OK also fires
-                // FormClosing.
+                // m_fgLogAngezeigt keeps notepad from opening more than once per run.
                 if (m_Log != null && m_fgZeigeLog && !m_fgLogAngezeigt)
                 {
                     m_fgLogAngezeigt = true;
@@ -437,6 +435,7 @@ namespace QuataNia
 			try
 			{
                 syneVo.DiensteAllgemein.FormPositionSchreiben(m_FormInstallation, m_FormHaupt.m_DBParaKunde);
+                m_FormInstallation.FormClosing -= FormLeerrohrEinrichten_Close;
                 m_FormInstallation.Close();
 				// The reference is cleared after Close so later calls do not touch a disposed
 				// form; if Close throws, the field keeps the old form.
@@ -688,8 +687,8 @@ ORDER BY
             }
             else
             {
-                // With no hierarchy rows the method returns true without changing m_fgHierarchie,
-                // so the value from an earlier call stays.
+                // With no hierarchy rows the method resets m_fgHierarchie and returns true.
+                m_fgHierarchie = false;
                 if (m_DBPara.Reader != null)
                     if (!m_DBPara.Reader.IsClosed)
                         m_DBPara.Reader.Close();
