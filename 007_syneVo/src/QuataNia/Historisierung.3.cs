@@ -600,6 +600,12 @@ namespace QuataNia
                     {
                         for (Int32 j = 1; j < m_Hierarchien.Count; j++)
                         {
+                            // A level without a value ends the entry, so the hierarchy entries
+                            // keep the positions of their levels.
+                            if (i >= m_Hierarchien[j].m_HierarchieWerte.Count)
+                            {
+                                break;
+                            }
                             DatensatzHist.m_Wert += " " + m_Trenner + " " + m_Hierarchien[j].m_HierarchieWerte[i].m_Wert;
                             FormHaupt.HierarchieEintrag HE = new syneVo.FormHaupt.HierarchieEintrag();
                             HE.m_FeldWert = m_Hierarchien[j].m_HierarchieWerte[i].m_Wert;
