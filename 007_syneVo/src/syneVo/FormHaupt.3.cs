@@ -660,9 +660,9 @@ CREATE TABLE T_Vwg_DataGrid_Tabellenkonfiguration
             var standardFontSize = 0.0f;
             var standardFontSizeWert = string.Empty;
             GibParAllg("Kunde > Einstellungen > Standardfontgröße", ref standardFontSizeWert, false);
-            // A comma decimal separator is turned into '.', but float.TryParse still uses the
-            // current culture. Under a German locale "8,5" therefore parses as 85.
-            if (!float.TryParse(standardFontSizeWert.Replace(',', '.'), out standardFontSize))
+            // A comma decimal separator is turned into '.', and the text is parsed with the
+            // invariant culture, so "8,5" gives 8.5 under any locale.
+            if (!float.TryParse(standardFontSizeWert.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out standardFontSize))
             {
                 // This fallback applies when the value is empty, missing or unparsable.
                 standardFontSize = 8.25f;
