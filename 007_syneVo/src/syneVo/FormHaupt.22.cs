@@ -533,7 +533,7 @@ namespace syneVo
       float result1 = 0.0f;
       string pWert1 = string.Empty;
       this.GibParAllg("Kunde > Einstellungen > Standardfontgröße", ref pWert1, false);
-      if (!float.TryParse(pWert1.Replace(',', '.'), out result1))
+      if (!float.TryParse(pWert1.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result1))
         result1 = 8.25f;
       float result = 0.0f;
       FormUdvMobilTextGrößen udvMobilTextGrößen = new FormUdvMobilTextGrößen();
