@@ -340,7 +340,7 @@ namespace syneVo
                         else if (fgSuchenNumerisch)
                         {
                             fgMatch = (cbRegexVerwenden.Checked && r.IsMatch(drc.FormattedValue.ToString()))   // regex-Check
-                                || (!cbRegexVerwenden.Checked && Convert.ToDecimal(drc.FormattedValue.ToString().Replace(",", ".")) == Convert.ToDecimal(tbSuche.Text));   // numerische Prüfung
+                                || (!cbRegexVerwenden.Checked && Convert.ToDecimal(drc.FormattedValue.ToString().Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) == Convert.ToDecimal(tbSuche.Text));   // numerische Prüfung
                         }
                         else if (fgSuchenDatum)
                         {
