@@ -1411,7 +1411,7 @@ WHERE
               
               // auslegen auf der stärksten vorkommenden Dichte von 1000
  
-              string WertNeu = (Convert.ToDouble(Massnahmen.Wert_Szenario.Replace(",", ".")) * m_Faktor_DruckInBar_zu_HöheInMeter).ToString();
+              string WertNeu = (Convert.ToDouble(Massnahmen.Wert_Szenario.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * m_Faktor_DruckInBar_zu_HöheInMeter).ToString();
 
               Api = APIAufrufUpdateDirekt(Massnahmen.Tabelle, Massnahmen.Spalte, Massnahmen.SIR3S_Id, WertNeu, eDatenTyp.Double);
               APIAufrufeAus.Add(Api);
@@ -1470,7 +1470,7 @@ WHERE
                   // Q0 is entered as a yearly quantity. Dividing by 365 and then by 24 gives the
                   // hourly value, so 17520 becomes 2 and 8760 becomes 1. A decimal comma is turned
                   // into a point before parsing.
-                  string WertNeu = (Convert.ToDouble(Massnahmen.Wert_Szenario.Replace(",", ".")) / 365.0 / 24.0).ToString();
+                  string WertNeu = (Convert.ToDouble(Massnahmen.Wert_Szenario.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) / 365.0 / 24.0).ToString();
 
                   Api = APIAufrufUpdateDirekt(Massnahmen.Tabelle, Massnahmen.Spalte, Massnahmen.SIR3S_Id, WertNeu, eDatenTyp.Double);
                   APIAufrufeAus.Add(Api);
