@@ -1375,6 +1375,22 @@ namespace PrjCalvaRia
 
             }
 
+            else if (m_fgDokuImport)
+
+            {
+
+                if (!DokuDBVerbindungHerstellen())
+
+                {
+
+                    SYVELIO.MeldungsFenster.Zeigen(String.Format("Verbindung zur Dokumentendatenbank fehlgeschlagen!"));
+
+                    return false;
+
+                }
+
+            }
+
 
 
             m_ExcelPfadNeu = GibExportPfad();
