@@ -4535,6 +4535,8 @@ namespace PrjCalvaRia
 
             List<string> SQLs = new List<string>();
 
+            List<string> Alte = null;
+
 
 
             // alte Datei löschen
@@ -4543,41 +4545,7 @@ namespace PrjCalvaRia
 
             {
 
-                List<string> Alte = HoleDateinamen(Id, TabId, Bemerkung);
-
-                if (Alte != null)
-
-                {
-
-                    foreach (string s in Alte)
-
-                    {
-
-                        try
-
-                        {
-
-                            File.Delete(Path.Combine(m_DokuVwgOrdner, s));
-
-                        }
-
-                        catch (Exception)
-
-                        {
-
-                            if (m_Log != null)
-
-                            {
-
-                                m_Log.Eintrag(Log.Wichtigkeit.Fehler, String.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
-
-                            }
-
-                        }
-
-                    }
-
-                }
+                Alte = HoleDateinamen(Id, TabId, Bemerkung);
 
 
 
@@ -4758,6 +4726,40 @@ namespace PrjCalvaRia
 
 
                 return false;
+
+            }
+
+            if (Alte != null)
+
+            {
+
+                foreach (string s in Alte)
+
+                {
+
+                    try
+
+                    {
+
+                        File.Delete(Path.Combine(m_DokuVwgOrdner, s));
+
+                    }
+
+                    catch (Exception)
+
+                    {
+
+                        if (m_Log != null)
+
+                        {
+
+                            m_Log.Eintrag(Log.Wichtigkeit.Fehler, String.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
+
+                        }
+
+                    }
+
+                }
 
             }
 
