@@ -485,35 +485,13 @@ ORDER BY
             string Bezeichnung = string.Format("Spleissübersicht vom {0}", DateTime.Now.ToString("dd.MM.yyyy"));
             string Bemerkung = "Automatisch erzeugte Spleissübersicht";
             List<string> SQLs = new List<string>();
+            List<string> Dateinamen = null;
 
             //Alte Datei löschen
             if (!m_fgDateienBehalten)
             {
                 //Alte Dateinamen holen
-                List<string> Dateinamen = HoleDateinamen(Id, Tabelle, Bemerkung);
-
-                // A null list means the filename query failed. The files are then left on disk,
-                // but the DELETE of their rows below is still queued.
-                if ((object)Dateinamen != null)
-                {
-                    foreach (string dateiname in Dateinamen)
-                    {
-                        // Each file is deleted on its own, so one locked or missing file is logged
-                        // and the rest are still removed.
-                        try
-                        {
-                            //Datei löschen
-                            File.Delete(Path.Combine(m_DokuVwgOrdner, dateiname));
-                        }
-                        catch (Exception)
-                        {
-                            if ((object)m_Log != null)
-                            {
-                                m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Hoch, string.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
-                            }
-                        }
-                    }
-                }
+                Dateinamen = HoleDateinamen(Id, Tabelle, Bemerkung);
 
                 // The old rows are deleted in the same batch, before the inserts. The new rows
                 // carry the same Bemerkung and would otherwise be caught by the next run's cleanup
@@ -538,8 +516,7 @@ ORDER BY
             }
 
 
-            // If the batch fails, no rows are written, but files already deleted from disk above
-            // stay deleted.
+            // If the batch fails, no rows are written and the old files stay on disk.
             if (!DokuDBSQLsAusfuehren(SQLs))
             {
                 if ((object)m_Log != null)
@@ -547,6 +524,29 @@ ORDER BY
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Hoch, string.Format("      \t  Bericht konnte nicht in DokuVwg eingetragen werden!"));
                 }
                 return false;
+            }
+
+            // A null list means the filename query failed. The files are then left on disk,
+            // although the DELETE of their rows above has run.
+            if ((object)Dateinamen != null)
+            {
+                foreach (string dateiname in Dateinamen)
+                {
+                    // Each file is deleted on its own, so one locked or missing file is logged
+                    // and the rest are still removed.
+                    try
+                    {
+                        //Datei löschen
+                        File.Delete(Path.Combine(m_DokuVwgOrdner, dateiname));
+                    }
+                    catch (Exception)
+                    {
+                        if ((object)m_Log != null)
+                        {
+                            m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Hoch, string.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
+                        }
+                    }
+                }
             }
 
             return true;
