@@ -234,7 +234,7 @@ namespace QuataNia
                         if (m_dgHist.Rows[i] == m_dgHist.SelectedRows[0])
                         {
                             // speichere alle Hierarchiewerte
-                            for (int j = 0; j < m_Hierarchien.Count; j++)
+                            for (int j = 0; j < m_Hierarchien.Count && j < m_Daten[i].m_HierarchieEintraege.Count; j++)
                             {
                                 string      Feldname         = m_Hierarchien[j].m_FeldName;
                                 string      Wert             = m_Daten[i].m_HierarchieEintraege[j].m_FeldWert;
