@@ -396,7 +396,7 @@ ORDER BY
 
 					VerschiebungsSQLs.Add( sVers1 );
 
-					string sHist1 = GibHistSQL( ast.m_Id, ast.m_Bezeichner, ast.m_Datenquelle, ast.m_DBTabelle, ast.m_SchluesselFeld );
+					string sHist1 = GibHistSQL( ast.m_Id, ast.m_Bezeichner, ast.m_Datenquelle, ast.m_UDVTabelle, ast.m_SchluesselFeld );
 
 					if (string.IsNullOrWhiteSpace( sHist1 ))
 					{
