@@ -567,11 +567,10 @@ ORDER BY
 					}
 					else if (dlgRes == DialogResult.Cancel)
 					{
-						// Cancel rolls back the main record too. The method still goes on to
-						// TransaktionBeenden and returns true, so a caller cannot tell Cancel
-						// apart from success.
+						// Cancel rolls back the main record too, and nothing is restored.
 						m_FormHaupt.m_DB.TransaktionAbbrechen();
 						m_DBHist.TransaktionAbbrechen();
+						return false;
 					}
 				}
 
