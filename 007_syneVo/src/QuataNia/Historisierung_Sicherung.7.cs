@@ -495,10 +495,6 @@ WHERE
                 }
                 Rh.Close();
 
-                // The name is stored before the connect is tried. If Verbinden fails, a later call
-                // with the same name returns true at the early check above, without a connection.
-                m_DatenquelleHist = DatenquelleHist;
-
                 m_SubSQLAlias = "";
 
                 if (dbms == "Jet")
@@ -570,6 +566,10 @@ WHERE
                 {
                     return false;
                 }
+
+                // The name is stored only after the connection succeeded, so a failed attempt is
+                // retried on the next call with the same name.
+                m_DatenquelleHist = DatenquelleHist;
             }
             catch (Exception e)
             {
