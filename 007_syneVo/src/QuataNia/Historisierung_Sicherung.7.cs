@@ -465,6 +465,7 @@ WHERE
             string dateQ = "";
             string dbBenu = "";
             string dbKenn = "";
+            string dbSQLn = "";
 
             try
             {
@@ -486,7 +487,7 @@ WHERE
                     dbBenu = Rh["Anmeldename"].ToString();
                     dbKenn = Rh["Kennwort"].ToString();
 
-                    string dbSQLn = Rh["SQLNachVerbindung"].ToString();
+                    dbSQLn = Rh["SQLNachVerbindung"].ToString();
 
                     if (Regex.IsMatch(prov, "^System\\.Data\\.OleDb", RegexOptions.IgnoreCase))
                     {
@@ -567,8 +568,28 @@ WHERE
                     return false;
                 }
 
-                // The name is stored only after the connection succeeded, so a failed attempt is
-                // retried on the next call with the same name.
+                // evtl. SQLs nach Verbindung ausführen ...
+
+                if (!string.IsNullOrEmpty(dbSQLn.Trim()))
+                {
+                    string[] SQLs = Regex.Split(dbSQLn, @"^\s*#\s*$", RegexOptions.Multiline);
+
+                    foreach (string sql in SQLs)
+                    {
+                        if (!m_DBHist.SQLAktion(sql))
+                        {
+                            if (m_Log != null)
+                            {
+                                m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("Fehler beim Ausführen des SQLs! SQL:\r\n\r\n{0}\r\n", sql));
+                            }
+
+                            return false;
+                        }
+                    }
+                }
+
+                // The name is stored only after the connection and its setup SQL succeeded, so a
+                // failed attempt is retried on the next call with the same name.
                 m_DatenquelleHist = DatenquelleHist;
             }
             catch (Exception e)
