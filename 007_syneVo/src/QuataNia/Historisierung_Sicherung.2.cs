@@ -177,8 +177,7 @@ namespace QuataNia
 
                 if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Information, string.Format("--- Ende Historisierung Einrichtung ---"));
                 if (m_Log != null) m_Log.Schliessen();                
-                // Notepad opens at most once per run, even when Beenden follows through
-                // FormClosing.
+                // Notepad opens at most once per run.
                 if (m_Log != null && m_fgZeigeLog && !m_fgLogAngezeigt)
                 {
                     m_fgLogAngezeigt = true;
@@ -394,9 +393,7 @@ namespace QuataNia
             try
             {                                
                 syneVo.DiensteAllgemein.FormPositionSchreiben(m_FormInstallation, m_FormHaupt.m_DBParaKunde);
-                // Close fires FormClosing, which calls Beenden and this method again, so after OK
-                // the closing steps run twice. The second FormPositionSchreiben runs while
-                // m_FormInstallation is still set.
+                m_FormInstallation.FormClosing -= FormLeerrohrEinrichten_Close;
                 m_FormInstallation.Close();
                 m_FormInstallation = null;
             }
