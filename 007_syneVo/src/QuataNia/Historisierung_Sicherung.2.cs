@@ -610,8 +610,7 @@ ORDER BY
                 return false;
             }
 
-            // With no rows the method returns true without setting m_fgHierarchie, so it keeps the
-            // value from any earlier call.
+            // With no rows the method resets m_fgHierarchie and returns true.
             if (m_DBPara.Reader.HasRows)
             {
                 while (m_DBPara.Reader.Read())
@@ -623,6 +622,7 @@ ORDER BY
             }
             else
             {
+                m_fgHierarchie = false;
                 if (m_DBPara.Reader != null && !m_DBPara.Reader.IsClosed)
                     m_DBPara.Reader.Close();
 
