@@ -471,6 +471,10 @@ ORDER BY
                 {
                     for (int j = 1; j < m_Hierarchien.Count; j++)
                     {
+                        // A level without a value ends the entry, so the hierarchy entries keep
+                        // the positions of their levels.
+                        if (i >= m_Hierarchien[j].m_HierarchieWerte.Count)
+                            break;
                         Datensatz.m_Wert = Datensatz.m_Wert + " " + m_Trenner + " " + m_Hierarchien[j].m_HierarchieWerte[i].m_Wert;
                         syneVo.FormHaupt.HierarchieEintrag EinEintrag2 = new();
                         EinEintrag2.m_FeldWert = m_Hierarchien[j].m_HierarchieWerte[i].m_Wert;
