@@ -268,7 +268,7 @@ namespace QuataNia
             {
               // Each hierarchy level gets its own update, history entry and transaction pair. A
               // failure at level j returns false, but levels before j stay committed.
-              for (int j = 0; j < m_Hierarchien.Count; j++)
+              for (int j = 0; j < m_Hierarchien.Count && j < m_Daten[i].m_HierarchieEintraege.Count; j++)
               {
                 string fname = m_Hierarchien[j].m_FeldName;
                 string value = m_Daten[i].m_HierarchieEintraege[j].m_FeldWert;
