@@ -482,7 +482,8 @@ ORDER BY
         private bool InDokuVwgUebertragen(string Dateiname, string DateinamePDF, string Id, string Bezeichnerpfad)
         {
             string Tabelle = m_FormHaupt.m_TabellenInfo.Id;
-            string Bezeichnung = string.Format("Spleissübersicht vom {0}", DateTime.Now.ToString("dd.MM.yyyy"));
+            string Bezeichnung = string.Format("Betreuungsliste vom {0}", DateTime.Now.ToString("dd.MM.yyyy"));
+            // The note keeps its earlier text: entries written before are found by it below.
             string Bemerkung = "Automatisch erzeugte Spleissübersicht";
             List<string> SQLs = new List<string>();
             List<string> Dateinamen = null;
