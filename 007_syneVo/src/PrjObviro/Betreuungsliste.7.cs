@@ -310,8 +310,8 @@ public partial class Betreuungsliste
           bool flag = false;
           foreach (DataGridViewRow row in this.m_BearbeitenDgv.Rows)
           {
-            // Checkbox cells may hold a bool or the integer 0 set at fill time, so both "TRUE" and
-            // "1" are treated as checked.
+            // Checkbox cells hold a bool, from the fill or a click; both "TRUE" and "1" are
+            // treated as checked.
             string upper = row.Cells[0].Value.ToString().ToUpper().Trim();
             if (upper == "TRUE" || upper == "1")
             {
@@ -427,7 +427,7 @@ public partial class Betreuungsliste
       if (bearbeitungsSpalte.QUALIFIKATION == str)
       {
         foreach (Betreuer betreuer in bearbeitungsSpalte.m_Betreuer)
-          this.m_BearbeitenDgv.Rows.Add((object) 0, (object) betreuer.NAME, (object) "", (object) "", (object) "", (object) "");
+          this.m_BearbeitenDgv.Rows.Add((object) false, (object) betreuer.NAME, (object) "", (object) "", (object) "", (object) "");
         break;
       }
     }
