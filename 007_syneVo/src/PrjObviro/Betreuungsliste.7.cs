@@ -160,7 +160,11 @@ public partial class Betreuungsliste
         sql1 = sql2 = this.m_SQLPersonen + $"\r\nSELECT\r\n  SPALTE,\r\n  ID_PERSON,\r\n  QUALIFIKATION,\r\n  BETREUER,\r\n  NAME,\r\n  SORTIERUNG,\r\n  NACHNAME,\r\n  VORNAME,\r\n  ZUSATZKENNUNG\r\nFROM\r\n  V_PERSONEN\r\nWHERE\r\n  SPALTE IN ({str1})\r\nORDER BY\r\n  SORTIERUNG,\r\n  NACHNAME,\r\n  VORNAME,\r\n  ZUSATZKENNUNG\r\n";
       }
       else
+      {
+        if (this.m_FormHaupt.m_DB.Reader != null)
+          this.m_FormHaupt.m_DB.Reader.Close();
         sql1 = sql2 = this.m_SQLPersonen + $"\r\nSELECT\r\n  SPALTE,\r\n  ID_PERSON,\r\n  QUALIFIKATION,\r\n  BETREUER,\r\n  NAME,\r\n  SORTIERUNG,\r\n  NACHNAME,\r\n  VORNAME,\r\n  ZUSATZKENNUNG\r\nFROM\r\n  V_PERSONEN\r\nORDER BY\r\n  SORTIERUNG,\r\n  NACHNAME,\r\n  VORNAME,\r\n  ZUSATZKENNUNG\r\n";
+      }
       if (!this.m_FormHaupt.m_DB.SQLAbfrage(sql2))
       {
         if (this.m_Log != null)
