@@ -38,11 +38,11 @@ namespace PrjObviro
                     // later step uses that name instead of the plain one.
                     SQL = string.Format( "SELECT * FROM T_Daten_Quellen WHERE Name = '{0}'",
                                          ( DatenQuellenName + "_SYVELIO" ).Replace( "'", "''" ) );
-                    if ( m_DBPara.SQLAbfrage( SQL ) && m_DBPara.Reader.Read() )
+                    if ( m_DBPara.SQLAbfrage( SQL ) )
                     {
-                        DatenQuellenName += "_SYVELIO";
-                        // The reader is closed only when a row was found; the next SQLAbfrage on
-                        // m_DBPara runs with the reader as left by this query otherwise.
+                        if ( m_DBPara.Reader.Read() )
+                            DatenQuellenName += "_SYVELIO";
+                        // The reader is closed whether or not a row was found.
                         m_DBPara.Reader.Close();
                     }
                 }
