@@ -238,10 +238,24 @@ namespace PrjObviro
             return true;
         }
 
+        private static string KooHKSName(string sKooHKS)
+        {
+            // Splits one name the same way as HoleKooHKSPersonen and returns first name plus
+            // last name joined without the space.
+            string sVORNAME = "";
+            string sNACHNAME = sKooHKS;
+            string[] sKooHKS2 = sKooHKS.Split('.');
+            if (sKooHKS2.Length > 1)
+            {
+                sVORNAME = sKooHKS2[0] + ".";
+                sNACHNAME = sKooHKS2[1];
+            }
+            return sVORNAME.Trim() + sNACHNAME.Trim();
+        }
+
         private bool HoleKooHKSPersonen()
         {
-            // Persons are not deduplicated: the same name in several building values yields
-            // several Person entries and therefore several INSERTs.
+            // The same name in several building values yields one Person entry only.
             m_Personen = new List<Person>();
 
             string sSQL = @"
@@ -309,7 +323,8 @@ ORDER BY
                     p.NACHNAME = sNACHNAME.Trim();
                     p.VORNAME = sVORNAME.Trim();
                     p.KOO_HKS = "1";
-                    m_Personen.Add(p);
+                    if (!m_Personen.Any(x => x.VORNAME == p.VORNAME && x.NACHNAME == p.NACHNAME))
+                        m_Personen.Add(p);
                 }
             }
 
@@ -406,13 +421,12 @@ ORDER BY
 
                 foreach (Person p in m_Personen)
                 {
-                    // With '/' present, a person matches when both name parts occur anywhere in
-                    // the combined string, so a short name contained in a longer one also matches.
-                    // Without '/', the whole trimmed value must equal VORNAME + NACHNAME exactly,
-                    // e.g. "M." + "Muster" matches "M.Muster" only.
+                    // With '/' present, the value is split at '/'. Each name is read the same way
+                    // as in HoleKooHKSPersonen and must equal VORNAME + NACHNAME joined without
+                    // the space, e.g. "M. Muster" matches "M." + "Muster".
                     if (sKOO_HKS.Contains('/'))
                     {
-                        if (sKOO_HKS.Contains(p.VORNAME) && sKOO_HKS.Contains(p.NACHNAME))
+                        if (sKOO_HKS.Split('/').Any(s => KooHKSName(s) == p.VORNAME + p.NACHNAME))
                         {
                             BearbeitungsBetreuer b = new BearbeitungsBetreuer();
                             // IDs are stored as 32 uppercase hex characters with no braces or
@@ -427,7 +441,7 @@ ORDER BY
                     }
                     else
                     {
-                        if (sKOO_HKS.Trim() == p.VORNAME + p.NACHNAME)
+                        if (KooHKSName(sKOO_HKS) == p.VORNAME + p.NACHNAME)
                         {
                             BearbeitungsBetreuer b = new BearbeitungsBetreuer();
                             b.ID_GUID = Guid.NewGuid().ToString().ToUpper().Replace("{", "").Replace("}", "").Replace("-", "");
