@@ -217,6 +217,8 @@ namespace PrjObviro
         }
         else
         {
+          if (m_FormHaupt.m_DB.Reader != null)
+            m_FormHaupt.m_DB.Reader.Close();
           sSQL = m_SQLPersonen +
            string.Format("\r\n" +
             "SELECT\r\n" +
@@ -273,10 +275,10 @@ namespace PrjObviro
 
             m_BearbeitungsBetreuer.Add(BRB);
           }
-
-          if (m_FormHaupt.m_DB.Reader != null)
-            m_FormHaupt.m_DB.Reader.Close();
         }
+
+        if (m_FormHaupt.m_DB.Reader != null)
+          m_FormHaupt.m_DB.Reader.Close();
       }
 
       return true;
@@ -502,8 +504,8 @@ namespace PrjObviro
     }
 
     /// <summary>
-    /// Refills the grid from m_BearbeitungsBetreuer. The delete flag starts as 0, so nothing is
-    /// selected for deletion.
+    /// Refills the grid from m_BearbeitungsBetreuer. The delete flag starts as false, so nothing is
+    /// selected for deletion, and every row keeps its assignment in Tag.
     /// </summary>
     void DataGridViewBetreuerBearbeitenFuellen()
     {
@@ -511,8 +513,8 @@ namespace PrjObviro
 
       foreach (BearbeitungsBetreuer row in m_BearbeitungsBetreuer)
       {
-        m_BearbeitenDgv.Rows.Add(new object[]{
-            0,                                 //Löschen
+        int index = m_BearbeitenDgv.Rows.Add(new object[]{
+            false,                             //Löschen
             row.QUALIFIKATION,
             row.NAME,
             row.ZUGEHOERIGKEIT,
@@ -520,6 +522,7 @@ namespace PrjObviro
             row.ZUSATZINFO_POST,
             row.BEMERKUNGEN
            });
+        m_BearbeitenDgv.Rows[index].Tag = row;
       }
 
       HoleQualifikationen();
@@ -540,18 +543,17 @@ namespace PrjObviro
     }
 
     /// <summary>
-    /// Each grid row is matched back to its loaded assignment by qualification plus name, because
-    /// the grid holds no ID_GUID. Only the first match is used. A checked row is deleted and never
-    /// updated. Every unchecked row that matches is updated with its current cell values, whether
-    /// or not it was edited. The first failed statement ends the method with false, and statements
-    /// already run stay in the database.
+    /// Each grid row is matched back to the loaded assignment it was filled from, kept in the row's
+    /// Tag. A checked row is deleted and never updated. Every unchecked row that matches is updated
+    /// with its current cell values, whether or not it was edited. The first failed statement ends
+    /// the method with false, and statements already run stay in the database.
     /// </summary>
     bool BetreuerBearbeiten()
     {
       foreach (DataGridViewRow row in m_BearbeitenDgv.Rows)
       {
-        // The check cell holds 0 from filling or a bool after editing. ToString then gives "0",
-        // "1", "True" or "False", so both spellings of "checked" are tested.
+        // The check cell holds a bool from filling or editing. ToString then gives "True" or
+        // "False"; both spellings of "checked" are still tested.
         string sLoeschen = row.Cells[0].Value.ToString().ToUpper().Trim();
         string sQualifikation = "";
         string sName = "";
@@ -569,7 +571,7 @@ namespace PrjObviro
 
         foreach (BearbeitungsBetreuer BRB in m_BearbeitungsBetreuer)
         {
-          if (BRB.QUALIFIKATION.Trim() == sQualifikation.Trim() && BRB.NAME.Trim() == sName.Trim())
+          if (ReferenceEquals(row.Tag, BRB))
           {
             if (sLoeschen == "TRUE" || sLoeschen == "1")
             {
