@@ -398,6 +398,12 @@ WHERE
                 fgVorhanden = false;
             }
 
+            // Reader-Objekt schließen
+            if (m_FormHaupt.m_DB.Reader != null)
+            {
+                m_FormHaupt.m_DB.Reader.Close();
+            }
+
             return true;
         }
 
