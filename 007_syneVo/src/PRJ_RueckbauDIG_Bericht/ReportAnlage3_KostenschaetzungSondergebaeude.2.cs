@@ -53,7 +53,7 @@ namespace PRJ_RueckbauDIG_Bericht
             this.PageHeader.Dpi = 254F;
             this.PageHeader.HeightF = 155F;
             this.PageHeader.Name = "PageHeader";
-            this.PageHeader.PrintOn = DevExpress.XtraReports.UI.PrintOnPages.NotWithReportFooter;
+            this.PageHeader.PrintOn = DevExpress.XtraReports.UI.PrintOnPages.NotWithReportHeader;
             // 
             // xrPictureBox1
             // 
