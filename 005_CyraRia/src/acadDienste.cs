@@ -260,15 +260,15 @@ namespace CyraRia
 
         /// <summary>
         /// Maps a point through acedTrans using the 5003 result-buffer code. The buffer named
-        /// "from" carries 1 and is passed as the source, the one named "to" carries 0 and is the
+        /// "from" carries 0 and is passed as the source, the one named "to" carries 1 and is the
         /// target; that order drives the direction, so swapping the arguments swaps the result.
         /// </summary>
         public static Point3d TransToBKS(Point3d PAlt)
         {
-            // from UCS
+            // to UCS
             ResultBuffer toBuf =
               new ResultBuffer(new TypedValue(5003, 1));
-            // to WCS
+            // from WCS
             ResultBuffer frBuf =
               new ResultBuffer(new TypedValue(5003, 0));
             // pResu refers to the same array as pt, so acedTrans fills this three-element array in
@@ -277,12 +277,12 @@ namespace CyraRia
             double[] pResu = pt;
             acedTrans(
               PAlt.ToArray(),
-              toBuf.UnmanagedObject,
               frBuf.UnmanagedObject,
+              toBuf.UnmanagedObject,
               0,
               pResu
             );
-            //ucs to wcs
+            //wcs to ucs
             Point3d p = new Point3d(pResu[0], pResu[1], pResu[2]);
             return p;
         }
