@@ -2645,7 +2645,7 @@ ORDER BY
             // "_c" zooms to a centre point, "_none" suppresses object snap for the point, and 100
             // is the view height. For example, a point at 3500.5,5800.2 gives "_zoom _c _none
             // 3500.5,5800.2 100 ".
-            string SKommand = string.Format("_zoom _c _none {0},{1} 100 ",
+            string SKommand = string.Format(System.Globalization.CultureInfo.InvariantCulture, "_zoom _c _none {0},{1} 100 ",
                 InsertPunkt.X, InsertPunkt.Y);
 
             AcDoc.SendStringToExecute(SKommand, true, false, false);

@@ -430,7 +430,25 @@ namespace Tests.CyraRia
             DatensatzWaehlen("K-1");
             Befehl(CyraRiaApp.cvMgdUDVGrafikZoomen, null);
             Assert.Empty(_meldungen);
-            Assert.Equal(string.Format("_zoom _c _none {0},{1} 100 ", 3500.5, 5800.25), _doc.GesendeteBefehle.Single());
+            Assert.Equal("_zoom _c _none 3500.5,5800.25 100 ", _doc.GesendeteBefehle.Single());
+        }
+
+        [Fact]
+        public void GrafikZoomenSchreibtDenPunktAuchUnterDeutscherSpracheMitPunkt()
+        {
+            DatensatzWaehlen("K-1");
+            var kultur = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Befehl(CyraRiaApp.cvMgdUDVGrafikZoomen, null);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = kultur;
+            }
+            Assert.Empty(_meldungen);
+            Assert.Equal("_zoom _c _none 3500.5,5800.25 100 ", _doc.GesendeteBefehle.Single());
         }
     }
 }
