@@ -61,10 +61,10 @@ namespace PrjFENBEZO.Berichte
       _dataSet = dataSet;
       this.DataSource = _dataSet;
       this.DataMember = "v_bericht_baumzustand_stammdat";
-      this.DetailReportBefunde.DataMember = "begehung_befunde_relation";
+      this.DetailReportBefunde.DataMember = "v_bericht_baumzustand_stammdat.begehung_befunde_relation";
       // Keeps the "Befunde" header band from printing for trees without findings.
       this.DetailReportBefunde.ReportPrintOptions.PrintOnEmptyDataSource = false;
-      this.DetailReportPflegemassnahmen.DataMember = "begehung_pflege_relation";
+      this.DetailReportPflegemassnahmen.DataMember = "v_bericht_baumzustand_stammdat.begehung_pflege_relation";
       // Keeps the "Pflegemaßnahmen" header band from printing for trees without care measures.
       this.DetailReportPflegemassnahmen.ReportPrintOptions.PrintOnEmptyDataSource = false;
 
