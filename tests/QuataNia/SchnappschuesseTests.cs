@@ -63,6 +63,31 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void JederDatensatzEinmalMitSeinemNeuestenSchnappschuss()
+        {
+            using (syneVo.FormHaupt form = Anlegen(true))
+            {
+                // Aachen hat Schnappschüsse vom 1.3. und 1.1., Bonn einen vom 1.2. dazwischen
+                Sql(_hist, "ALTER TABLE T_SCHNAPP ADD COLUMN FELD_GRUPPE TEXT; " +
+                           "INSERT INTO T_SCHNAPP (DATENQUELLE, TABELLE, ID_UDV_TABELLE, ID_DATENSATZ, BEZEICHNER_DATENSATZ, FELD, FELD_INDEX, WERT, AKTION, ART, DATUM, UHRZEIT, BENUTZER, ID_TRANSAKTION, NR_TRANSAKTION) VALUES " +
+                           "('OrteQuelle', 'orte', 'Orte', '1', 'Ort: Aachen', 'NAME', 1, 'Aachen', 'Schnappschuss', 'manuell', '2024-03-01 00:00:00', '10:00:00', 'test', 'T3', 3), " +
+                           "('OrteQuelle', 'orte', 'Orte', '2', 'Ort: Bonn', 'NAME', 1, 'Bonn', 'Schnappschuss', 'manuell', '2024-02-01 00:00:00', '10:00:00', 'test', 'T2', 2), " +
+                           "('OrteQuelle', 'orte', 'Orte', '1', 'Ort: Aachen', 'NAME', 1, 'Aix', 'Schnappschuss', 'manuell', '2024-01-01 00:00:00', '10:00:00', 'test', 'T1', 1);");
+                string[] zeilen = null;
+                DialogBedienen = f =>
+                {
+                    zeilen = f.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(z => z.Cells[5].Value + "|" + z.Cells[2].Value).ToArray();
+                    f.Close();
+                };
+                Assert.True(Sonderfunktion(form, "UDV: Historisierung: Schnappschüsse"));
+
+                Assert.True(DialogBedienen == null, string.Join(" | ", Meldungen));
+                Assert.Equal(new[] { "1|01.03.2024", "2|01.02.2024" }, zeilen);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void OhneSchnappschusstabelleWirdGemeldet()
         {
             using (syneVo.FormHaupt form = Anlegen(false))

@@ -280,10 +280,10 @@ ORDER BY
                 // when they find a value that is not blank.
                 ds.m_Bezeichner = ds.m_DatensatzBezeichner;
 
-                // Only the first row of each run of the same ID_DATENSATZ is kept. Because of the
-                // sort order that is normally the newest snapshot. Rows of one record that are not
-                // next to each other in the sort each add their own entry.
-                if (letzteId != ds.m_DatensatzId)
+                // Only the first row of each ID_DATENSATZ is kept. Because of the
+                // sort order that is normally the newest snapshot. Later rows of the same record
+                // are skipped, even if they are not next to each other in the sort.
+                if (!this.m_Schnappschuesse.Any(s => s.m_DatensatzId == ds.m_DatensatzId))
                     this.m_Schnappschuesse.Add(ds);
 
                 letzteId = ds.m_DatensatzId;
