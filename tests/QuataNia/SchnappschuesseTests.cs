@@ -88,6 +88,33 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void KlickInEineZelleZeigtDieFeldwerte()
+        {
+            using (syneVo.FormHaupt form = Anlegen(true))
+            {
+                Sql(_hist, "ALTER TABLE T_SCHNAPP ADD COLUMN FELD_GRUPPE TEXT; " +
+                           "INSERT INTO T_SCHNAPP (DATENQUELLE, TABELLE, ID_UDV_TABELLE, ID_DATENSATZ, BEZEICHNER_DATENSATZ, FELD, FELD_INDEX, WERT, AKTION, ART, DATUM, UHRZEIT, BENUTZER, ID_TRANSAKTION, NR_TRANSAKTION) VALUES " +
+                           "('OrteQuelle', 'orte', 'Orte', '1', 'Ort: Aachen', 'NAME', 1, 'Aachen', 'Schnappschuss', 'manuell', '2024-03-01 00:00:00', '10:00:00', 'test', 'T2', 2), " +
+                           "('OrteQuelle', 'orte', 'Orte', '2', 'Ort: Bonn', 'NAME', 1, 'Bonn', 'Schnappschuss', 'manuell', '2024-02-01 00:00:00', '10:00:00', 'test', 'T1', 1);");
+                string[] felder = null;
+                DialogBedienen = f =>
+                {
+                    // Klick in eine Zelle von Bonn (nicht in den Zeilenkopf)
+                    var raster = f.Controls.OfType<DataGridView>().Single();
+                    raster.CurrentCell = raster.Rows[1].Cells[0];
+                    felder = f.Controls.OfType<GroupBox>().SelectMany(g => g.Controls.OfType<Panel>()).SelectMany(p => p.Controls.OfType<TextBox>()).Select(tb => tb.Text).ToArray();
+                    f.Close();
+                };
+                Assert.True(Sonderfunktion(form, "UDV: Historisierung: Schnappschüsse"));
+
+                Assert.True(DialogBedienen == null, string.Join(" | ", Meldungen));
+                Assert.Empty(Meldungen);
+                Assert.Equal(new[] { "Bonn" }, felder);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void OhneSchnappschusstabelleWirdGemeldet()
         {
             using (syneVo.FormHaupt form = Anlegen(false))

@@ -95,6 +95,7 @@ namespace QuataNia
       m_dgSchnappschuesse.AllowUserToDeleteRows = false;
       m_dgSchnappschuesse.RowHeadersVisible = true;
       m_dgSchnappschuesse.AllowUserToResizeColumns = true;
+      m_dgSchnappschuesse.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
       // Bezeichner
       {
         DataGridViewTextBoxColumn tbCol = new DataGridViewTextBoxColumn();
