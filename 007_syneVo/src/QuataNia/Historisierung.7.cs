@@ -122,8 +122,13 @@ namespace QuataNia
                     {
                         if (m_Log != null)
                             m_Log.Eintrag(Log.Wichtigkeit.Mittel, string.Format("      \t  Datei konnte nicht gefunden werden:\r\n\r\n{0}\r\n", dateiname));
-                        // The first missing file ends the whole export. The reader stays open and
-                        // the ZIP object is not disposed on this path.
+                        // The first missing file ends the whole export. The reader is closed and
+                        // the ZIP object is disposed on this path.
+                        if (m_FormHaupt.m_fgDokuAlternativ)
+                            m_FormHaupt.m_DBDokuAlternativ.Reader.Close();
+                        else
+                            m_FormHaupt.m_DBDoku.Reader.Close();
+                        zip.Dispose();
                         return false;
                     }
 
@@ -143,6 +148,11 @@ namespace QuataNia
                                     m_Log.Eintrag(Log.Wichtigkeit.Mittel, string.Format("      \t  Verzeichnis konnte nicht erstellt werden: {0}", fullPath));
                                 if (m_Log != null)
                                     m_Log.Eintrag(Log.Wichtigkeit.Mittel, string.Format("      \t  Ausnahme: \r\n\r\n{0}\r\n", e.ToString()));
+                                if (m_FormHaupt.m_fgDokuAlternativ)
+                                    m_FormHaupt.m_DBDokuAlternativ.Reader.Close();
+                                else
+                                    m_FormHaupt.m_DBDoku.Reader.Close();
+                                zip.Dispose();
                                 return false;
                             }
                         }
@@ -164,6 +174,11 @@ namespace QuataNia
                                 m_Log.Eintrag(Log.Wichtigkeit.Mittel, string.Format("      \t  Datei konnte nicht kopiert werden: {0}", fi.Name));
                             if (m_Log != null)
                                 m_Log.Eintrag(Log.Wichtigkeit.Mittel, string.Format("      \t  Ausnahme: \r\n\r\n{0}\r\n", e.ToString()));
+                            if (m_FormHaupt.m_fgDokuAlternativ)
+                                m_FormHaupt.m_DBDokuAlternativ.Reader.Close();
+                            else
+                                m_FormHaupt.m_DBDoku.Reader.Close();
+                            zip.Dispose();
                             return false;
                         }
                     } //if (!m_fgZIPErstellen)
@@ -171,7 +186,21 @@ namespace QuataNia
                     {
                         // The entry keeps the source file name inside the zipFullPath folder.
                         // AddFile throws if the same entry is added twice.
-                        zip.AddFile(sourceFile, zipFullPath);
+                        try
+                        {
+                            zip.AddFile(sourceFile, zipFullPath);
+                        }
+                        catch (Exception e)
+                        {
+                            if (m_Log != null)
+                                m_Log.Eintrag(Log.Wichtigkeit.Mittel, string.Format("      \t  Ausnahme: \r\n\r\n{0}\r\n", e.ToString()));
+                            if (m_FormHaupt.m_fgDokuAlternativ)
+                                m_FormHaupt.m_DBDokuAlternativ.Reader.Close();
+                            else
+                                m_FormHaupt.m_DBDoku.Reader.Close();
+                            zip.Dispose();
+                            return false;
+                        }
                     }
                 } //while
 
