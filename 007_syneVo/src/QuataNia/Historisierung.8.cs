@@ -430,7 +430,7 @@ ORDER BY
 						if (m_Hierarchien.Count > 0) {
 							for (int i = 0; i < m_Hierarchien.Count; i++) {
 								if (sRefHierStart < 0 && m_Hierarchien[i].m_ReferenzFeld == sDS.m_Feld) sRefHierStart = i;
-								if (sRefHierStart > -1 && i > 0 && m_Hierarchien[i].m_Name != m_Hierarchien[i - 1].m_Name) {
+								if (sRefHierStart > -1 && i > sRefHierStart && m_Hierarchien[i].m_Name != m_Hierarchien[i - 1].m_Name) {
 									sRefHierEnde = i - 1;
 									break;
 								}
@@ -455,7 +455,8 @@ ORDER BY
 										FeldInfo dummy = m_FormHaupt.m_MapFeldInfo[m_Hierarchien[j].m_FeldName] as FeldInfo;
 										HierarchieEintrag sHE = new HierarchieEintrag();
 										sHE.m_FeldWert = m_DB.Reader[0].ToString().Trim();
-										sHE.m_FeldAlias = dummy.FeldAlias;
+										if (dummy != null)
+											sHE.m_FeldAlias = dummy.FeldAlias;
 										sDS.m_HierarchieEintraege.Add(sHE);
 									}
 								}
@@ -474,7 +475,7 @@ ORDER BY
 						if (m_Hierarchien.Count > 0) {
 							for (int i = 0; i < m_Hierarchien.Count; i++) {
 								if (m_Hierarchien[i].m_FeldName == sDS.m_Feld) sAusHierStart = i;
-								if (sAusHierStart > -1 && i > 0 && m_Hierarchien[i].m_Name != m_Hierarchien[i - 1].m_Name) {
+								if (sAusHierStart > -1 && i > sAusHierStart && m_Hierarchien[i].m_Name != m_Hierarchien[i - 1].m_Name) {
 									sAusHierEnde = i - 1;
 									break;
 								}
@@ -524,8 +525,8 @@ WHERE
   AND `FELD` = {4}
   AND `AKTION` = {5}
   AND `BENUTZER` = {6}
-  AND `DATUM` >= TO_DATE({7}, 'DD.MM.YYYY')
-  AND `UHRZEIT` >= {8}
+  AND (`DATUM` > TO_DATE({7}, 'DD.MM.YYYY')
+    OR (`DATUM` = TO_DATE({7}, 'DD.MM.YYYY') AND `UHRZEIT` >= {8}))
 ORDER BY
   `DATUM`,
   `UHRZEIT`",
@@ -559,8 +560,8 @@ WHERE
   AND `FELD` = {4}
   AND `AKTION` = {5}
   AND `BENUTZER` = {6}
-  AND `DATUM` >= TO_DATE({7}, 'DD.MM.YYYY')
-  AND `UHRZEIT` >= {8}
+  AND (`DATUM` > TO_DATE({7}, 'DD.MM.YYYY')
+    OR (`DATUM` = TO_DATE({7}, 'DD.MM.YYYY') AND `UHRZEIT` >= {8}))
 ORDER BY
   `DATUM`,
   `UHRZEIT`",
