@@ -102,6 +102,46 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void AlleAenderungenZeigenDieAuswahlhierarchie()
+        {
+            _orte = System.IO.Path.Combine(Ordner, "orte.db3");
+            Sql(_orte, "CREATE TABLE orte (id INTEGER PRIMARY KEY, land TEXT, region TEXT, stadt TEXT); INSERT INTO orte VALUES (1, 'NRW', 'Nord', 'Altona');");
+            // Auswahlhierarchien "A" (land) und "B" (region > stadt), ohne Referenzfelder; die Stadt wurde am Tag nach der
+            // Region geändert, zu einer früheren Uhrzeit
+            _hist = System.IO.Path.Combine(Ordner, "hist.db3");
+            Sql(_hist, "CREATE TABLE T_HIST (" + Spalten + "); CREATE TABLE T_ARCHIV (" + Spalten + "); " +
+                       "INSERT INTO T_HIST (DATENQUELLE, TABELLE, ID_UDV_TABELLE, ID_DATENSATZ, BEZEICHNER_DATENSATZ, FELD, FELD_ALIAS, WERT, AKTION, ART, DATUM, UHRZEIT, BENUTZER) VALUES " +
+                       "('OrteQuelle', 'orte', 'Orte', '1', 'Ort: 1', 'region', 'region', 'Nord', 'Aktualisierung', 'manuell', '2024-03-01 00:00:00', '15:00:00', 'test'), " +
+                       "('OrteQuelle', 'orte', 'Orte', '1', 'Ort: 1', 'stadt', 'stadt', 'Altona', 'Aktualisierung', 'manuell', '2024-03-02 00:00:00', '09:00:00', 'test');");
+            string parameter = ParameterDatenbank(
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('OrteQuelle', 'SQLite', '" + _orte + "');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('HistQuelle', 'SQLite', '" + _hist + "');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId, " +
+                "Historisierung_aktiv, Datenquelle_Historisierung, Tabelle_Historisierung, Tabelle_Archivierung) " +
+                "VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', 'SELECT id, land, region, stadt FROM orte', 'id', 'id', FALSE, '', TRUE, 'HistQuelle', 'T_HIST', 'T_ARCHIV');\n" +
+                "INSERT INTO T_Sachdaten_Felder_Hierarchie (TabellenId, FeldName, Name, Stufe) VALUES ('Orte', 'land', 'A', 1);\n" +
+                "INSERT INTO T_Sachdaten_Felder_Hierarchie (TabellenId, FeldName, Name, Stufe) VALUES ('Orte', 'region', 'B', 1);\n" +
+                "INSERT INTO T_Sachdaten_Felder_Hierarchie (TabellenId, FeldName, Name, Stufe) VALUES ('Orte', 'stadt', 'B', 2);\n" +
+                Feld("Orte", "id", "Int64", 1) + Feld("Orte", "land", "String", 2) + Feld("Orte", "region", "String", 3) + Feld("Orte", "stadt", "String", 4) + Struktur("Orte"));
+            using (syneVo.FormHaupt form = Hauptfenster(parameter, "Orte"))
+            {
+                string[] werte = null;
+                DialogBedienen = f =>
+                {
+                    werte = f.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(z => System.Convert.ToString(z.Cells[4].Value)).ToArray();
+                    f.Close();
+                };
+
+                Assert.True(Sonderfunktion(form, "UDV: Historisierung: Alle Änderungen"));
+
+                Assert.True(DialogBedienen == null, string.Join(" | ", Meldungen));
+                Assert.Empty(Meldungen);
+                Assert.Equal(new[] { "Nord | Altona" }, werte);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void AlleAenderungenWerdenGezeigt()
         {
             using (syneVo.FormHaupt form = Anlegen())

@@ -15,8 +15,8 @@ namespace QuataNia
 
             // The returned lists are filled in three steps. Step one collects reference fields of
             // level 1. Step two collects level-1 selection fields. Step three collects the deeper
-            // levels of those same selection hierarchies. An empty result in any step returns true
-            // at once and skips the later steps. The caller therefore gets a successful but
+            // levels of those same selection hierarchies. An empty result in step two or three returns
+            // true at once and skips the later steps. The caller therefore gets a successful but
             // partial result. False is returned only when a query itself fails.
             if (m_Log != null)
             {
@@ -41,17 +41,16 @@ namespace QuataNia
                 }
                 return false;
             }
-            // If no table has a level-1 reference field, the method stops here. The selection
-            // field lists stay as the caller passed them in.
+            // If no table has a level-1 reference field, the reader is closed and the method goes
+            // on with the selection fields.
             if (m_DBPara.Reader.HasRows == false)
             {
                 if (m_DBPara.Reader != null && !m_DBPara.Reader.IsClosed)
                 {
                     m_DBPara.Reader.Close();
                 }
-                return true;
             }
-            while (m_DBPara.Reader.Read())
+            while (!m_DBPara.Reader.IsClosed && m_DBPara.Reader.Read())
             {
                 string   FeldName;
                 
