@@ -102,6 +102,34 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void DatensaetzeMitAnderemSchluesselfeldWerdenInitialisiert()
+        {
+            string plaetze = System.IO.Path.Combine(Ordner, "plaetze.db3");
+            Sql(plaetze, "CREATE TABLE plaetze (nr INTEGER PRIMARY KEY, name TEXT); INSERT INTO plaetze VALUES (7, 'Markt'), (8, 'Dom');");
+            _hist = System.IO.Path.Combine(Ordner, "hist.db3");
+            Sql(_hist, "CREATE TABLE T_HIST (" + Spalten + ");");
+            string parameter = ParameterDatenbank(
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('PlatzQuelle', 'SQLite', '" + plaetze + "');\n" +
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('HistQuelle', 'SQLite', '" + _hist + "');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId, " +
+                "Historisierung_aktiv, Datenquelle_Historisierung, Tabelle_Historisierung) " +
+                "VALUES ('Plaetze', 'Plätze', 'Platz', 'PlatzQuelle', 'plaetze', 'SELECT nr, name FROM plaetze', 'nr', 'name', FALSE, '', TRUE, 'HistQuelle', 'T_HIST');\n" +
+                Feld("Plaetze", "nr", "Int64", 1) + Feld("Plaetze", "name", "String", 2) + Struktur("Plaetze"));
+            using (syneVo.FormHaupt form = Hauptfenster(parameter, "Plaetze"))
+            {
+                Schreibmodus(form);
+                Waehle(form, "name", "Dom");
+
+                Assert.True(Sonderfunktion(form, "UDV: Historisierung: Datensätze initialisieren"));
+
+                Assert.Single(Meldungen, m => m.StartsWith("Dauer: "));
+                Assert.Equal(new[] { "8|NR|8", "8|NAME|Dom" },
+                             Zeilen(_hist, "SELECT ID_DATENSATZ, FELD, WERT FROM T_HIST ORDER BY rowid").Select(z => string.Join("|", z)));
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void AlleAenderungenZeigenDieAuswahlhierarchie()
         {
             _orte = System.IO.Path.Combine(Ordner, "orte.db3");

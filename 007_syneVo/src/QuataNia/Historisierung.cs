@@ -303,10 +303,9 @@ namespace QuataNia
             }
 
             // die Spalte der Id ermitteln
-            string Id = "Id";
-            // The grid column is looked up by the literal name "Id", while the SELECT below
-            // filters on the table's SchluesselFeld; both must refer to the same values for the
-            // lookup to hit the right record.
+            string Id = m_FormHaupt.m_TabellenInfo.SchluesselFeld;
+            // The grid column is looked up by the table's SchluesselFeld, the same field the
+            // SELECT below filters on, so the lookup hits the right record.
             int SpaltenIndexId = SpaltenIndex(m_FormHaupt.m_DataGrid, Id, true);
             if (SpaltenIndexId == -1)
             {
