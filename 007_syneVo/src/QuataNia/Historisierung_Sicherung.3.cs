@@ -193,6 +193,7 @@ ORDER BY
                         // same order.
                         foreach (syneVo.FormHaupt.DatensatzHist EinHistEintrag2 in EineHierarchie.m_HierarchieWerte)
                         {
+                            int iAnzahlVorher = m_Hierarchien[h].m_HierarchieWerte.Count;
                             string sAktion = EinHistEintrag2.m_Aktion;
                             if (!m_FormHaupt.GibSQLFeldwert(ref sAktion, m_DBMSHist, "String")) { return false; }
 
@@ -320,6 +321,13 @@ ORDER BY
                                 }
                                 if (m_DBHist.Reader != null) { if (!m_DBHist.Reader.IsClosed) { m_DBHist.Reader.Close(); } }
                             }
+                            if (m_Hierarchien[h].m_HierarchieWerte.Count == iAnzahlVorher)
+                            {
+                                EinWert = new();
+                                EinWert.m_Feld = m_Hierarchien[h].m_FeldName;
+                                EinWert.m_Wert = "";
+                                m_Hierarchien[h].m_HierarchieWerte.Add(EinWert);
+                            }
                         }
                     }
                 }
@@ -370,7 +378,7 @@ ORDER BY
                             return false;
                         }
                         // Only the first row of the selection counts. With no row, level 0 keeps
-                        // its key as the value, and the other levels get no entry for this
+                        // its key as the value, and the other levels get an empty entry for this
                         // position.
                         if (m_DB.Reader.HasRows && m_DB.Reader.Read())
                         {
@@ -400,6 +408,13 @@ ORDER BY
                                 EintragHist.m_FeldAlias = FI2.FeldAlias;
                                 m_Hierarchien[h].m_HierarchieWerte.Add(EintragHist);
                             }
+                        }
+                        else if (h != 0)
+                        {
+                            syneVo.FormHaupt.DatensatzHist EintragHist = new();
+                            EintragHist.m_Feld = m_Hierarchien[h].m_FeldName;
+                            EintragHist.m_Wert = "";
+                            m_Hierarchien[h].m_HierarchieWerte.Add(EintragHist);
                         }
 
                         // The reader is closed after every key, because the next key reuses the
