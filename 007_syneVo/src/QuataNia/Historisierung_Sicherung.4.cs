@@ -266,8 +266,10 @@ namespace QuataNia
             // m_Daten order and every column is NotSortable, so the grid order cannot change.
             if ((m_dgHist.Rows[i]) == m_dgHist.SelectedRows[0])
             {
-              // Each hierarchy level gets its own update, history entry and transaction pair. A
-              // failure at level j returns false, but levels before j stay committed.
+              // Each hierarchy level gets its own update and history entry inside one shared
+              // transaction pair. A failure at level j returns false and rolls back all levels.
+              m_FormHaupt.m_DB.TransaktionBeginnen();
+              m_DBHist.TransaktionBeginnen();
               for (int j = 0; j < m_Hierarchien.Count && j < m_Daten[i].m_HierarchieEintraege.Count; j++)
               {
                 string fname = m_Hierarchien[j].m_FeldName;
@@ -283,6 +285,8 @@ namespace QuataNia
                   "Aktualisierung", "manuell (per Sonderfunktion)");
                 if (String.IsNullOrWhiteSpace(sqlU))
                 {
+                  m_FormHaupt.m_DB.TransaktionAbbrechen();
+                  m_DBHist.TransaktionAbbrechen();
                   SYVELIO.MeldungsFenster.Zeigen(string.Format("Fehler beim Erstellen des Update SQLs!"));
                   return false;
                 }
@@ -291,6 +295,8 @@ namespace QuataNia
                 m_FormHaupt.m_SchluesselFeldWertHist = m_DatensatzId;
                 if (String.IsNullOrWhiteSpace(sqlH))
                 {
+                  m_FormHaupt.m_DB.TransaktionAbbrechen();
+                  m_DBHist.TransaktionAbbrechen();
                   SYVELIO.MeldungsFenster.Zeigen(string.Format("Fehler beim Erstellen des Historisierungs SQLs!"));
                   return false;
                 }
@@ -298,8 +304,6 @@ namespace QuataNia
                 // The record update runs on m_DB and the history entry on m_DBHist. Both
                 // transactions are opened before either statement, so a failure in either one can
                 // roll back both.
-                m_FormHaupt.m_DB.TransaktionBeginnen();
-                m_DBHist.TransaktionBeginnen();
                 if (!m_FormHaupt.m_DB.SQLAktion(sqlU))
                 {
                   m_FormHaupt.m_DB.TransaktionAbbrechen();
@@ -326,9 +330,9 @@ namespace QuataNia
                 // The key is reset before committing, so it is only set while the write is in
                 // progress.
                 m_FormHaupt.m_SchluesselFeldWertHist = "";
-                m_FormHaupt.m_DB.TransaktionBeenden();
-                m_DBHist.TransaktionBeenden();
               }
+              m_FormHaupt.m_DB.TransaktionBeenden();
+              m_DBHist.TransaktionBeenden();
               // Only the selected row is processed, so the search stops once it is found.
               break;
             }
