@@ -581,7 +581,7 @@ ORDER BY
                 // Hierarchy levels of one hierarchy sit next to each other in m_Hierarchien with
                 // the same m_Name. The range ends at the last index before the name changes. For
                 // example, names A,A,A,B with the start at 1 give the range 1..2.
-                if (iAnfang > -1 && i > 0 && m_Hierarchien[i].m_Name != m_Hierarchien[i - 1].m_Name)
+                if (iAnfang > -1 && i > iAnfang && m_Hierarchien[i].m_Name != m_Hierarchien[i - 1].m_Name)
                 {
                   iEnde = i - 1;
                   break;
@@ -840,11 +840,11 @@ ORDER BY
 
                     oDS.m_HierarchieEintraege.Add(oHE1);
                   }
-
-                  //  Datenbankreader schließen
-                  if (m_DBHist.Reader != null && !m_DBHist.Reader.IsClosed)
-                    m_DBHist.Reader.Close();
                 }
+
+                //  Datenbankreader schließen
+                if (m_DBHist.Reader != null && !m_DBHist.Reader.IsClosed)
+                  m_DBHist.Reader.Close();
               } //  for (int i = iAnfang + 1; i <= iEnde; i++)
             } //  if (iAnfang > -1 && iEnde > -1)
             else
