@@ -53,18 +53,14 @@ namespace QuataNia
                 return false;
             }
 
-            // No rows is not an error: the method returns true early, so the later queries for
-            // selection fields are skipped entirely and both selection lists stay as passed in.
+            // No rows is not an error: the reader is closed, no reference fields are added and the
+            // later queries for selection fields still run.
             if (!m_DBPara.Reader.HasRows)
             {
                 if (m_DBPara.Reader != null && !m_DBPara.Reader.IsClosed)
                     m_DBPara.Reader.Close();
-
-                // Returning here also skips the Stufe-1 selection-field query, even if such fields
-                // exist.
-                return true; // Fehler --> ok, einfach nichts machen
             }
-            while (m_DBPara.Reader.Read())
+            while (!m_DBPara.Reader.IsClosed && m_DBPara.Reader.Read())
             {
                 string feld = m_DBPara.Reader[0].ToString().Trim();
 
@@ -90,7 +86,7 @@ namespace QuataNia
                 return false;
             }
 
-            // As above, an empty result ends the method with true and leaves AuswahlFelderRest
+            // An empty result here ends the method with true and leaves AuswahlFelderRest
             // untouched.
             if (!m_DBPara.Reader.HasRows)
             {
