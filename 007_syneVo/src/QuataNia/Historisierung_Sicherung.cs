@@ -283,7 +283,7 @@ namespace QuataNia
       this.m_FeldAlias = this.m_FormHaupt.m_DataGrid.Columns[this.m_FormHaupt.m_DataGrid.SelectedCells[0].ColumnIndex].HeaderText;
       this.m_FormHaupt.FeldNameAusAlias(this.m_FeldAlias, ref this.m_FeldName);
       // The key column is located through the table's SchluesselFeld, not a fixed "Id".
-      // InitialisiereDatensaetze, by contrast, uses the literal "Id".
+      // InitialisiereDatensaetze locates it the same way.
       int num2 = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, this.m_FormHaupt.m_TabellenInfo.SchluesselFeld, true);
       if (num2 == -1)
       {
@@ -445,7 +445,7 @@ namespace QuataNia
         int num2 = (int) MeldungsFenster.Zeigen("Bitte wählen Sie mindestens einen Datensatz");
         return false;
       }
-      string spaltenName = "Id";
+      string spaltenName = this.m_FormHaupt.m_TabellenInfo.SchluesselFeld;
       int num3 = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spaltenName, true);
       if (num3 == -1)
       {
