@@ -112,7 +112,7 @@ SELECT DISTINCT
   ANSCHLUSSNR,
   ANSCHLUSSNR_KASSETTE,
   ANSCHLUSSNR_MODUL,
-  ROW_NUMBER() OVER (PARTITION BY ANSCHLUSSNR_MODUL ORDER BY KABEL) AS UNTERNR_MODUL,
+  ROW_NUMBER() OVER (PARTITION BY ID_KNOTEN, ANSCHLUSSNR_MODUL ORDER BY KABEL) AS UNTERNR_MODUL,
   KABEL,
   ANSCHLUSSNR_KABEL,
   DIENST
@@ -179,10 +179,9 @@ ORDER BY
             {
                 // Row fields are 1-based: NR_KASSETTE comes from ROW_NUMBER per BEZEICHNUNG and
                 // ANSCHLUSSNR_KASSETTE from the first digit run of ANSCHLUSSNR, so both are
-                // reduced by one to index the lists. This index is taken before the range test
-                // further down, so a cassette or port number beyond the node's lists throws here
-                // instead of being logged.
-                if (knoten.m_SpleisskassettenTrennleisten[verknuepfung.m_NrKassette - 1].m_Anschluesse[verknuepfung.m_AnschlussNrKassette - 1].m_AngeschlosseneKabelfaserLinks == null)
+                // reduced by one to index the lists. A cassette or port number beyond the node's
+                // lists is passed on to the range test further down, where it is logged.
+                if (verknuepfung.m_NrKassette > knoten.m_SpleisskassettenTrennleisten.Count || verknuepfung.m_AnschlussNrKassette > knoten.m_SpleisskassettenTrennleisten[verknuepfung.m_NrKassette - 1].m_Anschluesse.Count || knoten.m_SpleisskassettenTrennleisten[verknuepfung.m_NrKassette - 1].m_Anschluesse[verknuepfung.m_AnschlussNrKassette - 1].m_AngeschlosseneKabelfaserLinks == null)
                 {
                     bool kabelGefunden = false;
                     foreach (IMSKabel kabel in m_IMSKabel)
@@ -205,8 +204,7 @@ ORDER BY
 
                     bool kabelAnschlussGefunden = false;
                     // The cassette and port bounds are tested again together with the fibre count;
-                    // only the fibre check can still fail here, since the earlier indexing would
-                    // already have thrown on the other two.
+                    // a cassette or port number beyond the node's lists fails here and is logged.
                     if (verknuepfung.m_NrKassette <= knoten.m_SpleisskassettenTrennleisten.Count && verknuepfung.m_AnschlussNrKassette <= knoten.m_SpleisskassettenTrennleisten[verknuepfung.m_NrKassette - 1].m_Anschluesse.Count && verknuepfung.m_AnschlussNrKabel <= kabelLinks.m_Fasern.Count)
                     {
                         // die Optische Faser des Kabels wird an dem links liegenden Anschluss des Spleissmoduls eingelegt
@@ -320,7 +318,7 @@ SELECT DISTINCT
   ANSCHLUSSNR,
   ANSCHLUSSNR_KASSETTE,
   ANSCHLUSSNR_MODUL,
-  ROW_NUMBER() OVER (PARTITION BY ANSCHLUSSNR_MODUL ORDER BY KABEL) AS UNTERNR_MODUL,
+  ROW_NUMBER() OVER (PARTITION BY ID_KNOTEN, ANSCHLUSSNR_MODUL ORDER BY KABEL) AS UNTERNR_MODUL,
   KABEL,
   ANSCHLUSSNR_KABEL,
   DIENST
@@ -384,7 +382,7 @@ ORDER BY
             {
                 // Mirrors the left pass but fills only empty right-side fibres, so its result does
                 // not depend on what the left pass laid.
-                if (knoten.m_SpleisskassettenTrennleisten[verknuepfung.m_NrKassette - 1].m_Anschluesse[verknuepfung.m_AnschlussNrKassette - 1].m_AngeschlosseneKabelfaserRechts == null)
+                if (verknuepfung.m_NrKassette > knoten.m_SpleisskassettenTrennleisten.Count || verknuepfung.m_AnschlussNrKassette > knoten.m_SpleisskassettenTrennleisten[verknuepfung.m_NrKassette - 1].m_Anschluesse.Count || knoten.m_SpleisskassettenTrennleisten[verknuepfung.m_NrKassette - 1].m_Anschluesse[verknuepfung.m_AnschlussNrKassette - 1].m_AngeschlosseneKabelfaserRechts == null)
                 {
                     bool kabelGefunden = false;
                     foreach (IMSKabel kabel in m_IMSKabel)
