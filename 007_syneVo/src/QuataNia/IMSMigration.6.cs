@@ -794,7 +794,7 @@ namespace QuataNia
                 {
                   for (int a = iRelDpos; a < (iRelDpos + anschluss.m_Eintraege); a++)
                   {
-                    if (T_IMS_FERNMELDE_KNOTEN_BELEG[i + a].DIENST.Contains("MUX "))
+                    if (T_IMS_FERNMELDE_KNOTEN_BELEG[i + a].DIENST != null && T_IMS_FERNMELDE_KNOTEN_BELEG[i + a].DIENST.Contains("MUX "))
                     {
                       anschluss.m_Dienst = T_IMS_FERNMELDE_KNOTEN_BELEG[i + a].DIENST;
                       if (m_fgZeigeZusatzInfos && m_Log != null)
