@@ -503,10 +503,10 @@ namespace QuataNia
                 }
                 else
                 {
-                    // OK is set only while the result is still the Cancel preset, so an Abort from
-                    // a failed run is never overwritten by success. A successful run also closes
-                    // the modal dialog, since a non-None DialogResult ends ShowDialog.
-                    if (m_frmMigration.DialogResult == DialogResult.Cancel)
+                    // OK is set only while the result is still None, as ShowDialog leaves it, so an
+                    // Abort from a failed run is never overwritten by success. A successful run also
+                    // closes the modal dialog, since a non-None DialogResult ends ShowDialog.
+                    if (m_frmMigration.DialogResult == DialogResult.None)
                     {
                         m_frmMigration.DialogResult = DialogResult.OK;
                     }
@@ -531,7 +531,7 @@ namespace QuataNia
                 }
                 else
                 {
-                    if (m_frmMigration.DialogResult == DialogResult.Cancel)
+                    if (m_frmMigration.DialogResult == DialogResult.None)
                     {
                         m_frmMigration.DialogResult = DialogResult.OK;
                     }
