@@ -168,6 +168,21 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void VonDreiGleichNamigenKnotenKommtDerMitDerHoechstenId()
+        {
+            KupferDaten();
+            OracleSql("INSERT INTO T_IMS_FERNMELDE_KNOTEN VALUES (5, 'B')");
+            using (syneVo.FormHaupt form = Datenquellen())
+            {
+                Assert.True(Sonderfunktion(form, "IMS CU Migration"));
+                FortschrittSchliessen();
+
+                Assert.Equal(new[] { "1|A", "5|B" }, OracleZeilen("SELECT NUMMER, NAME FROM T_CU_KNOTEN ORDER BY NUMMER").Select(z => string.Join("|", z)));
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void KupferMigrationNurImSchreibmodus()
         {
             KupferDaten();

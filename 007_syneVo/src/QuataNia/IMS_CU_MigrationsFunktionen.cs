@@ -1532,8 +1532,8 @@ DELETE FROM T_CU_KNOTEN
         }
 
         /// <summary>
-        /// The self-join keeps only names used by more than one ID. ROW_NUMBER by descending ID
-        /// makes the highest ID row 1, which is kept. For example, IDs 5, 7 and 9 with the same
+        /// The self-join keeps only names used by more than one ID. DENSE_RANK by descending ID
+        /// makes the highest ID rank 1, which is kept. For example, IDs 5, 7 and 9 with the same
         /// name return 5 and 7 for exclusion.
         /// </summary>
         private string GibSQLNichtEindeutigeKnoten()
@@ -1544,7 +1544,7 @@ WITH V_KNOTEN_DOPPELT AS
 SELECT
 k1.ID,
 k1.BEZEICHNUNG,
-ROW_NUMBER() OVER (PARTITION BY k1.BEZEICHNUNG ORDER BY k1.ID DESC) AS RN
+DENSE_RANK() OVER (PARTITION BY k1.BEZEICHNUNG ORDER BY k1.ID DESC) AS RN
 FROM
 T_IMS_FERNMELDE_KNOTEN k1,
 T_IMS_FERNMELDE_KNOTEN k2
@@ -1556,7 +1556,7 @@ k1.BEZEICHNUNG,
 k1.ID DESC
 )
 
-SELECT
+SELECT DISTINCT
 ID,
 BEZEICHNUNG
 FROM
@@ -1626,7 +1626,7 @@ WITH V_KABEL_DOPPELT AS
 SELECT
 k1.ID,
 k1.FERNMELDEKABEL,
-ROW_NUMBER() OVER (PARTITION BY k1.FERNMELDEKABEL ORDER BY k1.ID DESC) AS RN
+DENSE_RANK() OVER (PARTITION BY k1.FERNMELDEKABEL ORDER BY k1.ID DESC) AS RN
 FROM
 T_IMS_FERNMELDE_KABEL k1,
 T_IMS_FERNMELDE_KABEL k2
@@ -1638,7 +1638,7 @@ k1.FERNMELDEKABEL,
 k1.ID DESC
 )
 
-SELECT
+SELECT DISTINCT
 ID,
 FERNMELDEKABEL
 FROM
@@ -1839,7 +1839,7 @@ ORDER BY
                 string NichtEindeutigeID = alleFehlerhaftenKabel[0].m_Id;
                 if (alleFehlerhaftenKabel.Count > 1)
                     for (int i = 1; i < alleFehlerhaftenKabel.Count; i++)
-                        NichtEindeutigeID += ", " + alleFehlerhaftenKabel[i].m_Id;
+                        NichtEindeutigeID += (i % 1000 == 0 ? ") AND k.ID NOT IN (" : ", ") + alleFehlerhaftenKabel[i].m_Id;
 
                 SQL = string.Format(@"
 INSERT INTO T_CU_KABEL (ID_GUID, NUMMER, NAME, TYP, ANZ_FASERN, ID_KNOTEN_VON, ID_KNOTEN_NACH, LAENGE, EIGENTUEMER)
@@ -2855,8 +2855,8 @@ vs.ID_GUID_KNOTEN IS NOT NULL
         /// port, and that order must match the one used in
         /// GibSQLAktiveGeraeteSteckplaetzeVerbindungenEinfuegen, because the connection step finds
         /// slots by this number. For numeric ports, the service fibre is chosen by its a or b
-        /// suffix. For single-wire ports the fibre join has no such filter, so each of the
-        /// service's fibres can produce its own row.
+        /// suffix. For single-wire ports of a two-fibre service the fibre is chosen the same way,
+        /// so each port produces one row.
         /// </summary>
         private string GibSQLAktiveGeraeteSteckplaetzeEinfuegen()
         {
@@ -3061,7 +3061,7 @@ FROM
 V_Anzahl_Knoten_Nummer vk,
 V_Strecken_Gesamt_dist vs
 LEFT JOIN T_CU_DIENSTE d ON d.NAME = vs.DIENST
-LEFT JOIN T_CU_DIENSTE_FASERN df ON df.ID_DIENST = d.ID_GUID
+LEFT JOIN T_CU_DIENSTE_FASERN df ON df.ID_DIENST = d.ID_GUID AND (d.ANZAHL_FASERN < 2 OR REGEXP_SUBSTR( CU_DoppelAderNummer(df.Nummer), '\D+' ) = vs.DA)
 LEFT JOIN T_CU_RANGIER_FELDER rf ON rf.ID_KNOTEN = vs.ID_GUID_KNOTEN AND rf.NAME = 'aktives Gerät'
 WHERE
 vk.RN = 1
