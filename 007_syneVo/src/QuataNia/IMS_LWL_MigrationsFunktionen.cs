@@ -399,6 +399,7 @@ namespace QuataNia
                     m_Log.Eintrag(Log.Wichtigkeit.fehler,
                                   string.Format("      \t  Tabellen konnten nicht geloescht werden!"));
                 }
+                return false;
             }
 
             if (m_Log != null)
@@ -519,6 +520,7 @@ namespace QuataNia
                     m_Log.Eintrag(Log.Wichtigkeit.fehler,
                                     string.Format("      \t  Knoten konnten nicht eingefuegt werden!"));
                 }
+                return false;
             }
 
             if (m_Log != null)
@@ -1931,7 +1933,7 @@ DELETE FROM T_LWL_KNOTEN
 
         private string GibSQLNichtEindeutigeKnoten()
         {
-            // The self-join keeps only names that occur more than once. ROW_NUMBER ordered by ID
+            // The self-join keeps only names that occur more than once. DENSE_RANK ordered by ID
             // DESC gives the highest ID RN = 1, so that row is kept and every other row with the
             // same name is returned for exclusion. For example, IDs 5, 8 and 11 named "X" return 8
             // and 5.
@@ -1941,7 +1943,7 @@ WITH V_KNOTEN_DOPPELT AS
 SELECT
 k1.ID,
 k1.BEZEICHNUNG,
-ROW_NUMBER() OVER (PARTITION BY k1.BEZEICHNUNG ORDER BY k1.ID DESC) AS RN
+DENSE_RANK() OVER (PARTITION BY k1.BEZEICHNUNG ORDER BY k1.ID DESC) AS RN
 FROM
 T_IMS_LWL_KNOTEN k1,
 T_IMS_LWL_KNOTEN k2
@@ -1953,7 +1955,7 @@ k1.BEZEICHNUNG,
 k1.ID DESC
 )
 
-SELECT
+SELECT DISTINCT
 ID,
 BEZEICHNUNG
 FROM
@@ -2024,7 +2026,7 @@ WITH V_KABEL_DOPPELT AS
 SELECT
 k1.ID,
 k1.LWLKABEL,
-ROW_NUMBER() OVER (PARTITION BY k1.LWLKABEL ORDER BY k1.ID DESC) AS RN
+DENSE_RANK() OVER (PARTITION BY k1.LWLKABEL ORDER BY k1.ID DESC) AS RN
 FROM
 T_IMS_LWL_KABEL k1,
 T_IMS_LWL_KABEL k2
@@ -2036,7 +2038,7 @@ k1.LWLKABEL,
 k1.ID DESC
 )
 
-SELECT
+SELECT DISTINCT
 ID,
 LWLKABEL
 FROM
@@ -3795,8 +3797,8 @@ AND ID_ANSCHLUSS IS NOT NULL
                 if (!string.IsNullOrWhiteSpace(Eins)
                     && !m_DB.SQLAktion(Eins))
                 {
-                    // The transaction is rolled back before logging, and the caller only logs and
-                    // still returns true, so the migration carries on after a failed step.
+                    // The transaction is rolled back before logging. Most callers only log and
+                    // still return true, so the migration carries on after such a failed step.
                     m_DB.TransaktionAbbrechen();
 
                     if (m_Log != null)
