@@ -291,7 +291,7 @@ INSERT INTO `T_Vwg_Farbschemata_Zuordnung` (`FeldId`,`Pfad`,`SchemaId`,`Art`,`Be
 SELECT
   Id as FeldId,
   'Instandhaltung' as Pfad,
-  'ja nein - grün rot' as SchemaId,
+  'Instandhaltung > ja nein - grün rot' as SchemaId,
   'Spalte' as Art,
   NULL as Beschreibung,
   NULL as Bemerkungen
