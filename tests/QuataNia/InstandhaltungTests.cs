@@ -164,6 +164,26 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void AusspielungLiegtUnterDemSkripteKnopf()
+        {
+            string parameter;
+            Button skripte = null, ausspielung = null;
+            using (syneVo.FormHaupt form = Datenquellen(out parameter))
+            {
+                DialogBedienen = f => f.BeginInvoke((Action)(() =>
+                {
+                    skripte = Steuerelemente(f).OfType<Button>().Single(b => b.Text.StartsWith("Skripte:"));
+                    ausspielung = Steuerelemente(f).OfType<Button>().Single(b => b.Text.StartsWith("Ausspielung:"));
+                    Klicken(f, "Abbrechen");
+                }));
+                Assert.True(Sonderfunktion(form, "Instandhaltung: Einrichtung"));
+
+                Assert.True(ausspielung.Top >= skripte.Bottom);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void OhneVirtuellenBenutzerWirdNichtsEingerichtet()
         {
             string parameter;

@@ -394,7 +394,7 @@ namespace QuataNia
 
             // Ausspielung
             m_btnAusspielung = new Button();
-            m_btnAusspielung.Location = new Point(iMargin, m_btnProjekt.Location.Y + m_btnProjekt.Height + iBord);
+            m_btnAusspielung.Location = new Point(iMargin, m_btnSkripte.Location.Y + m_btnSkripte.Height + iBord);
             m_btnAusspielung.Click += btnAusspielung_Click;
             m_btnAusspielung.Width = m_Auskunft.Width - iMargin - 3 * (iMargin / 2);
             m_btnAusspielung.Text = "Ausspielung: Vorlagedatei erzeugen (Einträge müssen übernommen werden)";
