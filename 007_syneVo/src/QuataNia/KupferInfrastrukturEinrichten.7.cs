@@ -114,12 +114,12 @@ namespace QuataNia
                 "TRIM(CASE WHEN kn.NAME IS NOT NULL THEN kn.NAME ELSE NULL END || CASE WHEN a.WERT IS NOT NULL THEN '' ('' || a.WERT || '')'' ELSE NULL END) AS KNOTEN_NAME,\r\n" +
                 "TRIM(a.WERT || CASE WHEN kn.STRASSE IS NOT NULL THEN '' '' || kn.STRASSE || '' '' || kn.HAUSNUMMER ELSE '' '' || kn.NAME END) AS KNOTEN_NAME_ADDRESSE\r\n" +
                 "FROM\r\n" +
-                "T_LWL_RANGIER_STECKPLAETZE s\r\n" +
-                "LEFT JOIN T_LWL_RANGIER_FELDER r ON r.ID_GUID = s.ID_RANGIER_FELD\r\n" +
-                "LEFT JOIN T_LWL_KABEL_FASERN f ON f.ID_GUID = s.ID_FASER_RECHTS\r\n" +
-                "LEFT JOIN T_LWL_KABEL k ON k.ID_GUID = f.ID_KABEL\r\n" +
-                "LEFT JOIN T_LWL_KNOTEN kn ON kn.ID_GUID = k.ID_KNOTEN_VON\r\n" +
-                "LEFT JOIN T_LWL_AUSWAHLFELDER a ON a.SCHLUESSEL = kn.TYP AND a.THEMA = ''Knoten > Typ''\r\n" +
+                "T{0}RANGIER_STECKPLAETZE s\r\n" +
+                "LEFT JOIN T{0}RANGIER_FELDER r ON r.ID_GUID = s.ID_RANGIER_FELD\r\n" +
+                "LEFT JOIN T{0}KABEL_FASERN f ON f.ID_GUID = s.ID_FASER_RECHTS\r\n" +
+                "LEFT JOIN T{0}KABEL k ON k.ID_GUID = f.ID_KABEL\r\n" +
+                "LEFT JOIN T{0}KNOTEN kn ON kn.ID_GUID = k.ID_KNOTEN_VON\r\n" +
+                "LEFT JOIN T{0}AUSWAHLFELDER a ON a.SCHLUESSEL = kn.TYP AND a.THEMA = ''Knoten > Typ''\r\n" +
                 "WHERE\r\n" +
                 "r.ID_KNOTEN <> kn.ID_GUID\r\n" +
                 "\r\n" +
