@@ -61,8 +61,7 @@ namespace QuataNia
                 if (m_Log != null)
                     m_Log.Schliessen();
 
-                // The displayed flag keeps the log from opening twice, for example when closing
-                // the form fires the closing handler and Beenden runs again.
+                // The displayed flag keeps the log from opening twice.
                 if (m_Log != null && m_fgZeigeLog && !m_fgLogAngezeigt)
                 {
                     m_fgLogAngezeigt = true;
@@ -75,12 +74,13 @@ namespace QuataNia
             Beenden();
         }
         /// <summary>
-        /// Closing the window by any route runs the same shutdown as cancelling, including closing
-        /// the database and showing the log on error.
+        /// Closing the window by any other route runs the same shutdown as cancelling, including
+        /// closing the database and showing the log on error.
         /// </summary>
         private void FormLWLInfrastrukturEinrichten_Close(object sender, FormClosingEventArgs e)
         {
-            Beenden();
+            if (m_FormLWLInfrastrukturEinrichten != null)
+                Beenden();
         }
         #endregion
         #region Funktionen
@@ -112,10 +112,12 @@ namespace QuataNia
             try
             {
                 DiensteAllgemein.FormPositionSchreiben(m_FormLWLInfrastrukturEinrichten, m_FormHaupt.m_DBParaKunde);
-                m_FormLWLInfrastrukturEinrichten.Close();
-                // The field is cleared so a later call fails inside the try and is logged instead
+                var form = m_FormLWLInfrastrukturEinrichten;
+                // The field is cleared before closing so the closing handler does not run the
+                // shutdown again, and a later call fails inside the try and is logged instead
                 // of closing a disposed form.
                 m_FormLWLInfrastrukturEinrichten = null;
+                form.Close();
             }
             catch (Exception ex)
             {
