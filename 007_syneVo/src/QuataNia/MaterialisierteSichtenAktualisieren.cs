@@ -176,6 +176,8 @@ namespace QuataNia
         if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Fehler, String.Format("      \t  Initialisierung fehlgeschlagen!"));
         m_fgFehlerAufgetreten = true;
         m_fgZeigeLog = true;
+        VerbindungenSchliessen();
+        OeffneLog();
         return false;
       }
 
@@ -184,6 +186,8 @@ namespace QuataNia
         if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Fehler, String.Format("      \t  Sichten holen fehlgeschlagen!"));
         m_fgFehlerAufgetreten = true;
         m_fgZeigeLog = true;
+        VerbindungenSchliessen();
+        OeffneLog();
         return false;
       }
 
