@@ -343,7 +343,7 @@ namespace QuataNia
 
     /// <summary>
     /// Placeholder {0} is the database user and only forms the role name, e.g. user ABC grants role
-    /// R_ABC. {1} is the virtual user and is used as both user name and password. {2} and {3} are
+    /// R_ABC. {1} is the virtual user name; its password is prompted for when the script runs. {2} and {3} are
     /// the default and temporary tablespaces.
     /// </summary>
     private string GibBenutzerVirtuellSkript()
@@ -352,7 +352,7 @@ namespace QuataNia
 
       sqltable = string.Format(
 @"
-CREATE USER {1} IDENTIFIED BY {1} 
+CREATE USER {1} IDENTIFIED BY &Passwort 
 DEFAULT TABLESPACE {2}
 TEMPORARY TABLESPACE {3};
 
