@@ -963,8 +963,8 @@ namespace QuataNia
                             sa.m_Felder.Clear();
                             // Visible fields come first in the saved field list, followed by the
                             // hidden ones.
-                            sa.m_Felder.AddRange(m_AktuellEingeblendeteSpalten);
-                            sa.m_Felder.AddRange(m_AktuellAusgeblendeteSpalten);
+                            sa.m_Felder.AddRange(m_AktuellEingeblendeteSpalten.Select(f => m_FormHaupt.FeldkonfigKopie(f)));
+                            sa.m_Felder.AddRange(m_AktuellAusgeblendeteSpalten.Select(f => m_FormHaupt.FeldkonfigKopie(f)));
 
                             // Anordnung speichern
                             m_FormHaupt.SpaltenanordnungAktualisieren(sa, m_tbNeueAnordnung.Text.Trim(), true, false);
