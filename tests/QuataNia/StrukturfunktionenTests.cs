@@ -15,13 +15,14 @@ namespace Tests.QuataNia
     {
         private string _parameter;
 
-        private syneVo.FormHaupt Anlegen()
+        private syneVo.FormHaupt Anlegen(params string[] knoten)
         {
+            if (knoten.Length == 0)
+                knoten = new[] { "'03.01', 'Orte', 'Orte'", "'03.04', 'Brücken', 'Bruecken'" };
             _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             ParameterDatenbank(
                 "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('03', 'Archiv', '');\n" +
-                "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('03.01', 'Orte', 'Orte');\n" +
-                "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('03.04', 'Brücken', 'Bruecken');\n" +
+                string.Concat(knoten.Select(k => "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES (" + k + ");\n")) +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Para', 'Access', '" + _parameter + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
                 "VALUES ('Baum', 'Baum', 'Knoten', 'Para', 'T_Tabellen_Struktur', 'SELECT Struktur, Titel, Tabelle FROM T_Tabellen_Struktur', 'Struktur', 'Titel', FALSE, '');\n" +
@@ -89,6 +90,36 @@ namespace Tests.QuataNia
 
                 Assert.True(Meldungen.Count == 0, string.Join(" | ", Meldungen));
                 Assert.Equal(new[] { "01|Verwaltung", "01.01|Baum", "03|Archiv", "03.10|Brücken", "03.20|Orte" }, Baum());
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void CodeMitMehrStufenGiltAuchFuerDieUnterknoten()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Assert.True(Sonderfunktion(form, "UDV: Code ändern"));
+                CodeEintragen("05.1");
+
+                Assert.True(Meldungen.Count == 0, string.Join(" | ", Meldungen));
+                Assert.Equal(new[] { "01|Verwaltung", "01.01|Baum", "05.1|Archiv", "05.1.01|Orte", "05.1.04|Brücken" }, Baum());
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void GetauschteKnotenBehaltenIhreUnterknoten()
+        {
+            using (syneVo.FormHaupt form = Anlegen("'03.10', 'Orte', 'Orte'", "'03.10.10', 'Kreis', ''", "'03.20', 'Brücken', 'Bruecken'", "'03.20.10', 'Pfeiler', ''"))
+            {
+                Assert.True(Sonderfunktion(form, "UDV: Struktur anpassen"));
+                Form fenster = Application.OpenForms.Cast<Form>().Single(f => f.Name == "FormUDVStrukturAnpassen");
+                fenster.Controls.OfType<CheckBox>().Single(c => c.Text == "Alphabetisch sortieren").Checked = true;
+                fenster.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+
+                Assert.True(Meldungen.Count == 0, string.Join(" | ", Meldungen));
+                Assert.Equal(new[] { "01|Verwaltung", "01.01|Baum", "03|Archiv", "03.10|Brücken", "03.10.10|Pfeiler", "03.20|Orte", "03.20.10|Kreis" }, Baum());
                 form.Close();
             }
         }

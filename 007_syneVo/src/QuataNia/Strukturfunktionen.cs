@@ -1021,7 +1021,7 @@ namespace QuataNia
             // are re-inserted below. It is queued before their inserts, and the order in m_SQLs is
             // the order of execution.
             string sqlDelete = string.Format("DELETE FROM `T_Tabellen_Struktur` WHERE Struktur LIKE '{0}.%' AND Struktur NOT LIKE '{0}.%.%' AND Struktur NOT LIKE '10.900%'", SqlText(StrukturPraefixAlt));
-            m_SQLs.Add(sqlDelete);
+            m_SQLs.Insert(0, sqlDelete);
 
             // erst alle Knoten lesen, dann delete
             while (m_ZielDB.Reader.Read())
@@ -1322,7 +1322,7 @@ namespace QuataNia
             // even runs. If the select then finds nothing, the queued delete stays in m_SQLs and
             // simply removes no rows.
             string sqlDelete = string.Format("DELETE FROM `T_Tabellen_Struktur` WHERE Struktur LIKE '{0}.%' AND Struktur NOT LIKE '10.900%'", SqlText(StrukturPraefixAlt));
-            m_SQLs.Add(sqlDelete);
+            m_SQLs.Insert(0, sqlDelete);
 
             // Unlike the level query, this one has no '{0}.%.%' exclusion, so every descendant at
             // any depth is read and copied under the new prefix.
@@ -1355,10 +1355,8 @@ namespace QuataNia
 
                 // Prefix in Unterknoten einfuegen
                 string[] StrukturPraefixArray = StrukturPraefixNeu.Split('.');
-                for (int i = 0; i < StrukturPraefixArray.Length; i++)
-                {
-                    StrukturArray[i] = StrukturPraefixArray[i];
-                }
+                int AnzahlPraefixAlt = StrukturPraefixAlt.Split('.').Length;
+                StrukturArray = StrukturPraefixArray.Concat(StrukturArray.Skip(AnzahlPraefixAlt)).ToArray();
                 Strukturknoten Knoten = new Strukturknoten();
 
                 Knoten.m_Struktur = StrukturArray;
@@ -1397,13 +1395,17 @@ namespace QuataNia
             return true;
         }
         /// <summary>
-        /// Only digits and "." are accepted. An empty string contains no characters and therefore
-        /// passes this check.
+        /// Only digits and "." are accepted. An empty string is rejected.
         /// </summary>
         private bool PruefeStrukturcodeGueltig(string code)
         {
             string valid = "0123456789.";
             string checkCode = code;
+
+            if (string.IsNullOrEmpty(checkCode))
+            {
+                return false;
+            }
 
             foreach (char c in checkCode)
             {
