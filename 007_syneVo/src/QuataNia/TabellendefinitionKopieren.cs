@@ -307,6 +307,8 @@ namespace QuataNia
                     OleDbCommand cmd = new OleDbCommand(sSQL, m_FormHaupt.m_DBPara.Verbindung);
                     OleDbDataReader rdr = cmd.ExecuteReader();
                     DataTable dt = rdr.GetSchemaTable();
+                    rdr.Close();
+                    cmd.Dispose();
 
                     foreach (DataRow column in dt.Rows)
                     {
