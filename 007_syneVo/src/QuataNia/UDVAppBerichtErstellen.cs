@@ -207,6 +207,7 @@ namespace QuataNia
                         appHerkunftTabellenId = m_FormHaupt.m_DBPara.Reader["App_HerkunftReferenzTabellenId"].ToString().Trim();
                     }
                 }
+                m_FormHaupt.m_DBPara.Reader.Close();
                 // A blank reference id keeps the current table id.
                 if (!string.IsNullOrWhiteSpace(appHerkunftTabellenId))
                 {
