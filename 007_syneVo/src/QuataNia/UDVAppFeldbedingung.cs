@@ -492,9 +492,11 @@ ORDER BY
                     }
                 }
 
-                // If loading the existing links fails, this source is skipped silently and fehler
-                // is not set.
-                if (HoleBedingungen(akt_id))
+                // If loading the existing links fails, this source is skipped and fehler
+                // is set.
+                if (!HoleBedingungen(akt_id))
+                    fehler = true;
+                else
                 {
                     foreach (Feld feldziel in m_Felder)
                     {
