@@ -63,9 +63,17 @@ namespace QuataNia
             }
 
             bool fgDBVersion = false;
-            if (!Import(ref fgDBVersion, null))
+            try
             {
-                return false;
+                if (!Import(ref fgDBVersion, null))
+                {
+                    return false;
+                }
+            }
+            catch
+            {
+                SetzeImportParameter("0");
+                throw;
             }
 
             // If clearing the flag fails, the import itself has already succeeded, but the method
