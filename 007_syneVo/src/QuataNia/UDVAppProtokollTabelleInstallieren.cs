@@ -153,7 +153,10 @@ CREATE TABLE {0}.T_UDV_APPS_PROTOKOLL
             );
 
             // Each DDL statement goes through SQLAusfuehren on its own, with its own transaction.
-            SQLAusfuehren ( sSQL );
+            if ( !SQLAusfuehren ( sSQL ) )
+            {
+                return false;
+            }
 
             // Index anlegen
             string sIndexSQL = String.Format ( 
@@ -165,7 +168,10 @@ CREATE UNIQUE INDEX {0}.PK_UDV_APPS_PROTOKOLL ON {0}.T_UDV_APPS_PROTOKOLL (ID_GU
             // The unique index must exist before the primary key below, because USING INDEX
             // without a name lets Oracle take an existing index on ID_GUID. Index and constraint
             // then share the name PK_UDV_APPS_PROTOKOLL.
-            SQLAusfuehren( sIndexSQL );
+            if ( !SQLAusfuehren( sIndexSQL ) )
+            {
+                return false;
+            }
 
             // Primärschlüssel anlegen
             string sPSSQL = String.Format (
@@ -175,7 +181,10 @@ ALTER TABLE {0}.T_UDV_APPS_PROTOKOLL MODIFY (ID_GUID NOT NULL ENABLE)
             );
 
             // Makes ID_GUID NOT NULL before the primary key is added on it.
-            SQLAusfuehren( sPSSQL );
+            if ( !SQLAusfuehren( sPSSQL ) )
+            {
+                return false;
+            }
 
             string sIndSQL = String.Format (
             @"
@@ -183,7 +192,10 @@ ALTER TABLE {0}.T_UDV_APPS_PROTOKOLL ADD CONSTRAINT PK_UDV_APPS_PROTOKOLL PRIMAR
 ", m_DBBenutzer
             );
 
-            SQLAusfuehren( sIndSQL );
+            if ( !SQLAusfuehren( sIndSQL ) )
+            {
+                return false;
+            }
 
 
             if ( m_Log != null )
@@ -433,18 +445,25 @@ VALUES
             // back on afterwards. Blank SQL skips the transaction entirely.
             m_DB.FehlerMeldungAusgeben = false;
 
+            bool fgOK = true;
+
             if ( !String.IsNullOrWhiteSpace( sql ) )
             {
                 m_DB.TransaktionBeginnen();
 
-                m_DB.SQLAktion( sql );
+                fgOK = m_DB.SQLAktion( sql );
 
                 m_DB.TransaktionBeenden();
             }
 
             m_DB.FehlerMeldungAusgeben = true;
 
-            return true;
+            if ( !fgOK && m_Log != null )
+            {
+                m_Log.Eintrag( SYVELIO.Log.Wichtigkeit.Fehler, String.Format( "Fehler beim Ausführen des SQLs! SQL:\r\n\r\n{0}\r\n", sql ) );
+            }
+
+            return fgOK;
         }
 
         // Führt die SQLs aus
