@@ -57,6 +57,27 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void DownloadTeiltDateiOhneAuffuellen()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Schreibmodus(form);
+
+                Assert.True(Sonderfunktion(form, "UDV Apps: Serverskripte anlegen"));
+
+                string skript = File.ReadAllText(Directory.GetFiles(Path.Combine(Ordner, "Skripte"), "download??????.ashx").Single());
+                var parameter = new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll", "System.Web.dll", "System.Net.Http.dll" }) { GenerateInMemory = true };
+                var ergebnis = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(parameter, skript.Substring(skript.IndexOf("%>") + 2));
+                object download = System.Activator.CreateInstance(ergebnis.CompiledAssembly.GetTypes().Single(t => t.Name == "download"));
+                byte[] datei = Enumerable.Range(1, 25).Select(i => (byte)i).ToArray();
+                var teile = (System.Collections.Generic.List<byte[]>)download.GetType().GetMethod("ArrayListe").Invoke(download, new object[] { datei, 10L });
+                Assert.Equal(new[] { 10, 10, 5 }, teile.Select(t => t.Length));
+                Assert.Equal(datei, teile.SelectMany(t => t));
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void ImLesemodusEntstehtKeinSkript()
         {
             using (syneVo.FormHaupt form = Anlegen())

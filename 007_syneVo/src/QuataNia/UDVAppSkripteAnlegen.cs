@@ -394,10 +394,10 @@ public class download : IHttpHandler, IRequiresSessionState
                 Liste.Add(tmp);
                 index = 0;
 
+                VerbleibendeGroesse -= Groesse;
                 if (VerbleibendeGroesse > Groesse)
                 {
                     tmp = new byte[Groesse];
-                    VerbleibendeGroesse -= Groesse;
                 }
                 else tmp = new byte[VerbleibendeGroesse];
             }
