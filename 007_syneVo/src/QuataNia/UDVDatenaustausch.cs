@@ -295,8 +295,8 @@ namespace QuataNia
 
                     bool fgCancelTrigger = false;
                     m_tbStatus.AppendText("Starte Import. Dies kann einige Minuten dauern..." + "\r\n" + "\r\n");
-                    // On failure the method returns before the flag is set back to "0", so the
-                    // lock stays set and the next run shows the "already running" message.
+                    // On failure Import has already set the flag back to "0" itself, so the
+                    // lock does not stay set.
                     if (!ImportUDVApp.Import(ref fgCancelTrigger, m_tbStatus))
                     {
                         m_tbStatus.AppendText("Beim Import ist ein Fehler aufgetreten!" + "\r\n" + "\r\n");
@@ -351,7 +351,7 @@ namespace QuataNia
 
                     bool fgCancelTrigger = false;
                     m_tbStatus.AppendText("Starte Export. Dies kann einige Minuten dauern..." + "\r\n" + "\r\n");
-                    // As with the import, a failure returns with the export flag still at "1".
+                    // As with the import, Export sets the export flag back to "0" itself on failure.
                     if (!ExportUDVApp.Export(ref fgCancelTrigger, m_tbStatus))
                     {
                         m_tbStatus.AppendText("Beim Export ist ein Fehler aufgetreten!" + "\r\n" + "\r\n");
