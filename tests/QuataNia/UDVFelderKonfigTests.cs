@@ -14,7 +14,7 @@ namespace Tests.QuataNia
     {
         private string _parameter;
 
-        private syneVo.FormHaupt Anlegen()
+        private syneVo.FormHaupt Anlegen(string sql = "SELECT name, bemerkung, kreis AS UDVGRP_Allgemein, einwohner, 1 AS UDVGRP_Statistik FROM orte")
         {
             _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             string orte = Path.Combine(Ordner, "orte.db3");
@@ -25,7 +25,7 @@ namespace Tests.QuataNia
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
                 "VALUES ('Tabellen', 'Tabellen', 'Tabelle', 'Para', 'T_Sachdaten_Tabellen', 'SELECT Id, Titel FROM T_Sachdaten_Tabellen', 'Id', 'Id', FALSE, '');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) " +
-                "VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', 'SELECT name, bemerkung, kreis AS UDVGRP_Allgemein, einwohner, 1 AS UDVGRP_Statistik FROM orte', 'name', 'name', FALSE, '');\n" +
+                "VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', '" + sql + "', 'name', 'name', FALSE, '');\n" +
                 Feld("Tabellen", "Id", "String", 1) + Feld("Tabellen", "Titel", "String", 2) +
                 Feld("Orte", "name", "String", 1) + Feld("Orte", "bemerkung", "String", 2) + Feld("Orte", "UDVGRP_Allgemein", "String", 3) +
                 Feld("Orte", "einwohner", "Int64", 4) + Feld("Orte", "UDVGRP_Statistik", "Int64", 5) + Struktur("Tabellen"));
@@ -51,6 +51,29 @@ namespace Tests.QuataNia
                 Assert.True(Sonderfunktion(form, "UDV Felder: Konfiguration"));
 
                 Assert.True(DialogBedienen == null, string.Join(" | ", Meldungen));
+                Assert.Empty(Meldungen);
+                Assert.Equal(new[]
+                {
+                    "name|Allgemein|10|Eingabefeld_einzeilig|True|True",
+                    "bemerkung|Allgemein|20|Eingabefeld_mehrzeilig|True|True",
+                    "UDVGRP_Allgemein|99-Unsichtbar|0|Eingabefeld_einzeilig|False|False",
+                    "einwohner|Statistik|10|Eingabefeld_einzeilig|True|True",
+                    "UDVGRP_Statistik|99-Unsichtbar|0|Eingabefeld_einzeilig|False|False"
+                }, Felder());
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void GruppennameVorDenFeldernGiltBisZurNaechstenGruppe()
+        {
+            using (syneVo.FormHaupt form = Anlegen("SELECT kreis AS UDVGRP_Allgemein, name, bemerkung, 1 AS UDVGRP_Statistik, einwohner FROM orte"))
+            {
+                Waehle(form, "Id", "Orte");
+                DialogBedienen = f => f.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+
+                Assert.True(Sonderfunktion(form, "UDV Felder: Konfiguration"));
+
                 Assert.Empty(Meldungen);
                 Assert.Equal(new[]
                 {

@@ -505,9 +505,9 @@ namespace QuataNia
                 // Example for A, B, UDVGRP_Kopf: A, B and UDVGRP_Kopf all get group Kopf.
                 if (m_DB.Reader.GetName(i).ToUpper().Contains("UDVGRP_"))
                 {
-                    // Only when the name follows its fields is gruppennameVorne replaced by the
-                    // current group column. Otherwise it keeps the name taken from the first
-                    // column.
+                    // When the name follows its fields, gruppennameVorne is replaced by the
+                    // current group column before the batch is written. Otherwise it is replaced
+                    // after the batch, so the following fields get this group.
                     if (!m_fgGruppenNameVorne)
                         gruppennameVorne = m_DB.Reader.GetName(i);
 
@@ -563,6 +563,9 @@ namespace QuataNia
                     // The batch is emptied after every group column, so each field is written in
                     // exactly one group.
                     sichtbareFeldnamen.Clear();
+
+                    if (m_fgGruppenNameVorne)
+                        gruppennameVorne = m_DB.Reader.GetName(i);
                 }
             }
 
