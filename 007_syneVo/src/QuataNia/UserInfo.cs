@@ -20,8 +20,7 @@ namespace QuataNia
 
         /// <summary>
         /// Query by example: a null first or last name is left out of the filter. If any match
-        /// lacks a given name or surname, ToString throws, and the list collected so far is
-        /// returned with AusStatus holding the error.
+        /// lacks a given name or surname, that name is left null in its entry.
         /// </summary>
         public static List<UserInfo> UserAbfragen(string Domain, string Vorname, string Nachname)
         {
@@ -41,8 +40,8 @@ namespace QuataNia
                         {
                             UserInfo tmpUser = new UserInfo();
                             DirectoryEntry de = p.GetUnderlyingObject() as DirectoryEntry;
-                            tmpUser.Vorname = de.Properties["givenName"].Value.ToString();
-                            tmpUser.Nachname = de.Properties["sn"].Value.ToString();
+                            tmpUser.Vorname = de.Properties["givenName"].Value?.ToString();
+                            tmpUser.Nachname = de.Properties["sn"].Value?.ToString();
                             tmpUser.EMail = (p as UserPrincipal)?.EmailAddress;
                             tmpUser.LoginName = de.Properties["samAccountName"].Value.ToString();
 
