@@ -606,6 +606,7 @@ namespace QuataNia
                 if (m_FormHaupt.m_DBDoku.Reader.Read())
                 {
                     FileInfo tmp1 = new FileInfo(m_FormHaupt.m_DBDoku.Reader["DateiName"].ToString().Trim());
+                    m_FormHaupt.m_DBDoku.Reader.Close();
 
                     // The stored file name may carry a path; only its name part is joined to the
                     // document folder.
@@ -638,10 +639,13 @@ namespace QuataNia
                 else
                 {
                     // HasRows true but Read false ends the import without a message.
+                    m_FormHaupt.m_DBDoku.Reader.Close();
                     return false;
                 }
             }
 
+            if (!m_FormHaupt.m_DBDoku.Reader.IsClosed)
+                m_FormHaupt.m_DBDoku.Reader.Close();
             FileInfo tmp = new FileInfo(kopieren);
 
             rückgabe = Path.Combine(m_FormHaupt.m_DokuVwgOrdner, tmp.Name);
