@@ -286,8 +286,7 @@ namespace QuataNia
 			if (m_Log != null) { m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Info, "  ------\t--------------"); }
 			if (m_Log != null) { m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Info, "  START:\t- ZIP EXPORT -"); }
 
-			// Connections are closed only on this path; after a successful run both databases stay
-			// open.
+			// Connections and the log are closed on every path out of this method.
 			if (!Init()) {
 				VerbindungenSchliessen();
 				return false;
@@ -298,6 +297,8 @@ namespace QuataNia
 			{
 				if (!HoleId()) {
 					if (m_Log != null) { m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, "      \t  Fehler beim Ermitteln der Id!"); }
+					VerbindungenSchliessen();
+					if (m_Log != null) { m_Log.Schliessen(); }
 					return false;
 				}
 			}
@@ -307,6 +308,8 @@ namespace QuataNia
 				{
 					if (!HoleAlleIds()) {
 						if (m_Log != null) { m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, "      \t  Fehler beim Ermitteln der Ids!"); }
+						VerbindungenSchliessen();
+						if (m_Log != null) { m_Log.Schliessen(); }
 						return false;
 					}
 				}
@@ -314,16 +317,23 @@ namespace QuataNia
 
 			if (!HoleAlleExporte()) {
 				if (m_Log != null) { m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, "      \t  Fehler beim Ermitteln der Exporte!"); }
+				VerbindungenSchliessen();
+				if (m_Log != null) { m_Log.Schliessen(); }
 				return false;
 			}
 
 			if (!ErstelleAlleZIP()) {
 				if (m_Log != null) { m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, "      \t  Fehler beim Erstellen der ZIP-Archive!"); }
+				VerbindungenSchliessen();
+				if (m_Log != null) { m_Log.Schliessen(); }
 				return false;
 			}
 
 			if (m_Log != null) { m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Info, "  ENDE: \t- ZIP EXPORT -"); }
 			if (m_Log != null) { m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Info, "  ------\t--------------"); }
+
+			VerbindungenSchliessen();
+			if (m_Log != null) { m_Log.Schliessen(); }
 
 			if (m_fgFehlerAufgetreten) { return false; }
 			return true;
@@ -535,12 +545,11 @@ WHERE
 				}
 				Verzeichnis = new DirectoryInfo(Verzeichnis).FullName;
 				VerzeichnisSYVELIO = new DirectoryInfo(VerzeichnisSYVELIO).FullName;
-				// Because of the Path.Combine above, the SYVELIO path is already absolute before the
-				// whitespace check, so the fallback to Verzeichnis applies only in cases that
-				// check can still detect.
+				// The whitespace check looks at the raw column value, so an empty SYVELIO column
+				// falls back to Verzeichnis.
 				if (m_fgSYVELIO)
 				{
-					if (!string.IsNullOrWhiteSpace(VerzeichnisSYVELIO))
+					if (!string.IsNullOrWhiteSpace(m_DBPara.Reader["VerzeichnisSYVELIO"].ToString()))
 					{
 						tmpExport.m_Verzeichnis = VerzeichnisSYVELIO;
 					}
@@ -606,7 +615,7 @@ ORDER BY
 				QuellverzeichnisSYVELIO = new DirectoryInfo(QuellverzeichnisSYVELIO).FullName;
 				if (m_fgSYVELIO)
 				{
-					if (!string.IsNullOrWhiteSpace(QuellverzeichnisSYVELIO))
+					if (!string.IsNullOrWhiteSpace(m_DBPara.Reader["QuellverzeichnisSYVELIO"].ToString()))
 					{
 						tmpExportDatei.m_Quellverzeichnis = QuellverzeichnisSYVELIO;
 					}
