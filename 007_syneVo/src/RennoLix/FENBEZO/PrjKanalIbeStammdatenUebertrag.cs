@@ -837,6 +837,21 @@ WHERE
     
     
     /// <summary>
+    /// Shortens the text so its UTF-8 encoding takes at most the given number of bytes.
+    /// </summary>
+    private static string KuerzeAufBytes(string text, int maxBytes)
+    {
+      if (text.Length > maxBytes)
+        text = text.Substring(0, maxBytes);
+
+      while (Encoding.UTF8.GetByteCount(text) > maxBytes)
+        text = text.Substring(0, text.Length - 1);
+
+      return text;
+    }
+
+
+    /// <summary>
     /// Prepends one dated block per section to its log column, newest first. On failure it rolls
     /// back the caller's transaction itself and returns false.
     /// </summary>
@@ -850,13 +865,12 @@ WHERE
         _formHaupt.SplashScreenManager.SetWaitFormDescription("Aktualisiere Protokoll");
 
         // The new block goes in front and the old log is cut so the total stays within the
-        // 4000-character column. Example: a 300-character block keeps the first 3700 characters of
-        // the old log.
+        // 4000-byte column. Example: a 300-byte block keeps the first 3700 bytes of the old log.
         const string sqlUp = @"
 UPDATE 
   t_si_haltungen
 SET
-  protokoll_stammdatenuebernahme = '{0}' || SUBSTR(protokoll_stammdatenuebernahme, 1, 4000 - {1})
+  protokoll_stammdatenuebernahme = '{0}' || SUBSTRB(protokoll_stammdatenuebernahme, 1, 4000 - {1})
 WHERE
   nummer = '{2}' ";
 
@@ -904,14 +918,15 @@ WHERE
 
           korrekturen.AppendLine();
 
-          // This is the length before SQL escaping. Escaped quotes make the stored text longer, so
-          // the total can still go past 4000 characters.
-          int stammdatumInformationenLaenge = korrekturen.Length;
+          // The block is cut to at most 4000 UTF-8 bytes, and its byte length sets how much of the
+          // old log is kept, so the total stays within the column.
+          string stammdatumInformationen = KuerzeAufBytes(korrekturen.ToString(), 4000);
+          int stammdatumInformationenLaenge = Encoding.UTF8.GetByteCount(stammdatumInformationen);
 
           // Values are placed into the text through AlsTextFuerSql rather than passed as bind
           // parameters.
           if (!db.SQLAktion(String.Format(sqlUp, 
-                                          SYVELIO.Erweiterungen.AlsTextFuerSql(korrekturen.ToString()), 
+                                          SYVELIO.Erweiterungen.AlsTextFuerSql(stammdatumInformationen), 
                                           Math.Min(stammdatumInformationenLaenge, 4000),
                                           SYVELIO.Erweiterungen.AlsTextFuerSql(haltungGruppe.Key))))
           {
