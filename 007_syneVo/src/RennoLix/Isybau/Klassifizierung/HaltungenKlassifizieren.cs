@@ -1137,9 +1137,10 @@ WHERE
             ErgebnisAus.Status = ErgebnisStatus.ok;
 
             // There is one map per inspection, keyed by condition name. Site-condition entries are
-            // set once. 'Lage am Umfang' and 'Lage an einer Verbindung' are overwritten per damage
-            // but never removed, so a value set for one damage stays in the sums of later damages
-            // until it is overwritten. Each target's sum adds up every entry in the map.
+            // set once. 'Lage am Umfang' is overwritten per damage but never removed, so a value
+            // set for one damage stays in the sums of later damages until it is overwritten.
+            // 'Lage an einer Verbindung' is removed for non-BDB damages not at a joint. Each
+            // target's sum adds up every entry in the map.
             Dictionary<String, Zusatzpunkte> ZusatzpunkteMap = new Dictionary<string, Zusatzpunkte>();
 
             //-- Haltungsinspektion lesen
@@ -1531,6 +1532,10 @@ WHERE
                             ZusatzpunkteMap[Randbedingung] = m_ZPLageAnVerbindung;
                             ProtokollErgänzung += $"\n Zusatzpunkte 'Lage an einer Verbindung'\n  Dichtheit: {m_ZPLageAnVerbindung.Dichtheit}, Standsicherheit: {m_ZPLageAnVerbindung.Standsicherheit}, Betriebssicherheit: {m_ZPLageAnVerbindung.Betriebssicherheit}\n";
                         }
+                        else
+                        {
+                            ZusatzpunkteMap.Remove("Lage an einer Verbindung");
+                        }
                     }
 
                     //-- Schadenslänge ermitteln
@@ -1785,10 +1790,9 @@ WHERE
                 int ZPSL = Convert.ToInt32(Math.Round(Loc + 0.5, 0));
                 hi913_bewert_auto_protokoll += $"Zusatzpunkte SL: {ZPSL}\n";
 
-                // ObjektzahlVorläufig is always a whole number here, so n + 0.5 is an exact half
-                // and rounds to the even neighbour: 215 gives 216, 214 gives 214. Adding ZPSL 4
-                // turns 215 into 220.
-                Objektzahl = Convert.ToInt32(Math.Round(ObjektzahlVorläufig + 0.5, 0)) + ZPSL;
+                // ObjektzahlVorläufig is always a whole number here, so flooring n + 0.5 gives n:
+                // 215 gives 215, 214 gives 214. Adding ZPSL 4 turns 215 into 219.
+                Objektzahl = Convert.ToInt32(Math.Floor(ObjektzahlVorläufig + 0.5)) + ZPSL;
                 hi913_bewert_auto_protokoll += $"endgültige Objektzahl: {Objektzahl}\n";
 
                 int Objektklasse = 0;
