@@ -444,7 +444,7 @@ SELECT
   NULL AS hi911_bewert_auto_datum, 
   NULL AS hi916_sanierungsprioritaet, 
   CASE 
-    WHEN usd.ATTRIBUT LIKE '%KnotenOben' 
+    WHEN usd.ATTRIBUT LIKE '%KnotenOben%' 
     THEN sd.schacht_oben 
     ELSE r.gd_knotenzulauf
   END || ' (' || (
@@ -457,7 +457,7 @@ SELECT
                     AND schluessel = r.gd_knotenzulauftyp
                  )  || ')' AS knotenzulauf, 
   CASE 
-    WHEN usd.ATTRIBUT LIKE '%KnotenUnten' 
+    WHEN usd.ATTRIBUT LIKE '%KnotenUnten%' 
     THEN sd.schacht_unten 
     ELSE r.gd_knotenablauf
   END || ' (' || (
