@@ -875,9 +875,8 @@ ORDER BY
         sd.Obj.Bezeichnung = m_DB.Reader[1].ToString();
         sd.AttributName = m_DB.Reader[2].ToString();
         sd.AttributWert = m_DB.Reader[3].ToString();
-        // A row with no matching descriptor gives a NULL enum, and Convert.ToInt32 turns that into
-        // 0.
-        sd.Obj.ENum = Convert.ToInt32(m_DB.Reader[4]);
+        // A row with no matching descriptor gives a NULL enum, which is taken as 0.
+        sd.Obj.ENum = m_DB.Reader[4] is DBNull ? 0 : Convert.ToInt32(m_DB.Reader[4]);
         m_StammDatenKorrigierenListe.Add(sd);
       }
       m_DB.Reader.Close();
@@ -986,9 +985,8 @@ ORDER BY
 
       if (Regex.IsMatch(ProfilArt, "Kreis", RegexOptions.IgnoreCase))
       {
-        // When Profilart is present in this import, only Profilart is written on this branch.
-        // Height and width imported together with it are marked as done but are not written to the
-        // descriptor.
+        // When Profilart is present in this import, it is written first on this branch.
+        // Height and width imported together with it are written after it.
         if (ProfilDatenNeu.ContainsKey("Profilart"))
         {
           StammdatumEin.AttributName = "Profilart";
@@ -996,7 +994,7 @@ ORDER BY
           if (!DeskUpdate(StammdatumEin))
             return false;
         }
-        else if (ProfilDatenNeu.ContainsKey("Profilhöhe") || ProfilDatenNeu.ContainsKey("Profilbreite"))
+        if (ProfilDatenNeu.ContainsKey("Profilhöhe") || ProfilDatenNeu.ContainsKey("Profilbreite"))
         {
           // For circular profiles, height and width must match. Whichever of the two was imported
           // is written to both, and height takes priority.
@@ -1885,7 +1883,10 @@ FROM
           m_FormHaupt.SplashScreenManager.SetWaitFormDescription($"Übernehme Stammdatum {++Zaehler} von {m_StammDatenKorrigierenListe.Count}");
         }
         if (!StammdatumKorrigieren(sd))
+        {
+          m_DB.TransaktionAbbrechen();
           return false;
+        }
         ENumMap.Add(sd.Obj.ENum);
       }
 
@@ -1930,7 +1931,7 @@ FROM
             m_FormHaupt.SplashScreenManager.ShowWaitForm();
             m_FormHaupt.SplashScreenManager.SetWaitFormCaption("Stammdatenübernahme");
           }
-          m_FormHaupt.SplashScreenManager.SetWaitFormDescription("Aktualisiere materialisierte Sichten");
+          m_FormHaupt.SplashScreenManager?.SetWaitFormDescription("Aktualisiere materialisierte Sichten");
           
           var sichten = OraMatSichtenAktualisierenEin.Split(',');
           Sonderfunktionen.AktualisiereMaterialisierteSichten(m_FormHaupt, string.Empty, (sichten.Select(e => (e, String.Empty))), true);
