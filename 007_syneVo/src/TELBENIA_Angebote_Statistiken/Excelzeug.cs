@@ -61,11 +61,11 @@ namespace TELBENIA_Angebote_Statistiken
             {
                 SYVELIO.MeldungsFenster.Zeigen("Excel-Datei konnte nicht neu angelegt werden\n" +
                     "Ist die Datei evtl. noch geöffnet?\n\nFalls ja, bitte schliessen und Sonderfunktion Statistiken nochmal neu starten!\n\n" + ex);
-                // On failure Excel is closed but the Application is still returned, so the caller
-                // cannot tell failure from the return value.
+                // On failure Excel is closed and null is returned, so the caller
+                // can tell failure from the return value.
                 _xldat.Applikation.Quit();
                 Cursor.Current = Cursors.Default;
-                return _xldat.Applikation;
+                return null;
             }
         }
         /// <summary>
