@@ -29,6 +29,8 @@ namespace TELBENIA_TrafoBegleitschein
         /// </summary>
         private double _pcbGehalt;
 
+        private bool _pcbGehaltFehler;
+
         public string NachStationName { get; set; }
 
         public string NachStationStrasse { get; set; }
@@ -135,6 +137,10 @@ WHERE
         /// </summary>
         public void ErzeugeBegleitschein()
         {
+            if (_pcbGehaltFehler)
+            {
+                return;
+            }
             // The threshold is strict: exactly 50 ppm still gets the normal form. Only that form
             // receives the destination station.
             if (_pcbGehalt > 50)
@@ -175,10 +181,10 @@ WHERE
                         command.Parameters.Add(parameter);
                         command.CommandText = _sqlPcbGehalt;
                         connection.Open();
-                        // With no matching row ExecuteScalar returns null, and ToString throws.
-                        // The empty catch below then leaves the value at 0. A NULL column gives
+                        // With no matching row ExecuteScalar returns null, whose text is empty,
+                        // so the value stays 0. A NULL column gives
                         // DBNull, whose text is empty, so parsing is skipped.
-                        var pcbGehalt = command.ExecuteScalar().ToString();
+                        var pcbGehalt = Convert.ToString(command.ExecuteScalar());
                         if (!String.IsNullOrEmpty(pcbGehalt))
                         {
                             // A fresh NumberFormatInfo uses "." as decimal and "," as group
@@ -200,8 +206,10 @@ WHERE
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception exc)
             {
+                _pcbGehaltFehler = true;
+                MessageBox.Show($@"Fehler beim Ermitteln des PCB-Gehalts: {exc.Message}");
             }
         }
         /// <summary>
