@@ -342,7 +342,7 @@ namespace TELBENIA_TrafoBegleitschein
             });
             Detail.Dpi = 254f;
             Detail.Font = new System.Drawing.Font("Tahoma", 9.75f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
-            Detail.HeightF = 2462f;
+            Detail.HeightF = 2461f;
             Detail.Name = "Detail";
             Detail.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 0, 0, 0, 254f);
             Detail.StylePriority.UseFont = false;
