@@ -189,8 +189,8 @@ namespace TelbeNia
             }
 
             m_Ausgabe = Ausgabe;
-            // The StreamWriter is opened in the constructor and closed only on the successful end
-            // of Ausfuehren. Every early return from Ausfuehren leaves the file open.
+            // The StreamWriter is opened in the constructor and closed when Ausfuehren ends,
+            // on success as well as on every early return.
             m_UpdateSQLsSchreiben = new StreamWriter(UpdateSQLs);
         }
 
@@ -1308,6 +1308,7 @@ namespace TelbeNia
                 {
                     m_Log.Schliessen();
                 }
+                if (m_UpdateSQLsSchreiben != null) m_UpdateSQLsSchreiben.Close();
                 return false;
             }
 
@@ -1323,6 +1324,7 @@ namespace TelbeNia
                 {
                     m_Log.Schliessen();
                 }
+                if (m_UpdateSQLsSchreiben != null) m_UpdateSQLsSchreiben.Close();
                 return false;
             }
 
@@ -1338,6 +1340,7 @@ namespace TelbeNia
                 {
                     m_Log.Schliessen();
                 }
+                if (m_UpdateSQLsSchreiben != null) m_UpdateSQLsSchreiben.Close();
                 return false;
             }
 
@@ -1353,6 +1356,7 @@ namespace TelbeNia
                 {
                     m_Log.Schliessen();
                 }
+                if (m_UpdateSQLsSchreiben != null) m_UpdateSQLsSchreiben.Close();
                 return false;
             }
 
@@ -1371,6 +1375,7 @@ namespace TelbeNia
                 {
                     m_Log.Schliessen();
                 }
+                if (m_UpdateSQLsSchreiben != null) m_UpdateSQLsSchreiben.Close();
                 return false;
             }
 
@@ -1392,12 +1397,13 @@ namespace TelbeNia
                 {
                     m_Log.Schliessen();
                 }
+                if (m_UpdateSQLsSchreiben != null) m_UpdateSQLsSchreiben.Close();
                 return false;
             }
 
 
-            // The update file is closed only here on the successful path. Every failure return
-            // above leaves the StreamWriter open.
+            // The update file is closed here on the successful path. Every failure return
+            // above closes the StreamWriter as well.
             if (m_UpdateSQLsSchreiben != null)
             {
                 m_UpdateSQLsSchreiben.Close();
