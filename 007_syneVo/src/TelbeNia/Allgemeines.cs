@@ -57,9 +57,9 @@ namespace TelbeNia
                     for (int i = 1; i < checkedListBox.Items.Count; i++)
                     {
                         checkedListBox.SetItemChecked(i, true);
-                        if (checkedListBox.Text != "")
+                        if (checkedListBox.Items[i].ToString() != "" && !ausgewaehlte_werte.Contains(checkedListBox.Items[i].ToString()))
                         {
-                            ausgewaehlte_werte.Add(checkedListBox.Text);
+                            ausgewaehlte_werte.Add(checkedListBox.Items[i].ToString());
                             Console.WriteLine("hinzugefuegt: " + checkedListBox.Items[i].ToString());
 
                         }
