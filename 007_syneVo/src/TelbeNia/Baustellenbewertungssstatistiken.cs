@@ -155,7 +155,7 @@ namespace TelbeNia
                 if (!Schreibe_Baubeauftragte_Statistiken())
                     return beendenmitFehlermeldung("Statistikdaten Baubeauftragte konnten nicht geschrieben werden.");
 
-                if (Form_BSBStat.inclEinzelbewertungen && !Schreibe_Firmen_Einzelbewertungen())
+                if (Form_BSBStat.inclEinzelbewertungen && _firmeneinzelbewertungen.Count() > 0 && !Schreibe_Firmen_Einzelbewertungen())
                     return beendenmitFehlermeldung("Einzelbewertungen Firmen konnten nicht geschrieben werden.");
 
                 // The two template sheets are removed after use, whether or not single ratings
@@ -437,12 +437,11 @@ namespace TelbeNia
         {
             string _orclScript = _mdb.AbfragenDict["ScripteBewertStat"]["Baustellenbewertungen > Datenbasis refreshen"]["Wert"];
             _orcl.ScriptAusführen(_orclScript);
-            // On a failed script the error is logged, but the method still returns true, so the
-            // caller goes on.
+            // On a failed script the error is logged and the method returns false.
             if (!_orcl.Status)
             {
                 _proto.Meldungsliste.AddRange(_orcl.Meldungsliste);
-                beendenmitFehlermeldung("Datenbasis konnte nicht aktualisiert werden - Fehler beim Ausführen der Oracle-Scripte");
+                return beendenmitFehlermeldung("Datenbasis konnte nicht aktualisiert werden - Fehler beim Ausführen der Oracle-Scripte");
             }
             return true;
         }
@@ -459,9 +458,9 @@ namespace TelbeNia
 
             _proto.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Ü1","Lese_Firmen_Statistiken"));
             _proto.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(sql));
-            // A failed query is logged only, and the method goes on reading.
+            // A failed query is logged and the method returns false.
             if (!_orcl.Abfrage(Abfragebezeichner, sql, "ID"))
-                beendenmitFehlermeldung("Fehler beim Lesen der Statistik-Daten");
+                return beendenmitFehlermeldung("Fehler beim Lesen der Statistik-Daten");
             _proto.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Eingelesene Werte Firmendaten"));
             _proto.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("-------------------"));
             _firmen_Dict.Clear();
@@ -486,7 +485,7 @@ namespace TelbeNia
 
             _proto.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(Script));
             if (!_orcl.Abfrage(Abfragebezeichner, Script, "IDFELDFIRMENEINZELBEWERTUNG"))
-                beendenmitFehlermeldung("Fehler beim Lesen der Statistik-Daten");
+                return beendenmitFehlermeldung("Fehler beim Lesen der Statistik-Daten");
             _proto.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Eingelesene Werte Firmendaten"));
             _proto.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("-------------------"));
             foreach (string item in Form_BSBStat.ausgewaehlte_firmen)
@@ -512,7 +511,7 @@ namespace TelbeNia
 
             _proto.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(sql));
             if (!_orcl.Abfrage(Abfragebezeichner, sql, "ID"))
-                beendenmitFehlermeldung("Fehler beim Lesen der Statistik-Daten (Baubeauftragte)");
+                return beendenmitFehlermeldung("Fehler beim Lesen der Statistik-Daten (Baubeauftragte)");
             _proto.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Eingelesene Werte Baubeauftragte"));
             _proto.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("-------------------"));
             _bbliste.Clear();
