@@ -65,8 +65,13 @@ namespace TelbeNia.Dokumentenverwaltung.Stationsbuch
             {
                 ErzeugeOriginalPfadZeichen();
             }
+            if(_originalDateinameZeichen == null)
+            {
+                ErzeugeOriginalDateinameZeichen();
+            }
 
-            return Regex.Replace(pfadAlt, @"\[\d+]", m => _originalPfadZeichen[m.Value].ToString());
+            var pfadNeu = Regex.Replace(pfadAlt, @"\[\d+]", m => _originalPfadZeichen[m.Value].ToString());
+            return Regex.Replace(pfadNeu, @"\{\d+}", m => _originalDateinameZeichen.ContainsKey(m.Value) ? _originalDateinameZeichen[m.Value].ToString() : m.Value);
         }
 
         private static string GibBereinigtenDateinamen(string dateinameAlt)
