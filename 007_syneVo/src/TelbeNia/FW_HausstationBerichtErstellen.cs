@@ -112,6 +112,8 @@ namespace TelbeNia
             return false;
          }
 
+         try
+         {
          if ( LocDBFactory.Reader.Read () )
          {
             // Each column is read by name and turned into a string, so the configured query has to
@@ -175,7 +177,7 @@ namespace TelbeNia
 
             // The reader is closed only after every column has been read into local strings;
             // reading a column after this line would fail. When no row is returned the reader is
-            // left open and the method returns false.
+            // closed as well and the method returns false.
             LocDBFactory.Reader.Close ();
 
             // Each successful call appends another station; nothing is cleared or checked for
@@ -230,6 +232,11 @@ namespace TelbeNia
          }
 
          return false;
+         }
+         finally
+         {
+            LocDBFactory.Reader.Close ();
+         }
       }
 
       /// <summary>
