@@ -104,8 +104,9 @@ namespace TelbeNia
         /// <summary>
         /// ItemCheck fires before the state changes, so e.NewValue is the state being set. For
         /// index 0, each SetItemChecked call that changes a state raises this handler again for
-        /// that entry, which then adds or removes it as well. An entry can be in the list more than
-        /// once. List.Remove drops only the first match and does nothing if there is none.
+        /// that entry, which then adds or removes it as well; the loop then adds only entries that
+        /// are not in the list yet. List.Remove drops only the first match and does nothing if
+        /// there is none.
         /// </summary>
         private void BBcheckedListBox_ItemCheck_1(object sender, ItemCheckEventArgs e)
         {
@@ -116,11 +117,12 @@ namespace TelbeNia
                     // Wenn der erse Index, also der 'Alle' - Index, angewählt wird, dann werden alle anderen auch hinzugefügt
                     for (int i = 1; i < BBcheckedListBox.Items.Count; i++)
                     {
-                        // Selecting the entry makes Text return its text for the Add two lines
+                        // Selecting the entry makes Text return its text for the check and Add
                         // below.
                         BBcheckedListBox.SetSelected(i, true);
                         BBcheckedListBox.SetItemChecked(i, true);
-                        ausgewaehlte_bbs.Add(BBcheckedListBox.Text);
+                        if (!ausgewaehlte_bbs.Contains(BBcheckedListBox.Text))
+                            ausgewaehlte_bbs.Add(BBcheckedListBox.Text);
                         Console.WriteLine("hinzugefügt: " + BBcheckedListBox.Items[i].ToString());
                     }
                     return;
@@ -168,7 +170,8 @@ namespace TelbeNia
                     {
                         FirmacheckedListBox.SetSelected(i, true);
                         FirmacheckedListBox.SetItemChecked(i, true);
-                        ausgewaehlte_firmen.Add(FirmacheckedListBox.Text);
+                        if (!ausgewaehlte_firmen.Contains(FirmacheckedListBox.Text))
+                            ausgewaehlte_firmen.Add(FirmacheckedListBox.Text);
                         Console.WriteLine("hinzugefügt: " + FirmacheckedListBox.Items[i].ToString());
                     }
                     return;
@@ -215,7 +218,8 @@ namespace TelbeNia
                     {
                         GebietcheckedListBox.SetSelected(i, true);
                         GebietcheckedListBox.SetItemChecked(i, true);
-                        ausgewaehlte_gebiete.Add(GebietcheckedListBox.Text);
+                        if (!ausgewaehlte_gebiete.Contains(GebietcheckedListBox.Text))
+                            ausgewaehlte_gebiete.Add(GebietcheckedListBox.Text);
                         Console.WriteLine("hinzugefügt: " + GebietcheckedListBox.Items[i].ToString());
                     }
                     return;
