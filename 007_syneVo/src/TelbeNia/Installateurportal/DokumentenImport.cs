@@ -288,6 +288,8 @@ WHERE
                                         dokumente.Select(d => d.Kategorie).ToList(),
                                         importPfad: strImportPfad,
                                         strQuelle: "Thüga Installateurportal");
+                                    var fehlerhafteImporte = dokumente.Where(d =>
+                                        dokumentenverwaltung.FehlerhafteDokumente.Contains(Path.Combine(Path.GetDirectoryName(d.DateiLokal), Path.GetFileName(d.DateinameAusPortal)))).ToList();
                                     // Hochgeladene Dokumente löschen
                                     dokumente.ForEach(d => {
                                         var neuerName = Path.Combine(Path.GetDirectoryName(d.DateiLokal), Path.GetFileName(d.DateinameAusPortal));
@@ -304,8 +306,7 @@ WHERE
 
                                     // Documents that document management reported as failed are
                                     // not marked, so they stay pending for a later run.
-                                    dokumente.Remove(d => 
-                                        dokumentenverwaltung.FehlerhafteDokumente.Contains(Path.Combine(Path.GetDirectoryName(d.DateiLokal), Path.GetFileName(d.DateinameAusPortal))));
+                                    dokumente.Remove(fehlerhafteImporte.Contains);
 
                                     // Each document is marked on its own. A failed update is
                                     // ignored, and that document will show up again next time.
