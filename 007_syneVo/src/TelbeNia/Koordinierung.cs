@@ -22,8 +22,8 @@ namespace TelbeNia
         Protokollierung _prot = new Protokollierung();
 
         /// <summary>
-        /// Holds the parameter row for the letter type, keyed by column name; entries are added
-        /// without a clear, so each instance reads parameters only once.
+        /// Holds the parameter row for the letter type, keyed by column name; a later read
+        /// overwrites entries that have the same key.
         /// </summary>
         Dictionary<string, string> _plDokEx = new Dictionary<string, string>();
 
@@ -224,10 +224,10 @@ namespace TelbeNia
             string sql_pr = "SELECT p.*, ROWNUM AS IDTEMP FROM T_KOO_U_FREMD_PARA_SCHRIFTSTUE p " +
                 "WHERE EIGEN_ODER_FREMD = '" + SqlWert(E_Eigen_oder_F_Fremdkoordinierung) + "' AND SCHRIFTSTUECK_TYP='" + SqlWert(Typ) + "'  ";
             _orcl.Abfrage("Paras", sql_pr, "IDTEMP");
-            if (_orcl.Status == false) { return false; }
+            if (_orcl.Status == false || _orcl.AbfragenDict["Paras"].Keys.Count == 0) { return false; }
 
-            // If no row matches, First() throws instead of returning false.
-            foreach (var spkey in _orcl.AbfragenDict["Paras"].Values.First()) { _plDokEx.Add(spkey.Key, _orcl.AbfragenDict["Paras"].First().Value[spkey.Key]); }
+            // If no row matches, false is returned before the first row is read.
+            foreach (var spkey in _orcl.AbfragenDict["Paras"].Values.First()) { _plDokEx[spkey.Key] = _orcl.AbfragenDict["Paras"].First().Value[spkey.Key]; }
             _prot.Protokolldatei = new FileInfo(Directory.GetCurrentDirectory() + _plDokEx["PROTOKOLLPFAD"]);
             return true;
         }
