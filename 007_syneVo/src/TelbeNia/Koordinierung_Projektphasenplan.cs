@@ -89,7 +89,7 @@ namespace TelbeNia
             //Prüfen, ob Verbindung aufgebaut wurde
             if (!ORCLSWP.Status)
             {
-                SYVELIO.MeldungsFenster.Zeigen(MDBSWP.Meldungsliste.Last().Meldung_Text);
+                SYVELIO.MeldungsFenster.Zeigen(ORCLSWP.Meldungsliste.Last().Meldung_Text);
                 return false;
             }
             ausgewaehltesJahr = 0;
@@ -2178,7 +2178,7 @@ namespace TelbeNia
                     Excel.Series serExcelWertJahre = (Excel.Series)chartExcelErgZuRechts.FullSeriesCollection(1);
                     serExcelWertJahre.Select();
                     serExcelWertJahre.Delete();
-                    chartExcelErgZuRechts.ChartTitle.Delete();
+                    if (chartExcelErgZuRechts.HasTitle) chartExcelErgZuRechts.ChartTitle.Delete();
                     return true;
 
                 }
