@@ -208,7 +208,7 @@ namespace TelbeNia
 							// is either a phase sum row or done by a "Sonder…" party. NVL keeps a
 							// null value from breaking EndsWith.
 							IEnumerable<FeldInfo> menutyp = item.Felder.Where(X => X.FeldName == "SPALTE1" && !Allgemein.NVL(X.FeldWert, "x").EndsWith("> Summe"));
-							IEnumerable<FeldInfo> sonderarbeit = item.Felder.Where(X => (X.FeldName == "SPALTE16" && X.FeldWert == "Summe") || (X.FeldName == "SPALTE7" && X.FeldWert.StartsWith("Sonder")));
+							IEnumerable<FeldInfo> sonderarbeit = item.Felder.Where(X => (X.FeldName == "SPALTE16" && X.FeldWert == "Summe") || (X.FeldName == "SPALTE7" && Allgemein.NVL(X.FeldWert, "x").StartsWith("Sonder")));
 							if (menutyp.Count() > 0 && sonderarbeit.Count() > 0)
 							{
 								// First throws if a row lacks SPALTE21, SPALTE7, SPALTE6 or
@@ -221,11 +221,11 @@ namespace TelbeNia
 								// The sum rows of special projects are skipped. Other special
 								// project rows are relabelled with their SPALTE6 value, so each
 								// special project stays a separate line.
-								if (!(projektphase == "Summe" && arbeitdurch.StartsWith("Sonderprojekt")))
+								if (!(projektphase == "Summe" && Allgemein.NVL(arbeitdurch, "x").StartsWith("Sonderprojekt")))
 								{
 									Koordinierung_Mittelfristplan.Ergebnisse zeile = new Koordinierung_Mittelfristplan.Ergebnisse();
 
-									if (arbeitdurch.StartsWith("Sonder"))
+									if (Allgemein.NVL(arbeitdurch, "x").StartsWith("Sonder"))
 									{
 										arbeitdurch = "Sonderprojekt " + nichtstandard;
 										zeile.Sonderprojekt = true;
@@ -647,7 +647,8 @@ namespace TelbeNia
 			{
 				MeldungsFenster.Zeigen("Für das Jahr " + _gewaehltesjahr.ToString() + " wurden keine Datensätze gefunden");
 				pb.Close();
-				_exceldateipplan.Applikation.Quit();
+				if (Blattposition == "Einzelblatt")
+					_exceldateipplan.Applikation.Quit();
 				return false;
 			}
 
