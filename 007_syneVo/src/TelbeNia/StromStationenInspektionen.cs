@@ -1003,7 +1003,7 @@ WHERE
                         // An inspection without documents is only logged. It stays in the list
                         // with no documents attached.
                         if (m_Log != null)
-                          m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Information, string.Format("        \t  Keine Dokumente gefunden! SQL: " + SQLInsDoku));
+                          m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Information, string.Format("        \t  Keine Dokumente gefunden! SQL: {0}", SQLInsDoku));
                     }
                     // The reader is closed on every pass so the next inspection's query can open
                     // its own.
