@@ -165,9 +165,9 @@ Projekt wurde NICHT übertragen!");
                 string scriptnew = _mdb.AbfragenDict["SonstigeScripteVorgang"]["Vertrieb > " + _herkunft + @" > Vorgang > Übertragung nach Hausanschlussprojekte LORBEVEL > Update Gewerk " + g]["Wert"];
                 scriptnew = scriptnew.Replace("PH_ID_VORGANG", _vorgang_nummer);
                 scriptnew = scriptnew.Replace("PHIDGUIDSUBST", _kurzidohneleerzeichen);
-                // The length is formatted with the current culture, so the decimal separator
-                // depends on the machine settings.
-                scriptnew = scriptnew.Replace("PH_LAENGE_AUF_GS", _vorgangsprojekt.Laenge_Auf_Grundstueck.ToString());
+                // The length is formatted with the invariant culture, so the decimal separator
+                // is always a point.
+                scriptnew = scriptnew.Replace("PH_LAENGE_AUF_GS", _vorgangsprojekt.Laenge_Auf_Grundstueck.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 if (_orcl.ScriptAusführen(scriptnew))
                 {
                     Proto.Meldungsliste.Add(new Ereignis(@"Befehl
@@ -670,7 +670,12 @@ nicht übertragen werden:
                     }
                     foreach (Dictionary<string, string> datensatz in _orcl.AbfragenDict["DokuVwg > Downloaddoks"].Values)
                     {
-                        // Keyed by display name, so two documents with the same name throw here.
+                        // Keyed by display name, so a later document with the same name is skipped.
+                        if (downloaddoks.ContainsKey(datensatz["DISPLAYNAME"]))
+                        {
+                            meldungen.Add(new Ereignis(true, "Dokument '" + datensatz["DISPLAYNAME"] + "' ist mehrfach vorhanden und wird nur einmal übernommen."));
+                            continue;
+                        }
                         downloaddoks.Add(datensatz["DISPLAYNAME"], datensatz["URL"]);
                     }
 
