@@ -67,6 +67,11 @@ namespace UdvMobil
         private string m_datenbankPasswort;
 
         /// <summary>
+        /// Die Transaktion der Dokumentenverwaltung ist offen und wird mit dem Import festgeschrieben oder verworfen
+        /// </summary>
+        private bool m_dokuTransaktionOffen;
+
+        /// <summary>
         /// In diesem Pfad werden die App-Dokumente extrahiert
         /// </summary>
         private string m_tempPfadDokumente;
@@ -212,7 +217,7 @@ WHERE
                     return false;
                 }
             }
-            EinFormHaupt.m_DBDoku.TransaktionBeenden();
+            m_dokuTransaktionOffen = true;
             return true;
         }
         #endregion
@@ -474,6 +479,9 @@ ORDER BY Id";
                     // Import committen
                         foreach ( var ds in m_DatenQuellenMap )
                             ds.Value.TransaktionBeenden();
+                        if ( m_dokuTransaktionOffen )
+                            EinFormHaupt.m_DBDoku.TransaktionBeenden();
+                        m_dokuTransaktionOffen = false;
 
                     // Protokoll in die Verwaltungsdatenbank übernehmen
                         using ( DBSQLite src = new DBSQLite() )
@@ -512,6 +520,9 @@ WHERE `Id` = {Auftragsnummer}";
                 // Einspielung nicht wollen, Abbruch!
                     foreach ( var ds in m_DatenQuellenMap )
                         ds.Value.TransaktionAbbrechen();
+                    if ( m_dokuTransaktionOffen )
+                        EinFormHaupt.m_DBDoku.TransaktionAbbrechen();
+                    m_dokuTransaktionOffen = false;
 
                     MeldungsFenster.Zeigen(
                         $"{anzahl_Fehler} Fehler gefunden!\nImport wurde nicht übernommen!\n\nSiehe 'mobile UDV > Einspielungen > letzter Import'" );
