@@ -285,10 +285,14 @@ namespace UdvMobil
 					// expression for SDF file names.
 					while (DB_para.Reader.Read())
 					{
+						string sdfEintrag = DB_para.Reader[0].ToString();
+						if (sdfEintrag == string.Empty)
+							continue;
+
 						if (SdfDateienDieExportiertWerden != string.Empty)
 							SdfDateienDieExportiertWerden += "|";
 
-						SdfDateienDieExportiertWerden += DB_para.Reader[0].ToString();
+						SdfDateienDieExportiertWerden += sdfEintrag;
 					}
 					DB_para.Reader.Close();
 				}
@@ -470,7 +474,7 @@ namespace UdvMobil
 						zip.AddFile(TmpMdb, string.Empty);
 
 						#region Sdf zu HBG ins Zip packen
-						if (fg_SdfExportieren)
+						if (fg_SdfExportieren && SdfDateienDieExportiertWerden != string.Empty)
 						{
 							string SdfOrtner = SdfOrdnerPfad + @"\sdf";
 							//
@@ -531,7 +535,7 @@ namespace UdvMobil
 						// Wert "C:\x" sets row "Pfad" to "C:\x".
 						while (dbTmp.Reader.Read())
 						{
-							string parameterId = dbTmp.Reader["Id"].ToString().Replace("LOKAL>", string.Empty);
+							string parameterId = Regex.Replace(dbTmp.Reader["Id"].ToString(), "^LOKAL>", string.Empty, RegexOptions.IgnoreCase);
 							string parameterWert = dbTmp.Reader["Wert"].ToString();
 
 							SQL = string.Format("UPDATE T_Vwg_AllgemeinePara SET Wert = '{0}' WHERE Id = '{1}'", SqlMaskieren(parameterWert), SqlMaskieren(parameterId));
