@@ -641,10 +641,13 @@ GROUP BY
                         // Leuchtmittelwechsel insertieren
                         cmdReplaceLM.Connection = conLeuchte;
                         cmdReplaceLM.Transaction = transaction;
-                        // The insert has no column list, so the nine values must match the table's
-                        // column order exactly. The reduced wattage is not supplied on this path.
+                        // The insert names its columns, so the nine values map to them by name.
+                        // The reduced wattage is not supplied on this path.
                         cmdReplaceLM.CommandText = @"
 INSERT INTO t_strom_leuchten_lmwechsel
+( id, id_leuchte, leuchtmittel, 
+  leuchtmittel_anzahl, wattage, sockel, 
+  datum, bemerkungen, turnus_wechsel ) 
 VALUES (RAWTOHEX(SYS_GUID()), :id_leuchte, :leuchtmittel, 
         :leuchtmittel_anzahl, :wattage, :sockel, 
         TRUNC(:datum), :bemerkungen, :turnus_wechsel) ";
