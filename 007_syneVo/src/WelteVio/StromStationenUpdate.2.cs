@@ -1528,9 +1528,9 @@ WHERE
                 msanlage.m_Isoliermedium = (!string.IsNullOrWhiteSpace(m_DB.Reader["MSA_01_ISOLIERMED_SONST"].ToString())) ? m_DB.Reader["MSA_01_ISOLIERMED_SONST"].ToString() : m_DB.Reader["MSA_01_ISOLIERMED"].ToString();
                 msanlage.m_Leistungsschalter = (!string.IsNullOrWhiteSpace(m_DB.Reader["MSA_01_LSSCHALTER_SONST"].ToString())) ? m_DB.Reader["MSA_01_LSSCHALTER_SONST"].ToString() : m_DB.Reader["MSA_01_LSSCHALTER"].ToString();
 
-                // Reads panels F01 to F06, so m_Felder always holds six entries numbered 1 to 6.
+                // Reads panels F01 to F10, so m_Felder always holds ten entries numbered 1 to 10.
                 // For example, ifeld = 3 reads "MSA_01_F03_SCHALTER_ART".
-                for (int ifeld = 1; ifeld <= 6; ifeld++)
+                for (int ifeld = 1; ifeld <= 10; ifeld++)
                 {
                     string sfeld = (ifeld < 10) ? "0" + ifeld.ToString() : ifeld.ToString();
 
