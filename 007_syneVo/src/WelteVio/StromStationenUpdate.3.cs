@@ -170,7 +170,7 @@ namespace WelteVio
             {
                 // Uses the same yes/no mapping as Kompensation, but the result is inserted without
                 // quotes as a number.
-                string tetra = "";
+                string tetra = "NULL";
                 if (stat.m_Tetrafunk.ToUpper().Trim() == "0" || stat.m_Tetrafunk.ToUpper().Trim() == "NEIN") { tetra = "0"; }
                 else if (stat.m_Tetrafunk.ToUpper().Trim() == "1" || stat.m_Tetrafunk.ToUpper().Trim() == "JA") { tetra = "1"; }
 
@@ -303,6 +303,8 @@ namespace WelteVio
                                     // The derived number is stored back on the transformer so it
                                     // stays known after this step.
                                     trafo.m_Nummer = neueNr;
+                                    // It also counts as existing for the next new transformer.
+                                    stat.m_AktuelleTrafos.Add(trafo);
                                 }
                             }
                             else { neueNr = trafo.m_Nummer; }
@@ -452,7 +454,7 @@ namespace WelteVio
                             // Erdungsschalter
                             if (!string.IsNullOrWhiteSpace(feld.m_Erdungsschalter))
                             {
-                                string erds = "";
+                                string erds = "NULL";
                                 // 0/NEIN maps to 0 and 1/JA to 1, without quotes. The same mapping
                                 // is used for the next three field flags.
                                 if (feld.m_Erdungsschalter.ToUpper().Trim() == "0" || feld.m_Erdungsschalter.ToUpper().Trim() == "NEIN") { erds = "0"; }
@@ -463,7 +465,7 @@ namespace WelteVio
                             // Kurzschluss
                             if (!string.IsNullOrWhiteSpace(feld.m_Kurzschlussanzeiger))
                             {
-                                string kurzs = "";
+                                string kurzs = "NULL";
                                 if (feld.m_Kurzschlussanzeiger.ToUpper().Trim() == "0" || feld.m_Kurzschlussanzeiger.ToUpper().Trim() == "NEIN") { kurzs = "0"; }
                                 else if (feld.m_Kurzschlussanzeiger.ToUpper().Trim() == "1" || feld.m_Kurzschlussanzeiger.ToUpper().Trim() == "JA") { kurzs = "1"; }
 
@@ -472,7 +474,7 @@ namespace WelteVio
                             // Fernübertragen
                             if (!string.IsNullOrWhiteSpace(feld.m_Fernuebertragen))
                             {
-                                string ferns = "";
+                                string ferns = "NULL";
                                 if (feld.m_Fernuebertragen.ToUpper().Trim() == "0" || feld.m_Fernuebertragen.ToUpper().Trim() == "NEIN") { ferns = "0"; }
                                 else if (feld.m_Fernuebertragen.ToUpper().Trim() == "1" || feld.m_Fernuebertragen.ToUpper().Trim() == "JA") { ferns = "1"; }
 
@@ -481,7 +483,7 @@ namespace WelteVio
                             // Spannungsanzeige
                             if (!string.IsNullOrWhiteSpace(feld.m_Spannungsanzeige))
                             {
-                                string span = "";
+                                string span = "NULL";
                                 if (feld.m_Spannungsanzeige.ToUpper().Trim() == "0" || feld.m_Spannungsanzeige.ToUpper().Trim() == "NEIN") { span = "0"; }
                                 else if (feld.m_Spannungsanzeige.ToUpper().Trim() == "1" || feld.m_Spannungsanzeige.ToUpper().Trim() == "JA") { span = "1"; }
 
