@@ -703,7 +703,7 @@ ORDER BY
             m_Log.Eintrag(Log.Wichtigkeit.Info, string.Format("        \t  Keine Daten vorhanden!"));
           }
           if (m_DB.Reader != null) { m_DB.Reader.Close(); }
-          return false;
+          return true;
         }
         while (m_DB.Reader.Read())
         {
