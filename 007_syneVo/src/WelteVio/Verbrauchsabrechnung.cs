@@ -59,7 +59,10 @@ namespace WelteVio
             // The DELETE runs inside the transaction, so all old rows come back if any later step
             // is rolled back.
             if (!DB.SQLAktion("DELETE FROM T_STROM_VERBRAEUCHE"))
+            {
+                DB.TransaktionAbbrechen();
                 return false;
+            }
             int iDatensaetze = 0;
             var nfi = new System.Globalization.NumberFormatInfo();
             using (new SYVELIO.WarteMausZeiger(m_FormHaupt))
