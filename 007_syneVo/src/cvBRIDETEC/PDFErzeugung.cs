@@ -158,6 +158,11 @@ namespace syneVo
                         try { TabInfo.App_Startfilter = m_DBPara.Reader["App_Startfilter"].ToString().Trim(); }
                         catch (Exception) { TabInfo.App_Startfilter = ""; }
                     }
+                    else
+                    {
+                        m_DBPara.Reader.Close();
+                        return false;
+                    }
 
                     // The following query reuses the same reader, so it is closed here first.
                     m_DBPara.Reader.Close();
@@ -377,6 +382,11 @@ namespace syneVo
 
                         try { TabInfo.App_Startfilter = m_DBParaHerkunft.Reader["App_Startfilter"].ToString().Trim(); }
                         catch (Exception) { TabInfo.App_Startfilter = ""; }
+                    }
+                    else
+                    {
+                        m_DBParaHerkunft.Reader.Close();
+                        return false;
                     }
 
                     // The reader is closed before the DBMS query reuses it.
