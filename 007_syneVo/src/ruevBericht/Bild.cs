@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Forms;
 
 namespace ruevBericht
@@ -54,9 +56,9 @@ namespace ruevBericht
                 return string.Empty;
             }
 
-            // The temp copy keeps only the file name, so two sources with the same name in
-            // different folders share one temp file and overwrite each other.
-            string tempPath = Path.Combine(Path.GetTempPath(), Path.GetFileName(pfad));
+            // The temp copy name carries a key derived from the full source path, so sources with
+            // the same name in different folders get separate temp files.
+            string tempPath = Path.Combine(Path.GetTempPath(), PfadKennung(pfad) + "_" + Path.GetFileName(pfad));
             //check if image exists in temp
             if (File.Exists(tempPath))
             {
@@ -132,6 +134,15 @@ namespace ruevBericht
                 // The error is shown to the user and still rethrown, so callers must handle it as
                 // well.
                 throw;
+            }
+        }
+
+        private static string PfadKennung(string pfad)
+        {
+            using (SHA256 sha = SHA256.Create())
+            {
+                byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(pfad));
+                return BitConverter.ToString(hash, 0, 8).Replace("-", "");
             }
         }
       
