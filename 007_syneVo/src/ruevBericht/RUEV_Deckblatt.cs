@@ -212,9 +212,10 @@ FROM
         {
             XtraReport detailBericht = null;
 
-            // Each annex adds its own AfterPrint subscription, and RUEV_Deckblatt_AfterPrint
-            // removes one subscription each time it runs. Handlers added while AfterPrint is being
+            // All annexes share a single AfterPrint subscription, and RUEV_Deckblatt_AfterPrint
+            // removes it when it runs. Handlers added while AfterPrint is being
             // raised only take effect from the next raise.
+            AfterPrint -= new EventHandler(RUEV_Deckblatt_AfterPrint);
             AfterPrint += new EventHandler(RUEV_Deckblatt_AfterPrint);
 
             try
@@ -513,10 +514,15 @@ ORDER BY
                 if (berichtMitBildern)
                 {
                     // This runs inside AfterPrint, because RUEV_Deckblatt_AfterPrint_Standard is
-                    // subscribed in InitializeComponent. Its pages are appended only by a
+                    // subscribed in InitializeComponent. Its pages are appended by a
                     // RUEV_Deckblatt_AfterPrint call that is already in the invocation list
-                    // captured for this raise.
+                    // captured for this raise, or directly below when no other annex exists.
+                    bool andereAnlagen = _detailBerichte.Count != 0;
                     ErzeugeDetailBericht();
+                    if (!andereAnlagen)
+                    {
+                        RUEV_Deckblatt_AfterPrint(sender, e);
+                    }
                 }
             }
         }
