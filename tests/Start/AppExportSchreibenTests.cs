@@ -99,5 +99,24 @@ namespace Tests.Start
                 Assert.Equal(new[] { datei }, paket);
             }
         }
+
+        [Fact]
+        public void OhneBereichKommenNurExportierteObjekttypen()
+        {
+            string mdb = Path.Combine(_ordner, "syneVo.mdb");
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(mdb,
+                "CREATE TABLE T_Sachdaten_Tabellen (Id TEXT(255) PRIMARY KEY, App_Export YESNO, App_ExportBereiche TEXT(255), App_ObjektTyp TEXT(255));\n" +
+                "INSERT INTO T_Sachdaten_Tabellen VALUES ('Orte', True, NULL, 'Ort');\n" +
+                "INSERT INTO T_Sachdaten_Tabellen VALUES ('Wege', False, 'Nord,', 'Weg');\n");
+            var export = new syneVo.AppExport(mdb, Path.Combine(_ordner, "export.log"));
+            var para = new SYVELIO.DB { FehlerMeldungAusgeben = false };
+            Assert.True(para.Verbinden("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + mdb), para.AusStatus);
+            Setze(export, "m_DBPara", para);
+
+            Assert.True((bool)typeof(syneVo.AppExport).GetMethod("HoleObjekttypen", Privat).Invoke(export, new object[] { "" }));
+
+            Assert.Equal(new[] { "Ort" }, (List<string>)typeof(syneVo.AppExport).GetField("m_ObjektTypen", Privat).GetValue(export));
+            para.Dispose();
+        }
     }
 }

@@ -53,7 +53,7 @@ namespace syneVo
             if (String.IsNullOrWhiteSpace(Bereich))
             {
                 SQL = string.Format(
-                    "SELECT DISTINCT App_ObjektTyp From T_Sachdaten_Tabellen WHERE App_Export = true AND App_ExportBereiche IS NULL OR App_ExportBereiche LIKE '%,' ORDER BY 1"
+                    "SELECT DISTINCT App_ObjektTyp From T_Sachdaten_Tabellen WHERE App_Export = true AND (App_ExportBereiche IS NULL OR App_ExportBereiche LIKE '%,') ORDER BY 1"
                 );
             }
             else
@@ -281,6 +281,7 @@ namespace syneVo
             // The old connection is closed before the lookup, so m_DB is unusable from here on if
             // any later step fails.
             m_DB.Schliessen();
+            m_DatenQuellenName = "";
 
             string Provider = "";
             string VerbindungsString = "";
@@ -317,12 +318,10 @@ namespace syneVo
                         VerbindungsString = VerbindungsString.Replace("^JetProvider", m_JetProvider);
                     }
                 }
-                // m_DatenQuellenName is updated even when no row was found. In that case the empty
-                // settings lead to a failed connect, and the same name is then treated as already
-                // connected on the next call.
+                // m_DatenQuellenName is updated only after a successful connect, so a missing row
+                // or a failed connect is retried on the next call with the same name.
                 RS.Close();
 
-                m_DatenQuellenName = DatenQuellenName;
                 m_SubSQLAlias = "";
 
 
@@ -380,6 +379,7 @@ namespace syneVo
                     }
                     return false;
                 }
+                m_DatenQuellenName = DatenQuellenName;
             }
             catch (Exception ex)
             {
