@@ -1008,6 +1008,7 @@ ORDER BY
                 // Keine Feldbedingungen vorhanden?
                 if (!m_DBPara.Reader.HasRows)
                 {
+                    m_DBPara.Reader.Close();
                     return true;
                 }
 
