@@ -236,12 +236,12 @@ namespace syneVo
                 if (!string.IsNullOrWhiteSpace(b.m_Passwort))
                 {
                     m_UDVBenutzerId++;
-                    // The two flags are written as 1 or 0. All text fields go through
-                    // Verschluesseln, which doubles single quotes.
+                    // The two flags are written as 1 or 0. All other text fields go through
+                    // Verschluesseln, which doubles single quotes; the password doubles them itself.
                     SQL = string.Format("INSERT INTO [UDVBenutzer] (Id, BenutzerName, Passwort, Textzusatz, Ablaufdatum, SpeichernUndUpload, AbgleichImHintergrund, AppAusblenden, PasswortAenderungDatum) VALUES( {0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8} )",
                                        m_UDVBenutzerId,
                                        "'" + Verschluesseln(b.m_Benutzer) + "'",
-                                       "'" + (m_fgVerschluesseln ? b.m_Passwort : Entschluesseln(b.m_Passwort)) + "'",
+                                       "'" + (m_fgVerschluesseln ? b.m_Passwort : Entschluesseln(b.m_Passwort)).Replace("'", "''") + "'",
                                        "'" + Verschluesseln(b.m_Textzusatz) + "'",
                                        "'" + Verschluesseln(b.m_Ablaufdatum) + "'",
                                        b.m_SpeichernUndUpload ? 1 : 0,
