@@ -821,12 +821,14 @@ namespace syneVo
                 ParaValue = string.Format("SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = '{0}'",
                     (ParaName + "_SYVELIO").Replace("'", "''"));
 
-                if (m_DBPara.SQLAbfrage(ParaValue) && m_DBPara.Reader.Read())
+                bool fgAbfrageOk = m_DBPara.SQLAbfrage(ParaValue);
+                if (fgAbfrageOk && m_DBPara.Reader.Read())
                 {
                     ParaWert = m_DBPara.Reader["Wert"].ToString().Trim();
                     m_DBPara.Reader.Close();
                     return true;
                 }
+                if (fgAbfrageOk) m_DBPara.Reader.Close();
             }
 
             ParaValue = string.Format("SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = '{0}'",
@@ -845,6 +847,7 @@ namespace syneVo
                 return true;
             }
 
+            m_DBPara.Reader.Close();
             // The message box only appears when the caller asks for it. ParaWert is left unchanged
             // when the parameter is not found.
             if (fgFlrMdg) SYVELIO.MeldungsFenster.Zeigen(string.Format("UDV: kann Parameter '{0}' nicht in T_Allgemeine_Parameter finden!", ParaName));
@@ -865,12 +868,14 @@ namespace syneVo
                 ParaValue = string.Format("SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = '{0}'",
                     (ParaName + "_SYVELIO").Replace("'", "''"));
 
-                if (m_DBParaHerkunft.SQLAbfrage(ParaValue) && m_DBParaHerkunft.Reader.Read())
+                bool fgAbfrageOk = m_DBParaHerkunft.SQLAbfrage(ParaValue);
+                if (fgAbfrageOk && m_DBParaHerkunft.Reader.Read())
                 {
                     ParaWert = m_DBParaHerkunft.Reader["Wert"].ToString().Trim();
                     m_DBParaHerkunft.Reader.Close();
                     return true;
                 }
+                if (fgAbfrageOk) m_DBParaHerkunft.Reader.Close();
             }
 
             ParaValue = string.Format("SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = '{0}'",
@@ -888,6 +893,7 @@ namespace syneVo
                 return true;
             }
 
+            m_DBParaHerkunft.Reader.Close();
             // ParaWert is left unchanged when the parameter is not found.
             if (fgFlrMdg) SYVELIO.MeldungsFenster.Zeigen(string.Format("UDV: kann Parameter '{0}' nicht in T_Allgemeine_Parameter finden!", ParaName));
             return false;
