@@ -579,7 +579,11 @@ namespace syneVo
                     FROM
                       {1}", Tab.m_IdFeld, Tab.m_ZielTabelle);
 
-            if (!m_DB.SQLAbfrage(sql)) if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Abfrage fehlgeschlagen! SQL:\r\n\r\n{0}\r\n", sql));
+            if (!m_DB.SQLAbfrage(sql))
+            {
+                if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Abfrage fehlgeschlagen! SQL:\r\n\r\n{0}\r\n", sql));
+                return false;
+            }
 
             // Abfrage liefert Werte
             if (m_DB.Reader.HasRows)
@@ -700,7 +704,11 @@ namespace syneVo
                     ORDER BY
                       1", (TabId ?? "").Replace("'", "''"));
 
-            if (!m_SQLiteDB.SQLAbfrage(sql)) if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Abfrage fehlgeschlagen! SQL:\r\n\r\n{0}\r\n", sql));
+            if (!m_SQLiteDB.SQLAbfrage(sql))
+            {
+                if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Abfrage fehlgeschlagen! SQL:\r\n\r\n{0}\r\n", sql));
+                return false;
+            }
 
             // Abfrage liefert Werte
             if (m_SQLiteDB.Reader.HasRows)
@@ -779,7 +787,11 @@ namespace syneVo
                     ORDER BY
                       1", (TabId ?? "").Replace("'", "''"));
 
-            if (!m_SQLiteDB.SQLAbfrage(sql)) if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Abfrage fehlgeschlagen! SQL:\r\n\r\n{0}\r\n", sql));
+            if (!m_SQLiteDB.SQLAbfrage(sql))
+            {
+                if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, string.Format("      \t  Abfrage fehlgeschlagen! SQL:\r\n\r\n{0}\r\n", sql));
+                return false;
+            }
 
             // Abfrage liefert Werte
             if (m_SQLiteDB.Reader.HasRows)
