@@ -357,6 +357,8 @@ namespace syneVo
                                 m_fgWarnungenAufgetreten = true;
                                 // Here true means the record is skipped, not that it was imported.
                                 fgImport = true;
+                                // Its documents are not copied, so they are kept at the source.
+                                DS.m_DokuDatensaetze.Clear();
                                 break;
                             }
                         }
@@ -450,6 +452,8 @@ namespace syneVo
                 foreach (Datensatz DS in OH.m_Datensaetze)
                 {
                     LoeschSQLs.Add(string.Format("DELETE FROM {0} WHERE {1} = '{2}'", sTabelle, sIdFeld, DS.m_Id.Replace("'", "''")));
+                    // Without document import nothing was copied, so the source documents stay.
+                    if (!m_fgDokuImport) DS.m_DokuDatensaetze.Clear();
                     foreach(DokuDatensatz DokuDS in DS.m_DokuDatensaetze)
                     {
                         // DokuId is written without quotes, so it is taken to be numeric as read
