@@ -178,5 +178,32 @@ namespace Tests.QuataNia
                 form.Close();
             }
         }
+
+        /// <summary>
+        /// Ein in der App leer gelassenes Zahlenfeld kommt als NULL in die Tabelle.
+        /// </summary>
+        [Theory]
+        [InlineData("Double")]
+        public void LeeresZahlenfeldWirdNull(string feldTyp)
+        {
+            using (syneVo.FormHaupt form = Anlegen("1"))
+            {
+                Waehle(form, "Bereich", "Nord");
+                Assert.True(Sonderfunktion(form, "UDV Apps: Bereiche exportieren"), string.Join(" | ", Meldungen));
+                string db3 = Path.Combine(_eingang, "cvUDV_FormularNord.db3");
+                File.Move(Path.Combine(_ausgang, "cvUDV_FormularNord.db3"), db3);
+                string G(string s) => syneVo.StringCipher.Encrypt(s);
+                Sql(db3, string.Format("UPDATE UDVFelder SET FeldTyp = '{0}' WHERE FeldName = '{1}'", G(feldTyp), G("einwohner")));
+                string W(string feld, string wert) => string.Format("('{0}', '{1}', '{2}', '{3}', '2024-05-01 10:00:00')", G("Orte"), G("7"), G(feld), G(wert));
+                Sql(db3, "INSERT INTO UDVFormularWerte (TabellenId, ObjektId, FeldName, FeldWert, DatumUndUhrzeit) VALUES " +
+                         W("id", "7") + ", " + W("name", "Celle") + ", " + W("einwohner", ""));
+                Meldungen.Clear();
+
+                Assert.True(Sonderfunktion(form, "UDV Apps: Formulare importieren"), string.Join(" | ", Meldungen));
+
+                Assert.Equal(new[] { "1|Aachen|250000", "2|Bonn|330000", "7|Celle|" }, Zeilen(_orte, "SELECT id, name, einwohner FROM orte ORDER BY id").Select(z => string.Join("|", z)));
+                form.Close();
+            }
+        }
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Windows.Forms;
 
 
@@ -83,6 +84,7 @@ namespace syneVo
                             if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Warnung, "        \t  Zieldatei schon vorhanden: " + pfadZiel);
                             if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Warnung, "        \t  Zieldatei wird nicht ueberschrieben!");
                             m_fgWarnungenAufgetreten = true;
+                            continue;
                         }
                     }
                     File.Copy(pfadQuell, pfadZiel, fgUeberschreiben);
@@ -460,6 +462,13 @@ namespace syneVo
                         if (tmpWert.Length > 0 && tmpWert[0] == '.')
                         {
                             tmpWert = "0" + tmpWert; // .5 in 0.5 verandern
+                        }
+                        if (tmpWert == "") tmpWert = "NULL";
+                        double zahl;
+                        if (tmpWert != "NULL" && !double.TryParse(tmpWert, NumberStyles.Float, CultureInfo.InvariantCulture, out zahl))
+                        {
+                            if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.Fehler, string.Format("      \t  Konnte {0} nicht als Zahl erkennen!", tmpWert));
+                            return false;
                         }
                         break;
                 }
