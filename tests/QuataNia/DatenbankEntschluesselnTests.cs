@@ -29,5 +29,15 @@ namespace Tests.QuataNia
                 form.Close();
             }
         }
+
+        [Fact]
+        public void OhneParametertabelleMeldetFehlerStattAbzustuerzen()
+        {
+            // Eine App-Datenbank ohne UDVParameter: die Prüfung, ob sie verschlüsselt ist, schlägt fehl
+            string db = Path.Combine(Ordner, "App.db3");
+            Sql(db, "CREATE TABLE UDVFormularWerte (Id INTEGER, TabellenId TEXT, ObjektId TEXT, FeldName TEXT, FeldWert TEXT)");
+
+            Assert.False(new syneVo.DBEntschluesseln(db).Ausfuehren());
+        }
     }
 }

@@ -792,9 +792,10 @@ CREATE TABLE [{0}]
 		{
 			bool fgVerschluesselt = true;
 
-			// The parameter name is encrypted with the default m_fgVerschluesseln value of true,
-			// so the lookup matches the stored ciphertext of the name. This only works because
-			// Ausfuehren calls this method before it overwrites the flag.
+			// The parameter name is encrypted with m_fgVerschluesseln set to true, so the lookup
+			// matches the stored ciphertext of the name. The flag is set here because Ausfuehren
+			// overwrites it after this call.
+			m_fgVerschluesseln = true;
 			string ausdruck = Verschluesseln("UDV Apps > Allgemein > DB verschlüsseln");
 			string sql = String.Format(@"
                     SELECT
@@ -806,6 +807,10 @@ CREATE TABLE [{0}]
 			if (!m_SQLiteDB.SQLAbfrage(sql))
 			{
 				if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehler, String.Format("      	  Abfrage fehlgeschlagen! SQL:\r\n\r\n{0}\r\n", sql));
+				if (m_SQLiteDB.Reader != null) m_SQLiteDB.Reader.Close();
+				m_fgFehlerAufgetreten = true;
+
+				return fgVerschluesselt;
 			}
 
 			// If no row matches, the database counts as encrypted. Only a decrypted value of
