@@ -673,14 +673,16 @@ namespace syneVo
                     if( ou.SelectedPath != null )
                     {
                         DirectoryInfo di = new DirectoryInfo( ou.SelectedPath );
-                        // "*.*" also matches files that already end in Endung, so they get
-                        // encrypted again (x.syvelio becomes x.syvelio.syvelio) and the original is deleted.
+                        // "*.*" also matches files that already end in Endung; those are
+                        // skipped in the loop below and stay as they are.
                         // One exception stops the whole run and returns false, and files done
                         // before it stay converted.
                         FileInfo[] fsi = di.GetFiles("*.*", fgUnterordner ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
 
                         foreach (FileInfo ff in fsi)
                         {
+                            if (IstVerschluesselt(ff.FullName))
+                                continue;
                             string DateipfadVerschluesselt = EncryptFile(ff.FullName);
                             if (!string.IsNullOrWhiteSpace(DateipfadVerschluesselt))
                             {
