@@ -484,8 +484,8 @@ namespace syneVo
 
                 // In plain mode only the group headers and colours are applied to the existing
                 // workbook before it is shown.
-                if (m_fgGruppierung) { GruppierungEinfuegen(ws); }
                 if (m_fgFarbschema) { FarbschemaAnwenden(ws); }
+                if (m_fgGruppierung) { GruppierungEinfuegen(ws); }
 
                 Microsoft.Office.Interop.Excel.Range range = ws.UsedRange;
                 range.Columns.AutoFit();
@@ -614,8 +614,8 @@ namespace syneVo
                 xla.Workbooks.Open(AusExcelPfad, 0, false, 5, "", "", false, XlPlatform.xlWindows, "", true, false, 0, true, false, false);
                 Microsoft.Office.Interop.Excel.Worksheet ws = xla.ActiveSheet as Microsoft.Office.Interop.Excel.Worksheet;
 
-                if (m_fgGruppierung) { GruppierungEinfuegen(ws); }
                 if (m_fgFarbschema) { FarbschemaAnwenden(ws); }
+                if (m_fgGruppierung) { GruppierungEinfuegen(ws); }
 
                 Microsoft.Office.Interop.Excel.Range range = ws.UsedRange;
                 range.Columns.AutoFit();
@@ -1076,7 +1076,7 @@ namespace syneVo
 
             // The limit is inclusive. With MaxAnzahlZeilen = 10,000, a total of exactly 10,000
             // rows still passes.
-            if (m_MaxAnzahlZeilen >= m_AnzahlDSGesamt)
+            if (Erfolg && m_MaxAnzahlZeilen >= m_AnzahlDSGesamt)
             {
                 Erfolg = true;
             }
@@ -1191,8 +1191,7 @@ ORDER BY
 
         /// <summary>
         /// The column header is matched by regular expression against the field name or its
-        /// translated label, case-insensitively. A name that is a substring of another header can
-        /// therefore match the first such column.
+        /// translated label, case-insensitively. The whole header text must match.
         /// </summary>
         private int SpaltenIndex(string SpaltenName, bool fgFlrMdg)
         {
@@ -1205,7 +1204,7 @@ ORDER BY
             {
                 // The name is used as a pattern as it stands, so regex metacharacters in a field
                 // name change the match.
-                if (Regex.IsMatch(column.HeaderText, SpaltenName + "|" + m_FormHaupt.m_Dol.Ueb("UDV", SpaltenName), RegexOptions.IgnoreCase))
+                if (Regex.IsMatch(column.HeaderText, "^(?:" + SpaltenName + "|" + m_FormHaupt.m_Dol.Ueb("UDV", SpaltenName) + ")$", RegexOptions.IgnoreCase))
                 {
                     iSpalte = column.Index;
                     break;
@@ -1251,10 +1250,10 @@ ORDER BY
                     if (ExTab.m_fgExport)
                     {
                         TabellenInfo TmpTabInfo = TabellenInfoLesen(ExTab.m_TabId);
+                        if (TmpTabInfo == null) { return UnterZeilen; }
                         // The parent comes from the tree entry, not from the metadata row, because
                         // a referenced table can have several parents.
                         TmpTabInfo.MutterId = ExTab.m_MutterId;
-                        if (TmpTabInfo == null) { return UnterZeilen; }
 
                         bool fgTabEinfuegen = false;
                         // Only tables whose parent is the table currently being expanded are
@@ -1545,6 +1544,7 @@ ORDER BY
                     if (m_Log != null) { m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Niedrig, "Tabelle anlegen: " + ExTab.m_TabId); }
                     SetzeText(m_lblStatus, ".", TextMode.Append);
                     TabellenInfo TmpTabInfo = TabellenInfoLesen(ExTab.m_TabId);
+                    if (TmpTabInfo == null) { return false; }
                     TmpTabInfo.MutterId = ExTab.m_MutterId;
                     bool fgTabelleVorhanden = false;
                     // A table that occurs under several parents gets only one DataTable in the
@@ -1609,6 +1609,7 @@ ORDER BY
                     if (m_Log != null) { m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Niedrig, "Tabelle laden: " + ExTab.m_TabId); }
                     SetzeText(m_lblStatus, ".", TextMode.Append);
                     TabellenInfo TmpTabInfo = TabellenInfoLesen(ExTab.m_TabId);
+                    if (TmpTabInfo == null) { return false; }
                     TmpTabInfo.MutterId = ExTab.m_MutterId;
                     DataTable Tabelle = new DataTable();
 
