@@ -379,6 +379,14 @@ namespace syneVo
                             oper = "IS NOT NULL";
                             break;
 
+                        case "wie regulärer Ausdruck":
+                            oper = "REGEXP_LIKE";
+                            break;
+
+                        case "nicht wie regulärer Ausdruck":
+                            oper = "NOT REGEXP_LIKE";
+                            break;
+
                         default:
                             SYVELIO.MeldungsFenster.Zeigen("Operator nicht definiert!");
                             return string.Empty;
@@ -728,7 +736,7 @@ namespace syneVo
                     }
 
                     if (value == "''")
-                        allesSQL += " OR " + FeldNameMitTrenner + " IS NULL";
+                        allesSQL = "(" + allesSQL + " OR " + FeldNameMitTrenner + " IS NULL)";
                     else if (value == "")
                         allesSQL = FeldNameMitTrenner + " IS NULL";
                 }
