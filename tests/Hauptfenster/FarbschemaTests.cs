@@ -48,5 +48,17 @@ namespace Tests.Hauptfenster
             Assert.Contains("100000", texte);
             Assert.Single(Meldungen);
         }
+
+        [Fact]
+        public void OhneAnzeigbaresSchemaOeffnetKeineAuswahl()
+        {
+            // nur ein "Standard"-Schema, die Tabelle nutzt das Standardschema nicht: der Baum der Auswahl bleibt leer
+            Starten("INSERT INTO T_Vwg_Farbschemata_Zuordnung (FeldId, Pfad, SchemaId, Art, Beschreibung) SELECT Id, 'Standard', 7, 'Spalte', 'Standard' FROM T_Sachdaten_Felder WHERE TabellenId = 'Orte' AND FeldName = 'einwohner';\n" +
+                    "INSERT INTO T_Vwg_Farbschema (SchemaId, SortierIndex, WertArt, WertUnten, WertOben, WertObenEinschliessen, Farbe) VALUES (7, 1, 'Zahl', '', '100000', FALSE, '0,255,0');\n");
+
+            Klick("bnFarbschema");
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Name == "FormFarbschema");
+            Assert.Empty(Meldungen);
+        }
     }
 }

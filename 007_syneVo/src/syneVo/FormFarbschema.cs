@@ -116,6 +116,8 @@ namespace syneVo
       
       // The form is shown before the stored position is read, so the saved position overrides
       // StartPosition.CenterScreen.
+      if (m_frmFarbschema.IsDisposed)
+        return;
       m_frmFarbschema.Show();
 
       // Position aus DB lesen
