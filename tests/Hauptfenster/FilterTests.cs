@@ -39,5 +39,26 @@ namespace Tests.Hauptfenster
             Assert.Equal(new[] { "Aachen", "Bonn" }, Spalte("Name"));
             Assert.Single(Meldungen);
         }
+
+        [Fact]
+        public void JaNeinFeldIstLeerOhneWert()
+        {
+            Starten("UPDATE T_Sachdaten_Tabellen SET SQL = 'SELECT id, name, einwohner, hauptstadt FROM orte' WHERE Id = 'Orte';\n" +
+                    Feld("Orte", "hauptstadt", "Boolean", 4, "Hauptstadt"),
+                    "ALTER TABLE orte ADD COLUMN hauptstadt BOOLEAN; UPDATE orte SET hauptstadt = 1 WHERE name = 'Bonn';");
+            Form.m_DataGrid.CurrentCell = Zelle(0, "Hauptstadt");
+
+            // "ist leer" braucht keinen Wert, auch nicht bei einem Ja/Nein-Feld
+            Bei<syneVo.FormFilter>(f =>
+            {
+                Privat<DevExpress.XtraEditors.ComboBoxEdit>(f, "cbOperator").SelectedIndex = 1;
+                Privat<Button>(f, "bnHinZu").PerformClick();
+                Assert.Single(Privat<ListView>(f, "listView1").Items);
+                Privat<Button>(f, "bnOk").PerformClick();
+            });
+            Klick("bnFilter");
+            Assert.Empty(Meldungen);
+            Assert.Equal(new[] { "Aachen", "Celle" }, Spalte("Name"));
+        }
     }
 }

@@ -159,9 +159,10 @@ namespace syneVo
 					listViewItem.Text = fb.FeldName;
 					// Tag holds a FeldInfo or null; FilterDefAufbauen casts it back.
 					listViewItem.Tag = fb.FI;
-					listViewItem.SubItems.Add(m_Dol.Ueb(fb.Operator));
+					bool istTrenner = Regex.IsMatch(fb.Operator, "vereinigen", RegexOptions.IgnoreCase);
+					listViewItem.SubItems.Add(istTrenner ? "* " + m_Dol.Ueb("UDV", "vereinigen") + " *" : m_Dol.Ueb(fb.Operator));
 					listViewItem.SubItems.Add(fb.WertBereinigt);
-					if (Regex.IsMatch(fb.Operator, m_Dol.Ueb("UDV", "vereinigen"), RegexOptions.IgnoreCase))
+					if (istTrenner)
 					{
 						listViewItem.ImageIndex = 2;
 					}
@@ -409,7 +410,14 @@ ORDER BY 1";
 			if (fi == null || fi.IstOrdner) {
 				// A heading row moves the selection one step down, which raises this handler again
 				// for the next entry. The last entry is never moved past.
-				if (cbFeldname.SelectedIndex < cbFeldname.Properties.Items.Count - 1) cbFeldname.SelectedIndex += 1;
+				if (fi != null && cbFeldname.SelectedIndex < cbFeldname.Properties.Items.Count - 1)
+				{
+					cbFeldname.SelectedIndex += 1;
+					return;
+				}
+				cbOperator.Properties.Items.Clear();
+				bnHinZu.Enabled = false;
+				return;
 			}
 
 			cbOperator.Properties.Items.Clear();
@@ -668,7 +676,7 @@ ORDER BY 1";
 					case "Boolean":
 						// bool.TryParse accepts "True" and "False" in any case, matching the
 						// values the picker produces for Boolean fields.
-						valide = bool.TryParse(wert, out bool isTrue);
+						valide = wert.Trim() == "" || bool.TryParse(wert, out bool isTrue);
 						break;
 				}
 
@@ -827,7 +835,7 @@ ORDER BY 1";
 						op = ((FilterBedingung)fd.m_FilterBedingungen[anzBed - 1]).Operator;
 					}
 					string tabBed = fd.GibSQL(m_FormHaupt);
-					sql = $"SELECT * FROM ( { m_FormHaupt.m_SQLDataGrid } ) {m_FormHaupt.m_SubSQLAlias} WHERE {((op == m_Dol.Ueb("UDV", "vereinigen")) ? "1 = 1" : tabBed)}";
+					sql = $"SELECT * FROM ( { m_FormHaupt.m_SQLDataGrid } ) {m_FormHaupt.m_SubSQLAlias} WHERE {((op == "vereinigen") ? "1 = 1" : tabBed)}";
 				}
 			}
 			using (new WarteMausZeiger(this))
