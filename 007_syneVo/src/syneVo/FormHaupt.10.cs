@@ -333,6 +333,8 @@ namespace syneVo
             }
             catch( Exception ex )
             {
+                dataGridView1.SelectionChanged -= dataGridView1_SelectionChanged;
+                dataGridView1.SelectionChanged += dataGridView1_SelectionChanged;
                 MeldungsFenster.Zeigen( ex );
                 return false;
             }
@@ -870,6 +872,10 @@ namespace syneVo
                 {
                     // Referenziertes Feld
                     Schluessel = ReferenzFeldAufloesen( schluesselScheidt , Schluessel );
+                }
+                if( schluesselScheidt.FeldTyp == "Guid" )
+                {
+                    Schluessel = Allgemein.SQLGuidListe( Schluessel );
                 }
 
                 // Aktuelle Hierarchiefelder merken um die Änderungen im Datagrid nahezuführen
