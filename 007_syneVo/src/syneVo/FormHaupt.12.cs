@@ -275,7 +275,7 @@ namespace syneVo
             {
                 var arZeilenListeNeu = new ArrayList();
 
-                string strCurFeldWert = curCustomProp.Value.ToString();
+                string strCurFeldWert = curCustomProp.Value?.ToString() ?? string.Empty;
                 string strSql = AuswahlSqlErsetzeId(clsFeldInfo.Auswahl_SQL
                     , clsFeldInfo.IdKlausel, clsFeldInfo.Auswahl_MutterIdKlausel);
 
@@ -290,7 +290,11 @@ namespace syneVo
                 strSql = PlatzhalterErsetzen(strSql);
 
                 if (!m_DB.SQLAbfrage(strSql))
+                {
+                    if (!string.IsNullOrWhiteSpace(clsFeldInfo.AbweichendeDatenquelle))
+                        DatenQuelleVerbinden(strDatenQuelleSichern);
                     return;
+                }
 
                 string[] arDatentypenViaDbl = new string[] { "Decimal", "Double", "Single" };
                 bool fgCurFeldWertHit = false;
