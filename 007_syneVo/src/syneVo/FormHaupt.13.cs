@@ -358,6 +358,7 @@ namespace syneVo
             } finally
             {
                 oMausZeiger?.Dispose();
+                m_BaumStrukturWirdGefuellt = false;
             }
             // Tabelleneinträge markieren
             if (BaumStruktur.Nodes.Count > 0)
@@ -368,8 +369,8 @@ namespace syneVo
             BaumStrukturVorwahl(KnoEin, 1);
             m_BaumStrukturWirdGefuellt = false;
 
-            // A new context menu is built on every call, and another MouseDown handler is added
-            // each time.
+            // A new context menu is built on every call, and the previous one is disposed.
+            m_BaumContextMenu?.Dispose();
             m_BaumContextMenu = new ContextMenuStrip();
             m_BaumContextMenu.Opening += BaumContextMenu_Opening;
 
@@ -412,6 +413,7 @@ namespace syneVo
             m_BaumContextMenu.Items.AddRange(new ToolStripMenuItem[] { TabelOef, verknuepfteTabelleOeffnenTsmi, zuFavoritenHinzufuegenTsmi, ordnerErweiternTsmi, ordnerEinklappenTsmi });
 
             BaumTabellen.ContextMenuStrip = m_BaumContextMenu;
+            BaumTabellen.MouseDown -= BaumTabellen_MouseDown;
             BaumTabellen.MouseDown += BaumTabellen_MouseDown;
 
             return true;
@@ -461,7 +463,7 @@ namespace syneVo
 
             // Expand and collapse apply only to nodes without a table, which matches the enabled
             // state set in the Opening handler.
-            if (!string.IsNullOrEmpty(gewaehlterEintrag.Tabelle)) return;
+            if (gewaehlterEintrag != null && !string.IsNullOrEmpty(gewaehlterEintrag.Tabelle)) return;
 
             // BeginUpdate and EndUpdate suppress repainting for each node while whole branches
             // expand.
@@ -475,7 +477,7 @@ namespace syneVo
         {
             if (m_GewaehlteTabelle == null) return;
             var gewaehlterEintrag = m_GewaehlteTabelle.Tag as BaumKnotenInfo;
-            if (!string.IsNullOrEmpty(gewaehlterEintrag.Tabelle)) return;
+            if (gewaehlterEintrag != null && !string.IsNullOrEmpty(gewaehlterEintrag.Tabelle)) return;
 
             BaumStruktur.BeginUpdate();
             m_GewaehlteTabelle.Collapse(false);
