@@ -54,7 +54,7 @@ namespace syneVo
           string datenQuelleAlternativ = string.Empty;
           string sqlAlternativ = string.Empty;
           ArrayList tabellen = new ArrayList();
-          // Holds one entry per table, in the same order as the tables list. Line 413 dequeues
+          // Holds one entry per table, in the same order as the tables list. The table loop dequeues
           // them in that order, so an entry and its table stay paired only while both collections
           // advance together.
           Queue<Tuple<string, string>> alternativen = new Queue<Tuple<string, string>>();
@@ -137,8 +137,8 @@ namespace syneVo
                 info.DALSAREX_FeatureClass = reader["DALSAREX_FeatureClass"].ToString();
               }
               tabellen.Add(info);
-              // Enqueued for every table, even without a count comparison. Only the comparison
-              // branch dequeues.
+              // Enqueued for every table, even without a count comparison. Each table dequeues
+              // its entry at the start of its check.
               alternativen.Enqueue(new Tuple<string, string>(datenQuelleAlternativ, sqlAlternativ));
             }
             reader.Close();
@@ -152,6 +152,8 @@ namespace syneVo
             int iTabelle = 0;
             foreach (TabellenInfo tabelle in tabellen) {
               bool fgKopfGeschrieben = false;
+              // Taken for every table so the queue stays in step with the tables list.
+              Tuple<string, string> alternative = alternativen.Dequeue();
               fortschritt.ProgressBarSetzen(iTabelle++);
               fortschritt.LabelSetzen(tabelle.Titel);
               // Case-insensitive keys let schema column names match stored field names regardless
@@ -163,6 +165,7 @@ namespace syneVo
               try {
                 fgOk = m_DBPara.SQLAbfrage(sql);
                 if (!fgOk) {
+                  DatenQuelleVerbinden(alteDatenQuelle);
                   return;
                 }
                 OleDbDataReader reader = m_DBPara.Reader;
@@ -182,6 +185,7 @@ namespace syneVo
               }
               catch (Exception ex) {
                 MeldungsFenster.Zeigen(ex);
+                DatenQuelleVerbinden(alteDatenQuelle);
                 return;
               }
               // Taken before matched fields are removed from the hashtable. The reference check at
@@ -287,6 +291,7 @@ namespace syneVo
                       sql = "\r\nSELECT \r\n  IIF(MAX(id) IS NOT NULL, MAX(id) + 1, 1) AS maxid\r\nFROM \r\n  t_sachdaten_felder ";
                       if (!m_DBPara.SQLAbfrage(sql)) {
                         MessageBox.Show("Konnte nächste ID von t_sachdaten_felder nicht ermitteln");
+                        DatenQuelleVerbinden(alteDatenQuelle);
                         return;
                       }
                       if (m_DBPara.Reader.Read()) {
@@ -313,6 +318,7 @@ namespace syneVo
                         fgOk = m_DBPara.SQLAktion(sql);
                       }
                       if (!fgOk) {
+                        DatenQuelleVerbinden(alteDatenQuelle);
                         return;
                       }
                       // The statement text tells an update from an insert. Only those two kinds
@@ -365,11 +371,13 @@ namespace syneVo
                     fgOk = m_DBPara.SQLAktion(string.Format("DELETE FROM T_Sachdaten_Felder WHERE Id in ( {0} )", idListe));
                   }
                   if (!fgOk) {
+                    DatenQuelleVerbinden(alteDatenQuelle);
                     return;
                   }
                 }
                 catch (Exception ex) {
                   MeldungsFenster.Zeigen(ex);
+                  DatenQuelleVerbinden(alteDatenQuelle);
                   return;
                 }
               }
@@ -380,10 +388,12 @@ namespace syneVo
                 sql = string.Format("SELECT 'x' as Anzahl FROM T_Sachdaten_Tabellen WHERE Id = '{0}'", Erweiterungen.AlsTextFuerSql(tabelle.MutterId));
                 fgOk = m_DBPara.SQLAbfrage(sql);
                 if (!fgOk) {
+                  DatenQuelleVerbinden(alteDatenQuelle);
                   return;
                 }
-                // On a miss the reader is left open, and the next query on m_DBPara runs after it.
+                // The reader is closed in both cases before the next query on m_DBPara runs.
                 if (!m_DBPara.Reader.Read()) {
+                  m_DBPara.Reader.Close();
                   if (!fgKopfGeschrieben) {
                     fgKopfGeschrieben = true;
                     protokoll.WriteLine("Tabelle " + tabelle.Id + ":");
@@ -477,9 +487,8 @@ namespace syneVo
 
               // Anzahl der Datensätze zwischen normalem und alternativem SQL vergleichen
               if (fgAnzahlVergleichen) {
-                // Taken in step with the current table. The first pass uses the table's own source
-                // and SQL, the second pass the queued alternative.
-                Tuple<string, string> alternative = alternativen.Dequeue();
+                // The first pass uses the table's own source and SQL, the second pass the queued
+                // alternative.
                 long anzahlOriginal = 0L;
                 // Removes everything from the first OrderByKlausel marker comment to the last,
                 // including the markers. Ordering is not needed for a count and may not be allowed
@@ -513,9 +522,9 @@ namespace syneVo
                     }
                     else {
                       m_DB.Reader.Read();
-                      // Reads the count as a 64-bit integer, which depends on the provider
-                      // returning that type for COUNT(*).
-                      long anzahl = m_DB.Reader.GetInt64(0);
+                      // Converts the count to a 64-bit integer, whatever integer type the
+                      // provider returns for COUNT(*).
+                      long anzahl = Convert.ToInt64(m_DB.Reader.GetValue(0));
                       if (iDurchlauf == 0) {
                         anzahlOriginal = anzahl;
                       }
@@ -750,6 +759,9 @@ namespace syneVo
             }
             sql = PlatzhalterErsetzen(sql);
             if (!m_DB.SQLAbfrage(sql)) {
+              if (!string.IsNullOrWhiteSpace(feld.AbweichendeDatenquelle)) {
+                DatenQuelleVerbinden(datenQuelle);
+              }
               return;
             }
             if (m_DB.Reader.Read()) {
