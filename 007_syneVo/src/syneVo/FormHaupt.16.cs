@@ -251,7 +251,7 @@ namespace syneVo
 
             if (System.Text.RegularExpressions.Regex.IsMatch(FeldTyp, "String|Object|Uri", RegexOptions.IgnoreCase))
             {
-                sOut1 = "'" + sOut1 + "'";
+                sOut1 = "'" + sOut1.Replace("'", "''") + "'";
             }
             else if (System.Text.RegularExpressions.Regex.IsMatch(FeldTyp, "Guid", RegexOptions.IgnoreCase))
             {
@@ -339,7 +339,7 @@ namespace syneVo
                                                                 , m_TabellenInfo.Id
                                                                 , FeldAlias
                                                                 , ""
-                                                                , (System.Text.RegularExpressions.Regex.IsMatch(FeldTyp, "String|Object", RegexOptions.IgnoreCase) && sOut1 != "NULL" ? sOut1.Substring(1, sOut1.Length - 2) : sOut1)
+                                                                , (System.Text.RegularExpressions.Regex.IsMatch(FeldTyp, "String|Object", RegexOptions.IgnoreCase) && sOut1 != "NULL" ? sOut1.Substring(1, sOut1.Length - 2).Replace("''", "'") : sOut1)
                                                                 , FeldTyp
                                                                 , SchluesselFeldWert
                                                                 , m_TabellenInfo.Bezeichner + ": " + m_TabellenInfo.BezeichnerWert
@@ -382,7 +382,7 @@ namespace syneVo
             {
                 FeldAlias = m_DataGridZeile.GetKey(i).ToString();
                 FeldNameAusAlias(FeldAlias, ref sFeld1);
-                string sFeldWert1 = (string)m_DataGridZeile[m_DataGridZeile.GetKey(i)];
+                string sFeldWert1 = (string)m_DataGridZeile[m_DataGridZeile.GetKey(i)] ?? "";
                 Feldreferenz["^" + sFeld1] = sFeldWert1;
             }
 
