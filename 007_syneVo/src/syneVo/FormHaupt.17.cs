@@ -211,6 +211,7 @@ namespace syneVo
                 item = PlatzhalterErsetzen(item);
                 if (!m_DB.SQLAbfrage(item))
                 {
+                    if (!string.IsNullOrWhiteSpace(feldInfo.AbweichendeDatenquelle)) DatenQuelleVerbinden(defaultDatenQuelle);
                     return;
                 }
                 itemList = new List<string>();
@@ -342,6 +343,7 @@ namespace syneVo
                 updateStr = PlatzhalterErsetzen(updateStr);
                 if (!m_DB.SQLAbfrage(updateStr))
                 {
+                    if (!string.IsNullOrWhiteSpace(feldInfo.AbweichendeDatenquelle)) DatenQuelleVerbinden(DatenQuelle);
                     return;
                 }
                 bool fgFound = false;
@@ -424,6 +426,7 @@ namespace syneVo
                 updateStr = PlatzhalterErsetzen(updateStr);
                 if (!m_DB.SQLAbfrage(updateStr))
                 {
+                    if (!string.IsNullOrWhiteSpace(feldInfo.AbweichendeDatenquelle)) DatenQuelleVerbinden(DatenQuelle);
                     return;
                 }
                 string itemVorhanden = cell.FormattedValue.ToString();
@@ -725,6 +728,7 @@ namespace syneVo
 
                 using (WarteMausZeiger mausZeiger = new WarteMausZeiger(this))
                 {
+                    string datenQuelleVorher = m_TabellenInfo.DatenQuelle;
                     try
                     {
                         // Abfrage der Einträge
@@ -745,6 +749,7 @@ namespace syneVo
                         sqlStr = PlatzhalterErsetzen(sqlStr);
                         if (!m_DB.SQLAbfrage(sqlStr))
                         {
+                            if (!String.IsNullOrWhiteSpace(feldInfo.AbweichendeDatenquelle)) DatenQuelleVerbinden(DatenQuelle);
                             return;
                         }
                         var rdr = m_DB.Reader;
@@ -776,6 +781,7 @@ namespace syneVo
                     }
                     catch (Exception ex)
                     {
+                        if (!String.IsNullOrWhiteSpace(feldInfo.AbweichendeDatenquelle)) DatenQuelleVerbinden(datenQuelleVorher);
                         MeldungsFenster.Zeigen(ex);
                         return;
                     }
@@ -787,10 +793,12 @@ namespace syneVo
                 auswahlDialog.m_MultiSelect = false;
                 if (auswahlDialog.ShowDialog() == DialogResult.OK)
                 {
-                    // The dot is turned back into a comma before Convert.ToDecimal, which parses
+                    // The dot is turned into the current culture's decimal separator before parsing
                     // with the current culture. For example, "3.5" becomes "3,5", which a
-                    // comma-decimal culture reads as 3.5.
-                    cell.Value = Convert.ToDecimal(auswahlDialog.m_WerteAus.Replace('.', ','));
+                    // comma-decimal culture reads as 3.5. Text that is no number is kept as is.
+                    string wertAus = auswahlDialog.m_WerteAus.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                    decimal wertDezimal;
+                    cell.Value = decimal.TryParse(wertAus, out wertDezimal) ? (object)wertDezimal : auswahlDialog.m_WerteAus;
                     dataGridView1.RefreshEdit();
                     dataGridView1.EditingPanel.Controls.RemoveByKey("btnEingabefeldVorschläge");
                 }
