@@ -167,9 +167,11 @@ namespace syneVo
 
                             string wert2 = sWert;
                             // Only text-like field types are quoted; other values go into the
-                            // INSERT verbatim, so an empty value there yields an empty literal.
+                            // INSERT verbatim, and an empty value there is written as NULL.
                             if (Regex.IsMatch(fi2.FeldTyp, "String|Object|Uri", RegexOptions.IgnoreCase))
                                wert2 = "'" + (sWert ?? "").Replace("'", "''") + "'";
+                            else if (string.IsNullOrEmpty(sWert))
+                               wert2 = "NULL";
 
                             // sName is reused here to carry the delimited column name for the
                             // INSERT column list.
@@ -372,6 +374,7 @@ namespace syneVo
                     }
 
                     List<string> XMLSpaltenGruppen = new List<string>();
+                    List<int> ExportSpalten = new List<int>();
 
                     foreach (KeyValuePair<int, int> kp in dictionary)
                     {
@@ -416,6 +419,7 @@ namespace syneVo
                         }
 
                         Tabelle.Columns.Add(HeaderText);
+                        ExportSpalten.Add(kp.Value);
                     }
 
                     for (int i = 0; i < dataGridView1.Rows.Count; i++)
@@ -423,9 +427,8 @@ namespace syneVo
                         DataRow Zeile = Tabelle.NewRow();
                         int Spalte = 0;
                         // Row values follow the same display order as the header columns built
-                        // above, including skipped columns, which here would shift cells against
-                        // headers.
-                        foreach (int j in dictionary.Values)
+                        // above, leaving out skipped columns.
+                        foreach (int j in ExportSpalten)
                         {
                             String Text = dataGridView1.Rows[i].Cells[j].FormattedValue.ToString();
                             // Empty formatted text is written as DBNull so the cell stays empty in
@@ -621,8 +624,8 @@ namespace syneVo
                                 }
                             }
                         }
-                        // The reader is closed only after a row was read; in the empty case it
-                        // stays open.
+                        // The reader is closed after a row was read, and likewise in the empty
+                        // case.
                         reader.Close();
                     }
                     else
@@ -641,6 +644,7 @@ namespace syneVo
                                 }
                             }
                         }
+                        reader.Close();
                     }
                 } // foreach
             } 
