@@ -308,13 +308,17 @@ namespace syneVo
       // only completes when a frame is received.
       var letzterTransaktionsTopic = this._subscriberSocket.ReceiveFrameString();
       // The topic frame is compared against the table Id, while the subscription prefix uses
-      // m_AufrufTabelle; when they differ, the first frame is read and no result is set, so the
-      // worker completes with a null result and simply restarts.
+      // m_AufrufTabelle; when they differ, the payload frame is read and discarded and no result is
+      // set, so the worker completes with a null result and simply restarts.
       if (letzterTransaktionsTopic == $"{MasterTabelle}:{m_TabellenInfo.Id}")
       {
         // The second frame carries the master's selected value as text; it becomes e.Result and is
         // handled on the UI thread in RunWorkerCompleted.
         e.Result = this._subscriberSocket.ReceiveFrameString();
+      }
+      else
+      {
+        this._subscriberSocket.ReceiveFrameString();
       }
     }
 
