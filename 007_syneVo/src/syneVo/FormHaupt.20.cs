@@ -451,7 +451,10 @@ WHERE
         if (ListeFeld.Count > 0)
         {
           // Alle abhängigen Datensätze löschen
-          this.DatensaetzeLoeschen(Stufe + 1, TabIdFeld, ListeFeld.ToArray(), ref DatensaetzeLoeschen);
+          if (!this.DatensaetzeLoeschen(Stufe + 1, TabIdFeld, ListeFeld.ToArray(), ref DatensaetzeLoeschen))
+          {
+            return false;
+          }
         }
 
         if (da.m_TabInfo.Historisierung_aktiv)
