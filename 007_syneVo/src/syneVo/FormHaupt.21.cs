@@ -519,6 +519,7 @@ namespace syneVo
 			string Schluessel = string.Empty;
 
             DbDataReader Reader = null;
+			string ursprDatenquelle = m_TabellenInfo.DatenQuelle;
 			try
 			{
 				//Globale SQL-Definition IDKlausel und MutterIdKlausel ersetzen
@@ -552,6 +553,9 @@ namespace syneVo
 			{
                 if (Reader != null && !Reader.IsClosed)
                     Reader.Close();
+
+                if (!string.IsNullOrWhiteSpace(FI.AbweichendeDatenquelle))
+                	DatenQuelleVerbinden (ursprDatenquelle);
                             
 				SYVELIO.MeldungsFenster.Zeigen(Ex);
 			}
@@ -633,9 +637,12 @@ namespace syneVo
 
 			string SQL = string.Format("DELETE FROM T_Vwg_DataGrid_Spalten WHERE AnmeldeName = '{0}' AND TabellenId = '{1}' ", SYVELIO.Erweiterungen.AlsTextFuerSql(Environment.UserName), m_TabellenInfo.Id);
 			if (m_DBParaKunde.SQLAktion(SQL) == false)
+			{
+				m_DBParaKunde.TransaktionAbbrechen();
 				return;
+			}
 
-			// When nothing was deleted, the transaction is neither committed nor rolled back.
+			// When nothing was deleted, the transaction is simply ended.
 			if (m_DBParaKunde.DatensaetzeBetroffen != 0)
 			{
 				if (MessageBox.Show(m_Dol.Ueb("UDV", "Möchten Sie Ihre persönlichen Einstellungen wirklich löschen?"), m_Dol.Ueb("UDV", "Darstellung der Spalten in der Tabelle"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
@@ -646,6 +653,8 @@ namespace syneVo
 				m_DBParaKunde.TransaktionBeenden();
 				cmTabelleNeuLaden(null, null, false);
 			}
+			else
+				m_DBParaKunde.TransaktionBeenden();
 		}
 
         private void cmSuchen_Click(object sender, EventArgs e)
