@@ -60,5 +60,19 @@ namespace Tests.Hauptfenster
             Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Name == "FormFarbschema");
             Assert.Empty(Meldungen);
         }
+
+        [Fact]
+        public void FarbspalteUeberspringtUnvollstaendigeUndZuGrosseWerte()
+        {
+            // Farbe aus der Datenbank ("r,g,b"): Aachen zwei Teile, Bonn über 255, Celle gültig
+            Starten("UPDATE T_Sachdaten_Tabellen SET SQL = 'SELECT id, name, einwohner, farbe FROM orte' WHERE Id = 'Orte';\n" +
+                    Feld("Orte", "farbe", "String", 4, "farbe") +
+                    "UPDATE T_Sachdaten_Felder SET Steuerelement = 'Eingabefeld_Farbe' WHERE TabellenId = 'Orte' AND FeldName = 'farbe';\n",
+                    "ALTER TABLE orte ADD COLUMN farbe TEXT; UPDATE orte SET farbe = '10,20' WHERE id = 1; " +
+                    "UPDATE orte SET farbe = '300,0,0' WHERE id = 2; UPDATE orte SET farbe = '0,128,0' WHERE id = 3;");
+            Assert.Empty(Meldungen);
+            Assert.Equal(new[] { Color.Empty, Color.Empty, Color.FromArgb(0, 128, 0) },
+                Enumerable.Range(0, 3).Select(i => Zelle(i, "farbe").Style.BackColor));
+        }
     }
 }

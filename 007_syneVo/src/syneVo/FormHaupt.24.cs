@@ -709,12 +709,13 @@ ORDER BY 3, 4 DESC
 							if(fWert.Contains(","))
 							{
 								string[] farbparameter = fWert.Split(',');
-								// The comma form needs at least three parts; fewer throw
-								// IndexOutOfRange, which is not caught here.
+								// The comma form needs at least three parts; shorter values are
+								// skipped.
+								if(farbparameter.Length < 3) { continue; }
 								int r = IntAusString(farbparameter[0]);
 								int g = IntAusString(farbparameter[1]);
 								int b = IntAusString(farbparameter[2]);
-								if(r != int.MinValue && g != int.MinValue && b != int.MinValue)
+								if(r >= 0 && r <= 255 && g >= 0 && g <= 255 && b >= 0 && b <= 255)
 								{
 									dataGridView1.Rows[i].Cells[j].Style.BackColor = Color.FromArgb(r, g, b);
 								}
