@@ -112,6 +112,26 @@ namespace Tests.Hauptfenster
         }
 
         [Fact]
+        public void ReferenzDokumentenverwaltungInVersion2KommtAufVersion4()
+        {
+            // Referenz-Dokumentenverwaltung neben dem Ordner der Parameterdatenbank, in Version 2 (ohne "verschluesselt")
+            _dokuVwg = Path.Combine(Ordner, "Dokumentenverwaltung", "Referenzdokumente", "cvReferenzDokuVwg.mdb");
+            Directory.CreateDirectory(Path.GetDirectoryName(_dokuVwg));
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(_dokuVwg,
+                "CREATE TABLE T_Dokumente (DokuId COUNTER PRIMARY KEY, Ordner TEXT(255), Bezeichnung TEXT(255), DateiName TEXT(255));\n" +
+                "CREATE TABLE T_Parameter_Allgemein (ParaName TEXT(255) PRIMARY KEY, ParaWert MEMO, Bemerkung MEMO);\n" +
+                "CREATE TABLE T_Parameter_Feldnamen (ID COUNTER PRIMARY KEY, FeldName TEXT(255), FeldBeschreibung TEXT(255), editierbar BIT, sichtbar BIT);\n" +
+                "INSERT INTO T_Parameter_Allgemein (ParaName, ParaWert, Bemerkung) VALUES ('Parameter > Version', '2', '');\n" +
+                "INSERT INTO T_Parameter_Allgemein (ParaName, ParaWert, Bemerkung) VALUES ('DataGrid > SQL', '', '');\n");
+            Starten();
+            Assert.Empty(Meldungen);
+
+            // ein Schritt bis Version 4: der nächste Start fügt die Spalte nicht noch einmal hinzu
+            Assert.Equal(new[] { "4" }, Wert("SELECT ParaWert FROM T_Parameter_Allgemein WHERE ParaName = 'Parameter > Version'"));
+            Assert.Equal(new[] { "verschluesselt" }, Wert("SELECT FeldName FROM T_Parameter_Feldnamen"));
+        }
+
+        [Fact]
         public void DoppelklickOeffnetDasDokument()
         {
             DokuVwgStarten("INSERT INTO T_Dokumente (Bezeichnung, DateiName, UDVBezeichnerPfad) VALUES ('Foto', 'foto.jpg', '[Ort: Aachen]');\n");

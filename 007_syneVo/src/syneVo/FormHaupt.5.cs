@@ -693,12 +693,13 @@ SET
   bemerkung = '{1}' 
 WHERE 
   paraname = 'Parameter > Version' ";
-      // Every version below 4 goes through this single block, which increments nVersion once and
-      // uses the result as both the dictionary key and the value written. Its statements must cope
+      // Every version below 4 goes through this single block, which sets nVersion to 4 and
+      // uses it as both the dictionary key and the value written. Its statements must cope
       // with whatever schema the stored version implies.
       if (nVersion < 4) {
         List<string> ltSQL = new List<string>();
-        dicUpdateSQL.Add(++nVersion, ltSQL);
+        nVersion = 4;
+        dicUpdateSQL.Add(nVersion, ltSQL);
         ltSQL.Add(@"
 ALTER TABLE t_dokumente
 ADD COLUMN verschluesselt bit DEFAULT false ");
@@ -773,7 +774,7 @@ WHERE
         }
         m_DBReferenzDoku.TransaktionBeenden();
       }
-      // nVersion here is the value after the single increment above, and it is the number shown in
+      // nVersion here is the target version set above, and it is the number shown in
       // the message.
       MessageBox.Show(string.Format(m_Dol.Ueb("Referenzdokumente", "Parameterversion der Referenz-Dokumentenverwaltung auf {0} aktualisiert"), nVersion),
                       "cvDokuVwg.mdb", MessageBoxButtons.OK, MessageBoxIcon.Information);
