@@ -40,5 +40,22 @@ namespace Tests.Hauptfenster
             Assert.Equal(new[] { "Aachen", "Bonn", "Celle", "Dorf" }, Spalte("Name"));
             Assert.Empty(Meldungen);
         }
+
+        [Fact]
+        public void NachbereitungEinesNeuenDatensatzesMitHochkommaImTextschluessel()
+        {
+            // Schlüssel ist der Name; die Nachbereitung setzt die Einwohner des neuen Orts
+            Starten("UPDATE T_Sachdaten_Tabellen SET SchlüsselFeld = 'name', SQL_Neu = 'SELECT max(id) + 1 AS id FROM orte', " +
+                    "SQL_Neu_Nachbereitung = 'UPDATE orte SET einwohner = 1 WHERE name = ''^Id''' WHERE Id = 'Orte';\n");
+            var eigFen = Privat<PropertyGridEx.PropertyGridEx>(Form, "EigFen");
+            PropertyGridEx.CustomProperty Eigenschaft(string name) => eigFen.Item.Cast<PropertyGridEx.CustomProperty>().Single(p => p.Name == name);
+            Taste(Keys.Control | Keys.M);
+            Klick("bnDatensatzNeu");
+            Eigenschaft("Name").Value = "Jack's Hof";
+            Klick("bnDatensatzOk");
+            Assert.Empty(Meldungen);
+            Assert.Equal(new[] { "Aachen", "Bonn", "Celle", "Jack's Hof" }, Spalte("Name"));
+            Assert.Equal("1", Spalte("Einwohner")[3]);
+        }
     }
 }

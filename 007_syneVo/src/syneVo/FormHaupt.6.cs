@@ -361,6 +361,10 @@ namespace syneVo
 		public bool HoleTabellenRechte()
 		{
 			string text = System.Environment.UserName;
+			if (!string.IsNullOrEmpty(this.m_StandardAnwender))
+			{
+				text = this.m_StandardAnwender;
+			}
 			if (this.m_TabellenRechte != null)
 			{
 				this.m_TabellenRechte.Clear();
@@ -458,7 +462,7 @@ namespace syneVo
 						// quotes.
 						if (Regex.IsMatch(this.m_TabellenInfo.SchluesselFeld_Typ, "String|Object|Uri", RegexOptions.IgnoreCase) && SchluesselWert != "" && SchluesselWert.Substring(0, 1) != "'")
 						{
-							SchluesselWert = "'" + SchluesselWert + "'";
+							SchluesselWert = "'" + SchluesselWert.AlsTextFuerSql() + "'";
 						}
 						text3 = Regex.Replace(text3, "'?\\^Id'?", SchluesselWert);
 						if (!string.IsNullOrEmpty(this.m_TabellenInfo.MutterId))
@@ -561,7 +565,7 @@ namespace syneVo
 				{
 					// For text keys, ^Id with or without surrounding quotes becomes a single
 					// quoted value.
-					text = Regex.Replace(input, "'?\\^Id('|\\b)", "'" + SchluesselWertEin + "'");
+					text = Regex.Replace(input, "'?\\^Id('|\\b)", "'" + SchluesselWertEin.AlsTextFuerSql() + "'");
 				}
 				else
 				{
