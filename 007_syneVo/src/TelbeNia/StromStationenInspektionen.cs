@@ -772,7 +772,7 @@ WHERE
                     if (!m_DBDoku.SQLAbfrage(SQLInsDoku))
                     {
                         if (m_Log != null)
-                          m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Warnung, string.Format("      \t  Dokumente einlesen fehlgeschlagen! SQL: " + SQLInsDoku));
+                          m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Warnung, string.Format("      \t  Dokumente einlesen fehlgeschlagen! SQL: {0}", SQLInsDoku));
                         if (m_DBDoku.Reader != null)
                           m_DBDoku.Reader.Close();
                         return false;
