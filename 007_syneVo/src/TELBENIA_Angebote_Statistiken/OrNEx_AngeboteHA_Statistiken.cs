@@ -9,7 +9,8 @@ namespace TELBENIA_Angebote_Statistiken
         /// <summary>
         /// Builds the monthly statistics workbook for offers, orders and completions per branch and
         /// then shows it in Excel. Monat is a month number as text, for example "3" or "03".
-        /// Returns false as soon as any of the three project queries fails.
+        /// Returns false as soon as any of the three project queries fails or the workbook cannot be
+        /// created.
         /// </summary>
         public bool ExportiereStatistik(string Monat, string oracle_Datenbank)
         {
@@ -266,6 +267,7 @@ namespace TELBENIA_Angebote_Statistiken
             Excelzeug _excel = new Excelzeug();
             //erst alle Tabellen (Arbeitsblätter) in der xlsx-Datei anlegen!
             Microsoft.Office.Interop.Excel.Application ExcelApp = _excel.xlsNeueExcelDatei(neuteDatei);
+            if (ExcelApp == null) return false;
 
             // All sheets are created first, walking the branch list in reverse order. Values and
             // pie charts are written in a second pass in forward order, after every sheet exists.
