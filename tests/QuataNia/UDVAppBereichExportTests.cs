@@ -184,6 +184,7 @@ namespace Tests.QuataNia
         /// </summary>
         [Theory]
         [InlineData("Double")]
+        [InlineData("Int64")]
         public void LeeresZahlenfeldWirdNull(string feldTyp)
         {
             using (syneVo.FormHaupt form = Anlegen("1"))

@@ -456,6 +456,9 @@ namespace syneVo
                     case "Double":
                     case "Single":
                     case "Decimal":
+                    case "Int16":
+                    case "Int32":
+                    case "Int64":
                         tmpWert = tmpWert.Replace(",", ".");
                         if (tmpWert == "-") tmpWert = "NULL"; // Nur einzelne - rausfiltern
                         if (tmpWert == ".") tmpWert = "NULL"; // Nur einzelne . rausfiltern
