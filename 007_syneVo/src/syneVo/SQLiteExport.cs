@@ -1494,6 +1494,7 @@ ORDER BY
             if (string.Compare(m_DatenQuellenName, DatenQuellenName, true) == 0)    /// noch verbunden?
                 return true;
             m_DB.Schliessen();
+            m_DatenQuellenName = "";
 
             String sConnString = "";
             String sDB_Provider = "";
@@ -1524,7 +1525,6 @@ ORDER BY
                             sConnString = sConnString.Replace("^JetProvider", m_JetProvider);
                     }
                 }
-                m_DatenQuellenName = DatenQuellenName;
 
                 if (sDBMS == "Jet")
                 {
@@ -1553,6 +1553,7 @@ ORDER BY
                 m_DB = new DBFactory();
                 if (!m_DB.Verbinden(sDB_Provider, sConnString))
                     return false;
+                m_DatenQuellenName = DatenQuellenName;
 
             }
             catch (Exception ex)
