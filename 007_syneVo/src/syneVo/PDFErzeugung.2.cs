@@ -470,6 +470,7 @@ ORDER BY
 				// No rows is not an error; the list simply stays empty.
 				if (!m_DBPara.Reader.HasRows)
 				{
+					m_DBPara.Reader.Close();
 					return true;
 				}
 
