@@ -149,6 +149,8 @@ namespace syneVo
 
                             if (frmHpt.m_DB.SQLAbfrage(fi.Referenz_SQL.Replace("^MutterIdKlausel", "").Replace("^IdKlausel", "")) == false)
                             {
+                                if (!string.IsNullOrWhiteSpace(fi.AbweichendeDatenquelle))
+                                    frmHpt.DatenQuelleVerbinden(OrigDatenQuelle);
                                 return "";
                             }
                             else
