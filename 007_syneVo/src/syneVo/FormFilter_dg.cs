@@ -799,6 +799,8 @@ ORDER BY 1";
 				// can be mapped.
 				if(!m_FormHaupt.m_DB.SQLAbfrage(fieinf.Referenz_SQL.Replace("^MutterIdKlausel", "").Replace("^IdKlausel", "")))
 				{
+					if (!String.IsNullOrWhiteSpace(fieinf.AbweichendeDatenquelle))
+						m_FormHaupt.DatenQuelleVerbinden(ds);
 					return;
 				}
 				rdr = m_FormHaupt.m_DB.Reader;
