@@ -2243,9 +2243,9 @@ ORDER BY
                     for (int i = 1; i < AlleDoppeltenKabel.Count; i++)
                     {
                         // IDs are joined unquoted into NOT IN, so they must be numeric. For
-                        // example, IDs 7, 9 and 12 give "7, 9, 12". A very long list can exceed
-                        // Oracle's limit of 1000 entries in a NOT IN list.
-                        DoppelteKabelNummern = string.Format("{0}, {1}", DoppelteKabelNummern, AlleDoppeltenKabel[i].m_Id);
+                        // example, IDs 7, 9 and 12 give "7, 9, 12". Every 1000 entries a new
+                        // NOT IN list is started, since Oracle allows no more in one list.
+                        DoppelteKabelNummern = string.Format(i % 1000 == 0 ? "{0}) AND k.ID NOT IN ({1}" : "{0}, {1}", DoppelteKabelNummern, AlleDoppeltenKabel[i].m_Id);
                     }
                 }
                 SQL = string.Format(@"
