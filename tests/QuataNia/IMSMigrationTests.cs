@@ -183,6 +183,21 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void OhneGeloeschteTabellenWirdNichtsMigriert()
+        {
+            KupferDaten();
+            OracleSql("DROP TABLE T_CU_DIENSTE_VERFOLGEN");
+            using (syneVo.FormHaupt form = Datenquellen())
+            {
+                Sonderfunktion(form, "IMS CU Migration");
+                FortschrittSchliessen();
+
+                Assert.Equal(new[] { "99|aus einem früheren Lauf" }, OracleZeilen("SELECT NUMMER, NAME FROM T_CU_KNOTEN").Select(z => string.Join("|", z)));
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void KupferMigrationNurImSchreibmodus()
         {
             KupferDaten();

@@ -256,9 +256,9 @@ namespace QuataNia
             // ProgressBar.Value exceed Maximum, which throws.
             FortschrittInit(19);
 
-            // Every insert step below returns true even when its SQL fails; the failure is only
-            // logged as a warning. So the chain stops only when a check query fails, and later
-            // steps then run against partly filled tables.
+            // Deleting the tables and inserting the nodes stop the chain when their SQL fails.
+            // Every later insert step returns true even then; the failure is only logged as a
+            // warning, and later steps run against partly filled tables.
             if (!LoescheTabellen())
             {
                 m_fgZeigeLog = true;
@@ -368,8 +368,8 @@ namespace QuataNia
         }
 
         /// <summary>
-        /// Empties all target tables so the migration can be repeated. A failed delete is only
-        /// logged, and the inserts then run on top of the old data.
+        /// Empties all target tables so the migration can be repeated. A failed delete is logged
+        /// and stops the migration.
         /// </summary>
         private bool LoescheTabellen()
         {
@@ -383,8 +383,11 @@ namespace QuataNia
 
             string SQL = GibSQLTabellenLoeschen();
             if (!SQLsAusfuehren(SQL))
+            {
                 if (m_Log != null)
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.WARNUNG, string.Format("      \t  Tabellen konnten nicht geloescht werden!"));
+                return false;
+            }
 
             if (m_Log != null)
                 m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.INFO, "  ENDE: \t- TABELLEN LOESCHEN -");
@@ -464,8 +467,11 @@ namespace QuataNia
 
             string SQL = GibSQLKnotenEinfuegen();
             if (!SQLsAusfuehren(SQL))
+            {
                 if (m_Log != null)
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.WARNUNG, string.Format("      \t  Knoten konnten nicht eingefuegt werden!"));
+                return false;
+            }
 
             if (m_Log != null)
                 m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.INFO, "  ENDE: \t- KNOTEN EINFUEGEN -");
