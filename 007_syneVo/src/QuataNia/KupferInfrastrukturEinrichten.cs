@@ -707,13 +707,14 @@ namespace QuataNia
     }
 
     /// <summary>
-    /// Both Cancel and closing the window call Beenden. FormSchliessen calls Close(), which raises
-    /// FormClosing, so after OK, Beenden runs as well.
+    /// Both Cancel and closing the window call Beenden. FormSchliessen clears the field before it
+    /// calls Close(), so the FormClosing it raises does not run Beenden again.
     /// </summary>
     private void FormKupferInfrastrukturEinrichten_Close(Object sender, FormClosingEventArgs e)
     {
       // Beenden
-      Beenden();
+      if (m_FormKupferInfrastrukturEinrichten != null)
+        Beenden();
     }
 
     /// <summary>
@@ -730,8 +731,8 @@ namespace QuataNia
     }
 
     /// <summary>
-    /// The window position has to be saved before Close(). The reference is then cleared so the
-    /// closed form is not used again.
+    /// The window position has to be saved before Close(). The reference is cleared before
+    /// Close() so the closing handler does not run Beenden again.
     /// </summary>
     private bool FormSchliessen()
     {
@@ -740,8 +741,9 @@ namespace QuataNia
         // Position speichern
         DiensteAllgemein.FormPositionSchreiben(m_FormKupferInfrastrukturEinrichten, m_FormHaupt.m_DBParaKunde);
         // Form schliessen
-        m_FormKupferInfrastrukturEinrichten.Close();
+        var form = m_FormKupferInfrastrukturEinrichten;
         m_FormKupferInfrastrukturEinrichten = null;
+        form.Close();
       }
       catch (Exception Ausnahme)
       {
