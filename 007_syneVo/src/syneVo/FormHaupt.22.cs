@@ -52,7 +52,7 @@ namespace syneVo
           this.NaechstenGleichenWertFokussieren(e.Modifiers == Keys.Control ? FormHaupt.Suchrichtung.NachUnten : FormHaupt.Suchrichtung.NachOben, -1);
         e.Handled = true;
       }
-      else if (e.KeyCode == Keys.R && e.Modifiers == Keys.Control && (this.bnErsetzen.Enabled || this.dataGridView1.CurrentCell.OwningColumn.Name == this._tagManager.SpaltenName) || e.KeyCode == Keys.H && e.Modifiers == Keys.Control && (this.bnErsetzen.Enabled || this.dataGridView1.CurrentCell.OwningColumn.Name == this._tagManager.SpaltenName))
+      else if (e.KeyCode == Keys.R && e.Modifiers == Keys.Control && (this.bnErsetzen.Enabled || this.dataGridView1.CurrentCell?.OwningColumn.Name == this._tagManager.SpaltenName) || e.KeyCode == Keys.H && e.Modifiers == Keys.Control && (this.bnErsetzen.Enabled || this.dataGridView1.CurrentCell?.OwningColumn.Name == this._tagManager.SpaltenName))
       {
         this.bnErsetzen_Click((object) null, (EventArgs) null);
         e.Handled = true;
