@@ -260,7 +260,7 @@ namespace syneVo
       string index = this.m_SchluesselWert.ToString();
       Type type = this.m_SchluesselWert.GetType();
       if (type.Name == "String" || type.Name == "Guid")
-        index = string.Format("'{0}'", (object) index);
+        index = string.Format("'{0}'", (object) index.AlsTextFuerSql());
       // The pattern also swallows quotes around the placeholder, so '^Id' and ^Id give the same
       // result. A String or Guid key is quoted, and any other key type is inserted bare. With key
       // 42, "id = '^Id'" becomes "id = 42".
