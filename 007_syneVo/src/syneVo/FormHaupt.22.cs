@@ -414,10 +414,18 @@ namespace syneVo
       if (File.Exists(path))
       {
         string input = "";
-        using (StreamReader streamReader = new StreamReader(path, Encoding.Default))
+        try
         {
-          if (!streamReader.EndOfStream)
-            input = streamReader.ReadLine();
+          using (StreamReader streamReader = new StreamReader(path, Encoding.Default))
+          {
+            if (!streamReader.EndOfStream)
+              input = streamReader.ReadLine();
+          }
+        }
+        catch (System.Exception)
+        {
+          this.timerUdvMobil.Start();
+          return;
         }
         string[] strArray1 = Regex.Split(input, ";");
         if (strArray1.Length == 2)
