@@ -618,7 +618,7 @@ namespace syneVo
         }
         if (!string.IsNullOrEmpty(udvMobilTextGrößen.FontThemenBaum))
         {
-          this.BaumTabellen.Font = new Font(udvMobilTextGrößen.FontThemenBaum, udvMobilTextGrößen.TextGroesseThemenBaum);
+          this.BaumTabellen.Font = new Font(udvMobilTextGrößen.FontThemenBaum, this.BaumTabellen.Font.Size);
           SetzeFontParameter("Font Baum Tabellen", udvMobilTextGrößen.FontThemenBaum);
         }
         if ((double) udvMobilTextGrößen.TextGroesseTabelle > 0.0 && (double) this.dataGridView1.DefaultCellStyle.Font.Size != (double) udvMobilTextGrößen.TextGroesseTabelle)
