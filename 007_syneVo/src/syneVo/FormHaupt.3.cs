@@ -476,10 +476,9 @@ CREATE TABLE `T_Allgemeine_Parameter`
                         var SichtbarJaNein = "true";
                         if (!Visible) SichtbarJaNein = "false";
 
-                        // Width is put into the SQL through the current culture. Under a German
-                        // locale 12.5 is written as "12,5", which adds an extra value to the
-                        // VALUES list.
-                        _SQL = $"INSERT INTO T_Vwg_DataGrid_Spalten (\tAnmeldeName, TabellenId, FeldAlias, Width, DisplayIndex, Visible ) VALUES( '{AnmeldeName.AlsTextFuerSql()}', '{TabellenId.AlsTextFuerSql()}', '{FeldAlias.AlsTextFuerSql()}', {Width}, {DisplayIndex}, {SichtbarJaNein} ) ";
+                        // Width is put into the SQL with the invariant culture, so 12.5 is always
+                        // written with '.' as the decimal separator.
+                        _SQL = $"INSERT INTO T_Vwg_DataGrid_Spalten (\tAnmeldeName, TabellenId, FeldAlias, Width, DisplayIndex, Visible ) VALUES( '{AnmeldeName.AlsTextFuerSql()}', '{TabellenId.AlsTextFuerSql()}', '{FeldAlias.AlsTextFuerSql()}', {Width.ToString(CultureInfo.InvariantCulture)}, {DisplayIndex}, {SichtbarJaNein} ) ";
 
                         Ergebnis = m_DBParaKunde.SQLAktion(_SQL);
                         // Returning here leaves the reader open and the source table intact. The
