@@ -856,9 +856,9 @@ CREATE TABLE T_Vwg_DataGrid_Tabellenkonfiguration
             // Reader is closed before schema changes and further queries are run on this
             // connection.
             if (!m_DBPara.Reader.IsClosed) m_DBPara.Reader.Close();
-            // This toggles the flag instead of setting it. It undoes the false set during the grid
-            // column transfer only when that branch actually ran.
-            m_DBPara.FehlerMeldungAusgeben = !m_DBPara.FehlerMeldungAusgeben;
+            // Error messages are switched back on, undoing the false set during the grid column
+            // transfer if that branch ran.
+            m_DBPara.FehlerMeldungAusgeben = true;
 
             m_DBParaKunde.FehlerMeldungAusgeben = false;
             // Test, ob Tabelle vorhanden
