@@ -1431,10 +1431,11 @@ INSERT INTO `T_Parameter_Feldnamen` (`ID`,`FeldName`,`FeldBeschreibung`,`editier
                         {
                             MeldungsFenster.Zeigen("Bereinigung kann nicht durchgeführt werden! Der Vorgang wird abgebrochen.");
                             m_DBPara?.Schliessen();
-                            // Close from inside Load does not stop this method. The code below
-                            // still runs after closing has been requested.
+                            // Close from inside Load does not stop this method, so it returns
+                            // right after closing has been requested.
                             UDVSchliessen(CloseReason.None);
                             Close();
+                            return;
                         }
                         else
                         {
@@ -1474,6 +1475,7 @@ INSERT INTO `T_Parameter_Feldnamen` (`ID`,`FeldName`,`FeldBeschreibung`,`editier
                                 m_DBPara?.Schliessen();
                                 UDVSchliessen(CloseReason.None);
                                 Close();
+                                return;
                             }
                             else
                             {
