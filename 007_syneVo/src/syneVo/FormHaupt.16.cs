@@ -262,7 +262,7 @@ namespace syneVo
             {
                 if (SchluesselFeldWert != "" && SchluesselFeldWert.Substring(0, 1) != "'")
                 {
-                    SchluesselFeldWert = "'" + SchluesselFeldWert + "'";
+                    SchluesselFeldWert = "'" + SchluesselFeldWert.Replace("'", "''") + "'";
                 }
             }
             else if (System.Text.RegularExpressions.Regex.IsMatch(m_TabellenInfo.SchluesselFeld_Typ, "Guid", RegexOptions.IgnoreCase))
