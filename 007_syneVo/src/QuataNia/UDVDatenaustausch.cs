@@ -296,8 +296,18 @@ namespace QuataNia
                     bool fgCancelTrigger = false;
                     m_tbStatus.AppendText("Starte Import. Dies kann einige Minuten dauern..." + "\r\n" + "\r\n");
                     // On failure Import has already set the flag back to "0" itself, so the
-                    // lock does not stay set.
-                    if (!ImportUDVApp.Import(ref fgCancelTrigger, m_tbStatus))
+                    // lock does not stay set; if it throws, the flag is set back here.
+                    bool fgImportOK;
+                    try
+                    {
+                        fgImportOK = ImportUDVApp.Import(ref fgCancelTrigger, m_tbStatus);
+                    }
+                    catch
+                    {
+                        ImportUDVApp.SetzeImportParameter("0");
+                        throw;
+                    }
+                    if (!fgImportOK)
                     {
                         m_tbStatus.AppendText("Beim Import ist ein Fehler aufgetreten!" + "\r\n" + "\r\n");
                         m_fgFehlerAufgetreten = true;
