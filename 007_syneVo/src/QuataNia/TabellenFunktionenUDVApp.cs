@@ -445,9 +445,17 @@ namespace QuataNia
 			}
 
 			bool fgExternAusfuehren = false;
-			if (!Export(ref fgExternAusfuehren))
+			try
 			{
-				return false; // Export hat seine eventuellen Fehlemeldungen schon selber erledigt!?
+				if (!Export(ref fgExternAusfuehren))
+				{
+					return false; // Export hat seine eventuellen Fehlemeldungen schon selber erledigt!?
+				}
+			}
+			catch
+			{
+				SetzeExportParameter("0");
+				throw;
 			}
 
 			if (!SetzeExportParameter("0"))
