@@ -339,7 +339,7 @@ namespace QuataNia
 --  DDL for Table T_{m_tbTabelleSchnappschuesse.Text}
 --------------------------------------------------------
 
-  CREATE TABLE UDVAPPS.T_{m_tbTabelleSchnappschuesse.Text} 
+  CREATE TABLE {m_DBBenutzer}.T_{m_tbTabelleSchnappschuesse.Text} 
    (	ID_GUID VARCHAR2(50 BYTE) DEFAULT RAWTOHEX(SYS_GUID()), 
 	DATENQUELLE VARCHAR2(255 BYTE), 
 	TABELLE VARCHAR2(255 BYTE), 
@@ -366,15 +366,15 @@ namespace QuataNia
 --  DDL for Index PK_{m_tbTabelleSchnappschuesse.Text}
 --------------------------------------------------------
 
-  CREATE UNIQUE INDEX UDVAPPS.PK_{m_tbTabelleSchnappschuesse.Text} ON UDVAPPS.T_{m_tbTabelleSchnappschuesse.Text} (ID_GUID) 
+  CREATE UNIQUE INDEX {m_DBBenutzer}.PK_{m_tbTabelleSchnappschuesse.Text} ON {m_DBBenutzer}.T_{m_tbTabelleSchnappschuesse.Text} (ID_GUID) 
   ;
 --------------------------------------------------------
 --  Constraints for Table T_{m_tbTabelleSchnappschuesse.Text}
 --------------------------------------------------------
 
-  ALTER TABLE UDVAPPS.T_{m_tbTabelleSchnappschuesse.Text} ADD CONSTRAINT PK_{m_tbTabelleSchnappschuesse.Text} PRIMARY KEY (ID_GUID)
+  ALTER TABLE {m_DBBenutzer}.T_{m_tbTabelleSchnappschuesse.Text} ADD CONSTRAINT PK_{m_tbTabelleSchnappschuesse.Text} PRIMARY KEY (ID_GUID)
   USING INDEX  ENABLE;
-  ALTER TABLE UDVAPPS.T_{m_tbTabelleSchnappschuesse.Text} MODIFY (ID_GUID NOT NULL ENABLE);
+  ALTER TABLE {m_DBBenutzer}.T_{m_tbTabelleSchnappschuesse.Text} MODIFY (ID_GUID NOT NULL ENABLE);
 
 ";
 
