@@ -282,8 +282,8 @@ namespace QuataNia
                                     "  AND `FELD` = {4}\r\n" +
                                     "  AND `AKTION` = {5}\r\n" +
                                     "  AND `BENUTZER` = {6}\r\n" +
-                                    "  AND `DATUM` >= TO_DATE({7}, 'DD.MM.YYYY')\r\n" +
-                                    "  AND `UHRZEIT` >= {8}\r\n" +
+                                    "  AND (`DATUM` > TO_DATE({7}, 'DD.MM.YYYY')\r\n" +
+                                    "    OR (`DATUM` = TO_DATE({7}, 'DD.MM.YYYY') AND `UHRZEIT` >= {8}))\r\n" +
                                     "ORDER BY\r\n" +
                                     "  `DATUM`,\r\n" +
                                     "  `UHRZEIT`",
@@ -349,8 +349,8 @@ namespace QuataNia
                                         "  AND `FELD` = {4}\r\n" +
                                         "  AND `AKTION` = {5}\r\n" +
                                         "  AND `BENUTZER` = {6}\r\n" +
-                                        "  AND `DATUM` >= TO_DATE({7}, 'DD.MM.YYYY')\r\n" +
-                                        "  AND `UHRZEIT` >= {8}\r\n" +
+                                        "  AND (`DATUM` > TO_DATE({7}, 'DD.MM.YYYY')\r\n" +
+                                        "    OR (`DATUM` = TO_DATE({7}, 'DD.MM.YYYY') AND `UHRZEIT` >= {8}))\r\n" +
                                         "ORDER BY\r\n" +
                                         "  `DATUM`,\r\n" +
                                         "  `UHRZEIT`",
