@@ -226,8 +226,8 @@ WHERE
   AND `FELD` = {sFeldName}
   AND `AKTION` = {sAktion}
   AND `BENUTZER` = {sBenutzer}
-  AND `DATUM` >= TO_DATE({sDatum}, 'DD.MM.YYYY')
-  AND `UHRZEIT` >= {sUhrzeit}
+  AND (`DATUM` > TO_DATE({sDatum}, 'DD.MM.YYYY')
+    OR (`DATUM` = TO_DATE({sDatum}, 'DD.MM.YYYY') AND `UHRZEIT` >= {sUhrzeit}))
 ORDER BY
   `DATUM`,
   `UHRZEIT`";
@@ -272,8 +272,8 @@ WHERE
   AND `FELD` = {sFeldName.ToUpper()}
   AND `AKTION` = {sAktion}
   AND `BENUTZER` = {sBenutzer}
-  AND `DATUM` >= TO_DATE({sDatum}, 'DD.MM.YYYY')
-  AND `UHRZEIT` >= {sUhrzeit}
+  AND (`DATUM` > TO_DATE({sDatum}, 'DD.MM.YYYY')
+    OR (`DATUM` = TO_DATE({sDatum}, 'DD.MM.YYYY') AND `UHRZEIT` >= {sUhrzeit}))
 ORDER BY
   `DATUM`,
   `UHRZEIT`";
