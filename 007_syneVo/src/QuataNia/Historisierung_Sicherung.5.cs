@@ -740,8 +740,8 @@ WHERE
   AND `FELD` = {4}
   AND `AKTION` = {5}
   AND `BENUTZER` = {6}
-  AND `DATUM` >= TO_DATE({7}, 'DD.MM.YYYY')
-  AND `UHRZEIT` >= {8}
+  AND (`DATUM` > TO_DATE({7}, 'DD.MM.YYYY')
+    OR (`DATUM` = TO_DATE({7}, 'DD.MM.YYYY') AND `UHRZEIT` >= {8}))
 ORDER BY
   `DATUM`,
   `UHRZEIT`",
@@ -792,8 +792,8 @@ WHERE
   AND `FELD` = {4}
   AND `AKTION` = {5}
   AND `BENUTZER` = {6}
-  AND `DATUM` >= TO_DATE({7}, 'DD.MM.YYYY')
-  AND `UHRZEIT` >= {8}
+  AND (`DATUM` > TO_DATE({7}, 'DD.MM.YYYY')
+    OR (`DATUM` = TO_DATE({7}, 'DD.MM.YYYY') AND `UHRZEIT` >= {8}))
 ORDER BY
   `DATUM`,
   `UHRZEIT`",
