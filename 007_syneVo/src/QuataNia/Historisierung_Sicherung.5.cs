@@ -666,7 +666,7 @@ ORDER BY
                 if (m_Hierarchien[i].m_FeldName == oDS.m_Feld)
                   iAnfang = i;
 
-                if (iAnfang > -1 && i > 0 && m_Hierarchien[i].m_Name != m_Hierarchien[i - 1].m_Name)
+                if (iAnfang > -1 && i > iAnfang && m_Hierarchien[i].m_Name != m_Hierarchien[i - 1].m_Name)
                 {
                   iEnde = i - 1;
                   break;
