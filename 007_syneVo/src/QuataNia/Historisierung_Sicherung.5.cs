@@ -627,7 +627,8 @@ ORDER BY
 
                     FormHaupt.HierarchieEintrag oHE = new FormHaupt.HierarchieEintrag();
                     oHE.m_FeldWert = m_DB.Reader[0].ToString().Trim();
-                    oHE.m_FeldAlias = oFIHier.FeldAlias;
+                    if (oFIHier != null)
+                      oHE.m_FeldAlias = oFIHier.FeldAlias;
 
                     oDS.m_HierarchieEintraege.Add(oHE);
                   }
