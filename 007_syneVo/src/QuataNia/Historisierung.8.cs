@@ -586,8 +586,8 @@ ORDER BY
 											sHE2.m_FeldAlias = dummy.FeldAlias;
 										sDS.m_HierarchieEintraege.Add(sHE2);
 									}
-									if ((m_DBHist.Reader != null) && (!m_DBHist.Reader.IsClosed)) m_DBHist.Reader.Close();
 								}
+								if ((m_DBHist.Reader != null) && (!m_DBHist.Reader.IsClosed)) m_DBHist.Reader.Close();
 							}
 						} else {
 							if (m_Log != null) m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Hinweis, string.Format("        \t  Hierarchiewerte bestimmen fehlerhaft!"));
