@@ -234,6 +234,9 @@ namespace QuataNia
                         if (m_dgHist.Rows[i] == m_dgHist.SelectedRows[0])
                         {
                             // speichere alle Hierarchiewerte
+                            // schreibe Update SQL und Historisierung in eine Transaktion!!
+                            m_FormHaupt.m_DB.TransaktionBeginnen();
+                            m_DBHist.TransaktionBeginnen();
                             for (int j = 0; j < m_Hierarchien.Count && j < m_Daten[i].m_HierarchieEintraege.Count; j++)
                             {
                                 string      Feldname         = m_Hierarchien[j].m_FeldName;
@@ -244,6 +247,8 @@ namespace QuataNia
                                 string History = m_FormHaupt.GibHistorisierungsSQL(m_FormHaupt.m_TabellenInfo.DatenQuelle, m_FormHaupt.m_TabellenInfo.Tabelle, m_FormHaupt.m_TabellenInfo.Id, FI.FeldName, FI.FeldAlias, Wert, FI.FeldTyp, m_DatensatzId, m_FormHaupt.m_TabellenInfo.Bezeichner + ": " + m_FormHaupt.m_TabellenInfo.BezeichnerWert, "Aktualisierung", "manuell (per Sonderfunktion)");
                                 if (String.IsNullOrWhiteSpace(Update))
                                 {
+                                    m_FormHaupt.m_DB.TransaktionAbbrechen();
+                                    m_DBHist.TransaktionAbbrechen();
                                     MeldungsFenster.Zeigen(String.Format("Fehler beim Erstellen des Update SQLs!"));
                                     return false;
                                 } 
@@ -251,13 +256,12 @@ namespace QuataNia
                                 m_FormHaupt.m_SchluesselFeldWertHist = m_DatensatzId;
                                 if (String.IsNullOrWhiteSpace(History))
                                 {
+                                    m_FormHaupt.m_DB.TransaktionAbbrechen();
+                                    m_DBHist.TransaktionAbbrechen();
                                     MeldungsFenster.Zeigen(String.Format("Fehler beim Erstellen des Historisierungs SQLs!"));
                                     return false;
                                 }
 
-                                // schreibe Update SQL und Historisierung in eine Transaktion!!
-                                m_FormHaupt.m_DB.TransaktionBeginnen();
-                                m_DBHist.TransaktionBeginnen();
                                 if (!m_FormHaupt.m_DB.SQLAktion(Update))
                                 {
                                     m_FormHaupt.m_DB.TransaktionAbbrechen();
@@ -276,9 +280,9 @@ namespace QuataNia
                                 if (!String.IsNullOrWhiteSpace(m_FormHaupt.m_TabellenInfo.SonderfunktionenNachHistorisierung))
                                    m_FormHaupt.SonderfunktionenAusfuehren(m_FormHaupt.m_TabellenInfo.SonderfunktionenNachHistorisierung);
                                 m_FormHaupt.m_SchluesselFeldWertHist = "";
-                                m_FormHaupt.m_DB.TransaktionBeenden();
-                                m_DBHist.TransaktionBeenden();
                             }
+                            m_FormHaupt.m_DB.TransaktionBeenden();
+                            m_DBHist.TransaktionBeenden();
 
                             break;
                         }
