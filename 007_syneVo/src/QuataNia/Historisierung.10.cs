@@ -11,8 +11,10 @@ namespace QuataNia {
     private bool AlleDatenWertUebernehmen(syneVo.FormHaupt.DatensatzHist d) {
       if (d.m_fgAuswahlHierarchie || d.m_fgReferenzHierarchie) {
         if (d.m_fgAuswahlHierarchie) {
-          // Each hierarchy entry gets its own pair of transactions. If entry i fails, entries 0 to
-          // i-1 stay committed.
+          // All hierarchy entries share one pair of transactions. If entry i fails, entries 0 to
+          // i-1 are rolled back with it.
+          m_FormHaupt.m_DB.TransaktionBeginnen();
+          m_DBHist.TransaktionBeginnen();
           for (int i = 0; i < d.m_HierarchieEintraege.Count; i++) {
             string         l_Feld  = d.m_HierarchieEintraege[i].m_FeldName;
             string         l_Wert  = d.m_HierarchieEintraege[i].m_FeldWert;
@@ -28,6 +30,8 @@ namespace QuataNia {
                                                                     "Aktualisierung", "manuell (per Sonderfunktion)");
 
             if (String.IsNullOrWhiteSpace(l_SQLUpdate)) {
+              m_FormHaupt.m_DB.TransaktionAbbrechen();
+              m_DBHist.TransaktionAbbrechen();
               SYVELIO.MeldungsFenster.Zeigen($"Fehler beim Erstellen des Update SQLs!");
               return false;
             }
@@ -36,14 +40,11 @@ namespace QuataNia {
             // special functions run. It is cleared after commit and when the history insert fails.
             m_FormHaupt.m_SchluesselFeldWertHist = d.m_DatensatzId;
             if (String.IsNullOrWhiteSpace(l_SQLHist)) {
+              m_FormHaupt.m_DB.TransaktionAbbrechen();
+              m_DBHist.TransaktionAbbrechen();
               SYVELIO.MeldungsFenster.Zeigen($"Fehler beim Erstellen des Historisierungs SQLs!");
               return false;
             }
-
-            // Both transactions are opened together so that the live update and its history row
-            // are committed or aborted as one unit.
-            m_FormHaupt.m_DB.TransaktionBeginnen();
-            m_DBHist.TransaktionBeginnen();
 
             // The live update runs first. If it fails, the history row is never written.
             if (!m_FormHaupt.m_DB.SQLAktion(l_SQLUpdate)) {
@@ -67,9 +68,9 @@ namespace QuataNia {
             }
 
             m_FormHaupt.m_SchluesselFeldWertHist = "";
-            m_FormHaupt.m_DB.TransaktionBeenden();
-            m_DBHist.TransaktionBeenden();
           }
+          m_FormHaupt.m_DB.TransaktionBeenden();
+          m_DBHist.TransaktionBeenden();
         } else {
           string         l_Feld  = d.m_Feld;
           // Outside the selection hierarchy, the value written is the entry's key (m_Schluessel),
