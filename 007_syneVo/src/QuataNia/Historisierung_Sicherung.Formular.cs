@@ -21,7 +21,7 @@ namespace QuataNia
 		/// <summary>
 		/// Writes stored values back into the live record of d and logs each write as an
 		/// "Aktualisierung" entry in the history database. Returns false at the first failure and
-		/// shows a message; entries already committed stay committed.
+		/// shows a message; the entries of a selection hierarchy are rolled back together.
 		/// </summary>
 		private bool AlleDatenWertUebernehmen(FormHaupt.DatensatzHist d)
 		{
@@ -31,8 +31,10 @@ namespace QuataNia
 				// the hierarchy entries are written.
 				if (d.m_fgAuswahlHierarchie)
 				{
-					// Each hierarchy entry gets its own transaction pair, so a failure at entry k
-					// leaves entries 0..k-1 committed in both databases.
+					// All hierarchy entries share one transaction pair, so a failure at entry k
+					// rolls back entries 0..k-1 in both databases as well.
+					m_FormHaupt.m_DB.TransaktionBeginnen();
+					m_DBHist.TransaktionBeginnen();
 					for (int i = 0; i < d.m_HierarchieEintraege.Count; i++)
 					{
 						var w = d.m_HierarchieEintraege[i];
@@ -53,6 +55,8 @@ namespace QuataNia
 							fi.FeldName, fi.FeldAlias, sWert, fi.FeldTyp, d.m_DatensatzId, d.m_Bezeichner, "Aktualisierung", "manuell (per Sonderfunktion)" );
 
 						if (string.IsNullOrWhiteSpace( s )) {
+							m_FormHaupt.m_DB.TransaktionAbbrechen();
+							m_DBHist.TransaktionAbbrechen();
 							MeldungsFenster.Zeigen( string.Format( "Fehler beim Erstellen des Update SQLs!" ) );
 							return false;
 						}
@@ -63,14 +67,11 @@ namespace QuataNia
 						m_FormHaupt.m_SchluesselFeldWertHist = d.m_DatensatzId;
 						if (string.IsNullOrWhiteSpace( s ))
 						{
+							m_FormHaupt.m_DB.TransaktionAbbrechen();
+							m_DBHist.TransaktionAbbrechen();
 							MeldungsFenster.Zeigen( string.Format( "Fehler beim Erstellen des Historisierungs SQLs!" ) );
 							return false;
 						}
-
-						// Both transactions open before either statement runs, so the live update
-						// and its history row are cancelled together when one of them fails.
-						m_FormHaupt.m_DB.TransaktionBeginnen();
-						m_DBHist.TransaktionBeginnen();
 
 						if (!m_FormHaupt.m_DB.SQLAktion( s ))
 						{
@@ -98,11 +99,11 @@ namespace QuataNia
 						}
 
 						m_FormHaupt.m_SchluesselFeldWertHist = "";
-						// The main database commits before the history database; if the second
-						// commit fails, the live change remains without its history row.
-						m_FormHaupt.m_DB.TransaktionBeenden();
-						m_DBHist.TransaktionBeenden();
 					}
+					// The main database commits before the history database; if the second
+					// commit fails, the live change remains without its history row.
+					m_FormHaupt.m_DB.TransaktionBeenden();
+					m_DBHist.TransaktionBeenden();
 				}
 				else if (d.m_fgReferenzHierarchie)
 				{
