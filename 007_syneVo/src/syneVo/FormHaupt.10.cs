@@ -910,7 +910,7 @@ namespace syneVo
                             if( Regex.IsMatch( m_TabellenInfo.SchluesselFeld_Typ , @"String|Object|Uri" , RegexOptions.IgnoreCase ) )
                             {
                                 if( Schluessel != "" && Schluessel.Substring( 0 , 1 ) != "'" )
-                                    Schluessel = "'" + Schluessel + "'";
+                                    Schluessel = "'" + Schluessel.Replace( "'" , "''" ) + "'";
                             }
                             else if( Regex.IsMatch( m_TabellenInfo.SchluesselFeld_Typ , @"Guid" , RegexOptions.IgnoreCase ) )
                             {
