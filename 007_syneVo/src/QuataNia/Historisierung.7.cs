@@ -70,6 +70,17 @@ namespace QuataNia
                 // set. In copy mode it stays empty and is only disposed.
                 Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile();    
 
+                // Bricht der Export ab, wird der Reader geschlossen und das ZIP-Objekt freigegeben
+                bool Abbrechen()
+                {
+                    if (m_FormHaupt.m_fgDokuAlternativ)
+                        m_FormHaupt.m_DBDokuAlternativ.Reader.Close();
+                    else
+                        m_FormHaupt.m_DBDoku.Reader.Close();
+                    zip.Dispose();
+                    return false;
+                }
+
                 // Schleife über alle zu speichernden Dokumente
                 while (m_FormHaupt.m_fgDokuAlternativ ? m_FormHaupt.m_DBDokuAlternativ.Reader.Read() : m_FormHaupt.m_DBDoku.Reader.Read())
                 {
@@ -124,12 +135,7 @@ namespace QuataNia
                             m_Log.Eintrag(Log.Wichtigkeit.Mittel, string.Format("      \t  Datei konnte nicht gefunden werden:\r\n\r\n{0}\r\n", dateiname));
                         // The first missing file ends the whole export. The reader is closed and
                         // the ZIP object is disposed on this path.
-                        if (m_FormHaupt.m_fgDokuAlternativ)
-                            m_FormHaupt.m_DBDokuAlternativ.Reader.Close();
-                        else
-                            m_FormHaupt.m_DBDoku.Reader.Close();
-                        zip.Dispose();
-                        return false;
+                        return Abbrechen();
                     }
 
                     // Datei kopieren
@@ -148,12 +154,7 @@ namespace QuataNia
                                     m_Log.Eintrag(Log.Wichtigkeit.Mittel, string.Format("      \t  Verzeichnis konnte nicht erstellt werden: {0}", fullPath));
                                 if (m_Log != null)
                                     m_Log.Eintrag(Log.Wichtigkeit.Mittel, string.Format("      \t  Ausnahme: \r\n\r\n{0}\r\n", e.ToString()));
-                                if (m_FormHaupt.m_fgDokuAlternativ)
-                                    m_FormHaupt.m_DBDokuAlternativ.Reader.Close();
-                                else
-                                    m_FormHaupt.m_DBDoku.Reader.Close();
-                                zip.Dispose();
-                                return false;
+                                return Abbrechen();
                             }
                         }
 
@@ -174,12 +175,7 @@ namespace QuataNia
                                 m_Log.Eintrag(Log.Wichtigkeit.Mittel, string.Format("      \t  Datei konnte nicht kopiert werden: {0}", fi.Name));
                             if (m_Log != null)
                                 m_Log.Eintrag(Log.Wichtigkeit.Mittel, string.Format("      \t  Ausnahme: \r\n\r\n{0}\r\n", e.ToString()));
-                            if (m_FormHaupt.m_fgDokuAlternativ)
-                                m_FormHaupt.m_DBDokuAlternativ.Reader.Close();
-                            else
-                                m_FormHaupt.m_DBDoku.Reader.Close();
-                            zip.Dispose();
-                            return false;
+                            return Abbrechen();
                         }
                     } //if (!m_fgZIPErstellen)
                     else
@@ -194,12 +190,7 @@ namespace QuataNia
                         {
                             if (m_Log != null)
                                 m_Log.Eintrag(Log.Wichtigkeit.Mittel, string.Format("      \t  Ausnahme: \r\n\r\n{0}\r\n", e.ToString()));
-                            if (m_FormHaupt.m_fgDokuAlternativ)
-                                m_FormHaupt.m_DBDokuAlternativ.Reader.Close();
-                            else
-                                m_FormHaupt.m_DBDoku.Reader.Close();
-                            zip.Dispose();
-                            return false;
+                            return Abbrechen();
                         }
                     }
                 } //while
