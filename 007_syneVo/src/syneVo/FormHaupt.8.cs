@@ -53,7 +53,7 @@ namespace syneVo
                 {
                     // Keeps the "_SYVELIO" form only if T_Daten_Quellen has that row. Otherwise line
                     // 66 falls back to the plain name, e.g. "Kanal_SYVELIO" becomes "Kanal".
-                    DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8) + "_SYVELIO"; // Cut NET in Quelle
+                    DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 12) + "_SYVELIO"; // Cut NET in Quelle
                     SQL = String.Format("SELECT * FROM T_Daten_Quellen WHERE Name = '{0}'", SQLText(DatenQuellenName));
                     if (this.m_DBPara.SQLAbfrage(SQL) && m_DBPara.Reader.Read())
                     {
@@ -61,7 +61,7 @@ namespace syneVo
                     }
                     else
                     {
-                        DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 4); // ansonsten SYVELIO abschneiden    
+                        DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8); // ansonsten SYVELIO abschneiden    
                     }
                 }
             }
@@ -114,8 +114,8 @@ namespace syneVo
 				}
 				rdr.Close();
 	
-				// From here on the source counts as current for the early return at line 70.
-				einDatenquelle = DatenQuellenName;
+				// The source counts as current for the early return only once the connection is complete.
+				einDatenquelle = "";
                 // Reset first, because Jet and SQLite set no alias and must not inherit the
                 // previous source's alias.
                 m_SubSQLAlias = "";
@@ -203,6 +203,7 @@ namespace syneVo
 				MeldungsFenster.Zeigen (ex);
 				return false;
 			}
+			einDatenquelle = DatenQuellenName;
 			return true;
 		}
 
@@ -231,7 +232,7 @@ namespace syneVo
             }
             else if (!String.IsNullOrWhiteSpace(cvFachschale) && System.Text.RegularExpressions.Regex.IsMatch(DatenQuellenName, ".NET_SYVELIO$", RegexOptions.IgnoreCase))
             {
-                DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8) + "_SYVELIO"; // Cut NET in Quelle
+                DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 12) + "_SYVELIO"; // Cut NET in Quelle
                 SQL = String.Format("SELECT * FROM T_Daten_Quellen WHERE Name = '{0}'", SQLText(DatenQuellenName));
                 if (this.m_DBPara.SQLAbfrage(SQL) && m_DBPara.Reader.Read())
                 {
@@ -239,7 +240,7 @@ namespace syneVo
                 }
                 else
                 {
-                    DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 4); // ansonsten SYVELIO abschneiden    
+                    DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8); // ansonsten SYVELIO abschneiden    
                 }
             }
             // Case-insensitive check after renaming, so an already connected source returns at
@@ -287,7 +288,7 @@ namespace syneVo
                 }
                 rdr.Close();
 
-                einDatenquelle = DatenQuellenName;
+                einDatenquelle = "";
                 if (DBMSName == "Jet")
                 {
                     einDBMS = DBMS.Jet;
@@ -360,6 +361,7 @@ namespace syneVo
                 MeldungsFenster.Zeigen(ex);
                 return false;
             }
+            einDatenquelle = DatenQuellenName;
             return true;
         }
 
