@@ -17,6 +17,17 @@ namespace Tests.Hauptfenster
         private ToolStripMenuItem Menue => Privat<ToolStripMenuItem>(Form, "spaltenanordnungenToolStripMenuItem");
 
         [Fact]
+        public void ZahlformatDerSpalteLaesstDieKulturDesProgrammsUnveraendert()
+        {
+            string tausender = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator;
+            Starten("UPDATE T_Sachdaten_Felder SET Format = 'N2' WHERE TabellenId = 'Orte' AND FeldName = 'einwohner';\n");
+
+            Assert.Empty(Meldungen);
+            Assert.Equal("250 000.00", Zelle(0, "Einwohner").FormattedValue);
+            Assert.Equal(tausender, System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator);
+        }
+
+        [Fact]
         public void SpaltenanordnungAnlegenUndUmschalten()
         {
             Starten("INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Kunde > Einstellungen > Spaltenanordnungen aktivieren', '1');\n");

@@ -815,8 +815,8 @@ WHERE
 											nfi.PercentDecimalSeparator = ".";
 
 											// The cast assumes FormatProvider is a CultureInfo.
-											// Setting NumberFormat changes that object in place.
-											System.Globalization.CultureInfo currentCultureInfo = (System.Globalization.CultureInfo)newColumns.Last().DefaultCellStyle.FormatProvider;
+											// Setting NumberFormat changes a copy of that object.
+											System.Globalization.CultureInfo currentCultureInfo = (System.Globalization.CultureInfo)((System.Globalization.CultureInfo)newColumns.Last().DefaultCellStyle.FormatProvider).Clone();
 											currentCultureInfo.NumberFormat = nfi;
 											newColumns.Last().DefaultCellStyle.FormatProvider = currentCultureInfo;
 										}
@@ -830,7 +830,7 @@ WHERE
 											System.Globalization.NumberFormatInfo numberFormatInfo = (System.Globalization.NumberFormatInfo)System.Globalization.CultureInfo.InvariantCulture.NumberFormat.Clone();
 											numberFormatInfo.NumberGroupSeparator = " ";
 
-											System.Globalization.CultureInfo currentCultureInfo = (System.Globalization.CultureInfo)newColumns.Last().DefaultCellStyle.FormatProvider;
+											System.Globalization.CultureInfo currentCultureInfo = (System.Globalization.CultureInfo)((System.Globalization.CultureInfo)newColumns.Last().DefaultCellStyle.FormatProvider).Clone();
 											currentCultureInfo.NumberFormat = numberFormatInfo;
 											newColumns.Last().DefaultCellStyle.FormatProvider = currentCultureInfo;
 											if (match.Success)
