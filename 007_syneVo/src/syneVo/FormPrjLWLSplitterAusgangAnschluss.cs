@@ -56,6 +56,11 @@ WHERE
 ORDER BY
  sp.Name", SqlText(EinRangiereinheitId));
 
+			if (EinTKNetz is TKNetz.Netzart.Kupfer)
+			{
+				sql = sql.Replace("_LWL_", "_CU_");
+			}
+
 
 
 			DBFactory dB = EinFormHaupt.m_DB;
