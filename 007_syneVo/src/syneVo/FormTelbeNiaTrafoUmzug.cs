@@ -82,10 +82,13 @@ namespace syneVo
 
 
 
-			// cbOrt.Text must be a key of m_MapSchluessel. Text editing is disabled at load, so
-			// only listed entries can be picked.
-			if (!rbVerschrotten.Checked)
-				zuEntfernenDurchSchluessel = m_MapSchluessel[cbOrt.Text];
+			// Text editing is disabled at load, so only listed entries can be picked; with an empty
+			// list there is no key, and the dialog closes without a change.
+			if (!rbVerschrotten.Checked && !m_MapSchluessel.TryGetValue(cbOrt.Text, out zuEntfernenDurchSchluessel))
+			{
+				m_DB.TransaktionAbbrechen();
+				return;
+			}
 
 			#region Code
 			if (rbOrt.Checked)
