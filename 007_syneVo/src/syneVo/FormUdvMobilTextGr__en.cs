@@ -357,6 +357,11 @@ namespace syneVo
 		{
 			textgroesse_EditValueChanged(sender, e);
 
+			if (!string.IsNullOrEmpty(((DevExpress.XtraEditors.TextEdit)sender).Text) &&
+				(!float.TryParse(((DevExpress.XtraEditors.TextEdit)sender).EditValue.ToString(), out float groesse) ||
+				groesse <= 0 || groesse >= 50))
+				return;
+
 			foreach (var control in groupBox1.Controls)
 			{
 				// FontEdit derives from TextEdit, so the font editors are excluded explicitly;
