@@ -127,6 +127,37 @@ namespace Tests.Hauptfenster
         }
 
         [Fact]
+        public void UeberschreibenDerEinzigenKonfigurationBehaeltSie()
+        {
+            Starten(StrassenTabelle + Verknuepfung, StrassenDaten);
+            KindProgramm();
+            ContextMenuStrip menue = Kontextmenue("Straßen");
+            menue.Items["verknuepfteTabelleOeffnenTsmi"].PerformClick();
+            menue.Close();
+            Assert.True(Warten(() => File.Exists(_argumente)));
+
+            // "Aufgabe" speichern und gleich noch einmal: die Frage nach dem Überschreiben wird bejaht
+            Antwort = text => text.Contains("überschreiben") ? DialogResult.Yes : DialogResult.None;
+            Bei<syneVo.FormVerknuepfteUdvInstanzen>(f =>
+            {
+                Privat<ComboBox>(f, "cmbAufgabenname").Text = "Aufgabe";
+                Privat<Button>(f, "bnSpeichern").PerformClick();
+                Privat<Button>(f, "bnSpeichern").PerformClick();
+                f.Close();
+            });
+            Klick("bnKonfigurationsmanagerVerknuepfteUdvInstanzen");
+
+            Assert.Equal(3, Meldungen.Count);
+            Assert.Equal("Konfiguration gespeichert.", Meldungen[2]);
+            SYVELIO.DB para = Form.m_DBPara;
+            Assert.True(para.SQLAbfrage("SELECT k.id_mastertabelle, d.id_detailtabelle FROM t_verknuepfte_tabellen_konstellationen k, t_verknuepfte_tabellen_konstellationen_detailtabellen d WHERE d.id_konstellation = k.id AND k.name = 'Aufgabe'"));
+            var zeilen = new System.Collections.Generic.List<string>();
+            while (para.Reader.Read()) zeilen.Add(para.Reader[0] + "|" + para.Reader[1]);
+            para.Reader.Close();
+            Assert.Equal(new[] { "Orte|Strassen" }, zeilen);
+        }
+
+        [Fact]
         public void OhneVerknuepfungKeinVerknuepftesOeffnen()
         {
             // Straßen steht im Baum, t_verknuepfte_tabellen verknüpft sie aber nicht mit Orte

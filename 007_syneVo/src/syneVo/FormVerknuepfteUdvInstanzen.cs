@@ -192,12 +192,19 @@ WHERE
         return;
       }
 
-      // Overwriting deletes the master row and its detail rows, then inserts them again under the
-      // same id within the transaction.
+      // Overwriting updates the master row in place and deletes its detail rows, which are then
+      // inserted again under the same id within the transaction.
       if( idConfiguration != int.MinValue ) {
         string sqldelMaster = $@"
-DELETE FROM
+UPDATE
   t_verknuepfte_tabellen_konstellationen
+SET
+  id_mastertabelle = '{_formHaupt.m_TabellenInfo.Id.AlsTextFuerSql()}',
+  mastertabelle_fenster_x = {posMasterFenster.Left},
+  mastertabelle_fenster_y = {posMasterFenster.Top},
+  mastertabelle_fenster_breite = {posMasterFenster.Right - posMasterFenster.Left},
+  mastertabelle_fenster_hoehe = {posMasterFenster.Bottom - posMasterFenster.Top},
+  mastertabelle_fenster_maximiert = {isMaximized}
 WHERE
   id = {idConfiguration} ";
 
@@ -238,7 +245,7 @@ SELECT DISTINCT
 FROM
   t_verknuepfte_tabellen_konstellationen ";
 
-      if( !m_DBPara.SQLAktion( sqlMasterAdd ) ) {
+      if( idConfiguration == int.MinValue && !m_DBPara.SQLAktion( sqlMasterAdd ) ) {
         m_DBPara.TransaktionAbbrechen();
         return;
       }
@@ -274,10 +281,16 @@ FROM
   t_verknuepfte_tabellen_konstellationen_detailtabellen ";
 
       // Each entry maps a detail table id to a process id. Its window geometry is read through
-      // that process.
+      // that process; an instance whose process has ended is left out.
       foreach( var instanz in _formHaupt.AbhaengigeUdvInstanzen ) {
         var tabellenid = instanz.Key;
-        using( var prozess = Process.GetProcessById( instanz.Value ) ) {
+        Process prozess;
+        try {
+          prozess = Process.GetProcessById( instanz.Value );
+        } catch( ArgumentException ) {
+          continue;
+        }
+        using( prozess ) {
           var posDetailFenster = FensterHelfer.ErmittleFensterposition( prozess.Id );
 
           int left = posDetailFenster.Left;
@@ -306,6 +319,14 @@ FROM
       }
 
       var konfigName = cmbAufgabenname.Text;
+
+      string sqlDetail = @"
+DELETE FROM
+  t_verknuepfte_tabellen_konstellationen_detailtabellen
+WHERE
+  id_konstellation IN ( SELECT id FROM t_verknuepfte_tabellen_konstellationen WHERE name = '" + cmbAufgabenname.Text.AlsTextFuerSql() + @"' ) ";
+
+      m_DBPara.SQLAktion( sqlDetail );
 
       string sql = @"
 DELETE FROM
