@@ -230,7 +230,10 @@ namespace syneVo
             }
             m_DBQuelle.Reader.Close();
             // Preselects the first partner, so the partner check in FormClosing normally passes.
-            cbProjektPartner.SelectedIndex = 0;
+            if (cbProjektPartner.Items.Count > 0)
+            {
+                cbProjektPartner.SelectedIndex = 0;
+            }
 
             // Liste alles ausgecheckten Gebäude mit dem Austausch-Datum in Hash table einlesen
             SqlString = ""
