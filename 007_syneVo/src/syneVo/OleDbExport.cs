@@ -52,7 +52,8 @@ namespace syneVo
 
         public void Dispose()
         {
-            m_OleDbZielVerbindung.Dispose();
+            if (m_OleDbZielVerbindung != null)
+                m_OleDbZielVerbindung.Dispose();
         }
 
         ~OleDbExport()
@@ -645,9 +646,9 @@ namespace syneVo
                     for (int FldInfoRow = 0; FldInfoRow < m_FeldInfoListe.Count; FldInfoRow++)
                     {
                         FeldInfo FldInfo = (FeldInfo)m_FeldInfoListe[FldInfoRow];
-                        // Decimal types whose format ends in "0", e.g. "#,##0", are written as
-                        // Int64.
-                        if (!string.IsNullOrEmpty(FldInfo.Format) && FldInfo.Format.EndsWith("0") && arDezimalTypen.Contains(FldInfo.FeldTyp))
+                        // Decimal types whose format ends in "0" and has no decimal places, e.g.
+                        // "#,##0", are written as Int64.
+                        if (!string.IsNullOrEmpty(FldInfo.Format) && FldInfo.Format.EndsWith("0") && !FldInfo.Format.Contains(".") && arDezimalTypen.Contains(FldInfo.FeldTyp))
                             FldInfo.FeldTyp = "Int64";
                         i += 1;
                         if (Regex.IsMatch(FldInfo.Name, "ENum", RegexOptions.IgnoreCase) || FldInfo.FeldName.ToUpper() == Tabelle.SchluesselFeld.ToUpper() || FldInfo.FeldName.ToUpper() == Tabelle.MutterIdFeld.ToUpper())
