@@ -501,7 +501,7 @@ namespace syneVo
             if (!string.IsNullOrWhiteSpace(cvFachschale))
             {
                 // With a domain module set, a ".NET" suffix is removed (4 characters). ".NET_SYVELIO"
-                // becomes "_SYVELIO" (8 characters removed, then "_SYVELIO" added back); if that source
+                // becomes "_SYVELIO" (12 characters removed, then "_SYVELIO" added back); if that source
                 // does not exist, it falls back to the name without _SYVELIO. The dot in the pattern
                 // matches any character.
                 if (System.Text.RegularExpressions.Regex.IsMatch(DatenQuellenName, @".NET$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
@@ -510,7 +510,7 @@ namespace syneVo
                 }
                 else if (System.Text.RegularExpressions.Regex.IsMatch(DatenQuellenName, @".NET_SYVELIO$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                 {
-                    DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8) + "_SYVELIO";
+                    DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 12) + "_SYVELIO";
                     // Datenquellen im -.NET_SYVELIO-Format: Falls Datenquelle -_SYVELIO nicht exisiert,
                     // dann Datenquelle ohne -_SYVELIO verwenden
                     string SQL = string.Format("SELECT * FROM T_Daten_Quellen WHERE Name = '{0}'", SQLZeichenkette(DatenQuellenName));
@@ -520,8 +520,8 @@ namespace syneVo
                     }
                     else
                     {
-                        // letzte vier Buchstaben (-_SYVELIO) werden entfernt
-                        DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 4);
+                        // letzte acht Buchstaben (-_SYVELIO) werden entfernt
+                        DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8);
                     }
                 }
             }
