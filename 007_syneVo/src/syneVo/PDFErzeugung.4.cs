@@ -33,6 +33,7 @@ namespace syneVo
 
 				//Alternativer Dateninhalte wie z.B. für Dokumentationen
 				m_fgDokuAlternativ = false;
+				m_DokuVwgDatenquelle = "";
 				// The return value is ignored on purpose: a missing "Datenquelle" parameter simply
 				// means the default Access file is used.
 				this.GibParAllg("DokuVwg > Datenquelle", ref m_DokuVwgDatenquelle, null);
