@@ -16,7 +16,7 @@ namespace Tests.QuataNia
     {
         private string DokuVwg => Path.Combine(Ordner, "Parameter", "DokuVwg.mdb");
 
-        private syneVo.FormHaupt Anlegen(string schluessel)
+        private syneVo.FormHaupt Anlegen(string schluessel, string parameterZusatz = "")
         {
             string daten = Path.Combine(Ordner, "app.db3");
             Sql(daten, "CREATE TABLE T_PROTOKOLLE (" + schluessel + " TEXT PRIMARY KEY, NAME TEXT, BEMERKUNG TEXT, BEZEICHNERPFAD TEXT); " +
@@ -38,7 +38,7 @@ namespace Tests.QuataNia
                 "'BEZEICHNERPFAD', FALSE, '', 'Begehungsprotokoll', '" + schluessel + "');\n" +
                 Feld("Protokolle", schluessel, "String", 1, schluessel) + Feld("Protokolle", "NAME", "String", 2, "Name") +
                 Feld("Protokolle", "BEMERKUNG", "String", 3, "Bemerkung") + Feld("Protokolle", "BEZEICHNERPFAD", "String", 4, "BEZEICHNERPFAD") + Struktur("Protokolle") +
-                "UPDATE T_Sachdaten_Felder SET App_sichtbar = TRUE WHERE FeldName = 'BEMERKUNG';\n");
+                "UPDATE T_Sachdaten_Felder SET App_sichtbar = TRUE WHERE FeldName = 'BEMERKUNG';\n" + parameterZusatz);
             var form = Hauptfenster(parameter, "Protokolle");
             Waehle(form, "Name", "Begehung");
             return form;
@@ -65,6 +65,21 @@ namespace Tests.QuataNia
                 string[] zeilen = Pdf.Text(Path.Combine(Ordner, "Dokumente", "UDVAppsBericht_P1.pdf")).Split('\n').Select(z => z.Trim()).Where(z => z != "").ToArray();
                 Assert.Equal("Begehungsprotokoll", zeilen[0]);
                 Assert.Contains(zeilen, z => z.StartsWith("Bemerkung") && z.EndsWith("Zaun schief"));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void UeberschriftfarbeMitZweiTeilenVerhindertDenBerichtNicht()
+        {
+            // Überschriftfarbe des Feldes mit nur zwei Teilen ("r,g" statt "r,g,b"): der Bericht entsteht trotzdem
+            using (syneVo.FormHaupt form = Anlegen("ID_GUID", "ALTER TABLE T_Sachdaten_Felder ADD COLUMN App_UeberschriftFarbePDF TEXT(50);\n" +
+                "UPDATE T_Sachdaten_Felder SET App_UeberschriftFarbePDF = '10,20' WHERE FeldName = 'BEMERKUNG';\n"))
+            {
+                Assert.True(Sonderfunktion(form, "UDV Apps: PDF erzeugen"));
+
+                Assert.Equal(new[] { "Bericht erzeugen erfolgreich." }, Meldungen);
+                Assert.True(File.Exists(Path.Combine(Ordner, "Dokumente", "UDVAppsBericht_P1.pdf")));
                 form.Close();
             }
         }

@@ -28,9 +28,9 @@ namespace syneVo
                     if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.FehlerGering, String.Format("      \t  {0}", "Spalte '" + fiBez.Name + "' konnte nicht gefunden werden!"));
                     return false;
                 }
-                // The cell value is read straight from the row, so an empty cell holding no value
-                // will throw here instead of returning false.
-                BezeichnerPfad = zeile.Cells[SpaltenIndexBezeichnerPfad].Value.ToString();
+                // The cell value is read straight from the row, and an empty cell holding no value
+                // gives an empty path and returns false.
+                BezeichnerPfad = Convert.ToString(zeile.Cells[SpaltenIndexBezeichnerPfad].Value);
                 if (!string.IsNullOrWhiteSpace(BezeichnerPfad)) return true;
                 else return false;
             }
@@ -69,7 +69,7 @@ namespace syneVo
                         if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.FehlerGering, String.Format("      \t  {0}", "Spalte '" + fi.Name + "' konnte nicht gefunden werden!"));
                         return false;
                     }
-                    string BezeichnerPfad = zeile.Cells[SpaltenIndexBezeichnerPfad].Value.ToString();
+                    string BezeichnerPfad = Convert.ToString(zeile.Cells[SpaltenIndexBezeichnerPfad].Value);
                     if (!string.IsNullOrWhiteSpace(BezeichnerPfad)) ZusaetzlicheBezeichnerPfade.Add(BezeichnerPfad);
                 }
             }
@@ -129,15 +129,13 @@ namespace syneVo
                 string ColorTrimmed = UeberschriftFarbe.Trim().Replace(" ", "");
                 if (ColorTrimmed.Contains(","))
                 {
-                    // Needs at least three parts. Two parts such as "1,2" make the index of the
-                    // third throw.
+                    // Needs at least three parts. Two parts such as "1,2" fall back to black.
                     string[] Farbwerte = ColorTrimmed.Split(',');
-                    int r = IntAusString(Farbwerte[0]);
-                    int g = IntAusString(Farbwerte[1]);
-                    int b = IntAusString(Farbwerte[2]);
-                    // IntAusString returns 0, never Int32.MinValue, for bad input, so unparsable
-                    // parts become 0 instead of falling back to black. FromArgb throws for values
-                    // outside 0..255.
+                    int r = FarbwertAusString(Farbwerte[0]);
+                    int g = FarbwertAusString(Farbwerte[1]);
+                    int b = Farbwerte.Length > 2 ? FarbwertAusString(Farbwerte[2]) : Int32.MinValue;
+                    // FarbwertAusString returns Int32.MinValue for parts that are not numbers in
+                    // 0..255, so such parts fall back to black.
                     if (r != Int32.MinValue && g != Int32.MinValue && b != Int32.MinValue)
                     {
                         System.Drawing.Color DrgColor = System.Drawing.Color.FromArgb(r, g, b);
@@ -206,6 +204,13 @@ namespace syneVo
                 int.TryParse(s, out i);
             }
             return i;
+        }
+
+        private int FarbwertAusString(String s)
+        {
+            int i;
+            if (int.TryParse(s, out i) && i >= 0 && i <= 255) return i;
+            return Int32.MinValue;
         }
 
         /// <summary>
