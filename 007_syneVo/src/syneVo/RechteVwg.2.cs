@@ -936,7 +936,7 @@ FROM T_Vwg_DALSAREX_ThemenStruktur IN '' [MS Access;PWD={1};DATABASE={2}]", "{" 
             {
                 return false;
             }
-            // On an empty result this returns before the Close below, so the reader is left open.
+            // On an empty result the reader is closed before returning.
             if (m_FormHaupt.m_DB.Reader.HasRows)
             {
                 while (m_FormHaupt.m_DB.Reader.Read())
@@ -954,6 +954,7 @@ FROM T_Vwg_DALSAREX_ThemenStruktur IN '' [MS Access;PWD={1};DATABASE={2}]", "{" 
             }
             else
             {
+                m_FormHaupt.m_DB.Reader.Close();
                 return true;
             }
             m_FormHaupt.m_DB.Reader.Close();
@@ -1055,7 +1056,8 @@ ORDER BY
             }
             else
             {
-                // As above, the reader stays open when there are no rows.
+                // As above, the reader is closed when there are no rows.
+                m_FormHaupt.m_DB.Reader.Close();
                 return true;
             }
             m_FormHaupt.m_DB.Reader.Close();
