@@ -152,6 +152,10 @@ namespace syneVo
             {
                 // The right is matched by its old value, the view name, together with its group,
                 // so each UPDATE only moves one group's right from the name to the SichtId.
+                if (string.IsNullOrWhiteSpace(rechtegruppenrecht.m_RechteId))
+                {
+                    continue;
+                }
                 string strSQL = string.Format("UPDATE T_Rechte_Gruppen_Rechte SET RechteId = '{0}' WHERE RechteId = '{1}' AND GruppenId = '{2}'", "{" + rechtegruppenrecht.m_RechteId.Replace("{", "").Replace("}", "") + "}", SQLText(rechtegruppenrecht.m_Recht), "{" + rechtegruppenrecht.m_GruppenId.Replace("{", "").Replace("}", "") + "}");
                 m_SQLs.Add(strSQL);
             }
@@ -268,7 +272,7 @@ AND s.SichtName = '{SQLText(rechtegruppenrecht.m_Recht)}'
                 }
 
                 // A view name with no row in T_Sichten for its project leaves m_RechteId unset, so
-                // the migration UPDATE for that right is built from an empty id.
+                // the migration skips the UPDATE for that right.
                 if (!m_FormHaupt.m_DB.Reader.HasRows)
                 {
                     m_FormHaupt.m_DB.Reader.Close();
