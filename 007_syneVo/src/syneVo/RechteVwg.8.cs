@@ -219,6 +219,8 @@ ORDER BY
                         m_DB.Reader.Close();
                     }
 
+                    m_DB.FehlerMeldungAusgeben = true;
+
                     if (m_Log != null)
                     {
                         m_Log.Eintrag(Log.Wichtigkeit.Extrem, "        \t  Fehlerhafte Sichten vorhanden!");
