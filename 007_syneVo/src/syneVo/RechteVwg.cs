@@ -113,7 +113,7 @@ namespace syneVo
 					}
 					else
 					{
-						this.m_GruppenId = selectedRows[0].Cells[num].Value.ToString();
+						this.m_GruppenId = "{" + selectedRows[0].Cells[num].Value.ToString().ToUpper() + "}";
 						this.m_NeueId = this.HoleNeueId();
 						this.m_SQLs = new List<string>();
 						bool flag5 = !this.HoleGruppendaten();
