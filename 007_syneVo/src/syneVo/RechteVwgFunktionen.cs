@@ -678,7 +678,7 @@ ORDER BY
                                 continue;
                             }
 
-                            foreach (Sicht Sicht in RG.m_Sichten)
+                            foreach (Sicht Sicht in RG.m_Sichten ?? new List<Sicht>())
                             {
                                 m_cbSicht.Properties.Items.Add(Sicht.m_SichtName);
                             }
