@@ -260,11 +260,11 @@ namespace syneVo
                     }
                 }
 
-                // Unlike the handler, this loop does not check for null, so HoleSichten must
-                // return a list for the stored group.
+                // Like the handler, this loop skips a null result from HoleSichten for the stored
+                // group.
                 List<Sicht> LSicht = HoleSichten(rg, m_ProjektId);
                 Sicht si = null;
-                foreach (Sicht Element in LSicht)
+                foreach (Sicht Element in LSicht ?? new List<Sicht>())
                 {
                     if (Element.m_SichtId == m_AktuellerBenutzer.m_Sicht)
                     {
