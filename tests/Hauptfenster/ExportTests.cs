@@ -77,5 +77,26 @@ namespace Tests.Hauptfenster
                 }
             }
         }
+
+        [Fact]
+        public void SqliteExportMitMemoryDbSchreibtMoReDb3()
+        {
+            Starten("UPDATE T_Sachdaten_Tabellen SET DALSAREX_SQLiteExport = TRUE WHERE Id = 'Orte';\n" +
+                    "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('SQLite-Export mit Memory-DB', 'Ja');\n");
+            string ziel = Path.Combine(Ordner, "Parameter", "MoRE.db3");
+
+            Meldungen.Clear();
+            Klick("bnSQLiteExport");
+            Assert.Single(Meldungen);
+            Assert.StartsWith("Datensätze:", Meldungen[0]);
+            using (var verbindung = new SQLiteConnection("Data Source=" + ziel + ";FailIfMissing=True"))
+            {
+                verbindung.Open();
+                using (var befehl = new SQLiteCommand("SELECT group_concat(Name, ',') FROM (SELECT Name FROM Orte ORDER BY Nummer)", verbindung))
+                {
+                    Assert.Equal("Aachen,Bonn,Celle", befehl.ExecuteScalar());
+                }
+            }
+        }
     }
 }

@@ -1382,8 +1382,10 @@ ORDER BY
                 cmd.CommandText = "analyze";
                 cmd.ExecuteNonQuery();
             }
-            // The connection is closed here, before Exportieren copies the file.
-            m_SQLite.Close();
+            // A file connection is closed here, before Exportieren copies the file. A memory
+            // connection stays open for the backup in Exportieren.
+            if (m_TmpDB3Pfad != ":memory:")
+                m_SQLite.Close();
 
             #endregion
         }
@@ -2224,6 +2226,7 @@ WHERE
                             && Regex.IsMatch(TabId, "^Navigation", RegexOptions.IgnoreCase)
                             && m_udv_fields.ContainsKey("UTM_RECHTSWERT")
                             && m_udv_fields.ContainsKey("UTM_HOCHWERT")
+                            && m_TransPara != null
                             && cmd.Parameters[m_udv_fields["UTM_RECHTSWERT"]].Value != System.DBNull.Value
                             && cmd.Parameters[m_udv_fields["UTM_HOCHWERT"]].Value != System.DBNull.Value)
                             {
