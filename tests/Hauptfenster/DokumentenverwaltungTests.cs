@@ -77,6 +77,30 @@ namespace Tests.Hauptfenster
         }
 
         [Fact]
+        public void AusgewaehlteDokumenteKopierenAuchOhneBezeichnerpfad()
+        {
+            // Tabelle der Dokumente (Dateiname, BezeichnerPfad); die gewählte Zeile hat keinen Bezeichnerpfad (NULL)
+            _dokuVwg = Path.Combine(Ordner, "Parameter", "cvDokuVwg.mdb");
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(_dokuVwg, SchemaSkript("cvDokuVwg.sql"));
+            Directory.CreateDirectory(Path.Combine(Ordner, "Parameter", "Dokumente"));
+            File.WriteAllText(Path.Combine(Ordner, "Parameter", "Dokumente", "plan.pdf"), "Plan");
+            string ziel = Path.Combine(Ordner, "Ziel");
+            Directory.CreateDirectory(ziel);
+            Starten("INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', 'cvDokuVwg.mdb');\n" +
+                    "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', 'Dokumente');\n" +
+                    "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) VALUES ('Dokumente', 'Dokumente', 'Dokument', 'OrteQuelle', 'dokumente', 'SELECT id, dateiname, bezeichnerpfad FROM dokumente', 'id', 'dateiname', FALSE, '');\n" +
+                    Feld("Dokumente", "id", "Int64", 1, "Nummer") + Feld("Dokumente", "dateiname", "String", 2, "Dateiname") + Feld("Dokumente", "bezeichnerpfad", "String", 3, "BezeichnerPfad") +
+                    "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('01.02', 'Dokumente', 'Dokumente');\n",
+                    "CREATE TABLE dokumente (id INTEGER PRIMARY KEY, dateiname TEXT, bezeichnerpfad TEXT); INSERT INTO dokumente VALUES (1, 'plan.pdf', NULL);",
+                    "Dokumente");
+            Form.m_DataGrid.Rows[0].Selected = true;
+            Ordnerwahl(ziel);
+
+            Assert.True(new syneVo.Sonderfunktionen(Form, "Ausgewählte Dokumente kopieren", Form.pbSQLite, Form.lbProgressBar).Ausfuehren());
+            Assert.True(File.Exists(Path.Combine(ziel, "UDV__plan.pdf")));
+        }
+
+        [Fact]
         public void DatenquelleNimmtDokumenteAuf()
         {
             Starten("INSERT INTO T_Daten_Provider (Name, Provider, VerbindungsString, DBMS) VALUES ('Ora', 'Oracle.ManagedDataAccess.Client', 'Data Source=^Datenquelle;User Id=^Anmeldename;Password=^Kennwort', 'Oracle');\n" +

@@ -1070,8 +1070,8 @@ namespace syneVo
             for (int idx = 0; idx < AusgewaehlteZeilen.Count; idx++)
             {
                 // Ermitteln von Dateiname und Sachinfo
-                string FileName = (string)AusgewaehlteZeilen[idx].Cells[iSpalteDateiname].Value;
-                string SachInfo = (string)AusgewaehlteZeilen[idx].Cells[iSpalteBezeichnerPfad].Value;
+                string FileName = Convert.ToString(AusgewaehlteZeilen[idx].Cells[iSpalteDateiname].Value);
+                string SachInfo = Convert.ToString(AusgewaehlteZeilen[idx].Cells[iSpalteBezeichnerPfad].Value);
 
                 //Remove characters, that may not be allowed in a folder name
                 for (int i = 0; i < SachInfo.Length; i++)
@@ -1405,6 +1405,7 @@ FROM
   t_sachdaten_tabellen ";
 
             // hier darf die Parameter-DB mit der nachfolgenden Reader-Abfrage nicht durch eine andere Abfrage (zB Update) gestört werden
+            List<string> aktualisierungen = new List<string>();
             m_FormHaupt.m_DBPara.SQLAbfrage(abfrage);
             using (var abfrageReader = m_FormHaupt.m_DBPara.Reader)
             {
@@ -1450,11 +1451,15 @@ SET
   mv_abhaengigkeiten = '" + mvAbhaengigkeiten.AlsTextFuerSql() + @"'
 WHERE 
   id = '" + id.AlsTextFuerSql() + @"' ";
-                            m_FormHaupt.m_DBPara.SQLAktion(abfrage);
+                            aktualisierungen.Add(abfrage);
                         }
                     }
                 }
 
+            }
+            foreach (string aktualisierung in aktualisierungen)
+            {
+                m_FormHaupt.m_DBPara.SQLAktion(aktualisierung);
             }
             return true;
         }
