@@ -532,7 +532,7 @@ WHERE
 
             // Year-wise export reads the selected rows as years or balance periods, so several
             // rows are allowed there; otherwise exactly one run must be selected.
-            if (selectedRows.Count != 1 && !jahresweiseAusgeben)
+            if (selectedRows.Count < 1 || (selectedRows.Count != 1 && !jahresweiseAusgeben))
             {
                 MeldungsFenster.Zeigen(dol.Ueb("UDV", "Bitte wählen Sie genau einen Rechenlauf aus"));
                 return false;
@@ -628,7 +628,7 @@ WHERE
 
                     if (istBilanzierungsLauf)
                     {
-                        where = string.Format(where, @"bilanz_zeitraum", string.Join(", ", years.Select(e => "'" + e.Replace("'", "''") + "'")));
+                        where = string.Format(where, @"erg.bilanz_zeitraum", string.Join(", ", years.Select(e => "'" + e.Replace("'", "''") + "'")));
                     }
                     else
                     {
@@ -648,7 +648,7 @@ SELECT
   var_name, 
   COUNT(*) 
 FROM 
-  {0}{1}ergebnisse.t_rechenlauf_ergebnisse{0} 
+  {0}{1}ergebnisse.t_rechenlauf_ergebnisse{0} erg 
 WHERE 
   id_rechenlauf = {2} 
   {3}
@@ -747,7 +747,7 @@ ORDER BY
                 // Joins the land, state and river basin values of the segment's or node's area
                 // into one text per result row.
                 string stringAggDiffNull = istSqLite
-                    ? "GROUP_CONCAT(DISTINCT COALESCE({0}), ', ')"
+                    ? "GROUP_CONCAT(DISTINCT COALESCE({0}))"
                     : "STRING_AGG(DISTINCT COALESCE({0}), ', ')";
 
                 sql = string.Format(
