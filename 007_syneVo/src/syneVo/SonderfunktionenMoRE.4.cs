@@ -364,7 +364,7 @@ ORDER BY
         // segment's area value, or otherwise the node's. DISTINCT collapses repeats when a node
         // matches several edges through its upstream-node join.
         string aggregatfunktionAuftrennungAggregat = dbSqlite
-                                                       ? "GROUP_CONCAT(DISTINCT COALESCE({0}), ', ')"
+                                                       ? "GROUP_CONCAT(DISTINCT COALESCE({0}))"
                                                        : "STRING_AGG(DISTINCT COALESCE({0}), ', ')";
       
         // The object type is matched against the translated labels "Gewässersegment" and
