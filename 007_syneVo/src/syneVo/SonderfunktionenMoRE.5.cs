@@ -61,11 +61,11 @@ namespace syneVo
             string eineSQL = string.Empty;
 
             // Variablen
-            if ((eineVarArt == VariablenArt.kkmMetadaten || eineVarArt == VariablenArt.Konstanten) && alsCsv)
+            if (eineVarArt == VariablenArt.kkmMetadaten || eineVarArt == VariablenArt.Konstanten)
             {
                 // CSV layouts use only the import-file columns, with headers translated in the
                 // "Importdateien" context. This presumably lets the file be read back by the
-                // import. The extra descriptive columns appear only in the spreadsheet layout.
+                // import. Constants use this layout for both CSV and spreadsheet output.
                 eineSQL = string.Format(@"
 SELECT 
   m.name AS ""{0}"", 
