@@ -661,32 +661,32 @@ WITH variableneinheit AS
         id_var, 
         einheit
       FROM 
-        metadaten.t_modellkonstanten
+        {0}metadaten.t_modellkonstanten{0}
       UNION ALL
       SELECT 
         id_var, 
         iwg_einheit
       FROM 
-        metadaten.t_variablen_flaeche_zeit
+        {0}metadaten.t_variablen_flaeche_zeit{0}
       UNION ALL
       SELECT 
         id_var, 
         iwg_einheit
       FROM 
-        metadaten.t_variablen_flaeche
+        {0}metadaten.t_variablen_flaeche{0}
       UNION ALL
       SELECT 
         id_var, 
         iwg_einheit
       FROM 
-        metadaten.t_variablen_punkt
+        {0}metadaten.t_variablen_punkt{0}
       UNION ALL
       SELECT 
         id_var, 
         iwg_einheit
       FROM 
-        metadaten.t_variablen_punkt_zeit
-    ) variablen LEFT JOIN metadaten.t_auswahlfelder awf
+        {0}metadaten.t_variablen_punkt_zeit{0}
+    ) variablen LEFT JOIN {0}metadaten.t_auswahlfelder{0} awf
                 ON        variablen.einheit = awf.schluessel
                           AND awf.thema = 'Einheit'
   )
@@ -740,9 +740,9 @@ ORDER BY
             {
                 // A topology object is either a segment (flka) or a node (flkn). COALESCE takes
                 // whichever side joined, and the aggregate merges several areas into one
-                // comma-separated cell. SQLite uses GROUP_CONCAT, and other DBMS use STRING_AGG
-                // with the same separator.
-                string zkettenoperator = istsqllite ? "GROUP_CONCAT(DISTINCT COALESCE({0}), ', ')" : "STRING_AGG(DISTINCT COALESCE({0}), ', ')";
+                // comma-separated cell. SQLite uses GROUP_CONCAT with its default separator, and
+                // other DBMS use STRING_AGG with ', '.
+                string zkettenoperator = istsqllite ? "GROUP_CONCAT(DISTINCT COALESCE({0}))" : "STRING_AGG(DISTINCT COALESCE({0}), ', ')";
                 sql = string.Format(@"
 WITH variableneinheit AS
 (
@@ -755,32 +755,32 @@ WITH variableneinheit AS
         id_var, 
         einheit
       FROM 
-        kkm_metadaten.t_modellkonstanten
+        {0}kkm_metadaten.t_modellkonstanten{0}
       UNION ALL
       SELECT 
         id_var, 
         einheit
       FROM 
-        kkm_metadaten.t_variablen_kante
+        {0}kkm_metadaten.t_variablen_kante{0}
       UNION ALL
       SELECT 
         id_var, 
         einheit
       FROM 
-        kkm_metadaten.t_variablen_kante_zeit
+        {0}kkm_metadaten.t_variablen_kante_zeit{0}
       UNION ALL
       SELECT 
         id_var, 
         einheit
       FROM 
-        kkm_metadaten.t_variablen_knoten
+        {0}kkm_metadaten.t_variablen_knoten{0}
       UNION ALL
       SELECT 
         id_var, 
         einheit
       FROM 
-        kkm_metadaten.t_variablen_knoten_zeit
-    ) variablen LEFT JOIN metadaten.t_auswahlfelder awf
+        {0}kkm_metadaten.t_variablen_knoten_zeit{0}
+    ) variablen LEFT JOIN {0}metadaten.t_auswahlfelder{0} awf
                 ON        variablen.einheit = awf.schluessel
                           AND awf.thema = 'Einheit'
   )
