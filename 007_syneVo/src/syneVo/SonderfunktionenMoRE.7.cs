@@ -332,7 +332,7 @@ WHERE
                 // Rewrites "x = ANY (ARRAY['a','b'])" as "x IN ('a','b')". The following line
                 // rewrites "<> ALL (ARRAY[...])" as "NOT IN (...)" in the same way.
                 lDefinition = lArrayInStatementRegex.Replace(lDefinition, "IN ($3)");
-                lDefinition = lArrayNotInStatementRegex.Replace(lDefinition, "NOT IN ($2)");
+                lDefinition = lArrayNotInStatementRegex.Replace(lDefinition, "NOT IN ($3)");
                 lDefinition = lTrimStatementRegex.Replace(lDefinition, "TRIM(");
                 // SQLite has no boolean literals, so true and false become 1 and 0. Only whole
                 // words are replaced.
