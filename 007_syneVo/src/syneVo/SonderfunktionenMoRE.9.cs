@@ -98,7 +98,7 @@ namespace syneVo
             // If neither a time column nor a balance-period column was found, both indices stay -1
             // and the rows cannot be keyed, so the method stops here. When both exist, the
             // balance-period search ran last and IstBzrBezogen is true.
-            if (idx_jahr == idx_bilanzzeitraum)
+            if (idx_jahr == -1 && idx_bilanzzeitraum == -1)
                 return false;
 
             foreach (DataGridViewRow row in rows)
