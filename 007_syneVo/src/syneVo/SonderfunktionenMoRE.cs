@@ -254,14 +254,17 @@ namespace syneVo
             }
 
             // Both the delete and the inserts below run in one transaction and become visible only
-            // after the user confirms. If SQLAktion fails, the method returns without calling
-            // TransaktionAbbrechen, and the transaction stays open on DB.
+            // after the user confirms. If SQLAktion fails, the method calls TransaktionAbbrechen
+            // and returns false.
             DB.TransaktionBeginnen();
 
             // Erstmal alle bestehenden Eintraege loeschen
             SQL = $"DELETE FROM {(IstSqlite ? "\"" : "")}ergebnisse.t_ergebnisse_planungseinheiten{(IstSqlite ? "\"" : "")} WHERE id_ergebnissatz = {IdErgebnissatz}";
             if (!DB.SQLAktion(SQL))
+            {
+                DB.TransaktionAbbrechen();
                 return false;
+            }
 
             // Sums final results (iwg_kategorie '2' whose specification and balance quantity are
             // both aggregable) onto planning units. Areas lying fully inside a unit count at full
@@ -366,7 +369,10 @@ GROUP BY
   bilanz_zeitraum ";
 
             if (!DB.SQLAktion(SQL))
+            {
+                DB.TransaktionAbbrechen();
                 return false;
+            }
 
             int DsBetroffen = DB.DatensaetzeBetroffen;
 
@@ -393,7 +399,10 @@ ORDER BY
   1, 2, 3, 4, 5";
 
             if (!DB.SQLAktion(SQL))
+            {
+                DB.TransaktionAbbrechen();
                 return false;
+            }
 
             // The count shown to the user covers both inserts.
             DsBetroffen += DB.DatensaetzeBetroffen;
