@@ -42,6 +42,22 @@ namespace syneVo
             this.fgDatensatzNeu = Quelle.fgDatensatzNeu;
             this.nUnterTabellen = Quelle.nUnterTabellen;
             this.SQLVorLadenDerTabelle = Quelle.SQLVorLadenDerTabelle;
+            this.NurLesen = Quelle.NurLesen;
+            this.DeskriptorFeld = Quelle.DeskriptorFeld;
+            this.DeskriptorName = Quelle.DeskriptorName;
+            this.DeskriptorWert = Quelle.DeskriptorWert;
+            this.StartFarbschema = Quelle.StartFarbschema;
+            this.StandardFarbschema = Quelle.StandardFarbschema;
+            this.DatensatzAnzeigeSQL = Quelle.DatensatzAnzeigeSQL;
+            this.Datenquelle_Historisierung = Quelle.Datenquelle_Historisierung;
+            this.Tabelle_Historisierung = Quelle.Tabelle_Historisierung;
+            this.Historisierung_aktiv = Quelle.Historisierung_aktiv;
+            this.Historisierung_Menue_anzeigen = Quelle.Historisierung_Menue_anzeigen;
+            this.Tabelle_Archivierung = Quelle.Tabelle_Archivierung;
+            this.Tabelle_Schnappschuss = Quelle.Tabelle_Schnappschuss;
+            this.Schnappschuesse_erstellen = Quelle.Schnappschuesse_erstellen;
+            this.Schnappschuesse_aktuell_halten = Quelle.Schnappschuesse_aktuell_halten;
+            this.WertArt_Schnappschuss = Quelle.WertArt_Schnappschuss;
         }
         public string Id;
         public string Bemerkung;
