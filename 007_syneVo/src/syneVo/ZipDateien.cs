@@ -83,14 +83,15 @@ namespace syneVo
         /// <returns></returns>
         private bool Zusammenfuegen()
         {
-            // Only *.zip files directly in the folder are read, so a joined archive from an
-            // earlier run in the same folder is read again as a part.
+            // Only *.zip files directly in the folder are read; a joined archive from an
+            // earlier run in the same folder is skipped.
             string[] arrZipDateien = Directory.GetFiles(m_Ordner, string.Format("*.zip"), SearchOption.TopDirectoryOnly);
 
             Dictionary<long, byte[]> dDateien = new Dictionary<long, byte[]>();
             foreach (string sZipDatei in arrZipDateien)
             {
                 FileInfo fZipDatei = new FileInfo(sZipDatei);
+                if (string.Equals(fZipDatei.Name, "Zusammengefuegt.zip", StringComparison.OrdinalIgnoreCase)) continue;
 
                 long nnPos = 0;
                 string[] split = fZipDatei.Name.Split('_');
@@ -111,9 +112,9 @@ namespace syneVo
 
             if (dDateien.Count > 0)
             {
-                // The part count is the number of files found, so the parts must be numbered 1..n
+                // The part count is the number of parts read, so the parts must be numbered 1..n
                 // without gaps. For parts 1_a.zip and 3_b.zip, key 2 is looked up and throws.
-                byte[] bInhalt = this.ByteArraysZusammenfuegen(dDateien, arrZipDateien.Length);
+                byte[] bInhalt = this.ByteArraysZusammenfuegen(dDateien, dDateien.Count);
                 File.WriteAllBytes(Path.Combine(this.m_Ordner, "Zusammengefuegt.zip"), bInhalt);
             }
             else
