@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using System.Net;
 
 
 namespace syvaVio {
@@ -129,8 +131,8 @@ public class BerichtAusgabe : IDisposable {
 
                         // The first child, or a deeper one, appends ".1". The same depth
                         // increments the last part. A shallower one continues from the last index
-                        // stored for that depth, which must have occurred before. Otherwise the
-                        // lookup throws. Example: from "1", depths 2,3,3,2 give "1.1", "1.1.1",
+                        // stored for that depth, or else for the nearest deeper one.
+                        // Example: from "1", depths 2,3,3,2 give "1.1", "1.1.1",
                         // "1.1.2", "1.2".
                         if (mUeberOrdnerNr == 0) {
                             mIndexJetzt += ".1";
@@ -138,8 +140,10 @@ public class BerichtAusgabe : IDisposable {
                             mIndexJetzt += ".1";
                         } else if (mJetztNr == mUeberOrdnerNr) {
                             mIndexJetzt = BerichtIndexInkrement(mIndexJetzt);
-                        } else {
+                        } else if (mDirZwischenKinder.ContainsKey(mJetztNr)) {
                             mIndexJetzt = BerichtIndexInkrement(mDirZwischenKinder[mJetztNr]);
+                        } else {
+                            mIndexJetzt = BerichtIndexInkrement(mDirZwischenKinder[mDirZwischenKinder.Keys.Where(k => k > mJetztNr).Min()]);
                         }
                         if (mDirZwischenKinder.ContainsKey(mJetztNr)) {
                             mDirZwischenKinder.Remove(mJetztNr);
@@ -257,15 +261,15 @@ public class BerichtAusgabe : IDisposable {
                 // An index without a dot (top-level element) gives h1, and a dotted index (child
                 // record) gives h2.
                 if (be.Index != "") {                        if (be.Index.IndexOf('.') < 0) {
-                        sbString.AppendFormat("<h1>{0}\t\t{1}</h1>", be.Index, be.FeldName);
+                        sbString.AppendFormat("<h1>{0}\t\t{1}</h1>", WebUtility.HtmlEncode(be.Index), WebUtility.HtmlEncode(be.FeldName));
                     } else {
-                        sbString.AppendFormat("<h2>{0}\t\t{1}</h2>", be.Index, be.FeldName);
+                        sbString.AppendFormat("<h2>{0}\t\t{1}</h2>", WebUtility.HtmlEncode(be.Index), WebUtility.HtmlEncode(be.FeldName));
                     }
                 } else {
-                    sbString.AppendFormat("<h3 style=\"text-indent:2em;\">{0}</h3>", be.FeldName);
+                    sbString.AppendFormat("<h3 style=\"text-indent:2em;\">{0}</h3>", WebUtility.HtmlEncode(be.FeldName));
                 }
             } else {
-                sbString.AppendFormat("<p style=\"text-indent:2em;\">{0}: {1}</p>\n", be.FeldName, be.FeldWert);
+                sbString.AppendFormat("<p style=\"text-indent:2em;\">{0}: {1}</p>\n", WebUtility.HtmlEncode(be.FeldName), WebUtility.HtmlEncode(be.FeldWert));
             }
         }
         this.AusHTML = sbString.ToString();
