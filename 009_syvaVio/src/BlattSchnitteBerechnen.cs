@@ -788,7 +788,7 @@ VALUES
                             pSelectCommand.SetFeatureClassName("CyraRia:" + KritObjThema.FeatureClass);
 
                             // das SDF enthält Kurven - fragen wir die auch ab:
-                            OSGeo.FDO.Geometry.IGeometry geo1 = fgfGeomFactory.CreateGeometry(mergedPolygon.AsText());
+                            OSGeo.FDO.Geometry.IGeometry geo1 = fgfGeomFactory.CreateGeometry(mergedPolygon.Buffer(KritObjThema.Puffer).AsText());
 
                             GeometryValue geomValue1 = new GeometryValue(fgfGeomFactory.GetFgf(geo1));
 
@@ -836,7 +836,7 @@ VALUES
 
                                     pSelectCommand.SetFeatureClassName("CyraRia:" + KritObjThema.FeatureClass);
 
-                                    OSGeo.FDO.Geometry.IGeometry geo1 = fgfGeomFactory.CreateGeometry(BlattschnittInfo.WKT);
+                                    OSGeo.FDO.Geometry.IGeometry geo1 = fgfGeomFactory.CreateGeometry(wr.Read(BlattschnittInfo.WKB).Buffer(KritObjThema.Puffer).AsText());
                                     GeometryValue geomValue1 = new GeometryValue(fgfGeomFactory.GetFgf(geo1));
 
                                     SpatialCondition rectSpatialCondition = new SpatialCondition("Geometrie", SpatialOperations.SpatialOperations_Intersects, geomValue1);
@@ -1132,7 +1132,7 @@ VALUES
 
                             pSelectCommand.SetFeatureClassName("CyraRia:" + KritObjThema.FeatureClass);
 
-                            OSGeo.FDO.Geometry.IGeometry geo1 = fgfGeomFactory.CreateGeometry(mergedPolygon.AsText());
+                            OSGeo.FDO.Geometry.IGeometry geo1 = fgfGeomFactory.CreateGeometry(mergedPolygon.Buffer(KritObjThema.Puffer).AsText());
                             GeometryValue geomValue1 = new GeometryValue(fgfGeomFactory.GetFgf(geo1));
 
                             SpatialCondition rectSpatialCondition = new SpatialCondition("Geometrie", SpatialOperations.SpatialOperations_Intersects, geomValue1);
