@@ -693,7 +693,7 @@ WHERE
 			try
 			{
 				var FdoAbfrage = (ISelect) FdoVerb.CreateCommand( CommandType.CommandType_Select );
-				var FC = string.Format("CyraRia:{0}", m_FeatureClass);
+				var FC = string.Format("{0}:{1}", new FdoDienste( m_FdoProvider ).GibSchemaName(), m_FeatureClass);
 				FdoAbfrage.SetFeatureClassName(FC);
 				var geometryFactory = new FgfGeometryFactory();
 				var polyGeometry = geometryFactory.CreateGeometry( polygon );
@@ -979,7 +979,7 @@ WHERE
 			//--- Spalten...
 			sql = @"
 SELECT
-  COALESCE(feldalias, feldname) AS feldalias, 
+  COALESCE(NULLIF(TRIM(feldalias), ''), feldname) AS feldalias, 
   feldgruppe, 
   sichtbar,
   feldtyp
