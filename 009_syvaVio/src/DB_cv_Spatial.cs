@@ -89,6 +89,7 @@ namespace syvaVio {
         private Boolean AufUdvNichtSdf() {
             string sql = "";
             Dictionary<string, AufInfo> AufUdv = new Dictionary<string, AufInfo>();
+            m_AufUdvNichtSdf.Clear();
             // The three descriptor rows of one map object share ENum, and each carries one of the
             // three numbers.
             sql = String.Format("SELECT DeskGeb.Wert as GebNr, DeskGebTeil.Wert as GebTeilNr, DeskAuf.Wert as AufNr "
