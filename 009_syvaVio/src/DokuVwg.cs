@@ -850,7 +850,7 @@ WHERE
 
     private byte[] GibDateiAlsByteArray(string dateiname)
     {
-      using (FileStream doc = new FileStream(dateiname, FileMode.Open))
+      using (FileStream doc = new FileStream(dateiname, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
       {
         byte[] ret = new byte[doc.Length];
         int offset = 0;
