@@ -257,12 +257,12 @@ WHERE type = 'table' AND name = '{0}'", (EinUDVTabId ?? "").Replace("'", "''"));
 
             if (excelimp)
             {
-                // An import table without the key column (exact case) cannot be joined. It is
+                // An import table without the key column (any case) cannot be joined. It is
                 // dropped, and the export continues without imported columns.
                 bool ok1 = false;
                 foreach (DBFeldInfo info in excelimpFelderInfo)
                 {
-                    if (info.Name == nameschlus)
+                    if (String.Equals(info.Name, nameschlus, StringComparison.OrdinalIgnoreCase))
                     {
                         ok1 = true;
                         break;
