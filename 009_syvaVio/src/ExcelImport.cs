@@ -118,6 +118,7 @@ namespace syvaVio
             if (DBExcel.Tabellen.Count == 0)
             {
                 AusStatus = "keine Tabellen in Excel-Tabelle gefunden!";
+                DBExcel.Schliessen();
                 return false;
             }
 
@@ -129,6 +130,7 @@ namespace syvaVio
             if (felderInfo == null)
             {
                 AusStatus = "keine Felder in Excel-Tabelle gefunden!";
+                DBExcel.Schliessen();
                 return false;
             }
 
@@ -146,6 +148,7 @@ namespace syvaVio
             if (!ok)
             {
                 AusStatus = DBSQLiteSach.AusStatus;
+                DBExcel.Schliessen();
                 return false;
             }
 
@@ -158,6 +161,7 @@ namespace syvaVio
             {
                 sachFelderDic[feld.Name.ToLower()] = ok;
             }
+            DBSQLiteSach.Schliessen();
 
 
 
@@ -184,6 +188,7 @@ namespace syvaVio
             if (!vorhanden)
             {
                 AusStatus = String.Format("Feld: {0} nicht in Excel-Tabelle gefunden!", nameschlus);
+                DBExcel.Schliessen();
                 return false;
             }
 
@@ -198,6 +203,7 @@ namespace syvaVio
             if (!ok)
             {
                 AusStatus = m_DBSQLite.AusStatus;
+                DBExcel.Schliessen();
                 return false;
             }
 
@@ -308,7 +314,10 @@ namespace syvaVio
                     SQL = String.Format("SELECT {0} FROM {1}{2}{1}", ExcelFelderMitKomma, VorQ, TabellenName);
                     ok = DBExcel.SQLAbfrage(SQL);
                     if (!ok)
+                    {
+                        DBExcel.Schliessen();
                         return false;
+                    }
 
                     OleDbDataReader Reader = DBExcel.Reader;
                     while (Reader.Read())
@@ -327,6 +336,7 @@ namespace syvaVio
             catch (Exception ex)
             {
                 AusStatus = ex.Message;
+                DBExcel.Schliessen();
                 return false;
             }
             finally
