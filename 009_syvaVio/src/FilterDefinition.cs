@@ -116,7 +116,7 @@ namespace syvaVio
 
       /// <summary>
       /// Maps a sub-table id to the AND-joined conditions on that table. It is filled in
-      /// GibSQL(list), read in GibSQLUTab, and kept between calls on this instance.
+      /// GibSQL(list), read in GibSQLUTab, and emptied at the start of each GibSQL(list) call.
       /// </summary>
       Dictionary<string, string> m_MapUTabSQL = new Dictionary<string, string>();
 
@@ -458,6 +458,7 @@ ORDER BY
                }
             }
 
+         m_MapUTabSQL.Clear();
          UDVFilter UF = new UDVFilter();
          UF.EinExcelImportRecht = true;
          UF.EinSQLitePfad = EinSQLitePfad;

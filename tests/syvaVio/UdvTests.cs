@@ -62,6 +62,31 @@ namespace Tests.syvaVio
         }
 
         [Fact]
+        public void FilterDefinitionNimmtUntertabellenbedingungNurInIhreGruppe()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("cvUdv.db3");
+                UdvDb.Anlegen(db);
+
+                using (var fd = new FilterDefinition())
+                {
+                    fd.EinSQLitePfad = db;
+                    fd.EinTabellenId = "03_01";
+                    // (Haltungen mit einem Schaden "BDE") ODER (Material "PE")
+                    fd.EinFilterBedingungen = new List<FilterBedingung>
+                    {
+                        new FilterBedingung("03_02", "Kürzel", "enthalten in", "BDE"),
+                        new FilterBedingung("", "", "vereinigen", ""),
+                        new FilterBedingung("03_01", "Material", "gleich", "PE"),
+                    };
+                    // H-102 (Schaden BDE) aus der ersten Gruppe, H-101 (PE, ohne Schaden) aus der zweiten
+                    Assert.Equal(new long[] { 2, 3 }, Ids(db, fd.GibSQL()));
+                }
+            }
+        }
+
+        [Fact]
         public void SachdatenDerUntertabelleOhneAusgeblendeteFeldgruppe()
         {
             using (var ordner = new TestOrdner())
