@@ -166,9 +166,9 @@ namespace syvaVio.GPS
         /// <returns></returns>
         public static bool TransLaengeBreiteNachUTM(double LaengeEin, double BreiteEin, double dRechtsEin, double dHochEin, out double RechtsWert, out double HochWert, out string UTMZone)
         {
-            // LaengeEin is passed on as latitude and BreiteEin as longitude; the offsets are added
+            // BreiteEin is passed on as latitude and LaengeEin as longitude; the offsets are added
             // afterwards in metres. Always returns true.
-            ConvertLatLongToUTM(LaengeEin, BreiteEin, out RechtsWert, out HochWert, out UTMZone);
+            ConvertLatLongToUTM(BreiteEin, LaengeEin, out RechtsWert, out HochWert, out UTMZone);
             RechtsWert = RechtsWert + dRechtsEin;
             HochWert = HochWert + dHochEin;
             return true;
