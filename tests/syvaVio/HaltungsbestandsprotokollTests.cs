@@ -84,6 +84,26 @@ namespace Tests.syvaVio
         }
 
         [Fact]
+        public void SpalteMitUngeladenemZustandsattributGibtLeerenText()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("Kanal.db3");
+                DatenbankAnlegen(db, 3);
+                // HZ010_LANGTEXT ist ein Attribut des Zustands, das der Lader nicht belegt
+                TestOrdner.Sql(db, "INSERT INTO [" + Basis + " > SoFu > Spalten] VALUES ('S5', 'PARA-1', 'Langtext', 5, 'HZ010_LANGTEXT', '', '', '', '', '')");
+                string pdfOrdner = ordner.Pfad + Path.DirectorySeparatorChar;
+
+                var sqlite = new Haltungsbestandsprotokoll.SQLite();
+                Assert.True(sqlite.Protokollerstellen(db, ordner.Datei("Protokoll.txt"), pdfOrdner, new List<string> { "4711" }, "Standard"));
+
+                string text = Pdf.Text(ordner.Datei(sqlite.pdfDateiListe[0]));
+                Assert.Contains("Riss, längs", text);
+                Assert.DoesNotContain("HZ010_LANGTEXT", text);
+            }
+        }
+
+        [Fact]
         public void ZweiHaltungenGebenZweiProtokolle()
         {
             using (var ordner = new TestOrdner())

@@ -159,6 +159,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
 
                 //für die Errechnung liegen im Text ggf. Punkte statt Kommata
                 if (z.HZ006_POSITION_VON.Contains(".") || z.HZ006_POSITION_VON.Contains(",")) { z.HZ006_POSITION_VON = System.Text.RegularExpressions.Regex.Replace(z.HZ006_POSITION_VON, @"(,|\.)", Sprache.NumberFormat.NumberDecimalSeparator); }
+                if (z.HZ007_POSITION_NACH.Contains(".") || z.HZ007_POSITION_NACH.Contains(",")) { z.HZ007_POSITION_NACH = System.Text.RegularExpressions.Regex.Replace(z.HZ007_POSITION_NACH, @"(,|\.)", Sprache.NumberFormat.NumberDecimalSeparator); }
 
                 //im aktuellen Zustand die Lage im Querschnitt ermitteln Grafik--> Basis ist die Uhr--> rechts 0 12 is oben
                 z.SchadenslageImQuerschnittErmitteln();
@@ -204,19 +205,19 @@ namespace syvaVio.HaltungsbestandsProtokolle
                         // replaced by the value of the condition property with that name. An
                         // unknown name yields "", because the indexer returns "" for it.
                         spalte.Inhalt_Gesamt = p.Value.SPALTE_INHALT1 + ", " + p.Value.SPALTE_INHALT2 + ", " + p.Value.SPALTE_INHALT3 + ", " + p.Value.SPALTE_INHALT4 + ", " + p.Value.SPALTE_INHALT5 + ", " + p.Value.SPALTE_INHALT6;
-                        spalte.Inhalt_Gesamt = spalte.Inhalt_Gesamt.Replace(p.Value.SPALTE_INHALT1, z[p.Value.SPALTE_INHALT1].ToString());
+                        spalte.Inhalt_Gesamt = spalte.Inhalt_Gesamt.Replace(p.Value.SPALTE_INHALT1, Convert.ToString(z[p.Value.SPALTE_INHALT1]));
                         // Empty slots are wrapped in try because string.Replace throws on an empty
                         // search text. Skipping them leaves their ", " separators, which the
                         // regexes below remove. INHALT1 is not wrapped, so it must not be empty.
-                        try { spalte.Inhalt_Gesamt = spalte.Inhalt_Gesamt.Replace(p.Value.SPALTE_INHALT2, z[p.Value.SPALTE_INHALT2].ToString()); }
+                        try { spalte.Inhalt_Gesamt = spalte.Inhalt_Gesamt.Replace(p.Value.SPALTE_INHALT2, Convert.ToString(z[p.Value.SPALTE_INHALT2])); }
                         catch { }
-                        try { spalte.Inhalt_Gesamt = spalte.Inhalt_Gesamt.Replace(p.Value.SPALTE_INHALT3, z[p.Value.SPALTE_INHALT3].ToString()); }
+                        try { spalte.Inhalt_Gesamt = spalte.Inhalt_Gesamt.Replace(p.Value.SPALTE_INHALT3, Convert.ToString(z[p.Value.SPALTE_INHALT3])); }
                         catch { }
-                        try { spalte.Inhalt_Gesamt = spalte.Inhalt_Gesamt.Replace(p.Value.SPALTE_INHALT4, z[p.Value.SPALTE_INHALT4].ToString()); }
+                        try { spalte.Inhalt_Gesamt = spalte.Inhalt_Gesamt.Replace(p.Value.SPALTE_INHALT4, Convert.ToString(z[p.Value.SPALTE_INHALT4])); }
                         catch { }
-                        try { spalte.Inhalt_Gesamt = spalte.Inhalt_Gesamt.Replace(p.Value.SPALTE_INHALT5, z[p.Value.SPALTE_INHALT5].ToString()); }
+                        try { spalte.Inhalt_Gesamt = spalte.Inhalt_Gesamt.Replace(p.Value.SPALTE_INHALT5, Convert.ToString(z[p.Value.SPALTE_INHALT5])); }
                         catch { }
-                        try { spalte.Inhalt_Gesamt = spalte.Inhalt_Gesamt.Replace(p.Value.SPALTE_INHALT6, z[p.Value.SPALTE_INHALT6].ToString()); }
+                        try { spalte.Inhalt_Gesamt = spalte.Inhalt_Gesamt.Replace(p.Value.SPALTE_INHALT6, Convert.ToString(z[p.Value.SPALTE_INHALT6])); }
                         catch { }
                         // Runs of two to five separators left by empty values collapse into one.
                         // For example, "A, , , , , " becomes "A, " and then "A" once the edges are
