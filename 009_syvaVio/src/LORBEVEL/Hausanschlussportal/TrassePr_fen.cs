@@ -163,6 +163,7 @@ namespace syvaVio.LORBEVEL.Hausanschlussportal
       m_ParPufferUmVersorgungsleitung = PufferUmVersorgungsleitungEin;
 
       InfoAus = new CAnschlussInfo();
+      m_AnschlussInfo = new CAnschlussInfo();
 
       // Init runs on every call and creates a new FdoDienste each time. SDF connections are still
       // reused through m_SDFOffenMap.
@@ -175,9 +176,8 @@ namespace syvaVio.LORBEVEL.Hausanschlussportal
       if (!FlurstückZuAdresseErmitteln(m_AnschlussInfo.AdressenInfo))
         return false;
 
-      // m_AnschlussInfo is created once per instance. The counters and the length on further
-      // private parcels are added with ++ and +=, so a second call on the same instance adds to
-      // the values of the first.
+      // m_AnschlussInfo is created anew on every call. The counters and the length on further
+      // private parcels are added with ++ and += within that call only.
       if (!TrassenInfoErmitteln(PunktListeEin))
         return false;
 
@@ -543,9 +543,9 @@ WHERE
       LenAus = 0;
 
       var Schnitt = WktReader.Read(GeometrieEin.Text).Intersection(m_AnschlussInfo.TrassenInfo.GeoTrasse);
-      // A route that misses the parcel gives an empty intersection of length 0, not null, so the
-      // method still returns true with 0.
-      if (Schnitt == null)
+      // A route that misses the parcel gives an empty intersection of length 0, not null, so an
+      // empty result also counts as not on the parcel.
+      if (Schnitt == null || Schnitt.IsEmpty)
         return false;
 
       LenAus = Schnitt.Length;
