@@ -579,7 +579,7 @@ WHERE
                 return false;
             }
 
-            if (m_DbDALSAREXBlattrahmen.Reader.Read())
+            if (m_DbDALSAREXBlattrahmen.Reader.Read() && !m_DbDALSAREXBlattrahmen.Reader.IsDBNull(0))
             {
                 x_min = Convert.ToDouble(m_DbDALSAREXBlattrahmen.Reader[0]);
                 x_max = Convert.ToDouble(m_DbDALSAREXBlattrahmen.Reader[1]);
