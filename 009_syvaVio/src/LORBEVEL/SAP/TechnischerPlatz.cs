@@ -118,6 +118,7 @@ namespace syvaVio.LORBEVEL.SAP
         {
             private string _ausstatus;
             public string AusStatus { set { _ausstatus = value; } get { return _ausstatus; } }
+            private bool _leseFehler;
 
             #region TPsLesen (von Oracle)
             /// <summary>
@@ -176,6 +177,12 @@ namespace syvaVio.LORBEVEL.SAP
                             return false;
                         }
                         tps = ReaderTPs(DbOra.Reader, tpslesenProtokoll, out tpslesenProtokoll);
+                        if (_leseFehler)
+                        {
+                            AusStatus = "Fehler beim Lesen der Technischen Plätze.";
+                            TPslesenProtokoll = tpslesenProtokoll.ToString();
+                            return false;
+                        }
                         if (tps.Count == 0)
                         {
                             tpslesenProtokoll.AppendLine("Lesen der Technischen Plätze:" +
@@ -195,6 +202,12 @@ namespace syvaVio.LORBEVEL.SAP
                             return false;
                         }
                         List<TechnischerPlatz> tpsII = ReaderTPs(DbOra.Reader, tpslesenProtokoll, out tpslesenProtokoll);
+                        if (_leseFehler)
+                        {
+                            AusStatus = "Fehler beim Lesen der Technischen Plätze II (Messlokationen).";
+                            TPslesenProtokoll = tpslesenProtokoll.ToString();
+                            return false;
+                        }
                         if (tpsII.Count == 0)
                         {
                             tpslesenProtokoll.AppendLine("Lesen der Technischen Plätze II (Messlokationen):" +
@@ -223,6 +236,7 @@ namespace syvaVio.LORBEVEL.SAP
             {
                 List<TechnischerPlatz> l = new List<TechnischerPlatz>();
                 _tpslesenProtokoll = TPslesenProtokoll;
+                _leseFehler = false;
                 try
                 {
                     while (reader.Read())
@@ -263,6 +277,7 @@ namespace syvaVio.LORBEVEL.SAP
                 {
                     _tpslesenProtokoll.Append("\r\nFehler in TPsLesen > ReaderTPs\r\n---------------------------\r\n");
                     _tpslesenProtokoll.Append(ex);
+                    _leseFehler = true;
                     return l;
                 }
             }
@@ -319,7 +334,13 @@ namespace syvaVio.LORBEVEL.SAP
                         " Technische Plätze erfolgreich von SAP nach CyraRia übertragen", "S", "TR"));
 
                     // Daten ins _WEBSERVICE-Schema schreiben: Basis für Equipment-Objektklasse
-                    SAPTPsNachOracle(DataSourceEin, SAP_TPs, Transaktions_ID);
+                    if (!SAPTPsNachOracle(DataSourceEin, SAP_TPs, Transaktions_ID))
+                    {
+                        Meldungen.Clear();
+                        Meldungen.Add(new Meldung(Transaktions_ID,
+                            "Fehler beim Schreiben der SAP-Daten", "E", "TR"));
+                        return false;
+                    }
                     return true;
                 }
                 else
@@ -524,6 +545,10 @@ namespace syvaVio.LORBEVEL.SAP
                             DbOra.TransaktionBeenden();
                             #endregion Import in die Web-Schnittstellen Tabelle
                         }
+                    }
+                    else
+                    {
+                        return false;
                     }
                     DbOra.TransaktionBeenden();
                     return true;
