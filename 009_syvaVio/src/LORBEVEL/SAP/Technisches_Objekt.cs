@@ -56,8 +56,6 @@ namespace syvaVio.LORBEVEL.SAP
                 zuprüfen = zuprüfen.Trim();
                 if (zuprüfen.Length > Maxlänge)
                 {
-                    meldliste.Add(new Meldung(objektnummer, Feld + " hat den Wert '" + zuprüfen + "' und eine Länge von " + zuprüfen.Length.ToString() + " Zeichen."
-                  + "Zulässig ist eine Länge von max. " + Maxlänge.ToString() + " Zeichen.", "E", Objektart));
                     switch (BeiÜberschreitungFehlerOderKürzen)
                     {
                         case "F":
@@ -156,8 +154,8 @@ namespace syvaVio.LORBEVEL.SAP
 
             #region Prüfe max Längen für  CVegafelder
             PrüfeMaximallänge_CyraRiaFelder(EQUNR, "GIS-Id", GIS_ID, Objektart, 40, _S_APoder_C_OSZalvaren,Meldungen, out Meldungen,"F");
-            PrüfeMaximallänge_CyraRiaFelder(EQUNR, "Hersteller", MANUFACTURER, Objektart, 30, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen,"K");
-            PrüfeMaximallänge_CyraRiaFelder(EQUNR, "Nenngröße", NENNGROESSE, Objektart, 50, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen, "K");
+            MANUFACTURER = PrüfeMaximallänge_CyraRiaFelder(EQUNR, "Hersteller", MANUFACTURER, Objektart, 30, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen,"K");
+            NENNGROESSE = PrüfeMaximallänge_CyraRiaFelder(EQUNR, "Nenngröße", NENNGROESSE, Objektart, 50, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen, "K");
             PrüfeMaximallänge_CyraRiaFelder(EQUNR, "Device Number", DEVICE_NO, Objektart, 30, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen,"F");
             PrüfeMaximallänge_CyraRiaFelder(EQUNR, "Übergeordnete TP-Nummer", POSNR, Objektart, 30, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen, "F");
             #endregion
@@ -315,7 +313,12 @@ namespace syvaVio.LORBEVEL.SAP
                     Meldungen.Clear();
                     string  TransaktionsGUID= System.Guid.NewGuid().ToString();
                     Meldungen.Add(new Meldung(TransaktionsGUID, SAP_EQs.Count.ToString() + " Equipments wurden erfolgreich von SAP nach CyraRia übertragen", "S", "TR"));
-                    SAPEQsNachOracle(DataSourceEin, SAP_EQs, TransaktionsGUID);
+                    if (!SAPEQsNachOracle(DataSourceEin, SAP_EQs, TransaktionsGUID))
+                    {
+                        Meldungen.Clear();
+                        Meldungen.Add(new Meldung(TransaktionsGUID, "Fehler beim Schreiben der SAP-EQ-Daten", "E", "TR"));
+                        return false;
+                    }
                     return true;
 
                 }
@@ -418,6 +421,10 @@ namespace syvaVio.LORBEVEL.SAP
                             dbOra.SQLAktion(d);
                             dbOra.TransaktionBeenden();
                         }
+                    }
+                    else
+                    {
+                        return false;
                     }
                     dbOra.TransaktionBeenden();
                     return  true;
