@@ -479,6 +479,9 @@ create table T_LWL_DIJKSTRA
          }
 
 
+         IConnection srcConnection = null;
+         IConnection dstConnection = null;
+
          try {
 
             // FDO Verbindung aufbauen
@@ -508,8 +511,8 @@ create table T_LWL_DIJKSTRA
 
 
             // Die Feature-Connection öffnen
-            IConnection srcConnection = connMan.CreateConnection( clsFdoDienste.GibProviderName() );
-            IConnection dstConnection = connMan.CreateConnection( clsFdoDienste.GibProviderName() );
+            srcConnection = connMan.CreateConnection( clsFdoDienste.GibProviderName() );
+            dstConnection = connMan.CreateConnection( clsFdoDienste.GibProviderName() );
 
             // verbinden als LESEN
             string sverb = string.Format( "File={0};ReadOnly=TRUE", EinSDFLesen );
@@ -582,7 +585,7 @@ create table T_LWL_DIJKSTRA
                // Prüfung, ob überhaupt was in der Tabelle steht
                if ( SicherheitsString.Length == 0 ) {
 
-                  return true;
+                  continue;
                }
 
 
@@ -714,6 +717,17 @@ create table T_LWL_DIJKSTRA
 
             AusStatus = ex.Message + "\n" + ex.StackTrace;
             return false;
+         }
+         finally {
+
+            if ( srcConnection != null && srcConnection.ConnectionState != System.Data.ConnectionState.Closed ) {
+
+               srcConnection.Close();
+            }
+            if ( dstConnection != null && dstConnection.ConnectionState != System.Data.ConnectionState.Closed ) {
+
+               dstConnection.Close();
+            }
          }
 
          return true;
