@@ -433,7 +433,7 @@ namespace syvaVio.MspAnschlussVerfolgen
             string sTyp, sQuerschnitt, sZustand;
             double dLen, dW, dX;
             string sWidX;
-            SQLiteDataReader DBRdr;
+            SQLiteDataReader DBRdr = null;
             List<int> DetailFeld = new List<int>();
 
             // Lines already fully inside the measured value are not traced again, which also stops
@@ -492,12 +492,14 @@ namespace syvaVio.MspAnschlussVerfolgen
                 }
                 else
                 {
+                    DBRdr.Close();
                     AusStatus = string.Format("ENum {0}: kann Leitungsinfo nicht bestimmen!", LtgENumEin);
                     return false;
                 }
             }
             catch (Exception ex)
             {
+                if (DBRdr != null && !DBRdr.IsClosed) DBRdr.Close();
                 AusStatus = ex.Message + "\n" + ex.StackTrace;
                 return false;
             }
@@ -601,11 +603,11 @@ namespace syvaVio.MspAnschlussVerfolgen
                     {
                         // The line's own start node is among its details, but it is already marked
                         // in m_ENumPGMap and returns at once.
-                        PGVerfolgen(iDetail, (LenStartEin + dLen));
+                        if (PGVerfolgen(iDetail, (LenStartEin + dLen)) == false) return false;
                     }
                     else
                     {
-                        PGVerfolgen(iDetail, (LenStartEin + dW));
+                        if (PGVerfolgen(iDetail, (LenStartEin + dW)) == false) return false;
                     }
                 }
             }
@@ -725,7 +727,7 @@ namespace syvaVio.MspAnschlussVerfolgen
 
             foreach (var iDetail in LtgFeld)
             {
-                LtgVerfolgen(iDetail, PGENumEin, LenStartEin);
+                if (LtgVerfolgen(iDetail, PGENumEin, LenStartEin) == false) return false;
             }
 
             return true;
@@ -1100,6 +1102,10 @@ namespace syvaVio.MspAnschlussVerfolgen
                     }
                 }
                 oPunktAlt = oPunkt;
+            }
+            if (PktFdoInfo.PFeld.Count == 0)
+            {
+                PktFdoInfo.PFeld.Add(new SYVELIO.Punkt(oPunktAlt.X, oPunktAlt.Y));
             }
 
             // InfoText nachziehen
