@@ -771,7 +771,7 @@ namespace syvaVio.Netzverfolgung
 
         /// <summary>
         /// Only the first matching row is used. The stored Gewerk is upper-cased before comparing,
-        /// while m_Gewerk is compared as read.
+        /// and m_Gewerk is upper-cased as well.
         /// </summary>
         private bool GibPara( string ParaNameEin, out string ParaWertAus )
         {
@@ -784,7 +784,7 @@ namespace syvaVio.Netzverfolgung
                 " [Netzlogik > T_Parameter] \n" +
                 "WHERE \n" +
                 " upper(Gewerk) = '{0}' \n" +
-                " AND Name = '{1}'", m_Gewerk, ParaNameEin );
+                " AND Name = '{1}'", m_Gewerk.ToUpper(), ParaNameEin );
 
             if ( !m_DBSQLite.SQLAbfrage( Sql ) )
             {
