@@ -79,13 +79,13 @@ namespace syvaVio.Netzverfolgung
       }
 
       // The table name is unqualified, so SQLite searches temp and main first and then udv. Blank
-      // field aliases are not replaced here, unlike in FeldInfo.
+      // field aliases fall back to the field name, as in FeldInfo.
       SQL
         = String.Format("SELECT " +
                         "                FeldGruppe, " +
                         "                FeldIndex, " +
                         "                 CASE " +
-                        "                    WHEN FeldAlias is null THEN FeldName " +
+                        "                    WHEN FeldAlias is null OR trim(FeldAlias) = '' THEN FeldName " +
                         "                    ELSE FeldAlias END FeldAlias " +
                         "               FROM " +
                         "                [_UDV:T_Sachdaten_Felder] " +
