@@ -920,7 +920,7 @@ SELECT coalesce( max(Nummer)+1, 1) as Nummer FROM _cvSzenarien
                 {
                     ObjektTooltipMap[massnahme.DGS_Id] = string.Format("Objekt: {0}\n{1}: {2} (Bestand: {3})",
                         massnahme.cvObjektBezeichner, 
-                        massnahme.Metadatum.Spalte_Alias,
+                        massnahme.Metadatum != null ? massnahme.Metadatum.Spalte_Alias : massnahme.Spalte,
                         massnahme.Wert_Szenario,
                         massnahme.Wert_Bestand);
                 }
@@ -928,7 +928,7 @@ SELECT coalesce( max(Nummer)+1, 1) as Nummer FROM _cvSzenarien
                 {
                     String NeuKey = ObjektTooltipMap[massnahme.DGS_Id];
                     NeuKey += string.Format("\n{0}: {1} (Bestand: {2})",
-                        massnahme.Metadatum.Spalte_Alias,
+                        massnahme.Metadatum != null ? massnahme.Metadatum.Spalte_Alias : massnahme.Spalte,
                         massnahme.Wert_Szenario,
                         massnahme.Wert_Bestand);
 
@@ -1024,7 +1024,7 @@ SQLWert(DGS_Tabelle_Ein));
 
 
             m_DbDGS.Reader.Read();
-            var minPowerFactory_ENum = Convert.ToInt32( m_DbDGS.Reader[0] );
+            var minPowerFactory_ENum = m_DbDGS.Reader[0] == DBNull.Value ? 0 : Convert.ToInt32( m_DbDGS.Reader[0] );
             m_DbDGS.Reader.Close();
 
             return minPowerFactory_ENum;
