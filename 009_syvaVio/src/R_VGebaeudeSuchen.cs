@@ -328,7 +328,7 @@ AND g.Nummer = '{0}'
                 reader1 = cmdFeatureQuery.Execute();
                 if (reader1 != null) {
                     while (reader1.ReadNext()) {
-                        Regex regex = new Regex(@"GEBAEUDE_TEIL_\d{4}_\d{1,2}$");
+                        Regex regex = new Regex(@"GEBAEUDE_TEIL_\d{3,4}_\d{1,2}$");
                         string s1 = reader1.GetString("Thema");
                         var Erg1 = regex.Match(s1);
 
