@@ -151,7 +151,7 @@ SELECT
  
  case
    when wartung_nicht_moeglich = 'J' THEN 'nicht möglich' 
-   when spuel_naechste is null AND intervall_einheit > 0 THEN 'überfällig' 
+   when spuel_naechste is null AND intervall_wert > 0 AND intervall_einheit <> '-' THEN 'überfällig' 
    when julianday(spuel_naechste) - julianday('now') < 0 THEN 'überfällig' 
    when julianday(spuel_naechste) - julianday('now') BETWEEN 0 AND 7 THEN 'innerhalb einer Woche'
    when julianday(spuel_naechste) - julianday('now') BETWEEN 7 AND 30 THEN 'innerhalb eines Monats'
