@@ -219,7 +219,13 @@ namespace syvaVio.TK_StörstellenSuchen
       {
         LtgInfo NeuerLtg = new LtgInfo();
         NeuerLtg.ENum = m_DBSQLite.Reader[0].ToString();
-        LtgPunkteNachENum(NeuerLtg.ENum, out NeuerLtg.PFeld);
+        bool GeomOk = LtgPunkteNachENum(NeuerLtg.ENum, out NeuerLtg.PFeld);
+        if(!GeomOk || NeuerLtg.PFeld.Count == 0)
+        {
+          m_DBSQLite.Reader.Close();
+          if(GeomOk) AusStatus = string.Format("keine Geometrie zu Leitung '{0}' gefunden!", NeuerLtg.ENum);
+          return false;
+        }
         LtgListe.Add(NeuerLtg);
       }
       m_DBSQLite.Reader.Close();
