@@ -56,6 +56,7 @@ namespace syvaVio
             }
 			AusStatus = "ok";
             AusRechteStatus = "ok";
+			m_EigFeld.Clear();
 			Boolean erg;
 			String csStr, RW, HW;
 
@@ -389,7 +390,7 @@ namespace syvaVio
                                     csStr =
                                         $@"SELECT ei.*
                                  FROM [{EinUDVTabId}] udv
-                                 LEFT JOIN ExcelImport.[{EinUDVTabId}] ei ON udv.[{TabInfo.BezeichnerFeld}] = ei.[{TabInfo.BezeichnerFeld}] WHERE udv.[{TabInfo.DALSAREX_ENumFeld}] = {ObjId} OR [{TabInfo.DALSAREX_ENum2Feld}] = {ObjId}";
+                                 LEFT JOIN ExcelImport.[{EinUDVTabId}] ei ON udv.[{TabInfo.BezeichnerFeld}] = ei.[{TabInfo.BezeichnerFeld}] WHERE udv.[{TabInfo.DALSAREX_ENumFeld}] = {ObjId} OR udv.[{TabInfo.DALSAREX_ENum2Feld}] = {ObjId}";
                                 }
                                 erg = m_DBSQLite.SQLAbfrage( csStr );
                                 if( !erg )
