@@ -336,20 +336,27 @@ namespace syvaVio
 			}
 
 			Typ = ""; 
-			SQL = string.Format("SELECT FeldTyp FROM  [_UDV:T_Sachdaten_Felder] f WHERE f.TabellenId = '{0}' AND f.FeldAlias = '{1}' ", SQLText(TabIdWerteEin), SQLText(FeldNameEin)); 
-			if (m_DBSQLite.SQLAbfrage(SQL) == false) 
-			{ 
-				AusStatus = m_DBSQLite.AusStatus; 
-				return null; 
-			} 
-			if (m_DBSQLite.Reader.Read()) 
-			{ 
-				Typ = m_DBSQLite.Reader["FeldTyp"].ToString().Trim(); 
-				m_DBSQLite.Reader.Close(); 
-			} 
-			else 
-			{ 
-				return null; 
+			if (dbfInfoImportTab != null)
+			{
+				Typ = dbfInfoImportTab.Typ;
+			}
+			else
+			{
+				SQL = string.Format("SELECT FeldTyp FROM  [_UDV:T_Sachdaten_Felder] f WHERE f.TabellenId = '{0}' AND f.FeldAlias = '{1}' ", SQLText(TabIdWerteEin), SQLText(FeldNameEin)); 
+				if (m_DBSQLite.SQLAbfrage(SQL) == false) 
+				{ 
+					AusStatus = m_DBSQLite.AusStatus; 
+					return null; 
+				} 
+				if (m_DBSQLite.Reader.Read()) 
+				{ 
+					Typ = m_DBSQLite.Reader["FeldTyp"].ToString().Trim(); 
+					m_DBSQLite.Reader.Close(); 
+				} 
+				else 
+				{ 
+					return null; 
+				}
 			}
 			 
 			 
@@ -804,6 +811,7 @@ WHERE type = 'table' AND name = '{0}'", SQLText(UDVTabIdEin));
                                  AND rg.GruppenName = '{0}'
                                  AND fga.TabellenId = '{1}'", SQLText(m_RechteGruppe), SQLText(TabIdEin));
 
+			m_FeldGruppenMusterAusblenden.Clear();
 			Ok = m_DBSQLite.SQLAbfrage(SQL);
 			if (Ok)
 			{
