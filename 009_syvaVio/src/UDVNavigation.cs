@@ -279,6 +279,7 @@ namespace syvaVio {
                 return false;
             }
 
+            m_SuchFeldInfos.Clear();
             while (m_DBSQLite.Reader.Read()) {
                 SuchFeldInfo SuchFeldInfoVar = new SuchFeldInfo();
                 SuchFeldInfoVar.FeldName = m_DBSQLite.Reader["FeldName"].ToString().Trim();
@@ -336,6 +337,7 @@ namespace syvaVio {
             // Splitting on runs of whitespace turns "  Haupt  12 " into "", "Haupt", "12", "". The
             // empty pieces are skipped below, so whitespace-only input leaves no terms.
             Werte = Regex.Split(SuchBegriffEin, @"\s+");
+            m_SuchBegriffInfos.Clear();
             if (Werte.Length == 0) {
                 SuchBegriffInfo SuchBegriffInfoVar = new SuchBegriffInfo();
                 SuchBegriffInfoVar.Wert = SuchBegriffEin;
@@ -370,6 +372,7 @@ namespace syvaVio {
             StringBuilder SQLSB = new StringBuilder();
             List<string> wheres = new List<string>();
             SuchSQLAus = "";
+            m_SuchFelder.Clear();
 
             SQLSB.Append(String.Format("SELECT\n"));
 
@@ -527,7 +530,9 @@ namespace syvaVio {
                         SQLSB.Append(where);
                     }
 
-                    SQLSB.Append(")\n");
+                    if (wheres.Count > 0) {
+                        SQLSB.Append(")\n");
+                    }
                 }
             }
 

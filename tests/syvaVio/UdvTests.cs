@@ -118,5 +118,33 @@ namespace Tests.syvaVio
                 }
             }
         }
+
+        [Fact]
+        public void ZweiteSucheFindetNurDenNeuenBegriff()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("cvUdv.db3");
+                UdvDb.Anlegen(db);
+                TestOrdner.Sql(db,
+                    "ALTER TABLE [_UDV:T_Sachdaten_Felder] ADD COLUMN SuchIndex INTEGER",
+                    "UPDATE [_UDV:T_Sachdaten_Felder] SET SuchIndex = 1 WHERE TabellenId = '03_01' AND FeldName = 'HAL_NR'",
+                    "INSERT INTO [_UDV:T_Sachdaten_Felder] VALUES ('03_01','RW','Rechtswert','Double','Lage',6,1,NULL), ('03_01','HW','Hochwert','Double','Lage',7,1,NULL)",
+                    "UPDATE [_UDV:T_Sachdaten_Tabellen] SET DALSAREX_RechtswertFeld = 'RW', DALSAREX_HochwertFeld = 'HW' WHERE Id = '03_01'",
+                    "ALTER TABLE [03_01] ADD COLUMN Rechtswert REAL",
+                    "ALTER TABLE [03_01] ADD COLUMN Hochwert REAL",
+                    "UPDATE [03_01] SET Rechtswert = 3500000 + Id, Hochwert = 5700000 + Id");
+
+                using (var nav = new UDVNavigation())
+                {
+                    nav.EinSQLitePfad = db;
+                    Assert.True(nav.Suchen("03_01", "H-100"), nav.AusStatus);
+                    Assert.Equal(new[] { "H-100" }, nav.AusNavInfo.Select(n => n.ObjektKennung).ToArray());
+                    // dieselbe Instanz, neuer Begriff: nur noch H-101
+                    Assert.True(nav.Suchen("03_01", "H-101"), nav.AusStatus);
+                    Assert.Equal(new[] { "H-101" }, nav.AusNavInfo.Select(n => n.ObjektKennung).ToArray());
+                }
+            }
+        }
     }
 }
