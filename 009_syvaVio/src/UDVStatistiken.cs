@@ -214,7 +214,7 @@ namespace syvaVio
           Abfrage = string.Format (
             "SELECT\n {0}, {1}\nFROM\n  [{2}] udv\n"+
             "  LEFT JOIN ExcelImport.[{2}] ei ON udv.[{5}] = ei.[{5}]"+
-            " WHERE\n  [{3}] in ( {4} )\nGROUP BY\n  {0}\nORDER BY\n  {0}"
+            " WHERE\n  udv.[{3}] in ( {4} )\nGROUP BY\n  {0}\nORDER BY\n  {0}"
             , FeldListe, AggListe, TabellenIdEin, ENumFeld, ENumParameterListe, Bezeichnerfeld);
         }
       } else {
@@ -386,7 +386,7 @@ namespace syvaVio
           return null;
         }
         // A missing metadata row for the parent-id column ends the call with null.
-        Abfrage = string.Format("SELECT FeldTyp FROM [_UDV:T_Sachdaten_Felder] WHERE " +
+        Abfrage = string.Format("SELECT FeldTyp, CASE WHEN FeldAlias is null OR trim(FeldAlias) = '' THEN FeldName ELSE FeldAlias END FROM [_UDV:T_Sachdaten_Felder] WHERE " +
           "  TabellenId = '{0}' " +
           " AND FeldName = '{1}'", SQLText(TabellenIdEin), SQLText(MutterIdFeld));
         if (!m_DBSQLite.SQLAbfrage (Abfrage)) {
@@ -395,6 +395,7 @@ namespace syvaVio
         }
         if (m_DBSQLite.Reader.Read ()) {
           MutterIdFeldTyp = m_DBSQLite.Reader [0].ToString ();
+          MutterIdFeld = m_DBSQLite.Reader [1].ToString ().Trim ();
           m_DBSQLite.Reader.Close ();
         } else {
           m_DBSQLite.AusStatus = string.Format("kann Typ der Spalte mit MutterIdWert nicht ermitteln");
@@ -419,7 +420,7 @@ namespace syvaVio
           Abfrage = string.Format (
             "SELECT\n {0}, {1}\nFROM\n  [{2}] udv\n"+
             "  LEFT JOIN ExcelImport.[{2}] ei ON udv.[{5}] = ei.[{5}]"+
-            " WHERE\n  [{3}] = {4}\nGROUP BY\n  {0}\nORDER BY\n  {0}"
+            " WHERE\n  udv.[{3}] = {4}\nGROUP BY\n  {0}\nORDER BY\n  {0}"
             , FeldListe, AggListe, TabellenIdEin, MutterIdFeld, MutterIdWertEin, Bezeichnerfeld);
         }
       } else {

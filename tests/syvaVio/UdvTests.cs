@@ -146,5 +146,28 @@ namespace Tests.syvaVio
                 }
             }
         }
+
+        [Fact]
+        public void StatistikDerUntertabelleZuEinerHaltung()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("cvUdv.db3");
+                UdvDb.Anlegen(db);
+                TestOrdner.Sql(db,
+                    "ALTER TABLE [_UDV:T_Sachdaten_Felder] ADD COLUMN AggregatFunktion TEXT",
+                    "UPDATE [_UDV:T_Sachdaten_Felder] SET AggregatFunktion = 'sum' WHERE TabellenId = '03_02' AND FeldName = 'KOSTEN'");
+
+                using (var st = new UDVStatistiken())
+                {
+                    st.EinSQLitePfad = db;
+                    // Schäden der Haltung 1 nach Kürzel; die Mutter-Id-Spalte HAL_ID heißt in der Tabelle "Haltung-Id"
+                    DataTable t = st.StatistikRechnen("03_02", "1", new List<string> { "Kürzel" });
+                    Assert.True(t != null, st.AusStatus);
+                    Assert.Equal(new[] { "BAB:1:800", "BCA:1:150" },
+                        t.Rows.Cast<DataRow>().Select(r => r["Kürzel"] + ":" + r["Anzahl"] + ":" + r["sum(Kosten)"]).ToArray());
+                }
+            }
+        }
     }
 }
