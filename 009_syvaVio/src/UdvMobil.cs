@@ -2,6 +2,7 @@ using SYVELIO;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -84,8 +85,8 @@ namespace syvaVio
                 ENumSQLStrListe += strENum;
             }
 
-            // The substring positions assume the short date looks like dd.MM.yyyy and rebuild it
-            // as yyyy-MM-dd. Pipes that already have a record dated today are left out.
+            // Today's date is formatted as yyyy-MM-dd, independent of the current culture.
+            // Pipes that already have a record dated today are left out.
             string strSQL = string.Format( @"SELECT DISTINCT h.HALT_NUM, w2.WART_ART 
 FROM [Kanal > Haltungen] h 
  JOIN [OBVIRO_KANAL:T_PROKIS_W2] w2 
@@ -96,8 +97,7 @@ AND h.Halt_Num NOT IN
   SELECT HALT_NUM  
   FROM [OBVIRO_KANAL:T_KAN_HALT_WART]  
   WHERE substr(WART_DAT, 1, 10 ) = '{1}' 
-)", ENumSQLStrListe, DateTime.Now.ToShortDateString().Substring( 6, 4 ) + "-" +
-DateTime.Now.ToShortDateString().Substring( 3, 2 ) + "-" + DateTime.Now.ToShortDateString().Substring( 0, 2 ) );
+)", ENumSQLStrListe, DateTime.Now.ToString( "yyyy-MM-dd", CultureInfo.InvariantCulture ) );
 
             if ( !DBSQLiteMobil.SQLAbfrage( strSQL ) ) return DBSQLiteMobil.AusStatus;
 
@@ -124,8 +124,7 @@ DateTime.Now.ToShortDateString().Substring( 3, 2 ) + "-" + DateTime.Now.ToShortD
                 strSQL = string.Format( @"INSERT INTO ""OBVIRO_KANAL:T_KAN_HALT_WART"" 
 (ID_GUID, WART_DAT, HALT_NUM, WART_ART, FIRMA ) 
 VALUES( '{0}', date( '{1}', 'localtime' ), '{2}', '{3}', '{4}' ) 
-", Guid.NewGuid().ToString(), DateTime.Now.ToShortDateString().Substring( 6, 4 ) + "-" +
-DateTime.Now.ToShortDateString().Substring( 3, 2 ) + "-" + DateTime.Now.ToShortDateString().Substring( 0, 2 ),
+", Guid.NewGuid().ToString(), DateTime.Now.ToString( "yyyy-MM-dd", CultureInfo.InvariantCulture ),
 kvpHAltWart.Key.Replace( "'", "''" ), kvpHAltWart.Value.Replace( "'", "''" ), "Musterfirma" );
 
                 if ( !DBSQLiteMobil.SQLAktion( strSQL ) ) { return DBSQLiteMobil.AusStatus; }
