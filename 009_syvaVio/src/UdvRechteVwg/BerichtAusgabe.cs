@@ -168,8 +168,10 @@ namespace syvaVio.UdvRechteVwg
                             StartIndex = StartIndex + ".1";
                         else if (nPreParId == nParId)
                             StartIndex = BerichtIndexInkrement(StartIndex);
-                        else
+                        else if (dicParIndexWert.ContainsKey(nPreParId))
                             StartIndex = BerichtIndexInkrement(dicParIndexWert[nPreParId]);
+                        else
+                            StartIndex = BerichtIndexInkrement(dicParIndexWert[dicParIndexWert.Keys.Where(k => k > nPreParId).Min()]);
 
                         if (dicParIndexWert.ContainsKey(nPreParId))
                             dicParIndexWert.Remove(nPreParId);
