@@ -599,7 +599,7 @@ FROM [{0}] udv
                                     SQL = String.Format(
                                     @"SELECT ei.*
 FROM [{0}] udv
- LEFT JOIN ExcelImport.[{0}] ei ON udv.[{1}] = ei.[{1}] WHERE udv.[{2}] = {4} OR [{3}] = {4}",
+ LEFT JOIN ExcelImport.[{0}] ei ON udv.[{1}] = ei.[{1}] WHERE udv.[{2}] = {4} OR udv.[{3}] = {4}",
   EinUDVTabId,
                                     TabInfo.BezeichnerFeld,
                                     TabInfo.DALSAREX_ENumFeld,
@@ -1045,7 +1045,9 @@ FROM [{0}] udv
                         SchluesselWerte.Add(TISchluesselWert);
                         Bezeichnungswerte.Add(TIBezeichnerWert);
 
-                        if (TI.DALSAREX_RechtswertFeld != "" && TI.DALSAREX_HochwertFeld != "")
+                        if (TI.DALSAREX_RechtswertFeld != "" && TI.DALSAREX_HochwertFeld != "" &&
+                            m_DBSQLite.Reader[TI.DALSAREX_RechtswertFeld].ToString().Trim() != "" &&
+                            m_DBSQLite.Reader[TI.DALSAREX_HochwertFeld].ToString().Trim() != "")
                         {
                             Punkt p = new Punkt();
                             p.x = Convert.ToDouble(m_DBSQLite.Reader[TI.DALSAREX_RechtswertFeld]);
