@@ -223,12 +223,16 @@ namespace syvaVio.UdvRechteVwg
 				}
 			}
 
+			string ExcelFeldTyp = null;
+
 			if ( Ein_Recht_ExcelImport )
 			{
 				var cxExcelImportFeldEigenschaft = ExcelImportFeldEigenschaft( TabIdAnalyseEin, FeldNameEin );
 
 				if ( cxExcelImportFeldEigenschaft != null )
 				{
+					ExcelFeldTyp = cxExcelImportFeldEigenschaft.Typ;
+
 					// Der Import liegt in einer separaten Datenbank
 
 					SQLitePfad = Path.Combine( Path.GetDirectoryName( EinSQLitePfad ), "cvUdv_ExcelImport.db3" );
@@ -260,14 +264,18 @@ namespace syvaVio.UdvRechteVwg
 
 			SQL = string.Format( "SELECT FeldTyp FROM  [_UDV:T_Sachdaten_Felder] f WHERE f.TabellenId = '{0}' AND f.FeldAlias = '{1}' ", SqlWert( TabIdWerteEin ), SqlWert( FeldNameEin ) );
 
-			if ( !m_DBSQLite.SQLAbfrage( SQL ) )
+			if ( ExcelFeldTyp == null && !m_DBSQLite.SQLAbfrage( SQL ) )
 			{
 				AusStatus = m_DBSQLite.AusStatus;
 
 				return null;
 			}
 
-			if ( m_DBSQLite.Reader.Read() )
+			if ( ExcelFeldTyp != null )
+			{
+				FeldTyp = ExcelFeldTyp;
+			}
+			else if ( m_DBSQLite.Reader.Read() )
 			{
 				FeldTyp = m_DBSQLite.Reader["FeldTyp"].ToString().Trim();
 
