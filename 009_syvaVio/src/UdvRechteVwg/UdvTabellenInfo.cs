@@ -174,6 +174,12 @@ namespace syvaVio.UdvRechteVwg
             Bezeichner_Mz = Quelle.Bezeichner_Mz;
             BezeichnerFeld = Quelle.BezeichnerFeld;
             BezeichnerWert = Quelle.BezeichnerWert;
+            BezeichnerKurzFeld = Quelle.BezeichnerKurzFeld;
+            BezeichnerKurzWert = Quelle.BezeichnerKurzWert;
+            DeskriptorFeld = Quelle.DeskriptorFeld;
+            DeskriptorFeld_Typ = Quelle.DeskriptorFeld_Typ;
+            DeskriptorWert = Quelle.DeskriptorWert;
+            NurLesen = Quelle.NurLesen;
 
             Titel = Quelle.Titel;
             Tabelle = Quelle.Tabelle;
