@@ -1976,7 +1976,7 @@ WHERE
             foreach (KeyValuePair<string, DBFeldInfo> kvp in m_DbFelderMap)
             {
                 string SpaltenName = kvp.Key;
-                if (!kvp.Value.Nullable)
+                if (!kvp.Value.Nullable && sachSatzMap.ContainsKey(SpaltenName))
                 {
                     sachSatzMap[SpaltenName].Wert = "0";
                 }
@@ -2311,7 +2311,7 @@ WHERE
 DELETE FROM {0}{1}{0}
 WHERE
  {0}{2}{0} = '{3}'
-", m_DbTrenner, tabInfo.Tabelle, tabInfo.SchlüsselFeld, SqlWertMaskieren(TabZeileLoeschenEin.SchlüsselWert));
+", m_DbTrenner, tabInfo.Tabelle.Replace(".", "\".\""), tabInfo.SchlüsselFeld, SqlWertMaskieren(TabZeileLoeschenEin.SchlüsselWert));
 
             if (!m_DbOraSachinfo.SQLAktion(SQL))
             {
@@ -2448,10 +2448,10 @@ WHERE
 
             // nicht SYVELIO-korrekt, weil außerhalb einer sinnvollen Transaktion
             NetTopologySuite.Geometries.Geometry GeometryEx = null;
-            if (!m_Unterthema.fgThemaInit && !string.IsNullOrEmpty(WktEin))
+            if (!m_Unterthema.fgThemaInit)
             {
                 WKTReader wKTReader = new WKTReader();
-                GeometryEx = wKTReader.Read(WktEin) as NetTopologySuite.Geometries.Geometry;
+                GeometryEx = string.IsNullOrEmpty(WktEin) ? null : wKTReader.Read(WktEin) as NetTopologySuite.Geometries.Geometry;
                 if (GeometryEx == null)
                 {
                     AusStatus = "kann WKT nicht lesen";
