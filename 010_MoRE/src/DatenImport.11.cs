@@ -107,11 +107,12 @@ namespace MoRE
                                                                }
                                                        };
 
-            // "ID Knoten" is always requested, even when no nodes are linked. A sheet without that
-            // column may then fail to read.
-            dInhalt.Add(
-                EinDol.Ueb(EinKontext, "ID Knoten"),
-                new List<string>(m_nGuetemessstellen));
+            // "ID Knoten" is only requested when nodes are linked, so a sheet without that
+            // column can still be read otherwise.
+            if (_istImportFuerKKM)
+                dInhalt.Add(
+                    EinDol.Ueb(EinKontext, "ID Knoten"),
+                    new List<string>(m_nGuetemessstellen));
 
             bool ok;
             string sSQL = string.Empty;

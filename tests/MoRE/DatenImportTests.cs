@@ -129,6 +129,53 @@ namespace Tests.MoRE
         }
 
         [Fact]
+        public void GuetemessstellenOhneKnotenspalteWerdenUebernommen()
+        {
+            string ordner = Path.Combine(Path.GetTempPath(), "moreimport_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(ordner);
+            using (var pg = new PgDatenbank("010_MoRE/sql/more_schema.sql"))
+            {
+                pg.Sql(@"CREATE TABLE immissionsmodul.t_guetemessstellen (lawa_nr text, lawa_messstelle boolean, landesnummer text,
+  gewaessername text, messstellenname text, flaeche_einzugsgebiet text, rechtswert text, hochwert text, koordinatensystem text,
+  bemerkungen text, bemerkung_bezugsabflusspegel text, id_analysegebiet text, faktor_analysegebiet double precision,
+  angelegt_durch_anwender text, angelegt_durch_institut text, angelegt_am timestamp)");
+                // Blatt "Gütemessstellen" ohne die Spalte "ID Knoten" (kein Import für KKM)
+                string[] spalten =
+                {
+                    "LAWA-Nummer", "ist LAWA-Messstelle", "Landesnummer", "Gewässername", "Messstellenname", "Fläche Einzugsgebiet (km²)",
+                    "Rechtswert", "Hochwert", "Koordinatensystem", "Bemerkungen", "Bemerkung Bezugsabflusspegel", "ID Analysegebiet",
+                    "Faktor Analysegebiet"
+                };
+                string datei = Path.Combine(ordner, "Eingangsdaten.xlsx");
+                using (var mappe = new ClosedXML.Excel.XLWorkbook())
+                {
+                    var blatt = mappe.Worksheets.Add("Gütemessstellen");
+                    for (int i = 0; i < spalten.Length; i++)
+                        blatt.Cell(1, i + 1).Value = spalten[i];
+                    blatt.Cell(2, 1).Value = "GM1";
+                    blatt.Cell(2, 4).Value = "Rhein";
+                    blatt.Cell(2, 5).Value = "Bimmen";
+                    mappe.SaveAs(datei);
+                }
+
+                var db = new DBFactory();
+                Assert.True(db.Verbinden("Npgsql", pg.Verbindungsstring), db.AusStatus);
+                using (var import = Import(db, datei))
+                {
+                    bool ok = false;
+                    var meldungen = Dialoge.Schliessend(() => ok = import.Importieren());
+                    Assert.True(ok, import.AusStatus + " " + string.Join(" | ", meldungen));
+                    Assert.True(db.TransaktionBeenden(), db.AusStatus);
+                }
+                db.Dispose();
+
+                var zeile = pg.Zeilen("SELECT lawa_nr, gewaessername, messstellenname FROM immissionsmodul.t_guetemessstellen").Single();
+                Assert.Equal(new object[] { "GM1", "Rhein", "Bimmen" }, zeile);
+            }
+            Directory.Delete(ordner, true);
+        }
+
+        [Fact]
         public void FehlendeSpalteWirdGemeldet()
         {
             string ordner = Path.Combine(Path.GetTempPath(), "moreimport_" + Guid.NewGuid().ToString("N"));
