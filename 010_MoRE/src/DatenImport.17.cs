@@ -470,13 +470,13 @@ namespace MoRE
                                       "      {6}, \r\n" +
                                       "      {7} \r\n" +
                                       "    FROM \r\n" +
-                                      "      t_temp_datenimport_metadaten_zeitbezogene_psvariablen t JOIN metadaten.t_variablen_gesamt vg \r\n" +
+                                      "      t_temp_datenimport_metadaten_zeitbezogene_psvariablen t JOIN [metadaten.t_variablen_gesamt] vg \r\n" +
                                       "                                                              ON   t.name = vg.name \r\n" +
                                       "                                                                   AND vg.art = '5'\r\n" +
-                                      "                                                              LEFT JOIN metadaten.t_auswahlfelder awfe \r\n" +
+                                      "                                                              LEFT JOIN [metadaten.t_auswahlfelder] awfe \r\n" +
                                       "                                                              ON        awfe.thema = '{0}' \r\n" +
                                       "                                                                        AND t.einheit = awfe.wert \r\n" +
-                                      "                                                              LEFT JOIN metadaten.t_auswahlfelder awfk \r\n" +
+                                      "                                                              LEFT JOIN [metadaten.t_auswahlfelder] awfk \r\n" +
                                       "                                                              ON        awfk.thema = '{1}' \r\n" +
                                       "                                                                      AND t.kategorie = awfk.wert \r\n" +
                                       "                                                              LEFT JOIN ( \r\n" +
@@ -485,17 +485,17 @@ namespace MoRE
                                       "                                                                           sz.stoff_lang, \r\n" +
                                       "                                                                           awfs.wert AS stoffgruppe \r\n" +
                                       "                                                                         FROM \r\n" +
-                                      "                                                                           metadaten.t_stoffzuordnung sz JOIN metadaten.t_auswahlfelder awfs \r\n" +
+                                      "                                                                           [metadaten.t_stoffzuordnung] sz JOIN [metadaten.t_auswahlfelder] awfs \r\n" +
                                       "                                                                                                         ON   sz.stoffgruppe = awfs.schluessel \r\n" +
                                       "                                                                         WHERE \r\n" +
                                       "                                                                           awfs.thema = '{2}' \r\n" +
                                       "                                                                        ) stoff \r\n" +
                                       "                                                              ON        t.stoff = stoff.stoff_lang \r\n" +
                                       "                                                                        AND t.stoffgruppe = stoff.stoffgruppe \r\n" +
-                                      "                                                              LEFT JOIN metadaten.t_auswahlfelder awfm \r\n" +
+                                      "                                                              LEFT JOIN [metadaten.t_auswahlfelder] awfm \r\n" +
                                       "                                                              ON        awfm.thema = '{3}' \r\n" +
                                       "                                                                        AND t.messgroesse = awfm.wert \r\n" +
-                                      "                                                              LEFT JOIN metadaten.t_auswahlfelder awfp \r\n" +
+                                      "                                                              LEFT JOIN [metadaten.t_auswahlfelder] awfp \r\n" +
                                       "                                                              ON        awfp.thema = '{4}' \r\n" +
                                       "                                                                        AND t.punktquellentyp = awfp.wert \r\n" +
                                       "    WHERE \r\n" +
