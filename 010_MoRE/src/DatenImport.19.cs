@@ -483,7 +483,7 @@ WHERE
         strSQL = string.Format(@"
 INSERT INTO {0}kkm_metadaten.t_variablen_kante{0} 
   ( id_var, name, beschreibung, einheit, bemerkungen, id_stoff, familie, 
-    variante_beschreibung, messgroesse, id_quelle, 
+    variante_beschreibung, messgroesse, id_quelle, id_spezifikation, 
     angelegt_durch_anwender, angelegt_durch_institut, angelegt_am ) 
 SELECT 
   vg.id,
@@ -496,6 +496,7 @@ SELECT
   t.beschreibung_basisvariante, 
   awfm.schluessel, 
   t.datenquelle_basisvariante, 
+  spez.id_spezifikation, 
   {4}, 
   {5}, 
   {6} 
