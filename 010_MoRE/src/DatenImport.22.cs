@@ -264,7 +264,7 @@ FROM
                                               AND awfb.thema = '{SYVELIO.Erweiterungen.AlsTextFuerSql(EinDol.Ueb(EinKontext, "Bundesland"))}' 
                                     LEFT JOIN {(this.m_DBMS == DBMS.SQLite ? "\"" : "")}messdaten.t_auswahlfelder{(this.m_DBMS == DBMS.SQLite ? "\"" : "")} awfs
                                     ON        t.system = awfs.wert 
-                                              AND awfs.thema = '{SYVELIO.Erweiterungen.AlsTextFuerSql(EinDol.Ueb(EinKontext, "System"))}' 
+                                              AND awfs.thema = '{SYVELIO.Erweiterungen.AlsTextFuerSql(EinDol.Ueb(EinKontext, "Kläranlagen > System"))}' 
 WHERE 
   NOT EXISTS ( 
               SELECT 
