@@ -210,7 +210,7 @@ WHERE
                 m_nMessdatenMessdatenAktualisiert = EinDB.DatensaetzeBetroffen;
             }
 
-            // Sets the id sequence to the current highest id so the INSERT below draws ids that
+            // On PostgreSQL, sets the id sequence to the current highest id so the INSERT below draws ids that
             // are not already taken. For example, max id 57 makes the next id 58. COALESCE covers
             // an empty table: the sequence is set to 1 and the first insert gets 2.
             sSql = @"
@@ -218,7 +218,7 @@ SELECT
   SETVAL('messdaten.t_messdaten_id_seq', COALESCE(MAX(id), 1))
 FROM 
   messdaten.t_messdaten ";
-            b = EinDB.SQLAktion(sSql);
+            b = m_DBMS == DBMS.SQLite || EinDB.SQLAktion(sSql);
             if (!b)
             {
                 AusStatus = EinDB.AusStatus;
