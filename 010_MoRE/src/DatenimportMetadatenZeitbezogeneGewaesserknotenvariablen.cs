@@ -329,7 +329,7 @@ WHERE
                                                                     ON   t.name = vg.name 
                                                                          AND vg.art = '15'
           WHERE 
-            [kkm_metadaten.t_variablen_knoten_zeit].id_var = vg.id_var 
+            [kkm_metadaten.t_variablen_knoten_zeit].id_var = vg.id 
          ) ";
                 }
                 result = EinDB.SQLAktion(sql);
@@ -375,7 +375,7 @@ FROM
   t_temp_datenimport_metadaten_zeitbezogene_gkvariablen t JOIN {(m_DBMS == DBMS.SQLite ? "\"" : string.Empty)}kkm_metadaten.t_variablen_gesamt{(m_DBMS == DBMS.SQLite ? "\"" : string.Empty)} vg 
                                                           ON   t.name = vg.name 
                                                                AND vg.art = '15'
-                                                          LEFT JOIN {(m_DBMS == DBMS.SQLite ? "\"" : string.Empty)}metadaten.t_auswahlfelder awfe 
+                                                          LEFT JOIN {(m_DBMS == DBMS.SQLite ? "\"" : string.Empty)}metadaten.t_auswahlfelder{(m_DBMS == DBMS.SQLite ? "\"" : string.Empty)} awfe 
                                                           ON        awfe.thema = '{EinDol.Ueb(EinKontext, "Einheit").AlsTextFuerSql()}' 
                                                                     AND t.einheit = awfe.wert 
                                                           LEFT JOIN {(m_DBMS == DBMS.SQLite ? "\"" : string.Empty)}kkm_eingangsdaten.t_auswahlfelder{(m_DBMS == DBMS.SQLite ? "\"" : string.Empty)} awfze 
