@@ -515,7 +515,7 @@ namespace MoRE {
             // The separator only matters for CSV files. The extension comparison ignores case, so
             // "Daten.CSV" enables the panel, while an empty path or a path without an extension
             // disables it.
-            panelTrenner.Enabled = System.IO.Path.GetExtension(tbExcelPfad.Text).ToLower() == ".csv";
+            panelTrenner.Enabled = tbExcelPfad.Text.EndsWith(".csv", StringComparison.OrdinalIgnoreCase);
             // The text box is narrower than typical paths, so the full path is repeated as its
             // tooltip.
             toolTip.SetToolTip(tbExcelPfad, tbExcelPfad.Text);
