@@ -430,7 +430,7 @@ ORDER BY
                 // Entries have the form "id: bezeichnung" built by the query in
                 // rbErgebnisSatz_CheckedChanged, so the leading digits are the id; "17: Basis"
                 // gives 17. Without a match the kernel property is left as it was.
-                Match MatchKKM_Az = Regex.Match(cbErgebnisSatz.SelectedItem.ToString(), @"^\d+");
+                Match MatchKKM_Az = Regex.Match(Convert.ToString(cbErgebnisSatz.SelectedItem), @"^\d+");
                 if (MatchKKM_Az.Success)
                 {
                     m_KKMRechenkern.EinEintraegeErgebnisSatz = Convert.ToInt32(MatchKKM_Az.Value);
@@ -440,7 +440,7 @@ ORDER BY
             {
                 // When rbRechenlauf is checked, the same combo box holds run entries. The id is
                 // read the same way but passed as a run.
-                Match MatchKKM_Az = Regex.Match(cbErgebnisSatz.SelectedItem.ToString(), @"^\d+");
+                Match MatchKKM_Az = Regex.Match(Convert.ToString(cbErgebnisSatz.SelectedItem), @"^\d+");
                 if (MatchKKM_Az.Success)
                 {
                     m_KKMRechenkern.EinEintraegeRechenlauf = Convert.ToInt32(MatchKKM_Az.Value);
@@ -454,7 +454,7 @@ ORDER BY
             Properties.Settings.Default.KKM_Rechenstapel = cbRechenstapel.Text;
             if (rbErgebnisSatz.Checked)
             {
-                Properties.Settings.Default.KKM_ErgebnisSatz_Eintraege = cbErgebnisSatz.SelectedItem.ToString();
+                Properties.Settings.Default.KKM_ErgebnisSatz_Eintraege = Convert.ToString(cbErgebnisSatz.SelectedItem);
                 // Only one of the two entry settings stays filled; Load uses that to pick the
                 // radio button.
                 Properties.Settings.Default.KKM_Rechenlauf_Eintraege = "";
@@ -462,7 +462,7 @@ ORDER BY
             else
             {
                 Properties.Settings.Default.KKM_ErgebnisSatz_Eintraege = "";
-                Properties.Settings.Default.KKM_Rechenlauf_Eintraege = cbErgebnisSatz.SelectedItem.ToString();
+                Properties.Settings.Default.KKM_Rechenlauf_Eintraege = Convert.ToString(cbErgebnisSatz.SelectedItem);
             }
             Properties.Settings.Default.KKM_Szenario = cbSzenarioName.Text;
             Properties.Settings.Default.Save();
