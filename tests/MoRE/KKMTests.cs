@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using global::MoRE.KKM_Rechenkern;
 using SYVELIO;
 using Xunit;
@@ -132,6 +133,60 @@ INSERT INTO kkm_eingangsdaten.t_variablen_kante VALUES (13,'ABFLUSS',2);");
                 Assert.Contains("LAENGE", Convert.ToString(db.Wert("SELECT status_text FROM kkm_ergebnisse.t_protokoll_details")));
                 Assert.Equal(DBNull.Value, db.Wert("SELECT var_wert FROM kkm_ergebnisse.t_rechenlauf_ergebnisse"));
                 dbf.Dispose();
+            }
+        }
+
+        [Fact]
+        public void DialogOhneRechenstapelOeffnet()
+        {
+            using (var pg = new PgDatenbank("010_MoRE/sql/more_schema.sql"))
+            {
+                // neue Datenbank: noch kein Rechenstapel in kkm_berechnung.t_rechenstapel_vwg
+                var db = new DBFactory();
+                Assert.True(db.Verbinden("Npgsql", pg.Verbindungsstring), db.AusStatus);
+                var frm = new FormKKM_RechenkernHierarchisch(new Dolmetscher()) { EinDB = db };
+                frm.EinObjektFeld.Add(new KKM_Rechenkern.ObjektInfo(ObjektTyp.Kante, 1));
+                var meldungen = Dialoge.Schliessend(() => { frm.Show(); Application.DoEvents(); });
+                Assert.True(frm.Visible, string.Join(" | ", meldungen));
+                frm.Close();
+                db.Dispose();
+            }
+        }
+
+        [Fact]
+        public void DialogRechnetOhneVorherigenRechenlauf()
+        {
+            using (var pg = new PgDatenbank("010_MoRE/sql/more_schema.sql"))
+            {
+                // ein Rechenstapel, aber noch kein Rechenlauf und kein Ergebnissatz: die Auswahlliste bleibt leer
+                pg.Sql(Netz + @"
+INSERT INTO kkm_berechnung.t_rechenstapel_vwg (id, bezeichnung) VALUES (1,'Spende');
+INSERT INTO kkm_berechnung.t_rechenwege (id, thema, variante) VALUES (1,'Kennzahl','Basis');
+INSERT INTO kkm_berechnung.t_rechenstapel_rechenwege (id, id_rechenstapel, id_rechenweg, schritt) VALUES (1,1,1,'1');
+INSERT INTO kkm_berechnung.t_formeln VALUES (1,'Abflussspende','Basis','ABFLUSS / LAENGE','SPENDE','Jahreswert',false);
+INSERT INTO kkm_berechnung.t_rechenschritte (id, id_rechenweg, id_formelinhalt, schritt) VALUES (1,1,1,'1');
+INSERT INTO kkm_eingangsdaten.t_variablen_kante VALUES (12,'LAENGE',4);
+INSERT INTO kkm_eingangsdaten.t_variablen_kante_zeit VALUES (12,2020,'ABFLUSS',2);");
+                var db = new DBFactory();
+                Assert.True(db.Verbinden("Npgsql", pg.Verbindungsstring), db.AusStatus);
+                var frm = new FormKKM_RechenkernHierarchisch(new Dolmetscher()) { EinDB = db };
+                frm.EinObjektFeld.Add(new KKM_Rechenkern.ObjektInfo(ObjektTyp.Kante, 12));
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                Func<string, object> feld = n => typeof(FormKKM_RechenkernHierarchisch).GetField(n, flags).GetValue(frm);
+                var meldungen = Dialoge.Schliessend(() =>
+                {
+                    frm.Show();
+                    var stapel = (Dictionary<string, int>)feld("m_Rechenstapel");
+                    ((DevExpress.XtraEditors.BreadCrumbEdit)feld("bcRechenstapel")).Path = feld("_Rechenstapel") + "|" + stapel.Keys.Single();
+                    ((RadioButton)feld("rbJahre")).Checked = true;
+                    ((Control)feld("tbZeitVon")).Text = "2020";
+                    ((Control)feld("tbZeitBis")).Text = "2020";
+                    ((Button)feld("bnStarten")).PerformClick();
+                });
+                db.Dispose();
+
+                Assert.Contains(meldungen, m => m.Contains("keine Fehler gefunden"));
+                Assert.Equal(0.5, Convert.ToDouble(pg.Wert("SELECT var_wert FROM kkm_ergebnisse.t_rechenlauf_ergebnisse WHERE var_name = 'SPENDE'")), 6);
             }
         }
     }

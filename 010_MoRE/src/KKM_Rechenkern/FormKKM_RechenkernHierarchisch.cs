@@ -363,7 +363,7 @@ ORDER BY
             {
                 // Items read "id: text", e.g. "42: Lauf", so the leading digits are the id; both
                 // modes take the value from cbErgebnisSatz.
-                Match m = Regex.Match(cbErgebnisSatz.SelectedItem.ToString(), @"^\d+");
+                Match m = Regex.Match(Convert.ToString(cbErgebnisSatz.SelectedItem), @"^\d+");
                 if (m.Success)
                 {
                     m_KKMRechenkern.EinEintraegeErgebnisSatz = Convert.ToInt32(m.Value);
@@ -371,7 +371,7 @@ ORDER BY
             }
             else
             {
-                Match m = Regex.Match(cbErgebnisSatz.SelectedItem.ToString(), @"^\d+");
+                Match m = Regex.Match(Convert.ToString(cbErgebnisSatz.SelectedItem), @"^\d+");
                 if (m.Success)
                 {
                     m_KKMRechenkern.EinEintraegeRechenlauf = Convert.ToInt32(m.Value);
@@ -387,13 +387,13 @@ ORDER BY
             // radio button to restore.
             if (rbErgebnisSatz.Checked)
             {
-                MoRE.Rechenkern.Properties.Settings.Default.KKM_ErgebnisSatz_Eintraege = cbErgebnisSatz.SelectedItem.ToString();
+                MoRE.Rechenkern.Properties.Settings.Default.KKM_ErgebnisSatz_Eintraege = Convert.ToString(cbErgebnisSatz.SelectedItem);
                 MoRE.Rechenkern.Properties.Settings.Default.KKM_Rechenlauf_Eintraege = "";
             }
             else
             {
                 MoRE.Rechenkern.Properties.Settings.Default.KKM_ErgebnisSatz_Eintraege = "";
-                MoRE.Rechenkern.Properties.Settings.Default.KKM_Rechenlauf_Eintraege = cbErgebnisSatz.SelectedItem.ToString();
+                MoRE.Rechenkern.Properties.Settings.Default.KKM_Rechenlauf_Eintraege = Convert.ToString(cbErgebnisSatz.SelectedItem);
             }
             MoRE.Rechenkern.Properties.Settings.Default.KKM_Szenario = cbSzenarioName.Text;
             MoRE.Rechenkern.Properties.Settings.Default.Save();
@@ -763,7 +763,7 @@ ORDER BY
             int stufe = node.Path.Count(e => e == '|');
             // Every key built by the load query has three separators, so nodes deeper than that
             // level get no children.
-            if (stufe > m_Rechenstapel.Keys.First().Count(e => e == '|')) return;
+            if (m_Rechenstapel.Count == 0 || stufe > m_Rechenstapel.Keys.First().Count(e => e == '|')) return;
 
             foreach (var element in m_Rechenstapel.Where(e => e.Key.StartsWith(pfad)).Select(e => e.Key.Split('|')[stufe]).Distinct().OrderBy(e => e))
             {
