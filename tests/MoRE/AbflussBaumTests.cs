@@ -58,5 +58,25 @@ namespace Tests.MoRE
                 ab.Dispose();
             }
         }
+
+        [Fact]
+        public void ZirkelbezugUeberDreiGebieteWirdErkannt()
+        {
+            using (var db = new PgDatenbank("010_MoRE/sql/more_schema.sql"))
+            {
+                // 1 entwässert in 2, 2 in 3, 3 zurück in 1; 4 liegt für sich
+                db.Sql("INSERT INTO eingangsdaten.t_flaechen (id, bezeichnung, id_unterlieger) VALUES (1,'A',2),(2,'B',3),(3,'C',1),(4,'D',NULL);");
+                var ab = new global::MoRE.Rechenkern.AbflussBaum();
+                ab.EinDbProvider = "Npgsql";
+                ab.EinSQLVerbindungsString = db.Verbindungsstring;
+                ab.Dolmetscher = new SYVELIO.Dolmetscher();
+                bool ok = true;
+                Dialoge.Schliessend(() => ok = ab.Rechnen());
+                ab.Dispose();
+                Assert.False(ok);
+                Assert.Equal("Zirkelbezüge vorhanden: 1, 2, 3", ab.AusStatus);
+            }
+        }
+
     }
 }

@@ -164,7 +164,7 @@ namespace MoRE.Rechenkern
       // Each pass releases every area whose count of open inflows is zero and then lowers the
       // counts of the areas it drains into. Example: A→C, B→C, C→D gives pass 1 = A and B, pass 2
       // = C, pass 3 = D. Every pass deletes at least one row from v_flaechen_zulauf, so the loop
-      // ends. Areas whose count never reaches zero are not written to t_abfluss_baum.
+      // ends. Areas whose count never reaches zero stay in v_flaechen_zulauf and are reported below.
       while (true)
       {
         sSQLs.Clear();
@@ -281,6 +281,29 @@ namespace MoRE.Rechenkern
         }
           
         i++;
+      }
+
+      // Areas still left in v_flaechen_zulauf lie on a cycle or drain into one.
+      sSql = "SELECT id FROM v_flaechen_zulauf";
+      if (!m_DBSQlite.SQLAbfrage(sSql))
+      {
+        AusStatus = m_DBSQlite.AusStatus;
+        return false;
+      }
+
+      List<int>
+        offen = new List<int>();
+
+      using (DbDataReader dr = m_DBSQlite.Reader)
+      {
+        while (m_DBSQlite.Reader.Read())
+          offen.Add(m_DBSQlite.Reader.GetInt32(0));
+      }
+
+      if (offen.Count > 0)
+      {
+        AusStatus = Dolmetscher.Ueb("UDV", "Zirkelbezüge vorhanden") + ": " + string.Join(", ", offen);
+        return false;
       }
 
       //*********************************************************************************************
