@@ -227,6 +227,8 @@ WHERE
           
         if (EinDB.SQLAktion(l_AbfrageString) == false)
         {
+          EinDB.TransaktionAbbrechen();
+          EinDB.TransaktionBeenden();
           Close();
           return;
         }
@@ -343,6 +345,8 @@ WHERE
         // matching area.
         if (EinDB.SQLAktion(l_AbfrageString) == false)
         {
+          EinDB.TransaktionAbbrechen();
+          EinDB.TransaktionBeenden();
           Close();
           return;
         }
