@@ -74,5 +74,44 @@ INSERT INTO immissionsmodul.t_guetemessungen (lawa_nr_guetemessstelle, id_stoff,
                 Assert.Contains("P1: fehlende Messung", Convert.ToString(pg.Wert("SELECT meldung FROM immissionsmodul.t_rechenlauf_meldungen")));
             }
         }
+
+        [Fact]
+        public void AbbruchWaehrendDesRechenlaufsHaeltIhnAn()
+        {
+            using (var pg = new PgDatenbank("010_MoRE/sql/more_schema.sql"))
+            {
+                // zwei Stoffe: nach dem ersten fragt die Berechnung den Abbruch ab
+                pg.Sql(@"
+INSERT INTO metadaten.t_auswahlfelder VALUES ('Immissionsmodul > Gütemessungen > Probenart','1','Stichprobe'),
+                                           ('Immissionsmodul > Gütemessungen > Beprobungsart','R','Routine');
+INSERT INTO immissionsmodul.t_guetemessstellen_abflusspegel VALUES ('GM1','P1',1.0);
+INSERT INTO immissionsmodul.t_guetemessungen_stoffe VALUES (1,'Nges'), (2,'P');
+INSERT INTO immissionsmodul.t_guetemessungen (lawa_nr_guetemessstelle, id_stoff, datum, messwert, probenart, beprobungsart, einheit)
+  VALUES ('GM1',1,'2020-03-01',1,'1','R','mg/l'),('GM1',2,'2020-03-01',1,'1','R','mg/l');
+INSERT INTO immissionsmodul.t_abflussmessungen VALUES ('P1','2020-03-01',2);");
+                DatenImportTests.HilfsdatenbankNebenMoRE();
+                var db = new DBFactory();
+                Assert.True(db.Verbinden("Npgsql", pg.Verbindungsstring), db.AusStatus);
+
+                // wie syneVo ("MoRE: Frachtberechnung ausführen"): Auswahl anhaken, starten; während des Laufs
+                // klickt der Anwender erneut und bestätigt die Rückfrage
+                var frm = new FormFrachtBerechnung { EinDB = db, m_Dol = new Dolmetscher() };
+                frm.EinGMSFeld.Add("GM1");
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                var meldungen = Dialoge.Schliessend(() =>
+                {
+                    frm.Show();
+                    foreach (string feld in new[] { "cbStoffe", "cbJahre", "cbBeprobungsarten", "cbProbenarten" })
+                        ((DevExpress.XtraEditors.CheckedComboBoxEdit)typeof(FormFrachtBerechnung).GetField(feld, flags).GetValue(frm)).CheckAll();
+                    var starten = (System.Windows.Forms.Button)typeof(FormFrachtBerechnung).GetField("bnStarten", flags).GetValue(frm);
+                    frm.BeginInvoke(new Action(starten.PerformClick));
+                    starten.PerformClick();
+                }, f => f.DialogResult = System.Windows.Forms.DialogResult.Yes);
+                db.Dispose();
+
+                Assert.Contains(meldungen, m => m.Contains("Berechnung durch Anwender abgebrochen!"));
+                Assert.Equal(0L, pg.Wert("SELECT count(*) FROM immissionsmodul.t_rechenlauf_ergebnisse"));
+            }
+        }
     }
 }

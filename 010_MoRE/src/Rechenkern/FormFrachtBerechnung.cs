@@ -378,7 +378,7 @@ ORDER BY
                                 DialogResult.Yes
                             )
                         {
-                            berechnung.AusAbbruch.fgAbbruch = true;
+                            this.m_Abbruch.fgAbbruch = true;
                         }
                         else
                         {
