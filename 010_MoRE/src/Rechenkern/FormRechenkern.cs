@@ -217,6 +217,12 @@ ORDER BY
             m_fgRechenlaufStarten = !m_fgRechenlaufStarten;
             return;
           }
+          if (!m_SzenarioArtFeld.Any(sz => sz.Key == cbSzenarioArt.Text))
+          {
+            MeldungsFenster.Zeigen(m_Dol.Ueb("kann Schlüssel zu Szenarioname nicht finden!"));
+            m_fgRechenlaufStarten = !m_fgRechenlaufStarten;
+            return;
+          }
         }
 
         bnStarten.Image = Properties.Resources.Abbrechen16x16;
@@ -409,6 +415,7 @@ ORDER BY
           if (strSzenarioArt.Count() > 0)
             cbliSzenarioArt.Add(strSzenarioArt.ElementAt(0));
         }
+        cbliSzenarioArt.EndUpdate();
         EinDB.Reader.Close();
 
         if (cbliSzenarioArt.Count > 0)
