@@ -661,7 +661,7 @@ ORDER BY
         return;
       }
 
-      var kindpfade = m_Rechenstapel.Where(e => e.Key.StartsWith(pfad))
+      var kindpfade = m_Rechenstapel.Where(e => e.Key.StartsWith(pfad + _trenner))
                                              .Select(e =>
                                                      {
                                                        return e.Key.Split(_trenner)[stufe];
