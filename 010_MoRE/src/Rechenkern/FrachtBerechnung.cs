@@ -723,7 +723,7 @@ WHERE
 
         private bool InitDatenbank()
         {
-            if (m_DB.Verbindung.State != ConnectionState.Open)
+            if (m_DB.Verbindung == null || m_DB.Verbindung.State != ConnectionState.Open)
             {
                 if (!m_DB.Verbinden(EinDBProvider, EinSQLVerbindungsString))
                 {
@@ -1029,9 +1029,9 @@ VALUES
                 {
                     if (m_DB.Verbindung != null && m_DB.Verbindung.State == ConnectionState.Open)
                     {
-                        // An open transaction is ended through TransaktionBeenden before the
+                        // An open transaction is rolled back through TransaktionAbbrechen before the
                         // connection closes.
-                        m_DB.TransaktionBeenden();
+                        m_DB.TransaktionAbbrechen();
                         m_DB.Verbindung.Close();
                     }
 
