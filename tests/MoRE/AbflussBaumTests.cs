@@ -78,5 +78,33 @@ namespace Tests.MoRE
             }
         }
 
+        [Fact]
+        public void AufgeteilterAbflussTeiltDieFlaeche()
+        {
+            using (var db = new PgDatenbank("010_MoRE/sql/more_schema.sql"))
+            {
+                // 1 (BI_A 10) fließt zu 2 und teilt 30 % (RM_FCT_Q_SPLIT 0.3) nach 3 ab
+                db.Sql(@"INSERT INTO eingangsdaten.t_flaechen (id, bezeichnung, id_unterlieger, id_split) VALUES (1,'A',2,3),(2,'B',NULL,NULL),(3,'C',NULL,NULL);
+                         INSERT INTO metadaten.t_variablen_gesamt (id, name) VALUES (1, 'BI_A'), (2, 'RM_FCT_Q_SPLIT');
+                         INSERT INTO eingangsdaten.t_variablen_flaeche (id_flaeche, id_var, wert) VALUES (1,1,10),(2,1,20),(3,1,30);
+                         INSERT INTO eingangsdaten.t_variablen_flaeche_zeit (id_flaeche, id_var, jahr, wert) VALUES (1,2,2020,0.3);");
+
+                var ab = new global::MoRE.Rechenkern.AbflussBaum();
+                ab.EinDbProvider = "Npgsql";
+                ab.EinSQLVerbindungsString = db.Verbindungsstring;
+                ab.Dolmetscher = new SYVELIO.Dolmetscher();
+                Assert.True(ab.Rechnen(), ab.AusStatus);
+                ab.Dispose();
+
+                var obl = new global::MoRE.Rechenkern.Oberlieger();
+                obl.EinDbProvider = "Npgsql";
+                obl.EinSQLVerbindungsString = db.Verbindungsstring;
+                Assert.True(obl.GesamtflächeRechnen(), obl.AusStatus);
+                obl.Dispose();
+
+                Assert.Equal(7.0, Convert.ToDouble(db.Wert("SELECT flaeche FROM ergebnisse.t_gesamtflaeche_oberlieger WHERE id_flaeche = 2")), 6);
+                Assert.Equal(3.0, Convert.ToDouble(db.Wert("SELECT flaeche FROM ergebnisse.t_gesamtflaeche_oberlieger WHERE id_flaeche = 3")), 6);
+            }
+        }
     }
 }

@@ -171,11 +171,11 @@ ORDER BY
           if (!dictVon.ContainsKey(iIdVon))
             dictVon[iIdVon] = 0;
 
-          // The first edge into a target sets its total to the source's own area plus everything
-          // above the source. Example: own area 10 and upstream 25 give 35.
-          dictNach[iIdNach] = dictVon[iIdVon] + dictNach[iIdVon];
+          // The first edge into a target starts its total at 0; the share below is then added
+          // as for any further edge.
+          dictNach[iIdNach] = 0;
         }
-        else
+
         {
           double dSplitFaktor = 1;
 
