@@ -557,7 +557,7 @@ namespace MoRE.Rechenkern
                                                     // im ersten Durchlauf der Bilanzierung stehen die Ergebnisse eventuell noch nicht zur Verfuegung
                                                     // ergebnis einfach aufsammeln
                                                     IEnumerable<double> field = from tmp in m_GWTrans_Werte
-                                                                                where tmp.FlaechenId == (int)longEinzugsgebietId && tmp.Variablenname == strVarName
+                                                                                where tmp.FlaechenId == (int)longEinzugsgebietId && tmp.Variablenname == strVarName && tmp.Jahr == iJahr
                                                                                 select tmp.Variablenwert;
                                                     // Count() runs the query over the whole list each
                                                     // time. field is never null here.
@@ -627,7 +627,7 @@ namespace MoRE.Rechenkern
                                                             double dblFaktVon = Convert.ToDouble(m_DB.Reader["faktor"]);
                                                             // Zuströmerwert aus aktuellem Durchlauf holen
                                                             foreach (double val in from tmp in m_GWTrans_Werte
-                                                                                   where tmp.FlaechenId == flaeche_von && tmp.Variablenname == strVarName
+                                                                                   where tmp.FlaechenId == flaeche_von && tmp.Variablenname == strVarName && tmp.Jahr == iJahr
                                                                                    select tmp.Variablenwert)
                                                             {
                                                                 // One topology row can match several stored values.
@@ -645,7 +645,7 @@ namespace MoRE.Rechenkern
                                                         double dblFaktBis = 0;
                                                         double dblZuströmer = 0;
                                                         foreach (double val in from tmp in m_GWTrans_Werte
-                                                                               where tmp.FlaechenId == (int)longEinzugsgebietId && tmp.Variablenname == strVarName
+                                                                               where tmp.FlaechenId == (int)longEinzugsgebietId && tmp.Variablenname == strVarName && tmp.Jahr == iJahr
                                                                                select tmp.Variablenwert)
                                                         {
                                                             // Only the first stored own value of the target area
@@ -783,9 +783,9 @@ namespace MoRE.Rechenkern
                                                                         quellen.Add(oi.IdOberlieger);
 
                                                                         string strKey = string.Format("{0}|{1}", oi.IdOberlieger, variablenName);
-                                                                        // vonWert and vonFaktor are not reset per upstream
-                                                                        // area. A missing load key or a missing split factor
-                                                                        // therefore reuses the value of the previous area.
+                                                                        // vonWert and vonFaktor are reset per upstream area.
+                                                                        vonWert = 0;
+                                                                        vonFaktor = 1;
                                                                         if (m_FrachtBerechnungsWerte.ContainsKey(strKey))
                                                                             vonWert = m_FrachtBerechnungsWerte[strKey];
                                                                         if (oi.Splitmodus != 0)
@@ -1103,7 +1103,7 @@ namespace MoRE.Rechenkern
 
                                             // nun noch in extra -Liste abspeichern
                                             IEnumerable<double> field = from tmp in m_GWTrans_Werte
-                                                                        where tmp.FlaechenId == ed.FlaechenId && tmp.Variablenname == ed.Variablenname
+                                                                        where tmp.FlaechenId == ed.FlaechenId && tmp.Variablenname == ed.Variablenname && tmp.Jahr == ed.Jahr
                                                                         select tmp.Variablenwert;
                                             if (field == null || field.Count() < 1)
                                                 m_GWTrans_Werte.Add(ed);
