@@ -152,6 +152,21 @@ namespace MoRE.Rechenkern
             {
                 // Prüfen, ob Variablen im Szenario enthalten sind, die mehr als eine Variante haben:
 
+                if ( m_DB.Verbindung == null
+                  || m_DB.Verbindung.State != ConnectionState.Open )
+                {
+                    if ( !m_DB.Verbinden( EinDBProvider, EinSQLVerbindungsString ) )
+                    {
+                        AusStatus = m_DB.AusStatus;
+                        return false;
+                    }
+
+                    if ( Regex.IsMatch( EinDBProvider, "SQLite", RegexOptions.IgnoreCase ) )
+                        m_DBMS = DBMS.SQLite;
+                    else
+                        m_DBMS = DBMS.Postgres;
+                }
+
                 string sSql = string.Format( @"
 SELECT 
   var_name, 
