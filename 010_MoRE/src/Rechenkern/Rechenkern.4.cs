@@ -588,10 +588,9 @@ ORDER BY
                       m_VariablenFuerFrachtBerechnung.Add(vff.Variablenname);
             }
 
-            // The match text tells tot apart from all. An upper-case MORE_FNE_TOT matches the
-            // case-insensitive regex, but this check is case-sensitive, so it becomes
-            // more_fne_all_.
-            FormelInfoTemp.FormelInhalt = FormelInfoTemp.FormelInhalt.Replace(SQL, (SQL.StartsWith("more_fne_tot") ? "more_fne_tot_" : "more_fne_all_") + varFormelInhaltOhneRemarkzeilen);
+            // The match text tells tot apart from all. Like the regex, this check ignores case, so
+            // an upper-case MORE_FNE_TOT becomes more_fne_tot_.
+            FormelInfoTemp.FormelInhalt = FormelInfoTemp.FormelInhalt.Replace(SQL, (SQL.StartsWith("more_fne_tot", StringComparison.OrdinalIgnoreCase) ? "more_fne_tot_" : "more_fne_all_") + varFormelInhaltOhneRemarkzeilen);
           }
         }
 
