@@ -453,7 +453,7 @@ namespace MoRE.Rechenkern
             this.m_CmdErgebnisse.Parameters["var_name"].Value = this.m_Protokoll.ErgebnisVariable;
             this.m_CmdErgebnisse.Parameters["var_wert"].Value = this.m_Protokoll.ErgebnisWert;
                         
-            // Without metadata the four metadata parameters keep the values of the previous row.
+            // Without metadata the four metadata parameters are set to NULL.
             if (m_MetadatenZuVariablen.ContainsKey(this.m_Protokoll.ErgebnisVariable))
             {
                 VariablenMetadatum atts = m_MetadatenZuVariablen[this.m_Protokoll.ErgebnisVariable];
@@ -461,6 +461,13 @@ namespace MoRE.Rechenkern
                 this.m_CmdErgebnisse.Parameters["kategorie"].Value = atts.Kategorie;
                 this.m_CmdErgebnisse.Parameters["einheit"].Value = atts.Einheit;
                 this.m_CmdErgebnisse.Parameters["id_var"].Value = atts.VariablenId;                
+            }
+            else
+            {
+                this.m_CmdErgebnisse.Parameters["beschreibung"].Value = DBNull.Value;
+                this.m_CmdErgebnisse.Parameters["kategorie"].Value = DBNull.Value;
+                this.m_CmdErgebnisse.Parameters["einheit"].Value = DBNull.Value;
+                this.m_CmdErgebnisse.Parameters["id_var"].Value = DBNull.Value;
             }
                         
             try
