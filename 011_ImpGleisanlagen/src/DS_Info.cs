@@ -40,8 +40,7 @@ public struct DS_Info
         #region Methods
 
         /// <summary>
-        /// Reads the Info sheet into a fixed 10 by 4 grid; more than 10 rows throws an index error
-        /// outside the try.
+        /// Reads the Info sheet into a fixed 10 by 4 grid; rows beyond the first 10 are not read.
         /// </summary>
         public DS_Info LeseInfoDaten(OleDbConnection verbindeExc, StreamWriter Protokollstream)
         {
@@ -61,7 +60,7 @@ public struct DS_Info
             var Stringspeicher = new string[10, 4];
 
             var zaehler = 0;
-            while (dr.Read())
+            while (zaehler < 10 && dr.Read())
             {
                 // Empty cells are read as empty strings, not null.
                 Stringspeicher[zaehler, 0] = Convert.ToString(dr[0].ToString());
@@ -71,6 +70,7 @@ public struct DS_Info
                 Protokollstream.WriteLine("Zeile " + zaehler + "  |  " + Stringspeicher[zaehler, 0] + "  |  " + Stringspeicher[zaehler, 1] + "  |  " + Stringspeicher[zaehler, 2] + "  |  " + Stringspeicher[zaehler, 3]);
                 zaehler++;
             }
+            dr.Close();
 
             var xls_Info_ds = new DS_Info();
 

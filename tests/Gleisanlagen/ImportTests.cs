@@ -87,7 +87,7 @@ namespace Tests.Gleisanlagen
         }
 
         /// <summary>Prüfblatt einer Weiche (xlsx-Inhalt unter dem Namen, den die Mappen im Importordner haben).</summary>
-        private void Pruefblatt(string dateiname, bool mitMesspunkten = true)
+        private void Pruefblatt(string dateiname, bool mitMesspunkten = true, Action<XLWorkbook> aendern = null)
         {
             using (var mappe = new XLWorkbook())
             {
@@ -112,6 +112,7 @@ namespace Tests.Gleisanlagen
                 var zup = mappe.AddWorksheet("Zungenprüfungen");
                 Zeile(zup, 1, "Bezeichnung", "Kontrollkriterium", "Sollwert", "Tol1", "Tol2", "Info", "Messwert", "Überschreitung");
                 Zeile(zup, 2, "Zunge links", "Anlage", 0, 1, 2, "Spitze", "anliegend", "nein");
+                aendern?.Invoke(mappe);
                 using (var datenstrom = File.Create(Path.Combine(_ordner.Pfad, "Import", "Weiche 4711", dateiname)))
                     mappe.SaveAs(datenstrom);
             }
@@ -190,6 +191,17 @@ namespace Tests.Gleisanlagen
             Assert.Empty(Zeilen("SELECT id FROM obviro_sachinfo.t_gleise_messpunkte"));
             Assert.Single(Zeilen("SELECT id FROM obviro_sachinfo.t_gleise_messungen"));
             Assert.Single(Zeilen("SELECT id FROM obviro_sachinfo.t_gleise_qh"));
+        }
+
+        [Fact]
+        public void InfoblattMitMehrAlsZehnZeilen()
+        {
+            Pruefblatt("4711.XLS", aendern: m => Zeile(m.Worksheet("Info"), 12, "Bemerkung", "Zunge links nachgestellt"));
+
+            var (ok, import, meldungen) = Importieren();
+
+            Assert.True(ok, string.Join("\n", meldungen));
+            Assert.Equal(new object[] { "W 4711" }, Zeilen("SELECT a.nummer FROM obviro_sachinfo.t_gleise_messungen m JOIN obviro_sachinfo.t_gleise_anlagen a ON a.id = m.id_anlage").Single());
         }
     }
 }
