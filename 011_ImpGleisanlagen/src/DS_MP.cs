@@ -36,9 +36,10 @@ namespace ImpGleisanlagen
             DS_MP MP = new DS_MP();
             
             OleDbCommand myOleDbCommandMP = new OleDbCommand("SELECT `F1`,`F2`, `F3`, `F4`, `F5`,`F6`,`F7`,`F8` FROM `Messpunkte$`", verbindeExc);
+            OleDbDataReader myImportReaderMP = null;
             try
             {
-                OleDbDataReader myImportReaderMP = myOleDbCommandMP.ExecuteReader();
+                myImportReaderMP = myOleDbCommandMP.ExecuteReader();
 
                 //Zaehlen der Zeilen
                 int XLSZeilenanzahlMP = 0;
@@ -154,6 +155,11 @@ namespace ImpGleisanlagen
                 // one-slot placeholder, so callers always get non-null arrays.
                 Meldungsliste.Add("Tabelle 'Messpunkte' von " + Dateiname + " ist leer oder nicht lesbar." + "\n" + "\n" + "Bitte überprüfen!" + "\n" + "\n" + ex); 
                 return new DS_MP { MP_BEZEICHNUNG = new string[1], MP_SOLL = new double?[1], MP_GW1P = new double?[1], MP_GW1M = new double?[1], MP_GW2P = new double?[1], MP_GW2M = new double?[1], MP_MESSWERT = new double?[1], MP_UEBERSCHREITUNG = new string[1], MP_DELTAVORIGE = new double?[1]};
+            }
+            finally
+            {
+                if (myImportReaderMP != null) { myImportReaderMP.Close(); }
+                myOleDbCommandMP.Dispose();
             }
         }
     }
