@@ -88,6 +88,7 @@ namespace ImpGleisanlagen
                             // Unlike the other sheets, a number format error aborts the whole read
                             // and returns null, after writing the abort to the log; callers must
                             // handle null as well as an empty instance.
+                            myImportReaderZUP.Close();
                             return null;
                         }
 
@@ -100,6 +101,7 @@ namespace ImpGleisanlagen
 
                         XLSZeilenZUP++;
                     }
+                    myImportReaderZUP.Close();
                 }
 
                 myOleDbCommandZUP.Dispose();
