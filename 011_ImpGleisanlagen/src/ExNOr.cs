@@ -88,6 +88,7 @@ namespace ImpGleisanlagen
             {
                 // A missing or unreadable folder ends the whole run before anything is written.
                 MeldungsFenster.Zeigen("\nDer angegebene Datenordner \n" + VerzPfad + "\n existiert nicht.\n Evtl. fehlt der Backslash am Pfadende.\n\n (Ändern unter Verwaltung\\allgemeine Parameter\\Gleisanlagen > ExcelImport > Verzeichnis\n\nDetails:\n" + e);
+                sw.Close();
                 return false;
             }
 
@@ -161,9 +162,9 @@ namespace ImpGleisanlagen
 
                             // Switch-blade checks are read only when the file name, after removing
                             // ".XLS", holds no letter, e.g. "1234.XLS" gives "1234" and is read,
-                            // "1234a.XLS" is skipped. The replace is case-sensitive and its dot
+                            // "1234a.XLS" is skipped. The replace ignores case and its dot
                             // matches any character.
-                            if (!Regex.IsMatch(Regex.Replace(fitem.Name, ".XLS", ""), "[a-zA-Z]"))
+                            if (!Regex.IsMatch(Regex.Replace(fitem.Name, ".XLS", "", RegexOptions.IgnoreCase), "[a-zA-Z]"))
                             {
                                 sw.WriteLine("------------------\nZungenprüfungen\n-------------------");
                                 XLSDatZUP = XLS_ZUP.LeseZUPDaten(conn, zq, fitem.Name, Meldungsliste, sw);
@@ -173,6 +174,7 @@ namespace ImpGleisanlagen
                                     // A numeric file name without switch-blade data stops the
                                     // whole import, not just this file.
                                     MeldungsFenster.Zeigen("Zu Datei\n" + fitem.Name + "\ngibt es keine Zungenprüfungspunkte.\nProgrammabbruch.");
+                                    sw.Close();
                                     return false;
                                 }
                             }
@@ -340,7 +342,7 @@ namespace ImpGleisanlagen
 
 
                             var MessIdSQL = " " +
-                                            " SELECT m.ID FROM " +
+                                            " SELECT MAX(m.ID) AS ID FROM " +
                                             " OBVIRO_SACHINFO.T_GLEISE_ANLAGEN w " +
                                             " LEFT JOIN " +
                                             " OBVIRO_SACHINFO.T_GLEISE_MESSUNGEN m ON m.ID_ANLAGE=w.id " +
@@ -350,8 +352,8 @@ namespace ImpGleisanlagen
                                             " m.DATUM_UEBERNAHME = TO_TIMESTAMP('" + XLSDatInfo.Uebergabe_DatumZeit + "','DD.MM.YYYY HH24:MI:SS')";
 
                             // Finds the measurement by installation number and handover time, so a
-                            // re-import of the same sheet can match more than one row; the first
-                            // is taken.
+                            // re-import of the same sheet can match more than one row; the highest
+                            // id is taken.
                             ORCL.Abfrage("MessId", MessIdSQL, "ID");
 
                             var valuesQH = ORCL.AbfragenDict["MessId"].Keys;
@@ -424,6 +426,7 @@ namespace ImpGleisanlagen
                                     sw.WriteLine("FEHLERMELDUNG - PROGRAMM-ABBRUCH!\n" +
                                                  "Daten aus Datenblatt Messpunkte, Datei\n" + fitem.FullName + "\nkonnten nicht nach Oracle geschrieben werden. \n\n " + e);
                                     transaction.Rollback();
+                                    sw.Close();
                                     return false;
                                 }
                                 finally
@@ -489,7 +492,7 @@ namespace ImpGleisanlagen
                             //Schreibe Zungenprüfung nach Tabelle Zungenprüfung
 
 
-                            if (!Regex.IsMatch(Regex.Replace(fitem.Name, ".XLS", ""), "[a-zA-Z]"))
+                            if (!Regex.IsMatch(Regex.Replace(fitem.Name, ".XLS", "", RegexOptions.IgnoreCase), "[a-zA-Z]"))
                             {
                                 var InsZUPkommand = ORCL.connOra.CreateCommand();
 
@@ -539,6 +542,7 @@ namespace ImpGleisanlagen
                                     MeldungsFenster.Zeigen("Daten Zungenprüfung konnten nicht nach Oracle geschrieben werden. \n\n - " + e);
                                     transaction.Rollback();
                                     // Unlike cross levels, a failure here ends the whole import.
+                                    sw.Close();
                                     return false;
                                 }
                                 finally
@@ -557,6 +561,7 @@ namespace ImpGleisanlagen
                         {
                             MeldungsFenster.Zeigen(" Lesen der XLS-Datei " + fitem
                                                    + " oder Schreiben nach Oracle funktioniert nicht.\n\n" + e3);
+                            sw.Close();
                             return false;
                         }
                     }
@@ -617,7 +622,7 @@ namespace ImpGleisanlagen
                                  "    (SELECT COALESCE(MAX(TO_NUMBER(SCHLUESSEL))+1,1) FROM " + AuswTabName + " WHERE Thema='" + thema + "')" +
                                  " FROM DUAL" +
                                  " WHERE  " +
-                                 "  NOT EXISTS (SELECT Wert FROM " + AuswTabName + " WHERE Wert = '" + wert + "') ";
+                                 "  NOT EXISTS (SELECT Wert FROM " + AuswTabName + " WHERE Wert = '" + wert + "' AND Thema = '" + thema + "') ";
 
                 ORCL.ScriptAusführen(auswInsSQL);
 

@@ -194,6 +194,35 @@ namespace Tests.Gleisanlagen
         }
 
         [Fact]
+        public void ErneuterImportSchreibtPunkteZurNeuenMessung()
+        {
+            Pruefblatt("4711.XLS");
+            Assert.True(Importieren().ok);
+
+            var (ok, import, meldungen) = Importieren();
+
+            Assert.True(ok, string.Join("\n", meldungen));
+            // Zwei Messungen derselben Übergabe, jede mit ihren eigenen Punkten
+            Assert.Equal(new object[] { 2m, 3m }, Zeilen("SELECT id FROM obviro_sachinfo.t_gleise_messungen ORDER BY id").Select(z => z[0]));
+            Assert.Equal(new object[] { 2m, 2m, 2m, 3m, 3m, 3m }, Zeilen("SELECT id_mess FROM obviro_sachinfo.t_gleise_messpunkte ORDER BY id").Select(z => z[0]));
+            Assert.Equal(new object[] { 3m }, Zeilen("SELECT id_mess FROM obviro_sachinfo.t_gleise_zup WHERE id_mess = 3").Select(z => z[0]));
+        }
+
+        [Fact]
+        public void PrueferIstAuchMessender()
+        {
+            Pruefblatt("4711.XLS", aendern: m => Zeile(m.Worksheet("Info"), 6, "", "13.12.2010 - 12:12:22", "Meier", "Meier", "SM 1"));
+
+            var (ok, import, meldungen) = Importieren();
+
+            Assert.True(ok, string.Join("\n", meldungen));
+            Assert.Empty(meldungen);
+            Assert.Equal(new object[] { "Meier", "Meier" }, Zeilen("SELECT p.wert, s.wert FROM obviro_sachinfo.t_gleise_messungen m " +
+                                                                   "JOIN obviro_sachinfo.t_gleise_auswahlfelder p ON p.thema = 'Gleise > Pruefer' AND p.schluessel = m.pruefender " +
+                                                                   "JOIN obviro_sachinfo.t_gleise_auswahlfelder s ON s.thema = 'Gleise > Messender' AND s.schluessel = m.messender").Single());
+        }
+
+        [Fact]
         public void InfoblattMitMehrAlsZehnZeilen()
         {
             Pruefblatt("4711.XLS", aendern: m => Zeile(m.Worksheet("Info"), 12, "Bemerkung", "Zunge links nachgestellt"));
@@ -202,6 +231,18 @@ namespace Tests.Gleisanlagen
 
             Assert.True(ok, string.Join("\n", meldungen));
             Assert.Equal(new object[] { "W 4711" }, Zeilen("SELECT a.nummer FROM obviro_sachinfo.t_gleise_messungen m JOIN obviro_sachinfo.t_gleise_anlagen a ON a.id = m.id_anlage").Single());
+        }
+
+        [Fact]
+        public void AbbruchStehtImProtokoll()
+        {
+            Pruefblatt("4711.XLS", aendern: m => Zeile(m.Worksheet("Zungenprüfungen"), 2, "Zunge links", "Anlage", "n. g.", 1, 2, "Spitze", "anliegend", "nein"));
+
+            var (ok, import, meldungen) = Importieren();
+
+            Assert.False(ok);
+            Assert.Contains(meldungen, m => m.Contains("gibt es keine Zungenprüfungspunkte."));
+            Assert.Contains("FEHLERMELDUNG - PROGRAMM-ABBRUCH!", File.ReadAllText(Path.Combine(_ordner.Pfad, "Gleise_Einlesen_Protokoll.txt")));
         }
     }
 }
