@@ -258,8 +258,11 @@ namespace PRJ_MoRE_Uebersetzung_Developer
                         catch (Exception ex)
                         {
                             MeldungsFenster.Zeigen("Einlesefehler beim Lesen von Datei " + x.DateiInfo.Name + ",\nArbeitsblatt " + blatt.Name + "!\n\n" + blatt.SQL + "\n\n Programmabbruch\n\n" + ex);
-                            connDS.Close();
-                            connDS.Dispose();
+                            if (connDS != null)
+                            {
+                                connDS.Close();
+                                connDS.Dispose();
+                            }
                             return false;
                         }
                     }
