@@ -161,5 +161,22 @@ namespace Tests.UebersetzungDeveloper
             // Ein leerer englischer Name wird aus dem deutschen gefüllt und dann Begriff für Begriff ersetzt
             Assert.Equal(new[] { "zinc in sewage treatment plants", "Lead (Pb)" }, Arbeitsordner.MdbWerte(Datei("cvUDV_Englisch.mdb"), "SELECT Name_eng FROM T_Vwg_Filter ORDER BY ID"));
         }
+
+        [Fact]
+        public void NachbereitungOhneDolmetscherBehaeltBegriffe()
+        {
+            Arbeitsordner.MdbAnlegen(Datei("cvUDV_Englisch.mdb"), new[]
+            {
+                "CREATE TABLE T_Vwg_Filter (ID COUNTER PRIMARY KEY, Name MEMO, Name_eng MEMO)",
+                "INSERT INTO T_Vwg_Filter (Name) VALUES ('Zink in Kläranlagen')"
+            });
+
+            bool ok = false;
+            var meldungen = Arbeitsordner.MeldungenSchliessend(() => ok = new Nachbereitung().Nachbereitung_Main("Englisch"));
+
+            Assert.True(ok, string.Join("\n", meldungen));
+            // Ohne T_Dolmetscher gibt es keine Übersetzung: die Begriffe bleiben im Namen
+            Assert.Equal(new[] { "Zink in Kläranlagen" }, Arbeitsordner.MdbWerte(Datei("cvUDV_Englisch.mdb"), "SELECT Name_eng FROM T_Vwg_Filter"));
+        }
     }
 }
