@@ -239,8 +239,8 @@ namespace MoRE.Vorverarbeitung
                 catch { return false; }
             }
 
-            // Labels are appended to Kanäle. The copy below sends the whole list, including
-            // channels read earlier by UDV_LeseKanäle.
+            // Labels are appended to Kanäle. The copy below sends only these appended labels,
+            // not the channels read earlier by UDV_LeseKanäle.
             foreach (int b in _startIndexe)
             {
                 _zusatz = new Kanaldatensatz();
@@ -265,7 +265,7 @@ namespace MoRE.Vorverarbeitung
                 // This registers the mapping on the global type mapper on every call, so it
                 // affects all connections.
                 Npgsql.NpgsqlConnection.GlobalTypeMapper.MapComposite<Kanaldatensatz>("vv_daten.t_kanale_zwspeicher");
-                var daten = _kanäle;
+                var daten = _kanäle.Skip(_kanäle.Count - _startIndexe.Length).ToList();
                 ds.SaveAll(_dbpg.connPostgres, daten);
 
                 // Einsetzen der Namen in die Tabelle t_kanaele
