@@ -54,9 +54,9 @@ namespace MoRE.Vorverarbeitung
         {
             get
             {
-                // A set nametemp always wins; a null nametemp is not equal to "" and is returned
-                // as null.
-                if (nametemp != "")
+                // A set, non-empty nametemp always wins; otherwise the name is built from
+                // von_name and bis_name.
+                if (!string.IsNullOrEmpty(nametemp))
                 {
                     return nametemp;               
                 }
