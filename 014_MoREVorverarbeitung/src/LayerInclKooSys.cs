@@ -49,13 +49,11 @@ namespace MoRE.Vorverarbeitung
             int anzfeatures = 0;
 
             int i = 0;
-            // Maps position to feature so the OGR FID can pick the matching SYVELIOFeature. This
-            // relies on Features keeping the order they were read in and on FIDs running from zero
-            // without gaps; otherwise ElementAt throws or hits the wrong feature.
-            Dictionary<int, SYVELIOFeature> t = new Dictionary<int, SYVELIOFeature>();
+            // Maps the stored OGR FID to feature so the OGR FID can pick the matching SYVELIOFeature.
+            Dictionary<string, SYVELIOFeature> t = new Dictionary<string, SYVELIOFeature>();
             foreach (SYVELIOFeature c in Features.Values.ToList())
             {
-                t.Add(i, c);
+                t[c.Id] = c;
                 i++;
             }
 
@@ -68,11 +66,11 @@ namespace MoRE.Vorverarbeitung
 
                 anzfeatures++;
 
-                // Throws a NullReferenceException for a feature without geometry, although the
-                // loader skipped such features.
+                // Features without geometry are skipped, as the loader skipped such features.
+                if (feature.GetGeometryRef() == null) continue;
                 feature.GetGeometryRef().ExportToWkt(out Geom_feature);
 
-                SYVELIOFeature f = t.ElementAt(Convert.ToInt32(fid)).Value;
+                if (!t.TryGetValue(fid.ToString(), out SYVELIOFeature f)) continue;
 
                 string bezeichner = "";
                 string nummer = "";

@@ -22,7 +22,7 @@ namespace Tests.MoRE
             w.Write(b);
         }
 
-        /// <summary>je Polygon ein geschlossener Ring (x, y), ein Name und eine Nummer</summary>
+        /// <summary>je Polygon ein geschlossener Ring (x, y), ein Name und eine Nummer; ohne Ring (null) ein Feature ohne Geometrie</summary>
         public static void Schreiben(string basis, List<Tuple<string, int, double[][]>> polygone)
         {
             var inhalte = polygone.Select(p =>
@@ -30,6 +30,7 @@ namespace Tests.MoRE
                 var ms = new MemoryStream();
                 var w = new BinaryWriter(ms);
                 double[][] ring = p.Item3;
+                if (ring == null) { w.Write(0); return ms.ToArray(); }
                 w.Write(5);
                 w.Write(ring.Min(q => q[0])); w.Write(ring.Min(q => q[1])); w.Write(ring.Max(q => q[0])); w.Write(ring.Max(q => q[1]));
                 w.Write(1);
@@ -38,7 +39,7 @@ namespace Tests.MoRE
                 foreach (double[] q in ring) { w.Write(q[0]); w.Write(q[1]); }
                 return ms.ToArray();
             }).ToList();
-            var alle = polygone.SelectMany(p => p.Item3).ToList();
+            var alle = polygone.Where(p => p.Item3 != null).SelectMany(p => p.Item3).ToList();
 
             Action<BinaryWriter, int> kopf = (w, laengeWorte) =>
             {

@@ -100,15 +100,18 @@ SELECT ST_AsTIFF(" + (raster ?? @"ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 
             return ordner;
         }
 
-        /// <summary>Shapedatei mit zwei Gebieten (Nord, Sued) als Importdatei, Vektor-Erstanalyse</summary>
-        private static string GebieteErstanalysieren(PgDatenbank pg)
+        /// <summary>Shapedatei mit zwei Gebieten (Nord, Sued; auf Wunsch dazwischen ein Feature "Leer" ohne Geometrie) als Importdatei,
+        /// Vektor-Erstanalyse</summary>
+        private static string GebieteErstanalysieren(PgDatenbank pg, bool featureOhneGeometrie = false)
         {
             string ordner = Arbeitsordner(pg);
-            ShapeDatei.Schreiben(Path.Combine(ordner, "gebiete"), new List<Tuple<string, int, double[][]>>
+            var gebiete = new List<Tuple<string, int, double[][]>>
             {
                 Tuple.Create("Nord", 1, new[] { new[] { 500000.0, 5600000 }, new[] { 500000.0, 5600100 }, new[] { 500100.0, 5600100 }, new[] { 500100.0, 5600000 }, new[] { 500000.0, 5600000 } }),
                 Tuple.Create("Sued", 2, new[] { new[] { 500000.0, 5599800 }, new[] { 500000.0, 5599900 }, new[] { 500200.0, 5599900 }, new[] { 500200.0, 5599800 }, new[] { 500000.0, 5599800 } })
-            });
+            };
+            if (featureOhneGeometrie) gebiete.Insert(1, Tuple.Create("Leer", 3, (double[][])null));
+            ShapeDatei.Schreiben(Path.Combine(ordner, "gebiete"), gebiete);
             pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Gebiete', '{ordner}', 'gebiete.shp', 'v', '{ordner}')");
 
             // Die Erstanalyse von Vektordateien liest und schreibt alles, meldet aber (wie im Original) kein Erfolg zurück.
@@ -260,6 +263,22 @@ INSERT INTO vv_daten.t_datenpakete_tags (id_guid, id_upper, objekttyp, ebene, p1
                 // die Sachdaten der Features (Feld NAME) stehen als Tags
                 var namen = pg.Zeilen("SELECT DISTINCT p1wert FROM vv_daten.t_datenpakete_tags WHERE p1name = 'NAME' AND p1wert <> '' ORDER BY p1wert").Select(z => Convert.ToString(z[0])).ToArray();
                 Assert.Equal(new[] { "Nord", "Sued" }, namen);
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
+        public void ShapedateiMitFeatureOhneGeometrieSchreibtDieUebrigenGeometrienZuIhrenFeatures()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                // Nord (FID 0), Leer ohne Geometrie (FID 1), Sued (FID 2)
+                string ordner = GebieteErstanalysieren(pg, featureOhneGeometrie: true);
+
+                var flaechen = pg.Zeilen("SELECT featureid, ST_Area(geom) FROM vv_daten.tt_vektor_geom ORDER BY featureid");
+                Assert.Equal(2, flaechen.Count);
+                Assert.Equal(new object[] { "0", 10000.0 }, flaechen[0]);
+                Assert.Equal(new object[] { "2", 20000.0 }, flaechen[1]);
                 Directory.Delete(ordner, true);
             }
         }
