@@ -663,11 +663,10 @@ namespace MoRE.Vorverarbeitung
                             }
                             else if (alt.IstMonat())
                             {
-                                // The offset grows with NummerEinfuegend, which counts every
-                                // inserted range, not with i. Example: 3 base ranges and interval
-                                // 12 give Zeit 4 an offset of 3*12 = 36 channels.
-                                NeuerBereich.von_index = Dimensionsbereiche.Value.von_index + ((NummerEinfuegend - 1) * ImportPaket.wdh_intervall_templatekette);
-                                NeuerBereich.bis_index = Dimensionsbereiche.Value.bis_index + ((NummerEinfuegend - 1) * ImportPaket.wdh_intervall_templatekette);
+                                // Repeat i is shifted by interval*(i+1) channels. Example: interval
+                                // 12 gives the first repeat an offset of 12 channels.
+                                NeuerBereich.von_index = Dimensionsbereiche.Value.von_index + ((i + 1) * ImportPaket.wdh_intervall_templatekette);
+                                NeuerBereich.bis_index = Dimensionsbereiche.Value.bis_index + ((i + 1) * ImportPaket.wdh_intervall_templatekette);
                                 NeuerBereich.von_name = d.Value.Kanäle_HoleNameZuIndex(sprungindex: NeuerBereich.von_index);
                                 NeuerBereich.bis_name = d.Value.Kanäle_HoleNameZuIndex(sprungindex: NeuerBereich.bis_index);
 
