@@ -73,7 +73,7 @@ namespace MoRE.Vorverarbeitung
                         }
                         // The checks below test the original formula, not the partly filled copy,
                         // and form an else-if chain. Per row, only the first statistic placeholder
-                        // found, in the order Summe, Mittelwert, Anzahl, Maximum, Mimimum,
+                        // found, in the order Summe, Mittelwert, Anzahl, Maximum, Minimum,
                         // Standardabweichung, is filled. A formula using two different statistics
                         // keeps the second one unfilled. Repeating this for every row of the
                         // feature does no harm, because after the first row the placeholder is
@@ -95,8 +95,9 @@ namespace MoRE.Vorverarbeitung
                         {
                             formel_zeile = formel_zeile.Replace("#Maximum#", SYVELIO.Allgemein.NVL(zeile["stat_max"], "XXstat_max_leerXX"));
                         }
-                        else if (formel.Contains("#Mimimum#"))
+                        else if (formel.Contains("#Minimum#") || formel.Contains("#Mimimum#"))
                         {
+                            formel_zeile = formel_zeile.Replace("#Minimum#", SYVELIO.Allgemein.NVL(zeile["stat_min"], "XXstat_min_leerXX"));
                             formel_zeile = formel_zeile.Replace("#Mimimum#", SYVELIO.Allgemein.NVL(zeile["stat_min"], "XXstat_min_leerXX"));
                         }
                         else if (formel.Contains("#Standardabweichung#"))
@@ -183,6 +184,7 @@ namespace MoRE.Vorverarbeitung
             fertige_formel = fertige_formel.Replace("#Mittelwert#", _einheit);
             fertige_formel = fertige_formel.Replace("#Anzahl#", _einheit);
             fertige_formel = fertige_formel.Replace("#Minimum#", _einheit);
+            fertige_formel = fertige_formel.Replace("#Mimimum#", _einheit);
             fertige_formel = fertige_formel.Replace("#Maximum#", _einheit);
             fertige_formel = fertige_formel.Replace("#Standardabweichung#", _einheit);
 
@@ -274,7 +276,14 @@ namespace MoRE.Vorverarbeitung
         {
             // The source is opened with update access. A file held open elsewhere therefore fails
             // here, which is what the message in the catch asks about.
-            using (OSGeo.GDAL.Dataset d = OSGeo.GDAL.Gdal.Open(inputFile, OSGeo.GDAL.Access.GA_Update))
+            OSGeo.GDAL.Dataset d;
+            try { d = OSGeo.GDAL.Gdal.Open(inputFile, OSGeo.GDAL.Access.GA_Update); }
+            catch (Exception ex)
+            {
+                SYVELIO.MeldungsFenster.Zeigen("Datei " + outputFile + "\r\nkonnte nicht erstellt werden.\r\nIst\r\n"+ inputFile + "\r\noder\r\n" + outputFile+ "\r\nin einem anderen Programm geöffnet?\r\nBitte ggf. schliessen und Vorgang wiederholen.\r\n\r\n" + ex);
+                return false;
+            }
+            using (d)
             {
                 // The native handle of the source dataset is put into an array and pinned, because
                 // the warp call takes a pointer to a list of dataset pointers. The pin has to stay
