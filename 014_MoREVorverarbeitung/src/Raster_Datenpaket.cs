@@ -384,7 +384,7 @@ namespace MoRE.Vorverarbeitung
             // same file name.
             Allgemein.DateiUmspeichern(tiffdateien_pgServer_lokal[0].DirectoryName, tiffdateien_pgServer_lokal[1].DirectoryName, tiffdateien_pgServer_lokal[0].Name, out _x1, true);
 
-            ZielRasterTransformation.Datenformate.Add("Tiffdatei_" + _transfziel, new Allgemein.Tabelle_oder_Datei("Transformation", "Export nach Tiffdatei", Guid.NewGuid().ToString(), Id_Guid, "Tiffdatei_" + _transfziel, tiffdateien_pgServer_lokal[1].DirectoryName + "\\" + tiffdateien_pgServer_lokal[0].Name, "", NummerImStapel, ZielRasterTransformation.Einheit_original, ZielRasterTransformation.Einheit ));
+            ZielRasterTransformation.Datenformate.Add("Tiffdatei_" + _transfziel, new Allgemein.Tabelle_oder_Datei("Transformation", "Export nach Tiffdatei", ZielRasterTransformation._tiffdateiformat.IdGuid, Id_Guid, "Tiffdatei_" + _transfziel, tiffdateien_pgServer_lokal[1].DirectoryName + "\\" + tiffdateien_pgServer_lokal[0].Name, "", NummerImStapel, ZielRasterTransformation.Einheit_original, ZielRasterTransformation.Einheit ));
             ZielRasterTransformation.Datenformate.Add("TiffTabelle_" + _transfziel, new Allgemein.Tabelle_oder_Datei("Transformation", "Datenübertragung aus Rastertabelle", ZielRasterTransformation._pgtifftabelle.IdGuid, Id_Guid, "pg_tiffTabelle_" + _transfziel, "", ZielRasterTransformation._pgtifftabelle.NameKomplett, ZielRasterTransformation.Index, ZielRasterTransformation.Einheit_original, ZielRasterTransformation.Einheit ));
 
             List<string> _x = new List<string>();
@@ -479,9 +479,11 @@ namespace MoRE.Vorverarbeitung
                 raster_Rescaled.Datenformate.Add("RasterTabelle" + _transfziel, new Allgemein.Tabelle_oder_Datei(_transfziel, __transformationtext, raster_Rescaled._pgrastertabelle.IdGuid, Id_Upper, "pg_rasterTabelle_" + _transfziel, "", raster_Rescaled._pgrastertabelle.NameKomplett, raster_Rescaled.Index,
                                               raster_Rescaled.Einheit_original,
                                                                                raster_Rescaled.Einheit));
-                 // The result of the TIFF export is ignored. A failed export is not noticed here,
-                 // and the file copy and registrations that follow still run.
-                 raster_Rescaled.PGTiffTabelle.Schreibe_r_nach_tiff_und_tiffdatei(raster_Rescaled.PGRasterTabelle, tiffdateien_pgServer_lokal[0]);
+                 // A failed TIFF export stops the method before the file copy and registrations
+                 // that follow.
+                 _erfgmld = raster_Rescaled.PGTiffTabelle.Schreibe_r_nach_tiff_und_tiffdatei(raster_Rescaled.PGRasterTabelle, tiffdateien_pgServer_lokal[0]);
+                 Prot.Meldungsliste.AddRange(_erfgmld.Meldungen);
+                 if (_erfgmld.Status == false) return false;
                 List<SYVELIO.Protokollierung.Ereignis> _x5;
                 Allgemein.DateiUmspeichern(tiffdateien_pgServer_lokal[0].DirectoryName, tiffdateien_pgServer_lokal[1].DirectoryName, tiffdateien_pgServer_lokal[0].Name, out _x5,true);
 

@@ -444,6 +444,32 @@ INSERT INTO vv_daten.t_importpakete (id_guid, id_upper, bezeichner, id_guid_laye
         }
 
         [Fact]
+        public void RescalingMitFehlgeschlagenemTiffExportLegtKeinDatenpaketAn()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string datenpaket = HoeheSubsetErzeugen(pg, out string ordner);
+                // der Ablageordner der GeoTIFFs ist eine Datei: der TIFF-Export scheitert
+                File.WriteAllText(Path.Combine(ordner, "belegt"), "");
+                global::JetOleDb.JetDatenbank.SkriptAusfuehren(Path.Combine(ordner, "cvUDV.mdb"),
+                    "UPDATE T_Allgemeine_Parameter SET Wert = '" + Path.Combine(ordner, "belegt") + "/' WHERE Name LIKE 'Vorverarbeitung > Tiff > Zielpfad Dateien %'");
+
+                // wie syneVo ("MoRE: VV: Raster: Datenpaket: Rescaling"), Auflösung 50 x 50 im Dialog
+                Assert.False(Vorverarbeiten(ordner, "r", vorverarbeitung =>
+                {
+                    vorverarbeitung.Instanziiere("VorvRasterRescalingProt");
+                    var meldungen = vorverarbeitung.ImportDateiR.Prot.Meldungsliste;
+                    bool erg = vorverarbeitung.Raster_Rescaling("Ergebnisraster", datenpaket, meldungen, out meldungen);
+                    vorverarbeitung.Beenden_MitMeldung_Logdatei(erg, "VorvRasterRescalingProt", meldungen.Last().Meldung_Text, meldungen.Last().Meldung_Text);
+                    return erg;
+                }, "50", "50", "Hoehe50"));
+
+                Assert.Equal(0L, pg.Wert("SELECT count(*) FROM vv_daten.t_datenpakete WHERE name = 'Hoehe50'"));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
         public void Rasterrechner1RechnetDieFormelMitWERT()
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
