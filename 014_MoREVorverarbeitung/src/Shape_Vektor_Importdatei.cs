@@ -62,6 +62,7 @@ namespace MoRE.Vorverarbeitung
             // The second argument 1 opens the data source for update, which requires write access
             // to the shapefile.
             DataSource ds = Ogr.Open(Datei.FullName, 1);
+            if (ds == null) return (new List<string>());
             LayerInclKooSys singleLayer;
             // Each layer gets a fresh GUID and its own spatial reference, fields, features and
             // metadata before it is added. Every call therefore appends to the layer list.
@@ -205,11 +206,11 @@ namespace MoRE.Vorverarbeitung
             Vektor_Datenpaket_NEU erg = new Vektor_Datenpaket_NEU(SubSetBezeichner, null, ImportPaket.id_guid_importpaket, Dbpg, MDB, SRID, true);
             Prot.Meldungsliste.Add(new Ereignis("Ü1", "SubsetsErzeugen(\"" + id_guid_exportpaket + "\")"));
             if (!this.ImportPaket.Lesen(this, id_guid_exportpaket)) return false;
-            this.Öffnen();
-            // First throws if no opened layer carries the layer name stored in the import package,
+            if (this.Öffnen().Count == 0) return false;
+            // Last throws if no opened layer carries the layer name stored in the import package,
             // so a renamed layer stops the subset with an exception. Because Öffnen appends to the
-            // layer list, the first match by name is the one used.
-            int idx_lyr = this.Layer.IndexOf(this.Layer.Where(x => x.OGR_Layer.GetName() == this.ImportPaket.layername).First());
+            // layer list, the last match by name, the one just opened, is the one used.
+            int idx_lyr = this.Layer.IndexOf(this.Layer.Where(x => x.OGR_Layer.GetName() == this.ImportPaket.layername).Last());
             string sdf = this.ImportPaket.feldbereich_sql;
             if (SYVELIO.Allgemein.NVL(sdf, "").Trim() != "")
             {

@@ -298,6 +298,22 @@ INSERT INTO vv_daten.t_datenpakete_tags (id_guid, id_upper, objekttyp, ebene, p1
         }
 
         [Fact]
+        public void UnlesbareShapedateiWirdAbgelehnt()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ordner = Arbeitsordner(pg);
+                // eine Datei mit der Endung .shp, die OGR nicht öffnen kann
+                File.WriteAllText(Path.Combine(ordner, "gebiete.shp"), "keine Shapedatei");
+                pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Gebiete', '{ordner}', 'gebiete.shp', 'v', '{ordner}')");
+
+                Assert.False(Erstanalyse(ordner, "v"));
+                Assert.Equal(0L, pg.Wert("SELECT count(*) FROM vv_daten.t_datenpakete_tags"));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
         public void KanalbezeichnungLiestDieDimensionenDerRasterdatei()
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
