@@ -465,10 +465,7 @@ namespace MoRE.Vorverarbeitung
             {
                 Console.WriteLine(_proto.Protokolldatei.FullName);
 
-                foreach (Ereignis ereignis in _dbpg.Meldungsliste)
-                {
-                    System.IO.File.WriteAllText(_proto.Protokolldatei.FullName, ereignis.Meldung_Text);
-                }
+                System.IO.File.WriteAllLines(_proto.Protokolldatei.FullName, _dbpg.Meldungsliste.Select(ereignis => ereignis.Meldung_Text));
 
                 logdatei = _proto.Protokolldatei;
             }
