@@ -256,7 +256,6 @@ namespace MoRE.Vorverarbeitung
                                 Prot.Meldungsliste.AddRange(datenpaket.Prot.Meldungsliste);
                                 return false;
                             }
-                        }
 
                         #region Metadaten
                         // Source and target SRID are read back from the two packages, not from
@@ -272,6 +271,7 @@ namespace MoRE.Vorverarbeitung
                         // raster, not the imported one.
                         toberechnenDP = datenpaket2;
                         #endregion
+                        }
                         #endregion
                     }
                     #endregion
@@ -280,7 +280,7 @@ namespace MoRE.Vorverarbeitung
 
                     #region Neuberechnen, wenn gewünscht
 
-                    if (layer.Key._variable.Formel == "")
+                    if (SYVELIO.Allgemein.NVL(layer.Key._variable.Formel,"") == "")
                     {
                         Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false, "Für die Variable " + layer.Key._variable.Name + " wurde keine Formel angegeben.\r\nDie Daten werden also nicht neu berechnet.\r\nEs wird keine Transformation ausgeführt.", true, true, 1));
                     }
@@ -339,9 +339,9 @@ namespace MoRE.Vorverarbeitung
                     #endregion
 
                     #region Neuskalieren, wenn gewünscht
-                    // Rescaling is skipped when either axis already matches the current
+                    // Rescaling is skipped when both axes already match the current
                     // resolution, or when both target values are empty.
-                    if ((ImportPaket.aufloesung_rechts == Convert.ToDouble(ImportPaket.raum_rescale_x) || ImportPaket.aufloesung_hoch == Convert.ToDouble(ImportPaket.raum_rescale_y)) || (SYVELIO.Allgemein.NVL(ImportPaket.raum_rescale_x,"") == "" && SYVELIO.Allgemein.NVL(ImportPaket.raum_rescale_y,"") == ""))
+                    if ((ImportPaket.aufloesung_rechts == Convert.ToDouble(ImportPaket.raum_rescale_x) && ImportPaket.aufloesung_hoch == Convert.ToDouble(ImportPaket.raum_rescale_y)) || (SYVELIO.Allgemein.NVL(ImportPaket.raum_rescale_x,"") == "" && SYVELIO.Allgemein.NVL(ImportPaket.raum_rescale_y,"") == ""))
                     {
                         Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false, "Neue Auflösung ist leer oder identisch mit der voherigen Auflösung.\r\nEs wird keine Neuabtastung ausgeführt.", true, true, 1));
                     }
