@@ -236,9 +236,9 @@ namespace MoRE.Vorverarbeitung
                         SYVELIO.MeldungsFenster.Zeigen("Der Ausgabepfad\r\n\r\n\"" + _ausgabepfad + "\"\r\n\r\nexistiert nicht.\r\nBitte geben Sie einen gültigen Pfad an.");
                         return false;
                     }
-                    // A doubled backslash from a trailing separator in the output path is
-                    // collapsed, e.g. "C:\out\" + "\" + "prot.txt" gives "C:\out\prot.txt".
-                    _impdatr.Prot.Protokolldatei = new FileInfo((_ausgabepfad + "\\" + Protokolldateiname + ".txt").Replace(@"\\", @"\"));
+                    // A trailing separator in the output path is removed before joining,
+                    // e.g. "C:\out\" + "\" + "prot.txt" gives "C:\out\prot.txt".
+                    _impdatr.Prot.Protokolldatei = new FileInfo(_ausgabepfad.TrimEnd('\\') + "\\" + Protokolldateiname + ".txt");
                     _impdatr.Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Instanziierung von Datei\r\n" + Protokolldateiname + "\r\nwurde ausgeführt"));
                     return _impdatr.Prot.Status;
                 case "Vektor":
@@ -250,7 +250,7 @@ namespace MoRE.Vorverarbeitung
                         SYVELIO.MeldungsFenster.Zeigen("Der Ausgabepfad\r\n" + _ausgabepfad + "\r\nexistiert nicht.\r\nBitte geben Sie einen gültigen Pfad an.");
                         return false;
                     }
-                    _impdatv.Prot.Protokolldatei = new FileInfo((_ausgabepfad + "\\" + Protokolldateiname + ".txt").Replace(@"\\", @"\"));
+                    _impdatv.Prot.Protokolldatei = new FileInfo(_ausgabepfad.TrimEnd('\\') + "\\" + Protokolldateiname + ".txt");
                     _impdatv.Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Instanziierung von Datei\r\n" + Protokolldateiname + "\r\nwurde ausgeführt"));
                     return _impdatv.Prot.Status;
                 case "Ergebnis":
@@ -341,8 +341,8 @@ namespace MoRE.Vorverarbeitung
         {
             Dictionary<string, Check> soll = new Dictionary<string, Check>();
             Dictionary<string, Check>istcheckliste = new Dictionary<string, Check>();
-            // Only raster packages are supported; "v" ends in the else branch, which writes to
-            // _impdatr and would fail with a null reference for vector packages.
+            // Only raster packages are supported; "v" ends in the else branch, which returns
+            // false.
             if (_rasterodervektor == "r")
             {
                 string sql = "Vorverarbeitung > Importdateien > Raster > Checks";
@@ -373,7 +373,8 @@ namespace MoRE.Vorverarbeitung
             {
                 string m = "Fehler beim Einlesen der Daten für Funktion PrüfeFunktionsZulässigkeit " + "Raster- oder Vektoreigenschaft des Datensatzes nicht festgelegt!";
                 SYVELIO.MeldungsFenster.Zeigen(m);
-                _impdatr.Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, m, false, true, 1));
+                if (_impdatr != null)
+                    _impdatr.Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, m, false, true, 1));
                 return false;
             }
             // Schnittmenge soll-ist-Check berechnen
