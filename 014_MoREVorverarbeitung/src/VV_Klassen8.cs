@@ -357,14 +357,15 @@ namespace MoRE.Vorverarbeitung
 
         internal Dictionary<string, string> Info_Rasterattribute()
         {
-            Dbpg.Abfrage("Rasterattribute " + _nametabelle + " " + _id_guid,
+            string abfragename = "Rasterattribute " + _nametabelle + " " + _id_guid;
+            if (!Dbpg.Abfrage(abfragename,
                 " SELECT id, (md).*" +
 "  FROM (SELECT id, ST_MetaData(r) As md 	FROM " + NameKomplett + "	WHERE id_guid = '" + _id_guid + "' ) xxx",
                 "id"
-                );
-            // Takes the last dictionary entry and expects it to be this query. If the query
-            // failed, an older result or an exception comes back.
-            Dictionary<string, string> geotab_info = this.Dbpg.AbfragenDict.Last().Value.Values.First();
+                )) return null;
+            // Reads the entry stored under this query's own name. If the query failed, null
+            // comes back.
+            Dictionary<string, string> geotab_info = this.Dbpg.AbfragenDict[abfragename].Values.First();
             return geotab_info;
         }
 
