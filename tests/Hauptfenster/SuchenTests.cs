@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -41,6 +42,23 @@ namespace Tests.Hauptfenster
             Klick("FindeNaechstesToolStripMenuItem");
             Assert.Equal(3, Form.m_DataGrid.CurrentCell.RowIndex);
             Assert.Equal("Bonn", Form.m_DataGrid.CurrentCell.Value);
+        }
+
+        [Fact]
+        public void PunktImSuchbegriffSuchtEinenPunkt()
+        {
+            Starten(zusatzOrte: "INSERT INTO orte VALUES (4, 'St. Ingbert', 1000), (5, 'Stade', 2000);");
+            Form.m_DataGrid.CurrentCell = Zelle(0, "Name");
+
+            Bei<syneVo.FormSuchen>(f =>
+            {
+                Privat<TextBox>(f, "tbSuche").Text = "St.";
+                Privat<Button>(f, "bnOk").PerformClick();
+            });
+            Taste(Keys.Control | Keys.F);
+
+            // nur "St. Ingbert" ist ein Treffer, nicht "Stade"
+            Assert.Equal(new[] { "St. Ingbert" }, Form.m_DataGrid.SelectedCells.Cast<DataGridViewCell>().Select(z => z.Value));
         }
     }
 }

@@ -258,6 +258,8 @@ namespace syneVo
                     // Any run of whitespace in a plain term matches any run in the cell, so "a  b"
                     // also finds "a b" and "a\tb".
                     Suchbegriff = Regex.Replace(Suchbegriff, @"\s+", @"\s+");  //  trim space
+                    // The dot is escaped only here, after the number and date checks above.
+                    Suchbegriff = Suchbegriff.Replace(".", @"\.");
                 }
                 RegexOptions op = cbGrossKleinSchreibung.Checked ? 0 : RegexOptions.IgnoreCase;
                 op |= RegexOptions.Compiled;
