@@ -797,7 +797,7 @@ ORDER BY
                     DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 4);
                 else if (DatenQuellenName.EndsWith(".NET_SYVELIO", StringComparison.OrdinalIgnoreCase))
                 {
-                    DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8) + "_SYVELIO";
+                    DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 12) + "_SYVELIO";
 
                     SQL = $"SELECT * FROM T_Daten_Quellen WHERE Name = '{DatenQuellenName.Replace("'", "''")}'";
                     if (m_DBPara.SQLAbfrage(SQL) && m_DBPara.Reader.Read())
@@ -806,7 +806,7 @@ ORDER BY
                         m_DBPara.Reader.Close();
                     }
                     else
-                        DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 4);
+                        DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8);
                 }
             }
 
@@ -1001,7 +1001,7 @@ ORDER BY
                     DatenquelleHist = DatenquelleHist.Substring(0, DatenquelleHist.Length - 4);
                 else if (Regex.IsMatch(DatenquelleHist, @"\.NET_SYVELIO$", RegexOptions.IgnoreCase))
                 {
-                    DatenquelleHist = DatenquelleHist.Substring(0, DatenquelleHist.Length - 8) + "_SYVELIO";
+                    DatenquelleHist = DatenquelleHist.Substring(0, DatenquelleHist.Length - 12) + "_SYVELIO";
 
                     SQL = $"SELECT * FROM T_Daten_Quellen WHERE Name = '{DatenquelleHist.Replace("'", "''")}'";
                     if (m_DBPara.SQLAbfrage(SQL) && m_DBPara.Reader.Read())
@@ -1010,7 +1010,7 @@ ORDER BY
                         m_DBPara.Reader.Close();
                     }
                     else
-                        DatenquelleHist = DatenquelleHist.Substring(0, DatenquelleHist.Length - 4);
+                        DatenquelleHist = DatenquelleHist.Substring(0, DatenquelleHist.Length - 8);
                 }
             }
 
