@@ -292,6 +292,45 @@ namespace Tests.Start
         }
 
         [Fact]
+        public void DatenquelleWirdNachFehlgeschlagenerVerbindungNeuVerbunden()
+        {
+            // zwei Tabellen einer Datenquelle, die nach dem Verbinden eine Datei anhängt; die Datei liegt in einem Ordner,
+            // den es beim ersten Öffnen noch nicht gibt
+            string spaeter = Path.Combine(_ordner, "spaeter", "orte.db3");
+            string tabelle = "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId) VALUES ('{0}', '{0}', 'Ort', 'AnhangQuelle', 'orte', 'SELECT id, name FROM spaeter.orte', 'id', 'name', TRUE, '');\n" +
+                             "INSERT INTO T_Tabellen_Struktur (Struktur, Titel, Tabelle) VALUES ('01.0{1}', '{0}', '{0}');\n";
+            string parameter = ParameterDatenbankAnlegen(out string sqliteDatei, out string mdbDatei,
+                "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle, SQLNachVerbindung) VALUES ('AnhangQuelle', 'SQLite', '" + Path.Combine(_ordner, "orte.db3") +
+                "', 'ATTACH DATABASE ''" + spaeter + "'' AS spaeter');\n" +
+                string.Format(tabelle, "Orte2", 3) + string.Format(tabelle, "Orte3", 4) +
+                Feld("Orte2", "id", "Int64", 1, "Nummer", false) + Feld("Orte2", "name", "String", 2, "Name", false) +
+                Feld("Orte3", "id", "Int64", 1, "Nummer", false) + Feld("Orte3", "name", "String", 2, "Name", false));
+
+            using (syneVo.FormHaupt form = syneVo.Program.ErzeugeHauptfenster(parameter, "Deutsch", null, null, "Orte", "", "", "", ""))
+            {
+                form.Show();
+                Application.DoEvents();
+                _meldungen.Clear();
+
+                var baum = Privat<TreeView>(form, "BaumTabellen");
+                baum.SelectedNode = baum.Nodes[0].Nodes.Cast<TreeNode>().Single(k => k.Text == "Orte2");
+                Application.DoEvents();
+                Assert.NotEmpty(_meldungen);
+
+                // die Datei ist jetzt da: die zweite Tabelle derselben Datenquelle zeigt ihre Zeilen
+                Directory.CreateDirectory(Path.GetDirectoryName(spaeter));
+                File.Copy(sqliteDatei, spaeter);
+                _meldungen.Clear();
+                baum.SelectedNode = baum.Nodes[0].Nodes.Cast<TreeNode>().Single(k => k.Text == "Orte3");
+                Application.DoEvents();
+                Assert.Equal("Orte3", form.m_TabellenInfo.Id);
+                Assert.Equal(new[] { "Aachen", "Bonn", "Celle" }, form.m_DataGrid.Rows.Cast<DataGridViewRow>().Where(z => !z.IsNewRow).Select(z => z.Cells[1].Value.ToString()));
+                form.Close();
+                Assert.True(_meldungen.Count == 0, string.Join(" | ", _meldungen));
+            }
+        }
+
+        [Fact]
         public void FalscherPfadDerParameterDatenbankWirdGemeldet()
         {
             string fehlt = Path.Combine(_ordner, "Parameter", "gibtsnicht.mdb");

@@ -859,9 +859,8 @@ ORDER BY
                     }
                 }
 
-                // The name is stored before connecting. If the connection fails, a later call with
-                // the same name returns true without connecting again.
-                m_DatenQuellenName = DatenQuellenName;
+                // The name counts as connected only once the connection is complete.
+                m_DatenQuellenName = "";
 
                 m_SubSQLAlias = "";
 
@@ -977,6 +976,7 @@ ORDER BY
                     SplashScreenManager.CloseWaitForm();
             }
 
+            m_DatenQuellenName = DatenQuellenName;
             return true;
         }
 
@@ -1062,7 +1062,7 @@ ORDER BY
                 }
                 dr.Close();
 
-                m_DatenquelleHist = DatenquelleHist;
+                m_DatenquelleHist = "";
 
                 m_SubSQLAlias = "";
                 if (DBMSName == "Jet")
@@ -1138,6 +1138,7 @@ ORDER BY
                 return false;
             }
 
+            m_DatenquelleHist = DatenquelleHist;
             return true;
         }
     }
