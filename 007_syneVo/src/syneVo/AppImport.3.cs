@@ -319,10 +319,10 @@ namespace syneVo
                 }
                 else if (Regex.IsMatch(DatenQuellenName, @".NET_SYVELIO$", RegexOptions.IgnoreCase))
                 {
-                    // The eight characters of ".NET_SYVELIO" are removed and "_SYVELIO" is put back.
+                    // The twelve characters of ".NET_SYVELIO" are removed and "_SYVELIO" is put back.
                     // Example: "Doku.NET_SYVELIO" becomes "Doku_SYVELIO". If no data source with that name
                     // exists, the "_SYVELIO" is dropped again and "Doku" is used.
-                    DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8) + "_SYVELIO";
+                    DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 12) + "_SYVELIO";
                     sql = $"SELECT * FROM T_Daten_Quellen WHERE Name = '{SqlTextMaskieren(DatenQuellenName)}'";
 
                     if (m_DBPara.SQLAbfrage(sql) && m_DBPara.Reader.Read())
@@ -331,7 +331,7 @@ namespace syneVo
                     }
                     else
                     {
-                        DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 4);
+                        DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8);
                     }
                 }
             }
