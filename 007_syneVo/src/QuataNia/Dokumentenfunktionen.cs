@@ -502,10 +502,10 @@ namespace QuataNia
           }
           else if (Regex.IsMatch(DatenQuellenName, ".NET_SYVELIO$", RegexOptions.IgnoreCase))
           {
-            // ".NET_SYVELIO" is 8 characters, and _SYVELIO is put back on. If that name is not in
-            // T_Daten_Quellen, the last 4 characters are cut again, which leaves the name without
+            // ".NET_SYVELIO" is 12 characters, and _SYVELIO is put back on. If that name is not in
+            // T_Daten_Quellen, the last 8 characters are cut again, which leaves the name without
             // _SYVELIO.
-            DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8) + "_SYVELIO";
+            DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 12) + "_SYVELIO";
             strSQL = String.Format("SELECT * FROM T_Daten_Quellen WHERE Name = '{0}'", DatenQuellenName.Replace("'", "''"));
             if (m_DBPara.SQLAbfrage(strSQL) == true && m_DBPara.Reader.Read() == true)
             {
@@ -513,7 +513,7 @@ namespace QuataNia
             }
             else
             {
-              DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 4);
+              DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8);
             }
           }
         }
@@ -650,7 +650,7 @@ namespace QuataNia
           }
           else if (Regex.IsMatch(DatenQuellenName, ".NET_SYVELIO$", RegexOptions.IgnoreCase))
           {
-            DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8) + "_SYVELIO";
+            DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 12) + "_SYVELIO";
             strSQL = String.Format("SELECT * FROM T_Daten_Quellen WHERE Name = '{0}'", DatenQuellenName.Replace("'", "''"));
             if (herkunft.DBPara.SQLAbfrage(strSQL) == true && herkunft.DBPara.Reader.Read() == true)
             {
@@ -658,7 +658,7 @@ namespace QuataNia
             }
             else
             {
-              DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 4);
+              DatenQuellenName = DatenQuellenName.Substring(0, DatenQuellenName.Length - 8);
             }
           }
         }
