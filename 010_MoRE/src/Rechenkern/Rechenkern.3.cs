@@ -485,7 +485,7 @@ WHERE
             string sSql = "";
 
             // Datenbankverbindung öffnen
-            if ( m_DB.Verbindung.State != ConnectionState.Open )
+            if ( m_DB.Verbindung == null || m_DB.Verbindung.State != ConnectionState.Open )
             {
                 if ( !m_DB.Verbinden( EinDBProvider, EinSQLVerbindungsString ) )
                 {
