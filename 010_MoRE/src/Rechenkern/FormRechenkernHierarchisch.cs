@@ -295,6 +295,12 @@ ORDER BY
             m_fgRechenlaufStarten = !m_fgRechenlaufStarten;
             return;
           }
+          if (!m_SzenarioArtFeld.Any(sz => sz.Key == cbSzenarioArt.Text))
+          {
+            MeldungsFenster.Zeigen(m_Dol.Ueb("kann Schlüssel zu Szenarioname nicht finden!"));
+            m_fgRechenlaufStarten = !m_fgRechenlaufStarten;
+            return;
+          }
         }
 
         // With more than 100 catchments and a detailed log, the user must confirm, and No is the
