@@ -468,6 +468,7 @@ ORDER BY
             szComboItems.Add(lsSzenarioName.ElementAt(0));
           }
         }
+        szComboItems.EndUpdate();
         EinDB.Reader.Close();
 
         if (szComboItems.Count > 0)
