@@ -346,6 +346,13 @@ ORDER BY
 
                     return;
                 }
+                if (ckSzenario.Checked && !m_SzenarioArtFeld.Any(sz => sz.Key == cbSzenarioArt.Text))
+                {
+                    MeldungsFenster.Zeigen(m_Dol.Ueb("kann Schlüssel zu Szenarioname nicht finden!"));
+                    m_fgRechenlaufStarten = !(m_fgRechenlaufStarten);
+
+                    return;
+                }
                 #endregion
                 #region Steuerelemente für Rechenlauf sperren
                 // Button mit Image versehen ...
