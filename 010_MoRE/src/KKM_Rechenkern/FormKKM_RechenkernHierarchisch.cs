@@ -298,6 +298,12 @@ ORDER BY
                         m_fgRechenlaufStarten = !m_fgRechenlaufStarten;
                         return;
                     }
+                    if (!m_SzenarioArtFeld.Any(sz => sz.Key == cbSzenarioArt.Text))
+                    {
+                        MeldungsFenster.Zeigen(m_Dol.Ueb("kann Schlüssel zu Szenarioname nicht finden!"));
+                        m_fgRechenlaufStarten = !m_fgRechenlaufStarten;
+                        return;
+                    }
                 }
 
                 // The start button turns into a cancel button, and all inputs are locked so the
