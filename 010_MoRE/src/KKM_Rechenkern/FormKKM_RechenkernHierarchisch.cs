@@ -484,6 +484,7 @@ ORDER BY
                         szItems.Add(szArten.ElementAt(0));
                     }
                 }
+                szItems.EndUpdate();
                 EinDB.Reader.Close();
 
                 if (szItems.Count > 0)
