@@ -99,9 +99,9 @@ namespace ImpGleisanlagen
                 try
                 {
                     // Deltas are only computed when the file name, with ".XLS" removed, still has
-                    // a letter; in the pattern the dot matches any character and the match is
-                    // case-sensitive. Otherwise every delta is set to null.
-                    if (Regex.IsMatch(Regex.Replace(Dateiname,".XLS", ""), "[a-zA-Z]") & XLSZeilenMP > 0 )
+                    // a letter; in the pattern the dot matches any character and the match
+                    // ignores case. Otherwise every delta is set to null.
+                    if (Regex.IsMatch(Regex.Replace(Dateiname,".XLS", "", RegexOptions.IgnoreCase), "[a-zA-Z]") & XLSZeilenMP > 0 )
                     {
                          //kein Sollwert vorhanden in Zeile 0 (Namen)
                         MP.MP_DELTAVORIGE[0] = null;

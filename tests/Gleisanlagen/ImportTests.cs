@@ -194,6 +194,19 @@ namespace Tests.Gleisanlagen
         }
 
         [Fact]
+        public void KleingeschriebeneEndungLiestZungenpruefungOhneSprung()
+        {
+            Pruefblatt("4711.xls");
+
+            var (ok, import, meldungen) = Importieren();
+
+            Assert.True(ok, string.Join("\n", meldungen));
+            // Auch mit ".xls" ist der Dateiname eine Zahl: Zungenprüfung gelesen, keine Sprünge berechnet
+            Assert.Single(Zeilen("SELECT id FROM obviro_sachinfo.t_gleise_zup"));
+            Assert.Equal(new object[] { DBNull.Value, DBNull.Value, DBNull.Value }, Zeilen("SELECT delta_vorige FROM obviro_sachinfo.t_gleise_messpunkte ORDER BY id").Select(z => z[0]));
+        }
+
+        [Fact]
         public void ErneuterImportSchreibtPunkteZurNeuenMessung()
         {
             Pruefblatt("4711.XLS");
