@@ -86,6 +86,7 @@ namespace ImpGleisanlagen
                     Protokollstream.WriteLine("Zeile " + XLSZeilenQH + "  |  " + QH.QH_SOLL[XLSZeilenQH] + "  |  " + QH.QH_GW1M[XLSZeilenQH] + "  |  " + QH.QH_GW1P[XLSZeilenQH] + "  |  " + QH.QH_GW2M[XLSZeilenQH] + "  |  " + QH.QH_GW2P[XLSZeilenQH] + "  |  " + QH.QH_MESSWERT[XLSZeilenQH] + " | " + QH.QH_UEBERSCHREITUNG[XLSZeilenQH]); 
                     XLSZeilenQH++;
                 }
+                myImportReaderQH.Close();
 
                 myOleDbCommandQH.Dispose();
 
