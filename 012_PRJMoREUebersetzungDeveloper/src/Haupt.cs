@@ -81,7 +81,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
             {
                 // The target file name is the translation of the source name without ".csv".
                 // csvzielpfad is concatenated directly, so it must end with a path separator.
-                string tempName = d.Ueb("Importdateien", Regex.Replace(fi.Name, @"\.csv", ""));
+                string tempName = Ueb(d, "Importdateien", Regex.Replace(fi.Name, @"\.csv", ""));
                 FileInfo fiZiel = new FileInfo(csvzielpfad + tempName + ".csv");
 
                 try
@@ -112,7 +112,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
                     {
                         Console.WriteLine(i + ": " + werte[i]);
                         d.Ueb("Importdateien", werte[i]);
-                        sb.Append(d.Ueb("Importdateien", werte[i]) + ",");
+                        sb.Append(Ueb(d, "Importdateien", werte[i]) + ",");
                     }
                     // Removes the trailing comma added by the loop; for example "A,B," becomes
                     // "A,B".
@@ -285,7 +285,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
                     Excel.Worksheet Blatt = (Excel.Worksheet)x.Applikation.Worksheets[blatt.Name];
                     foreach (string schlüssel in blatt.Spalten.Keys)
                     {
-                        string _neuername = d.Ueb("Importdateien", blatt.Spalten[schlüssel]);
+                        string _neuername = Ueb(d, "Importdateien", blatt.Spalten[schlüssel]);
                         Console.WriteLine(new StringBuilder(blatt.Name).Append(": Ersetze ").Append(blatt.Spalten[schlüssel]).Append(" in ").Append(schlüssel).Append(" durch ").Append(_neuername).ToString());
                         Excel.Range neuezelle = Blatt.Range[schlüssel];
                         neuezelle.FormulaR1C1 = _neuername;
@@ -295,7 +295,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
                                 // Cells without a comment throw at .Comment, and the catch skips
                                 // them.
                                 KommentarText = Allgemein.NVL(Blatt.Range[schlüssel].Comment.Shape.TextFrame.Characters().Text, "");
-                                _NeuerKommentarText = d.Ueb("Importdateien > Kommentare", KommentarText);
+                                _NeuerKommentarText = Ueb(d, "Importdateien > Kommentare", KommentarText);
                                 if (KommentarText != "")
                                 {
                                     #region Alg Kommentarbearbeitung: Vergebe neuen Kommentar
@@ -329,7 +329,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
                         Console.WriteLine(arbeitsblatt.Name);
                         // A translation that is longer than Excel allows for a sheet name, or
                         // contains forbidden characters, throws and aborts the run.
-                        arbeitsblatt.Name = d.Ueb("Importdateien", arbeitsblatt.Name);
+                        arbeitsblatt.Name = Ueb(d, "Importdateien", arbeitsblatt.Name);
                     }
                     catch (Exception ex)
                     {
@@ -351,6 +351,16 @@ namespace PRJ_MoRE_Uebersetzung_Developer
             return ok;
         }
 
+
+        /// <summary>
+        /// The translation of a term; where the translator gives an empty string (its query
+        /// failed, e.g. after a failed Init), the German term stays.
+        /// </summary>
+        private static string Ueb(Dolmetscher d, string kontext, string begriff)
+        {
+            string uebersetzung = d.Ueb(kontext, begriff);
+            return uebersetzung == "" ? begriff : uebersetzung;
+        }
 
         /// <summary>
         /// IMEX=1 reads mixed columns as text. HDR controls whether row 1 is treated as column

@@ -178,5 +178,20 @@ namespace Tests.UebersetzungDeveloper
             // Ohne T_Dolmetscher gibt es keine Übersetzung: die Begriffe bleiben im Namen
             Assert.Equal(new[] { "Zink in Kläranlagen" }, Arbeitsordner.MdbWerte(Datei("cvUDV_Englisch.mdb"), "SELECT Name_eng FROM T_Vwg_Filter"));
         }
+
+        [Fact]
+        public void CsvVorlageOhneDolmetscherBehaeltKopfzeile()
+        {
+            Arbeitsordner.MdbAnlegen(Datei("cvUDV.mdb"), new string[0]);
+            Directory.CreateDirectory(Datei("csv"));
+            Directory.CreateDirectory(Datei("ziel"));
+            File.WriteAllText(Path.Combine(Datei("csv"), "Kläranlagen.csv"), "Name,Einwohnerwerte,Jahr\nKA Nord,12000,2020\n");
+
+            bool ok = new Haupt().UebersetzeCSVImportVorlagen(new FileInfo(Datei("cvUDV.mdb")), new DirectoryInfo(Datei("csv")), "Englisch", Datei("ziel") + Path.DirectorySeparatorChar);
+
+            Assert.True(ok);
+            // Ohne T_Dolmetscher bleiben Dateiname und Kopfzeile deutsch
+            Assert.Equal("Name,Einwohnerwerte,Jahr", File.ReadAllText(Path.Combine(Datei("ziel"), "Kläranlagen.csv")));
+        }
     }
 }
