@@ -501,17 +501,14 @@ namespace syneVo
                     {
                         // RGB-Werte
                         string[] Werte = Farbwert.Split(',');
-                        // With fewer than three parts, Werte[1] or Werte[2] throws
-                        // IndexOutOfRange. Nothing here catches it, so the exception leaves
-                        // HoleFarbschema and the reader stays open.
+                        // With fewer than three parts the colour becomes Transparent.
                         int Rot = IntAusString(Werte[0]);
                         int Gruen = IntAusString(Werte[1]);
-                        int Blau = IntAusString(Werte[2]);
+                        int Blau = Werte.Length > 2 ? IntAusString(Werte[2]) : int.MinValue;
 
-                        // IntAusString signals an unreadable number with int.MinValue, and then
-                        // the colour becomes Transparent. Values outside 0..255 still reach
-                        // FromArgb, which throws ArgumentException.
-                        if ((Rot != int.MinValue) && (Gruen != int.MinValue) && (Blau != int.MinValue))
+                        // IntAusString signals an unreadable number with int.MinValue; such a
+                        // number or one outside 0..255 makes the colour Transparent.
+                        if ((Rot >= 0 && Rot <= 255) && (Gruen >= 0 && Gruen <= 255) && (Blau >= 0 && Blau <= 255))
                         {
                             Eintrag.m_Farbe = Color.FromArgb(Rot, Gruen, Blau);
                         }
