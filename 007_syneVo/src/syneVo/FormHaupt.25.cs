@@ -42,15 +42,15 @@ namespace syneVo
                 // RGB 
                 string[] rgbText = zText.Split(',');
 
-                // At least three parts are needed. "10,20" throws IndexOutOfRange, and extra parts
+                // At least three parts are needed. "10,20" gives Transparent, and extra parts
                 // beyond the third are ignored.
                 int r = IntAusString(rgbText[0]);
                 int g = IntAusString(rgbText[1]);
-                int b = IntAusString(rgbText[2]);
+                int b = rgbText.Length > 2 ? IntAusString(rgbText[2]) : int.MinValue;
 
-                // A part that cannot be parsed makes the colour Transparent. Color.FromArgb throws
-                // for values outside 0..255, for example "300,0,0".
-                if (r != int.MinValue && g != int.MinValue && b != int.MinValue)
+                // A part that cannot be parsed or lies outside 0..255, for example "300,0,0", makes
+                // the colour Transparent.
+                if (r >= 0 && r <= 255 && g >= 0 && g <= 255 && b >= 0 && b <= 255)
                 {
                     zeichenfarbe = Color.FromArgb(r, g, b);
                 }
