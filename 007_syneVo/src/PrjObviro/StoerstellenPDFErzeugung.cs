@@ -1600,18 +1600,16 @@ ORDER BY
                 // 65536*B, e.g. "48,84,150" gives 48 + 21504 + 9830400 = 9851952.
                 if (ric.Contains(","))
                 {
-                    // Fewer than three comma parts make the index access throw, which is not
-                    // caught in this branch.
+                    // Fewer than three comma parts give black.
                     string[] RgbText = ric.Split(',');
 
                     int Rot = IntAusString(RgbText[0]);
                     int Gruen = IntAusString(RgbText[1]);
-                    int Blau = IntAusString(RgbText[2]);
+                    int Blau = RgbText.Length > 2 ? IntAusString(RgbText[2]) : int.MinValue;
 
-                    // IntAusString returns 0, not int.MinValue, for unreadable parts, so this
-                    // check never fails and bad parts count as 0; values outside 0 to 255 make
-                    // FromArgb throw.
-                    if (Rot != int.MinValue && Gruen != int.MinValue && Blau != int.MinValue)
+                    // IntAusString returns int.MinValue for unreadable parts; such parts and
+                    // values outside 0 to 255 give black.
+                    if (Rot >= 0 && Rot <= 255 && Gruen >= 0 && Gruen <= 255 && Blau >= 0 && Blau <= 255)
                     {
                         System.Drawing.Color TmpCol = System.Drawing.Color.FromArgb(Rot, Gruen, Blau);
                         Farbe = (WdColor)(TmpCol.R + (256 * TmpCol.G) + (65536 * TmpCol.B));
@@ -1674,12 +1672,12 @@ ORDER BY
         }        
         private int IntAusString(string s)
         {
-            int Zahl = 0;
+            int Zahl;
 
-            // A null string throws at Trim; unparsable text gives 0.
-            if (!string.IsNullOrEmpty(s.Trim()))
+            // A null string throws at Trim; empty or unparsable text gives int.MinValue.
+            if (!int.TryParse(s.Trim(), out Zahl))
             {
-                int.TryParse(s, out Zahl);
+                Zahl = int.MinValue;
             }
 
             return Zahl;
