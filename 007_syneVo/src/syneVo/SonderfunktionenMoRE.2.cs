@@ -63,7 +63,7 @@ namespace syneVo
 
       DBFactory db = m_FormHaupt.m_DB;
 
-      // Every early return after this point leaves the transaction open; TransaktionBeenden is
+      // Every early return after this point cancels the transaction; TransaktionBeenden is
       // reached only on full success.
       db.TransaktionBeginnen();
 
@@ -78,6 +78,7 @@ WHERE
 
       if (!db.SQLAbfrage(sqlAbfrage))
       {
+        db.TransaktionAbbrechen();
         return (false);
       }  // if
 
@@ -88,6 +89,7 @@ WHERE
       {
         if (!db.Reader.Read())
         {
+          db.TransaktionAbbrechen();
           return false;
         }  // if
 
@@ -119,6 +121,7 @@ WHERE
 
         if (!db.SQLAbfrage(sqlAbfrage))
         {
+          db.TransaktionAbbrechen();
           return (false);
         }  // if
 
@@ -154,6 +157,7 @@ FROM
 
       if (!db.SQLAktion(sqlAbfrage))
       {
+        db.TransaktionAbbrechen();
         return (false);
       }  // if
 
@@ -237,6 +241,7 @@ WHERE
 
       if (!db.SQLAktion(sqlAbfrage))
       {
+        db.TransaktionAbbrechen();
         return (false);
       }  // if
 
@@ -311,7 +316,7 @@ WHERE
 
       DBFactory db = m_FormHaupt.m_DB;
 
-      // Every early return after this point leaves the transaction open; TransaktionBeenden is
+      // Every early return after this point cancels the transaction; TransaktionBeenden is
       // reached only on full success.
       db.TransaktionBeginnen();
 
@@ -328,6 +333,7 @@ WHERE
 
       if (!db.SQLAbfrage(sqlAbfrage))
       {
+        db.TransaktionAbbrechen();
         return (false);
       }  // if
 
@@ -340,6 +346,7 @@ WHERE
       {
         if (!db.Reader.Read())
         {
+          db.TransaktionAbbrechen();
           return false;
         }  // if
 
@@ -373,6 +380,7 @@ WHERE
 
         if (!db.SQLAbfrage(sqlAbfrage))
         {
+          db.TransaktionAbbrechen();
           return (false);
         }  // if
 
@@ -411,6 +419,7 @@ FROM
 
       if (!db.SQLAktion(sqlAbfrage))
       {
+        db.TransaktionAbbrechen();
         return (false);
       }  // if
 
@@ -490,6 +499,7 @@ WHERE
 
       if (!db.SQLAktion(sqlAbfrage))
       {
+        db.TransaktionAbbrechen();
         return (false);
       }  // if
 
