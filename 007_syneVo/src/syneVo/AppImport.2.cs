@@ -799,8 +799,9 @@ namespace syneVo
             }
 
             // Reset on every call, so a data source from an earlier call does not stay in effect
-            // when the parameter is now empty.
+            // when the parameter is now empty or missing.
             m_fgDokuAlternativ = false;
+            m_DokuVwgDatenquelle = "";
 
             // Neue Datenbankverbindung ermitteln:
             GibParAllg("DokuVwg > Datenquelle", ref m_DokuVwgDatenquelle, false);
