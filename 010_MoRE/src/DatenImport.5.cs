@@ -72,9 +72,9 @@ namespace MoRE
 			Spaltenspeicher.Add(EinDol.Ueb(EinKontext, "Verwendung"), new List<string>(m_nAbflusspegel));
 			Spaltenspeicher.Add(EinDol.Ueb(EinKontext, "Güte-Bezugspegel"), new List<string>(m_nAbflusspegel));
 			Spaltenspeicher.Add(EinDol.Ueb(EinKontext, "Datenbezugsvereinbarung"), new List<string>(m_nAbflusspegel));
-			// ID Knoten is always requested from the file, but it is only read per row for the KKM
-			// import.
-			Spaltenspeicher.Add(EinDol.Ueb(EinKontext, "ID Knoten"), new List<string>(m_nAbflusspegel));
+			// ID Knoten is only requested from the file for the KKM import.
+			if(_istImportFuerKKM)
+				Spaltenspeicher.Add(EinDol.Ueb(EinKontext, "ID Knoten"), new List<string>(m_nAbflusspegel));
 			// Daten lesen
 			string Sql = string.Empty;
 			// The CSV and Excel readers both fill the same column lists, so the write loop below
