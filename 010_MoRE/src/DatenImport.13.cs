@@ -81,7 +81,8 @@ namespace MoRE
       tab.Add(EinDol.Ueb(EinKontext, "Bemerkungen"), new List<string>(m_nPunktquellen));
       
       // Spalte für KKM 
-      tab.Add(EinDol.Ueb(EinKontext, "ID Knoten"), new List<string>(m_nPunktquellen));
+      if (_istImportFuerKKM)
+        tab.Add(EinDol.Ueb(EinKontext, "ID Knoten"), new List<string>(m_nPunktquellen));
 
       // Punktquellen lesen
       if (_istCsvImport)
