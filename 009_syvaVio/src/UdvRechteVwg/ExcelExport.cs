@@ -213,7 +213,7 @@ namespace syvaVio.UdvRechteVwg
                 bool IstBezeichnerFeldDaNaemlich = false;
                 foreach (SYVELIO.DBFeldInfo dbfi in alleFeldInfosExcelImporttabelle)
                 {
-                    if (dbfi.Name == sBezeichnerFeld)
+                    if (String.Equals(dbfi.Name, sBezeichnerFeld, StringComparison.OrdinalIgnoreCase))
                     {
                         IstBezeichnerFeldDaNaemlich = true;
                         break;
