@@ -124,9 +124,9 @@ namespace syvaVio
                                  rg.id = fga.id_Rechtegruppe
                                  AND rg.GruppenName = '{0}'
                                  AND fga.TabellenId = '{1}'", SqlText( RechteGruppeEin ), SqlText( EinUDVTabId ) );
+			m_FeldGruppenMusterAusblenden.Clear();
 			erg = m_DBSQLite.SQLAbfrage( csStr );
-			// If this query fails, no field group is hidden and processing continues. Patterns add
-			// to those gathered by earlier calls on this instance.
+			// If this query fails, no field group is hidden and processing continues.
 			if( erg )
 			{
 				while( m_DBSQLite.Reader.Read() )
