@@ -786,7 +786,9 @@ namespace syvaVio
 						String desUntBezeichnerWert = m_DBSQLite.Reader[TI.BezeichnerFeld].ToString().Trim();
 						desUntId.Add( desUntSchluesselWert );
 						desUntBezeichner.Add( desUntBezeichnerWert );
-						if( TI.DALSAREX_RechtswertFeld != "" && TI.DALSAREX_HochwertFeld != "" )
+						if( TI.DALSAREX_RechtswertFeld != "" && TI.DALSAREX_HochwertFeld != "" &&
+							m_DBSQLite.Reader[TI.DALSAREX_RechtswertFeld].ToString().Trim() != "" &&
+							m_DBSQLite.Reader[TI.DALSAREX_HochwertFeld].ToString().Trim() != "" )
 						{
 							Punkt desUntPunkt = new Punkt();
 							desUntPunkt.x = Convert.ToDouble( m_DBSQLite.Reader[TI.DALSAREX_RechtswertFeld] );
