@@ -13,8 +13,8 @@ using SYVELIO;
 namespace syvaVio.UdvRechteVwg
 {
     /// <summary>
-    /// Ausgeben does not reset m_EigFeld or m_TabStrukt on entry, so results of earlier calls on
-    /// the same instance remain.
+    /// Ausgeben does not reset m_TabStrukt on entry, so structure entries of earlier calls on the
+    /// same instance remain.
     /// </summary>
     public class UDVEigenschaften : IDisposable
     {
@@ -107,6 +107,7 @@ namespace syvaVio.UdvRechteVwg
             // Verbinden
             AusStatus = "ok";
             AusRechteStatus = "ok";
+            m_EigFeld.Clear();
 
             bool fgOk;
             string SQL;
