@@ -70,9 +70,8 @@ namespace syvaVio
         {
         }
         /// <summary>
-        /// Copies field by field; a null source throws. BezeichnerPfadFeld, DeskriptorFeld_Typ,
-        /// DeskriptorFeld, DeskriptorWert and NurLesen are not copied and keep their initial values
-        /// in the new instance.
+        /// Copies field by field; a null source throws. BezeichnerPfadFeld is not copied and keeps
+        /// its initial value in the new instance.
         /// </summary>
         public TabellenInfo(TabellenInfo Quelle)
         {
@@ -85,6 +84,10 @@ namespace syvaVio
             Bezeichner_Mz = Quelle.Bezeichner_Mz;
             BezeichnerFeld = Quelle.BezeichnerFeld;
             BezeichnerWert = Quelle.BezeichnerWert;
+            DeskriptorFeld = Quelle.DeskriptorFeld;
+            DeskriptorFeld_Typ = Quelle.DeskriptorFeld_Typ;
+            DeskriptorWert = Quelle.DeskriptorWert;
+            NurLesen = Quelle.NurLesen;
             Titel = Quelle.Titel;
             Tabelle = Quelle.Tabelle;
             TabelleMitTrenner = Quelle.TabelleMitTrenner;
