@@ -49,7 +49,7 @@ namespace MoRE.Vorverarbeitung
                 _impdatr.Prot.Protokolldatei = new FileInfo("Protokoll_RasterRechner2R.txt");
                 return false;
             }
-            _impdatr.Prot.Protokolldatei = new FileInfo((_ausgabepfad + @"\Protokoll_RasterRechner2R.txt").Replace(@"\\", @"\"));
+            _impdatr.Prot.Protokolldatei = new FileInfo(_ausgabepfad.TrimEnd('\\') + @"\Protokoll_RasterRechner2R.txt");
 
             // Frage nach der Berechnungsformel 
             Application.EnableVisualStyles();
@@ -343,7 +343,7 @@ namespace MoRE.Vorverarbeitung
                 _impdatr.Prot.Protokolldatei = new FileInfo("Protokoll_2RasterZusammengefuegt.txt");
                 return false;
             }
-            _impdatr.Prot.Protokolldatei = new FileInfo((_ausgabepfad + @"\Protokoll_2RasterZusammengefuegt.txt").Replace(@"\\", @"\"));
+            _impdatr.Prot.Protokolldatei = new FileInfo(_ausgabepfad.TrimEnd('\\') + @"\Protokoll_2RasterZusammengefuegt.txt");
 
             // Koordinatensystem prüfen
             int iSrid_des_ersten_Datenpakets_und_des_zweiten_Datenpakets_und_des_neuen_Datenpakets = 0;
