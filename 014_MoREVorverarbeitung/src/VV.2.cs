@@ -107,7 +107,7 @@ namespace MoRE.Vorverarbeitung {
         _impdatr.Prot.Protokolldatei = new FileInfo("Protokoll_RasterNeuskaliert.txt");
         return false;
       }
-      _impdatr.Prot.Protokolldatei = new FileInfo((_ausgabepfad + @"\Protokoll_RasterNeuskaliert.txt").Replace(@"\\", @"\"));
+      _impdatr.Prot.Protokolldatei = new FileInfo(_ausgabepfad.TrimEnd('\\') + @"\Protokoll_RasterNeuskaliert.txt");
       rasterquelle.Bezeichner = Dbpg.AbfragenDict["letzterpgRasterDatenformatZuDatenpaket"].First().Value["name"];
       rasterquelle.PGRasterTabelle.IdGuid = Dbpg.AbfragenDict["letzterpgRasterDatenformatZuDatenpaket"].First().Value["id_guid"];
       rasterquelle.PGRasterTabelle.SRID = Convert.ToInt32(Dbpg.AbfragenDict["letzterpgRasterDatenformatZuDatenpaket"].First().Value["srid"]);
@@ -221,7 +221,7 @@ namespace MoRE.Vorverarbeitung {
         _impdatr.Prot.Protokolldatei = new FileInfo("Protokoll_RasterRechner1R.txt");
         return false;
       }
-      _impdatr.Prot.Protokolldatei = new FileInfo((_ausgabepfad + @"\Protokoll_RasterRechner1R.txt").Replace(@"\\", @"\"));
+      _impdatr.Prot.Protokolldatei = new FileInfo(_ausgabepfad.TrimEnd('\\') + @"\Protokoll_RasterRechner1R.txt");
       rasterquelle.PGRasterTabelle.IdGuid = Dbpg.AbfragenDict["letzterpgRasterDatenformatZuDatenpaket"].First().Value["id_guid"];
       rasterquelle.PGRasterTabelle.SRID =Convert.ToInt32(  Dbpg.AbfragenDict["letzterpgRasterDatenformatZuDatenpaket"].First().Value["srid"]);
       rasterquelle.Einheit = Dbpg.AbfragenDict["letzterpgRasterDatenformatZuDatenpaket"].First().Value["einheit"];
