@@ -721,7 +721,7 @@ namespace MoRE.Vorverarbeitung
 
 				Variable variable = ImportPaket.Variablenbereich_Raster.VariablenDesBereichs.First().Value;
 
-				if (variable.Formel == "")
+				if (SYVELIO.Allgemein.NVL(variable.Formel, "") == "")
 				{
 					Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false, "Für die Variable " + variable.Name + " wurde keine Formel angegeben.\r\nDie Daten werden also nicht neu berechnet.\r\nEs wird keine Transformation ausgeführt.", true, true, 1));
 				}
