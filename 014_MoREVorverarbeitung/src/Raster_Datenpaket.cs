@@ -753,10 +753,11 @@ namespace MoRE.Vorverarbeitung
                 "\tFROM " + gtab.NameKomplett + " ) bar ";
             Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false, sql,false,true,1));
            
-            // The query result is read back as the last entry of AbfragenDict, so no other query
-            // may be added in between.
-            Dbpg.Abfrage("Werteanalyse_Raster " + gtab.NameKomplett + "_" + pgraster_id_guid, sql, "anzahl");
-            HtmlProt.BodyElemente.Append(HtmlProtokollierung.Erstelle_Tabelle("Werteanalyse / Raster " + Bezeichner, ((SYVELIO.Datenbankfunktionen.DBAllg)Dbpg).AbfragenDict.Last().Value.First().Value,Datenverzeichnis));
+            // The query result is read back under its own name; a failed query gives an empty
+            // table.
+            string abfragename = "Werteanalyse_Raster " + gtab.NameKomplett + "_" + pgraster_id_guid;
+            Dictionary<string, string> werte = Dbpg.Abfrage(abfragename, sql, "anzahl") ? ((SYVELIO.Datenbankfunktionen.DBAllg)Dbpg).AbfragenDict[abfragename].Values.First() : null;
+            HtmlProt.BodyElemente.Append(HtmlProtokollierung.Erstelle_Tabelle("Werteanalyse / Raster " + Bezeichner, werte,Datenverzeichnis));
             Prot.Meldungsliste.Add(((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Last());
             Prot.Status = ((SYVELIO.Protokollierung)Dbpg).Status; 
             StatusermittelnNichtschliessen();
