@@ -1678,7 +1678,7 @@ WHERE
                 Api.Funktion = "Update";
                 Api.SIR3S_TabellenName = Massnahmen.Tabelle;
                 Api.SIR3S_Id = Massnahmen.SIR3S_Id;
-                Api.UpdateAttributName = "fkNennWeite ";
+                Api.UpdateAttributName = "fkNennWeite";
                 Api.UpdateAttributWert = fkNennweite;
                 Api.UpdateAttributWertTyp = eDatenTyp.String;
                 APIAufrufeAus.Add(Api);
