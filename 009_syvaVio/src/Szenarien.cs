@@ -1773,6 +1773,8 @@ WHERE
         string connString = string.Format("Data Source={0};FailIfMissing=true", SIR3S_Db3_Ergebnis_Differenz_Pfad);
 
         DBSQLite DBSQLiteDifferenz = new DBSQLite();
+        try
+        {
         DBSQLiteDifferenz.FehlerMeldungAusgeben = false;
 
         if (!DBSQLiteDifferenz.Verbinden(connString))
@@ -1860,6 +1862,11 @@ WHERE
         DBSQLiteDifferenz.TransaktionBeenden();
 
         return true;
+        }
+        finally
+        {
+          DBSQLiteDifferenz.Dispose();
+        }
       }
 
       /// <summary>
