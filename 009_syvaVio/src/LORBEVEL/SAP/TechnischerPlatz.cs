@@ -76,7 +76,7 @@ namespace syvaVio.LORBEVEL.SAP
             this.PrüfeMaximallänge_CyraRiaFelder(TPLNR, "GIS-Id", this.GIS_ID, objektart, 40, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen, "F");
             this.PrüfeMaximallänge_CyraRiaFelder(TPLNR, "MeLo", this.METERING_LOCATION, objektart, 33, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen, "F");
             this.PrüfeMaximallänge_CyraRiaFelder(TPLNR, "Straße", this.STREET, objektart, 60, "C", Meldungen, out Meldungen, "F"); // Für S_AP nicht abgefragt
-            this.PrüfeMaximallänge_CyraRiaFelder(TPLNR, "Hausnummer", this.HOUSE_NUM, objektart, 10, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen, "K");
+            this.HOUSE_NUM = PrüfeMaximallänge_CyraRiaFelder(TPLNR, "Hausnummer", this.HOUSE_NUM, objektart, 10, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen, "K");
             this.PrüfeMaximallänge_CyraRiaFelder(TPLNR, "Postleitzahl", this.POST_CODE, objektart, 5, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen, "F");
             this.FLST_GEMEINDE = PrüfeAufZahlUndLeereWenn0(TPLNR, "FLST_GEMEINDE", this.FLST_GEMEINDE, objektart, Meldungen, out Meldungen);
             this.PrüfeExakteLänge(TPLNR, "FLST_GEMEINDE", this.FLST_GEMEINDE, objektart, 8, Meldungen, out Meldungen);
@@ -90,7 +90,7 @@ namespace syvaVio.LORBEVEL.SAP
             }
             this.NORTHING = PrüfeAufZahlUndLeereWenn0(TPLNR, "Northing", this.NORTHING, objektart, Meldungen, out Meldungen);
             this.EASTING = PrüfeAufZahlUndLeereWenn0(TPLNR, "Easting", this.EASTING, objektart, Meldungen, out Meldungen);
-            this.PrüfeMaximallänge_CyraRiaFelder(TPLNR, "Hersteller", this.MANUFACTURER, objektart, 30, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen, "K");
+            this.MANUFACTURER = PrüfeMaximallänge_CyraRiaFelder(TPLNR, "Hersteller", this.MANUFACTURER, objektart, 30, _S_APoder_C_OSZalvaren, Meldungen, out Meldungen, "K");
 
             if (_S_APoder_C_OSZalvaren == "S")
             {
