@@ -2204,7 +2204,7 @@ WHERE
                     double ymin;
                     double ymax;
                     SYVELIO.Punkt PBlatt_UntenLinks;
-                    if (m_DbDALSAREXBlattrahmen.Reader.Read())
+                    if (m_DbDALSAREXBlattrahmen.Reader.Read() && !m_DbDALSAREXBlattrahmen.Reader.IsDBNull(0))
                     {
                         // Rechteck äußerer Blattrahmen Ecken-Koordinaten berechnen
                         xmin = Convert.ToDouble(m_DbDALSAREXBlattrahmen.Reader[0]);
@@ -2257,7 +2257,7 @@ WHERE
                         return (false);
                     }
 
-                    if (m_DbDALSAREXBlattrahmen.Reader.Read())
+                    if (m_DbDALSAREXBlattrahmen.Reader.Read() && !m_DbDALSAREXBlattrahmen.Reader.IsDBNull(0))
                     {
                         // Zeichnungsrechteck Ecken-Koordinaten berechnen
                         xmin = Convert.ToDouble(m_DbDALSAREXBlattrahmen.Reader[0]);
