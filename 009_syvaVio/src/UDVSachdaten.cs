@@ -122,7 +122,7 @@ namespace syvaVio
  FeldGruppe,
  FeldIndex, 
  CASE 
-  WHEN FeldAlias is null THEN FeldName 
+  WHEN FeldAlias is null OR trim(FeldAlias) = '' THEN FeldName 
   ELSE FeldAlias 
  END FeldAlias 
 FROM 
