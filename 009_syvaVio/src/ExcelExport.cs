@@ -151,7 +151,7 @@ namespace syvaVio
             SQL = String.Format(
                 @"SELECT DISTINCT 
 CASE 
- WHEN FeldAlias is null THEN FeldName 
+ WHEN FeldAlias is null OR trim(FeldAlias) = '' THEN FeldName 
  ELSE FeldAlias 
 END FeldAlias, 
 FeldGruppe, 
