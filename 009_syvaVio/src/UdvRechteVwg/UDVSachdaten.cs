@@ -71,7 +71,7 @@ namespace syvaVio.UdvRechteVwg
                  " FeldGruppe, " +
                  " FeldIndex, " +
                  " CASE " +
-                 "  WHEN FeldAlias is null THEN FeldName " +
+                 "  WHEN FeldAlias is null OR trim(FeldAlias) = '' THEN FeldName " +
                  "  ELSE FeldAlias " +
                  " END FeldAlias " +
                  "FROM " +
