@@ -129,7 +129,7 @@ namespace syvaVio.UdvRechteVwg
 
             // The alias is used when present, otherwise the field name. Ordering by group, then by
             // field index, fixes the column order in the sheet.
-            strSQL = string.Format("SELECT DISTINCT \n CASE \n  WHEN FeldAlias is null THEN FeldName \n  ELSE FeldAlias \n END FeldAlias, \n" +
+            strSQL = string.Format("SELECT DISTINCT \n CASE \n  WHEN FeldAlias is null OR trim(FeldAlias) = '' THEN FeldName \n  ELSE FeldAlias \n END FeldAlias, \n" +
                                    "FeldGruppe, \n" +
                                    "sichtbar \n" +
                                    "FROM \n[_UDV:T_Sachdaten_Felder] \n" +
