@@ -317,10 +317,8 @@ namespace syneVo
 			// message.
 			if (string.IsNullOrEmpty(((DevExpress.XtraEditors.TextEdit)sender).Text)) return;
 
-			// Both limits are exclusive: 0 and 50 are rejected, 0.5 and 49.99 are accepted. On
-			// rejection the preview keeps its previous size and focus returns to the field.
-			if (!float.TryParse(((DevExpress.XtraEditors.TextEdit)sender).EditValue.ToString(), out float textGroesse) ||
-				textGroesse <= 0 || textGroesse >= 50)
+			// On rejection the preview keeps its previous size and focus returns to the field.
+			if (!GroesseGueltig((DevExpress.XtraEditors.TextEdit)sender, out float textGroesse))
 			{
 				MeldungsFenster.Zeigen("Bitte geben Sie eine Zahl größer als 0 und kleiner als 50 ein!");
 				((Control)sender).Focus();
@@ -331,6 +329,14 @@ namespace syneVo
 			// comes from the entry.
 			lblTextbeispiel.Font = new System.Drawing.Font(lblTextbeispiel.Font.FontFamily.Name, textGroesse, System.Drawing.FontStyle.Regular);
 			lblTextbeispiel.Refresh();
+		}
+
+		/// <summary>
+		/// Both limits are exclusive: 0 and 50 are rejected, 0.5 and 49.99 are accepted.
+		/// </summary>
+		private static bool GroesseGueltig(DevExpress.XtraEditors.TextEdit feld, out float groesse)
+		{
+			return float.TryParse(feld.EditValue.ToString(), out groesse) && groesse > 0 && groesse < 50;
 		}
 
 		/// <summary>
@@ -358,8 +364,7 @@ namespace syneVo
 			textgroesse_EditValueChanged(sender, e);
 
 			if (!string.IsNullOrEmpty(((DevExpress.XtraEditors.TextEdit)sender).Text) &&
-				(!float.TryParse(((DevExpress.XtraEditors.TextEdit)sender).EditValue.ToString(), out float groesse) ||
-				groesse <= 0 || groesse >= 50))
+				!GroesseGueltig((DevExpress.XtraEditors.TextEdit)sender, out _))
 				return;
 
 			foreach (var control in groupBox1.Controls)
