@@ -314,10 +314,7 @@ namespace syvaVio
                     SQL = String.Format("SELECT {0} FROM {1}{2}{1}", ExcelFelderMitKomma, VorQ, TabellenName);
                     ok = DBExcel.SQLAbfrage(SQL);
                     if (!ok)
-                    {
-                        DBExcel.Schliessen();
                         return false;
-                    }
 
                     OleDbDataReader Reader = DBExcel.Reader;
                     while (Reader.Read())
@@ -336,15 +333,14 @@ namespace syvaVio
             catch (Exception ex)
             {
                 AusStatus = ex.Message;
-                DBExcel.Schliessen();
                 return false;
             }
             finally
             {
                 cmd.Dispose();
+                DBExcel.Schliessen();
             }
 
-            DBExcel.Schliessen();
             m_DBSQLite.Schliessen();
             // Example: "120 Zeilen mit 4 Spalten importiert". The column count includes the key
             // column.
