@@ -118,7 +118,6 @@ namespace syvaVio.LORBEVEL.SAP
         {
             private string _ausstatus;
             public string AusStatus { set { _ausstatus = value; } get { return _ausstatus; } }
-            private bool _leseFehler;
 
             #region TPsLesen (von Oracle)
             /// <summary>
@@ -177,7 +176,7 @@ namespace syvaVio.LORBEVEL.SAP
                             return false;
                         }
                         tps = ReaderTPs(DbOra.Reader, tpslesenProtokoll, out tpslesenProtokoll);
-                        if (_leseFehler)
+                        if (tps == null)
                         {
                             AusStatus = "Fehler beim Lesen der Technischen Plätze.";
                             TPslesenProtokoll = tpslesenProtokoll.ToString();
@@ -202,7 +201,7 @@ namespace syvaVio.LORBEVEL.SAP
                             return false;
                         }
                         List<TechnischerPlatz> tpsII = ReaderTPs(DbOra.Reader, tpslesenProtokoll, out tpslesenProtokoll);
-                        if (_leseFehler)
+                        if (tpsII == null)
                         {
                             AusStatus = "Fehler beim Lesen der Technischen Plätze II (Messlokationen).";
                             TPslesenProtokoll = tpslesenProtokoll.ToString();
@@ -236,7 +235,6 @@ namespace syvaVio.LORBEVEL.SAP
             {
                 List<TechnischerPlatz> l = new List<TechnischerPlatz>();
                 _tpslesenProtokoll = TPslesenProtokoll;
-                _leseFehler = false;
                 try
                 {
                     while (reader.Read())
@@ -277,8 +275,7 @@ namespace syvaVio.LORBEVEL.SAP
                 {
                     _tpslesenProtokoll.Append("\r\nFehler in TPsLesen > ReaderTPs\r\n---------------------------\r\n");
                     _tpslesenProtokoll.Append(ex);
-                    _leseFehler = true;
-                    return l;
+                    return null;
                 }
             }
             #endregion TPsLesen
