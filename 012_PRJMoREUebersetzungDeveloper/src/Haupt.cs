@@ -356,7 +356,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
         /// The translation of a term; where the translator gives an empty string (its query
         /// failed, e.g. after a failed Init), the German term stays.
         /// </summary>
-        private static string Ueb(Dolmetscher d, string kontext, string begriff)
+        internal static string Ueb(Dolmetscher d, string kontext, string begriff)
         {
             string uebersetzung = d.Ueb(kontext, begriff);
             return uebersetzung == "" ? begriff : uebersetzung;

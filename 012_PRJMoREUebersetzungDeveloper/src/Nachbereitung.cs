@@ -115,8 +115,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
                     // Double quotes in the translation are doubled to escape them inside the SQL
                     // literal. A term with no translation (the translator gives an empty string
                     // when its query fails) is replaced by itself and so stays in the name.
-                    string uebersetzung = d.Ueb("Systemtabellen", fn);
-                    mdb_udv.AbfrageOhneErgebnis(string.Format(@"UPDATE {0} SET [{1}_eng] = Replace([{1}_eng],""{2}"",""{3}"") WHERE [{1}_eng] IS NOT NULL", "T_Vwg_Filter", Feldname, fn,(uebersetzung == "" ? fn : uebersetzung).Replace("\"", "\"\"")));
+                    mdb_udv.AbfrageOhneErgebnis(string.Format(@"UPDATE {0} SET [{1}_eng] = Replace([{1}_eng],""{2}"",""{3}"") WHERE [{1}_eng] IS NOT NULL", "T_Vwg_Filter", Feldname, fn,Haupt.Ueb(d, "Systemtabellen", fn).Replace("\"", "\"\"")));
                 }
             }
 
