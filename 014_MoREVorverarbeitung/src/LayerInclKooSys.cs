@@ -48,13 +48,11 @@ namespace MoRE.Vorverarbeitung
 
             int anzfeatures = 0;
 
-            int i = 0;
             // Maps the stored OGR FID to feature so the OGR FID can pick the matching SYVELIOFeature.
             Dictionary<string, SYVELIOFeature> t = new Dictionary<string, SYVELIOFeature>();
             foreach (SYVELIOFeature c in Features.Values.ToList())
             {
                 t[c.Id] = c;
-                i++;
             }
 
             OSGeo.OGR.Feature feature;
