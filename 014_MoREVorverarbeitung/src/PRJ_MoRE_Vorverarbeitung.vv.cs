@@ -276,11 +276,12 @@ namespace MoRE.Vorverarbeitung
         {
             // The source is opened with update access. A file held open elsewhere therefore fails
             // here, which is what the message in the catch asks about.
+            string meldung = "Datei " + outputFile + "\r\nkonnte nicht erstellt werden.\r\nIst\r\n"+ inputFile + "\r\noder\r\n" + outputFile+ "\r\nin einem anderen Programm geöffnet?\r\nBitte ggf. schliessen und Vorgang wiederholen.\r\n\r\n";
             OSGeo.GDAL.Dataset d;
             try { d = OSGeo.GDAL.Gdal.Open(inputFile, OSGeo.GDAL.Access.GA_Update); }
             catch (Exception ex)
             {
-                SYVELIO.MeldungsFenster.Zeigen("Datei " + outputFile + "\r\nkonnte nicht erstellt werden.\r\nIst\r\n"+ inputFile + "\r\noder\r\n" + outputFile+ "\r\nin einem anderen Programm geöffnet?\r\nBitte ggf. schliessen und Vorgang wiederholen.\r\n\r\n" + ex);
+                SYVELIO.MeldungsFenster.Zeigen(meldung + ex);
                 return false;
             }
             using (d)
@@ -300,7 +301,7 @@ namespace MoRE.Vorverarbeitung
                     res = OSGeo.GDAL.Gdal.wrapper_GDALWarpDestName(outputFile, 1, srcSetPtr, new OSGeo.GDAL.GDALWarpAppOptions(transformOptions_geo), callback, null);
                 }
                 catch (Exception ex){
-                    SYVELIO.MeldungsFenster.Zeigen("Datei " + outputFile + "\r\nkonnte nicht erstellt werden.\r\nIst\r\n"+ inputFile + "\r\noder\r\n" + outputFile+ "\r\nin einem anderen Programm geöffnet?\r\nBitte ggf. schliessen und Vorgang wiederholen.\r\n\r\n" + ex);
+                    SYVELIO.MeldungsFenster.Zeigen(meldung + ex);
                     return false; }
                 finally
                 {
