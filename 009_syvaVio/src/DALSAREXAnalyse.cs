@@ -1502,9 +1502,9 @@ WHERE
 				updater.SetFeatureClassName(Schema + ":" + m_FeatureClass);
 				updater.SetFilter(Filter);
 				var propertyValueCollection = updater.PropertyValues;
-				var pVlaue = new DataValue(WertNeu);
+				var pValue = new DataValue(WertNeu);
 				propertyValue.SetName(PropName);
-				propertyValue.Value = pVlaue;
+				propertyValue.Value = pValue;
 				propertyValueCollection.Add(propertyValue);
 				// Number of updated objects. On failure the method returns 0 and AusStatus holds
 				// the message.

@@ -967,8 +967,8 @@ ORDER BY
 		}
 
 		System.Globalization.NumberFormatInfo NumCL	= new System.Globalization.NumberFormatInfo();
-		double Xmim, Xmax;
-		double Ymim, Ymax;
+		double Xmin, Xmax;
+		double Ymin, Ymax;
 
 		{
 			System.Globalization.NumberFormatInfo NumFormatInfo	= new System.Globalization.NumberFormatInfo();
@@ -988,10 +988,10 @@ ORDER BY
 
 			// Square of side 2 x radius. With point (1000,2000) and radius 50, X runs 950..1050
 			// and Y 1950..2050.
-			Xmim	= ZStandpunkt.X - EinStandpunktSuchradius;
+			Xmin	= ZStandpunkt.X - EinStandpunktSuchradius;
 			Xmax	= ZStandpunkt.X + EinStandpunktSuchradius;
 
-			Ymim	= ZStandpunkt.Y - EinStandpunktSuchradius;
+			Ymin	= ZStandpunkt.Y - EinStandpunktSuchradius;
 			Ymax	= ZStandpunkt.Y + EinStandpunktSuchradius;
 		}
 
@@ -1026,7 +1026,7 @@ AND ka.gesperrt = 'nein'
 AND ka.XMIN <= {1}
 AND ka.XMAX >= {2}
 AND ka.YMIN <= {3}
-AND ka.YMAX >= {4}",m_KantenNetz,Xmax.ToString(NumCL),Xmim.ToString(NumCL),Ymax.ToString(NumCL),Ymim.ToString(NumCL));
+AND ka.YMAX >= {4}",m_KantenNetz,Xmax.ToString(NumCL),Xmin.ToString(NumCL),Ymax.ToString(NumCL),Ymin.ToString(NumCL));
 		if (!m_DbSIR3S.SQLAbfrage( Anweisung ))
 		{
 			AusStatus	= m_DbSIR3S.AusStatus;
@@ -1161,8 +1161,8 @@ ORDER BY
           Komplex ZStandpunkt;
 
 		System.Globalization.NumberFormatInfo NumCL	= new System.Globalization.NumberFormatInfo();
-		double Xmim, Xmax;
-		double Ymim, Ymax;
+		double Xmin, Xmax;
+		double Ymin, Ymax;
 		{
 			System.Globalization.NumberFormatInfo NumFormatInfo	= new System.Globalization.NumberFormatInfo();
 			double X	= Convert.ToDouble( Komponenten[ 1 ], NumFormatInfo );
@@ -1179,10 +1179,10 @@ ORDER BY
 				ZStandpunkt	= ( ZWerk - m_TransPara.ZS ) * O + m_TransPara.WS;
 			}
 
-			Xmim	= ZStandpunkt.X - EinStandpunktSuchradius;
+			Xmin	= ZStandpunkt.X - EinStandpunktSuchradius;
 			Xmax	= ZStandpunkt.X + EinStandpunktSuchradius;
 
-			Ymim	= ZStandpunkt.Y - EinStandpunktSuchradius;
+			Ymin	= ZStandpunkt.Y - EinStandpunktSuchradius;
 			Ymax	= ZStandpunkt.Y + EinStandpunktSuchradius;
 		}
 
@@ -1217,7 +1217,7 @@ AND ka.gesperrt = 'nein'
 AND ka.XMIN <= {1}
 AND ka.XMAX >= {2}
 AND ka.YMIN <= {3}
-AND ka.YMAX >= {4}", m_KantenNetz, Xmax.ToString(NumCL),Xmim.ToString(NumCL),Ymax.ToString(NumCL),Ymim.ToString(NumCL) );
+AND ka.YMAX >= {4}", m_KantenNetz, Xmax.ToString(NumCL),Xmin.ToString(NumCL),Ymax.ToString(NumCL),Ymin.ToString(NumCL) );
 		if (!m_DbSIR3S.SQLAbfrage( Anweisung ))
 		{
 			AusStatus	= m_DbSIR3S.AusStatus;

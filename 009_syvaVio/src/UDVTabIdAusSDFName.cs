@@ -35,11 +35,11 @@ public class UDVTabIdAusSDFName : IDisposable {
         for (int k = 0; k < SDFNamen.Count; k++) {
             // Single quotes are doubled so the name stays inside its SQL string literal.
             string mSdfNameStrg = (SDFNamen[k] ?? "").Replace("'", "''");
-            string mMystrg = ENums[k] ?? "";
+            string mENumStrg = ENums[k] ?? "";
             // The number is inserted unquoted only if it looks like an optionally negative integer
             // or decimal. Otherwise "ENum = NULL" matches no row.
-            if (Regex.IsMatch(mMystrg, @"^\s*-?\d+(\.\d+)?\s*$") == false) {
-                mMystrg = "NULL";
+            if (Regex.IsMatch(mENumStrg, @"^\s*-?\d+(\.\d+)?\s*$") == false) {
+                mENumStrg = "NULL";
             }
             mSQL = string.Format(@"SELECT
 distinct TabId, SDFName
@@ -47,7 +47,7 @@ FROM
 [_CyraRia:T_Elemente]
 WHERE
 SDFName = '{0}'
-AND ENum = {1}", mSdfNameStrg, mMystrg);
+AND ENum = {1}", mSdfNameStrg, mENumStrg);
             if (sb.Length != 0) {
                 sb.AppendLine("\n\nUNION\n\n");
             }

@@ -1521,8 +1521,8 @@ ORDER BY
                     try
                     {
                         ISelect FdoCmd = (ISelect)FdoDienstGrafik.m_Connection.CreateCommand(OSGeo.FDO.Commands.CommandType.CommandType_Select);
-                        String FeaturwClassName = "CyraRia:" + m_ThemenInfo.Geometrie;
-                        FdoCmd.SetFeatureClassName(FeaturwClassName);
+                        String FeatureClassName = "CyraRia:" + m_ThemenInfo.Geometrie;
+                        FdoCmd.SetFeatureClassName(FeatureClassName);
                         String Filter = string.Format("ENum IN ( {0} )", SbENumListe.ToString());
                         FdoCmd.SetFilter(Filter);
                         FeaturenListe = FdoCmd.Execute();
@@ -3092,9 +3092,9 @@ WHERE
                     try
                     {
                         IDelete FdoCmd = (IDelete)FdoDienstGrafik.m_Connection.CreateCommand(OSGeo.FDO.Commands.CommandType.CommandType_Delete);
-                        String FeaturwClassName = "CyraRia:" + m_TabellenInfo.DALSAREX_FeatureClass;
+                        String FeatureClassName = "CyraRia:" + m_TabellenInfo.DALSAREX_FeatureClass;
 
-                        FdoCmd.SetFeatureClassName(FeaturwClassName);
+                        FdoCmd.SetFeatureClassName(FeatureClassName);
 
                         FdoCmd.SetFilter(SbInENumsListe.ToString());
                         FdoCmd.Execute();
@@ -3612,9 +3612,9 @@ WHERE
 
                 ISelect FdoCmd = (ISelect)FdoDienstGrafik.m_Connection.CreateCommand(OSGeo.FDO.Commands.CommandType.CommandType_Select);
                 var SchemaName = FdoDienstGrafik.GibSchemaName();
-                string FeaturwClassName = string.Format("{0}:{1}", SchemaName, m_Unterthema.MasterTabInfo.DALSAREX_FeatureClass);
+                string FeatureClassName = string.Format("{0}:{1}", SchemaName, m_Unterthema.MasterTabInfo.DALSAREX_FeatureClass);
 
-                FdoCmd.SetFeatureClassName(FeaturwClassName);
+                FdoCmd.SetFeatureClassName(FeatureClassName);
                 FdoCmd.SetFilter(string.Format("ENum = '{0}'", SqlWertMaskieren(MasterENum)));
                 IFeatureReader FeaturenListe = FdoCmd.Execute();
                 if (FeaturenListe != null)
@@ -3700,9 +3700,9 @@ WHERE
 
                     ISelect FdoCmd = (ISelect)FdoDienstGrafik.m_Connection.CreateCommand(OSGeo.FDO.Commands.CommandType.CommandType_Select);
                     var SchemaName = FdoDienstGrafik.GibSchemaName();
-                    string FeaturwClassName = string.Format("{0}:{1}", SchemaName, m_Unterthema.MasterTabInfo.DALSAREX_FeatureClass);
+                    string FeatureClassName = string.Format("{0}:{1}", SchemaName, m_Unterthema.MasterTabInfo.DALSAREX_FeatureClass);
 
-                    FdoCmd.SetFeatureClassName(FeaturwClassName);
+                    FdoCmd.SetFeatureClassName(FeatureClassName);
                     FdoCmd.SetFilter(string.Format("ENum = '{0}'", SqlWertMaskieren(TabZeileMasterEin.ENumWert)));
                     IFeatureReader FeaturenListe = FdoCmd.Execute();
                     if (FeaturenListe != null)

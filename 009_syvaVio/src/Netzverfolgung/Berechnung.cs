@@ -931,7 +931,7 @@ namespace syvaVio.Netzverfolgung
             //  vorhandensein Blume~Sammelschiene prüfen
             //  und ggf. LtgTypEin bestimmen
             string Sql;
-            string LtgBLume;
+            string LtgQuerschnitt;
 
             if ( m_Sparte == "STROM" )
             {
@@ -943,7 +943,7 @@ namespace syvaVio.Netzverfolgung
                     if ( rdr.Read() )
                     {
                         LtgTypEin = rdr["Typ"].ToString();
-                        LtgBLume = rdr["Querschnitt"].ToString();
+                        LtgQuerschnitt = rdr["Querschnitt"].ToString();
 
                         rdr.Close();
                     }
@@ -961,7 +961,7 @@ namespace syvaVio.Netzverfolgung
 
                 // This is an exact, case-sensitive comparison. The start queries instead match
                 // busbars with upper(...) LIKE.
-                if ( LtgBLume == "Sammelschiene" )
+                if ( LtgQuerschnitt == "Sammelschiene" )
                 {
                     // LtgTypEin must not be empty here, because [0] is read. Medium-voltage
                     // busbars are collected for AusAnzahlMspSammelSchienen and for the low-voltage
@@ -1360,7 +1360,7 @@ namespace syvaVio.Netzverfolgung
 
 
             //  Typ -- und Art bestimmen
-            string LtgBLume;
+            string LtgQuerschnitt;
 
             try
             {
@@ -1370,7 +1370,7 @@ namespace syvaVio.Netzverfolgung
                 if ( rdr.Read() )
                 {
                     LtgTypEin = rdr["Typ"].ToString();
-                    LtgBLume = rdr["Querschnitt"].ToString();
+                    LtgQuerschnitt = rdr["Querschnitt"].ToString();
 
                     rdr.Close();
                 }
@@ -1389,7 +1389,7 @@ namespace syvaVio.Netzverfolgung
 
             // A busbar is never crossed in this pass. N-type busbars are collected as the starting
             // set for the low-voltage trace that follows.
-            if ( LtgBLume == "Sammelschiene" )
+            if ( LtgQuerschnitt == "Sammelschiene" )
             {
                 if ( LtgTypEin[0] == 'N' && m_SamSchiNspMap.ContainsKey( LtgENumEin ) == false )
                 {

@@ -279,13 +279,13 @@ namespace syvaVio.LORBEVEL.Hausanschlussportal.OracleSchreiben
 			//-------------------------------------------
 			//-- JSON parsen und nach Oracle auflösen
 			//-------------------------------------------
-			if( ! VogangParsen( JSONEin ) ) { return false; }
+			if( ! VorgangParsen( JSONEin ) ) { return false; }
 
 			return true;
 		}
 		
 
-		private bool VogangParsen( string JSONEin )
+		private bool VorgangParsen( string JSONEin )
 		{
 			StringBuilder JSONStatusMeldungen = new StringBuilder();
 				
