@@ -279,11 +279,11 @@ namespace syvaVio.GPS
                      - (35 * eccSquared * eccSquared * eccSquared / 3072) * System.Math.Sin(6 * LatRad));
 
             // The 500,000 m false easting keeps eastings positive within the zone.
-            UTMEasting = (double)(k0 * N * (A + (1 - T + C) * A * A * A / 6
+            UTMEasting = (k0 * N * (A + (1 - T + C) * A * A * A / 6
                                          + (5 - 18 * T + T * T + 72 * C - 58 * eccPrimeSquared) * A * A * A * A * A / 120)
                          + 500000.0);
 
-            UTMNorthing = (double)(k0 * (M + N * System.Math.Tan(LatRad) * (A * A / 2 + (5 - T + 9 * C + 4 * C * C) * A * A * A * A / 24 + (61 - 58 * T + T * T + 600 * C - 330 * eccPrimeSquared) * A * A * A * A * A * A / 720)));
+            UTMNorthing = (k0 * (M + N * System.Math.Tan(LatRad) * (A * A / 2 + (5 - T + 9 * C + 4 * C * C) * A * A * A * A / 24 + (61 - 58 * T + T * T + 600 * C - 330 * eccPrimeSquared) * A * A * A * A * A * A / 720)));
             // Southern latitudes get a 10,000,000 m false northing so that northings stay
             // positive.
             if (Lat < 0)
@@ -368,7 +368,7 @@ namespace syvaVio.GPS
             // The millions digit of the easting is the zone, and its central meridian is zone *
             // 3°. Example: 3,512,345 gives zone 3 and meridian 9°. The reduced easting m_R is then
             // 3,512,345 - 3,000,000 - 500,000 = 12,345 m.
-            LaengeW = (double)(zone * 3.0);
+            LaengeW = zone * 3.0;
 
             // Korrigiere Rechtswert
             m_R = Rechts - (LaengeW * 1000000.0) / 3.0 - 500000.0;

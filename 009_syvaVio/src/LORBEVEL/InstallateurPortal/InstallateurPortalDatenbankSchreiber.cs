@@ -732,7 +732,7 @@ VALUES
         // built by the caller.
         if (gridRegistration.ConnectionObject != null)
         {
-          param.Value = (string)gridRegistration.ConnectionObject.Id_guid;
+          param.Value = gridRegistration.ConnectionObject.Id_guid;
         }
         else
         {
@@ -745,7 +745,7 @@ VALUES
         param.OracleDbType = OracleDbType.Varchar2;
         if (gridRegistration.ConnectionObjectAdditionalInfo != null)
         {
-          param.Value = (string)gridRegistration.ConnectionObjectAdditionalInfo.Id_guid;
+          param.Value = gridRegistration.ConnectionObjectAdditionalInfo.Id_guid;
         }
         else
         {
@@ -897,7 +897,7 @@ VALUES
         param.OracleDbType = OracleDbType.Varchar2;
         if (gridRegistration.MeteringConcept != null)
         {
-          param.Value = (string)gridRegistration.MeteringConcept.Id_guid;
+          param.Value = gridRegistration.MeteringConcept.Id_guid;
         }
         else
         {
@@ -971,7 +971,7 @@ VALUES
         param.OracleDbType = OracleDbType.Varchar2;
         if (gridRegistration.StorageConcept != null)
         {
-          param.Value = (string)gridRegistration.StorageConcept.Id_guid;
+          param.Value = gridRegistration.StorageConcept.Id_guid;
         }
         else
         {
@@ -983,7 +983,7 @@ VALUES
         param.OracleDbType = OracleDbType.Varchar2;
         if (gridRegistration.Technician != null)
         {
-          param.Value = (string)gridRegistration.Technician.Id_guid;
+          param.Value = gridRegistration.Technician.Id_guid;
         }
         else
         {
@@ -2236,7 +2236,7 @@ VALUES
         {
           // Stores the image document's Id_guid. Its row comes from a separate insert that the
           // caller adds right after this one.
-          param.Value = (string)meteringConcept.ImageDocument.Id_guid;
+          param.Value = meteringConcept.ImageDocument.Id_guid;
         }
         else
         {
