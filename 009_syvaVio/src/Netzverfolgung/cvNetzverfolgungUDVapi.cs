@@ -186,8 +186,7 @@ namespace syvaVio.Netzverfolgung
         {
           return "";
         }
-        FName = FAlias;
-        return FName;
+        return FAlias;
       }
       catch (Exception ex)
       {

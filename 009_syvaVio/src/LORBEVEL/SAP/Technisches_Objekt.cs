@@ -100,8 +100,7 @@ namespace syvaVio.LORBEVEL.SAP
                 {
                     if (Convert.ToDouble(zuprüfen) == 0)
                     {
-                        zuprüfen = null;
-                        return zuprüfen;
+                        return null;
                     }
                     else
                         return zuprüfen;
