@@ -211,9 +211,9 @@ namespace syvaVio.Netzverfolgung
                 Typ = m_DBSQLite.Reader["Typ"].ToString();
 
                 if ( Typ == "LT" )
-                    LtgTyp = m_DBSQLite.Reader["LtgTyp"].ToString().ToString();
+                    LtgTyp = m_DBSQLite.Reader["LtgTyp"].ToString();
 
-                m_Gewerk = m_DBSQLite.Reader["Gewerk"].ToString().ToString();
+                m_Gewerk = m_DBSQLite.Reader["Gewerk"].ToString();
 
                 m_DBSQLite.Reader.Close();
             }
