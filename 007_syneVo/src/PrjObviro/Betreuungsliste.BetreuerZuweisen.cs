@@ -126,7 +126,7 @@ public partial class Betreuungsliste
   {
     this.m_BearbeitungsSpalten = new List<BearbeitungsSpalte>();
     string sql1 = "";
-    string str1 = "";
+    string alleSpalten = "";
     // With no rights at all nothing is queried and the method still returns true with an empty
     // column list.
     if (!this.m_fgKeineRechte)
@@ -148,16 +148,16 @@ public partial class Betreuungsliste
         {
           // Each SPALTE is quoted and escaped, then joined by commas into the IN list, e.g. A and
           // B become 'A','B'.
-          string str2 = "'" + Betreuungsliste.SQLText(this.m_FormHaupt.m_DB.Reader["SPALTE"].ToString().Trim()) + "'";
-          if (string.IsNullOrWhiteSpace(str1))
-            str1 = str2;
+          string spalte = "'" + Betreuungsliste.SQLText(this.m_FormHaupt.m_DB.Reader["SPALTE"].ToString().Trim()) + "'";
+          if (string.IsNullOrWhiteSpace(alleSpalten))
+            alleSpalten = spalte;
           else
-            str1 = $"{str1},{str2}";
+            alleSpalten = $"{alleSpalten},{spalte}";
         }
         if (this.m_FormHaupt.m_DB.Reader != null)
           this.m_FormHaupt.m_DB.Reader.Close();
-        // If the user has no linked columns, str1 stays empty and the statement ends with "IN ()".
-        sql1 = sql2 = this.m_SQLPersonen + $"\r\nSELECT\r\n  SPALTE,\r\n  ID_PERSON,\r\n  QUALIFIKATION,\r\n  BETREUER,\r\n  NAME,\r\n  SORTIERUNG,\r\n  NACHNAME,\r\n  VORNAME,\r\n  ZUSATZKENNUNG\r\nFROM\r\n  V_PERSONEN\r\nWHERE\r\n  SPALTE IN ({str1})\r\nORDER BY\r\n  SORTIERUNG,\r\n  NACHNAME,\r\n  VORNAME,\r\n  ZUSATZKENNUNG\r\n";
+        // If the user has no linked columns, alleSpalten stays empty and the statement ends with "IN ()".
+        sql1 = sql2 = this.m_SQLPersonen + $"\r\nSELECT\r\n  SPALTE,\r\n  ID_PERSON,\r\n  QUALIFIKATION,\r\n  BETREUER,\r\n  NAME,\r\n  SORTIERUNG,\r\n  NACHNAME,\r\n  VORNAME,\r\n  ZUSATZKENNUNG\r\nFROM\r\n  V_PERSONEN\r\nWHERE\r\n  SPALTE IN ({alleSpalten})\r\nORDER BY\r\n  SORTIERUNG,\r\n  NACHNAME,\r\n  VORNAME,\r\n  ZUSATZKENNUNG\r\n";
       }
       else
       {
@@ -175,19 +175,19 @@ public partial class Betreuungsliste
       }
       if (this.m_FormHaupt.m_DB.Reader.HasRows)
       {
-        string str3 = "";
+        string spalte = "";
         BearbeitungsSpalte bearbeitungsSpalte = new BearbeitungsSpalte();
         while (this.m_FormHaupt.m_DB.Reader.Read())
         {
-          string str4 = this.m_FormHaupt.m_DB.Reader["SPALTE"].ToString().Trim();
+          string szAktSpalte = this.m_FormHaupt.m_DB.Reader["SPALTE"].ToString().Trim();
           // Rows arrive ordered by SORTIERUNG, not SPALTE, so grouping relies on equal SPALTE
           // values being adjacent; a SPALTE that reappears after another one starts a second group
           // with the same name.
-          if (str4 != str3)
+          if (szAktSpalte != spalte)
           {
-            str3 = str4;
+            spalte = szAktSpalte;
             bearbeitungsSpalte = new BearbeitungsSpalte();
-            bearbeitungsSpalte.SPALTE = str3;
+            bearbeitungsSpalte.SPALTE = spalte;
             bearbeitungsSpalte.QUALIFIKATION = this.m_FormHaupt.m_DB.Reader["QUALIFIKATION"].ToString().Trim();
             this.m_BearbeitungsSpalten.Add(bearbeitungsSpalte);
           }
@@ -219,15 +219,15 @@ public partial class Betreuungsliste
         // Columns are built first so the grid has its six columns before any row is added through
         // the combo box.
         this.DataGridViewBetreuerZuweisenAufbauen();
-        int num1 = 600;
-        int num2 = 190;
-        int num3 = 10;
-        int num4 = 10;
-        int num5 = 10;
-        int num6 = 10;
-        int num7 = 30;
-        int num8 = 20;
-        int num9 = 250;
+        int iFormWidth = 600;
+        int iFormHeight = 190;
+        int iOffXFG = 10;
+        int iOffYFG = 10;
+        int iOffX = 10;
+        int iOffY = 10;
+        int iBHoehe = 30;
+        int iTextBoxH = 20;
+        int iTextBoxW = 250;
         this.m_FormBearbeiten = new Form();
         this.m_FormBearbeiten.ControlBox = false;
         // The window position is saved on every close, whether via OK, Close or the dialog result.
@@ -250,15 +250,15 @@ public partial class Betreuungsliste
         // stored position and size are applied to a live window; callers hide it again before
         // ShowDialog.
         this.m_FormBearbeiten.Show();
-        this.m_FormBearbeiten.ClientSize = new Size(num1, num2);
-        this.m_lblQualifikation.Height = num8;
-        this.m_lblQualifikation.Width = num9;
-        this.m_lblQualifikation.Location = new Point(num3, num4);
+        this.m_FormBearbeiten.ClientSize = new Size(iFormWidth, iFormHeight);
+        this.m_lblQualifikation.Height = iTextBoxH;
+        this.m_lblQualifikation.Width = iTextBoxW;
+        this.m_lblQualifikation.Location = new Point(iOffXFG, iOffYFG);
         this.m_lblQualifikation.Text = "Qualifikation";
         this.m_FormBearbeiten.Controls.Add((Control) this.m_lblQualifikation);
         this.m_cbQualifikation.DropDownStyle = ComboBoxStyle.DropDownList;
-        this.m_cbQualifikation.Height = num8;
-        this.m_cbQualifikation.Width = num9;
+        this.m_cbQualifikation.Height = iTextBoxH;
+        this.m_cbQualifikation.Width = iTextBoxW;
         this.m_cbQualifikation.Location = new Point(this.m_lblQualifikation.Location.X, this.m_lblQualifikation.Location.Y + this.m_lblQualifikation.Height);
         this.m_cbQualifikation.SelectedIndexChanged += (EventHandler) ((obj, arg) => this.DataGridViewBetreuerZuweisenFuellen());
         foreach (BearbeitungsSpalte bearbeitungsSpalte in this.m_BearbeitungsSpalten)
@@ -266,10 +266,10 @@ public partial class Betreuungsliste
         this.m_FormBearbeiten.Controls.Add((Control) this.m_cbQualifikation);
         this.m_Logo.Image = (Image) syneVo.Properties.Resources.Cosl_Sys3;
         this.m_Logo.Name = "pictureBox";
-        // With num7 = 30 and num6 = 10 the logo is 70 by 70, matching the height of both buttons
+        // With iBHoehe = 30 and iOffY = 10 the logo is 70 by 70, matching the height of both buttons
         // plus the gap between them.
-        this.m_Logo.Size = new Size(2 * num7 + num6, 2 * num7 + num6);
-        this.m_Logo.Location = new Point(this.m_cbQualifikation.Location.X, this.m_cbQualifikation.Location.Y + this.m_cbQualifikation.Height + num6);
+        this.m_Logo.Size = new Size(2 * iBHoehe + iOffY, 2 * iBHoehe + iOffY);
+        this.m_Logo.Location = new Point(this.m_cbQualifikation.Location.X, this.m_cbQualifikation.Location.Y + this.m_cbQualifikation.Height + iOffY);
         this.m_Logo.SizeMode = PictureBoxSizeMode.CenterImage;
         this.m_Logo.TabStop = false;
         // The second SizeMode assignment overrides the first, so the image is stretched to the 70
@@ -302,11 +302,11 @@ public partial class Betreuungsliste
               this.DataGridViewBetreuerZuweisenFuellen();
           }
         });
-        this.m_btnOK.Location = new Point(this.m_Logo.Location.X + this.m_Logo.Width + num5, this.m_Logo.Location.Y);
-        this.m_btnOK.Height = num7;
+        this.m_btnOK.Location = new Point(this.m_Logo.Location.X + this.m_Logo.Width + iOffX, this.m_Logo.Location.Y);
+        this.m_btnOK.Height = iBHoehe;
         // With the 250 wide combo, the 70 wide logo and a 10 gap, the buttons are 170 wide so they
         // end flush with the combo.
-        this.m_btnOK.Width = this.m_cbQualifikation.Width - this.m_Logo.Width - num5;
+        this.m_btnOK.Width = this.m_cbQualifikation.Width - this.m_Logo.Width - iOffX;
         this.m_FormBearbeiten.Controls.Add((Control) this.m_btnOK);
         this.m_btnAbbrechen.Text = "Schließen";
         this.m_btnAbbrechen.Click += (EventHandler) ((obj, arg) =>
@@ -332,16 +332,16 @@ public partial class Betreuungsliste
           else
             this.m_FormBearbeiten.Close();
         });
-        this.m_btnAbbrechen.Location = new Point(this.m_btnOK.Location.X, this.m_btnOK.Location.Y + this.m_btnOK.Height + num6);
-        this.m_btnAbbrechen.Height = num7;
+        this.m_btnAbbrechen.Location = new Point(this.m_btnOK.Location.X, this.m_btnOK.Location.Y + this.m_btnOK.Height + iOffY);
+        this.m_btnAbbrechen.Height = iBHoehe;
         this.m_btnAbbrechen.Width = this.m_btnOK.Width;
         this.m_FormBearbeiten.Controls.Add((Control) this.m_btnAbbrechen);
         this.m_BearbeitenDgv.AllowUserToAddRows = false;
         this.m_BearbeitenDgv.AllowUserToDeleteRows = false;
-        this.m_BearbeitenDgv.Location = new Point(this.m_cbQualifikation.Location.X + this.m_cbQualifikation.Width + num5, this.m_lblQualifikation.Location.Y);
+        this.m_BearbeitenDgv.Location = new Point(this.m_cbQualifikation.Location.X + this.m_cbQualifikation.Width + iOffX, this.m_lblQualifikation.Location.Y);
         // With a 600 wide client area this gives 600 - 250 - 10 - 30 = 310 for the grid.
-        this.m_BearbeitenDgv.Width = this.m_FormBearbeiten.ClientSize.Width - this.m_cbQualifikation.Width - num5 - 3 * num3;
-        this.m_BearbeitenDgv.Height = this.m_FormBearbeiten.ClientSize.Height - 3 * num4;
+        this.m_BearbeitenDgv.Width = this.m_FormBearbeiten.ClientSize.Width - this.m_cbQualifikation.Width - iOffX - 3 * iOffXFG;
+        this.m_BearbeitenDgv.Height = this.m_FormBearbeiten.ClientSize.Height - 3 * iOffYFG;
         this.m_BearbeitenDgv.CellContentClick += new DataGridViewCellEventHandler(this.UebernehmenDg_CellContentClick);
         this.m_BearbeitenDgv.RowHeadersVisible = false;
         this.m_FormBearbeiten.Controls.Add((Control) this.m_BearbeitenDgv);
@@ -466,27 +466,27 @@ public partial class Betreuungsliste
 
   private bool BetreuerUebernehmen()
   {
-    foreach (DataGridViewRow row1 in this.m_BearbeitenDgv.Rows)
+    foreach (DataGridViewRow row in this.m_BearbeitenDgv.Rows)
     {
-      string upper = row1.Cells[0].Value.ToString().ToUpper().Trim();
+      string upper = row.Cells[0].Value.ToString().ToUpper().Trim();
       if (upper == "TRUE" || upper == "1")
       {
         string betreuer = "";
         // The qualification is read from the combo box, which stays locked while rows are checked,
         // so it matches the rows shown.
-        string trim1 = this.m_cbQualifikation.Items[this.m_cbQualifikation.SelectedIndex].ToString();
-        string str1 = row1.Cells[1].Value.ToString();
-        string trim2 = row1.Cells[2].Value.ToString().Trim();
-        string trim3 = row1.Cells[3].Value.ToString().Trim();
-        string trim4 = row1.Cells[4].Value.ToString().Trim();
-        string trim5 = row1.Cells[5].Value.ToString().Trim();
+        string sQualifikation = this.m_cbQualifikation.Items[this.m_cbQualifikation.SelectedIndex].ToString();
+        string sName = row.Cells[1].Value.ToString();
+        string sZugehoerigkeit = row.Cells[2].Value.ToString().Trim();
+        string sZusatzinfoPrae = row.Cells[3].Value.ToString().Trim();
+        string sZusatzinfoPost = row.Cells[4].Value.ToString().Trim();
+        string sBemerkungen = row.Cells[5].Value.ToString().Trim();
         foreach (BearbeitungsSpalte bearbeitungsSpalte in this.m_BearbeitungsSpalten)
         {
-          if (bearbeitungsSpalte.QUALIFIKATION.Trim() == trim1.Trim())
+          if (bearbeitungsSpalte.QUALIFIKATION.Trim() == sQualifikation.Trim())
           {
             foreach (Betreuer betreuer1 in bearbeitungsSpalte.m_Betreuer)
             {
-              if (betreuer1.NAME.Trim() == str1.Trim())
+              if (betreuer1.NAME.Trim() == sName.Trim())
               {
                 betreuer = betreuer1.BETREUER;
                 break;
@@ -503,7 +503,7 @@ public partial class Betreuungsliste
         if (string.IsNullOrWhiteSpace(betreuer))
         {
           if (this.m_Log != null)
-            this.m_Log.Eintrag(Log.Wichtigkeit.Entwicklerinfo, $"      \t  Betreuer konnte nicht ermittelt werden! Name: {str1}");
+            this.m_Log.Eintrag(Log.Wichtigkeit.Entwicklerinfo, $"      \t  Betreuer konnte nicht ermittelt werden! Name: {sName}");
           return false;
         }
         // Each checked caretaker is added to every ID in m_Ids.
@@ -514,18 +514,18 @@ public partial class Betreuungsliste
           // Insert-select from DUAL guarded by NOT EXISTS makes the insert idempotent: a building
           // that already has this caretaker is skipped instead of getting a duplicate row, so
           // re-running over the same IDs adds nothing.
-          string sql = $"INSERT INTO T_GEBAEUDE_BETREUUNG_BETREUER (ID_BETREUUNG,BETREUER,ZUGEHOERIGKEIT,ZUSATZINFO_PRAE,ZUSATZINFO_POST,BEMERKUNGEN) \r\nSELECT\r\n  '{idSql}' AS ID_BETREUUNG,\r\n  '{betreuerSql}' AS BETREUER,\r\n  '{Betreuungsliste.SQLText(trim2)}' AS ZUGEHOERIGKEIT,\r\n  '{Betreuungsliste.SQLText(trim3)}' AS ZUSATZINFO_PRAE,\r\n  '{Betreuungsliste.SQLText(trim4)}' AS ZUSATZINFO_POST,\r\n  '{Betreuungsliste.SQLText(trim5)}' AS BEMERKUNGEN\r\nFROM\r\n  DUAL\r\nWHERE\r\n  NOT EXISTS\r\n  (\r\n    SELECT 1 FROM T_GEBAEUDE_BETREUUNG_BETREUER WHERE ID_BETREUUNG = '{idSql}' AND BETREUER = '{betreuerSql}'\r\n  )\r\n";
+          string sql = $"INSERT INTO T_GEBAEUDE_BETREUUNG_BETREUER (ID_BETREUUNG,BETREUER,ZUGEHOERIGKEIT,ZUSATZINFO_PRAE,ZUSATZINFO_POST,BEMERKUNGEN) \r\nSELECT\r\n  '{idSql}' AS ID_BETREUUNG,\r\n  '{betreuerSql}' AS BETREUER,\r\n  '{Betreuungsliste.SQLText(sZugehoerigkeit)}' AS ZUGEHOERIGKEIT,\r\n  '{Betreuungsliste.SQLText(sZusatzinfoPrae)}' AS ZUSATZINFO_PRAE,\r\n  '{Betreuungsliste.SQLText(sZusatzinfoPost)}' AS ZUSATZINFO_POST,\r\n  '{Betreuungsliste.SQLText(sBemerkungen)}' AS BEMERKUNGEN\r\nFROM\r\n  DUAL\r\nWHERE\r\n  NOT EXISTS\r\n  (\r\n    SELECT 1 FROM T_GEBAEUDE_BETREUUNG_BETREUER WHERE ID_BETREUUNG = '{idSql}' AND BETREUER = '{betreuerSql}'\r\n  )\r\n";
           if (!this.SQLAusfuehren(sql))
           {
             if (this.m_Log != null)
-              this.m_Log.Eintrag(Log.Wichtigkeit.Entwicklerinfo, $"      \t  Betreuer konnte nicht ermittelt werden! Name: {str1}");
+              this.m_Log.Eintrag(Log.Wichtigkeit.Entwicklerinfo, $"      \t  Betreuer konnte nicht ermittelt werden! Name: {sName}");
             return false;
           }
         }
       }
       // Every processed row is unchecked, including unchecked ones, so after a successful run the
       // grid shows no pending changes and the close button no longer warns.
-      row1.Cells[0].Value = (object) false;
+      row.Cells[0].Value = (object) false;
     }
     return true;
   }
