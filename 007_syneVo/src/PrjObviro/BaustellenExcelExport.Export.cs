@@ -181,17 +181,17 @@ namespace PrjObviro
             app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
 
             // Baustellen-Tabelle
-            List<string> nameOkay = new List<string>();
-            nameOkay.Add(spalteRandLinksName);
-            nameOkay.Add(spalteIDNrName);
-            nameOkay.Add(spalteCodeName);
-            nameOkay.Add(spalteBaumassnahmeName);
-            nameOkay.Add(spalteOrtsbezeichnungName);
-            nameOkay.Add(spalteAnsprechpartnerName);
-            nameOkay.Add(spalteAnsprechpartnerTelefonName);
-            nameOkay.Add(spalteDauerVonName);
-            nameOkay.Add(spalteDauerBisName);
-            nameOkay.Add(spalteRandRechtsName);
+            List<string> spaltenUeberschriften = new List<string>();
+            spaltenUeberschriften.Add(spalteRandLinksName);
+            spaltenUeberschriften.Add(spalteIDNrName);
+            spaltenUeberschriften.Add(spalteCodeName);
+            spaltenUeberschriften.Add(spalteBaumassnahmeName);
+            spaltenUeberschriften.Add(spalteOrtsbezeichnungName);
+            spaltenUeberschriften.Add(spalteAnsprechpartnerName);
+            spaltenUeberschriften.Add(spalteAnsprechpartnerTelefonName);
+            spaltenUeberschriften.Add(spalteDauerVonName);
+            spaltenUeberschriften.Add(spalteDauerBisName);
+            spaltenUeberschriften.Add(spalteRandRechtsName);
 
             // Randspalten schmal machen
             app = worksheet.Columns[spalteRandLinks];
@@ -200,13 +200,13 @@ namespace PrjObviro
             app.ColumnWidth = 5;
 
             // Die Spalten Überschriften einfügen 
-            for (var i = 1; i <= nameOkay.Count; i++)
+            for (var i = 1; i <= spaltenUeberschriften.Count; i++)
             {
                 try
                 {
                     app = worksheet.Range[SYVELIO.Excel.ZellenName(2, i), SYVELIO.Excel.ZellenName(2, i)];
                     if (app == null) break;
-                    app.Value2 = nameOkay[i - 1];
+                    app.Value2 = spaltenUeberschriften[i - 1];
                 }
                 catch (Exception) { break; }
             }
@@ -232,22 +232,22 @@ namespace PrjObviro
             }
 
             // Zahlenformate der Spalten setzen
-            int headrevdeamture = -1;
-            foreach (string nameOka in nameOkay)
+            int spalteNr = -1;
+            foreach (string ueberschrift in spaltenUeberschriften)
             {
-                headrevdeamture = -1;
+                spalteNr = -1;
 
                 for (var i = 0; i < spalteSelection.Count; i++)
                 {
-                    if (spalteSelection[i] == nameOka) { headrevdeamture = i; break; }
+                    if (spalteSelection[i] == ueberschrift) { spalteNr = i; break; }
                 }
-                if (headrevdeamture != -1)
+                if (spalteNr != -1)
                 {
-                    headrevdeamture++;
+                    spalteNr++;
 
                     // find wanted spalte
-                    app = worksheet.Range[SYVELIO.Excel.ZellenName(3, headrevdeamture), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, headrevdeamture)];
-                    switch (nameOka)
+                    app = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteNr), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteNr)];
+                    switch (ueberschrift)
                     {
                         case "ID-Nr.":
                         case "Code":

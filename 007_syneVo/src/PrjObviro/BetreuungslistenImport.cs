@@ -2134,10 +2134,10 @@ ORDER BY
 
             while (m_ZielDB.Reader.Read())
             {
-                string warhol = m_ZielDB.Reader[@"WERT"].ToString().Trim();
+                string dbWert = m_ZielDB.Reader[@"WERT"].ToString().Trim();
                 string schluessel = m_ZielDB.Reader[@"SCHLUESSEL"].ToString().Trim();
 
-                if (warhol == Wert)
+                if (dbWert == Wert)
                 {
                     return schluessel;
                 }
