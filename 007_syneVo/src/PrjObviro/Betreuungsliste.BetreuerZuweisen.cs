@@ -34,7 +34,7 @@ public partial class Betreuungsliste
       int spaltenIndex = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spalte, true);
       if (spaltenIndex == -1)
       {
-        MeldungsFenster.Zeigen($"kann Spalte '{(object) spalte}' nicht finden!");
+        MeldungsFenster.Zeigen($"kann Spalte '{spalte}' nicht finden!");
         return false;
       }
       foreach (DataGridViewRow row in selectedRows)
@@ -50,15 +50,15 @@ public partial class Betreuungsliste
       this.m_SQLs.Add($"DELETE FROM T_GEBAEUDE_BETREUUNG_BETREUER WHERE BETREUER LIKE '%;{Betreuungsliste.SQLText(id)}'");
     // The SQL statements are built before asking, but nothing is executed unless the user answers
     // Yes; answering No still returns true.
-    if (MessageBox.Show($"Sind Sie sicher, dass alle Betreuungen der gewählten Person{(this.m_Ids.Count > 1 ? (object)"en" : (object) "")} gelöscht werden sollen?", "Betreuungen löschen", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+    if (MessageBox.Show($"Sind Sie sicher, dass alle Betreuungen der gewählten Person{(this.m_Ids.Count > 1 ? "en" : "")} gelöscht werden sollen?", "Betreuungen löschen", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
     {
       if (!this.SQLsAusfuehren())
       {
         MeldungsFenster.Zeigen($"Beim Löschen der Betreuungen ist ein Fehler aufgetreten!");
         return false;
       }
-      int num2 = (int) MessageBox.Show("Betreuungen erfolgreich gelöscht.", "Betreuungen löschen", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-      this.m_FormHaupt.cmTabelleNeuLaden((object) null, (EventArgs) null);
+      MessageBox.Show("Betreuungen erfolgreich gelöscht.", "Betreuungen löschen", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+      this.m_FormHaupt.cmTabelleNeuLaden(null, null);
     }
     // True also covers the case where the user declined the deletion.
     return true;
@@ -89,7 +89,7 @@ public partial class Betreuungsliste
     int spaltenIndex = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spalte, true);
     if (spaltenIndex == -1)
     {
-      MeldungsFenster.Zeigen($"kann Spalte '{(object) spalte}' nicht finden!");
+      MeldungsFenster.Zeigen($"kann Spalte '{spalte}' nicht finden!");
       return false;
     }
     this.m_Id = selectedRows[0].Cells[spaltenIndex].Value.ToString().Trim();
@@ -106,7 +106,7 @@ public partial class Betreuungsliste
     // Checked after both lookups so that an empty result counts as success rather than an error.
     if (this.m_BearbeitungsBetreuer.Count < 1)
     {
-      int num6 = (int) MessageBox.Show("Keine Betreuungen zum Kopieren vorhanden.", "Betreuungen kopieren", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+      MessageBox.Show("Keine Betreuungen zum Kopieren vorhanden.", "Betreuungen kopieren", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
       return true;
     }
     if (!this.FormBetreuungenKopierenAufbauen())
@@ -117,7 +117,7 @@ public partial class Betreuungsliste
     {
       // ShowDialog requires the form to be hidden; the builder may already have shown it.
       this.m_FormBearbeiten.Visible = false;
-      int num8 = (int) this.m_FormBearbeiten.ShowDialog();
+      this.m_FormBearbeiten.ShowDialog();
     }
     return true;
   }
@@ -131,7 +131,7 @@ public partial class Betreuungsliste
     // column list.
     if (!this.m_fgKeineRechte)
     {
-      string sql2 = $"\r\nSELECT\r\n  p.ID_GUID,\r\n  b.SPALTE\r\nFROM\r\n  T_GEBAEUDE_PERSONEN p\r\n  LEFT JOIN T_GEBAEUDE_BEARBEITUNG b ON b.ID_PERSON = p.ID_GUID\r\nWHERE\r\n  p.BENUTZERKENNUNG = '{(object) Betreuungsliste.SQLText(Environment.UserName)}'\r\n";
+      string sql2 = $"\r\nSELECT\r\n  p.ID_GUID,\r\n  b.SPALTE\r\nFROM\r\n  T_GEBAEUDE_PERSONEN p\r\n  LEFT JOIN T_GEBAEUDE_BEARBEITUNG b ON b.ID_PERSON = p.ID_GUID\r\nWHERE\r\n  p.BENUTZERKENNUNG = '{Betreuungsliste.SQLText(Environment.UserName)}'\r\n";
       if (!this.m_FormHaupt.m_DB.SQLAbfrage(sql2))
       {
         if (this.m_Log != null)
@@ -208,7 +208,7 @@ public partial class Betreuungsliste
   {
     try
     {
-      using (new WarteMausZeiger((Form) this.m_FormHaupt))
+      using (new WarteMausZeiger(this.m_FormHaupt))
       {
         this.m_lblQualifikation = new Label();
         this.m_cbQualifikation = new ComboBox();
@@ -231,7 +231,7 @@ public partial class Betreuungsliste
         this.m_FormBearbeiten = new Form();
         this.m_FormBearbeiten.ControlBox = false;
         // The window position is saved on every close, whether via OK, Close or the dialog result.
-        this.m_FormBearbeiten.FormClosing += (FormClosingEventHandler) ((obj, arg) => DiensteAllgemein.FormPositionSchreiben(this.m_FormBearbeiten, this.m_FormHaupt.m_DBParaKunde));
+        this.m_FormBearbeiten.FormClosing += (obj, arg) => DiensteAllgemein.FormPositionSchreiben(this.m_FormBearbeiten, this.m_FormHaupt.m_DBParaKunde);
         // Starting with Cancel means closing without a successful single-qualification save
         // reports Cancel.
         this.m_FormBearbeiten.DialogResult = DialogResult.Cancel;
@@ -255,16 +255,16 @@ public partial class Betreuungsliste
         this.m_lblQualifikation.Width = iTextBoxW;
         this.m_lblQualifikation.Location = new Point(iOffXFG, iOffYFG);
         this.m_lblQualifikation.Text = "Qualifikation";
-        this.m_FormBearbeiten.Controls.Add((Control) this.m_lblQualifikation);
+        this.m_FormBearbeiten.Controls.Add(this.m_lblQualifikation);
         this.m_cbQualifikation.DropDownStyle = ComboBoxStyle.DropDownList;
         this.m_cbQualifikation.Height = iTextBoxH;
         this.m_cbQualifikation.Width = iTextBoxW;
         this.m_cbQualifikation.Location = new Point(this.m_lblQualifikation.Location.X, this.m_lblQualifikation.Location.Y + this.m_lblQualifikation.Height);
-        this.m_cbQualifikation.SelectedIndexChanged += (EventHandler) ((obj, arg) => this.DataGridViewBetreuerZuweisenFuellen());
+        this.m_cbQualifikation.SelectedIndexChanged += (obj, arg) => this.DataGridViewBetreuerZuweisenFuellen();
         foreach (BearbeitungsSpalte bearbeitungsSpalte in this.m_BearbeitungsSpalten)
-          this.m_cbQualifikation.Items.Add((object) bearbeitungsSpalte.QUALIFIKATION);
-        this.m_FormBearbeiten.Controls.Add((Control) this.m_cbQualifikation);
-        this.m_Logo.Image = (Image) syneVo.Properties.Resources.Cosl_Sys3;
+          this.m_cbQualifikation.Items.Add(bearbeitungsSpalte.QUALIFIKATION);
+        this.m_FormBearbeiten.Controls.Add(this.m_cbQualifikation);
+        this.m_Logo.Image = syneVo.Properties.Resources.Cosl_Sys3;
         this.m_Logo.Name = "pictureBox";
         // With iBHoehe = 30 and iOffY = 10 the logo is 70 by 70, matching the height of both buttons
         // plus the gap between them.
@@ -275,20 +275,20 @@ public partial class Betreuungsliste
         // The second SizeMode assignment overrides the first, so the image is stretched to the 70
         // by 70 box.
         this.m_Logo.SizeMode = PictureBoxSizeMode.StretchImage;
-        this.m_FormBearbeiten.Controls.Add((Control) this.m_Logo);
+        this.m_FormBearbeiten.Controls.Add(this.m_Logo);
         this.m_btnOK.Enabled = false;
         this.m_btnOK.Text = "Übernehmen";
-        this.m_btnOK.Click += (EventHandler) ((obj, arg) =>
+        this.m_btnOK.Click += (obj, arg) =>
         {
           if (!this.BetreuerUebernehmen())
           {
-            int num10 = (int) MessageBox.Show("Änderungen konnten nicht übernommen werden!", "Übernehmen", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            MessageBox.Show("Änderungen konnten nicht übernommen werden!", "Übernehmen", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             this.m_FormBearbeiten.DialogResult = DialogResult.Abort;
           }
           else
           {
-            int num11 = (int) MessageBox.Show("Änderungen erfolgreich übernommen.", "Übernehmen", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            this.m_FormHaupt.cmTabelleNeuLaden((object) null, (EventArgs) null);
+            MessageBox.Show("Änderungen erfolgreich übernommen.", "Übernehmen", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            this.m_FormHaupt.cmTabelleNeuLaden(null, null);
             this.m_cbQualifikation.Enabled = true;
             this.m_btnOK.Enabled = false;
             // With only one qualification there is nothing else to edit, so the dialog closes;
@@ -301,15 +301,15 @@ public partial class Betreuungsliste
             else
               this.DataGridViewBetreuerZuweisenFuellen();
           }
-        });
+        };
         this.m_btnOK.Location = new Point(this.m_Logo.Location.X + this.m_Logo.Width + iOffX, this.m_Logo.Location.Y);
         this.m_btnOK.Height = iBHoehe;
         // With the 250 wide combo, the 70 wide logo and a 10 gap, the buttons are 170 wide so they
         // end flush with the combo.
         this.m_btnOK.Width = this.m_cbQualifikation.Width - this.m_Logo.Width - iOffX;
-        this.m_FormBearbeiten.Controls.Add((Control) this.m_btnOK);
+        this.m_FormBearbeiten.Controls.Add(this.m_btnOK);
         this.m_btnAbbrechen.Text = "Schließen";
-        this.m_btnAbbrechen.Click += (EventHandler) ((obj, arg) =>
+        this.m_btnAbbrechen.Click += (obj, arg) =>
         {
           bool flag = false;
           foreach (DataGridViewRow row in this.m_BearbeitenDgv.Rows)
@@ -331,11 +331,11 @@ public partial class Betreuungsliste
           }
           else
             this.m_FormBearbeiten.Close();
-        });
+        };
         this.m_btnAbbrechen.Location = new Point(this.m_btnOK.Location.X, this.m_btnOK.Location.Y + this.m_btnOK.Height + iOffY);
         this.m_btnAbbrechen.Height = iBHoehe;
         this.m_btnAbbrechen.Width = this.m_btnOK.Width;
-        this.m_FormBearbeiten.Controls.Add((Control) this.m_btnAbbrechen);
+        this.m_FormBearbeiten.Controls.Add(this.m_btnAbbrechen);
         this.m_BearbeitenDgv.AllowUserToAddRows = false;
         this.m_BearbeitenDgv.AllowUserToDeleteRows = false;
         this.m_BearbeitenDgv.Location = new Point(this.m_cbQualifikation.Location.X + this.m_cbQualifikation.Width + iOffX, this.m_lblQualifikation.Location.Y);
@@ -344,7 +344,7 @@ public partial class Betreuungsliste
         this.m_BearbeitenDgv.Height = this.m_FormBearbeiten.ClientSize.Height - 3 * iOffYFG;
         this.m_BearbeitenDgv.CellContentClick += new DataGridViewCellEventHandler(this.UebernehmenDg_CellContentClick);
         this.m_BearbeitenDgv.RowHeadersVisible = false;
-        this.m_FormBearbeiten.Controls.Add((Control) this.m_BearbeitenDgv);
+        this.m_FormBearbeiten.Controls.Add(this.m_BearbeitenDgv);
         this.m_lblQualifikation.Anchor = AnchorStyles.Top | AnchorStyles.Left;
         this.m_cbQualifikation.Anchor = AnchorStyles.Top | AnchorStyles.Left;
         this.m_Logo.Anchor = AnchorStyles.Top | AnchorStyles.Left;
@@ -376,7 +376,7 @@ public partial class Betreuungsliste
     viewCheckBoxColumn.SortMode = DataGridViewColumnSortMode.Automatic;
     viewCheckBoxColumn.DefaultCellStyle.ForeColor = Color.Black;
     viewCheckBoxColumn.Frozen = true;
-    this.m_BearbeitenDgv.Columns.Add((DataGridViewColumn) viewCheckBoxColumn);
+    this.m_BearbeitenDgv.Columns.Add(viewCheckBoxColumn);
     DataGridViewTextBoxColumn viewTextBoxColumn1 = new DataGridViewTextBoxColumn();
     viewTextBoxColumn1.ValueType = Type.GetType("System.String");
     viewTextBoxColumn1.HeaderText = "Betreuer";
@@ -386,14 +386,14 @@ public partial class Betreuungsliste
     viewTextBoxColumn1.DefaultCellStyle.ForeColor = Color.DimGray;
     viewTextBoxColumn1.Frozen = true;
     viewTextBoxColumn1.Width = 150;
-    this.m_BearbeitenDgv.Columns.Add((DataGridViewColumn) viewTextBoxColumn1);
+    this.m_BearbeitenDgv.Columns.Add(viewTextBoxColumn1);
     DataGridViewTextBoxColumn viewTextBoxColumn2 = new DataGridViewTextBoxColumn();
     viewTextBoxColumn2.ValueType = Type.GetType("System.String");
     viewTextBoxColumn2.HeaderText = "Zugehörigkeit";
     viewTextBoxColumn2.ToolTipText = "";
     viewTextBoxColumn2.DataPropertyName = "ZUGEHOERIGKEIT";
     viewTextBoxColumn2.DefaultCellStyle.ForeColor = Color.Black;
-    this.m_BearbeitenDgv.Columns.Add((DataGridViewColumn) viewTextBoxColumn2);
+    this.m_BearbeitenDgv.Columns.Add(viewTextBoxColumn2);
     DataGridViewTextBoxColumn viewTextBoxColumn3 = new DataGridViewTextBoxColumn();
     viewTextBoxColumn3.ValueType = Type.GetType("System.String");
     viewTextBoxColumn3.HeaderText = "Zusatzinfo vorangestellt";
@@ -401,7 +401,7 @@ public partial class Betreuungsliste
     viewTextBoxColumn3.DataPropertyName = "ZUSATZINFO_PRAE";
     viewTextBoxColumn3.DefaultCellStyle.ForeColor = Color.Black;
     viewTextBoxColumn3.Width = 150;
-    this.m_BearbeitenDgv.Columns.Add((DataGridViewColumn) viewTextBoxColumn3);
+    this.m_BearbeitenDgv.Columns.Add(viewTextBoxColumn3);
     DataGridViewTextBoxColumn viewTextBoxColumn4 = new DataGridViewTextBoxColumn();
     viewTextBoxColumn4.ValueType = Type.GetType("System.String");
     viewTextBoxColumn4.HeaderText = "Zusatzinfo nachgestellt";
@@ -409,7 +409,7 @@ public partial class Betreuungsliste
     viewTextBoxColumn4.DataPropertyName = "ZUSATZINFO_POST";
     viewTextBoxColumn4.DefaultCellStyle.ForeColor = Color.Black;
     viewTextBoxColumn4.Width = 150;
-    this.m_BearbeitenDgv.Columns.Add((DataGridViewColumn) viewTextBoxColumn4);
+    this.m_BearbeitenDgv.Columns.Add(viewTextBoxColumn4);
     DataGridViewTextBoxColumn viewTextBoxColumn5 = new DataGridViewTextBoxColumn();
     viewTextBoxColumn5.ValueType = Type.GetType("System.String");
     viewTextBoxColumn5.HeaderText = "Bemerkungen";
@@ -417,7 +417,7 @@ public partial class Betreuungsliste
     viewTextBoxColumn5.DataPropertyName = "BEMERKUNGEN";
     viewTextBoxColumn5.DefaultCellStyle.ForeColor = Color.Black;
     viewTextBoxColumn5.Width = 150;
-    this.m_BearbeitenDgv.Columns.Add((DataGridViewColumn) viewTextBoxColumn5);
+    this.m_BearbeitenDgv.Columns.Add(viewTextBoxColumn5);
     return true;
   }
 
@@ -431,7 +431,7 @@ public partial class Betreuungsliste
       if (bearbeitungsSpalte.QUALIFIKATION == str)
       {
         foreach (Betreuer betreuer in bearbeitungsSpalte.m_Betreuer)
-          this.m_BearbeitenDgv.Rows.Add((object) false, (object) betreuer.NAME, (object) "", (object) "", (object) "", (object) "");
+          this.m_BearbeitenDgv.Rows.Add(false, betreuer.NAME, "", "", "", "");
         break;
       }
     }
@@ -525,7 +525,7 @@ public partial class Betreuungsliste
       }
       // Every processed row is unchecked, including unchecked ones, so after a successful run the
       // grid shows no pending changes and the close button no longer warns.
-      row.Cells[0].Value = (object) false;
+      row.Cells[0].Value = false;
     }
     return true;
   }

@@ -383,7 +383,7 @@ ORDER BY
             //SQL als Datenreader holen
             if (!m_DB.SQLAbfrage(m_SQLBearbeitung))
             {
-                if ((object)m_Log != null)
+                if (m_Log != null)
                 {
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Hoch, string.Format("      \t  Bearbeitungen einlesen fehlgeschlagen! SQL: " + m_SQLBearbeitung));
                 }
@@ -406,7 +406,7 @@ ORDER BY
             }
             else
             {
-                if ((object)m_Log != null)
+                if (m_Log != null)
                 {
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Niedrig, string.Format("        \t  Keine Bearbeitungen vorhanden."));
                 }
@@ -431,7 +431,7 @@ ORDER BY
             //SQL als Datenreader holen
             if (!m_DB.SQLAbfrage(m_SQLVersion))
             {
-                if ((object)m_Log != null)
+                if (m_Log != null)
                 {
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Hoch, string.Format("      \t  Versionen einlesen fehlgeschlagen! SQL: " + m_SQLVersion));
                 }
@@ -454,7 +454,7 @@ ORDER BY
             }
             else
             {
-                if ((object)m_Log != null)
+                if (m_Log != null)
                 {
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Niedrig, string.Format("        \t  Keine Versionen vorhanden."));
                 }
@@ -520,7 +520,7 @@ ORDER BY
             // If the batch fails, no rows are written and the old files stay on disk.
             if (!DokuDBSQLsAusfuehren(SQLs))
             {
-                if ((object)m_Log != null)
+                if (m_Log != null)
                 {
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Hoch, string.Format("      \t  Bericht konnte nicht in DokuVwg eingetragen werden!"));
                 }
@@ -529,7 +529,7 @@ ORDER BY
 
             // A null list means the filename query failed. The files are then left on disk,
             // although the DELETE of their rows above has run.
-            if ((object)Dateinamen != null)
+            if (Dateinamen != null)
             {
                 foreach (string dateiname in Dateinamen)
                 {
@@ -542,7 +542,7 @@ ORDER BY
                     }
                     catch (Exception)
                     {
-                        if ((object)m_Log != null)
+                        if (m_Log != null)
                         {
                             m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Hoch, string.Format("      \t  Alte Dateien konnten nicht vollständig gelöscht werden!"));
                         }
@@ -568,7 +568,7 @@ ORDER BY
             //SQL als Datenreader holen
             if (!m_DBDoku.SQLAbfrage(SQL))
             {
-                if ((object)m_Log != null)
+                if (m_Log != null)
                 {
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Hoch, string.Format("      \t  Daten einlesen fehlgeschlagen! SQL: " + SQL));
                 }
@@ -585,7 +585,7 @@ ORDER BY
             }
             else
             {
-                if ((object)m_Log != null)
+                if (m_Log != null)
                 {
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Niedrig, string.Format("        \t  Keine Dateien zum Löschen vorhanden."));
                 }
@@ -612,7 +612,7 @@ ORDER BY
 
             if (!m_DBPara.Verbinden(m_VerbStr))
             {
-                if ((object)m_Log != null)
+                if (m_Log != null)
                 {
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Hoch, string.Format("      \t  Verbindung mit cvUDV.mdb fehlgeschlagen!"));
                 }
@@ -623,7 +623,7 @@ ORDER BY
             m_DB.FehlerMeldungAusgeben = false;
             if (!DatenQuelleVerbinden("OBVIRO_SACHINFO.NET", ref m_DB, false))
             {
-                if ((object)m_Log != null)
+                if (m_Log != null)
                 {
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Hoch, string.Format("      \t  Verbindung mit Datenquelle fehlgeschlagen: OBVIRO_SACHINFO.NET"));
                 }
@@ -632,7 +632,7 @@ ORDER BY
 
             if (!ExportAusfuehren(true))
             {
-                if ((object)m_Log != null)
+                if (m_Log != null)
                 {
                     m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Hoch, string.Format("      \t  Excel Export erstellen fehlgeschlagen!"));
                 }
