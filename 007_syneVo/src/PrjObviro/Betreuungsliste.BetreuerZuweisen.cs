@@ -311,7 +311,7 @@ public partial class Betreuungsliste
         this.m_btnAbbrechen.Text = "Schließen";
         this.m_btnAbbrechen.Click += (obj, arg) =>
         {
-          bool flag = false;
+          bool fgAenderung = false;
           foreach (DataGridViewRow row in this.m_BearbeitenDgv.Rows)
           {
             // Checkbox cells hold a bool, from the fill or a click; both "TRUE" and "1" are
@@ -319,11 +319,11 @@ public partial class Betreuungsliste
             string upper = row.Cells[0].Value.ToString().ToUpper().Trim();
             if (upper == "TRUE" || upper == "1")
             {
-              flag = true;
+              fgAenderung = true;
               break;
             }
           }
-          if (flag)
+          if (fgAenderung)
           {
             if (MessageBox.Show("Es gibt ungespeicherte Änderungen, wollen Sie die Bearbeitung dennoch beenden?", "Schließen", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
               return;
@@ -367,57 +367,57 @@ public partial class Betreuungsliste
 
   private bool DataGridViewBetreuerZuweisenAufbauen()
   {
-    DataGridViewCheckBoxColumn viewCheckBoxColumn = new DataGridViewCheckBoxColumn();
-    viewCheckBoxColumn.ValueType = Type.GetType("System.Boolean");
-    viewCheckBoxColumn.HeaderText = "Einfügen";
-    viewCheckBoxColumn.ToolTipText = "";
-    viewCheckBoxColumn.DataPropertyName = "EINFUEGEN";
-    viewCheckBoxColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-    viewCheckBoxColumn.SortMode = DataGridViewColumnSortMode.Automatic;
-    viewCheckBoxColumn.DefaultCellStyle.ForeColor = Color.Black;
-    viewCheckBoxColumn.Frozen = true;
-    this.m_BearbeitenDgv.Columns.Add(viewCheckBoxColumn);
-    DataGridViewTextBoxColumn viewTextBoxColumn1 = new DataGridViewTextBoxColumn();
-    viewTextBoxColumn1.ValueType = Type.GetType("System.String");
-    viewTextBoxColumn1.HeaderText = "Betreuer";
-    viewTextBoxColumn1.ToolTipText = "";
-    viewTextBoxColumn1.DataPropertyName = "BETREUER";
-    viewTextBoxColumn1.ReadOnly = true;
-    viewTextBoxColumn1.DefaultCellStyle.ForeColor = Color.DimGray;
-    viewTextBoxColumn1.Frozen = true;
-    viewTextBoxColumn1.Width = 150;
-    this.m_BearbeitenDgv.Columns.Add(viewTextBoxColumn1);
-    DataGridViewTextBoxColumn viewTextBoxColumn2 = new DataGridViewTextBoxColumn();
-    viewTextBoxColumn2.ValueType = Type.GetType("System.String");
-    viewTextBoxColumn2.HeaderText = "Zugehörigkeit";
-    viewTextBoxColumn2.ToolTipText = "";
-    viewTextBoxColumn2.DataPropertyName = "ZUGEHOERIGKEIT";
-    viewTextBoxColumn2.DefaultCellStyle.ForeColor = Color.Black;
-    this.m_BearbeitenDgv.Columns.Add(viewTextBoxColumn2);
-    DataGridViewTextBoxColumn viewTextBoxColumn3 = new DataGridViewTextBoxColumn();
-    viewTextBoxColumn3.ValueType = Type.GetType("System.String");
-    viewTextBoxColumn3.HeaderText = "Zusatzinfo vorangestellt";
-    viewTextBoxColumn3.ToolTipText = "";
-    viewTextBoxColumn3.DataPropertyName = "ZUSATZINFO_PRAE";
-    viewTextBoxColumn3.DefaultCellStyle.ForeColor = Color.Black;
-    viewTextBoxColumn3.Width = 150;
-    this.m_BearbeitenDgv.Columns.Add(viewTextBoxColumn3);
-    DataGridViewTextBoxColumn viewTextBoxColumn4 = new DataGridViewTextBoxColumn();
-    viewTextBoxColumn4.ValueType = Type.GetType("System.String");
-    viewTextBoxColumn4.HeaderText = "Zusatzinfo nachgestellt";
-    viewTextBoxColumn4.ToolTipText = "";
-    viewTextBoxColumn4.DataPropertyName = "ZUSATZINFO_POST";
-    viewTextBoxColumn4.DefaultCellStyle.ForeColor = Color.Black;
-    viewTextBoxColumn4.Width = 150;
-    this.m_BearbeitenDgv.Columns.Add(viewTextBoxColumn4);
-    DataGridViewTextBoxColumn viewTextBoxColumn5 = new DataGridViewTextBoxColumn();
-    viewTextBoxColumn5.ValueType = Type.GetType("System.String");
-    viewTextBoxColumn5.HeaderText = "Bemerkungen";
-    viewTextBoxColumn5.ToolTipText = "";
-    viewTextBoxColumn5.DataPropertyName = "BEMERKUNGEN";
-    viewTextBoxColumn5.DefaultCellStyle.ForeColor = Color.Black;
-    viewTextBoxColumn5.Width = 150;
-    this.m_BearbeitenDgv.Columns.Add(viewTextBoxColumn5);
+    DataGridViewCheckBoxColumn colEinfuegen = new DataGridViewCheckBoxColumn();
+    colEinfuegen.ValueType = Type.GetType("System.Boolean");
+    colEinfuegen.HeaderText = "Einfügen";
+    colEinfuegen.ToolTipText = "";
+    colEinfuegen.DataPropertyName = "EINFUEGEN";
+    colEinfuegen.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+    colEinfuegen.SortMode = DataGridViewColumnSortMode.Automatic;
+    colEinfuegen.DefaultCellStyle.ForeColor = Color.Black;
+    colEinfuegen.Frozen = true;
+    this.m_BearbeitenDgv.Columns.Add(colEinfuegen);
+    DataGridViewTextBoxColumn colBetreuer = new DataGridViewTextBoxColumn();
+    colBetreuer.ValueType = Type.GetType("System.String");
+    colBetreuer.HeaderText = "Betreuer";
+    colBetreuer.ToolTipText = "";
+    colBetreuer.DataPropertyName = "BETREUER";
+    colBetreuer.ReadOnly = true;
+    colBetreuer.DefaultCellStyle.ForeColor = Color.DimGray;
+    colBetreuer.Frozen = true;
+    colBetreuer.Width = 150;
+    this.m_BearbeitenDgv.Columns.Add(colBetreuer);
+    DataGridViewTextBoxColumn colZugehoerigkeit = new DataGridViewTextBoxColumn();
+    colZugehoerigkeit.ValueType = Type.GetType("System.String");
+    colZugehoerigkeit.HeaderText = "Zugehörigkeit";
+    colZugehoerigkeit.ToolTipText = "";
+    colZugehoerigkeit.DataPropertyName = "ZUGEHOERIGKEIT";
+    colZugehoerigkeit.DefaultCellStyle.ForeColor = Color.Black;
+    this.m_BearbeitenDgv.Columns.Add(colZugehoerigkeit);
+    DataGridViewTextBoxColumn colZusatzinfoP = new DataGridViewTextBoxColumn();
+    colZusatzinfoP.ValueType = Type.GetType("System.String");
+    colZusatzinfoP.HeaderText = "Zusatzinfo vorangestellt";
+    colZusatzinfoP.ToolTipText = "";
+    colZusatzinfoP.DataPropertyName = "ZUSATZINFO_PRAE";
+    colZusatzinfoP.DefaultCellStyle.ForeColor = Color.Black;
+    colZusatzinfoP.Width = 150;
+    this.m_BearbeitenDgv.Columns.Add(colZusatzinfoP);
+    DataGridViewTextBoxColumn colZusatzinfoN = new DataGridViewTextBoxColumn();
+    colZusatzinfoN.ValueType = Type.GetType("System.String");
+    colZusatzinfoN.HeaderText = "Zusatzinfo nachgestellt";
+    colZusatzinfoN.ToolTipText = "";
+    colZusatzinfoN.DataPropertyName = "ZUSATZINFO_POST";
+    colZusatzinfoN.DefaultCellStyle.ForeColor = Color.Black;
+    colZusatzinfoN.Width = 150;
+    this.m_BearbeitenDgv.Columns.Add(colZusatzinfoN);
+    DataGridViewTextBoxColumn colBemerkungen = new DataGridViewTextBoxColumn();
+    colBemerkungen.ValueType = Type.GetType("System.String");
+    colBemerkungen.HeaderText = "Bemerkungen";
+    colBemerkungen.ToolTipText = "";
+    colBemerkungen.DataPropertyName = "BEMERKUNGEN";
+    colBemerkungen.DefaultCellStyle.ForeColor = Color.Black;
+    colBemerkungen.Width = 150;
+    this.m_BearbeitenDgv.Columns.Add(colBemerkungen);
     return true;
   }
 
