@@ -729,13 +729,13 @@ ORDER BY
          colBetreuer.Width = 150;
          m_BearbeitenDgv.Columns.Add(colBetreuer);
 
-         DataGridViewTextBoxColumn colSiedzu = new DataGridViewTextBoxColumn();
-         colSiedzu.ValueType = System.Type.GetType("System.String");
-         colSiedzu.HeaderText = "Zugehörigkeit";
-         colSiedzu.ToolTipText = "";
-         colSiedzu.DataPropertyName = "ZUGEHOERIGKEIT";
-         colSiedzu.DefaultCellStyle.ForeColor = Color.Black;
-         m_BearbeitenDgv.Columns.Add(colSiedzu);
+         DataGridViewTextBoxColumn colZugehoerigkeit = new DataGridViewTextBoxColumn();
+         colZugehoerigkeit.ValueType = System.Type.GetType("System.String");
+         colZugehoerigkeit.HeaderText = "Zugehörigkeit";
+         colZugehoerigkeit.ToolTipText = "";
+         colZugehoerigkeit.DataPropertyName = "ZUGEHOERIGKEIT";
+         colZugehoerigkeit.DefaultCellStyle.ForeColor = Color.Black;
+         m_BearbeitenDgv.Columns.Add(colZugehoerigkeit);
 
          DataGridViewTextBoxColumn colZusatzinfoP = new DataGridViewTextBoxColumn();
          colZusatzinfoP.ValueType = System.Type.GetType("System.String");
