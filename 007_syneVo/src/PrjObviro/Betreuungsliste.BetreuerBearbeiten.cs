@@ -489,8 +489,8 @@ ORDER BY
                     {
                         if (loeschen == "TRUE" || loeschen == "1")
                         {
-                            var sqlCmdd = string.Format(@"DELETE FROM T_GEBAEUDE_BETREUUNG_BETREUER WHERE ID_GUID = '{0}'", betreuer.ID_GUID.Replace("'", "''"));
-                            if (!SQLAusfuehren(sqlCmdd))
+                            var sqlDelete = string.Format(@"DELETE FROM T_GEBAEUDE_BETREUUNG_BETREUER WHERE ID_GUID = '{0}'", betreuer.ID_GUID.Replace("'", "''"));
+                            if (!SQLAusfuehren(sqlDelete))
                             {
                                 return false;
                             }

@@ -42,18 +42,18 @@ namespace PrjObviro
                     DataGridViewDatenKopierenAufbauen();
 
                     #region Konstanten
-                    int m_Breite = 600;
-                    int m_Hoehe = 230;
+                    int breite = 600;
+                    int hoehe = 230;
 
-                    int m_AbstandLinks = 10;
-                    int m_AbstandZeile = 10;
-                    int m_AbstandKnopf = 10;
-                    int m_AbstandKnopfUnten = 10;
+                    int abstandLinks = 10;
+                    int abstandZeile = 10;
+                    int abstandKnopf = 10;
+                    int abstandKnopfUnten = 10;
 
-                    int m_HoeheButton = 25;
-                    int m_HoeheCombo = 20;
+                    int hoeheButton = 25;
+                    int hoeheCombo = 20;
 
-                    int m_BreiteCombo = 350;
+                    int breiteCombo = 350;
                     #endregion
 
 
@@ -85,19 +85,19 @@ namespace PrjObviro
                     // applied to a live window; MaximumSize caps the outer height at 215, so the
                     // outer height cannot grow past that.
                     m_FormBearbeiten.Show();
-                    m_FormBearbeiten.ClientSize = new Size(m_Breite, m_Hoehe);
+                    m_FormBearbeiten.ClientSize = new Size(breite, hoehe);
 
                     // Label im Formular
-                    m_lblQualifikation.Height = m_HoeheCombo;
-                    m_lblQualifikation.Width = m_BreiteCombo;
-                    m_lblQualifikation.Location = new Point(m_AbstandLinks, m_AbstandZeile);
+                    m_lblQualifikation.Height = hoeheCombo;
+                    m_lblQualifikation.Width = breiteCombo;
+                    m_lblQualifikation.Location = new Point(abstandLinks, abstandZeile);
                     m_lblQualifikation.Text = "Quelldatensatz";
                     m_FormBearbeiten.Controls.Add(m_lblQualifikation);
 
                     // Combo im Formular
                     m_cbQualifikation.DropDownStyle = ComboBoxStyle.DropDownList;
-                    m_cbQualifikation.Height = m_HoeheCombo;
-                    m_cbQualifikation.Width = m_BreiteCombo;
+                    m_cbQualifikation.Height = hoeheCombo;
+                    m_cbQualifikation.Width = breiteCombo;
                     m_cbQualifikation.Location = new Point(m_lblQualifikation.Location.X, m_lblQualifikation.Location.Y + m_lblQualifikation.Height);
 
                     foreach (var gebaeude in m_Betreuungen)
@@ -123,8 +123,8 @@ namespace PrjObviro
                     m_Logo.Name = "pictureBox";
                     // Square of three button heights plus two gaps: 3*25 + 2*10 = 95, so it lines
                     // up with OK, Abbrechen and the Alles/Nichts row stacked beside it.
-                    m_Logo.Size = new Size(3 * m_HoeheButton + 2 * m_AbstandKnopfUnten, 3 * m_HoeheButton + 2 * m_AbstandKnopfUnten);
-                    m_Logo.Location = new Point(m_cbQualifikation.Location.X, m_cbQualifikation.Location.Y + m_cbQualifikation.Height + m_AbstandKnopfUnten);
+                    m_Logo.Size = new Size(3 * hoeheButton + 2 * abstandKnopfUnten, 3 * hoeheButton + 2 * abstandKnopfUnten);
+                    m_Logo.Location = new Point(m_cbQualifikation.Location.X, m_cbQualifikation.Location.Y + m_cbQualifikation.Height + abstandKnopfUnten);
                     m_Logo.SizeMode = PictureBoxSizeMode.CenterImage;
                     m_Logo.TabStop = false;
                     // This later assignment replaces the CenterImage set above.
@@ -154,10 +154,10 @@ namespace PrjObviro
                         }
                         m_FormBearbeiten.Close();
                     };
-                    m_btnOK.Location = new Point(m_Logo.Location.X + m_Logo.Width + m_AbstandKnopf, m_Logo.Location.Y);
-                    m_btnOK.Height = m_HoeheButton;
+                    m_btnOK.Location = new Point(m_Logo.Location.X + m_Logo.Width + abstandKnopf, m_Logo.Location.Y);
+                    m_btnOK.Height = hoeheButton;
                     // Fills the combo width right of the logo: 350 - 95 - 10 = 245.
-                    m_btnOK.Width = m_cbQualifikation.Width - m_Logo.Width - m_AbstandKnopf;
+                    m_btnOK.Width = m_cbQualifikation.Width - m_Logo.Width - abstandKnopf;
                     m_FormBearbeiten.Controls.Add(m_btnOK);
 
                     // Abbrechen im Formular
@@ -166,8 +166,8 @@ namespace PrjObviro
                     {
                         m_FormBearbeiten.Close();
                     };
-                    m_btnAbbrechen.Location = new Point(m_btnOK.Location.X, m_btnOK.Location.Y + m_btnOK.Height + m_AbstandKnopfUnten);
-                    m_btnAbbrechen.Height = m_HoeheButton;
+                    m_btnAbbrechen.Location = new Point(m_btnOK.Location.X, m_btnOK.Location.Y + m_btnOK.Height + abstandKnopfUnten);
+                    m_btnAbbrechen.Height = hoeheButton;
                     m_btnAbbrechen.Width = m_btnOK.Width;
                     m_FormBearbeiten.Controls.Add(m_btnAbbrechen);
 
@@ -184,11 +184,11 @@ namespace PrjObviro
                             }
                         }
                     };
-                    m_btnAlles.Location = new Point(m_btnAbbrechen.Location.X, m_btnAbbrechen.Location.Y + m_btnAbbrechen.Height + m_AbstandKnopfUnten);
-                    m_btnAlles.Height = m_HoeheButton;
+                    m_btnAlles.Location = new Point(m_btnAbbrechen.Location.X, m_btnAbbrechen.Location.Y + m_btnAbbrechen.Height + abstandKnopfUnten);
+                    m_btnAlles.Height = hoeheButton;
                     // Half of the 245 px button column minus half a gap: 245/2 - 5 = 117, so Alles
                     // and Nichts plus the 10 px gap between them fit under OK.
-                    m_btnAlles.Width = (m_cbQualifikation.Width - m_Logo.Width - m_AbstandKnopf) / 2 - m_AbstandKnopf / 2;
+                    m_btnAlles.Width = (m_cbQualifikation.Width - m_Logo.Width - abstandKnopf) / 2 - abstandKnopf / 2;
                     m_FormBearbeiten.Controls.Add(m_btnAlles);
 
 
@@ -205,9 +205,9 @@ namespace PrjObviro
                         }
                     };
                     // Placed one gap to the right of Alles on the same row.
-                    m_btnNichts.Location = new Point(m_btnAlles.Location.X + m_btnAlles.Width + m_AbstandKnopf, m_btnAlles.Location.Y);
-                    m_btnNichts.Height = m_HoeheButton;
-                    m_btnNichts.Width = (m_cbQualifikation.Width - m_Logo.Width - m_AbstandKnopf) / 2 - m_AbstandKnopf / 2;
+                    m_btnNichts.Location = new Point(m_btnAlles.Location.X + m_btnAlles.Width + abstandKnopf, m_btnAlles.Location.Y);
+                    m_btnNichts.Height = hoeheButton;
+                    m_btnNichts.Width = (m_cbQualifikation.Width - m_Logo.Width - abstandKnopf) / 2 - abstandKnopf / 2;
                     m_FormBearbeiten.Controls.Add(m_btnNichts);
 
 
@@ -215,12 +215,12 @@ namespace PrjObviro
                     m_BearbeitenDgv.AllowUserToAddRows = false;
                     m_BearbeitenDgv.AllowUserToDeleteRows = false;
                     // The grid sits right of the combo column, level with the label at the top.
-                    m_BearbeitenDgv.Location = new Point(m_cbQualifikation.Location.X + m_cbQualifikation.Width + m_AbstandKnopf, m_lblQualifikation.Location.Y);
+                    m_BearbeitenDgv.Location = new Point(m_cbQualifikation.Location.X + m_cbQualifikation.Width + abstandKnopf, m_lblQualifikation.Location.Y);
                     // With a 600 px client: 600 - 350 - 10 - 30 = 210 px wide; Right and Bottom
                     // anchors then stretch it when the form is resized.
-                    m_BearbeitenDgv.Width = m_FormBearbeiten.ClientSize.Width - m_cbQualifikation.Width - m_AbstandKnopf - 3 * m_AbstandLinks;
+                    m_BearbeitenDgv.Width = m_FormBearbeiten.ClientSize.Width - m_cbQualifikation.Width - abstandKnopf - 3 * abstandLinks;
                     // 230 - 30 = 200 px high for the initial client size.
-                    m_BearbeitenDgv.Height = m_FormBearbeiten.ClientSize.Height - 3 * m_AbstandZeile;
+                    m_BearbeitenDgv.Height = m_FormBearbeiten.ClientSize.Height - 3 * abstandZeile;
 
                     m_BearbeitenDgv.CellContentClick += UebernehmenDg_CellContentClick;
 
