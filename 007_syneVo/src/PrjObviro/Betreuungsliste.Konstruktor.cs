@@ -37,7 +37,7 @@ namespace PrjObviro
             SYVELIO.OleDbDienste.GibJetOleDbProvider(out m_JetProvider);
 
             // Log-Datei
-            m_LogDatei = System.IO.Path.Combine(System.IO.Path.GetTempPath(), string.Format("Betreuungsliste_{0}-{1:00}-{2:00}_{3:00}-{4:00}-{5:00}.log", DateTime.Now.Year, Convert.ToInt32(DateTime.Now.Month), Convert.ToInt32(DateTime.Now.Day), Convert.ToInt32(DateTime.Now.Hour), Convert.ToInt32(DateTime.Now.Minute), Convert.ToInt32(DateTime.Now.Second)));
+            m_LogDatei = System.IO.Path.Combine(System.IO.Path.GetTempPath(), string.Format("Betreuungsliste_{0}-{1:00}-{2:00}_{3:00}-{4:00}-{5:00}.log", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second));
             // The log goes to the temp folder. Its name is stamped to the second on a 24-hour
             // clock with zero-padded parts, so two lists started in the same second share one file
             // name.
