@@ -363,9 +363,9 @@ WHERE
                 // Count columns are read as text and parsed. TryParse writes 0 into the field when
                 // the value is empty, DBNull or not an integer, so a missing count ends up as 0
                 // instead of throwing. For example, "" becomes 0 and "12" becomes 12.
-                string x1 = m_DB.Reader["MSA_ANZAHL_FELDER"].ToString();
+                string msaAnzahlFelder = m_DB.Reader["MSA_ANZAHL_FELDER"].ToString();
                 daten.MSA_ANZAHL_FELDER = 0;
-                int.TryParse(x1, out daten.MSA_ANZAHL_FELDER);
+                int.TryParse(msaAnzahlFelder, out daten.MSA_ANZAHL_FELDER);
                 daten.MSA_HERSTELLER = m_DB.Reader["MSA_HERSTELLER"].ToString();
                 daten.MSA_TYP = m_DB.Reader["MSA_TYP"].ToString();
                 daten.MSA_BAUJAHR = m_DB.Reader["MSA_BAUJAHR"].ToString();
@@ -378,13 +378,13 @@ WHERE
                 
                 // The number of low-voltage installations is parsed like the field counts. Both
                 // NSA1 and NSA2 blocks are always filled from the row, independent of this number.
-                string x3 = m_DB.Reader["NSA_ANZAHL_ANLAGEN"].ToString();
+                string nsaAnzahlAnlagen = m_DB.Reader["NSA_ANZAHL_ANLAGEN"].ToString();
                 daten.NSA_ANZAHL_ANLAGEN = 1;
-                int.TryParse(x3, out daten.NSA_ANZAHL_ANLAGEN);
+                int.TryParse(nsaAnzahlAnlagen, out daten.NSA_ANZAHL_ANLAGEN);
                 
-                string x4 = m_DB.Reader["NSA1_ANZAHL_FELDER"].ToString();
+                string nsa1AnzahlFelder = m_DB.Reader["NSA1_ANZAHL_FELDER"].ToString();
                 daten.NSA1_ANZAHL_FELDER = 0;
-                int.TryParse(x4, out daten.NSA1_ANZAHL_FELDER);
+                int.TryParse(nsa1AnzahlFelder, out daten.NSA1_ANZAHL_FELDER);
                 daten.NSA1_HERSTELLER = m_DB.Reader["NSA1_HERSTELLER"].ToString();
                 daten.NSA1_TYP = m_DB.Reader["NSA1_TYP"].ToString();
                 daten.NSA1_BAUJAHR = m_DB.Reader["NSA1_BAUJAHR"].ToString();
@@ -395,9 +395,9 @@ WHERE
                 daten.NSA1_STOERBOGEN = m_DB.Reader["NSA1_STOERBOGEN"].ToString();
                 daten.NSA1_BEMERKUNGEN = m_DB.Reader["NSA1_BEMERKUNGEN"].ToString();
                 
-                string x5 = m_DB.Reader["NSA2_ANZAHL_FELDER"].ToString();
+                string nsa2AnzahlFelder = m_DB.Reader["NSA2_ANZAHL_FELDER"].ToString();
                 daten.NSA2_ANZAHL_FELDER = 0;
-                int.TryParse(x5, out daten.NSA2_ANZAHL_FELDER);
+                int.TryParse(nsa2AnzahlFelder, out daten.NSA2_ANZAHL_FELDER);
                 daten.NSA2_HERSTELLER = m_DB.Reader["NSA2_HERSTELLER"].ToString();
                 daten.NSA2_TYP = m_DB.Reader["NSA2_TYP"].ToString();
                 daten.NSA2_BAUJAHR = m_DB.Reader["NSA2_BAUJAHR"].ToString();
@@ -412,9 +412,9 @@ WHERE
                 // blocks are always read, whatever the count says. Columns for unused transformers
                 // come through as empty strings, so the count, not the content, tells which blocks
                 // are in use.
-                string x6 = m_DB.Reader["TRAFO_ANZAHL"].ToString();
+                string trafoAnzahl = m_DB.Reader["TRAFO_ANZAHL"].ToString();
                 daten.TRAFO_ANZAHL = 0;
-                int.TryParse(x6, out daten.TRAFO_ANZAHL);
+                int.TryParse(trafoAnzahl, out daten.TRAFO_ANZAHL);
                 daten.TRAFO1_BEZEICHNUNG = m_DB.Reader["TRAFO1_BEZEICHNUNG"].ToString();
                 daten.TRAFO1_HERSTELLER = m_DB.Reader["TRAFO1_HERSTELLER"].ToString();
                 daten.TRAFO1_TYP = m_DB.Reader["TRAFO1_TYP"].ToString();
