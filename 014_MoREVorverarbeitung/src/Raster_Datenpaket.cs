@@ -295,10 +295,10 @@ namespace MoRE.Vorverarbeitung
                 }
                 else
                 {
-                    List<SYVELIO.Protokollierung.Ereignis> _x8;
+                    List<SYVELIO.Protokollierung.Ereignis> umspeicherMeldungen;
                     // The result of the copy is not checked. The local TIFF path is registered
                     // even if the copy failed.
-                    Allgemein.DateiUmspeichern(tiffpfad_ACHTUNG_NETZWERKDIENST_MUSS_SCHREIBRECHTE_HABEN.DirectoryName, tiffpfad_lokal.DirectoryName, tiffpfad_ACHTUNG_NETZWERKDIENST_MUSS_SCHREIBRECHTE_HABEN.Name, out _x8,true);
+                    Allgemein.DateiUmspeichern(tiffpfad_ACHTUNG_NETZWERKDIENST_MUSS_SCHREIBRECHTE_HABEN.DirectoryName, tiffpfad_lokal.DirectoryName, tiffpfad_ACHTUNG_NETZWERKDIENST_MUSS_SCHREIBRECHTE_HABEN.Name, out umspeicherMeldungen,true);
 
                     Datenformate.Add("TiffDatei" + Suffix, new Allgemein.Tabelle_oder_Datei("Direktimport", "Export nach Tiffdatei", _tiffdateiformat.IdGuid, Id_Guid, "Tiffdatei", tiffpfad_lokal.FullName, "", NummerImStapel, _einheit_original, _einheit ));
                     Datenformate.Add("TiffTabelle" + Suffix, new Allgemein.Tabelle_oder_Datei("Direktimport", "Datenübertragung aus Rastertabelle", _pgtifftabelle.IdGuid, Id_Guid, "pg_Tiff_Tabelle", "", _pgtifftabelle.NameKomplett, NummerImStapel, _einheit_original, _einheit  ));
@@ -378,11 +378,11 @@ namespace MoRE.Vorverarbeitung
             if (!_erfgmld.Status) SYVELIO.MeldungsFenster.Zeigen(__transformationtext + ": Tifftabelle konnte nicht exportiert werden!" + Convert.ToString(_erfgmld.Meldungen.Last()));
 
             // 02:Kopie der ServerVersion des GeoTiffs auf lokalen Laufwerk
-            List<SYVELIO.Protokollierung.Ereignis> _x1;
+            List<SYVELIO.Protokollierung.Ereignis> umspeicherMeldungen;
             // tiffdateien_pgServer_lokal holds the server-side path at index 0 and the local path
             // at index 1. The file written on the server is copied to the local folder under the
             // same file name.
-            Allgemein.DateiUmspeichern(tiffdateien_pgServer_lokal[0].DirectoryName, tiffdateien_pgServer_lokal[1].DirectoryName, tiffdateien_pgServer_lokal[0].Name, out _x1, true);
+            Allgemein.DateiUmspeichern(tiffdateien_pgServer_lokal[0].DirectoryName, tiffdateien_pgServer_lokal[1].DirectoryName, tiffdateien_pgServer_lokal[0].Name, out umspeicherMeldungen, true);
 
             ZielRasterTransformation.Datenformate.Add("Tiffdatei_" + _transfziel, new Allgemein.Tabelle_oder_Datei("Transformation", "Export nach Tiffdatei", ZielRasterTransformation._tiffdateiformat.IdGuid, Id_Guid, "Tiffdatei_" + _transfziel, tiffdateien_pgServer_lokal[1].DirectoryName + "\\" + tiffdateien_pgServer_lokal[0].Name, "", NummerImStapel, ZielRasterTransformation.Einheit_original, ZielRasterTransformation.Einheit ));
             ZielRasterTransformation.Datenformate.Add("TiffTabelle_" + _transfziel, new Allgemein.Tabelle_oder_Datei("Transformation", "Datenübertragung aus Rastertabelle", ZielRasterTransformation._pgtifftabelle.IdGuid, Id_Guid, "pg_tiffTabelle_" + _transfziel, "", ZielRasterTransformation._pgtifftabelle.NameKomplett, ZielRasterTransformation.Index, ZielRasterTransformation.Einheit_original, ZielRasterTransformation.Einheit ));
@@ -441,7 +441,7 @@ namespace MoRE.Vorverarbeitung
         {
             string __transformationtext = "Neuskalierung Raster";
             string _transfziel = "Neuskalierung";
-            string __x56 = "Neuabtastung eines Rasters";
+            string funktionsname = "Neuabtastung eines Rasters";
 
             Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Ü1", "Raster_" + __transformationtext + "()"));
             Allgemein.ErfolgUndMeldungen _erfgmld = new Allgemein.ErfolgUndMeldungen();
@@ -484,23 +484,23 @@ namespace MoRE.Vorverarbeitung
                  _erfgmld = raster_Rescaled.PGTiffTabelle.Schreibe_r_nach_tiff_und_tiffdatei(raster_Rescaled.PGRasterTabelle, tiffdateien_pgServer_lokal[0]);
                  Prot.Meldungsliste.AddRange(_erfgmld.Meldungen);
                  if (_erfgmld.Status == false) return false;
-                List<SYVELIO.Protokollierung.Ereignis> _x5;
-                Allgemein.DateiUmspeichern(tiffdateien_pgServer_lokal[0].DirectoryName, tiffdateien_pgServer_lokal[1].DirectoryName, tiffdateien_pgServer_lokal[0].Name, out _x5,true);
+                List<SYVELIO.Protokollierung.Ereignis> umspeicherMeldungen;
+                Allgemein.DateiUmspeichern(tiffdateien_pgServer_lokal[0].DirectoryName, tiffdateien_pgServer_lokal[1].DirectoryName, tiffdateien_pgServer_lokal[0].Name, out umspeicherMeldungen,true);
 
-                string __scr = ((SYVELIO.Datenbankfunktionen.DBAllg)this.MDB).AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Datenpaket > Raster2Geom"]["Wert"];
-                __scr = __scr.Replace("PHIdGuidGeom", raster_Rescaled.PGGeometrieTabelle.IdGuid);
+                string script = ((SYVELIO.Datenbankfunktionen.DBAllg)this.MDB).AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Datenpaket > Raster2Geom"]["Wert"];
+                script = script.Replace("PHIdGuidGeom", raster_Rescaled.PGGeometrieTabelle.IdGuid);
                 // The geometry table is filled from the rescaled raster table, which must already
                 // hold its row from the rescale script above.
-                __scr = __scr.Replace("PHIdGuidRaster", raster_Rescaled.PGRasterTabelle.IdGuid); //Annahme: raster.idguid entspricht tiff.idguid
-                Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false,__scr));
-                if(!Dbpg.ScriptAusführen(__scr))
+                script = script.Replace("PHIdGuidRaster", raster_Rescaled.PGRasterTabelle.IdGuid); //Annahme: raster.idguid entspricht tiff.idguid
+                Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false,script));
+                if(!Dbpg.ScriptAusführen(script))
                 {
                     Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
-                    Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true,"\r\n//  Funktion " + __x56 + " nicht erfolgreich!!"));
+                    Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true,"\r\n//  Funktion " + funktionsname + " nicht erfolgreich!!"));
                     return false;
                 }
                 else
-                    Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false,"\r\n//  Funktion " + __x56 + " erfolgreich ausgeführt'"));
+                    Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false,"\r\n//  Funktion " + funktionsname + " erfolgreich ausgeführt'"));
 
                 Allgemein.Tabelle_oder_Datei td = new Allgemein.Tabelle_oder_Datei(_transfziel, "Datenübertragung aus Rastertabelle", raster_Rescaled._pggeometrietabelle.IdGuid, Id_Upper, "pg_geomTabelle_" + _transfziel, "", raster_Rescaled._pggeometrietabelle.NameKomplett, raster_Rescaled.Index,
                                               raster_Rescaled.Einheit_original,
@@ -581,8 +581,8 @@ namespace MoRE.Vorverarbeitung
             // the caller's list. Some failures below are written to Prot instead and do not appear
             // in meldlisteretour.
             meldlisteretour = meldlisterein;
-            string __x56 = "Neuberechnung eines Rasters mittels Formel";
-            string __x5 = "Berechnung";
+            string funktionsname = "Neuberechnung eines Rasters mittels Formel";
+            string entstehungsvorgang = "Berechnung";
             string _transfziel = "transformiert_berechnet";
 
             // WERT is turned into the pixel-value reference of the SQL template before validation.
@@ -615,7 +615,7 @@ namespace MoRE.Vorverarbeitung
             {
                 meldlisteretour.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
                 meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(true,
-                                             "\r\n//  Funktion " + __x56 + " nicht erfolgreich!!"));
+                                             "\r\n//  Funktion " + funktionsname + " nicht erfolgreich!!"));
                 meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(true,
                     "Ist dies\r\n" +
                     "    ----> " + formel + "     <---\r\n" +
@@ -627,14 +627,14 @@ namespace MoRE.Vorverarbeitung
 
             }
             else
-                meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(false,      "\r\n//  Funktion " + __x56 + " erfolgreich ausgeführt'"));
-            td = new Allgemein.Tabelle_oder_Datei(__x5, "Neuberechnung mit Formel " + formel, Zielraster._pgrastertabelle.IdGuid, id_upper, "pg_RasterDatensatz_" + _transfziel, "", Zielraster._pgrastertabelle.NameKomplett, Zielraster.Index,
+                meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(false,      "\r\n//  Funktion " + funktionsname + " erfolgreich ausgeführt'"));
+            td = new Allgemein.Tabelle_oder_Datei(entstehungsvorgang, "Neuberechnung mit Formel " + formel, Zielraster._pgrastertabelle.IdGuid, id_upper, "pg_RasterDatensatz_" + _transfziel, "", Zielraster._pgrastertabelle.NameKomplett, Zielraster.Index,
                                               Zielraster.Einheit_original,
                                                                                Zielraster.Einheit);
             if (!Dbpg.ScriptAusführen(td.get_INSERT_Script()))
             {
                 meldlisteretour.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
-                meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(true, "Funktion " + __x56 + " nicht erfolgreich; " + __x5 + " wurde durchgeführt, Ergebnis konnte aber nicht gespeichert werden mittels\r\n " + td.get_INSERT_Script()));
+                meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(true, "Funktion " + funktionsname + " nicht erfolgreich; " + entstehungsvorgang + " wurde durchgeführt, Ergebnis konnte aber nicht gespeichert werden mittels\r\n " + td.get_INSERT_Script()));
                 return false;
             }
            
@@ -650,34 +650,34 @@ namespace MoRE.Vorverarbeitung
             meldlisteretour.AddRange(_erfgmld.Meldungen);
             if (_erfgmld.Status == false) return false;
 
-            List<SYVELIO.Protokollierung.Ereignis> _x5;
-            if(Allgemein.DateiUmspeichern(tiffdateien_pgServer_lokal[0].DirectoryName, tiffdateien_pgServer_lokal[1].DirectoryName, tiffdateien_pgServer_lokal[0].Name, out _x5,true)==false)
+            List<SYVELIO.Protokollierung.Ereignis> umspeicherMeldungen;
+            if(Allgemein.DateiUmspeichern(tiffdateien_pgServer_lokal[0].DirectoryName, tiffdateien_pgServer_lokal[1].DirectoryName, tiffdateien_pgServer_lokal[0].Name, out umspeicherMeldungen,true)==false)
             {
                 meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(true,"DateiUmspeichern fehlgeschlagen!"));
-                meldlisteretour.AddRange(_x5);
+                meldlisteretour.AddRange(umspeicherMeldungen);
                 return false;
             }
             
 
-            td = new Allgemein.Tabelle_oder_Datei(__x5, "Datenübertragung aus Rastertabelle", Zielraster._pgtifftabelle.IdGuid, id_upper, "pg_tiffTabelle_" + _transfziel, "", Zielraster._pgtifftabelle.NameKomplett, Zielraster.Index,
+            td = new Allgemein.Tabelle_oder_Datei(entstehungsvorgang, "Datenübertragung aus Rastertabelle", Zielraster._pgtifftabelle.IdGuid, id_upper, "pg_tiffTabelle_" + _transfziel, "", Zielraster._pgtifftabelle.NameKomplett, Zielraster.Index,
                                              Zielraster.Einheit_original,
                                                                               Zielraster.Einheit);
             td.set_tabellen_sql();
             if (Dbpg.ScriptAusführen(td.get_INSERT_Script()) == false)
             {
-                Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "pgTiff - Fehler beim Schreiben des Datenformats (" + __x5 + ")"));
+                Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "pgTiff - Fehler beim Schreiben des Datenformats (" + entstehungsvorgang + ")"));
                 Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
                 return false;
             }
 
 
-            td = new Allgemein.Tabelle_oder_Datei(__x5, "Export nach Tiffdatei", Zielraster._tiffdateiformat.IdGuid, id_upper, "Tiffdatei_" + _transfziel, tiffdateien_pgServer_lokal[1].DirectoryName + "\\" + tiffdateien_pgServer_lokal[0].Name, "", Zielraster.Index,
+            td = new Allgemein.Tabelle_oder_Datei(entstehungsvorgang, "Export nach Tiffdatei", Zielraster._tiffdateiformat.IdGuid, id_upper, "Tiffdatei_" + _transfziel, tiffdateien_pgServer_lokal[1].DirectoryName + "\\" + tiffdateien_pgServer_lokal[0].Name, "", Zielraster.Index,
                                          Zielraster.Einheit_original,
                                                                           Zielraster.Einheit);
             td.set_tabellen_sql();
             if (Dbpg.ScriptAusführen(td.get_INSERT_Script()) == false)
             {
-                Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Tiffdatei - Fehler beim Schreiben des Datenformats (" + __x5 + ")"));
+                Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Tiffdatei - Fehler beim Schreiben des Datenformats (" + entstehungsvorgang + ")"));
                 Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
                 return false;
             }
@@ -706,19 +706,19 @@ namespace MoRE.Vorverarbeitung
             if (!Dbpg.ScriptAusführen(sql))
             {
                 meldlisteretour.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
-                meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(true,"\r\n//  Funktion " + __x56 + " nicht erfolgreich!!"));
+                meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(true,"\r\n//  Funktion " + funktionsname + " nicht erfolgreich!!"));
                 return false;
             }
             else
-                meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(false, "\r\n//  Funktion " + __x56 + " erfolgreich ausgeführt'"));
+                meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(false, "\r\n//  Funktion " + funktionsname + " erfolgreich ausgeführt'"));
 
-            td = new Allgemein.Tabelle_oder_Datei(__x5, "Datenübertragung aus Rastertabelle", Zielraster._pggeometrietabelle.IdGuid, id_upper, "pg_geomTabelle_" + _transfziel, "", Zielraster._pggeometrietabelle.NameKomplett, Zielraster.Index,
+            td = new Allgemein.Tabelle_oder_Datei(entstehungsvorgang, "Datenübertragung aus Rastertabelle", Zielraster._pggeometrietabelle.IdGuid, id_upper, "pg_geomTabelle_" + _transfziel, "", Zielraster._pggeometrietabelle.NameKomplett, Zielraster.Index,
                                              Zielraster.Einheit_original,
                                                                               Zielraster.Einheit);
             td.set_tabellen_sql();
             if (Dbpg.ScriptAusführen(td.get_INSERT_Script()) == false)
             {
-                Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "pgTiff - Fehler beim Schreiben des Datenformats (" + __x5 + ")"));
+                Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "pgTiff - Fehler beim Schreiben des Datenformats (" + entstehungsvorgang + ")"));
                 Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
                 return false;
             }

@@ -265,9 +265,9 @@ namespace MoRE.Vorverarbeitung
                         {
 
                             Console.WriteLine(item.Key + " > " + item.Value);
-                            var bla = new OracleFeld(item.Key.ToString(), false);
-                            bla.Wert_dereferenziert = item.Value;
-                            neueabfragen.Add(item.Key.ToString(), bla);
+                            var feld = new OracleFeld(item.Key.ToString(), false);
+                            feld.Wert_dereferenziert = item.Value;
+                            neueabfragen.Add(item.Key.ToString(), feld);
 
                         }
 

@@ -129,19 +129,19 @@ namespace MoRE.Vorverarbeitung {
         return true;
       }
 
-      string neuao = vVraster_Rescaling.aufloesung_rechts.Replace(",", ".");
-      string neusx = vVraster_Rescaling.aufloesung_hoch.Replace(",", ".");
+      string neueAufloesungRechts = vVraster_Rescaling.aufloesung_rechts.Replace(",", ".");
+      string neueAufloesungHoch = vVraster_Rescaling.aufloesung_hoch.Replace(",", ".");
       string methode = vVraster_Rescaling.methode;
-      meldlisteretour.Add(new Protokollierung.Ereignis(false, "y: neue Auflösung: " + neusx));
-      meldlisteretour.Add(new Protokollierung.Ereignis(false, "x: neue Auflösung: " + neuao));
+      meldlisteretour.Add(new Protokollierung.Ereignis(false, "y: neue Auflösung: " + neueAufloesungHoch));
+      meldlisteretour.Add(new Protokollierung.Ereignis(false, "x: neue Auflösung: " + neueAufloesungRechts));
       meldlisteretour.Add(new Protokollierung.Ereignis(false, "Interpolationsmethode: " + methode));
 
-      if (((neusx == "") || (neuao == "")) || (methode == "")) {
+      if (((neueAufloesungHoch == "") || (neueAufloesungRechts == "")) || (methode == "")) {
         meldlisteretour.Add(new Protokollierung.Ereignis(true, "Es wurden nicht alle Felder ausgefüllt.\r\nDer Vorgang wird beendet."));
         return true;
       }
       string werterege = @"[\d|,|.]";
-      if ((Regex.Replace(neusx, werterege, "") != "") || (Regex.Replace(neuao, werterege, "") != "")) {
+      if ((Regex.Replace(neueAufloesungHoch, werterege, "") != "") || (Regex.Replace(neueAufloesungRechts, werterege, "") != "")) {
         meldlisteretour.Add(new Protokollierung.Ereignis(true, "Es wurden keine lesbaren Auflösungen eingegeben.\r\nDer Vorgang wird beendet."));
         return true;
       }
@@ -159,7 +159,7 @@ namespace MoRE.Vorverarbeitung {
       FileInfo fikopieauflokalemlaufwerk = new FileInfo(TiffKopienPfadLokal + prozessname + "_" + idguidfürprozesszwichenschritt + ".tiff");
       rasterquelle.Id_Upper = rasterrescaleoutput.Id_Guid;
 
-      if (rasterquelle.Rescale(rasterrescaleoutput, methode, neuao, neusx, new FileInfo[3] { fiexport, fikopieauflokalemlaufwerk, fikopieauflokalemlaufwerk })==false) {
+      if (rasterquelle.Rescale(rasterrescaleoutput, methode, neueAufloesungRechts, neueAufloesungHoch, new FileInfo[3] { fiexport, fikopieauflokalemlaufwerk, fikopieauflokalemlaufwerk })==false) {
         meldlisteretour.Add(new Protokollierung.Ereignis(true, "Fehler bei Funktion Raster_1_Raster_NeuSkalieren"));
         meldlisteretour.AddRange(rasterquelle.Dbpg.Meldungsliste);
         return false;
@@ -177,7 +177,7 @@ namespace MoRE.Vorverarbeitung {
         t = Allgemein.TagErstellen(1, 10, "", Guid.NewGuid().ToString(), rasterrescaleoutput.Id_Guid, "Methode", "Neuberechnung aus 1 Raster");
         t.sortierung = 1;
         t.p2name = "Rescaling-Methode"; t.p2wert = methode;
-        t.p3name = "neue Auflösung x bzw y"; t.p3wert = neuao + " bzw " + neusx;
+        t.p3name = "neue Auflösung x bzw y"; t.p3wert = neueAufloesungRechts + " bzw " + neueAufloesungHoch;
         t.get_InsertScriptFuerDatenpaketTags();
         Dbpg.ScriptAusführen(t.get_InsertScriptFuerDatenpaketTags());
         meldlisteretour.Add(new Protokollierung.Ereignis(false, "Rescaling erfolgreich beendet"));
