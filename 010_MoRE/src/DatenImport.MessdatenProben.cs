@@ -69,11 +69,11 @@ namespace MoRE
             };
 
             string sSQL = string.Empty;
-            bool bls;
+            bool ok;
 
             if (_istCsvImport)
             {
-                bls = LiesCsvDatei(_importDatei, list);
+                ok = LiesCsvDatei(_importDatei, list);
             }
             else
             {
@@ -88,10 +88,10 @@ WHERE
                 EinDol.Ueb(EinKontext, "Id"), 
                 string.Join(",\n  ", list.Keys.Select(k => "`" + k + "`")));
 
-                bls = LiesExcelTabellenblatt(sSQL, list);
+                ok = LiesExcelTabellenblatt(sSQL, list);
             }
 
-            if (!bls)
+            if (!ok)
             {
                 return false;
             }

@@ -105,12 +105,12 @@ ORDER BY
       // settings.
       cbJahre.Properties.SeparatorChar = ',';
 
-      var eza = new StringBuilder();
-      EinEzgFeld.ForEach(ezg => eza.Append(ezg.ToString(NumberFormatInfo.InvariantInfo) + ","));
+      var ezgListe = new StringBuilder();
+      EinEzgFeld.ForEach(ezg => ezgListe.Append(ezg.ToString(NumberFormatInfo.InvariantInfo) + ","));
       // Drops the trailing comma, e.g. ids 12 and 34 give "12,34". EinEzgFeld must hold at least
       // one id: an empty list makes this Remove(-1, 1), and EinEzgFeld[0] below also needs an
       // element.
-      eza.Remove(eza.Length - 1, 1);
+      ezgListe.Remove(ezgListe.Length - 1, 1);
 
       s = @"
 SELECT DISTINCT 
@@ -137,7 +137,7 @@ ORDER BY
       s = string.Format(s,
                         m_DBMS == DBMS.SQLite ? "\"" : string.Empty,
                         EinEzgFeld[0],
-                        eza);
+                        ezgListe);
 
       if (!EinDB.SQLAbfrage(s)) { Close(); return; }
 
