@@ -76,7 +76,7 @@ namespace MoRE.Vorverarbeitung
 
         internal bool UDV_LeseAttribute(postgres dbpg, bool migrierteAttributemüssenvorhandensein /* wenn true, dann müssen auch alle Metadaten mit vorhanden sein */)
         {
-            var temp1 = from DataRow dRow in ((DBAllg)dbpg).Abfragen["Dimensionen"].Rows                                // nx002
+            var temp1 = from DataRow dRow in dbpg.Abfragen["Dimensionen"].Rows                                // nx002
                         select new { dimension = dRow["dimension"], p1name = dRow["p1name"], einheit = dRow["einheit"], p1wert = dRow["p1wert"], datentyp = dRow["datentyp"], id_upper = dRow["id_upper"] } into x
                         where x.dimension.ToString() == this.Name
                         select x;

@@ -13,8 +13,6 @@ using System.Windows.Forms;
 using static MoRE.Vorverarbeitung.VV;
 using static MoRE.Vorverarbeitung.VV.Raster_Importdatei;
 using static MoRE.Vorverarbeitung.VariablenbereichRaster;
-using Gem = OSGeo.GDAL.Gdal;
-using Grb = SYVELIO.Datenbankfunktionen;
 
 namespace MoRE.Vorverarbeitung
 {
@@ -225,7 +223,7 @@ namespace MoRE.Vorverarbeitung
 			string fremdcode_spraechlich = "Vorverarbeitung > Scripte > Importdateien > KooSysBeschrAlsText > ErstelleGgfNeuesKoosrid";
 			string id_guid = ID_Guid;
 			string proj4 = _dataset.GetProjection();
-			string ergänzungsquellcode = ((Grb.DBAllg)MDB).AbfragenDict["AllgParameter"][fremdcode_spraechlich]["Wert"];
+			string ergänzungsquellcode = MDB.AbfragenDict["AllgParameter"][fremdcode_spraechlich]["Wert"];
 			ergänzungsquellcode = Regex.Replace(ergänzungsquellcode, "PHIdGuid", id_guid.ToString());
 			ergänzungsquellcode = Regex.Replace(ergänzungsquellcode, "PHProjectionText", (proj4 ?? "").Replace("'", "''").Replace("$", "$$"));
 

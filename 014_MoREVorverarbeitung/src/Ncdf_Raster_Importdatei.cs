@@ -828,14 +828,14 @@ namespace MoRE.Vorverarbeitung
                 // A missing "Importdatenpaket" result is ignored, while "Importpaketdetails" must
                 // exist.
                 HtmlProt.BodyElemente.Append(HtmlProtokollierung.Erstelle_Tabelle("Importdatenpaket:",
-                    ((SYVELIO.Datenbankfunktionen.DBAllg)Dbpg).AbfragenDict["Importdatenpaket"].First().Value, Datei.DirectoryName));
+                    Dbpg.AbfragenDict["Importdatenpaket"].First().Value, Datei.DirectoryName));
             }
             catch(Exception)
             {
 
             }
             HtmlProt.BodyElemente.Append(HtmlProtokollierung.Erstelle_Tabelle("Importpaketdetails:",
-                    ((SYVELIO.Datenbankfunktionen.DBAllg)Dbpg).AbfragenDict["Importpaketdetails"].First().Value, Datei.DirectoryName));
+                    Dbpg.AbfragenDict["Importpaketdetails"].First().Value, Datei.DirectoryName));
 
             Console.WriteLine(ImportPaket.ungueltiger_wert);
             // Overrides the value read from the package with -9999 before any data are read.

@@ -65,7 +65,7 @@ namespace MoRE.Vorverarbeitung
                 {
                     // The error text is taken from the last connection message. This assumes the
                     // failed creation added at least one, otherwise Last() throws.
-                    throw new Exception("5081 - Fehler! Geometrietabelle " + _pggeometrietabelle.IdGuid + " kann nicht erstellt werden!!\r\n" + ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Last().Meldung_Text);
+                    throw new Exception("5081 - Fehler! Geometrietabelle " + _pggeometrietabelle.IdGuid + " kann nicht erstellt werden!!\r\n" + Dbpg.Meldungsliste.Last().Meldung_Text);
 
                 }
 
@@ -146,7 +146,7 @@ namespace MoRE.Vorverarbeitung
         {
             this.Index = schritt;
             Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Ü1", "Rasterimport2geom()"));
-            ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Clear();
+            Dbpg.Meldungsliste.Clear();
             Prot.Meldungsliste.Clear();
             string scr = "";
             Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("-------- ToDo:\r\nHier die Daten noch schneller wegschreiben mit BULK COPY (siehe \"copyHelper\")"));
@@ -178,7 +178,7 @@ namespace MoRE.Vorverarbeitung
             // status checked two lines below.
             Dbpg.ScripteAusführen(__scriptliste);
             __scriptliste.Clear();
-            Prot.Status = ((SYVELIO.Protokollierung)Dbpg).Status;
+            Prot.Status = Dbpg.Status;
             // If the database connection reports an error, this call ends the whole process with
             // Environment.Exit(0). The caller never sees false, so the return true below is
             // reached only on success.
@@ -196,7 +196,7 @@ namespace MoRE.Vorverarbeitung
         internal void Raster_Gridanalyse(GeogrBereich geob)
         {
             Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Ü1", "Raster_Gridanalyse()"));
-            ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Clear();
+            Dbpg.Meldungsliste.Clear();
             Prot.Meldungsliste.Clear();            
             _widthheight.Rechts = geob.nrechts;
             _widthheight.Hoch = geob.nhoch;
@@ -237,10 +237,10 @@ namespace MoRE.Vorverarbeitung
         /// </summary>
         private void StatusermittelnNichtschliessen()
         {
-            if (!((SYVELIO.Protokollierung)Dbpg).Status)
+            if (!Dbpg.Status)
             {
-                ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Fehler > Verbindung wurde geschlossen",true,true,1));
-                Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                Dbpg.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Fehler > Verbindung wurde geschlossen",true,true,1));
+                Prot.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                                 
             }
         }
@@ -251,11 +251,11 @@ namespace MoRE.Vorverarbeitung
         /// </summary>
         private void Statusermittelnggfschliessen()
         {
-            if (!((SYVELIO.Protokollierung)Dbpg).Status)
+            if (!Dbpg.Status)
             {
-                ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Fehler > Verbindung wurde geschlossen",true,true,1));
+                Dbpg.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Fehler > Verbindung wurde geschlossen",true,true,1));
                 Dbpg.VerbSchliessen();
-                Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                Prot.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                 Prot.Schreibe();
                 Environment.Exit(0);
             }
@@ -269,7 +269,7 @@ namespace MoRE.Vorverarbeitung
         internal bool Geom2RasterNurBeiErstimport(GeogrBereich geobereich, string Suffix, FileInfo tiffpfad_ACHTUNG_NETZWERKDIENST_MUSS_SCHREIBRECHTE_HABEN, FileInfo tiffpfad_lokal)
         {
             Allgemein.ErfolgUndMeldungen _erfgmld = new Allgemein.ErfolgUndMeldungen();
-            ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Clear();
+            Dbpg.Meldungsliste.Clear();
             Prot.Meldungsliste.Clear();
             Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Ü1", "Geom2Raster() ohne srid"));
             // The grid analysis must run first, because the raster writer uses the width, height,
@@ -315,7 +315,7 @@ namespace MoRE.Vorverarbeitung
 
             Console.WriteLine(srid);
             Prot.Meldungsliste.Clear();
-            ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Clear();
+            Dbpg.Meldungsliste.Clear();
             string __transformationtext = "Raster-Transformation (srid " + srid_quelle_0_wenn_Zusatzinfo_fehlt.ToString() + " nach " + srid_ziel.ToString() + ")";
             string _transfziel = "Transformiert";
 
@@ -347,7 +347,7 @@ namespace MoRE.Vorverarbeitung
 
             if (!Dbpg.ScripteAusführen(_scriptliste))
             {
-                Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, __transformationtext + ") > INSERT into " + ZielRasterTransformation._pggeometrietabelle.NameKomplett + " fehlgeschlagen!!!!!\r\nFehler beim Ausführen von SQL:\r\n--------------------------------------------\r\n" + string.Join("\r\n", _scriptliste) + "\r\n--------------------------------------------\r\n" + ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Last().Meldung_Text,false,true,1));
+                Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, __transformationtext + ") > INSERT into " + ZielRasterTransformation._pggeometrietabelle.NameKomplett + " fehlgeschlagen!!!!!\r\nFehler beim Ausführen von SQL:\r\n--------------------------------------------\r\n" + string.Join("\r\n", _scriptliste) + "\r\n--------------------------------------------\r\n" + Dbpg.Meldungsliste.Last().Meldung_Text,false,true,1));
                 return false;
             }
             Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false, __transformationtext + ") > INSERT into " + ZielRasterTransformation._pggeometrietabelle.NameKomplett + " erfolgreich!\r\nSQL:\r\n--------------------------------------------\r\n" + string.Join("\r\n", _scriptliste),false,true,1));
@@ -361,7 +361,7 @@ namespace MoRE.Vorverarbeitung
             string _sqlTransformation = "INSERT INTO " + _pgrastertabelle.NameKomplett + " (r, comment, id_guid) \r\n SELECT ST_Transform(( SELECT r FROM " + _pgrastertabelle.NameKomplett + " WHERE id_guid = '" + _pgrastertabelle.IdGuid + "'), " + srid_ziel.ToString() + "),\r\n  '', '" + ZielRasterTransformation._pgrastertabelle.IdGuid + "'";
             if (!Dbpg.ScriptAusführen(_sqlTransformation))
             {
-                Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, __transformationtext + " > INSERT into " + ZielRasterTransformation._pgrastertabelle.NameKomplett + " fehlgeschlagen!!!!!\r\nFehler beim Ausführen von SQL:\r\n--------------------------------------------\r\n" + string.Join("\r\n", _sqlTransformation) + "\r\n--------------------------------------------\r\n" + ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Last().Meldung_Text,false,true,1));
+                Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, __transformationtext + " > INSERT into " + ZielRasterTransformation._pgrastertabelle.NameKomplett + " fehlgeschlagen!!!!!\r\nFehler beim Ausführen von SQL:\r\n--------------------------------------------\r\n" + string.Join("\r\n", _sqlTransformation) + "\r\n--------------------------------------------\r\n" + Dbpg.Meldungsliste.Last().Meldung_Text,false,true,1));
                 return false;
             }
             Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false, __transformationtext + " > INSERT into " + ZielRasterTransformation._pgrastertabelle.NameKomplett + " erfolgreich!\r\nSQL:\r\n--------------------------------------------\r\n" + string.Join("\r\n", _scriptliste),false,true,1));
@@ -400,7 +400,7 @@ namespace MoRE.Vorverarbeitung
             if (Dbpg.ScripteAusführen(_x) == false)
             {
                 Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "6667 - Fehler beim Ausführen von Scriptes (" + __transformationtext + ")"));
-                Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                Prot.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                 return false;
             }
 
@@ -457,7 +457,7 @@ namespace MoRE.Vorverarbeitung
             }
             // The SQL template comes from the parameter store under this exact key. A missing key
             // throws KeyNotFoundException from the dictionary lookup.
-            string sql = ((SYVELIO.Datenbankfunktionen.DBAllg)this.MDB).AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Importdatenpaket > Raster > Rescale Raster"]["Wert"];
+            string sql = this.MDB.AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Importdatenpaket > Raster > Rescale Raster"]["Wert"];
             sql = sql.Replace("PH_ID_GUID_RASTER_NEU", raster_Rescaled._pgrastertabelle.IdGuid);
             sql = sql.Replace("PH_ID_GUID_RASTER_ALT", PGRasterTabelle.IdGuid);
             sql = sql.Replace("PH_COMMENT", "NeuskalierungEinzel");
@@ -470,7 +470,7 @@ namespace MoRE.Vorverarbeitung
             if (!Dbpg.ScriptAusführen(sql))
             {
                 Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "7855 - Fehler beim Ausführen eines Scriptes (" + __transformationtext + ")"));
-                Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                Prot.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                 return false;
             }
             else
@@ -487,7 +487,7 @@ namespace MoRE.Vorverarbeitung
                 List<SYVELIO.Protokollierung.Ereignis> umspeicherMeldungen;
                 Allgemein.DateiUmspeichern(tiffdateien_pgServer_lokal[0].DirectoryName, tiffdateien_pgServer_lokal[1].DirectoryName, tiffdateien_pgServer_lokal[0].Name, out umspeicherMeldungen,true);
 
-                string script = ((SYVELIO.Datenbankfunktionen.DBAllg)this.MDB).AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Datenpaket > Raster2Geom"]["Wert"];
+                string script = this.MDB.AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Datenpaket > Raster2Geom"]["Wert"];
                 script = script.Replace("PHIdGuidGeom", raster_Rescaled.PGGeometrieTabelle.IdGuid);
                 // The geometry table is filled from the rescaled raster table, which must already
                 // hold its row from the rescale script above.
@@ -495,7 +495,7 @@ namespace MoRE.Vorverarbeitung
                 Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false,script));
                 if(!Dbpg.ScriptAusführen(script))
                 {
-                    Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                    Prot.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                     Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true,"\r\n//  Funktion " + funktionsname + " nicht erfolgreich!!"));
                     return false;
                 }
@@ -509,7 +509,7 @@ namespace MoRE.Vorverarbeitung
                 if (Dbpg.ScriptAusführen(td.get_INSERT_Script()) == false)
                 {
                     Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "pgTiff - Fehler beim Schreiben des Datenformats (" + __transformationtext + ")"));
-                    Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                    Prot.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                     return false;
                 }
 
@@ -537,7 +537,7 @@ namespace MoRE.Vorverarbeitung
                 if (Dbpg.ScripteAusführen(_x) == false)
                 {
                     Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "8145 - Fehler beim Ausführen von Scriptes (" + __transformationtext + ")"));
-                    Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                    Prot.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                     return false;
                 }
 
@@ -606,14 +606,14 @@ namespace MoRE.Vorverarbeitung
                 return false;
             }
 
-            string sql = ((SYVELIO.Datenbankfunktionen.DBAllg)this.MDB).AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Datenpaket > Raster > Rasterrechner 1 Raster"]["Wert"];
+            string sql = this.MDB.AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Datenpaket > Raster > Rasterrechner 1 Raster"]["Wert"];
             sql = sql.Replace("PHFormel", formel);
             sql = sql.Replace("PHIdGuidVon", PGRasterTabelle.IdGuid);
             sql = sql.Replace("PHIdGuidNach", Zielraster.PGRasterTabelle.IdGuid);
             meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(false, sql));
             if (!Dbpg.ScriptAusführen(sql))
             {
-                meldlisteretour.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                meldlisteretour.AddRange(Dbpg.Meldungsliste);
                 meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(true,
                                              "\r\n//  Funktion " + funktionsname + " nicht erfolgreich!!"));
                 meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(true,
@@ -633,7 +633,7 @@ namespace MoRE.Vorverarbeitung
                                                                                Zielraster.Einheit);
             if (!Dbpg.ScriptAusführen(td.get_INSERT_Script()))
             {
-                meldlisteretour.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                meldlisteretour.AddRange(Dbpg.Meldungsliste);
                 meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(true, "Funktion " + funktionsname + " nicht erfolgreich; " + entstehungsvorgang + " wurde durchgeführt, Ergebnis konnte aber nicht gespeichert werden mittels\r\n " + td.get_INSERT_Script()));
                 return false;
             }
@@ -666,7 +666,7 @@ namespace MoRE.Vorverarbeitung
             if (Dbpg.ScriptAusführen(td.get_INSERT_Script()) == false)
             {
                 Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "pgTiff - Fehler beim Schreiben des Datenformats (" + entstehungsvorgang + ")"));
-                Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                Prot.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                 return false;
             }
 
@@ -678,7 +678,7 @@ namespace MoRE.Vorverarbeitung
             if (Dbpg.ScriptAusführen(td.get_INSERT_Script()) == false)
             {
                 Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Tiffdatei - Fehler beim Schreiben des Datenformats (" + entstehungsvorgang + ")"));
-                Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                Prot.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                 return false;
             }
 
@@ -698,14 +698,14 @@ namespace MoRE.Vorverarbeitung
             meldlisteretour.AddRange(_erfgmld.Meldungen);
             if (_erfgmld.Status == false) return false;
 
-            sql = ((SYVELIO.Datenbankfunktionen.DBAllg)this.MDB).AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Datenpaket > Raster2Geom"]["Wert"];
+            sql = this.MDB.AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Datenpaket > Raster2Geom"]["Wert"];
             sql = sql.Replace("PHIdGuidGeom", Zielraster.PGGeometrieTabelle.IdGuid);
             sql = sql.Replace("PHIdGuidRaster", Zielraster.PGRasterTabelle.IdGuid);
             
             meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(false, sql));
             if (!Dbpg.ScriptAusführen(sql))
             {
-                meldlisteretour.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                meldlisteretour.AddRange(Dbpg.Meldungsliste);
                 meldlisteretour.Add(new SYVELIO.Protokollierung.Ereignis(true,"\r\n//  Funktion " + funktionsname + " nicht erfolgreich!!"));
                 return false;
             }
@@ -719,7 +719,7 @@ namespace MoRE.Vorverarbeitung
             if (Dbpg.ScriptAusführen(td.get_INSERT_Script()) == false)
             {
                 Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "pgTiff - Fehler beim Schreiben des Datenformats (" + entstehungsvorgang + ")"));
-                Prot.Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                Prot.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                 return false;
             }
 
@@ -741,7 +741,7 @@ namespace MoRE.Vorverarbeitung
         internal void Raster_Werteanalyse(Pggeomtabelle gtab, string pgraster_id_guid)
         {
             Prot.Meldungsliste.Clear();
-            ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Clear();
+            Dbpg.Meldungsliste.Clear();
             Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Ü1", "Zwischenschritt - > Raster_Werteanalyse()"));
             string sql = " SELECT  \t(stats).count AS anzahl,  " +
                 "\tround((stats).sum::numeric, 3) AS summe,  " +
@@ -756,10 +756,10 @@ namespace MoRE.Vorverarbeitung
             // The query result is read back under its own name; a failed query gives an empty
             // table.
             string abfragename = "Werteanalyse_Raster " + gtab.NameKomplett + "_" + pgraster_id_guid;
-            Dictionary<string, string> werte = Dbpg.Abfrage(abfragename, sql, "anzahl") ? ((SYVELIO.Datenbankfunktionen.DBAllg)Dbpg).AbfragenDict[abfragename].Values.First() : null;
+            Dictionary<string, string> werte = Dbpg.Abfrage(abfragename, sql, "anzahl") ? Dbpg.AbfragenDict[abfragename].Values.First() : null;
             HtmlProt.BodyElemente.Append(HtmlProtokollierung.Erstelle_Tabelle("Werteanalyse / Raster " + Bezeichner, werte,Datenverzeichnis));
-            Prot.Meldungsliste.Add(((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Last());
-            Prot.Status = ((SYVELIO.Protokollierung)Dbpg).Status; 
+            Prot.Meldungsliste.Add(Dbpg.Meldungsliste.Last());
+            Prot.Status = Dbpg.Status; 
             StatusermittelnNichtschliessen();
         }
 

@@ -53,7 +53,7 @@ namespace MoRE.Vorverarbeitung
                     // The child-package query is a template from the parameter table; the
                     // placeholder PHIdGuid is replaced by this package's key before it is sent to
                     // PostGIS.
-                    string abfrage = (MDB as mdb).AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Importdatenpaket > Hole untergeordnete Datenpakete"]["Wert"];
+                    string abfrage = MDB.AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Importdatenpaket > Hole untergeordnete Datenpakete"]["Wert"];
                     abfrage = Regex.Replace(abfrage, "PHIdGuid", this.id_guid_importpaket);
                     // Abfrage stores its result in the shared AbfragenDict under the given key.
                     // The key is checked next, and the entry is removed again afterwards so a
@@ -61,9 +61,9 @@ namespace MoRE.Vorverarbeitung
                     Dbpg.Abfrage("HoleuntergeordneteDatenpaketezumImportpaket", abfrage, "id_guid");
 
                     StringBuilder imppGuid = new StringBuilder("");
-                    if ((Dbpg as DBAllg).AbfragenDict.ContainsKey("HoleuntergeordneteDatenpaketezumImportpaket"))
+                    if (Dbpg.AbfragenDict.ContainsKey("HoleuntergeordneteDatenpaketezumImportpaket"))
                     {
-                        foreach (Dictionary<string, string> drow in (Dbpg as DBAllg).AbfragenDict["HoleuntergeordneteDatenpaketezumImportpaket"].Values)
+                        foreach (Dictionary<string, string> drow in Dbpg.AbfragenDict["HoleuntergeordneteDatenpaketezumImportpaket"].Values)
                         {
                             imppGuid.Append("'" + drow["id_guid"] + "',");
                         }
@@ -73,9 +73,9 @@ namespace MoRE.Vorverarbeitung
                         // is 0 and Remove throws.
                         imppGuid = imppGuid.Remove(imppGuid.Length - 1, 1);
 
-                        (Dbpg as DBAllg).AbfragenDict.Remove((Dbpg as DBAllg).AbfragenDict.Last().Key);
+                        Dbpg.AbfragenDict.Remove(Dbpg.AbfragenDict.Last().Key);
 
-                        abfrage = (MDB as mdb).AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Datenpakete > löschen"]["Wert"];
+                        abfrage = MDB.AbfragenDict["AllgParameter"]["Vorverarbeitung > Scripte > Datenpakete > löschen"]["Wert"];
                         // The pattern PHIdGuids is replaced with the quoted, comma-separated id
                         // list, giving an SQL IN-list form such as 'a','b'. The earlier
                         // replacement of PHIdGuid only targets the first template, so the two
@@ -87,7 +87,7 @@ namespace MoRE.Vorverarbeitung
                         // the loop below.
                         Dbpg.Abfrage("LöscheImportpaketUnterstrukturSQL", abfrage, "id");
                         Dictionary<string, Dictionary<string, string>> drows;
-                        if ((Dbpg as DBAllg).AbfragenDict.TryGetValue("LöscheImportpaketUnterstrukturSQL", out drows))
+                        if (Dbpg.AbfragenDict.TryGetValue("LöscheImportpaketUnterstrukturSQL", out drows))
                         {
                             foreach (Dictionary<string, string> drow in drows.Values)
                             {
@@ -97,10 +97,10 @@ namespace MoRE.Vorverarbeitung
                                 // from the connection's Status afterwards.
                                 if (!Dbpg.ScriptAusführen(drow["loeschen"])) meldungsliste.Add(new Ereignis(true, "Kommando konnte nicht ausgeführt werden!"));
                             }
-                            (Dbpg as DBAllg).AbfragenDict.Remove((Dbpg as DBAllg).AbfragenDict.Last().Key);
+                            Dbpg.AbfragenDict.Remove(Dbpg.AbfragenDict.Last().Key);
                             // The return value reflects the logging status of the PostGIS
                             // connection, not only the statements run here.
-                            return ((SYVELIO.Protokollierung)Dbpg).Status;
+                            return Dbpg.Status;
                         }
                         else return true;
                     }
@@ -123,24 +123,24 @@ namespace MoRE.Vorverarbeitung
                 {
                     this.MDB = mDB;
                     this.Dbpg = dbpg;
-                    ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Add(new Ereignis("Ü2", "Importdatenpaket: Rastereigenschaften werden gelesen..."));
+                    Dbpg.Meldungsliste.Add(new Ereignis("Ü2", "Importdatenpaket: Rastereigenschaften werden gelesen..."));
                     // _leseparas fills AbfragenDict["Importpaketdetails"], which everything below
                     // reads via Values.First(). If it returns false, nothing after this point is
                     // safe to run.
                     if (!_leseparas(id_guid_imppaket, "Raster"))
                     {
-                        ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                        Dbpg.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                         return false;
                     }
-                    ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.AddRange(((SYVELIO.Protokollierung)Dbpg).Meldungsliste);
+                    Dbpg.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                     Dictionary<string, OracleFeld> score = new Dictionary<string, OracleFeld>();
-                    ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Add(new Ereignis("Ü2", "Ergebnis der Abfrage der Importpaketdetails"));
+                    Dbpg.Meldungsliste.Add(new Ereignis("Ü2", "Ergebnis der Abfrage der Importpaketdetails"));
                     // Only the first result row is used. Every column is wrapped in an OracleFeld
                     // so the later reads go through Wert_dereferenziert by column name. A missing
                     // column causes a KeyNotFoundException below, except inside the try blocks.
-                    foreach (KeyValuePair<string, string> kvp in ((DBAllg)Dbpg).AbfragenDict["Importpaketdetails"].Values.First())
+                    foreach (KeyValuePair<string, string> kvp in Dbpg.AbfragenDict["Importpaketdetails"].Values.First())
                     {
-                        ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Add(new Ereignis(kvp.Key + " > " + kvp.Value));
+                        Dbpg.Meldungsliste.Add(new Ereignis(kvp.Key + " > " + kvp.Value));
                         Console.WriteLine(kvp.Key + ":\t" + kvp.Value);
                         OracleFeld feld = new OracleFeld(kvp.Key, false);
                         feld.Wert_dereferenziert = kvp.Value;
@@ -148,7 +148,7 @@ namespace MoRE.Vorverarbeitung
                     }
 
                     bezeichner = score["bezeichner"].Wert_dereferenziert;
-                    id_guid_importpaket = ((DBAllg)Dbpg).AbfragenDict["Importpaketdetails"].Values.First()["id_guid"].ToString();
+                    id_guid_importpaket = Dbpg.AbfragenDict["Importpaketdetails"].Values.First()["id_guid"].ToString();
                     geobereich_name = score["geobereich_name"].Wert_dereferenziert; // Bezeichnung aus der Datenbank   
                     geobereich_kurzname = score["geobereich_kurzname"].Wert_dereferenziert;
                     raumbereich = score["raumbereich"].Wert_dereferenziert;
@@ -165,7 +165,7 @@ namespace MoRE.Vorverarbeitung
                     }
                     catch (Exception ex)
                     {
-                        ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Add(new Ereignis(true, "Auflösung Rechts- und/oder Hochachse konnte nicht gelesen werden.\r\nSind die Dimensionsattribute korrekt definiert?\r\nBitte ggf. Angaben in \r\n   Datensatz > Dimensionen > Attribute\r\nergänzen.\r\nSiehe auch Infobutton zur Tabelle.\r\n\r\n" + ex));
+                        Dbpg.Meldungsliste.Add(new Ereignis(true, "Auflösung Rechts- und/oder Hochachse konnte nicht gelesen werden.\r\nSind die Dimensionsattribute korrekt definiert?\r\nBitte ggf. Angaben in \r\n   Datensatz > Dimensionen > Attribute\r\nergänzen.\r\nSiehe auch Infobutton zur Tabelle.\r\n\r\n" + ex));
                         // Without both resolutions the package cannot be read; the message points
                         // the user to the dimension attributes.
                         return false;
@@ -216,12 +216,12 @@ namespace MoRE.Vorverarbeitung
                     // The offset is 0, so index_start and index_end are taken as stored. The
                     // offset is still logged below so the applied shift is visible.
                     int index_offset_start = 0;
-                    ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Add(new Ereignis("Ü2", "Importdatenpaket: Rastereigenschaften werden gelesen..."));
+                    Dbpg.Meldungsliste.Add(new Ereignis("Ü2", "Importdatenpaket: Rastereigenschaften werden gelesen..."));
 
                     _index_start = index_offset_start + KonvertierungDatentypen.Int32VonEvtlLeeremFeldMitFalschemDezimaltrennzeichen(score, "index_start");
                     _index_end = index_offset_start + KonvertierungDatentypen.Int32VonEvtlLeeremFeldMitFalschemDezimaltrennzeichen(score, "index_end");
 
-                    ((SYVELIO.Protokollierung)Dbpg).Meldungsliste.Add(new Ereignis(false, "Importdatenpaket: Zeitkanal: Index-Offset ist = " + index_offset_start + " gesetzt", false, true, 1));
+                    Dbpg.Meldungsliste.Add(new Ereignis(false, "Importdatenpaket: Zeitkanal: Index-Offset ist = " + index_offset_start + " gesetzt", false, true, 1));
 
                     // Hole Zeitaggregierung
                     _zeit_aggregierung_bezeichnungen = NVL(score["sampling_naming"].Wert_dereferenziert, "");

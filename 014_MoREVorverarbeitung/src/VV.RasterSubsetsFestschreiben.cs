@@ -448,7 +448,7 @@ namespace MoRE.Vorverarbeitung
 
                     // Metadaten aktualisieren
 
-                    string msg = ((SYVELIO.Datenbankfunktionen.DBAllg)this.MDB).AbfragenDict["AllgParameter"]["Vorverarbeitung > Kommentare > Datenpakete > Metadaten"]["Wert"];
+                    string msg = this.MDB.AbfragenDict["AllgParameter"]["Vorverarbeitung > Kommentare > Datenpakete > Metadaten"]["Wert"];
                     Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Ü2","Hinweis zur Ablage der Metadaten zu einem Datenpaket"));
                     Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false, msg));
 

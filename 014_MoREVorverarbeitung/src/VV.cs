@@ -279,7 +279,7 @@ namespace MoRE.Vorverarbeitung
                     _impdatr = new Raster_Importdatei(_mdb, _dbpg);
                     try
                     {
-                        _tiffExportPfadAufPGServer = ((DBAllg)_mdb).AbfragenDict["AllgParameter"]["Vorverarbeitung > Tiff > Zielpfad Dateien " + Allgemein.COSoderDALVIVAN + " > pgServer"]["Wert"];
+                        _tiffExportPfadAufPGServer = _mdb.AbfragenDict["AllgParameter"]["Vorverarbeitung > Tiff > Zielpfad Dateien " + Allgemein.COSoderDALVIVAN + " > pgServer"]["Wert"];
                     }
                     catch (Exception ex)
                     {
