@@ -160,7 +160,7 @@ namespace MoRE.Vorverarbeitung
         internal void Close()
         {
             // HierkommtderBody is the placeholder left by Rahmen for the collected body elements.
-            HtmlProt.Body.Replace("HierkommtderBody", HtmlProt.BodyElemente.ToString());
+            HtmlProt.Body.Replace(HtmlProtokollierung.Platzhalter, HtmlProt.BodyElemente.ToString());
             System.IO.File.WriteAllText(_datenverzeichnis + _bezeichner + ".html", HtmlProt.Body.ToString());
 
             _prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false, "---------------------------------------", false, true, 1));

@@ -470,7 +470,7 @@ namespace MoRE.Vorverarbeitung
 
                         // Replace on a string returns a new value and does not change Body in
                         // place. If Body is a string, the result here is dropped.
-                        HtmlProt.Body.Replace("HierkommtderBody", shapedatei.HtmlProt.BodyElemente.ToString());
+                        HtmlProt.Body.Replace(HtmlProtokollierung.Platzhalter, shapedatei.HtmlProt.BodyElemente.ToString());
                         Prot.Schreibe();
                         HtmlProt.SchreibeInDatei(Prot.Protokolldatei.DirectoryName + @"\" + Bezeichner.Replace(" ", "") + ".html");
                         shapedatei.Dbpg.VerbSchliessen();

@@ -154,7 +154,7 @@ namespace MoRE.Vorverarbeitung
 
                     }
                     Prot.Meldungsliste.AddRange(verarbeiter.Prot.Meldungsliste);
-                    HtmlProt.Body.Replace("HierkommtderBody",verarbeiter.HtmlProt.BodyElemente.ToString());
+                    HtmlProt.Body.Replace(HtmlProtokollierung.Platzhalter,verarbeiter.HtmlProt.BodyElemente.ToString());
                     Prot.Schreibe();
                     // The HTML file is named after Bezeichner with spaces removed and is placed
                     // beside the protocol file.
@@ -185,7 +185,7 @@ namespace MoRE.Vorverarbeitung
 
                     }
                     Prot.Meldungsliste.AddRange(verarbeiter.Prot.Meldungsliste);
-                    HtmlProt.Body.Replace("HierkommtderBody", verarbeiter.HtmlProt.BodyElemente.ToString());
+                    HtmlProt.Body.Replace(HtmlProtokollierung.Platzhalter, verarbeiter.HtmlProt.BodyElemente.ToString());
                     Prot.Schreibe();
                     HtmlProt.SchreibeInDatei(Prot.Protokolldatei.DirectoryName + "\\" + Bezeichner.Replace(" ", "") + ".html");
                     verarbeiter.Dbpg.VerbSchliessen();
