@@ -712,7 +712,7 @@ namespace MoRE.Vorverarbeitung
 				#region rechnen mit neuberechnung aus pg_geom_Tabelle
 				raster_dp.NummerImStapel++;
 				Raster_Datenpaket rasterDP_neu = null;
-				datacap = "_" + layerindex.ToString() + "_" + raster_dp.NummerImStapel.ToString().ToString() + "_trans_ber";
+				datacap = "_" + layerindex.ToString() + "_" + raster_dp.NummerImStapel.ToString() + "_trans_ber";
 				exportFile = new FileInfo(TiffExportPfad_pgServer + @"VV_" + t + datacap + ".tiff");
 				FileInfo[] rechnung_transformiert;
 				rechnung_transformiert = erzeugetiffdateipfad(t, datacap, exportFile);

@@ -248,7 +248,7 @@ namespace MoRE.Vorverarbeitung
             string zufallid = "";
 
             // Four characters of a new GUID, shared by every subset this call creates.
-            zufallid = Guid.NewGuid().ToString().ToString().Substring(1, 4);
+            zufallid = Guid.NewGuid().ToString().Substring(1, 4);
 
             datenbereich = ImportPaket.Variablenbereich_Raster.VariablenDesBereichs[Datenvariablenname].Bezeichner;
             geobereich = Geobereich.Name;
