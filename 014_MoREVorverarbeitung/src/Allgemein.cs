@@ -189,8 +189,7 @@ namespace MoRE.Vorverarbeitung
                     wert = wert.Replace(".", ",");
                     // Convert.ToInt32 rounds half to even, so 2.5 gives 2 and 3.5 gives 4. Values
                     // outside the Int32 range end up at 0 through the catch.
-                    int intwert = Convert.ToInt32 (Double.Parse(wert));
-                    return intwert;
+                    return Convert.ToInt32 (Double.Parse(wert));
                 }
                 catch
                 {
