@@ -148,7 +148,7 @@ namespace MoRE.Vorverarbeitung
             Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("Ü1", "Rasterimport2geom()"));
             Dbpg.Meldungsliste.Clear();
             Prot.Meldungsliste.Clear();
-            string scr = "";
+            string insertSql = "";
             Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis("-------- ToDo:\r\nHier die Daten noch schneller wegschreiben mit BULK COPY (siehe \"copyHelper\")"));
             Console.WriteLine("-----------> Rasterimport2geom: importiere in geom-Spalte von _pggeometrietabelle.IdGuid: " + _pggeometrietabelle.NameKomplett + " / Name: " + _pggeometrietabelle.NameTabelle + "\r\n bzw Namekomplett = " + _pggeometrietabelle.NameKomplett);
             Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false, "foreach (var tri in _koowert_tripleliste) ... \r\n",false,true,1));
@@ -159,16 +159,16 @@ namespace MoRE.Vorverarbeitung
                 // The comma-to-dot replacement keeps the SQL literals valid when the culture's
                 // decimal separator is a comma. Only DWert is written, so Triples built from a
                 // string or int value are inserted with 0.
-                scr = "INSERT INTO " + _pggeometrietabelle.NameKomplett +" (wert,geom,id_guid) VALUES(" + tri.DWert.ToString().Replace(",", ".") + ",ST_GeomFromText('POINT(" + tri.Rechts.ToString().Replace(",", ".") + " " + tri.Hoch.ToString().Replace(',', '.') + ")'," + srid.ToString() + "),'" + Id_Guid + "')"; ;
+                insertSql = "INSERT INTO " + _pggeometrietabelle.NameKomplett +" (wert,geom,id_guid) VALUES(" + tri.DWert.ToString().Replace(",", ".") + ",ST_GeomFromText('POINT(" + tri.Rechts.ToString().Replace(",", ".") + " " + tri.Hoch.ToString().Replace(',', '.') + ")'," + srid.ToString() + "),'" + Id_Guid + "')"; ;
                 // Only the first and last INSERT are logged, so a large point list does not flood
                 // the protocol.
                 if(_ct==0 || _ct == _koowert_tripleliste.Count - 1)
                 {
-                    Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false,scr, false, true, 2));
+                    Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(false,insertSql, false, true, 2));
                 }
                 _ct++;
 
-                __scriptliste.Add(scr);
+                __scriptliste.Add(insertSql);
 
             }
             // The GIST index is created after all inserts are queued. This is cheaper than keeping

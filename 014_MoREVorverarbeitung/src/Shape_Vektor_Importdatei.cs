@@ -93,51 +93,51 @@ namespace MoRE.Vorverarbeitung
         /// </summary>
         private List<string> Wandle_OGRFeatures_2_TagScripteSachdaten()
         {
-            List<string> scht = new List<string>();
+            List<string> tagScripte = new List<string>();
 
-            Allgemein.tag taggg;
+            Allgemein.tag neuerTag;
 
             foreach (LayerInclKooSys l in this.Layer)
             {
-                taggg = Allgemein.TagErstellen(2, 4, "", l.Id_Guid, this.ID_Guid, "Name", l.OGR_Layer.GetName());
-                scht.Add(taggg.get_InsertScriptFuerDatenpaketTags());
+                neuerTag = Allgemein.TagErstellen(2, 4, "", l.Id_Guid, this.ID_Guid, "Name", l.OGR_Layer.GetName());
+                tagScripte.Add(neuerTag.get_InsertScriptFuerDatenpaketTags());
                 foreach (KeyValuePair<string, string> md in l.Metadaten)
                 {
-                    taggg = Allgemein.TagErstellen(3, 3, "", Guid.NewGuid().ToString(), l.Id_Guid, md.Key, md.Value);
-                    scht.Add(taggg.get_InsertScriptFuerDatenpaketTags());
+                    neuerTag = Allgemein.TagErstellen(3, 3, "", Guid.NewGuid().ToString(), l.Id_Guid, md.Key, md.Value);
+                    tagScripte.Add(neuerTag.get_InsertScriptFuerDatenpaketTags());
                 }
 
                 HtmlProt.BodyElemente.Append(HtmlProtokollierung.Erstelle_Tabelle("Layer " + l.OGR_Layer.GetName(), l.Metadaten, Prot.Protokolldatei.DirectoryName));
 
                 foreach (KeyValuePair<string, Feld> f in l.Felder)
                 {
-                    taggg = Allgemein.TagErstellen(3, 5, f.Value.Datentyp, Guid.NewGuid().ToString(), l.Id_Guid, f.Value.Name, "");
-                    scht.Add(taggg.get_InsertScriptFuerDatenpaketTags());
+                    neuerTag = Allgemein.TagErstellen(3, 5, f.Value.Datentyp, Guid.NewGuid().ToString(), l.Id_Guid, f.Value.Name, "");
+                    tagScripte.Add(neuerTag.get_InsertScriptFuerDatenpaketTags());
                 }
 
                 foreach (KeyValuePair<string, SYVELIOFeature> f in l.Features)
                 {
-                    taggg = Allgemein.TagErstellen(3, 6, "", f.Value.Id_Guid, f.Value.Id_Guid_Layer, f.Value.Id_FeldName, f.Value.Id);
-                    scht.Add(taggg.get_InsertScriptFuerDatenpaketTags());
+                    neuerTag = Allgemein.TagErstellen(3, 6, "", f.Value.Id_Guid, f.Value.Id_Guid_Layer, f.Value.Id_FeldName, f.Value.Id);
+                    tagScripte.Add(neuerTag.get_InsertScriptFuerDatenpaketTags());
                     foreach (KeyValuePair<string, Feld> ftf in f.Value.Featureattribute)
                     {
-                        taggg = Allgemein.TagErstellen(4, 7, "", ftf.Value.Id_Guid, f.Value.Id_Guid, ftf.Value.Name, ftf.Value.Feldwert);
-                        scht.Add(taggg.get_InsertScriptFuerDatenpaketTags());
+                        neuerTag = Allgemein.TagErstellen(4, 7, "", ftf.Value.Id_Guid, f.Value.Id_Guid, ftf.Value.Name, ftf.Value.Feldwert);
+                        tagScripte.Add(neuerTag.get_InsertScriptFuerDatenpaketTags());
                     }
                 }
             }
             // Only the first layer's coordinate system is recorded for the whole file. Single
             // quotes are doubled so the Proj4 text stays inside the SQL string literal, and a
             // missing Proj4 text is stored as an empty string.
-            scht.Add("UPDATE vv_daten.t_imp_dateien SET quell_spatialref_proj4 = '" + (this.Layer.First().KooSys.Proj4Text ?? "").Replace("'", "''") + "' WHERE Id_guid = '" + this.ID_Guid + "'");
+            tagScripte.Add("UPDATE vv_daten.t_imp_dateien SET quell_spatialref_proj4 = '" + (this.Layer.First().KooSys.Proj4Text ?? "").Replace("'", "''") + "' WHERE Id_guid = '" + this.ID_Guid + "'");
 
             if (SYVELIO.Allgemein.NVL(this.Layer.First().KooSys.SRID.ToString(), "") != "")
             {
-                scht.Add("UPDATE vv_daten.t_imp_dateien SET srid = '" + this.Layer.First().KooSys.SRID.ToString() + "' WHERE id_guid = '" + this.ID_Guid + "' ");
+                tagScripte.Add("UPDATE vv_daten.t_imp_dateien SET srid = '" + this.Layer.First().KooSys.SRID.ToString() + "' WHERE id_guid = '" + this.ID_Guid + "' ");
             }
 
-            scht.AddRange(this.Layer.First().KooSys.VerknüpfenUndDefinitionNeuAnlegenWennNichtExistent(this.ID_Guid, MDB, Dbpg, "Proj4Text", this.Layer.First().KooSys.SRID.ToString(), this.Layer.First().KooSys.Proj4Text));
-            return scht;
+            tagScripte.AddRange(this.Layer.First().KooSys.VerknüpfenUndDefinitionNeuAnlegenWennNichtExistent(this.ID_Guid, MDB, Dbpg, "Proj4Text", this.Layer.First().KooSys.SRID.ToString(), this.Layer.First().KooSys.Proj4Text));
+            return tagScripte;
         }
 
 
@@ -158,18 +158,18 @@ namespace MoRE.Vorverarbeitung
 
         internal Pggeomtabelle MakeValid(Pggeomtabelle ZuValidierendeGeometrietabelle, Pggeomtabelle ValidierteGeoTabelle)
         {
-            List<string> scl = new List<string>();
+            List<string> sqlBefehle = new List<string>();
             string tablname = ValidierteGeoTabelle.NameSchema + "." + ValidierteGeoTabelle.NameTabelle;
-            scl.Add("DROP TABLE IF EXISTS " + tablname);
-            scl.Add("CREATE TABLE " + tablname + " AS TABLE " + ZuValidierendeGeometrietabelle.NameSchema + "." + ZuValidierendeGeometrietabelle.NameTabelle);
+            sqlBefehle.Add("DROP TABLE IF EXISTS " + tablname);
+            sqlBefehle.Add("CREATE TABLE " + tablname + " AS TABLE " + ZuValidierendeGeometrietabelle.NameSchema + "." + ZuValidierendeGeometrietabelle.NameTabelle);
 
             // Only invalid geometries are replaced. Rows are matched back through the column
             // "wert", so that column has to identify each row. Rows with a duplicate "wert" would
             // all receive a validated geometry from one of the matches.
-            scl.Add($"UPDATE {tablname} av  SET geom = subquery.validiert  FROM   (  	SELECT ST_MakeValid(a.geom) AS validiert, wert  	FROM {tablname} a  	WHERE ST_IsValid(a.geom) = false  ) AS subquery  WHERE av.wert=subquery.wert ");
+            sqlBefehle.Add($"UPDATE {tablname} av  SET geom = subquery.validiert  FROM   (  	SELECT ST_MakeValid(a.geom) AS validiert, wert  	FROM {tablname} a  	WHERE ST_IsValid(a.geom) = false  ) AS subquery  WHERE av.wert=subquery.wert ");
 
-            Dbpg.ScripteAusführen(scl);
-            scl.Clear();
+            Dbpg.ScripteAusführen(sqlBefehle);
+            sqlBefehle.Clear();
             return ValidierteGeoTabelle;
         }
 
@@ -211,8 +211,8 @@ namespace MoRE.Vorverarbeitung
             // so a renamed layer stops the subset with an exception. Because Öffnen appends to the
             // layer list, the last match by name, the one just opened, is the one used.
             int idx_lyr = this.Layer.IndexOf(this.Layer.Where(x => x.OGR_Layer.GetName() == this.ImportPaket.layername).Last());
-            string sdf = this.ImportPaket.feldbereich_sql;
-            if (SYVELIO.Allgemein.NVL(sdf, "").Trim() != "")
+            string feldbereichSql = this.ImportPaket.feldbereich_sql;
+            if (SYVELIO.Allgemein.NVL(feldbereichSql, "").Trim() != "")
             {
                 // GetFeatureCount(1) forces OGR to count the features even when that is slow, so
                 // the logged numbers are exact.
@@ -223,7 +223,7 @@ namespace MoRE.Vorverarbeitung
                 {
                     // An invalid SQL filter throws here. The subset then stops and returns false
                     // with the filter text logged.
-                    this.Layer[idx_lyr].OGR_Layer.SetAttributeFilter(sdf);
+                    this.Layer[idx_lyr].OGR_Layer.SetAttributeFilter(feldbereichSql);
                 }
                 catch (Exception e)
                 {
@@ -233,7 +233,7 @@ namespace MoRE.Vorverarbeitung
                 }
 
 
-                Prot.Meldungsliste.Add(new Ereignis("Feature-Filter wird angewendet:             " + (sdf)));
+                Prot.Meldungsliste.Add(new Ereignis("Feature-Filter wird angewendet:             " + (feldbereichSql)));
                 fccount = Convert.ToInt32(this.Layer[idx_lyr].OGR_Layer.GetFeatureCount(1));
                 Prot.Meldungsliste.Add(new Ereignis("Anzahl der Features im gefilterten Layer:   " + fccount.ToString()));
                 fccount = Convert.ToInt32(this.Layer[idx_lyr].OGR_Layer.GetFeatureCount(1));
@@ -247,7 +247,7 @@ namespace MoRE.Vorverarbeitung
                 }
 
                 Allgemein.tag t = Allgemein.TagErstellen(1, 10, "", Guid.NewGuid().ToString(), erg.Id_Guid, "Methode", "Filter Featureattribute");
-                t.sortierung = 2; t.p2name = "Filtername"; t.p2wert = this.ImportPaket.feldbereich_name; t.p3name = "Filterdefinition"; t.p3wert = sdf;
+                t.sortierung = 2; t.p2name = "Filtername"; t.p2wert = this.ImportPaket.feldbereich_name; t.p3name = "Filterdefinition"; t.p3wert = feldbereichSql;
                 t.get_InsertScriptFuerDatenpaketTags();
                 Dbpg.ScriptAusführen(t.get_InsertScriptFuerDatenpaketTags());
             }
@@ -358,21 +358,21 @@ namespace MoRE.Vorverarbeitung
             // fails, its messages come back in evListe.
             if (Allgemein.t_datenpakete_neuerDS_und_t_datenpakete_abfolge_neueVerknüpfung(this.ImportPaket.bezeichner, "v", this.ImportPaket.get_SRID_final().ToString(), Ausgabepfad, new List<string>() { erg.Id_Guid }, new List<string>() { this.ImportPaket.id_guid_importpaket }, MDB, Dbpg, out evListe))
             {
-                List<string> scls;
-                scls = new List<string>();
+                List<string> insertScripte;
+                insertScripte = new List<string>();
                 foreach (KeyValuePair<string, Allgemein.Tabelle_oder_Datei> k in erg.Datenformate)
                 {
                     // The logged script is taken before set_tabellen_sql runs, so it may differ
                     // from the one executed below.
                     Prot.Meldungsliste.Add(new Ereignis(false, k.Key + "\r\n  " + k.Value.get_INSERT_Script()));
                     k.Value.set_tabellen_sql();
-                    scls.Add(k.Value.get_INSERT_Script());
+                    insertScripte.Add(k.Value.get_INSERT_Script());
                 }
                 // The error message shows only the last script in the list, even if an earlier one
                 // failed.
-                if (!Dbpg.ScripteAusführen(scls))
+                if (!Dbpg.ScripteAusführen(insertScripte))
                 {
-                    Prot.Meldungsliste.Add(new Ereignis(true, "3915 - Fehler Ausführen von Scripte (zB " + scls.Last() + "/Layer " + idx_lyr.ToString()));
+                    Prot.Meldungsliste.Add(new Ereignis(true, "3915 - Fehler Ausführen von Scripte (zB " + insertScripte.Last() + "/Layer " + idx_lyr.ToString()));
                     Prot.Meldungsliste.AddRange(Dbpg.Meldungsliste);
                     return false;
                 }

@@ -46,7 +46,7 @@ namespace MoRE.Vorverarbeitung
         }       
         internal bool LeseAttributeAusTags_ACHTUNGNICHTMEHRVERWENDETWARUMNICHT(postgres dbpg)
         {
-            var neudata = from n in dbpg.Abfragen["Variablen"].Rows.Cast<DataRow>()
+            var variablenZeilen = from n in dbpg.Abfragen["Variablen"].Rows.Cast<DataRow>()
                           select new
                           {
                               variable = n["variable"],
@@ -58,16 +58,16 @@ namespace MoRE.Vorverarbeitung
                           };
             // Ordinal, case-sensitive match against Name. A DBNull variable becomes an empty
             // string.
-            var neudata2=neudata.Where(x => x.variable.ToString() == Name);
-            var neudata3=neudata2.Select(x=> new {p1name=x.p1name,einheit=x.einheit,p1wert=x.p1wert,datentyp=x.datentyp});
-            var neudata4=neudata3.Where(x => x.p1name.ToString() == "Füllwert");
+            var zeilenDerVariable=variablenZeilen.Where(x => x.variable.ToString() == Name);
+            var attributeDerVariable=zeilenDerVariable.Select(x=> new {p1name=x.p1name,einheit=x.einheit,p1wert=x.p1wert,datentyp=x.datentyp});
+            var fuellwertZeilen=attributeDerVariable.Where(x => x.p1name.ToString() == "Füllwert");
             
             // First throws InvalidOperationException when no row's variable equals Name. Only the
             // first matching row supplies the id.
-            Id_Guid = neudata2.First().id_upper.ToString();
+            Id_Guid = zeilenDerVariable.First().id_upper.ToString();
             // First throws InvalidOperationException when no matching row has p1name "Füllwert".
             // Convert.ToInt32 throws on a DBNull, non-numeric or out-of-range p1wert.
-            AttributListeAusTags.Füllwert =Convert.ToInt32( neudata4.First().p1wert);
+            AttributListeAusTags.Füllwert =Convert.ToInt32( fuellwertZeilen.First().p1wert);
 
             // Always true; failures surface as exceptions instead.
             return true;
