@@ -256,13 +256,12 @@ namespace MoRE.Vorverarbeitung
                 Prot.Meldungsliste.Add(new Ereignis(true, "Es wurde kein Feature-Filter angewendet.\r\nAlle Elemente werden weiterverarbeitet..."));
             }
 
-            string sdf2 = this.ImportPaket.geobereich_kurzname;
             if (SYVELIO.Allgemein.NVL(this.ImportPaket.geobereich_kurzname, "").Trim() != "")
             {
                 Prot.Meldungsliste.Add(new Ereignis("Anzahl der Features im Feature-gefilterten-Layer:     " + this.Layer[idx_lyr].OGR_Layer.GetFeatureCount(1).ToString()));
                 Envelope ex = new Envelope();
 
-                int waab = this.Layer[idx_lyr].OGR_Layer.GetExtent(ex, 1);
+                this.Layer[idx_lyr].OGR_Layer.GetExtent(ex, 1);
 
                 Prot.Meldungsliste.Add(new Ereignis("Umrechteck des Layers (Original oder Featuregefiltert??): \r\nMinX:  " + ex.MinX.ToString() + "\r\nMaxX:  " + ex.MaxX.ToString() + "\r\nMinY:  " + ex.MinY.ToString() + "\r\nMaxY:  " + ex.MaxY.ToString()));
                 Prot.Meldungsliste.Add(new Ereignis("neues Umrechteck: \r\nMinX:  " + this.ImportPaket._von_rechts.ToString() + "\r\nMaxX:  " + this.ImportPaket._bis_rechts.ToString() + "\r\nMinY:  " + this.ImportPaket._von_hoch.ToString() + "\r\nMaxY:  " + this.ImportPaket._bis_hoch.ToString()));
