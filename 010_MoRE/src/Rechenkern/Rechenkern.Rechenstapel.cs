@@ -126,47 +126,47 @@ namespace MoRE.Rechenkern
       // reader.
       while(m_DB.Reader.Read())
       {
-        var RechennwegInfoTemp = new RechenwegInfo();
+        var RechenwegInfoTemp = new RechenwegInfo();
 
-        RechennwegInfoTemp.RechenstapelName = RechenstapelName;
-        RechennwegInfoTemp.Id_Rechenweg = m_DB.Reader["id_rechenweg"].ToString();
-        RechennwegInfoTemp.Id_RechenstapelAlsSchritt = m_DB.Reader["id_rechenstapel_als_schritt"].ToString();
-        RechennwegInfoTemp.Thema = m_DB.Reader["Thema"].ToString().Trim();
-        RechennwegInfoTemp.Stoffgruppe = m_DB.Reader["Stoffgruppe"].ToString().Trim();
-        RechennwegInfoTemp.Variante = m_DB.Reader["Variante"].ToString().Trim();
+        RechenwegInfoTemp.RechenstapelName = RechenstapelName;
+        RechenwegInfoTemp.Id_Rechenweg = m_DB.Reader["id_rechenweg"].ToString();
+        RechenwegInfoTemp.Id_RechenstapelAlsSchritt = m_DB.Reader["id_rechenstapel_als_schritt"].ToString();
+        RechenwegInfoTemp.Thema = m_DB.Reader["Thema"].ToString().Trim();
+        RechenwegInfoTemp.Stoffgruppe = m_DB.Reader["Stoffgruppe"].ToString().Trim();
+        RechenwegInfoTemp.Variante = m_DB.Reader["Variante"].ToString().Trim();
 
-        RechenwegeTemp.Add(RechennwegInfoTemp);
+        RechenwegeTemp.Add(RechenwegInfoTemp);
 
         // nur die "Spitze" eines Rechenwegs interessiert uns. Tiefergelegene results werden bei der FormelVariablen 
         // gefiltert
-        if(RechennwegInfoTemp.Stoffgruppe != "" && !VerwendeteStoffgruppen.ContainsKey(RechennwegInfoTemp.Stoffgruppe))
-          VerwendeteStoffgruppen[RechennwegInfoTemp.Stoffgruppe] = true;
+        if(RechenwegInfoTemp.Stoffgruppe != "" && !VerwendeteStoffgruppen.ContainsKey(RechenwegInfoTemp.Stoffgruppe))
+          VerwendeteStoffgruppen[RechenwegInfoTemp.Stoffgruppe] = true;
 
         // falls der Rechenstapel unverzweigt ist
-        if(RechennwegInfoTemp.Stoffgruppe != "" && !m_StoffgruppenVerwendet.Contains(RechennwegInfoTemp.Stoffgruppe))
-          m_StoffgruppenVerwendet.Add(RechennwegInfoTemp.Stoffgruppe);
+        if(RechenwegInfoTemp.Stoffgruppe != "" && !m_StoffgruppenVerwendet.Contains(RechenwegInfoTemp.Stoffgruppe))
+          m_StoffgruppenVerwendet.Add(RechenwegInfoTemp.Stoffgruppe);
       }
       m_DB.Reader.Close();
 
       // A row has either a route id or the id of a stack used as a step. Routes are added
       // directly, while stack steps are expanded recursively with Stufe+1. A row with neither id
       // is dropped.
-      foreach(var RechennwegInfoTemp in RechenwegeTemp)
+      foreach(var RechenwegInfoTemp in RechenwegeTemp)
       {
-        if(!string.IsNullOrEmpty(RechennwegInfoTemp.Id_Rechenweg))
-          m_Rechenwege.Add(RechennwegInfoTemp);
-        else if(!string.IsNullOrEmpty(RechennwegInfoTemp.Id_RechenstapelAlsSchritt))
+        if(!string.IsNullOrEmpty(RechenwegInfoTemp.Id_Rechenweg))
+          m_Rechenwege.Add(RechenwegInfoTemp);
+        else if(!string.IsNullOrEmpty(RechenwegInfoTemp.Id_RechenstapelAlsSchritt))
         {
           if(!m_fgBilanzzeitraum)
           {
             // Nested stacks only append to m_Rechenwege, since clearing happens only at Stufe 1. A
             // stack that contains itself recurses until the stack overflows, because no visited
             // set is kept.
-            if(!InitRechenstapel("", RechennwegInfoTemp.Id_RechenstapelAlsSchritt, Stufe+1))
+            if(!InitRechenstapel("", RechenwegInfoTemp.Id_RechenstapelAlsSchritt, Stufe+1))
               return false;
           }
           else
-            m_BilanzzeitraumRechenstapelId = Convert.ToInt16(RechennwegInfoTemp.Id_RechenstapelAlsSchritt);
+            m_BilanzzeitraumRechenstapelId = Convert.ToInt16(RechenwegInfoTemp.Id_RechenstapelAlsSchritt);
         }
       }
 
