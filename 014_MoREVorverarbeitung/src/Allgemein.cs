@@ -525,7 +525,7 @@ namespace MoRE.Vorverarbeitung
             /// throw. The parameters regel_ungueltige_werte and ungueltiger_wert do not affect the
             /// result.
             /// </summary>
-            internal static double AgggregiereListenwerte(List<double> t_array_temp, string aggregierungsmethode
+            internal static double AggregiereListenwerte(List<double> t_array_temp, string aggregierungsmethode
                                      , string regel_ungueltige_werte, double ungueltiger_wert)
             {
 

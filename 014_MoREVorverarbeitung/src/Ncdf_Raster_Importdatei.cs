@@ -339,7 +339,7 @@ namespace MoRE.Vorverarbeitung
 
                             // Aggregiere den Variablenwert an der stelle (Pixel) über die Zeit (aggregierung) mit der Vorschriftt der Aggregierungsmethode
                             // Aber: Behandle alternativ die ungültigen Werte je nach regel_ungueltige_werte und setze für ungültig einen Feststellwert: ungültigerwert
-                            varwert = Allgemein.Berechnung.AgggregiereListenwerte(datenpunkteOhneNulldaten, BereichDerDimension.Value.aggregierungsmethode, BereichDerDimension.Value.regel_ungueltige_werte, ungültigerwert);
+                            varwert = Allgemein.Berechnung.AggregiereListenwerte(datenpunkteOhneNulldaten, BereichDerDimension.Value.aggregierungsmethode, BereichDerDimension.Value.regel_ungueltige_werte, ungültigerwert);
                             // -99991 is the aggregation's failure value. Any other result,
                             // including the ungültigerwert substitute, is stored as a pixel value.
                             if (varwert == -99991)
