@@ -8,8 +8,8 @@ using Xunit;
 namespace Tests.Start
 {
     /// <summary>
-    /// Schreibschritte des App-Exports (AppExport.10.cs) in die App-Datenbank: Formular der Tabelle, Auswahlwerte,
-    /// Objektdaten und externe Dateien landen in den Tabellen, die AppExport.4.cs anlegt.
+    /// Schreibschritte des App-Exports (AppExport.Schreiben.cs) in die App-Datenbank: Formular der Tabelle, Auswahlwerte,
+    /// Objektdaten und externe Dateien landen in den Tabellen, die AppExport.TabellenAnlegen.cs anlegt.
     /// </summary>
     public class AppExportSchreibenTests : IDisposable
     {

@@ -7,7 +7,7 @@ using SYVELIO;
 namespace syneVo
 {
     /// <summary>
-    /// Die Schreibschritte des App-Exports: jede Methode füllt eine der in AppExport.4.cs
+    /// Die Schreibschritte des App-Exports: jede Methode füllt eine der in AppExport.TabellenAnlegen.cs
     /// angelegten Tabellen der App-Datenbank aus den Listen, die die Lese-Methoden
     /// (UDVObjekteLesen, UDVFeldInfoLesen, UDVFeldbedingungenLesen, UDVHierarchienLesen,
     /// UDVDatenLesen, ExterneDateienLesen) und UDVTabellenInfoLesen gefüllt haben.
