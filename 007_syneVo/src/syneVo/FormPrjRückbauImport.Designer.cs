@@ -195,7 +195,7 @@ namespace syneVo
         #endregion
 
         /// <summary>
-        /// Main.cs uses these images by index: 1 and 2 for a collapsed and expanded property, 13
+        /// FormPrjRückbauImport.cs uses these images by index: 1 and 2 for a collapsed and expanded property, 13
         /// for a building, 14 for a checked-out one. Inserting or reordering images shifts them.
         /// </summary>
         private System.Windows.Forms.ImageList ImageListBaumStruktur;
