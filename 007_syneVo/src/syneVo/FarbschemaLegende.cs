@@ -370,9 +370,9 @@ namespace syneVo
             }
 
             //Sicherung der Darstellungsvariablen für eine korrekte Feld zu Feld Darstellung
-            var GrenzeBStanSaf = breiteExB;
-            var GrenzeAStanSaf = breiteExA;
-            var BedStanSaf = breiteBED;
+            var breiteExBGesichert = breiteExB;
+            var breiteExAGesichert = breiteExA;
+            var breiteBEDGesichert = breiteBED;
 
             //Definieren der Fenstertitelbreite
             breiteTitel += System.Windows.Forms.SystemInformation.MinimumWindowSize.Width + m_frmLegende.Icon.Width + System.Windows.Forms.SystemInformation.CaptionButtonSize.Width + 15;
@@ -392,17 +392,17 @@ namespace syneVo
             for (int f = 0; f < StandardSchemata.Count; f++)
             {
                 //Formatierung des GroupBox
-                breiteExB = GrenzeBStanSaf;
-                breiteExA = GrenzeAStanSaf;
-                breiteBED = BedStanSaf;
+                breiteExB = breiteExBGesichert;
+                breiteExA = breiteExAGesichert;
+                breiteBED = breiteBEDGesichert;
                 // Spare width is split evenly between the value column and the marker column. The
                 // division is done on integers before the result is stored in the double. For
                 // example, 300 - 190 = 110 gives 55 each.
                 if (breiteInhalt > (2 * Abstand_A) + breiteBED + breiteExB + BreiteFarbbox)
                 {
-                    double Local = (breiteInhalt - ((2 * Abstand_A) + breiteBED + breiteExB + BreiteFarbbox)) / 2;
-                    breiteBED += (int)Local;
-                    breiteExB += (int)Local;
+                    double Zuschlag = (breiteInhalt - ((2 * Abstand_A) + breiteBED + breiteExB + BreiteFarbbox)) / 2;
+                    breiteBED += (int)Zuschlag;
+                    breiteExB += (int)Zuschlag;
                 }
 
                 // A standard box is only finished when the SchemaId changes or at the last entry.
@@ -668,9 +668,9 @@ namespace syneVo
                             }
                         }
 
-                        breiteExB = GrenzeBStanSaf;
-                        breiteExA = GrenzeAStanSaf;
-                        breiteBED = BedStanSaf;
+                        breiteExB = breiteExBGesichert;
+                        breiteExA = breiteExAGesichert;
+                        breiteBED = breiteBEDGesichert;
                         // The flags here are worked out for this scheme only, unlike the widths,
                         // which come from all schemes.
                         if (BoolText & BoolOben)
@@ -680,18 +680,18 @@ namespace syneVo
                                 // The spare width is divided by 4 because a two-bound row contains
                                 // ExA and ExB twice each. For example, 100 spare gives 25, and the
                                 // row grows by exactly 100.
-                                double Local = (breiteInhalt - ((2 * Abstand_A) + (2 * breiteExA) + (2 * breiteExB) + BreiteFarbbox)) / 4;
-                                breiteExA += (int)Local;
-                                breiteExB += (int)Local;
+                                double Zuschlag = (breiteInhalt - ((2 * Abstand_A) + (2 * breiteExA) + (2 * breiteExB) + BreiteFarbbox)) / 4;
+                                breiteExA += (int)Zuschlag;
+                                breiteExB += (int)Zuschlag;
                             }
                         }
                         else
                         {
                             if (breiteInhalt > (2 * Abstand_A) + breiteBED + breiteExB + BreiteFarbbox)
                             {
-                                double Local = (breiteInhalt - ((2 * Abstand_A) + breiteBED + breiteExB + BreiteFarbbox)) / 2;
-                                breiteBED += (int)Local;
-                                breiteExB += (int)Local;
+                                double Zuschlag = (breiteInhalt - ((2 * Abstand_A) + breiteBED + breiteExB + BreiteFarbbox)) / 2;
+                                breiteBED += (int)Zuschlag;
+                                breiteExB += (int)Zuschlag;
                             }
                         }
 
@@ -963,29 +963,29 @@ namespace syneVo
         {
             string Gruppe = "";
             List<FarbschemaInfoListe> Gruppen = new List<FarbschemaInfoListe>();
-            List<FarbschemaInfo> Sassi = new List<FarbschemaInfo>();
+            List<FarbschemaInfo> GruppenEintraege = new List<FarbschemaInfo>();
             for (int f = 0; f < Liste.Count; f++)
             {
                 if (f > 0)
                 {
                     if (Liste[f].m_SchemaId == Liste[f - 1].m_SchemaId)
                     {
-                        Sassi.Add(Liste[f]);
+                        GruppenEintraege.Add(Liste[f]);
                     }
                     else
                     {
                         // A change of SchemaId closes the collected group and starts a new one
                         // with the current entry.
                         Gruppe = "";
-                        for (int f2 = 0; f2 < Sassi.Count; f2++)
+                        for (int f2 = 0; f2 < GruppenEintraege.Count; f2++)
                         {
                             if (f2 == 0)
                             {
-                                Gruppe = !string.IsNullOrWhiteSpace(Sassi[f2].m_FeldAlias) ? Sassi[f2].m_FeldAlias : Sassi[f2].m_FeldName;
+                                Gruppe = !string.IsNullOrWhiteSpace(GruppenEintraege[f2].m_FeldAlias) ? GruppenEintraege[f2].m_FeldAlias : GruppenEintraege[f2].m_FeldName;
                             }
                             else
                             {
-                                Gruppe = Gruppe + (!string.IsNullOrWhiteSpace(Sassi[f2].m_FeldAlias) ? " | " + Sassi[f2].m_FeldAlias : " | " + Sassi[f2].m_FeldName);
+                                Gruppe = Gruppe + (!string.IsNullOrWhiteSpace(GruppenEintraege[f2].m_FeldAlias) ? " | " + GruppenEintraege[f2].m_FeldAlias : " | " + GruppenEintraege[f2].m_FeldName);
                             }
                         }
 
@@ -995,7 +995,7 @@ namespace syneVo
                             m_Liste = new List<FarbschemaInfo>()
                         };
 
-                        foreach (FarbschemaInfo Schema in Sassi)
+                        foreach (FarbschemaInfo Schema in GruppenEintraege)
                         {
                             // Only these eight fields are carried into the copy; other fields keep
                             // their defaults.
@@ -1015,27 +1015,27 @@ namespace syneVo
 
                         Gruppen.Add(Punkt);
 
-                        Sassi.Clear();
-                        Sassi.Add(Liste[f]);
+                        GruppenEintraege.Clear();
+                        GruppenEintraege.Add(Liste[f]);
                     }
                 }
                 else
                 {
-                    Sassi.Add(Liste[f]);
+                    GruppenEintraege.Add(Liste[f]);
                 }
             }
             // The last group has no following change to close it, so it is closed here. An empty
             // input adds a group with no entries and yields an empty list.
             Gruppe = "";
-            for (int f2 = 0; f2 < Sassi.Count; f2++)
+            for (int f2 = 0; f2 < GruppenEintraege.Count; f2++)
             {
                 if (f2 == 0)
                 {
-                    Gruppe = !string.IsNullOrWhiteSpace(Sassi[f2].m_FeldAlias) ? Sassi[f2].m_FeldAlias : Sassi[f2].m_FeldName;
+                    Gruppe = !string.IsNullOrWhiteSpace(GruppenEintraege[f2].m_FeldAlias) ? GruppenEintraege[f2].m_FeldAlias : GruppenEintraege[f2].m_FeldName;
                 }
                 else
                 {
-                    Gruppe = Gruppe + (!string.IsNullOrWhiteSpace(Sassi[f2].m_FeldAlias) ? " | " + Sassi[f2].m_FeldAlias : " | " + Sassi[f2].m_FeldName);
+                    Gruppe = Gruppe + (!string.IsNullOrWhiteSpace(GruppenEintraege[f2].m_FeldAlias) ? " | " + GruppenEintraege[f2].m_FeldAlias : " | " + GruppenEintraege[f2].m_FeldName);
                 }
             }
 
@@ -1045,7 +1045,7 @@ namespace syneVo
                 m_Liste = new List<FarbschemaInfo>()
             };
 
-            foreach (FarbschemaInfo Schema in Sassi)
+            foreach (FarbschemaInfo Schema in GruppenEintraege)
             {
                 FarbschemaInfo Exponat = new FarbschemaInfo
                 {
@@ -1064,13 +1064,13 @@ namespace syneVo
 
             // OrderBy keeps equal labels in their input order, and the entries within a group keep
             // their order.
-            List<FarbschemaInfoListe> UelleWuell = Gruppen.OrderBy(x => x.m_Bezeichnung).ToList();
+            List<FarbschemaInfoListe> SortierteGruppen = Gruppen.OrderBy(x => x.m_Bezeichnung).ToList();
 
-            var Saf = new List<FarbschemaInfo>();
+            var Ergebnis = new List<FarbschemaInfo>();
 
-            foreach (FarbschemaInfoListe Ufer in UelleWuell)
+            foreach (FarbschemaInfoListe SortierteGruppe in SortierteGruppen)
             {
-                foreach (FarbschemaInfo Out in Ufer.m_Liste)
+                foreach (FarbschemaInfo Out in SortierteGruppe.m_Liste)
                 {
                     FarbschemaInfo Exponat = new FarbschemaInfo
                     {
@@ -1083,10 +1083,10 @@ namespace syneVo
                         m_TabellenId = Out.m_TabellenId,
                         m_TabellenTitel = Out.m_TabellenTitel
                     };
-                    Saf.Add(Exponat);
+                    Ergebnis.Add(Exponat);
                 }
             }
-            return Saf;
+            return Ergebnis;
         }
         /// <summary>
         /// Liste is replaced by the non-standard entries, while standard entries are appended to
@@ -1094,7 +1094,7 @@ namespace syneVo
         /// </summary>
         public bool StandardListe(ref List<FarbschemaInfo> Liste, ref List<FarbschemaInfo> StandardListe)
         {
-            var Saf = new List<FarbschemaInfo>();
+            var NichtStandard = new List<FarbschemaInfo>();
             //Gruppiert die Tabellen
             foreach (FarbschemaInfo Info in Liste)
             {
@@ -1104,10 +1104,10 @@ namespace syneVo
                 }
                 else
                 {
-                    Saf.Add(Info);
+                    NichtStandard.Add(Info);
                 }
             }
-            Liste = Saf;
+            Liste = NichtStandard;
             return true;
         }
 
