@@ -35,7 +35,7 @@ namespace syneVo
                 m_ObjektlisteGesamt = new List<UDVObjekt>();
 
             // Objekttypen der Tabellenkonfiguration holen
-            List<string> OjektTypen = new List<string>();
+            List<string> ObjektTypen = new List<string>();
             string sql = string.Format("SELECT DISTINCT App_ObjektTyp FROM T_Sachdaten_Tabellen WHERE Id IN ('{0}') ORDER BY 1", (t.m_TabellenId ?? "").Replace("'", "''"));
 
             if (!m_DBPara.SQLAbfrage(sql))
@@ -54,14 +54,14 @@ namespace syneVo
                 {
                     while (m_DBPara.Reader.Read())
                     {
-                        OjektTypen.Add(m_DBPara.Reader["App_ObjektTyp"].ToString().Trim());
+                        ObjektTypen.Add(m_DBPara.Reader["App_ObjektTyp"].ToString().Trim());
                     }
                 }
             }
             m_DBPara.Reader.Close();
 
             // Objekt-SQLs einlesen
-            List<ObjektSQL> OjektliSQLs1 = new List<ObjektSQL>();
+            List<ObjektSQL> ObjektSQLs = new List<ObjektSQL>();
             sql = string.Format("SELECT * FROM T_Vwg_AppObjekte", new object[] { });
 
             if (!m_DBPara.SQLAbfrage(sql))
@@ -96,10 +96,10 @@ namespace syneVo
                 dat.m_Datenquelle = li.m_Datenquelle;
                 li.m_DatenSQLs.Add(dat);
 
-                foreach (string ObjTyp in OjektTypen)
+                foreach (string ObjTyp in ObjektTypen)
                 {
                     if (m_DBPara.Reader["ObjektTyp"].ToString().Trim() == ObjTyp)
-                        OjektliSQLs1.Add(li);
+                        ObjektSQLs.Add(li);
                 }
             }
             if (m_DBPara.Reader != null) m_DBPara.Reader.Close();
@@ -108,7 +108,7 @@ namespace syneVo
             // Gesamt-Objektliste auffüllen
             try
             {
-                foreach (ObjektSQL obj in OjektliSQLs1)
+                foreach (ObjektSQL obj in ObjektSQLs)
                 {
                     // Objekte einlesen
                     bool fgObjektTypVorhanden = false;
@@ -212,7 +212,7 @@ namespace syneVo
                         if (string.IsNullOrWhiteSpace(Obj.m_ObjektNummer))
                             Obj.m_ObjektNummer = Obj.m_ObjektName;
 
-                        foreach (string ObjTyp in OjektTypen)
+                        foreach (string ObjTyp in ObjektTypen)
                         {
                             if (Obj.m_ObjektTyp == ObjTyp)
                             {

@@ -101,17 +101,17 @@ namespace syneVo
                 for (int idx = Zähler - 1; idx >= 1; idx--)
                 {
                     strAlias = string.Format("^Stufe{0}", idx);
-                    string wirdIegspalteib = m_FormHaupt.m_MapHierStufen[idx].AlsTextFuerSql();
+                    string stufenWert = m_FormHaupt.m_MapHierStufen[idx].AlsTextFuerSql();
                     // An empty value turns "= ^StufeN" into IS NULL, since = NULL matches no row
                     // in SQL; any other occurrence, with optional quotes, becomes NULL.
-                    if (string.IsNullOrEmpty(wirdIegspalteib))
+                    if (string.IsNullOrEmpty(stufenWert))
                     {
                         strSql = Regex.Replace(strSql, "=\\s*'?\\" + strAlias + "'?", "IS NULL");
                         strSql = Regex.Replace(strSql, "'?\\" + strAlias + "'?", "NULL");
                     }
                     else
                     {
-                        strSql = strSql.Replace(strAlias, wirdIegspalteib);
+                        strSql = strSql.Replace(strAlias, stufenWert);
                     }
                 }
 
@@ -205,15 +205,15 @@ namespace syneVo
                     for (int idx = Zähler - 1; idx >= 1; idx--)
                     {
                         strAlias = string.Format("^Stufe{0}", idx);
-                        string wirdIegspalteib = m_FormHaupt.m_MapHierStufen[idx].AlsTextFuerSql();
-                        if (string.IsNullOrEmpty(wirdIegspalteib))
+                        string stufenWert = m_FormHaupt.m_MapHierStufen[idx].AlsTextFuerSql();
+                        if (string.IsNullOrEmpty(stufenWert))
                         {
                             strSql = Regex.Replace(strSql, "=\\s*'?\\" + strAlias + "'?", "IS NULL");
                             strSql = Regex.Replace(strSql, "'?\\" + strAlias + "'?", "NULL");
                         }
                         else
                         {
-                            strSql = strSql.Replace(strAlias, wirdIegspalteib);
+                            strSql = strSql.Replace(strAlias, stufenWert);
                         }
                     }
 

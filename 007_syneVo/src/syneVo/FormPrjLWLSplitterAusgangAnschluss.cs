@@ -76,11 +76,11 @@ ORDER BY
 			{
 				zeilenzahl += 1;
 				string bezeichner = dB.Reader[0].ToString();
-				string noten = dB.Reader[1].ToString();
+				string splitterName = dB.Reader[1].ToString();
 				cbSplitter.Items.Add(bezeichner);
 				// Maps the shown label, e.g. "S1 - 1x8", back to the splitter name; the indexer
 				// lets a repeated label overwrite instead of throwing.
-				m_SplitterMap[bezeichner] = noten;
+				m_SplitterMap[bezeichner] = splitterName;
 				if (zeilenzahl == 1)
 				{
 					erster = bezeichner;
@@ -180,9 +180,9 @@ ORDER BY
 			{
 				return;
 			}
-			string noten = m_SplitterMap[splitter];
+			string splitterName = m_SplitterMap[splitter];
 			// A blank splitter name gives no outputs.
-			if (string.IsNullOrEmpty(noten.Trim()))
+			if (string.IsNullOrEmpty(splitterName.Trim()))
 			{
 				return;
 			}
@@ -226,7 +226,7 @@ WHERE
  {2}
 
 ORDER BY
- spa.Nummer", SqlText(EinRangiereinheitId), SqlText(noten), nurUnverbunden);
+ spa.Nummer", SqlText(EinRangiereinheitId), SqlText(splitterName), nurUnverbunden);
 
 			if (EinTKNetz is TKNetz.Netzart.Kupfer)
 			{

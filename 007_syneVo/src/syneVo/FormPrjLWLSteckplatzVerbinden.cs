@@ -83,13 +83,13 @@ namespace syneVo
       // If the query fails, the dialog stays open with empty lists.
       if ( !dbFactory.SQLAbfrage( cmd ) )
         return;
-      int istigerWert = 0;
-      string tigerWert = "";
+      int zeilenAnzahl = 0;
+      string ersterWert = "";
 
       // Anhängeliste erzeugen
       while ( dbFactory.Reader.Read() )
       {
-        istigerWert++;
+        zeilenAnzahl++;
 
         string rangierfeldName   = dbFactory.Reader[0].ToString();
         string rangierfeldTitle = dbFactory.Reader[1].ToString();
@@ -98,16 +98,16 @@ namespace syneVo
         // The map must be filled before Text is set below, because the selection handler looks the
         // title up in it and throws if it is missing.
         m_RangierfeldMap[rangierfeldTitle] = rangierfeldName;
-        if ( istigerWert == 1 )
-          tigerWert = rangierfeldTitle;
+        if ( zeilenAnzahl == 1 )
+          ersterWert = rangierfeldTitle;
       }
       dbFactory.Reader.Close();
 
       // Setting Text on the drop-down list selects the first panel, which raises
       // SelectedValueChanged and fills the slot list. With no rows nothing is selected, and
       // AusSteckplatzNummern stays null.
-      if (tigerWert != "")
-        cbRangierheitZiel.Text = tigerWert;
+      if (ersterWert != "")
+        cbRangierheitZiel.Text = ersterWert;
     }
 
     private void FormPrjLWLRangiereinheitVerbinden_FormClosing(object sender, FormClosingEventArgs e)
@@ -377,13 +377,13 @@ namespace syneVo
       DBFactory dbFactory = EinFormHaupt.m_DB;
       if ( !dbFactory.SQLAbfrage( cmd ) )
         return;
-      int istigerWert = 0;
-      string tigerWert = "";
+      int zeilenAnzahl = 0;
+      string ersterWert = "";
 
       // Anhängeliste erzeugen
       while ( dbFactory.Reader.Read() )
       {
-        istigerWert++;
+        zeilenAnzahl++;
         string steckplatzNr    = dbFactory.Reader[0].ToString();
         // In the non-concat_list queries, LISTAGG sorts the connections so duplicates sit next to
         // each other. REGEXP_REPLACE then collapses each run, e.g. "A:1,A:1,B:2" becomes
@@ -394,14 +394,14 @@ namespace syneVo
         // Must stay index-aligned with cbSteckplatz.Items, since FormClosing reads the slot number
         // by SelectedIndex.
         AusSteckplatzNummern.Add( steckplatzNummer );
-        if ( istigerWert == 1 )
-          tigerWert = steckplatzNr;
+        if ( zeilenAnzahl == 1 )
+          ersterWert = steckplatzNr;
       }
       dbFactory.Reader.Close();
 
       // Preselects the first slot. With no rows, nothing is selected.
-      if (tigerWert != "")
-        cbSteckplatz.Text = tigerWert;
+      if (ersterWert != "")
+        cbSteckplatz.Text = ersterWert;
     }
   }
 }

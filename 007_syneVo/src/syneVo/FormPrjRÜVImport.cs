@@ -103,14 +103,14 @@ namespace syneVo
 				VerarbeitenFeld.Add( Baum.Nodes[i]);
 			}
 			int ausgechecktUeberspringen = 0;
-			int nxusgechecktUeberspringen = 0;
+			int nichtAusgechecktUeberspringen = 0;
 			while (VerarbeitenFeld.Count > 0)
 			{
-				TreeNode konten = VerarbeitenFeld[0];
-				if (konten.Checked && konten.Tag != null)
+				TreeNode knoten = VerarbeitenFeld[0];
+				if (knoten.Checked && knoten.Tag != null)
 				{
 					// ist ausgewähltes Gebäude
-					PrjRÜV.GebaeudeInfo geb = konten.Tag as PrjRÜV.GebaeudeInfo;
+					PrjRÜV.GebaeudeInfo geb = knoten.Tag as PrjRÜV.GebaeudeInfo;
 					// Flag setzen, falls ausgecheckt
 					if (m_GebAusgechecktMap.ContainsKey(geb.GebaeudeId))
 					{
@@ -121,14 +121,14 @@ namespace syneVo
 					}
 					else
 					{
-						nxusgechecktUeberspringen++;
+						nichtAusgechecktUeberspringen++;
 					}
 					AusGebaeudeIdFeld.Add( geb);
 				}
-				VerarbeitenFeld.Remove(konten);
-				for (int i = 0; i < konten.Nodes.Count; i++)
+				VerarbeitenFeld.Remove(knoten);
+				for (int i = 0; i < knoten.Nodes.Count; i++)
 				{
-					VerarbeitenFeld.Add(konten.Nodes[i]);
+					VerarbeitenFeld.Add(knoten.Nodes[i]);
 				}
 			}
 			if (AusGebaeudeIdFeld.Count == 0)
@@ -145,10 +145,10 @@ namespace syneVo
 					e.Cancel = true;
 				}
 			}
-			else if (nxusgechecktUeberspringen > 0 && m_Modus == Modus.Import && m_fgZentraleDatenbank)	// bei externen Partnern sollen alle importiert werden, auch wenn noch nicht ausgecheckt
+			else if (nichtAusgechecktUeberspringen > 0 && m_Modus == Modus.Import && m_fgZentraleDatenbank)	// bei externen Partnern sollen alle importiert werden, auch wenn noch nicht ausgecheckt
 			{
 				if (MessageBox.Show(String.Format("Sie beabsichtigen {0} nicht ausgecheckte Gebäude zu importieren!\n\nMöchten Sie dies wirklich tun?",
-															nxusgechecktUeberspringen), "Warnung", MessageBoxButtons.YesNo, MessageBoxIcon.Question,
+															nichtAusgechecktUeberspringen), "Warnung", MessageBoxButtons.YesNo, MessageBoxIcon.Question,
 															MessageBoxDefaultButton.Button2) == DialogResult.No)
 				{
 					e.Cancel = true;

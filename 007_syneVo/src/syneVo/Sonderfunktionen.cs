@@ -1545,14 +1545,14 @@ WHERE
                 return false;
             }
 
-            int istelleIdentifyer = SpaltenIndex(m_FormHaupt.m_DataGrid, "id", true);
-            if (istelleIdentifyer == -1)
+            int iSpalteId = SpaltenIndex(m_FormHaupt.m_DataGrid, "id", true);
+            if (iSpalteId == -1)
             {
                 return false;
             }
 
             // A null id cell throws here instead of showing the message.
-            if (!Int32.TryParse(zeilen[0].Cells[istelleIdentifyer].Value.ToString(), out var iId))
+            if (!Int32.TryParse(zeilen[0].Cells[iSpalteId].Value.ToString(), out var iId))
             {
                 MeldungsFenster.Zeigen("Konnte ID des Themas nicht ermitteln");
                 return false;
