@@ -402,7 +402,7 @@ namespace syneVo
             // Datum
             m_ParameterListe.Add(new UDVParameter("Exportdatum", DateTime.Now.ToString("dd.MM.yyyy"), "Datenbankstand"));
             // Datenbankversion
-            m_ParameterListe.Add(new UDVParameter("Datenbankversion", (string)m_DBVersion, "Datenbankversion"));
+            m_ParameterListe.Add(new UDVParameter("Datenbankversion", m_DBVersion, "Datenbankversion"));
 
             // Auslesen des Kundenkürzels
             string kundenname = "";

@@ -453,10 +453,10 @@ namespace syneVo
                             {
                                 // bei Exaktwerteabfrage Zeiten ausblenden
                                 allValuesMapped = allValues.Max(w => w.Length) == 10
-                                    ? (int) frmHpt.m_DBMS == (int) DBMS.Oracle
+                                    ? frmHpt.m_DBMS == DBMS.Oracle
                                         ? allValuesMapped0.Select(w => "TRUNC(" + w + ")")
                                         : allValuesMapped0.Select(w => "DATE_TRUNC('day', " + w + ")")
-                                    : (int) frmHpt.m_DBMS == (int) DBMS.Oracle
+                                    : frmHpt.m_DBMS == DBMS.Oracle
                                         ? allValuesMapped0.Select(w => "TRUNC(" + w + ", 'MI')")
                                         : allValuesMapped0.Select(w => "DATE_TRUNC('minute', " + w + ")");
                             }
@@ -537,12 +537,12 @@ namespace syneVo
                                     if (fi.FeldTyp == "DateTime")
                                     {
                                         allesSQL = (allValues.Max(w => w.Length) == 10)
-                                            ? (int) frmHpt.m_DBMS == (int) DBMS.Oracle
+                                            ? frmHpt.m_DBMS == DBMS.Oracle
                                                 ? string.Format("TRUNC(COALESCE({0}, {1})) {2} {3}",
                                                     FeldNameMitTrenner, valueAlternative, oper, value)
                                                 : string.Format("DATE_TRUNC('day', COALESCE({0}, {1})) {2} {3}",
                                                     FeldNameMitTrenner, valueAlternative, oper, value)
-                                            : (int) frmHpt.m_DBMS == (int) DBMS.Oracle
+                                            : frmHpt.m_DBMS == DBMS.Oracle
                                                 ? string.Format("TRUNC(COALESCE({0}, {1}), 'MI') {2} {3}",
                                                     FeldNameMitTrenner, valueAlternative, oper, value)
                                                 : string.Format("DATE_TRUNC('minute', COALESCE({0}, {1})) {2} {3}",
@@ -561,10 +561,10 @@ namespace syneVo
                                 if (fi.FeldTyp == "DateTime")
                                 {
                                     allesSQL = (allValues.Max(w => w.Length) == 10)
-                                        ? (int) frmHpt.m_DBMS == (int) DBMS.Oracle
+                                        ? frmHpt.m_DBMS == DBMS.Oracle
                                             ? $"TRUNC({FeldNameMitTrenner}) {oper} {value}"
                                             : $"DATE_TRUNC('day', {FeldNameMitTrenner}) {oper} {value}"
-                                        : (int) frmHpt.m_DBMS == (int) DBMS.Oracle
+                                        : frmHpt.m_DBMS == DBMS.Oracle
                                             ? $"TRUNC({FeldNameMitTrenner}, 'MI') {oper} {value}"
                                             : $"DATE_TRUNC('minute', {FeldNameMitTrenner}) {oper} {value}";
                                 }
@@ -677,12 +677,12 @@ namespace syneVo
                                         if (fi.FeldTyp == "DateTime")
                                         {
                                             allesSQL = (allValues.Max(w => w.Length) == 10)
-                                                ? (int) frmHpt.m_DBMS == (int) DBMS.Oracle
+                                                ? frmHpt.m_DBMS == DBMS.Oracle
                                                     ? string.Format("TRUNC(COALESCE({0}, {1})) {2} ( {3} )",
                                                         FeldNameMitTrenner, valueAlternative, oper, value)
                                                     : string.Format("DATE_TRUNC('day', COALESCE({0}, {1})) {2} ( {3} )",
                                                         FeldNameMitTrenner, valueAlternative, oper, value)
-                                                : (int) frmHpt.m_DBMS == (int) DBMS.Oracle
+                                                : frmHpt.m_DBMS == DBMS.Oracle
                                                     ? string.Format("TRUNC(COALESCE({0}, {1}), 'MI') {2} ( {3} )",
                                                         FeldNameMitTrenner, valueAlternative, oper, value)
                                                     : string.Format(
@@ -706,10 +706,10 @@ namespace syneVo
                                     if (fi.FeldTyp == "DateTime")
                                     {
                                         allesSQL = (allValues.Max(w => w.Length) == 10)
-                                            ? (int) frmHpt.m_DBMS == (int) DBMS.Oracle
+                                            ? frmHpt.m_DBMS == DBMS.Oracle
                                                 ? $"TRUNC({FeldNameMitTrenner}) {oper} ( {value} )"
                                                 : $"DATE_TRUNC('day', {FeldNameMitTrenner}) {oper} ( {value} )"
-                                            : (int) frmHpt.m_DBMS == (int) DBMS.Oracle
+                                            : frmHpt.m_DBMS == DBMS.Oracle
                                                 ? $"TRUNC({FeldNameMitTrenner}, 'MI') {oper} ( {value} )"
                                                 : $"DATE_TRUNC('minute', {FeldNameMitTrenner}) {oper} ( {value} )";
                                     }
