@@ -69,8 +69,8 @@ namespace syneVo
                 bnDokuListe.Visible = false;
                 tbDokuListe.Visible = false;
 
-                int PossiblerTreeHeight = pictureBox1.Location.Y + pictureBox1.Height - Baum.Location.Y;
-                Baum.Height = PossiblerTreeHeight;
+                int PossibleTreeHeight = pictureBox1.Location.Y + pictureBox1.Height - Baum.Location.Y;
+                Baum.Height = PossibleTreeHeight;
             }
             else if (m_Modus == Modus.Import)
             {
