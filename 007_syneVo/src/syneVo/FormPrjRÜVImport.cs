@@ -164,7 +164,6 @@ namespace syneVo
 
 		private void BaumFuellen()
 		{
-			Dictionary<string, TreeNode> LinameMap = new Dictionary<string, TreeNode>();
 			// Projektpartner aus Auswahlfelder-Tabelle füllen --------------
 			string SQL = @"SELECT
 `WERT`
