@@ -330,13 +330,13 @@ WHERE
                                     {
                                         foreach (KeyValuePair<string, string> kvp in MapDesk)
                                         {
-                                            string Dummy1 = kvp.Key.ToString();
-                                            string Dummy2 = kvp.Value.ToString();
+                                            string DeskName = kvp.Key.ToString();
+                                            string DeskWert = kvp.Value.ToString();
                                             // Descriptor name and value are compared
                                             // case-insensitively. For example, "kabel"/"a1"
                                             // matches "KABEL"/"A1".
-                                            if (Dummy1.ToUpper() == DeskNameAus.ToUpper() &&
-                                                Dummy2.ToUpper() == UDVFeldWertAus.ToUpper())
+                                            if (DeskName.ToUpper() == DeskNameAus.ToUpper() &&
+                                                DeskWert.ToUpper() == UDVFeldWertAus.ToUpper())
                                             {
                                                 //Symbol bereits in Zeichnung vorhanden (Avoidance of Duplicates)
                                                 //nur bewegen, nicht doppeln
@@ -725,9 +725,9 @@ WHERE
                                 {
                                     // Values per table are collected as a comma list. For example,
                                     // "A1" then "B2" gives "A1,B2". Duplicates are kept.
-                                    string Dummy = MapTabelleDeskWert[UDV_TabellenId] + "," + DeskWertAus;
+                                    string DeskWerte = MapTabelleDeskWert[UDV_TabellenId] + "," + DeskWertAus;
                                     MapTabelleDeskWert.Remove(UDV_TabellenId);
-                                    MapTabelleDeskWert[UDV_TabellenId] = Dummy;
+                                    MapTabelleDeskWert[UDV_TabellenId] = DeskWerte;
                                 }
                             }
                         }
@@ -753,9 +753,9 @@ WHERE
                         return;
                     }
 
-                    string Dummy = MapTabelleDeskWert[FOV.ObjektTypGewaehlt];
+                    string DeskWerte = MapTabelleDeskWert[FOV.ObjektTypGewaehlt];
                     MapTabelleDeskWert.Clear();
-                    MapTabelleDeskWert[FOV.ObjektTypGewaehlt] = Dummy;
+                    MapTabelleDeskWert[FOV.ObjektTypGewaehlt] = DeskWerte;
                 }
 
                 //Tabelle, Desk und Elemente mit Filter herausfinden
@@ -1227,26 +1227,26 @@ ORDER BY
                     if (NumerischeListe)
                     {
                         List<double> Zahlen = new List<double>();
-                        foreach (string Dummy in WerteMengeSpalte)
+                        foreach (string Wert in WerteMengeSpalte)
                         {
-                            Zahlen.Add(Convert.ToDouble(Dummy));
+                            Zahlen.Add(Convert.ToDouble(Wert));
                         }
                         Zahlen.Sort();
 
-                        foreach (double Dummy in Zahlen)
+                        foreach (double Zahl in Zahlen)
                         {
                             // The number is turned back into a string here. TestMap lookups later
                             // use the grid's formatted text, so the keys must match that text.
-                            ListeSpalte.Add(Convert.ToString(Dummy));
+                            ListeSpalte.Add(Convert.ToString(Zahl));
                         }
                     }
                     else //sonst Buchstabensortierung
                     {
                         // Text values are taken in the order the set yields them, with no sort
                         // applied.
-                        foreach (string Dummy in WerteMengeSpalte)
+                        foreach (string Wert in WerteMengeSpalte)
                         {
-                            ListeSpalte.Add(Dummy);
+                            ListeSpalte.Add(Wert);
                         }
                     }
 
@@ -1447,8 +1447,8 @@ ORDER BY
         public static void cvMgdUDVSymbol()
         {
             //Voraussetzungsprüfung
-            string BlockNameAus, DeskNameAus, Dummy;
-            if (!UDVSymbol(out BlockNameAus, out DeskNameAus, out Dummy))
+            string BlockNameAus, DeskNameAus, UDVFeldWert;
+            if (!UDVSymbol(out BlockNameAus, out DeskNameAus, out UDVFeldWert))
             {
                 return;
             }
@@ -1462,7 +1462,7 @@ ORDER BY
             string SKommand = string.Format("cvSymbolNummer \"{0}\" \"{1}\" \"{2}\" ",
                 BlockNameAus,
                 DeskNameAus,
-                Dummy);
+                UDVFeldWert);
 
             // The script runs after this command ends, with the document activated and no echo.
             AcDoc.SendStringToExecute(SKommand, true, false, false);
@@ -1476,8 +1476,8 @@ ORDER BY
         public static void cvMgdUDVEinbauteil()
         {
             //Voraussetzungsprüfung
-            string BlockNameAus, DeskNameAus, Dummy;
-            if (!UDVSymbol(out BlockNameAus, out DeskNameAus, out Dummy))
+            string BlockNameAus, DeskNameAus, UDVFeldWert;
+            if (!UDVSymbol(out BlockNameAus, out DeskNameAus, out UDVFeldWert))
             {
                 return;
             }
@@ -1489,7 +1489,7 @@ ORDER BY
             string SKommand = string.Format("cvUDVEinbauteilNummer \"{0}\" \"{1}\" \"{2}\" ",
                 BlockNameAus,
                 DeskNameAus,
-                Dummy);
+                UDVFeldWert);
 
             AcDoc.SendStringToExecute(SKommand, true, false, false);
         }
@@ -1501,8 +1501,8 @@ ORDER BY
         public static void cvMgdUDVLtgNum()
         {
             int RowIndex;
-            string Dummy;
-            string Dummy1;
+            string SKommand;
+            string UDVFeldWert;
 
             bool HatENum;
 
@@ -1580,18 +1580,18 @@ ORDER BY
                 //prüfen ob verknüpft (DALSAREX_ENumFeld erst bei Kopplung UDV-Grafik gesetzt)
                 //Entweder komplett verknüpft oder komplett nicht!
                 RowIndex = FormUDV.m_DataGrid.SelectedRows[0].Index;
-                Dummy1 = "";
+                UDVFeldWert = "";
                 if (DALSAREX_ENumFeld != "")
                 {
-                    if (!UDVSpaltenWertErmitteln(RowIndex, DALSAREX_ENumFeld, ref Dummy1))
+                    if (!UDVSpaltenWertErmitteln(RowIndex, DALSAREX_ENumFeld, ref UDVFeldWert))
                     {
                         return;
                     }
 
                     // An empty ENum means the record was never linked.
-                    HatENum = Dummy1 != "";
+                    HatENum = UDVFeldWert != "";
 
-                    if (HatENum && !CyraRiaAPI.IstENumGeloescht(Dummy1))
+                    if (HatENum && !CyraRiaAPI.IstENumGeloescht(UDVFeldWert))
                     {
                         MeldungsFenster.Zeigen("markierter Datensatz in UDV bereits mit graphischem Objekt verknüpft!");
                         return;
@@ -1599,7 +1599,7 @@ ORDER BY
                 }
 
                 //Deskriptorfeldwert ermitteln
-                if (!UDVSpaltenWertErmitteln(RowIndex, DeskriptorFeld, ref Dummy1))
+                if (!UDVSpaltenWertErmitteln(RowIndex, DeskriptorFeld, ref UDVFeldWert))
                 {
                     return;
                 }
@@ -1633,10 +1633,10 @@ ORDER BY
                                     {
                                         foreach (var kvp in MapDesk)
                                         {
-                                            string Dummy3 = kvp.Key.ToString();
-                                            string Dummy4 = kvp.Value.ToString();
-                                            if (Dummy3.ToUpper() == DeskNameAus.ToUpper() &&
-                                                Dummy4.ToUpper() == Dummy1.ToUpper())
+                                            string DeskName = kvp.Key.ToString();
+                                            string DeskWert = kvp.Value.ToString();
+                                            if (DeskName.ToUpper() == DeskNameAus.ToUpper() &&
+                                                DeskWert.ToUpper() == UDVFeldWert.ToUpper())
                                             {
                                                 //AVOIDANCE OF DUPLICATES
                                                 //Unbedingt vorkommen lassen, wenn z.B. Nummer im Excel kopiert und
@@ -1663,11 +1663,11 @@ ORDER BY
                 }
 
                 //Aufruf des Grafik-Skriptes cvUDVLeitungNummer
-                Dummy = "";
-                Dummy = string.Format("cvUDVLeitungNummer \"{0}\" \"{1}\" ",
+                SKommand = "";
+                SKommand = string.Format("cvUDVLeitungNummer \"{0}\" \"{1}\" ",
                     DeskNameAus,
-                    Dummy1);
-                AcDoc.SendStringToExecute(Dummy, true, false, false);
+                    UDVFeldWert);
+                AcDoc.SendStringToExecute(SKommand, true, false, false);
             }
         }
 
@@ -1678,8 +1678,8 @@ ORDER BY
         public static void cvMgdUDVLeerrohrNum()
         {
             int RowIndex;
-            string Dummy;
-            string Dummy1;
+            string SKommand;
+            string UDVFeldWert;
 
             //Voraussetzungsprüfung
             //LTG-Nummer setzt einen vorher markierten Datensatz voraus 
@@ -1754,20 +1754,20 @@ ORDER BY
 
                 //prüfen ob bereits verknüpft (DALSAREX_ENumFeld erst bei Kopplung UDV-Grafik gesetzt)
                 RowIndex = FormUDV.m_DataGrid.SelectedRows[0].Index;
-                Dummy1 = "";
-                if (!UDVSpaltenWertErmitteln(RowIndex, DALSAREX_ENumFeld, ref Dummy1))
+                UDVFeldWert = "";
+                if (!UDVSpaltenWertErmitteln(RowIndex, DALSAREX_ENumFeld, ref UDVFeldWert))
                 {
                     return;
                 }
 
-                if (Dummy1 != "" && !CyraRiaAPI.IstENumGeloescht(Dummy1))
+                if (UDVFeldWert != "" && !CyraRiaAPI.IstENumGeloescht(UDVFeldWert))
                 {
                     MeldungsFenster.Zeigen("markierter Datensatz in UDV bereits mit graphischem Objekt verknüpft!");
                     return;
                 }
 
                 //Deskriptorfeldwert ermitteln
-                if (!UDVSpaltenWertErmitteln(RowIndex, DeskriptorFeld, ref Dummy1))
+                if (!UDVSpaltenWertErmitteln(RowIndex, DeskriptorFeld, ref UDVFeldWert))
                 {
                     return;
                 }
@@ -1799,10 +1799,10 @@ ORDER BY
                                     {
                                         foreach (var kvp in MapDesk)
                                         {
-                                            string Dummy3 = kvp.Key.ToString();
-                                            string Dummy4 = kvp.Value.ToString();
-                                            if (Dummy3.ToUpper() == DeskNameAus.ToUpper() &&
-                                                Dummy4.ToUpper() == Dummy1.ToUpper())
+                                            string DeskName = kvp.Key.ToString();
+                                            string DeskWert = kvp.Value.ToString();
+                                            if (DeskName.ToUpper() == DeskNameAus.ToUpper() &&
+                                                DeskWert.ToUpper() == UDVFeldWert.ToUpper())
                                             {
                                                 //AVOIDANCE OF DUPLICATES
                                                 //Unbedingt vorkommen lassen, wenn z.B. Nummer im Excel kopiert und
@@ -1829,11 +1829,11 @@ ORDER BY
                 }
 
                 //Aufruf des Grafik-Skriptes cvUDVLeerrohrNum
-                Dummy = "";
-                Dummy = string.Format("cvUDVLeerrohrNum \"{0}\" \"{1}\" ",
+                SKommand = "";
+                SKommand = string.Format("cvUDVLeerrohrNum \"{0}\" \"{1}\" ",
                     DeskNameAus,
-                    Dummy1);
-                AcDoc.SendStringToExecute(Dummy, true, false, false);
+                    UDVFeldWert);
+                AcDoc.SendStringToExecute(SKommand, true, false, false);
             }
         }
 
@@ -1848,8 +1848,8 @@ ORDER BY
             string FlaecheArt;
 
             int RowIndex;
-            string Dummy;
-            string Dummy1;
+            string SKommand;
+            string UDVFeldWert;
 
             //Voraussetzungsprüfung
             //Flaeche setzt einen vorher markierten Datensatz voraus 
@@ -1944,20 +1944,20 @@ ORDER BY
 
                 //prüfen ob bereits verknüpft (DALSAREX_ENumFeld erst bei Kopplung UDV-Grafik gesetzt)
                 RowIndex = FormUDV.m_DataGrid.SelectedRows[0].Index;
-                Dummy1 = "";
-                if (!UDVSpaltenWertErmitteln(RowIndex, DALSAREX_ENumFeld, ref Dummy1))
+                UDVFeldWert = "";
+                if (!UDVSpaltenWertErmitteln(RowIndex, DALSAREX_ENumFeld, ref UDVFeldWert))
                 {
                     return;
                 }
 
-                if (Dummy1 != "" && !CyraRiaAPI.IstENumGeloescht(Dummy1))
+                if (UDVFeldWert != "" && !CyraRiaAPI.IstENumGeloescht(UDVFeldWert))
                 {
                     MeldungsFenster.Zeigen("markierter Datensatz in UDV bereits mit graphischem Objekt verknüpft!");
                     return;
                 }
 
                 //Deskriptorfeldwert ermitteln
-                if (!UDVSpaltenWertErmitteln(RowIndex, DeskriptorFeld, ref Dummy1))
+                if (!UDVSpaltenWertErmitteln(RowIndex, DeskriptorFeld, ref UDVFeldWert))
                 {
                     return;
                 }
@@ -1989,10 +1989,10 @@ ORDER BY
                                     {
                                         foreach (var kvp in MapDesk)
                                         {
-                                            string Dummy3 = kvp.Key.ToString();
-                                            string Dummy4 = kvp.Value.ToString();
-                                            if (Dummy3.ToUpper() == DeskNameAus.ToUpper() &&
-                                                Dummy4.ToUpper() == Dummy1.ToUpper())
+                                            string DeskName = kvp.Key.ToString();
+                                            string DeskWert = kvp.Value.ToString();
+                                            if (DeskName.ToUpper() == DeskNameAus.ToUpper() &&
+                                                DeskWert.ToUpper() == UDVFeldWert.ToUpper())
                                             {
                                                 //AVOIDANCE OF DUPLICATES
                                                 //Unbedingt vorkommen lassen, wenn z.B. Nummer im Excel kopiert und
@@ -2019,25 +2019,25 @@ ORDER BY
                 }
 
                 //Aufruf des Grafik-Skriptes cvFlaecheNummer
-                Dummy = "";
+                SKommand = "";
                 // "einfach" in any case selects the simple area script. Any other text selects the
                 // complex one.
                 if (FlaecheArt.ToLower() == "einfach")
                 {
-                    Dummy = string.Format("cvFlaecheNummer \"{0}\" \"{1}\" \"{2}\" ",
+                    SKommand = string.Format("cvFlaecheNummer \"{0}\" \"{1}\" \"{2}\" ",
                         LayerNameAus,
                         DeskNameAus,
-                        Dummy1);
+                        UDVFeldWert);
                 }
                 else
                 {
-                    Dummy = string.Format("cvFlaecheKomplexNummer \"{0}\" \"{1}\" \"{2}\" ",
+                    SKommand = string.Format("cvFlaecheKomplexNummer \"{0}\" \"{1}\" \"{2}\" ",
                         LayerNameAus,
                         DeskNameAus,
-                        Dummy1);
+                        UDVFeldWert);
                 }
 
-                AcDoc.SendStringToExecute(Dummy, true, false, false);
+                AcDoc.SendStringToExecute(SKommand, true, false, false);
             }
         }
 
@@ -2049,10 +2049,10 @@ ORDER BY
         {
             string LayerNameAus;
             string DeskNameAus;
-            string Dummy;
+            string SKommand;
 
             int RowIndex;
-            string Dummy1;
+            string UDVFeldWert;
 
             //Voraussetzungsprüfung
             //LTG-Nummer setzt einen vorher markierten Datensatz voraus 
@@ -2137,20 +2137,20 @@ ORDER BY
 
                 //prüfen ob bereits verknüpft (DALSAREX_ENumFeld erst bei Kopplung UDV-Grafik gesetzt)
                 RowIndex = FormUDV.m_DataGrid.SelectedRows[0].Index;
-                Dummy1 = "";
-                if (!UDVSpaltenWertErmitteln(RowIndex, DALSAREX_ENumFeld, ref Dummy1))
+                UDVFeldWert = "";
+                if (!UDVSpaltenWertErmitteln(RowIndex, DALSAREX_ENumFeld, ref UDVFeldWert))
                 {
                     return;
                 }
 
-                if (Dummy1 != "" && !CyraRiaAPI.IstENumGeloescht(Dummy1))
+                if (UDVFeldWert != "" && !CyraRiaAPI.IstENumGeloescht(UDVFeldWert))
                 {
                     MeldungsFenster.Zeigen("markierter Datensatz in UDV bereits mit graphischem Objekt verknüpft!");
                     return;
                 }
 
                 //Deskriptorfeldwert ermitteln
-                if (!UDVSpaltenWertErmitteln(RowIndex, DeskriptorFeld, ref Dummy1))
+                if (!UDVSpaltenWertErmitteln(RowIndex, DeskriptorFeld, ref UDVFeldWert))
                 {
                     return;
                 }
@@ -2182,10 +2182,10 @@ ORDER BY
                                     {
                                         foreach (var kvp in MapDesk)
                                         {
-                                            string Dummy3 = kvp.Key.ToString();
-                                            string Dummy4 = kvp.Value.ToString();
-                                            if (Dummy3.ToUpper() == DeskNameAus.ToUpper() &&
-                                                Dummy4.ToUpper() == Dummy1.ToUpper())
+                                            string DeskName = kvp.Key.ToString();
+                                            string DeskWert = kvp.Value.ToString();
+                                            if (DeskName.ToUpper() == DeskNameAus.ToUpper() &&
+                                                DeskWert.ToUpper() == UDVFeldWert.ToUpper())
                                             {
                                                 //AVOIDANCE OF DUPLICATES
                                                 //Unbedingt vorkommen lassen, wenn z.B. Nummer im Excel kopiert und
@@ -2212,12 +2212,12 @@ ORDER BY
                 }
 
                 //Aufruf des Grafik-Skriptes cvUDVPolylinieNummer
-                Dummy = "";
-                Dummy = string.Format("cvUDVPolylinieNummer \"{0}\" \"{1}\" \"{2}\" ",
+                SKommand = "";
+                SKommand = string.Format("cvUDVPolylinieNummer \"{0}\" \"{1}\" \"{2}\" ",
                     LayerNameAus,
                     DeskNameAus,
-                    Dummy1);
-                AcDoc.SendStringToExecute(Dummy, true, false, false);
+                    UDVFeldWert);
+                AcDoc.SendStringToExecute(SKommand, true, false, false);
             }
         }
 
@@ -2523,7 +2523,7 @@ ORDER BY
             {
                 return;
             }
-            string Dummy = PRes.StringResult;
+            string Farbnummer = PRes.StringResult;
 
             //nur einfgültige Polygone
             TypedValue[] acTypValAr = new TypedValue[1];
@@ -2549,7 +2549,7 @@ ORDER BY
                                 {
                                     // Input that is not a valid Int16 throws for each entity, is
                                     // skipped each time, and leaves every colour unchanged.
-                                    ent.ColorIndex = (Int16)Convert.ToInt16(Dummy);
+                                    ent.ColorIndex = (Int16)Convert.ToInt16(Farbnummer);
                                 }
                             }
                             catch (System.Exception)
