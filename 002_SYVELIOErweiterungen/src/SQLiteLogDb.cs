@@ -54,12 +54,12 @@ CREATE TABLE {0}
                     // The appender name is inserted unescaped into the XPath, so it must not
                     // contain a single quote.
                     var anweisung = string.Format(@"/configuration/log4net/appender[@name='{0}']/connectionString/@value", AppenderName);
-                    var servername = (IEnumerable<object>)configAppDoc.XPathEvaluate(anweisung);
+                    var treffer = (IEnumerable<object>)configAppDoc.XPathEvaluate(anweisung);
 
-                    if (servername == null) return string.Empty;
+                    if (treffer == null) return string.Empty;
                     // Only the first matching appender counts; the full connection string is kept
                     // for opening the database later.
-                    _connectionStringLogDb = servername.Cast<XAttribute>().FirstOrDefault()?.Value;
+                    _connectionStringLogDb = treffer.Cast<XAttribute>().FirstOrDefault()?.Value;
                     if (string.IsNullOrEmpty(_connectionStringLogDb)) return string.Empty;
 
                     SQLiteConnectionStringBuilder builder = new SQLiteConnectionStringBuilder();

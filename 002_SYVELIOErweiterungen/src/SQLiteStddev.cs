@@ -44,7 +44,7 @@ namespace SYVELIOErweiterungen
 
             double avg = ((List<double>)contextData).Average();
             int length = ((List<double>)contextData).Count();
-            double nMinus1 = length;
+            double n = length;
             double sum = 0;
             for (int i = 1; i <= length; i++)
             {
@@ -52,7 +52,7 @@ namespace SYVELIOErweiterungen
             }
             // Sample deviation with n - 1, e.g. values 2, 4, 6: mean 4, squared sum 8, 8 / 2 = 4,
             // result 2.
-            return Math.Sqrt(sum / (nMinus1 - 1));
+            return Math.Sqrt(sum / (n - 1));
         }
 
     }
