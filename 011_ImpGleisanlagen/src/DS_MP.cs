@@ -106,26 +106,26 @@ namespace ImpGleisanlagen
                          //kein Sollwert vorhanden in Zeile 0 (Namen)
                         MP.MP_DELTAVORIGE[0] = null;
 
-                        double? Sollwertdifferenz = 0;
-                        double? Messwertdifferenz = 0;
-                        double quadsoll = 0;
-                        double quadmess = 0;
+                        double? AbweichungVorige = 0;
+                        double? AbweichungAktuell = 0;
+                        double quadVorige = 0;
+                        double quadAktuell = 0;
                         // Row i is compared with row i-1, so the first row never gets a delta.
                         for (int i = 1; i < XLSZeilenMP; i=i+1) //In  Zeile 209 in Sollwerten von sich aus min. 2mm Link / rechts Versatz
                         {
                             // Each difference is target minus measured; if either value is null,
                             // the difference is null and the product test below is false, so the
                             // delta stays null.
-                            Sollwertdifferenz = MP.MP_SOLL[i - 1] - MP.MP_MESSWERT[i - 1];
-                            Messwertdifferenz = MP.MP_SOLL[i] - MP.MP_MESSWERT[i];
-                            quadsoll = (Convert.ToDouble(Sollwertdifferenz) * Convert.ToDouble(Sollwertdifferenz));
-                            quadmess = (Convert.ToDouble(Messwertdifferenz) * Convert.ToDouble(Messwertdifferenz));
+                            AbweichungVorige = MP.MP_SOLL[i - 1] - MP.MP_MESSWERT[i - 1];
+                            AbweichungAktuell = MP.MP_SOLL[i] - MP.MP_MESSWERT[i];
+                            quadVorige = (Convert.ToDouble(AbweichungVorige) * Convert.ToDouble(AbweichungVorige));
+                            quadAktuell = (Convert.ToDouble(AbweichungAktuell) * Convert.ToDouble(AbweichungAktuell));
                             // A delta is only stored when the deviation changes sign between
                             // neighbours; it is then the sum of both magnitudes. Example:
                             // deviations +1.5 and -2.0 give 3.5, while +1.5 and +2.0 give null.
-                            if (Sollwertdifferenz * Messwertdifferenz < 0)
+                            if (AbweichungVorige * AbweichungAktuell < 0)
                             {
-                                MP.MP_DELTAVORIGE[i] = (Math.Sqrt(quadmess) + Math.Sqrt(quadsoll));
+                                MP.MP_DELTAVORIGE[i] = (Math.Sqrt(quadAktuell) + Math.Sqrt(quadVorige));
                             }
                             else { MP.MP_DELTAVORIGE[i] = null; }
                         }

@@ -50,11 +50,11 @@ namespace ImpGleisanlagen
             var sw = new StreamWriter(new FileInfo(("Gleise_Einlesen_Protokoll.txt")).FullName);
 
             // Konstanten
-            const int zl = 2; // Zeile MP-Daten
+            const int zeileMP = 2; // Zeile MP-Daten
             // Start rows passed to the sheet readers for cross levels and switch-blade checks;
             // measuring points start one row later.
-            const int zm = 1; // Zeile QH-Daten
-            const int zq = 1; // Zeile ZUP-Daten
+            const int zeileQH = 1; // Zeile QH-Daten
+            const int zeileZUP = 1; // Zeile ZUP-Daten
 
             var mdb  = new mdb(standort);
             var ExNOr = new ExNOr();
@@ -143,7 +143,7 @@ namespace ImpGleisanlagen
                             sw.WriteLine("------------------\nMesspunkte\n-------------------");
                             // Reader rows start at zero, so row 2 is the third row of the sheet as
                             // returned by the provider.
-                            var XLSDatMP = XLS_Mp.LeseMPDaten(conn, zl, fitem.Name, Meldungsliste, sw);
+                            var XLSDatMP = XLS_Mp.LeseMPDaten(conn, zeileMP, fitem.Name, Meldungsliste, sw);
 
                             #endregion
 
@@ -151,7 +151,7 @@ namespace ImpGleisanlagen
 
                             var XLS_QH   = new DS_QH();
                             sw.WriteLine("------------------\nQuerhöhen\n-------------------");
-                            var XLSDatQH = XLS_QH.LeseQHDaten(conn, zm, fitem.Name, Meldungsliste, sw);
+                            var XLSDatQH = XLS_QH.LeseQHDaten(conn, zeileQH, fitem.Name, Meldungsliste, sw);
 
                             #endregion
 
@@ -167,7 +167,7 @@ namespace ImpGleisanlagen
                             if (!Regex.IsMatch(Regex.Replace(fitem.Name, ".XLS", "", RegexOptions.IgnoreCase), "[a-zA-Z]"))
                             {
                                 sw.WriteLine("------------------\nZungenprüfungen\n-------------------");
-                                XLSDatZUP = XLS_ZUP.LeseZUPDaten(conn, zq, fitem.Name, Meldungsliste, sw);
+                                XLSDatZUP = XLS_ZUP.LeseZUPDaten(conn, zeileZUP, fitem.Name, Meldungsliste, sw);
 
                                 if (XLSDatZUP == null)
                                 {
@@ -356,8 +356,8 @@ namespace ImpGleisanlagen
                             // id is taken.
                             ORCL.Abfrage("MessId", MessIdSQL, "ID");
 
-                            var valuesQH = ORCL.AbfragenDict["MessId"].Keys;
-                            var messId = Convert.ToInt32(valuesQH.First());
+                            var messIds = ORCL.AbfragenDict["MessId"].Keys;
+                            var messId = Convert.ToInt32(messIds.First());
                             ORCL.AbfragenDict.Remove("MessId");
                             ORCL.Abfragen.Remove("MessId");
 
@@ -603,7 +603,7 @@ namespace ImpGleisanlagen
         /// </summary>
         public string HoleSchlAusAuswtabelle(string AuswTabName, string thema, string wert, Orcl ORCL)
         {
-            var SchlScript = "";
+            var Schluessel = "";
 
             thema = SqlText(thema);
             wert  = SqlText(wert);
@@ -634,7 +634,7 @@ namespace ImpGleisanlagen
                 var SchlWert = ORCL.AbfragenDict["Id Messender"].First().Value["SCHLUESSEL"];
                 ORCL.AbfragenDict.Remove("Id Messender");
                 ORCL.Abfragen.Remove("Id Messender");
-                SchlScript = SchlWert.ToString();
+                Schluessel = SchlWert.ToString();
             }
             catch (Exception eOdpFehler)
             {
@@ -642,7 +642,7 @@ namespace ImpGleisanlagen
             }
 
 
-            return SchlScript;
+            return Schluessel;
         }
 
         /// <summary>
