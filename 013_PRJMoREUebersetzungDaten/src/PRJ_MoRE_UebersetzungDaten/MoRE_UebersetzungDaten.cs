@@ -330,7 +330,7 @@ namespace PRJ_MoRE_UebersetzungDaten
         {
             var dmmy_sender = new object();
             var dmmy_e = new EventArgs();
-            string pgUmeltransBasename = "";
+            string triggerAbfrage = "";
             InfoBoxVorbereitung.InfoText_aktualisieren(dmmy_sender, dmmy_e, "Trigger werden deaktiviert...");
 
 
@@ -339,8 +339,8 @@ namespace PRJ_MoRE_UebersetzungDaten
 
             try
             {
-                pgUmeltransBasename = MDB.AbfragenDict["Trigger"]["Übersetzung > Trigger"]["Wert"];
-                pgUmeltransBasename = System.Text.RegularExpressions.Regex.Replace(pgUmeltransBasename, @"HIERDENDATENBANKNAMENERSETZEN", pgKunde.ToLower());
+                triggerAbfrage = MDB.AbfragenDict["Trigger"]["Übersetzung > Trigger"]["Wert"];
+                triggerAbfrage = System.Text.RegularExpressions.Regex.Replace(triggerAbfrage, @"HIERDENDATENBANKNAMENERSETZEN", pgKunde.ToLower());
             
             }
 
@@ -354,7 +354,7 @@ namespace PRJ_MoRE_UebersetzungDaten
 
             // Triggerliste einlesen und Trigger deaktivieren
 
-            postgress.Abfrage("Triggerattribute", pgUmeltransBasename, "trigger_name");
+            postgress.Abfrage("Triggerattribute", triggerAbfrage, "trigger_name");
             if (!postgress.Status)
             {
                 MeldungsFenster.Zeigen(postgress.AbschlussmeldungenBeiAbbruch());
@@ -372,7 +372,7 @@ namespace PRJ_MoRE_UebersetzungDaten
             {
                 postgress.Meldungsliste.Add(new Protokollierung.Ereignis(true, "Programm-Abbruch!\r\n" +
                                                                           "Es wurden keine Trigger gefunden mit Befehl \r\n" +
-                                                                          pgUmeltransBasename, true, true, 1)); 
+                                                                          triggerAbfrage, true, true, 1)); 
                 MeldungsFenster.Zeigen(postgress.AbschlussmeldungenBeiAbbruch());
                 postgress.connPostgres.Close(); 
                 return false;
