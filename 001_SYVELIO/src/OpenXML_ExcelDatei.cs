@@ -338,7 +338,7 @@ namespace SYVELIO
             {
                 foreach (var c in r.Elements<Cell>())
                 {
-                    var styleindex = (int)(c.StyleIndex != null ? (int)c.StyleIndex.Value : 0);
+                    var styleindex = c.StyleIndex != null ? (int)c.StyleIndex.Value : 0;
                     // The cell's format is cloned rather than edited in place, because other cells
                     // may share the same style index and would be rotated as well.
                     var cellFormat = (CellFormat)(_cellformats.ElementAt(styleindex).CloneNode(true));
@@ -431,7 +431,7 @@ namespace SYVELIO
                         // format even where it was empty before.
                         Cell c = get_Cell(r, col.ToString());
 
-                        var styleindex = (int)(c.StyleIndex != null ? (int)c.StyleIndex.Value : 0);
+                        var styleindex = c.StyleIndex != null ? (int)c.StyleIndex.Value : 0;
                         var cellFormat = (CellFormat)(_cellformats.ElementAt(styleindex).CloneNode(true));
                         
                             if (typ == "Rahmen")
