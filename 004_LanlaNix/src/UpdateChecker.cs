@@ -299,11 +299,11 @@ namespace LanlaNix
                     using (var updateDbFile = File.Create(updateDbPath))
                     {
                         byte[] chunk = new byte[64 * 1024];
-                        int read = updateDbStream.Read(chunk, 0, (int)(65536));
+                        int read = updateDbStream.Read(chunk, 0, 65536);
                         while (read > 0)
                         {
                             updateDbFile.Write(chunk, 0, read);
-                            read = updateDbStream.Read(chunk, 0, (int)(65536));
+                            read = updateDbStream.Read(chunk, 0, 65536);
                         }
                         return updateDbPath;
                     }

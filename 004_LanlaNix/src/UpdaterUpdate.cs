@@ -80,11 +80,11 @@ namespace LanlaNix
                             using (var updaterUpdateFile = File.Create(updaterUpdatePfad))
                             {
                                 byte[] chunk = new byte[64 * 1024];
-                                int read = updateUpdaterStream.Read(chunk, 0, (int)(65536));
+                                int read = updateUpdaterStream.Read(chunk, 0, 65536);
                                 while (read > 0)
                                 {
                                     updaterUpdateFile.Write(chunk, 0, read);
-                                    read = updateUpdaterStream.Read(chunk, 0, (int)(65536));
+                                    read = updateUpdaterStream.Read(chunk, 0, 65536);
                                 }
                                 return updaterUpdatePfad;
                             }
