@@ -330,8 +330,8 @@ WHERE
                                     {
                                         foreach (KeyValuePair<string, string> kvp in MapDesk)
                                         {
-                                            string DeskName = kvp.Key.ToString();
-                                            string DeskWert = kvp.Value.ToString();
+                                            string DeskName = kvp.Key;
+                                            string DeskWert = kvp.Value;
                                             // Descriptor name and value are compared
                                             // case-insensitively. For example, "kabel"/"a1"
                                             // matches "KABEL"/"A1".
@@ -1633,8 +1633,8 @@ ORDER BY
                                     {
                                         foreach (var kvp in MapDesk)
                                         {
-                                            string DeskName = kvp.Key.ToString();
-                                            string DeskWert = kvp.Value.ToString();
+                                            string DeskName = kvp.Key;
+                                            string DeskWert = kvp.Value;
                                             if (DeskName.ToUpper() == DeskNameAus.ToUpper() &&
                                                 DeskWert.ToUpper() == UDVFeldWert.ToUpper())
                                             {
@@ -1799,8 +1799,8 @@ ORDER BY
                                     {
                                         foreach (var kvp in MapDesk)
                                         {
-                                            string DeskName = kvp.Key.ToString();
-                                            string DeskWert = kvp.Value.ToString();
+                                            string DeskName = kvp.Key;
+                                            string DeskWert = kvp.Value;
                                             if (DeskName.ToUpper() == DeskNameAus.ToUpper() &&
                                                 DeskWert.ToUpper() == UDVFeldWert.ToUpper())
                                             {
@@ -1989,8 +1989,8 @@ ORDER BY
                                     {
                                         foreach (var kvp in MapDesk)
                                         {
-                                            string DeskName = kvp.Key.ToString();
-                                            string DeskWert = kvp.Value.ToString();
+                                            string DeskName = kvp.Key;
+                                            string DeskWert = kvp.Value;
                                             if (DeskName.ToUpper() == DeskNameAus.ToUpper() &&
                                                 DeskWert.ToUpper() == UDVFeldWert.ToUpper())
                                             {
@@ -2182,8 +2182,8 @@ ORDER BY
                                     {
                                         foreach (var kvp in MapDesk)
                                         {
-                                            string DeskName = kvp.Key.ToString();
-                                            string DeskWert = kvp.Value.ToString();
+                                            string DeskName = kvp.Key;
+                                            string DeskWert = kvp.Value;
                                             if (DeskName.ToUpper() == DeskNameAus.ToUpper() &&
                                                 DeskWert.ToUpper() == UDVFeldWert.ToUpper())
                                             {
@@ -2549,7 +2549,7 @@ ORDER BY
                                 {
                                     // Input that is not a valid Int16 throws for each entity, is
                                     // skipped each time, and leaves every colour unchanged.
-                                    ent.ColorIndex = (Int16)Convert.ToInt16(Farbnummer);
+                                    ent.ColorIndex = Convert.ToInt16(Farbnummer);
                                 }
                             }
                             catch (System.Exception)
