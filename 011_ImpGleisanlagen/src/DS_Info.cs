@@ -63,10 +63,10 @@ public struct DS_Info
             while (zaehler < 10 && dr.Read())
             {
                 // Empty cells are read as empty strings, not null.
-                Stringspeicher[zaehler, 0] = Convert.ToString(dr[0].ToString());
-                Stringspeicher[zaehler, 1] = Convert.ToString(dr[1].ToString());
-                Stringspeicher[zaehler, 2] = Convert.ToString(dr[2].ToString());
-                Stringspeicher[zaehler, 3] = Convert.ToString(dr[3].ToString());
+                Stringspeicher[zaehler, 0] = dr[0].ToString();
+                Stringspeicher[zaehler, 1] = dr[1].ToString();
+                Stringspeicher[zaehler, 2] = dr[2].ToString();
+                Stringspeicher[zaehler, 3] = dr[3].ToString();
                 Protokollstream.WriteLine("Zeile " + zaehler + "  |  " + Stringspeicher[zaehler, 0] + "  |  " + Stringspeicher[zaehler, 1] + "  |  " + Stringspeicher[zaehler, 2] + "  |  " + Stringspeicher[zaehler, 3]);
                 zaehler++;
             }
