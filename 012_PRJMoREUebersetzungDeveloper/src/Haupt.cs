@@ -86,7 +86,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
 
                 try
                 {
-                    fi.CopyTo(fiZiel.FullName.ToString(), true);
+                    fi.CopyTo(fiZiel.FullName, true);
                 }
                 catch (Exception ex)
                 {
@@ -127,7 +127,7 @@ namespace PRJ_MoRE_Uebersetzung_Developer
                 // --- Schließen der Datei ---
 
                 // --- Überschreiben der CSV Datei ---
-                File.WriteAllText(fiZiel.FullName.ToString(), _NeueBezeichnung);
+                File.WriteAllText(fiZiel.FullName, _NeueBezeichnung);
                 // --- Ende: Überschreiben der CSV Datei
             }
             #endregion
