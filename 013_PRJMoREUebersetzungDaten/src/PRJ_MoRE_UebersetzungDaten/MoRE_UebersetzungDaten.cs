@@ -310,8 +310,8 @@ namespace PRJ_MoRE_UebersetzungDaten
                 addieren.tabelle = zeile["tabelle"];
                 addieren.spalte = zeile["spalte"];
                 addieren.ars = zeile["ars"];
-                addieren.ss1 = Convert.ToString(zeile["sprache" + uepar.sprache_von]);
-                addieren.ss2 = Convert.ToString(zeile["sprache" + uepar.sprache_nach]);
+                addieren.ss1 = zeile["sprache" + uepar.sprache_von];
+                addieren.ss2 = zeile["sprache" + uepar.sprache_nach];
 
                 addieren.ars = Uebersetzung_Dokumentation.txtVorgaenge.txtErsetzeEinzelnesHochkommaMitDoppeltem(addieren.ars);
                 addieren.ss1 = Uebersetzung_Dokumentation.txtVorgaenge.txtErsetzeEinzelnesHochkommaMitDoppeltem(addieren.ss1);
