@@ -361,10 +361,10 @@ namespace CyraRia
 
  			   using (Transaction Ta = Tm.StartTransaction())
 				   {
-				   foreach (ObjectId Ent in m_ObjekteHighlighted)
+				   foreach (ObjectId EntId in m_ObjekteHighlighted)
 					   {
-					   Entity Ha = (Entity)Tm.GetObject(Ent, OpenMode.ForRead);
-					   Ha.Unhighlight();
+					   Entity Ent = (Entity)Tm.GetObject(EntId, OpenMode.ForRead);
+					   Ent.Unhighlight();
 					   }
 
 				   // The list is cleared only if every entity could be opened; one failure aborts
