@@ -684,17 +684,17 @@ namespace CyraRia
 			   {
 			   try
 				   {
-				   ObjectId Wz = ((DBDictionary)Ta.GetObject(cDb.NamedObjectsDictionaryId,
+				   ObjectId LoeEleId = ((DBDictionary)Ta.GetObject(cDb.NamedObjectsDictionaryId,
 					   OpenMode.ForRead)).GetAt("CV_LOEELE");
-				   DBDictionary Gdi = (DBDictionary)Ta.GetObject(Wz, OpenMode.ForRead);
+				   DBDictionary LoeEle = (DBDictionary)Ta.GetObject(LoeEleId, OpenMode.ForRead);
 
-				   foreach (DBDictionaryEntry Entry in Gdi)
+				   foreach (DBDictionaryEntry Entry in LoeEle)
 					   {
 					   System.Collections.DictionaryEntry Eit = (System.Collections.DictionaryEntry)Entry;
-					   string Ent = Eit.Key.ToString();
+					   string Schluessel = Eit.Key.ToString();
 					   // A deleted entry may be stored with a leading minus, so both "123" and
 					   // "-123" count as deleted for ENum "123".
-					   if (Ent == ENum || Ent == "-" + ENum)
+					   if (Schluessel == ENum || Schluessel == "-" + ENum)
 						   {
 						   Geloescht = true;
 						   }
