@@ -51,10 +51,10 @@ namespace SYVELIO
             private string _spalte;
             private string _wert;
 
-            public SpalteWert(string Spa, string We)
+            public SpalteWert(string spalte, string wert)
             {
-                this._spalte = Spa;
-                this._wert = We;
+                this._spalte = spalte;
+                this._wert = wert;
             }
             public string Spalte
             {
@@ -164,29 +164,29 @@ namespace SYVELIO
             {
                 get { return _abfragenalsdict; }
             }
-            public static string Datenquellenname_SYVELIO_oder_Kunde(string Datenqelle)
+            public static string Datenquellenname_SYVELIO_oder_Kunde(string Datenquelle)
             {
             
                 if (Allgemein.SindWirBeiSYVELIO())
                 {
-                    if (Datenqelle.ToUpper() == "POSTGRES")
+                    if (Datenquelle.ToUpper() == "POSTGRES")
                     {
-                        return Datenqelle + "_SYVELIO";
+                        return Datenquelle + "_SYVELIO";
                     }
                     else
                     {
-                        return Datenqelle + ".NET_SYVELIO"; ;
+                        return Datenquelle + ".NET_SYVELIO"; ;
                     }
                 }
                 else
                 {
-                    if (Datenqelle.ToUpper() == "POSTGRES")
+                    if (Datenquelle.ToUpper() == "POSTGRES")
                     {
-                        return Datenqelle;
+                        return Datenquelle;
                     }
                     else
                     {
-                        return Datenqelle + ".NET";
+                        return Datenquelle + ".NET";
                     }
                        
                 }

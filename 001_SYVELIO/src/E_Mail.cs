@@ -519,7 +519,7 @@ namespace SYVELIO
                 Meldungsliste.Add(new Protokollierung.Ereignis(false, "Speicherpfad alle Mails -> " + _ablageordnerAllgemein));
                 try
                 {
-                    List<MimeKit.MimeMessage> messis = new List<MimeKit.MimeMessage>();
+                    List<MimeKit.MimeMessage> nachrichten = new List<MimeKit.MimeMessage>();
                     List<EingangsEMail> gesammelteEMails = new List<EingangsEMail>();
                     EingangsEMail mailEssenz;
                     int count = _pop3client.GetMessageCount();
@@ -596,26 +596,26 @@ namespace SYVELIO
                     }
 
                     Meldungsliste.Add(new Protokollierung.Ereignis(false, "\r\n------------ Gefilterte Mails ------------------\r\n"));
-                    MimeKit.MimeMessage attachments;
+                    MimeKit.MimeMessage nachricht;
                     foreach (var i in mailindizeZumText_mit_Altersfiltern_und_Betreffzeilfiltern_finden)
                     {
                         // Only the mails that passed the filters are downloaded in full. The
                         // header loop above reads headers only.
-                        attachments = _pop3client.GetMessage(i);
+                        nachricht = _pop3client.GetMessage(i);
 
-                        Meldungsliste.Add(new Ereignis(false, "\r\nBetreff:         " + attachments.Subject));
-                        Meldungsliste.Add(new Ereignis(false, "Absender:        " + attachments.From?.ToString()));
-                        Meldungsliste.Add(new Ereignis(false, "Eingangsdatum:   " + attachments.Date.ToString()));
-                        foreach (var att in attachments.Attachments)
+                        Meldungsliste.Add(new Ereignis(false, "\r\nBetreff:         " + nachricht.Subject));
+                        Meldungsliste.Add(new Ereignis(false, "Absender:        " + nachricht.From?.ToString()));
+                        Meldungsliste.Add(new Ereignis(false, "Eingangsdatum:   " + nachricht.Date.ToString()));
+                        foreach (var att in nachricht.Attachments)
                         {
                             Console.WriteLine(att.ContentId);
                             Console.WriteLine(att.ContentType);
                             Meldungsliste.Add(new Ereignis(false, "Mailanhang        -> " + att.ContentId + " > " + att.ContentType?.ToString()));
                         }
 
-                        messis.Add(attachments);
+                        nachrichten.Add(nachricht);
                     }
-                    this.AttachmentsLesenBase64Wegspeichern(messis);
+                    this.AttachmentsLesenBase64Wegspeichern(nachrichten);
                     return true;
                 }
                 catch (Exception x)
@@ -636,7 +636,7 @@ namespace SYVELIO
                 Meldungsliste.Add(new Protokollierung.Ereignis(false, "Speicherpfad alle Mails -> " + _ablageordnerAllgemein));
                 try
                 {
-                    List<MimeKit.MimeMessage> messis = new List<MimeKit.MimeMessage>();
+                    List<MimeKit.MimeMessage> nachrichten = new List<MimeKit.MimeMessage>();
                     // The inbox is opened read-only, so fetching the messages does not change
                     // their flags on the server.
                     _imapclient.Inbox.Open(MailKit.FolderAccess.ReadOnly);
@@ -646,7 +646,7 @@ namespace SYVELIO
                     {
                         Directory.CreateDirectory(this._ablageordnerAllgemein);
                     }
-                    MimeKit.MimeMessage attachments;
+                    MimeKit.MimeMessage nachricht;
 
                     MailKit.Search.SearchQuery query = new MailKit.Search.SearchQuery();
                     // With both filters set, a mail must match sender and subject. The checks
@@ -692,15 +692,15 @@ namespace SYVELIO
                     Meldungsliste.Add(new Ereignis(false, "\r\n--------------------\r\nMails zu diesem Filter in Inbox:\r\n--------------------\r\n"));
                     foreach (var i in ergebnis_query)
                     {
-                        attachments = _imapclient.Inbox.GetMessage(i);
+                        nachricht = _imapclient.Inbox.GetMessage(i);
 
-                        Meldungsliste.Add(new Ereignis(false, "\r\nBetreff:         " + attachments.Subject));
-                        Meldungsliste.Add(new Ereignis(false, "Absender:        " + attachments.From?.ToString()));
-                        Meldungsliste.Add(new Ereignis(false, "Eingangsdatum:   " + attachments.Date.ToString()));
-                        Console.WriteLine(attachments.Subject);
-                        messis.Add(attachments);
+                        Meldungsliste.Add(new Ereignis(false, "\r\nBetreff:         " + nachricht.Subject));
+                        Meldungsliste.Add(new Ereignis(false, "Absender:        " + nachricht.From?.ToString()));
+                        Meldungsliste.Add(new Ereignis(false, "Eingangsdatum:   " + nachricht.Date.ToString()));
+                        Console.WriteLine(nachricht.Subject);
+                        nachrichten.Add(nachricht);
                     }
-                    this.AttachmentsLesenBase64Wegspeichern(messis);
+                    this.AttachmentsLesenBase64Wegspeichern(nachrichten);
                     return true;
                 }
                 catch (Exception x)
@@ -713,13 +713,13 @@ namespace SYVELIO
                 }
             }
 
-            public void AttachmentsLesenBase64Wegspeichern(List<MimeKit.MimeMessage> messi)
+            public void AttachmentsLesenBase64Wegspeichern(List<MimeKit.MimeMessage> nachrichten)
             {
                 EingangsEMail mail = null;
                 bool schreibeAttachment = false;
                 bool ordnererfolgreichangelegt = true;
                 Datumsfunktionen datum = new Datumsfunktionen();
-                foreach (var m in messi)
+                foreach (var m in nachrichten)
                 {
                     mail = new EingangsEMail(m);
                     ordnererfolgreichangelegt = true;

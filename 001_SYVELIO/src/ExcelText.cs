@@ -30,39 +30,39 @@ namespace SYVELIO
             // result does not depend on the current culture.
             if (zahlalsstring.Contains(",")) { zahlalsstring = zahlalsstring.Replace(",", "."); }
             double zDouble = Convert.ToDouble(zahlalsstring, CultureInfo.InvariantCulture);
-            string test = "";
+            string euroText = "";
 
             // The numeric value is passed back through NVL_Extrascharf as text. Only an empty
             // result gives "'0 €".
             if (Allgemein.NVL_Extrascharf(zDouble.ToString()) == "")
             {
-                test = "'0 €";
+                euroText = "'0 €";
             }
             else
             {
                 // Example: 1234.5 gives "'1.234,50 €". Values are rounded to two decimals.
-                test = "'"+zDouble.ToString("N2", CultureInfo.CreateSpecificCulture("de-DE")) + " €";
+                euroText = "'"+zDouble.ToString("N2", CultureInfo.CreateSpecificCulture("de-DE")) + " €";
             }
-            return test;
+            return euroText;
         }
 
         /// <summary>
         /// Overload for double input, with the same output format as the string version.
         /// </summary>
-        public static string WandleZahlZuExcelEuro(double zahlalsstring)
+        public static string WandleZahlZuExcelEuro(double zahl)
         {
-            string test = "";
+            string euroText = "";
 
-            if (Allgemein.NVL_Extrascharf(zahlalsstring.ToString()) == "")
+            if (Allgemein.NVL_Extrascharf(zahl.ToString()) == "")
             {
-                test = "'0 €";
+                euroText = "'0 €";
             }
             else
             {
-                test = "'" + zahlalsstring.ToString("N2", CultureInfo.CreateSpecificCulture("de-DE")) + " €";
+                euroText = "'" + zahl.ToString("N2", CultureInfo.CreateSpecificCulture("de-DE")) + " €";
             }
 
-            return test;
+            return euroText;
         }
         /// <summary>
         /// Sets A4 portrait. Any failure, for example when no printer is available, is swallowed so

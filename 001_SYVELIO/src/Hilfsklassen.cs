@@ -1068,15 +1068,15 @@ namespace SYVELIO
         /// </summary>
         private bool GibtEsFehler()
         {
-            int fc = 0;
+            int anzahlFehler = 0;
             foreach (Ereignis ereignis in _ereignisliste)
             {
                 if (ereignis.Ereignis_Typ_Fehler)
                 {
-                    fc++;
+                    anzahlFehler++;
                 }
             }
-            if (fc > 0)
+            if (anzahlFehler > 0)
             {
                 return true;
             }
