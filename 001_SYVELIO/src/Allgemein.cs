@@ -118,7 +118,7 @@ namespace SYVELIO
             else if ( dauerInMs < 3600000 )
             {
                 // Whole minutes only, e.g. 125400 ms gives 2 minutes with 5400 ms left over.
-                double min_d = Math.Floor( (double)( dauerInMs / 1000d / 60 ) );
+                double min_d = Math.Floor( dauerInMs / 1000d / 60 );
                 // The remainder is always below 60000, so the recursive call lands in the seconds
                 // or milliseconds branch and never recurses again.
                 long ms_rest = dauerInMs - ( (int)min_d * 60 * 1000 );
