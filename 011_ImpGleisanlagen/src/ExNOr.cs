@@ -121,10 +121,9 @@ namespace ImpGleisanlagen
                         try
                         {
                             // Connect (using OleDB) with the newFileXls
-                            var EinzelDatInf = fitem;
                             // Without a header row the sheets are addressed by the provider's
                             // default column names F1, F2 and so on.
-                            var conn         = VerbExcelDS(EinzelDatInf, "No");
+                            var conn         = VerbExcelDS(fitem, "No");
 
                             Console.WriteLine("------ " + fitem + " ------");
 
