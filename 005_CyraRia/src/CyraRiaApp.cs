@@ -1121,8 +1121,8 @@ namespace  CyraRia
 				{
 					// The values are passed quoted to the command so they survive spaces when the
 					// command line parses them.
-					string	TestString = String.Format("cvSymbolNummer \"{0}\" \"{1}\" \"{2}\" ", CADName, DeskName, UDVFeldWert);
-					doc.SendStringToExecute(TestString, true, false, false);
+					string	SKommand = String.Format("cvSymbolNummer \"{0}\" \"{1}\" \"{2}\" ", CADName, DeskName, UDVFeldWert);
+					doc.SendStringToExecute(SKommand, true, false, false);
 				}
 			}
 		}
@@ -1326,8 +1326,8 @@ namespace  CyraRia
 
 				}
 				{
-					string	TestString = String.Format("cvUDVLeitungNummer \"{0}\" \"{1}\" \"{2}\" ", ObIdLeit, DeskName, UDVFeldWert);
-					doc.SendStringToExecute(TestString, true, false, false);
+					string	SKommand = String.Format("cvUDVLeitungNummer \"{0}\" \"{1}\" \"{2}\" ", ObIdLeit, DeskName, UDVFeldWert);
+					doc.SendStringToExecute(SKommand, true, false, false);
 				}
 			}
 		}
@@ -1493,18 +1493,18 @@ namespace  CyraRia
 					}
 				}
 				{
-					string TestString = "";
+					string SKommand = "";
 					// Only the area type "einfach", in any case, uses the simple area command.
 					// Every other input uses the complex one.
 					if ((Flaechenart.ToLower() == "einfach"))
 					{
-						TestString = String.Format("cvFlaecheNummer \"{0}\" \"{1}\" \"{2}\" ", LayerMuster, DeskName, UDVFeldWert);
+						SKommand = String.Format("cvFlaecheNummer \"{0}\" \"{1}\" \"{2}\" ", LayerMuster, DeskName, UDVFeldWert);
 					}
 					else
 					{
-						TestString = String.Format("cvFlaecheKomplexNummer \"{0}\" \"{1}\" \"{2}\" ", LayerMuster, DeskName, UDVFeldWert);	
+						SKommand = String.Format("cvFlaecheKomplexNummer \"{0}\" \"{1}\" \"{2}\" ", LayerMuster, DeskName, UDVFeldWert);	
 					}
-					doc.SendStringToExecute(TestString, true, false, false);
+					doc.SendStringToExecute(SKommand, true, false, false);
 				}
 			}
 		}
