@@ -51,11 +51,11 @@ namespace LanlaNix.Common
             try
             {
                 // Load app.config file
-                string sourceUrl = Assembly.GetCallingAssembly().Location;
+                string assemblyPfad = Assembly.GetCallingAssembly().Location;
                 // OpenExeConfiguration maps the assembly path to its "<assembly>.config" file; the
                 // existence check below is needed because it does not fail when that file is
                 // absent.
-                string appConfigFile = ConfigurationManager.OpenExeConfiguration(sourceUrl).FilePath;
+                string appConfigFile = ConfigurationManager.OpenExeConfiguration(assemblyPfad).FilePath;
 
                 if (!File.Exists(appConfigFile))
                 {
@@ -63,7 +63,7 @@ namespace LanlaNix.Common
                 }
 
                 // Edit entry "appSettings"
-                Configuration configXml = ConfigurationManager.OpenExeConfiguration(sourceUrl);
+                Configuration configXml = ConfigurationManager.OpenExeConfiguration(assemblyPfad);
                 // Is entry found?
                 bool entryFound = false;
                 // Keys are compared case-sensitively here, while the settings indexer may match
