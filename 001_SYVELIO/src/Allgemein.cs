@@ -355,16 +355,16 @@ ADD " + spalteBzw + " " + spaltenDefinition + " ";
         public static bool GestartetPerInvoke()
         {
             StackTrace st = new StackTrace();
-            bool Startschuss = false;
+            bool perInvoke = false;
             // Starts at 1 to skip this method's own frame, then checks every frame above it. Any
             // method named Invoke counts, not just Control.Invoke.
             for (int i = 1; i <= st.FrameCount - 1; i++)
             {
                 if (st.GetFrame(i).GetMethod().Name.ToUpper() == "INVOKE")
-                    Startschuss = true;
+                    perInvoke = true;
             }
 
-            return Startschuss;
+            return perInvoke;
         }
 
         public static bool IstTypGanzZahl(string typ)

@@ -1224,7 +1224,7 @@ namespace SYVELIO
             private Orcl _orcl;
             private string _udvtabellenid = "";
             private int _anzahlnks;
-            private string _zellennameinixcel = "";
+            private string _zellennameinexcel = "";
             private string _arbeitsblattnameinexcel = "";
 
             #endregion
@@ -1352,8 +1352,8 @@ namespace SYVELIO
             }
             public string ZellennameInExcel
             {
-                get { return this._zellennameinixcel; }
-                set { this._zellennameinixcel = value; }
+                get { return this._zellennameinexcel; }
+                set { this._zellennameinexcel = value; }
             }
             public int AnzahlNKS
             {

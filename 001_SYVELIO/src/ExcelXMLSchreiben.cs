@@ -1715,8 +1715,8 @@ namespace SYVELIO
             {
 				// This is only an estimate of the rows processed: full sheets times the limit,
 				// plus the rows on the current sheet.
-				var datensaetzeBeobeitet = blattzahl*MaxAnzahlZeilen + anzahlZeilen;
-				MeldungsFenster.Zeigen($"Nicht genügend Arbeitsspeicher zur Verfügung, bitte exportieren Sie weniger Datensätze ({datensaetzeBeobeitet:N0} Datensätze bearbeitet)");
+				var datensaetzeBearbeitet = blattzahl*MaxAnzahlZeilen + anzahlZeilen;
+				MeldungsFenster.Zeigen($"Nicht genügend Arbeitsspeicher zur Verfügung, bitte exportieren Sie weniger Datensätze ({datensaetzeBearbeitet:N0} Datensätze bearbeitet)");
 				ok = false;
             }
             catch (Exception ex)
