@@ -772,11 +772,11 @@ namespace PRJ_RueckbauDIG_Bericht {
         /// <summary>
         /// Gross is recomputed from the whole net after every addition, so it always equals 1.19
         /// times the net so far. For example, a net of 250,000 gives a gross of 297,500. The 19 %
-        /// rate also appears in the VAT label handler, and both must change together.
+        /// rate is _mwstSatz, which the VAT label handler uses too.
         /// </summary>
         private void SetzeGesamtKosten(decimal wert) {
             _gesamtKostenNetto += wert;
-            _gesamtKostenBrutto = _gesamtKostenNetto * 1.19M;
+            _gesamtKostenBrutto = _gesamtKostenNetto * (1 + _mwstSatz);
         }
 
         /// <summary>
@@ -794,7 +794,7 @@ namespace PRJ_RueckbauDIG_Bericht {
         /// gross 119.5355 as 120.
         /// </summary>
         private void lblRBESKGesamtKostenMwstKostenDaten_BeforePrint(object sender, CancelEventArgs e) {
-            this.lblRBESKGesamtKostenMwstKostenDaten.Text = (_gesamtKostenNetto * 0.19M).ToString("C0");
+            this.lblRBESKGesamtKostenMwstKostenDaten.Text = (_gesamtKostenNetto * _mwstSatz).ToString("C0");
         }
 
         private void lblRBESKGesamtKostenBruttoKostenDaten_BeforePrint(object sender, CancelEventArgs e) {
