@@ -263,8 +263,7 @@ namespace MelreLix
             // HDR=NO makes the first sheet row data rather than headers; TypeGuessRows=0 with
             // ImportMixedTypes=Text and IMEX=1 makes mixed columns come back as text instead of
             // being typed from a sample of rows.
-            string connectionString = string.Format("{0};Data Source={1};Extended Properties=\"Excel 8.0;IMEX=1;HDR=NO;TypeGuessRows=0;ImportMixedTypes=Text\"", text, ExcelPfad);
-            return connectionString;
+            return string.Format("{0};Data Source={1};Extended Properties=\"Excel 8.0;IMEX=1;HDR=NO;TypeGuessRows=0;ImportMixedTypes=Text\"", text, ExcelPfad);
         }
         /// <summary>
         /// Writes every collected statement with a trailing semicolon, in a fixed order: import
@@ -361,8 +360,7 @@ namespace MelreLix
             text = text.Replace(".", "");
             text = text.Replace("/", "");
             text = text.Replace("[", "");
-            string result = text.Replace("]", "");
-            return result;
+            return text.Replace("]", "");
         }
         private string SQLStringAusString(string s)
         {
@@ -370,8 +368,7 @@ namespace MelreLix
             // ampersand is cut out of the literal and joined back in as CHR(38). Example: "A&B"
             // becomes "A' || CHR(38) ||'B", which inside quotes reads 'A' || CHR(38) ||'B'. The
             // value is trimmed first, and a null input throws.
-            string result = s.Trim().Replace("'", "''").Replace("&", "' || CHR(38) ||'");
-            return result;
+            return s.Trim().Replace("'", "''").Replace("&", "' || CHR(38) ||'");
         }
         private double DoubleAusString(string s)
         {

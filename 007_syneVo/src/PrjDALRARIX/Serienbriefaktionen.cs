@@ -412,16 +412,12 @@ namespace PrjDALRARIX
                     // then "5-9", and leaves "12a" for the final Add below.
                     extraktion = Regex.Replace(Hausnummernbereich_leerraum_entfernt, @"^(.*?);(.*)$", match =>
                     {
-                        string info1 = match.Groups[1].Value;
-                        string info2 = match.Groups[2].Value;
-                        return info1;
+                        return match.Groups[1].Value;
                     });
 
                     Hausnummernbereich_leerraum_entfernt = Regex.Replace(Hausnummernbereich_leerraum_entfernt, @"^(.*?);(.*)$", match =>
                     {
-                        string info1 = match.Groups[1].Value;
-                        string info2 = match.Groups[2].Value;
-                        return info2;
+                        return match.Groups[2].Value;
                     });
 
                     Console.WriteLine("rausgeholt: " + extraktion);
@@ -442,14 +438,12 @@ namespace PrjDALRARIX
                         // Convert.ToInt32 throw, and that exception is not caught here.
                         von_Hausnummer = Convert.ToInt32(Regex.Replace(hnrgruppe, @"^(.*?)-(.*)$", match =>
                         {
-                            string info1 = match.Groups[1].Value;
-                            return info1;
+                            return match.Groups[1].Value;
                         }));
 
                         bis_Hausnummer = Convert.ToInt32(Regex.Replace(hnrgruppe, @"^(.*?)-(.*)$", match =>
                         {
-                            string info2 = match.Groups[2].Value;
-                            return info2;
+                            return match.Groups[2].Value;
                         }));
 
                         // Only the leading digits of the house number are compared, so "7a" or
@@ -529,16 +523,12 @@ namespace PrjDALRARIX
                 {
                     extraktion = Regex.Replace(Flstnummernbereich_leerraum_entfernt, @"^(.*?);(.*)$", match =>
                     {
-                        string info1 = match.Groups[1].Value;
-                        string info2 = match.Groups[2].Value;
-                        return info1;
+                        return match.Groups[1].Value;
                     });
 
                     Flstnummernbereich_leerraum_entfernt = Regex.Replace(Flstnummernbereich_leerraum_entfernt, @"^(.*?);(.*)$", match =>
                     {
-                        string info1 = match.Groups[1].Value;
-                        string info2 = match.Groups[2].Value;
-                        return info2;
+                        return match.Groups[2].Value;
                     });
 
                     Console.WriteLine("rausgeholt: " + extraktion);
@@ -554,14 +544,12 @@ namespace PrjDALRARIX
                     {
                         von_FlstNummer = Convert.ToInt32(Regex.Replace(flstnrgruppe, @"^(.*?)-(.*)$", match =>
                         {
-                            string info1 = match.Groups[1].Value;
-                            return info1;
+                            return match.Groups[1].Value;
                         }));
 
                         bis_FlstNmmer = Convert.ToInt32(Regex.Replace(flstnrgruppe, @"^(.*?)-(.*)$", match =>
                         {
-                            string info2 = match.Groups[2].Value;
-                            return info2;
+                            return match.Groups[2].Value;
                         }));
 
                         // Parcel numbers are compared by their leading digits, so "12/3" counts as
