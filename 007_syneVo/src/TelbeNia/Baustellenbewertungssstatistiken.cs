@@ -126,13 +126,13 @@ namespace TelbeNia
                     if (!Lese_Firmen_Statistiken("Baustellenbewertungen > Firmenstatistiken > nach Jahr und Gewerk und Art"))
                         return beendenmitFehlermeldung("Statistikdaten Firmenstatistiken konnten nicht eingelesen werden.");
 
-                    string test = _mdb.AbfragenDict["ScripteBewertStat"]["Baustellenbewertungen > Firmenstatistiken > Einzelbewertungen"]["Wert"];
-                    test = test.Replace("PH_JAHR", _jahr_ausgewählt);
-                    test = test.Replace("PH_ARTEN", _ausgewählte_werte_ToString(Form_BSBStat.ausgewaehlte_arten));
-                    test = test.Replace("PH_FIRMEN", _ausgewählte_werte_ToString(Form_BSBStat.ausgewaehlte_firmen));
-                    test = test.Replace("PH_GEWERKE", _ausgewählte_werte_ToString(Form_BSBStat.ausgewaehlte_gewerke));
+                    string sqlEinzelbewertungen = _mdb.AbfragenDict["ScripteBewertStat"]["Baustellenbewertungen > Firmenstatistiken > Einzelbewertungen"]["Wert"];
+                    sqlEinzelbewertungen = sqlEinzelbewertungen.Replace("PH_JAHR", _jahr_ausgewählt);
+                    sqlEinzelbewertungen = sqlEinzelbewertungen.Replace("PH_ARTEN", _ausgewählte_werte_ToString(Form_BSBStat.ausgewaehlte_arten));
+                    sqlEinzelbewertungen = sqlEinzelbewertungen.Replace("PH_FIRMEN", _ausgewählte_werte_ToString(Form_BSBStat.ausgewaehlte_firmen));
+                    sqlEinzelbewertungen = sqlEinzelbewertungen.Replace("PH_GEWERKE", _ausgewählte_werte_ToString(Form_BSBStat.ausgewaehlte_gewerke));
 
-                    if (!Lese_Firmen_Einzelbewertunge(test))
+                    if (!Lese_Firmen_Einzelbewertunge(sqlEinzelbewertungen))
                         return beendenmitFehlermeldung("Einzelbewertungen konnten nicht eingelesen werden.");
                 }
 
@@ -468,10 +468,10 @@ namespace TelbeNia
             {                
                 // Compares year and firm as text, so the year must match the selected year string
                 // exactly.
-                var bla = _orcl.AbfragenDict[Abfragebezeichner].Values.Where(x => x["JAHR"] == _jahr_ausgewählt && x["FIRMA"] == firma);
+                var zeilenDerFirma = _orcl.AbfragenDict[Abfragebezeichner].Values.Where(x => x["JAHR"] == _jahr_ausgewählt && x["FIRMA"] == firma);
  
                 List<Datensatz> lst = new List<Datensatz>();
-                foreach (var item in bla)
+                foreach (var item in zeilenDerFirma)
                     lst.Add(erzeuge_Firma_Datensatz(item));
                 _firmen_Dict.Add(firma, lst);                    
             }
@@ -517,8 +517,8 @@ namespace TelbeNia
             _bbliste.Clear();
             foreach (string bb in Form_BSBStat.ausgewaehlte_bbs)
             {
-                var bla = _orcl.AbfragenDict[Abfragebezeichner].Values.Where(x => x["JAHR"] == _jahr_ausgewählt && x["BAUBEAUFTRAGTER"] == bb);
-                foreach (var item in bla)
+                var zeilenDesBaubeauftragten = _orcl.AbfragenDict[Abfragebezeichner].Values.Where(x => x["JAHR"] == _jahr_ausgewählt && x["BAUBEAUFTRAGTER"] == bb);
+                foreach (var item in zeilenDesBaubeauftragten)
                     _bbliste.Add(bb, erzeuge_BB_Datensatz(item));
             }
             return true;
