@@ -14,11 +14,11 @@ namespace Hausanschlussangebote
         }
 
         /// <summary>
-        /// Adds the placeholder values of one trade to dicci, with keys of the form
+        /// Adds the placeholder values of one trade to platzhalterWerte, with keys of the form
         /// PH_&lt;Kuerzel&gt;_.... Dictionary.Add throws on a duplicate key, so a trade with the
         /// same Kuerzel must not be passed twice into the same dictionary.
         /// </summary>
-        public static Dictionary<string, string> PH_FuelleGewerksattribute(Gewerk gew, Dictionary<string, string> dicci, int omTB)
+        public static Dictionary<string, string> PH_FuelleGewerksattribute(Gewerk gew, Dictionary<string, string> platzhalterWerte, int omTB)
         {
             Console.WriteLine(gew.Name + ", Abtrennung? > " + Allgemein.NVL(gew.abtren_janein, "nein"));
 
@@ -29,61 +29,61 @@ namespace Hausanschlussangebote
                 // these placeholders being missing.
                 if (Allgemein.NVL(gew.abtren_janein, "nein") != "nein")
                 {
-                    dicci.Add("PH_" + gew.Kuerzel + "_K_ABTR_OTB", ExcelText.WandleDoubleZuExcelString(gew.kosten_abtrennung.ges_otb_omwst));
-                    dicci.Add("PH_" + gew.Kuerzel + "_K_ABTR_MTB", ExcelText.WandleDoubleZuExcelString(gew.kosten_abtrennung.ges_mtb_omwst));
-                    dicci.Add("PH_" + gew.Kuerzel + "_T_ABTRART_LANG", Regex.Replace(gew.abtrennungsart_text, ", GW im gemeins. Graben", ""));
+                    platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_ABTR_OTB", ExcelText.WandleDoubleZuExcelString(gew.kosten_abtrennung.ges_otb_omwst));
+                    platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_ABTR_MTB", ExcelText.WandleDoubleZuExcelString(gew.kosten_abtrennung.ges_mtb_omwst));
+                    platzhalterWerte.Add("PH_" + gew.Kuerzel + "_T_ABTRART_LANG", Regex.Replace(gew.abtrennungsart_text, ", GW im gemeins. Graben", ""));
                     // Removes the words "ndgültige " and "rovisorische" together with the single
                     // character in front of each, to give the short form of the cut-off type.
-                    dicci.Add("PH_" + gew.Kuerzel + "_T_ABTRART_KURZ", Regex.Replace(gew.abtrennungsart_text, @"(.{1})ndgültige |(.{1})rovisorische", ""));
+                    platzhalterWerte.Add("PH_" + gew.Kuerzel + "_T_ABTRART_KURZ", Regex.Replace(gew.abtrennungsart_text, @"(.{1})ndgültige |(.{1})rovisorische", ""));
                 }
             }
 
-            dicci.Add("PH_" + gew.Kuerzel + "_K_BKZ", ExcelText.WandleDoubleZuExcelString(gew.bkz));
-            dicci.Add("PH_" + gew.Kuerzel + "_K_PAU_OTB", ExcelText.WandleDoubleZuExcelString(gew.kosten_pauschal_otb));
-            dicci.Add("PH_" + gew.Kuerzel + "_K_PAU_MTB", ExcelText.WandleDoubleZuExcelString(gew.kosten_pauschal_mtb));
-            dicci.Add("PH_" + gew.Kuerzel + "_K_GES_OMWST_OTB", ExcelText.WandleDoubleZuExcelString(gew.ges_otb_omwst));
-            dicci.Add("PH_" + gew.Kuerzel + "_K_GES_OMWST_MTB", ExcelText.WandleDoubleZuExcelString(gew.ges_mtb_omwst));
+            platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_BKZ", ExcelText.WandleDoubleZuExcelString(gew.bkz));
+            platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_PAU_OTB", ExcelText.WandleDoubleZuExcelString(gew.kosten_pauschal_otb));
+            platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_PAU_MTB", ExcelText.WandleDoubleZuExcelString(gew.kosten_pauschal_mtb));
+            platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_GES_OMWST_OTB", ExcelText.WandleDoubleZuExcelString(gew.ges_otb_omwst));
+            platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_GES_OMWST_MTB", ExcelText.WandleDoubleZuExcelString(gew.ges_mtb_omwst));
 
-            dicci.Add("PH_" + gew.Kuerzel + "_K_GES_OTB", ExcelText.WandleDoubleZuExcelString(gew.ges_otb));
-            dicci.Add("PH_" + gew.Kuerzel + "_K_GES_MTB", ExcelText.WandleDoubleZuExcelString(gew.ges_mtb));
+            platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_GES_OTB", ExcelText.WandleDoubleZuExcelString(gew.ges_otb));
+            platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_GES_MTB", ExcelText.WandleDoubleZuExcelString(gew.ges_mtb));
 
             //Neuanschluss-Veraenderungskosten
             string[] re = xlsEinzelkosten.BerechneNeuanschlVeraend(gew);
 
-            dicci.Add("PH_" + gew.Kuerzel + "_K_NV_OTB", re[0]);
-            dicci.Add("PH_" + gew.Kuerzel + "_K_NV_MTB", re[1]);
+            platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_NV_OTB", re[0]);
+            platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_NV_MTB", re[1]);
 
 
-            dicci.Add("PH_" + gew.Kuerzel + "_K_MWST_OTB", ExcelText.WandleDoubleZuExcelString(gew.mwst_otb));
-            dicci.Add("PH_" + gew.Kuerzel + "_K_MWST_MTB", ExcelText.WandleDoubleZuExcelString(gew.mwst_mtb));
-            dicci.Add("PH_" + gew.Kuerzel + "_AA_EINZELN", gew.auftrags_und_abtrennungsart_text);
+            platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_MWST_OTB", ExcelText.WandleDoubleZuExcelString(gew.mwst_otb));
+            platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_MWST_MTB", ExcelText.WandleDoubleZuExcelString(gew.mwst_mtb));
+            platzhalterWerte.Add("PH_" + gew.Kuerzel + "_AA_EINZELN", gew.auftrags_und_abtrennungsart_text);
 
             //Mehrlaengen
             if (Allgemein.NVL(gew.kosten_ltg_strasse, "0") != "0")
             {
-                dicci.Add("PH_" + gew.Kuerzel + "_T_MEHRLSTR",
+                platzhalterWerte.Add("PH_" + gew.Kuerzel + "_T_MEHRLSTR",
                     gew.zu_ber_ll_strasse + " m Mehrlänge auf Straße à " +
                     ExcelText.WandleZahlZuExcelEuro(Allgemein.NVL(gew.mpreis_strasse, "0")));
-                dicci.Add("PH_" + gew.Kuerzel + "_K_MEHRLSTR", ExcelText.WandleDoubleZuExcelString(gew.kosten_ltg_strasse));
+                platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_MEHRLSTR", ExcelText.WandleDoubleZuExcelString(gew.kosten_ltg_strasse));
             }
 
             if (Allgemein.NVL(gew.kosten_ll_gs_otb, "0") != "0")
             {
-                dicci.Add("PH_" + gew.Kuerzel + "_K_MEHRLGS_OTB", ExcelText.WandleDoubleZuExcelString(gew.kosten_ll_gs_otb));
-                dicci.Add("PH_" + gew.Kuerzel + "_K_MEHRLGS_MTB", ExcelText.WandleDoubleZuExcelString(gew.kosten_ll_gs_mtb));
+                platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_MEHRLGS_OTB", ExcelText.WandleDoubleZuExcelString(gew.kosten_ll_gs_otb));
+                platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_MEHRLGS_MTB", ExcelText.WandleDoubleZuExcelString(gew.kosten_ll_gs_mtb));
             }
 
             // omTB selects the per-metre price in the text: 0 uses the price without civil works,
             // 1 the price with civil works, and any other value shows both as "otb/mtb".
             if (omTB == 0)
             {
-                dicci.Add("PH_" + gew.Kuerzel + "_T_MEHRLGS", gew.zu_ber_ll_gs + " m Mehrlänge auf Grundstück à " + ExcelText.WandleZahlZuExcelEuro(Allgemein.NVL(gew.zuschlag_gs_otb, "0")));
+                platzhalterWerte.Add("PH_" + gew.Kuerzel + "_T_MEHRLGS", gew.zu_ber_ll_gs + " m Mehrlänge auf Grundstück à " + ExcelText.WandleZahlZuExcelEuro(Allgemein.NVL(gew.zuschlag_gs_otb, "0")));
             } else if (omTB == 1)
             {
-                dicci.Add("PH_" + gew.Kuerzel + "_T_MEHRLGS", gew.zu_ber_ll_gs + " m Mehrlänge auf Grundstück à " + ExcelText.WandleZahlZuExcelEuro(Allgemein.NVL(gew.zuschlag_gs_mtb, "0")));
+                platzhalterWerte.Add("PH_" + gew.Kuerzel + "_T_MEHRLGS", gew.zu_ber_ll_gs + " m Mehrlänge auf Grundstück à " + ExcelText.WandleZahlZuExcelEuro(Allgemein.NVL(gew.zuschlag_gs_mtb, "0")));
             } else
             {
-                dicci.Add("PH_" + gew.Kuerzel + "_T_MEHRLGS", gew.zu_ber_ll_gs + " m Mehrlänge auf Grundstück à " + ExcelText.WandleZahlZuExcelEuro(Allgemein.NVL(gew.zuschlag_gs_otb, "0")) + "/" + ExcelText.WandleZahlZuExcelEuro(Allgemein.NVL(gew.zuschlag_gs_mtb, "0")));
+                platzhalterWerte.Add("PH_" + gew.Kuerzel + "_T_MEHRLGS", gew.zu_ber_ll_gs + " m Mehrlänge auf Grundstück à " + ExcelText.WandleZahlZuExcelEuro(Allgemein.NVL(gew.zuschlag_gs_otb, "0")) + "/" + ExcelText.WandleZahlZuExcelEuro(Allgemein.NVL(gew.zuschlag_gs_mtb, "0")));
             }
 
             //Leerrohr fuer How ist hier (und nicht bei den einzelnen Gewerken) zu berechnen!
@@ -93,22 +93,22 @@ namespace Hausanschlussangebote
                 // printed with ToString, so it is neither rounded nor formatted as Euro.
                 double leerrohrmeter = Convert.ToDouble(gew.kosten_leerrohr) / Convert.ToDouble(gew.laenge_leerrohr);
 
-                dicci.Add("PH_" + gew.Kuerzel + "_T_LEERROHR", "Kosten Leerrohr-" + gew.art_leerrohr + " (" + gew.laenge_leerrohr + "m à " + leerrohrmeter.ToString() + "€)");
-                dicci.Add("PH_" + gew.Kuerzel + "_K_LEERROHR", ExcelText.WandleDoubleZuExcelString(gew.kosten_leerrohr));
+                platzhalterWerte.Add("PH_" + gew.Kuerzel + "_T_LEERROHR", "Kosten Leerrohr-" + gew.art_leerrohr + " (" + gew.laenge_leerrohr + "m à " + leerrohrmeter.ToString() + "€)");
+                platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_LEERROHR", ExcelText.WandleDoubleZuExcelString(gew.kosten_leerrohr));
             }
 
             if (Allgemein.NVL(gew.pauschkostennlass, "0") != "0")
             {
-                dicci.Add("PH_" + gew.Kuerzel + "_K_PKNACHLASS", ExcelText.WandleDoubleZuExcelString(gew.pauschkostennlass));
+                platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_PKNACHLASS", ExcelText.WandleDoubleZuExcelString(gew.pauschkostennlass));
             }
 
             if (Convert.ToDouble(gew.kostennlass_betrag) != 0)
             {
-                dicci.Add("PH_" + gew.Kuerzel + "_T_NACHLOZUSCHL", gew.kostennlass_grund);
-                dicci.Add("PH_" + gew.Kuerzel + "_K_NACHLOZUSCHL", ExcelText.WandleDoubleZuExcelString(gew.kostennlass_betrag));
+                platzhalterWerte.Add("PH_" + gew.Kuerzel + "_T_NACHLOZUSCHL", gew.kostennlass_grund);
+                platzhalterWerte.Add("PH_" + gew.Kuerzel + "_K_NACHLOZUSCHL", ExcelText.WandleDoubleZuExcelString(gew.kostennlass_betrag));
             }
 
-            return dicci;
+            return platzhalterWerte;
         }
 
         /// <summary>
