@@ -550,8 +550,6 @@ namespace Hausanschlussangebote
                 return false;
             }
 
-            int maxseite = 0;
-
             int verschzeilen = 0;
             int anfZeileBlockAlt = 0;
 

@@ -563,7 +563,7 @@ WHERE id_gebaeude = {2} AND eingecheckt_am IS NULL", SQLText(importAuswahl.AusPr
 		/// <returns>true wenn erfolgreich ansonsten false</returns>
 		private bool DatensaetzeEinfuegen(string UTabId)
 		{
-			string strMySql, strMeldung;
+			string strMySql;
 
 			syneVo.DBFactory ZielDB = m_FormHaupt.m_DB;
 			SYVELIO.DB DBPara = m_FormHaupt.m_DBPara;

@@ -45,7 +45,6 @@ namespace TelbeNia
             // First() throws if no owner has a flag other than "1", so the caller must supply at
             // least one such owner. That owner becomes the default for all three contact lists.
             var eiganmersprechperson = formakqui.Eigentümerliste.Where(x => x._ist_sonst_eigentümer != "1").First();
-            var test = formakqui.Eigentümerliste.Where(x => x._ist_sonst_eigentümer != "1").First().Nachname1;
             Console.WriteLine(formakqui.Eigentümerliste.Where(x => x._ist_sonst_eigentümer != "1").First().Nachname1);
          
 
