@@ -201,13 +201,13 @@ namespace TelbeNia
             if (!xAppPPP.Status) { xAppPPP.Applikation.Quit();  Cursor.Current = Cursors.Default; progress.Close(); return false; }
 
             //INFOSPALTEN LESEN UND PRÜFEN
-            List<Koordinierung_Projektphasenplan.AusDatenExcel.ArbeitsblattVorbereiten.Infobereichsspalte> xxx_infospalten;
+            List<Koordinierung_Projektphasenplan.AusDatenExcel.ArbeitsblattVorbereiten.Infobereichsspalte> infospalten;
             // The column parameters are read before the sheet is set up; the check below compares
             // their count with the first project's field count.
-            erg = prjundgwrk.dbLeseInfospaltenparametrierung(orcl, "T_ANGEBOTE_HA_PARA_SPALTEN", out xxx_infospalten);
+            erg = prjundgwrk.dbLeseInfospaltenparametrierung(orcl, "T_ANGEBOTE_HA_PARA_SPALTEN", out infospalten);
 
             //Anzahl der Gewerkedatenfelder mit der Anzahl der Parametrierungsspalten vergleichen; sind sie ungleich, Abbruch
-            if (prjundgwrk.Gewerksliste.First().Felder.Count() != xxx_infospalten.Count() || !erg)
+            if (prjundgwrk.Gewerksliste.First().Felder.Count() != infospalten.Count() || !erg)
             {
                 // Only the first project's field count is compared, so every project in the list
                 // is assumed to have the same number of fields.
@@ -215,7 +215,7 @@ namespace TelbeNia
                     (
                     "Fehler! Die Parametrierung der Spalten für den Projektphasenplan (Hausanschlüsse) ist nicht korrekt!" +
                     "\r\nAnzahl Spalten Gewerksdaten: " + prjundgwrk.Gewerksliste.First().Felder.Count().ToString() +
-                    "\r\nAnzahl Spalten Parametrierung: " + xxx_infospalten.Count().ToString()
+                    "\r\nAnzahl Spalten Parametrierung: " + infospalten.Count().ToString()
                     );
                 Cursor.Current = Cursors.Default;
                 // Every failure after the workbook exists quits Excel, so no hidden Excel process
@@ -232,7 +232,7 @@ namespace TelbeNia
             // Planzeichenparameter is filled here and then passed on to the info-area writer and
             // the Gantt drawer, so this setup must run before both.
             var erzeugungsAA = new Koordinierung_Projektphasenplan.AusDatenExcel.ArbeitsblattVorbereiten.ExcelEinrichten(prjundgwrk.Plantyp);
-            erzeugungsAA.Planzeichenparameter.Infobereichsspalten = xxx_infospalten;
+            erzeugungsAA.Planzeichenparameter.Infobereichsspalten = infospalten;
             // The sheet name "Tabelle1" must be the same in setup and writing, or the data goes to
             // a different sheet.
             if (!erzeugungsAA.Richte_ExcelSheetProjektphasenplanEin(dlgFlt.ausgewaehltes_jahr, "Tabelle1", prjundgwrk.Gewerksliste, xAppPPP, false))
