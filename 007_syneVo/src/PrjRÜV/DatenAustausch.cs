@@ -355,7 +355,7 @@ WHERE
 			// Converts the list into the quoted GUID format used in IN clauses.
 			ausGebaeudeIdComKommaSeparierteListe = SYVELIO.Allgemein.SQLGuidListe(ausGebaeudeIdComKommaSeparierteListe);
 
-			//Prüfung ob Datenbestand gemäß Checkout angekommen ist - siehe  #108 (3437, 3439, 3443)
+			//Prüfung ob Datenbestand gemäß Checkout angekommen ist
 			if (!UeberpruefeProjektpartner(ausGebaeudeIdComKommaSeparierteListe, importAuswahl.AusProjektPartner))
 			{
 				m_DBQuelle.Schliessen();
