@@ -71,7 +71,7 @@ namespace Hausanschlussangebote
                         fehlmeld = 5;                        
                         // Cuts everything from the first comma to the end, so a meter size like
                         // "G4, 6 m³/h" shows as "G4".
-                        xlsEinzelkosten.xlsSchreibeKastenzeileFett_SU(System.Text.RegularExpressions.Regex.Replace(gas.zaehlergroesse.ToString(), ",.+$", ""), (gas.ll_gs + " m").ToString(), schreibzelle, xlws, "nein");
+                        xlsEinzelkosten.xlsSchreibeKastenzeileFett_SU(System.Text.RegularExpressions.Regex.Replace(gas.zaehlergroesse.ToString(), ",.+$", ""), gas.ll_gs + " m", schreibzelle, xlws, "nein");
 
                     fehlmeld = 6;
                     // Leaves room for the value rows before the info line that marks which columns
@@ -176,7 +176,7 @@ namespace Hausanschlussangebote
                 // An empty nominal width is passed through unchanged instead of running the "DN"
                 // replacement on it.
                 xlsEinzelkosten.xlsSchreibeKastenzeileFett_SU(fw.fw_leist.ToString() + " kW", (fw.nennweite != "") ? System.Text.RegularExpressions.Regex.Replace(fw.nennweite.ToString(), "DN", "") : fw.nennweite, schreibzelle, xlws, "ja");
-                xlsEinzelkosten.xlsSchreibeKastenzeileFett_SU("", (fw.ll_gs + " m").ToString(), schreibzelle, xlws, "nein");
+                xlsEinzelkosten.xlsSchreibeKastenzeileFett_SU("", fw.ll_gs + " m", schreibzelle, xlws, "nein");
 
                 schreibzelle.gehexZeilenweiter(3);
                 AllgMethoden.xlsSchreibeInfoZeileMitOhneTB_NORMAL(schreibzelle, xlws);
@@ -258,7 +258,7 @@ namespace Hausanschlussangebote
                         // The greedy pattern removes everything up to the last "| ", so "Qn 2,5 |
                         // Q3 4" shows as "Q3 4".
                         xlsEinzelkosten.xlsSchreibeKastenzeileFett_SU(System.Text.RegularExpressions.Regex.Replace(wasser.zaehlergroesse.ToString(), @"^.*\|\s", ""), System.Text.RegularExpressions.Regex.Replace(wasser.nennweite.ToString(), "DN", ""), schreibzelle, xlws, "ja");
-                        xlsEinzelkosten.xlsSchreibeKastenzeileFett_SU("", (wasser.ll_gs + " m").ToString(), schreibzelle, xlws, "nein");
+                        xlsEinzelkosten.xlsSchreibeKastenzeileFett_SU("", wasser.ll_gs + " m", schreibzelle, xlws, "nein");
 
                     schreibzelle.gehexZeilenweiter(3);
                     AllgMethoden.xlsSchreibeInfoZeileMitOhneTB_NORMAL(schreibzelle, xlws);
@@ -324,7 +324,7 @@ namespace Hausanschlussangebote
                     // Only the power value goes into the first value row; the cell beside it stays
                     // empty.
                     xlsEinzelkosten.xlsSchreibeKastenzeileFett_SU(Absicherung, "", schreibzelle, xlws, "nein");
-                        xlsEinzelkosten.xlsSchreibeKastenzeileFett_SU(strom.kabeltyp, (strom.ll_gs + " m").ToString(), schreibzelle, xlws, "nein");
+                        xlsEinzelkosten.xlsSchreibeKastenzeileFett_SU(strom.kabeltyp, strom.ll_gs + " m", schreibzelle, xlws, "nein");
 
                     schreibzelle.gehexZeilenweiter(3);
                     AllgMethoden.xlsSchreibeInfoZeileMitOhneTB_NORMAL(schreibzelle, xlws);

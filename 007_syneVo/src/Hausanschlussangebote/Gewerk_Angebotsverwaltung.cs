@@ -280,7 +280,7 @@ namespace Hausanschlussangebote
                             // The column holds price and name in one string. "120 € für
                             // Wandkasten" gives the name "Wandkasten". If the text does not start
                             // with digits, € and "für", the name keeps the whole string.
-                            name_hakasten = Regex.Replace(kosten_hakasten.ges_otb_omwst, @"^\d+\s+€\s+für\s+", "").ToString();
+                            name_hakasten = Regex.Replace(kosten_hakasten.ges_otb_omwst, @"^\d+\s+€\s+für\s+", "");
                             // Only the leading integer is kept as the cost, so "120 € für ..."
                             // gives "120". Decimals after the digits are dropped, and a value
                             // without leading digits gives an empty string.
@@ -371,7 +371,7 @@ namespace Hausanschlussangebote
                     PHGesamt.Add("PH_GAS_DANR", Regex.Replace(SYVELIO.Allgemein.NVL(dauerauftragsnummer, ""), "XX", Jahrkurz));
                     PHGesamt.Add("PH_GAS_LSTG", leistung + " kW");
                     // Everything from the first comma onward is cut, so "2,5 m3/h" prints as "2".
-                    PHGesamt.Add("PH_GAS_BEMESS", Regex.Replace(SYVELIO.Allgemein.NVL(zaehlergroesse, "").ToString(), @",.+$", ""));
+                    PHGesamt.Add("PH_GAS_BEMESS", Regex.Replace(SYVELIO.Allgemein.NVL(zaehlergroesse, ""), @",.+$", ""));
                     PHGesamt.Add("PH_GAS_DN", nennweite);
                     PHGesamt.Add("PH_GAS_LL_GS", ll_gs + " m");
                     PHGesamt.Add("PH_GAS_LL_BER", zu_ber_ll_gs + " m");
