@@ -46,10 +46,10 @@ namespace Hausanschlussangebote
             DokuVewg.schiebeDokumentInDokumentenverwaltung();
             // On failure, the archive's own messages are copied over first, then one entry naming
             // the archive database file.
-            if (((SYVELIO.Protokollierung)DokuVewg).Status == false)
+            if (DokuVewg.Status == false)
             {
                 _status = false;//false wenn ein Problem auftritt (false = Fehler vorhanden)
-                _ereignisliste.AddRange(((SYVELIO.Protokollierung)DokuVewg).Meldungsliste);
+                _ereignisliste.AddRange(DokuVewg.Meldungsliste);
                 _ereignisliste.Add(new SYVELIO.Protokollierung.Ereignis(true, "Doku-Vwg-mdb: "
                     + DokuVewg.DokumentenMdb.FullName, false, true, 2));
             }

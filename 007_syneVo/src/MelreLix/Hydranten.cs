@@ -93,7 +93,7 @@ namespace MelreLix {
             }
 
             ExcelXMLSchreiben ExcelXmlDatei = new ExcelXMLSchreiben();
-            ExcelXmlDatei.EinDBFactory = (DBFactory)m_FormHaupt.m_DB;
+            ExcelXmlDatei.EinDBFactory = m_FormHaupt.m_DB;
             ExcelXmlDatei.EinExcelStarten = false;
             ExcelXmlDatei.EinDialogSpeichernUnter = false;
             ExcelXmlDatei.EinTabellenBlattName = "MIVOTRA-Hydranten";

@@ -167,7 +167,7 @@ namespace PRJ_RueckbauDIG_Bericht
             finally
             {
                 // Dispose of Graphics.
-                if (graphics != null) ((System.IDisposable)graphics).Dispose();
+                if (graphics != null) graphics.Dispose();
             }
         }
 

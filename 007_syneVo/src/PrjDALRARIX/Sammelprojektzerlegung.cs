@@ -98,12 +98,12 @@ namespace PrjDALRARIX
 
             // AbfragenDict is indexed by query name, then by the ID_PROJEKT value as a string (the
             // key column given to Abfrage), then by column name.
-            string VB_id = ((SYVELIO.Datenbankfunktionen.DBAllg)_orcl).AbfragenDict["Vertragspartner+Schriftverkehr"][Projekt.Id.ToString()]["ID_VERTRAGSPARTNER"];
-            string SV_id = ((SYVELIO.Datenbankfunktionen.DBAllg)_orcl).AbfragenDict["Vertragspartner+Schriftverkehr"][Projekt.Id.ToString()]["ID_SCHRIFTVERKEHR"];
-            int maxprojektid = Convert.ToInt32 (((SYVELIO.Datenbankfunktionen.DBAllg)_orcl).AbfragenDict["Max. Projekt-Id"][Projekt.Id.ToString()]["MAX_ID_PROJEKT"]);
-            int maxkombiid = Convert.ToInt32(((SYVELIO.Datenbankfunktionen.DBAllg)_orcl).AbfragenDict["Max. Kombi-Id"][Projekt.Id.ToString()]["MAX_KOMBI"]);
-            int maxprojektnummerid = Convert.ToInt32(((SYVELIO.Datenbankfunktionen.DBAllg)_orcl).AbfragenDict["Max. Projektnummer"][Projekt.Id.ToString()]["MAX_PNR"]);
-            int maxpersonenid = Convert.ToInt32(((SYVELIO.Datenbankfunktionen.DBAllg)_orcl).AbfragenDict["Max. PersonenId"][Projekt.Id.ToString()]["MAX_PERSO"]);
+            string VB_id = _orcl.AbfragenDict["Vertragspartner+Schriftverkehr"][Projekt.Id.ToString()]["ID_VERTRAGSPARTNER"];
+            string SV_id = _orcl.AbfragenDict["Vertragspartner+Schriftverkehr"][Projekt.Id.ToString()]["ID_SCHRIFTVERKEHR"];
+            int maxprojektid = Convert.ToInt32 (_orcl.AbfragenDict["Max. Projekt-Id"][Projekt.Id.ToString()]["MAX_ID_PROJEKT"]);
+            int maxkombiid = Convert.ToInt32(_orcl.AbfragenDict["Max. Kombi-Id"][Projekt.Id.ToString()]["MAX_KOMBI"]);
+            int maxprojektnummerid = Convert.ToInt32(_orcl.AbfragenDict["Max. Projektnummer"][Projekt.Id.ToString()]["MAX_PNR"]);
+            int maxpersonenid = Convert.ToInt32(_orcl.AbfragenDict["Max. PersonenId"][Projekt.Id.ToString()]["MAX_PERSO"]);
             // These templates are built once and hold placeholders that are replaced for each
             // object inside the loop.
             string T_DALRARIX_HA_HAUSANSCHLUESSE_INSERT = INSERT_T_DALRARIX_HA_HAUSANSCHLUESSE(Projekt.Id);

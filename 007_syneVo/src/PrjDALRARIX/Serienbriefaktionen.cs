@@ -175,7 +175,7 @@ namespace PrjDALRARIX
 
             try
             {
-                foreach (KeyValuePair<string, Dictionary<string, string>> objekt in ((DBAllg)ORCL).AbfragenDict["Objekte"])
+                foreach (KeyValuePair<string, Dictionary<string, string>> objekt in ORCL.AbfragenDict["Objekte"])
                 {
                     Felder gfld = default(Felder);
                     gfld.id_serienbrief = objekt.Value["ID_SERIENBRIEF"];
@@ -383,7 +383,7 @@ namespace PrjDALRARIX
 
             // The town and street are taken straight into the DataTable filter. A value containing
             // a quote breaks that filter expression.
-            DataRow[] Gebäudeids = ((DBAllg)ORCL).Abfragen["Gebäude"].Select("GEMEINDE = '" + Gemeinde + "' AND STRASSE = '" + Straße + "' ");
+            DataRow[] Gebäudeids = ORCL.Abfragen["Gebäude"].Select("GEMEINDE = '" + Gemeinde + "' AND STRASSE = '" + Straße + "' ");
             // An empty range selects every building in the street.
             if (SYVELIO.Allgemein.NVL(Hausnummernbereich, "") == "")
             {
@@ -497,7 +497,7 @@ namespace PrjDALRARIX
             int von_FlstNummer;
             int bis_FlstNmmer;
 
-            DataRow[] Flstids = ((DBAllg)ORCL).Abfragen["Flurstücke"].Select("GEMEINDE = '" + Gemeinde + "' AND GEMARKUNG = '" + Gemarkung + "' ");
+            DataRow[] Flstids = ORCL.Abfragen["Flurstücke"].Select("GEMEINDE = '" + Gemeinde + "' AND GEMARKUNG = '" + Gemarkung + "' ");
             if (SYVELIO.Allgemein.NVL(Flstnummernbereich, "") == "")
             {
                 //wenn Flstnr nicht vorhanden alles zurückgeben
@@ -604,13 +604,13 @@ namespace PrjDALRARIX
             // DALRARIX > Gebäude'.
             ORCL.Abfrage("Gebäude", MDB.AbfragenDict["Gebäude"].Values.First()["SQL"], "ID_FLSTOGEB");
 
-            List<string> Gemeinden = (((DBAllg)ORCL).Abfragen["Gebäude"].Select().AsEnumerable().Select(x => x["GEMEINDE"].ToString()).Distinct().ToList());
+            List<string> Gemeinden = (ORCL.Abfragen["Gebäude"].Select().AsEnumerable().Select(x => x["GEMEINDE"].ToString()).Distinct().ToList());
             Gemeinden.Sort();
             foreach (var gemd in Gemeinden)
             {
                 Strassen = new List<string>();
                 Strassen.Clear();
-                foreach (DataRow dr in ((DBAllg)ORCL).Abfragen["Gebäude"].Select("GEMEINDE = '" + gemd + "'"))
+                foreach (DataRow dr in ORCL.Abfragen["Gebäude"].Select("GEMEINDE = '" + gemd + "'"))
                 {
                     Strassen.Add(dr["STRASSE"].ToString());
                 }
@@ -652,12 +652,12 @@ namespace PrjDALRARIX
             
             ORCL.Abfrage("Flurstücke", sql, "ID_FLSTOGEB");
 
-            List<string> Gemeinden = ((((DBAllg)ORCL).Abfragen["Flurstücke"].Select().AsEnumerable().Select(x => x["GEMEINDE"].ToString()).Distinct().ToList()));
+            List<string> Gemeinden = ((ORCL.Abfragen["Flurstücke"].Select().AsEnumerable().Select(x => x["GEMEINDE"].ToString()).Distinct().ToList()));
             foreach (var gemd in Gemeinden)
             {
                 gemarkung = new List<string>();
                 gemarkung.Clear();
-                foreach (DataRow dr in ((DBAllg)ORCL).Abfragen["Flurstücke"].Select("GEMEINDE = '" + gemd + "'"))
+                foreach (DataRow dr in ORCL.Abfragen["Flurstücke"].Select("GEMEINDE = '" + gemd + "'"))
                 {
                     gemarkung.Add(dr["GEMARKUNG"].ToString());
                 }

@@ -510,7 +510,7 @@ ADD(VERLAUF_IN_KABELRICHTUNG INTEGER)
             {
                 mySQL = mySQL.Replace("_LWL_", "_CU_");
             };
-            ((SYVELIO.DBFactory)m_FormHaupt.m_DB).SQLAktion(mySQL, FehlerArten.Ignorieren);
+            m_FormHaupt.m_DB.SQLAktion(mySQL, FehlerArten.Ignorieren);
 
             return true;
         }

@@ -65,13 +65,13 @@ namespace PrjKanal.Inspektionseinspielung.Dokumentation
       int anzahlUebernommen = this.SchreibeInDokumentenverwaltung();
       if (this._formHaupt.SplashScreenManager.IsSplashFormVisible)
         this._formHaupt.SplashScreenManager.CloseWaitForm();
-      string text = string.Format("{0} von {1} Untersuchung{2} übernommen.", (object) anzahlUebernommen, (object) this._befahrungsinfos.Count, this._befahrungsinfos.Count != 1 ? (object) "en" : (object) "");
+      string text = string.Format("{0} von {1} Untersuchung{2} übernommen.", anzahlUebernommen, this._befahrungsinfos.Count, this._befahrungsinfos.Count != 1 ? "en" : "");
       if (this._hyperlinksSchonVorhanden?.Count > 0)
-        text += string.Format("\n{0} Hyperlink{1} bereits zugewiesen.", (object) this._hyperlinksSchonVorhanden.Count, (object) (this._hyperlinksSchonVorhanden.Count != 1 ? "s" : ""));
+        text += string.Format("\n{0} Hyperlink{1} bereits zugewiesen.", this._hyperlinksSchonVorhanden.Count, this._hyperlinksSchonVorhanden.Count != 1 ? "s" : "");
       if (this._hyperlinksNichtUebernommenWeilKeinObjekt?.Count > 0)
       {
         string artikel = this._formHaupt.m_TabellenInfo.Bezeichner == "Schacht" ? "der" : "die";
-        text += string.Format("\n{0} nicht übernommen, weil {1} {2} dazu nicht vorhanden ist.", (object) this._hyperlinksNichtUebernommenWeilKeinObjekt.Count, (object) artikel, (object) this._formHaupt.m_TabellenInfo.Bezeichner);
+        text += string.Format("\n{0} nicht übernommen, weil {1} {2} dazu nicht vorhanden ist.", this._hyperlinksNichtUebernommenWeilKeinObjekt.Count, artikel, this._formHaupt.m_TabellenInfo.Bezeichner);
       }
       MessageBox.Show(text, "Ergebnis Pallon-Übernahme", MessageBoxButtons.OK, (this._hyperlinksNichtUebernommenWeilKeinObjekt?.Count ?? 0) == 0 ? MessageBoxIcon.Asterisk : MessageBoxIcon.Exclamation);
       this.ZeigeLogFenster();
@@ -124,7 +124,7 @@ namespace PrjKanal.Inspektionseinspielung.Dokumentation
     }
     // This takes the visible grid rows as they are. A null cell value would throw here, and the
     // error is reported through the catch in Ausfuehren.
-    foreach (DataGridViewRow row in this._formHaupt.m_DataGrid.Rows.Cast<DataGridViewRow>().Where<DataGridViewRow>((Func<DataGridViewRow, bool>) (row => row.Index != -1)))
+    foreach (DataGridViewRow row in this._formHaupt.m_DataGrid.Rows.Cast<DataGridViewRow>().Where<DataGridViewRow>(row => row.Index != -1))
       this._vorhandeneObjekte.Add(row.Cells[index].Value.ToString());
   }
 
@@ -139,7 +139,7 @@ namespace PrjKanal.Inspektionseinspielung.Dokumentation
       openFileDialog.Filter = "Excel-Dateien (*.xlsx)|*.xlsx";
       if (openFileDialog.ShowDialog() != DialogResult.OK)
         return false;
-      this._importDateien = ((IEnumerable<string>) openFileDialog.FileNames).ToList<string>();
+      this._importDateien = openFileDialog.FileNames.ToList<string>();
       return true;
     }
   }
@@ -231,7 +231,7 @@ namespace PrjKanal.Inspektionseinspielung.Dokumentation
             continue;
           }
           this._formHaupt.SplashScreenManager.SetWaitFormDescription("Übernehme Untersuchung für " + bezeichner + " " + befahrungsinfo.Objekt);
-          IEnumerable<string> externeLinks = (IEnumerable<string>) new string[1]
+          IEnumerable<string> externeLinks = new string[1]
           {
             befahrungsinfo.Hyperlink
           };
@@ -242,7 +242,7 @@ namespace PrjKanal.Inspektionseinspielung.Dokumentation
           string objektId = "[" + bezeichner + ": " + befahrungsinfo.Objekt + "]";
           List<string> kategorien = new List<string>(1);
           kategorien.Add("Inspektionsvideo - externer Link");
-          formDokuVwg.DokumenteHinzufuegen(externeLinks, beschreibungen, objektId, (string) null, kategorien);
+          formDokuVwg.DokumenteHinzufuegen(externeLinks, beschreibungen, objektId, null, kategorien);
           ++anzahl;
           // FehlerhafteDokumente is subtracted after every add. If that collection accumulates
           // across calls, earlier failures are subtracted again.
