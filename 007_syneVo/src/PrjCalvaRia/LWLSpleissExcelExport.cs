@@ -1085,33 +1085,33 @@ namespace PrjCalvaRia
 
 
 
-            string s1 = GibfgStatus();
+            string wertStatus = GibfgStatus();
 
-            string s2 = GibfgZiel();
+            string wertZiel = GibfgZiel();
 
-            string s3 = GibfgBuendelnummern();
+            string wertBuendelnummern = GibfgBuendelnummern();
 
-            string s4 = GibfgBuendelfarben();
+            string wertBuendelfarben = GibfgBuendelfarben();
 
-            string s5 = GibfgKabelnummern();
+            string wertKabelnummern = GibfgKabelnummern();
 
-            string s6 = GibfgKassettennummern();
+            string wertKassettennummern = GibfgKassettennummern();
 
-            string s7 = GibfgDienst();
+            string wertDienst = GibfgDienst();
 
-            string s8 = GibfgDokuImport();
+            string wertDokuImport = GibfgDokuImport();
 
-            string s9 = GibfgDateienBehalten();
+            string wertDateienBehalten = GibfgDateienBehalten();
 
-            string s10 = GibfgFormate();
+            string wertFormate = GibfgFormate();
 
-            string s11 = GibWeitereStufen();
+            string wertWeitereStufen = GibWeitereStufen();
 
 
 
             // A flag counts as set when the value is "1", "JA" or "TRUE", ignoring case and
             // surrounding spaces. Any other value leaves it false.
-            if (s1.Trim() == "1" || s1.Trim().ToUpper() == "JA" || s1.Trim().ToUpper() == "TRUE")
+            if (wertStatus.Trim() == "1" || wertStatus.Trim().ToUpper() == "JA" || wertStatus.Trim().ToUpper() == "TRUE")
 
             {
 
@@ -1121,7 +1121,7 @@ namespace PrjCalvaRia
 
 
 
-            if (s2.Trim() == "1" || s2.Trim().ToUpper() == "JA" || s2.Trim().ToUpper() == "TRUE")
+            if (wertZiel.Trim() == "1" || wertZiel.Trim().ToUpper() == "JA" || wertZiel.Trim().ToUpper() == "TRUE")
 
             {
 
@@ -1131,7 +1131,7 @@ namespace PrjCalvaRia
 
 
 
-            if (s3.Trim() == "1" || s3.Trim().ToUpper() == "JA" || s3.Trim().ToUpper() == "TRUE")
+            if (wertBuendelnummern.Trim() == "1" || wertBuendelnummern.Trim().ToUpper() == "JA" || wertBuendelnummern.Trim().ToUpper() == "TRUE")
 
             {
 
@@ -1141,7 +1141,7 @@ namespace PrjCalvaRia
 
 
 
-            if (s4.Trim() == "1" || s4.Trim().ToUpper() == "JA" || s4.Trim().ToUpper() == "TRUE")
+            if (wertBuendelfarben.Trim() == "1" || wertBuendelfarben.Trim().ToUpper() == "JA" || wertBuendelfarben.Trim().ToUpper() == "TRUE")
 
             {
 
@@ -1151,7 +1151,7 @@ namespace PrjCalvaRia
 
 
 
-            if (s5.Trim() == "1" || s5.Trim().ToUpper() == "JA" || s5.Trim().ToUpper() == "TRUE")
+            if (wertKabelnummern.Trim() == "1" || wertKabelnummern.Trim().ToUpper() == "JA" || wertKabelnummern.Trim().ToUpper() == "TRUE")
 
             {
 
@@ -1161,7 +1161,7 @@ namespace PrjCalvaRia
 
 
 
-            if (s6.Trim() == "1" || s6.Trim().ToUpper() == "JA" || s6.Trim().ToUpper() == "TRUE")
+            if (wertKassettennummern.Trim() == "1" || wertKassettennummern.Trim().ToUpper() == "JA" || wertKassettennummern.Trim().ToUpper() == "TRUE")
 
             {
 
@@ -1171,7 +1171,7 @@ namespace PrjCalvaRia
 
 
 
-            if (s7.Trim() == "1" || s7.Trim().ToUpper() == "JA" || s7.Trim().ToUpper() == "TRUE")
+            if (wertDienst.Trim() == "1" || wertDienst.Trim().ToUpper() == "JA" || wertDienst.Trim().ToUpper() == "TRUE")
 
             {
 
@@ -1181,7 +1181,7 @@ namespace PrjCalvaRia
 
 
 
-            if (s8.Trim() == "1" || s8.Trim().ToUpper() == "JA" || s8.Trim().ToUpper() == "TRUE")
+            if (wertDokuImport.Trim() == "1" || wertDokuImport.Trim().ToUpper() == "JA" || wertDokuImport.Trim().ToUpper() == "TRUE")
 
             {
 
@@ -1191,7 +1191,7 @@ namespace PrjCalvaRia
 
 
 
-            if (s9.Trim() == "1" || s9.Trim().ToUpper() == "JA" || s9.Trim().ToUpper() == "TRUE")
+            if (wertDateienBehalten.Trim() == "1" || wertDateienBehalten.Trim().ToUpper() == "JA" || wertDateienBehalten.Trim().ToUpper() == "TRUE")
 
             {
 
@@ -1203,7 +1203,7 @@ namespace PrjCalvaRia
 
             // "0" means Excel only and "1" means PDF only. Any other value, including empty, means
             // both.
-            if (s10.Trim() == "0")
+            if (wertFormate.Trim() == "0")
 
             {
 
@@ -1213,7 +1213,7 @@ namespace PrjCalvaRia
 
             }
 
-            else if (s10.Trim() == "1")
+            else if (wertFormate.Trim() == "1")
 
             {
 
@@ -1235,7 +1235,7 @@ namespace PrjCalvaRia
 
 
 
-            if (!int.TryParse(s11, out m_WeitereStufen))
+            if (!int.TryParse(wertWeitereStufen, out m_WeitereStufen))
 
             {
 
@@ -3939,15 +3939,15 @@ namespace PrjCalvaRia
 
             string _Parameter = "Excel-Export > Spleißmodule > Orientierung";
 
-            string s1 = "";
+            string orientierung = "";
 
-            m_FormHaupt.GibParAllg(_Parameter, ref s1, false);
+            m_FormHaupt.GibParAllg(_Parameter, ref orientierung, false);
 
             // The sheet-specific parameter wins. If it is empty, the general export parameter is
             // used. Only "1" gives portrait orientation; anything else gives landscape.
-            if (String.IsNullOrEmpty(s1.Trim())) m_FormHaupt.GibParAllg("Excel-Export > Orientierung", ref s1, false);
+            if (String.IsNullOrEmpty(orientierung.Trim())) m_FormHaupt.GibParAllg("Excel-Export > Orientierung", ref orientierung, false);
 
-            if (s1.ToUpper().Trim() == "1")
+            if (orientierung.ToUpper().Trim() == "1")
 
             {
 
@@ -3967,14 +3967,14 @@ namespace PrjCalvaRia
 
             _Parameter = "Excel-Export > Spleißmodule > Papiergröße";
 
-            string s2 = "";
+            string papiergroesse = "";
 
-            m_FormHaupt.GibParAllg(_Parameter, ref s2, false);
+            m_FormHaupt.GibParAllg(_Parameter, ref papiergroesse, false);
 
-            if (String.IsNullOrEmpty(s2.Trim())) m_FormHaupt.GibParAllg("Excel-Export > Papiergröße", ref s2, false);
+            if (String.IsNullOrEmpty(papiergroesse.Trim())) m_FormHaupt.GibParAllg("Excel-Export > Papiergröße", ref papiergroesse, false);
 
             // Unknown or empty paper sizes fall back to A4.
-            if (s2.ToUpper().Trim() == "A3")
+            if (papiergroesse.ToUpper().Trim() == "A3")
 
             {
 
@@ -3982,7 +3982,7 @@ namespace PrjCalvaRia
 
             }
 
-            else if (s2.ToUpper().Trim() == "A4")
+            else if (papiergroesse.ToUpper().Trim() == "A4")
 
             {
 
@@ -3990,7 +3990,7 @@ namespace PrjCalvaRia
 
             }
 
-            else if (s2.ToUpper().Trim() == "A5")
+            else if (papiergroesse.ToUpper().Trim() == "A5")
 
             {
 
@@ -3998,7 +3998,7 @@ namespace PrjCalvaRia
 
             }
 
-            else if (s2.ToUpper().Trim() == "B4")
+            else if (papiergroesse.ToUpper().Trim() == "B4")
 
             {
 
@@ -4006,7 +4006,7 @@ namespace PrjCalvaRia
 
             }
 
-            else if (s2.ToUpper().Trim() == "B5")
+            else if (papiergroesse.ToUpper().Trim() == "B5")
 
             {
 
@@ -4151,7 +4151,7 @@ namespace PrjCalvaRia
             // German umlauts and ß are transliterated.
             string Dupli = String.Format("{0}_spleissuebersicht_{1}_{2}", Guid.NewGuid().ToString(), Knoten.ToLower().Replace(" ", "").Replace("ß", "ss").Replace("ä", "ae").Replace("ü", "ue").Replace("ö", "oe"), Ort.ToLower().Replace(" ", "").Replace("ß", "ss").Replace("ä", "ae").Replace("ü", "ue").Replace("ö", "oe"));
 
-            string s3 = "";
+            string dateiZusatz = "";
 
             string Dateiendung = "";
 
@@ -4177,7 +4177,7 @@ namespace PrjCalvaRia
 
                 {
 
-                    ExcelPfadNeu = Path.Combine(m_ExcelPfadNeu, Dateiname + s3 + Dateiendung);
+                    ExcelPfadNeu = Path.Combine(m_ExcelPfadNeu, Dateiname + dateiZusatz + Dateiendung);
 
                 }
 
@@ -4210,9 +4210,9 @@ namespace PrjCalvaRia
 
                         {
 
-                            s3 = String.Format("_{0}", i.ToString("00"));
+                            dateiZusatz = String.Format("_{0}", i.ToString("00"));
 
-                            ExcelPfadNeu = Path.Combine(m_ExcelPfadNeu, Dateiname + s3 + Dateiendung);
+                            ExcelPfadNeu = Path.Combine(m_ExcelPfadNeu, Dateiname + dateiZusatz + Dateiendung);
 
                             i++;
 
@@ -4295,7 +4295,7 @@ namespace PrjCalvaRia
 
                 {
 
-                    ExcelPfadNeu = Path.Combine(m_ExcelPfadNeu, Dateiname + s3 + Dateiendung);
+                    ExcelPfadNeu = Path.Combine(m_ExcelPfadNeu, Dateiname + dateiZusatz + Dateiendung);
 
                 }
 
@@ -4325,9 +4325,9 @@ namespace PrjCalvaRia
 
                         {
 
-                            s3 = String.Format("_{0}", i.ToString("00"));
+                            dateiZusatz = String.Format("_{0}", i.ToString("00"));
 
-                            ExcelPfadNeu = Path.Combine(m_ExcelPfadNeu, Dateiname + s3 + Dateiendung);
+                            ExcelPfadNeu = Path.Combine(m_ExcelPfadNeu, Dateiname + dateiZusatz + Dateiendung);
 
                             i++;
 
