@@ -167,16 +167,16 @@ namespace PrjKanal.Inspektionseinspielung.Dokumentation
             row = row.RowBelow();
             if (row.Cell(this._spalteAufnahme).HasHyperlink)
             {
-              string trim1 = row.Cell(this._spalteAufnahme).GetString().Trim();
-              string str1 = row.Cell(this._spalteAufnahme).GetHyperlink().ExternalAddress.ToString();
-              string trim2 = row.Cell(this._spalteObjekt).GetString().Trim();
-              string trim3 = row.Cell(this._spalteDatum).GetString().Trim();
+              string aufnahme = row.Cell(this._spalteAufnahme).GetString().Trim();
+              string hyperlink = row.Cell(this._spalteAufnahme).GetHyperlink().ExternalAddress.ToString();
+              string objekt = row.Cell(this._spalteObjekt).GetString().Trim();
+              string inspektionsdatum = row.Cell(this._spalteDatum).GetString().Trim();
               this._befahrungsinfos.Add(new PallonBefahrungsinfo()
               {
-                Aufnahme = trim1,
-                Hyperlink = str1,
-                Inspektionsdatum = trim3,
-                Objekt = trim2
+                Aufnahme = aufnahme,
+                Hyperlink = hyperlink,
+                Inspektionsdatum = inspektionsdatum,
+                Objekt = objekt
               });
             }
           }
