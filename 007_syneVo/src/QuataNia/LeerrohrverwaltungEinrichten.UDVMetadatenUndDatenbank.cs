@@ -57,8 +57,7 @@ INSERT INTO `T_Vwg_Sonderfunktionen` (`TabellenId`,`Pfad`,`FunktionsId`,`Beschre
 				';'
 			}))
 			{
-				bool flag = !string.IsNullOrWhiteSpace(eintrag);
-				if (flag)
+				if (!string.IsNullOrWhiteSpace(eintrag))
 				{
 					liste.Add(eintrag.Trim());
 				}
@@ -95,8 +94,7 @@ INSERT INTO `T_Untertabellen_Referenzen` (`Id`,`Id_Muttertabelle`,`Id_Untertabel
 				';'
 			}))
 			{
-				bool flag = !string.IsNullOrWhiteSpace(eintrag);
-				if (flag)
+				if (!string.IsNullOrWhiteSpace(eintrag))
 				{
 					liste.Add(eintrag.Trim());
 				}
@@ -135,8 +133,7 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 				';'
 			}))
 			{
-				bool flag = !string.IsNullOrWhiteSpace(eintrag);
-				if (flag)
+				if (!string.IsNullOrWhiteSpace(eintrag))
 				{
 					liste.Add(eintrag.Trim());
 				}
@@ -159,25 +156,22 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 		private bool HoleDBBenutzer()
 		{
 			string sql = String.Format("SELECT Anmeldename FROM T_Daten_Quellen WHERE Name = '{0}'", SQLText(this.m_Datenquelle));
-			bool flag = !this.m_FormHaupt.m_DBPara.SQLAbfrage(sql);
 			bool result;
-			if (flag)
+			if (!this.m_FormHaupt.m_DBPara.SQLAbfrage(sql))
 			{
 				this.m_FormHaupt.m_DBPara.Reader.Close();
 				result = false;
 			}
 			else
 			{
-				bool flag2 = !this.m_FormHaupt.m_DBPara.Reader.HasRows;
-				if (flag2)
+				if (!this.m_FormHaupt.m_DBPara.Reader.HasRows)
 				{
 					this.m_FormHaupt.m_DBPara.Reader.Close();
 					result = false;
 				}
 				else
 				{
-					bool flag3 = this.m_FormHaupt.m_DBPara.Reader.Read();
-					if (flag3)
+					if (this.m_FormHaupt.m_DBPara.Reader.Read())
 					{
 						this.m_DBBenutzer = this.m_FormHaupt.m_DBPara.Reader["Anmeldename"].ToString().Trim();
 					}
@@ -195,25 +189,22 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 		{
 			int num = 0;
 			string sql = "SELECT MAX(Id) AS MaxId FROM T_Untertabellen_Referenzen";
-			bool flag = !this.m_FormHaupt.m_DBPara.SQLAbfrage(sql);
 			int result;
-			if (flag)
+			if (!this.m_FormHaupt.m_DBPara.SQLAbfrage(sql))
 			{
 				this.m_FormHaupt.m_DBPara.Reader.Close();
 				result = num;
 			}
 			else
 			{
-				bool flag2 = !this.m_FormHaupt.m_DBPara.Reader.HasRows;
-				if (flag2)
+				if (!this.m_FormHaupt.m_DBPara.Reader.HasRows)
 				{
 					this.m_FormHaupt.m_DBPara.Reader.Close();
 					result = num;
 				}
 				else
 				{
-					bool flag3 = this.m_FormHaupt.m_DBPara.Reader.Read();
-					if (flag3)
+					if (this.m_FormHaupt.m_DBPara.Reader.Read())
 					{
 						// MAX(Id) on an empty table gives a single NULL row, which reads as an
 						// empty string and so returns int.MinValue, not 0. Only a failed query or
@@ -232,12 +223,10 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 		/// </summary>
 		private bool SQLAusfuehren(string sql)
 		{
-			bool flag = !string.IsNullOrWhiteSpace(sql);
-			if (flag)
+			if (!string.IsNullOrWhiteSpace(sql))
 			{
 				this.m_DB.TransaktionBeginnen();
-				bool flag2 = !this.m_DB.SQLAktion(sql);
-				if (flag2)
+				if (!this.m_DB.SQLAktion(sql))
 				{
 					this.m_DB.TransaktionAbbrechen();
 					return false;
@@ -256,12 +245,10 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 			this.m_DB.TransaktionBeginnen();
 			foreach(string current in this.m_SQLs)
 			{
-				bool flag = !string.IsNullOrWhiteSpace(current) && !this.m_DB.SQLAktion(current);
-				if (flag)
+				if (!string.IsNullOrWhiteSpace(current) && !this.m_DB.SQLAktion(current))
 				{
 					this.m_DB.TransaktionAbbrechen();
-					bool flag2 = this.m_Log != null;
-					if (flag2)
+					if (this.m_Log != null)
 					{
 						this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehlerstufe2, String.Format("SQL konnte nicht ausgeführt werden!\r\n\r\nSQL:\r\n\r\n{0}", current));
 					}
@@ -280,12 +267,10 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 			this.m_FormHaupt.m_DBPara.TransaktionBeginnen();
 			foreach(string current in this.m_SQLs)
 			{
-				bool flag = !string.IsNullOrWhiteSpace(current) && !this.m_FormHaupt.m_DBPara.SQLAktion(current);
-				if (flag)
+				if (!string.IsNullOrWhiteSpace(current) && !this.m_FormHaupt.m_DBPara.SQLAktion(current))
 				{
 					this.m_FormHaupt.m_DBPara.TransaktionAbbrechen();
-					bool flag2 = this.m_Log != null;
-					if (flag2)
+					if (this.m_Log != null)
 					{
 						this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehlerstufe2, String.Format("SQL konnte nicht ausgeführt werden!\r\n\r\nSQL:\r\n\r\n{0}", current));
 					}
@@ -301,8 +286,7 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 			// int.TryParse yields 0, not the marker, when the text is not a number. A null
 			// argument throws at Trim.
 			int num = -2147483648;
-			bool flag = !string.IsNullOrEmpty(s.Trim());
-			if (flag)
+			if (!string.IsNullOrEmpty(s.Trim()))
 			{
 				int.TryParse(s, out num);
 			}
@@ -339,13 +323,11 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
                                       WHERE
                                         p.Name = q.Provider
                                         AND q.Name = '{0}'", SQLText(DatenQuellenName));
-				bool flag = !this.m_FormHaupt.m_DBPara.SQLAbfrage(sql);
-				if (flag)
+				if (!this.m_FormHaupt.m_DBPara.SQLAbfrage(sql))
 				{
 					return false;
 				}
-				bool flag2 = this.m_FormHaupt.m_DBPara.Reader.Read();
-				if (flag2)
+				if (this.m_FormHaupt.m_DBPara.Reader.Read())
 				{
 					provider = this.m_FormHaupt.m_DBPara.Reader["Provider"].ToString();
 					verbindungsString = this.m_FormHaupt.m_DBPara.Reader["VerbindungsString"].ToString();
@@ -356,8 +338,7 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 					sqlNachVerbindung = this.m_FormHaupt.m_DBPara.Reader["SQLNachVerbindung"].ToString();
 					// The JetProvider placeholder is replaced only for OleDb providers; other
 					// providers keep their template as stored.
-					bool flag3 = System.Text.RegularExpressions.Regex.IsMatch(provider, "^System\\.Data\\.OleDb", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-					if (flag3)
+					if (System.Text.RegularExpressions.Regex.IsMatch(provider, "^System\\.Data\\.OleDb", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
 					{
 						verbindungsString = verbindungsString.Replace("^JetProvider", this.m_FormHaupt.m_JetProvider);
 					}
@@ -369,15 +350,13 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 				// A Jet data source given as a bare file name is resolved relative to the folder
 				// of the parameter database, e.g. "daten.mdb" becomes "<folder of
 				// m_MDBParaPfad>\daten.mdb".
-				bool flag4 = dbms == "Jet" && System.IO.Path.GetDirectoryName(datenquelle) == "";
-				if (flag4)
+				if (dbms == "Jet" && System.IO.Path.GetDirectoryName(datenquelle) == "")
 				{
 					datenquelle = System.IO.Path.GetDirectoryName(this.m_FormHaupt.m_MDBParaPfad) + "\\" + datenquelle;
 				}
 				// An empty stored password is replaced by "Admin" before it is put into the
 				// template.
-				bool flag5 = kennwort == "";
-				if (flag5)
+				if (kennwort == "")
 				{
 					kennwort = "Admin";
 				}
@@ -387,18 +366,15 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 				// The CVUDV source reuses the connection string of the parameter connection and
 				// discards the template built above; the compare is case-insensitive through
 				// ToUpper.
-				bool flag6 = DatenQuellenName.ToUpper() == "CVUDV";
-				if (flag6)
+				if (DatenQuellenName.ToUpper() == "CVUDV")
 				{
 					verbindungsString = this.m_FormHaupt.m_DBPara.VerbindungsString;
 				}
 				// A new DBFactory replaces m_DB on each call, even if the connection then fails.
 				this.m_DB = new SYVELIO.DBFactory();
-				bool flag7 = !this.m_DB.Verbinden(provider, verbindungsString);
-				if (flag7)
+				if (!this.m_DB.Verbinden(provider, verbindungsString))
 				{
-					bool flag8 = this.m_Log != null;
-					if (flag8)
+					if (this.m_Log != null)
 					{
 						this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehlerstufe2, String.Format("Verbindung mit Datenquelle {0} konnte nicht hergestellt werden", DatenQuellenName));
 					}
@@ -406,8 +382,7 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 				}
 				else
 				{
-					bool flag9 = !string.IsNullOrEmpty(sqlNachVerbindung.Trim());
-					if (flag9)
+					if (!string.IsNullOrEmpty(sqlNachVerbindung.Trim()))
 					{
 						// Post-connect SQL is split on lines holding only "#" (surrounding
 						// whitespace allowed), so each block runs as its own statement; the first
@@ -416,11 +391,9 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 						for(int i = 0; i < array.Length; i++)
 						{
 							string sql2 = array[i];
-							bool flag10 = !this.m_DB.SQLAktion(sql2);
-							if (flag10)
+							if (!this.m_DB.SQLAktion(sql2))
 							{
-								bool flag11 = this.m_Log != null;
-								if (flag11)
+								if (this.m_Log != null)
 								{
 									this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehlerstufe2, String.Format("Fehler beim Ausführen des SQLs! SQL:\r\n\r\n{0}\r\n", sql2));
 								}
@@ -433,8 +406,7 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 			}
 			catch(Exception value)
 			{
-				bool flag12 = this.m_Log != null;
-				if (flag12)
+				if (this.m_Log != null)
 				{
 					this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehlerstufe2, String.Format("Beim Verbinden mit der Datenquelle {0} ist ein Fehler aufgetreten! Ausnahme:\r\n\r\n{1}\r\n", DatenQuellenName, value));
 				}
