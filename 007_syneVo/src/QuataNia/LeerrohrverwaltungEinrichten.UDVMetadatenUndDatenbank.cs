@@ -285,7 +285,7 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 			// int.MinValue marks "no value": it is returned for empty or blank input, while
 			// int.TryParse yields 0, not the marker, when the text is not a number. A null
 			// argument throws at Trim.
-			int num = -2147483648;
+			int num = int.MinValue;
 			if (!string.IsNullOrEmpty(s.Trim()))
 			{
 				int.TryParse(s, out num);
