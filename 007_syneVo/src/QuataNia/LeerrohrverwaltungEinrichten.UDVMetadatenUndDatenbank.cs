@@ -404,11 +404,11 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 					result = true;
 				}
 			}
-			catch(Exception value)
+			catch(Exception ex)
 			{
 				if (this.m_Log != null)
 				{
-					this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehlerstufe2, String.Format("Beim Verbinden mit der Datenquelle {0} ist ein Fehler aufgetreten! Ausnahme:\r\n\r\n{1}\r\n", DatenQuellenName, value));
+					this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehlerstufe2, String.Format("Beim Verbinden mit der Datenquelle {0} ist ein Fehler aufgetreten! Ausnahme:\r\n\r\n{1}\r\n", DatenQuellenName, ex));
 				}
 				result = false;
 			}
