@@ -387,10 +387,10 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 						// Post-connect SQL is split on lines holding only "#" (surrounding
 						// whitespace allowed), so each block runs as its own statement; the first
 						// failing block stops the loop and nothing after it runs.
-						string[] array = System.Text.RegularExpressions.Regex.Split(sqlNachVerbindung, "^\\s*#\\s*$", System.Text.RegularExpressions.RegexOptions.Multiline);
-						for(int i = 0; i < array.Length; i++)
+						string[] bloecke = System.Text.RegularExpressions.Regex.Split(sqlNachVerbindung, "^\\s*#\\s*$", System.Text.RegularExpressions.RegexOptions.Multiline);
+						for(int i = 0; i < bloecke.Length; i++)
 						{
-							string sql2 = array[i];
+							string sql2 = bloecke[i];
 							if (!this.m_DB.SQLAktion(sql2))
 							{
 								if (this.m_Log != null)
