@@ -147,7 +147,7 @@ namespace QuataNia
       }
       catch (Exception ex)
       {
-        int num = (int) MeldungsFenster.Zeigen(string.Format("Verbindung zur Datenbank fehlgeschlagen!\r\n\r\nAusnahme:\r\n{0}\r\n", (object) ex.ToString()));
+        MeldungsFenster.Zeigen(string.Format("Verbindung zur Datenbank fehlgeschlagen!\r\n\r\nAusnahme:\r\n{0}\r\n", (object) ex.ToString()));
         return false;
       }
       this.m_DatenQuellenNameHist = this.m_FormHaupt.m_TabellenInfo.Datenquelle_Historisierung;
@@ -158,13 +158,13 @@ namespace QuataNia
       // field is set from the table info just before the call.
       if (!this.m_FormHaupt.DatenQuelleVerbinden(this.m_FormHaupt.m_TabellenInfo.Datenquelle_Historisierung, ref this.m_DBHist, ref this.m_DBMSHist, ref this.m_DatenQuellenNameHist))
       {
-        int num = (int) MeldungsFenster.Zeigen(string.Format("Verbindung mit Datenquelle '{0}' fehlgeschlagen!", (object) this.m_FormHaupt.m_TabellenInfo.Datenquelle_Historisierung));
+        MeldungsFenster.Zeigen(string.Format("Verbindung mit Datenquelle '{0}' fehlgeschlagen!", (object) this.m_FormHaupt.m_TabellenInfo.Datenquelle_Historisierung));
         return false;
       }
       this.m_MDBParaPfad = this.m_FormHaupt.m_MDBParaPfad;
       if (this.ParaDBVerbinden())
         return true;
-      int num1 = (int) MeldungsFenster.Zeigen(string.Format("Verbindung zur cvUDV MDB fehlgeschlagen!"));
+      MeldungsFenster.Zeigen(string.Format("Verbindung zur cvUDV MDB fehlgeschlagen!"));
       return false;
     }
 
@@ -203,7 +203,7 @@ namespace QuataNia
       }
       catch (NullReferenceException)
       {
-        int num = (int) MeldungsFenster.Zeigen("Verbindung zu cvUDV.mdb fehlgeschlagen! Gibt es in der app.config einen Eintrag \"PasswortParameterMdb\"?");
+        MeldungsFenster.Zeigen("Verbindung zu cvUDV.mdb fehlgeschlagen! Gibt es in der app.config einen Eintrag \"PasswortParameterMdb\"?");
         // The exception is rethrown after the message box so that ParaDBVerbinden logs it and
         // returns false.
         throw;
@@ -218,19 +218,19 @@ namespace QuataNia
     {
       if (this.m_FormHaupt.m_ModusAktuell != Modus.Schreiben)
       {
-        int num1 = (int) MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
+        MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
         return true;
       }
       DataGridViewSelectedRowCollection selectedRowCollection = this.m_FormHaupt.m_DataGrid.SelectedRows;
       if (selectedRowCollection.Count != 1)
       {
-        int num2 = (int) MeldungsFenster.Zeigen(string.Format("Bitte wählen Sie genau eine Datenquelle!"));
+        MeldungsFenster.Zeigen(string.Format("Bitte wählen Sie genau eine Datenquelle!"));
         return false;
       }
       int num3 = Sonderfunktionen.SpaltenIndex(this.m_FormHaupt, "Name", true);
       if (num3 == -1)
       {
-        int num4 = (int) MeldungsFenster.Zeigen(string.Format("kann Spalte 'Name' nicht finden!"));
+        MeldungsFenster.Zeigen(string.Format("kann Spalte 'Name' nicht finden!"));
         return false;
       }
       // The selected row's "Name" cell is the data source to install into. Value must not be null,
@@ -239,32 +239,32 @@ namespace QuataNia
       this.m_MDBParaPfad = this.m_FormHaupt.m_MDBParaPfad;
       if (!this.ParaDBVerbinden())
       {
-        int num5 = (int) MeldungsFenster.Zeigen(string.Format("Verbindung zur cvUDV MDB fehlgeschlagen!"));
+        MeldungsFenster.Zeigen(string.Format("Verbindung zur cvUDV MDB fehlgeschlagen!"));
         this.VerbindungenSchliessen();
         return false;
       }
       if (!this.HoleDBBenutzer())
       {
-        int num6 = (int) MeldungsFenster.Zeigen(string.Format("Der DB Benutzer konnte nicht ermittelt werden!"));
+        MeldungsFenster.Zeigen(string.Format("Der DB Benutzer konnte nicht ermittelt werden!"));
         this.VerbindungenSchliessen();
         return false;
       }
       if (!this.DatenQuelleVerbinden(this.m_Datenquelle))
       {
-        int num7 = (int) MeldungsFenster.Zeigen(string.Format("Verbindung mit Datenquelle fehlgeschlagen!"));
+        MeldungsFenster.Zeigen(string.Format("Verbindung mit Datenquelle fehlgeschlagen!"));
         this.VerbindungenSchliessen();
         return false;
       }
       if (!this.FormInstallationAufbauen())
       {
-        int num8 = (int) MeldungsFenster.Zeigen(string.Format("Die Form konnte nicht aufgebaut werden!"));
+        MeldungsFenster.Zeigen(string.Format("Die Form konnte nicht aufgebaut werden!"));
         this.VerbindungenSchliessen();
         return false;
       }
       // Visible is reset before ShowDialog, because ShowDialog cannot be called on a form that is
       // already visible.
       this.m_FormInstallation.Visible = false;
-      int num9 = (int) this.m_FormInstallation.ShowDialog();
+      this.m_FormInstallation.ShowDialog();
       this.VerbindungenSchliessen();
       return true;
     }
@@ -277,7 +277,7 @@ namespace QuataNia
     {
       if (this.m_FormHaupt.m_DataGrid.SelectedCells.Count != 1)
       {
-        int num1 = (int) MeldungsFenster.Zeigen(string.Format("Bitte wählen Sie genau ein Feld!"));
+        MeldungsFenster.Zeigen(string.Format("Bitte wählen Sie genau ein Feld!"));
         return true;
       }
       this.m_FeldAlias = this.m_FormHaupt.m_DataGrid.Columns[this.m_FormHaupt.m_DataGrid.SelectedCells[0].ColumnIndex].HeaderText;
@@ -287,7 +287,7 @@ namespace QuataNia
       int num2 = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, this.m_FormHaupt.m_TabellenInfo.SchluesselFeld, true);
       if (num2 == -1)
       {
-        int num3 = (int) MeldungsFenster.Zeigen(string.Format("kann Spalte 'Id' nicht finden!"));
+        MeldungsFenster.Zeigen(string.Format("kann Spalte 'Id' nicht finden!"));
         this.VerbindungenSchliessen();
         return false;
       }
@@ -295,19 +295,19 @@ namespace QuataNia
       this.m_DatenQuellenNameHist = this.m_FormHaupt.m_TabellenInfo.Datenquelle_Historisierung;
       if (!this.Init())
       {
-        int num4 = (int) MeldungsFenster.Zeigen(string.Format("Initialisierung fehlgeschlagen!"));
+        MeldungsFenster.Zeigen(string.Format("Initialisierung fehlgeschlagen!"));
         this.VerbindungenSchliessen();
         return false;
       }
       if (!this.HoleDatenHistorie())
       {
-        int num5 = (int) MeldungsFenster.Zeigen(string.Format("Historisierungsdaten holen fehlgeschlagen!"));
+        MeldungsFenster.Zeigen(string.Format("Historisierungsdaten holen fehlgeschlagen!"));
         this.VerbindungenSchliessen();
         return false;
       }
       if (!this.FormHistorieZeigenAufbauen())
       {
-        int num6 = (int) MeldungsFenster.Zeigen("Beim Aufbauen der Form ist ein Fehler aufgetreten!");
+        MeldungsFenster.Zeigen("Beim Aufbauen der Form ist ein Fehler aufgetreten!");
         this.VerbindungenSchliessen();
         return false;
       }
@@ -319,7 +319,7 @@ namespace QuataNia
         this.m_FormHaupt.cmTabelleNeuLaden((object) null, (EventArgs) null);
       else if (dialogResult == DialogResult.Abort)
       {
-        int num7 = (int) MeldungsFenster.Zeigen("Beim Übernehmen des Wertes ist ein Fehler aufgetreten!");
+        MeldungsFenster.Zeigen("Beim Übernehmen des Wertes ist ein Fehler aufgetreten!");
       }
       this.VerbindungenSchliessen();
       return true;
@@ -329,19 +329,19 @@ namespace QuataNia
     {
       if (!this.Init())
       {
-        int num1 = (int) MeldungsFenster.Zeigen(string.Format("Initialisierung fehlgeschlagen!"));
+        MeldungsFenster.Zeigen(string.Format("Initialisierung fehlgeschlagen!"));
         this.VerbindungenSchliessen();
         return false;
       }
       if (!this.HoleDatenArchiv())
       {
-        int num2 = (int) MeldungsFenster.Zeigen(string.Format("Archivdaten holen fehlgeschlagen!"));
+        MeldungsFenster.Zeigen(string.Format("Archivdaten holen fehlgeschlagen!"));
         this.VerbindungenSchliessen();
         return false;
       }
       if (!this.FormArchivZeigenAufbauen())
       {
-        int num3 = (int) MeldungsFenster.Zeigen("Beim Aufbauen der Form ist ein Fehler aufgetreten!");
+        MeldungsFenster.Zeigen("Beim Aufbauen der Form ist ein Fehler aufgetreten!");
         this.VerbindungenSchliessen();
         return false;
       }
@@ -351,7 +351,7 @@ namespace QuataNia
         this.m_FormHaupt.cmTabelleNeuLaden((object) null, (EventArgs) null);
       else if (dialogResult == DialogResult.Abort)
       {
-        int num4 = (int) MeldungsFenster.Zeigen("Beim Wiederherstellen der Datensätze ist ein Fehler aufgetreten!");
+        MeldungsFenster.Zeigen("Beim Wiederherstellen der Datensätze ist ein Fehler aufgetreten!");
       }
       this.VerbindungenSchliessen();
       return true;
@@ -361,24 +361,24 @@ namespace QuataNia
     {
       if (!this.Init())
       {
-        int num1 = (int) MeldungsFenster.Zeigen(string.Format("Initialisierung fehlgeschlagen!"));
+        MeldungsFenster.Zeigen(string.Format("Initialisierung fehlgeschlagen!"));
         this.VerbindungenSchliessen();
         return false;
       }
       if (!this.HoleDatenSchnappschuesse())
       {
-        int num2 = (int) MeldungsFenster.Zeigen(string.Format("Schnappschussdaten holen fehlgeschlagen!"));
+        MeldungsFenster.Zeigen(string.Format("Schnappschussdaten holen fehlgeschlagen!"));
         this.VerbindungenSchliessen();
         return false;
       }
       if (!this.FormSchnappschuesseZeigenAufbauen())
       {
-        int num3 = (int) MeldungsFenster.Zeigen("Beim Aufbauen der Form ist ein Fehler aufgetreten!");
+        MeldungsFenster.Zeigen("Beim Aufbauen der Form ist ein Fehler aufgetreten!");
         this.VerbindungenSchliessen();
         return false;
       }
       this.m_frmSchnappschuesse.Visible = false;
-      int num4 = (int) this.m_frmSchnappschuesse.ShowDialog();
+      this.m_frmSchnappschuesse.ShowDialog();
       this.VerbindungenSchliessen();
       return true;
     }
@@ -387,19 +387,19 @@ namespace QuataNia
     {
       if (!this.Init())
       {
-        int num1 = (int) MeldungsFenster.Zeigen(string.Format("Initialisierung fehlgeschlagen!"));
+        MeldungsFenster.Zeigen(string.Format("Initialisierung fehlgeschlagen!"));
         this.VerbindungenSchliessen();
         return false;
       }
       if (!this.HoleAlleDaten())
       {
-        int num2 = (int) MeldungsFenster.Zeigen(string.Format("Alle Historisierungsdaten holen fehlgeschlagen!"));
+        MeldungsFenster.Zeigen(string.Format("Alle Historisierungsdaten holen fehlgeschlagen!"));
         this.VerbindungenSchliessen();
         return false;
       }
       if (!this.FormAlleDatenZeigenAufbauen())
       {
-        int num3 = (int) MeldungsFenster.Zeigen("Beim Aufbauen der Form ist ein Fehler aufgetreten!");
+        MeldungsFenster.Zeigen("Beim Aufbauen der Form ist ein Fehler aufgetreten!");
         this.VerbindungenSchliessen();
         return false;
       }
@@ -409,7 +409,7 @@ namespace QuataNia
         this.m_FormHaupt.cmTabelleNeuLaden((object) null, (EventArgs) null);
       else if (dialogResult == DialogResult.Abort)
       {
-        int num4 = (int) MeldungsFenster.Zeigen("Beim Wiederherstellen der Datensätze ist ein Fehler aufgetreten!");
+        MeldungsFenster.Zeigen("Beim Wiederherstellen der Datensätze ist ein Fehler aufgetreten!");
       }
       this.VerbindungenSchliessen();
       return true;
@@ -422,7 +422,7 @@ namespace QuataNia
     {
       if (this.m_FormHaupt.m_DataGrid.SelectedRows.Count != 1)
       {
-        int num = (int) MeldungsFenster.Zeigen("Bitte wählen Sie genau eine Tabelle!");
+        MeldungsFenster.Zeigen("Bitte wählen Sie genau eine Tabelle!");
         return false;
       }
       return true;
@@ -436,25 +436,25 @@ namespace QuataNia
     {
       if (this.m_FormHaupt.m_ModusAktuell != Modus.Schreiben)
       {
-        int num1 = (int) MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
+        MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
         return true;
       }
       DataGridViewSelectedRowCollection selectedRowCollection = this.m_FormHaupt.m_DataGrid.SelectedRows;
       if (selectedRowCollection.Count < 1)
       {
-        int num2 = (int) MeldungsFenster.Zeigen("Bitte wählen Sie mindestens einen Datensatz");
+        MeldungsFenster.Zeigen("Bitte wählen Sie mindestens einen Datensatz");
         return false;
       }
       string spaltenName = this.m_FormHaupt.m_TabellenInfo.SchluesselFeld;
       int num3 = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spaltenName, true);
       if (num3 == -1)
       {
-        int num4 = (int) MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' nicht finden!", (object) spaltenName));
+        MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' nicht finden!", (object) spaltenName));
         return false;
       }
       if (!this.Init())
       {
-        int num5 = (int) MeldungsFenster.Zeigen(string.Format("Initialisierung fehlgeschlagen!"));
+        MeldungsFenster.Zeigen(string.Format("Initialisierung fehlgeschlagen!"));
         this.VerbindungenSchliessen();
         return false;
       }
@@ -483,7 +483,7 @@ namespace QuataNia
           m_log1.Eintrag(Log.Wichtigkeit.info, string.Format("      \t  Id: {0}", (object) str));
         if (!this.m_FormHaupt.m_DB.SQLAbfrage(sql1))
         {
-          int num6 = (int) MeldungsFenster.Zeigen(string.Format("SQL fehlgeschlagen!\r\n\r\n{0}", (object) sql1));
+          MeldungsFenster.Zeigen(string.Format("SQL fehlgeschlagen!\r\n\r\n{0}", (object) sql1));
           if (this.m_FormHaupt.m_DB.Reader != null && !this.m_FormHaupt.m_DB.Reader.IsClosed)
             this.m_FormHaupt.m_DB.Reader.Close();
           this.m_FormHaupt.lbProgressBar.Visible = visible;
@@ -527,7 +527,7 @@ namespace QuataNia
           if (!this.m_DBHist.SQLAktion(sql2))
           {
             this.m_DBHist.TransaktionAbbrechen();
-            int num9 = (int) MeldungsFenster.Zeigen(string.Format("SQL fehlgeschlagen!\r\n\r\n{0}", (object) sql2));
+            MeldungsFenster.Zeigen(string.Format("SQL fehlgeschlagen!\r\n\r\n{0}", (object) sql2));
             this.m_FormHaupt.lbProgressBar.Visible = visible;
             this.VerbindungenSchliessen();
             return false;
@@ -542,11 +542,11 @@ namespace QuataNia
         this.EinToolStripProgressBar.Visible = false;
       if (this.EinToolStripProgressBar != null)
       {
-        int num10 = (int) MessageBox.Show(string.Format("Dauer: {0:0.0} Sekunden", (object) ((double) stopwatch.ElapsedMilliseconds / 1000.0)), "Datensätze initialisiert.", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+        MessageBox.Show(string.Format("Dauer: {0:0.0} Sekunden", (object) ((double) stopwatch.ElapsedMilliseconds / 1000.0)), "Datensätze initialisiert.", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
       }
       else
       {
-        int num11 = (int) MessageBox.Show("Datensätze initialisiert.", "", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+        MessageBox.Show("Datensätze initialisiert.", "", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
       }
       this.m_FormHaupt.lbProgressBar.Visible = visible;
       this.VerbindungenSchliessen();
@@ -561,7 +561,7 @@ namespace QuataNia
     {
       if (this.m_FormHaupt.m_DataGrid.SelectedRows.Count < 1)
       {
-        int num1 = (int) MeldungsFenster.Zeigen("Bitte wählen Sie mindestens einen Datensatz!");
+        MeldungsFenster.Zeigen("Bitte wählen Sie mindestens einen Datensatz!");
         return false;
       }
       List<string> stringList = new List<string>();
@@ -578,7 +578,7 @@ namespace QuataNia
             // is taken.
             if ((FeldInfo) this.m_FormHaupt.m_MapFeldInfo[(object) dataPropertyName] == null)
             {
-              int num2 = (int) MeldungsFenster.Zeigen("Feldinfo konnte nicht gelesen werden!");
+              MeldungsFenster.Zeigen("Feldinfo konnte nicht gelesen werden!");
               return false;
             }
             stringList.Add(selectedRow.Cells[index].Value.ToString());
@@ -588,10 +588,10 @@ namespace QuataNia
       }
       if (!this.Schnappschuss(this.m_FormHaupt.m_TabellenInfo.Id, stringList, Historisierung_Sicherung.WertArt.Id, this.m_FormHaupt.m_MDBParaPfad))
       {
-        int num3 = (int) MeldungsFenster.Zeigen("Archivierung fehlgeschlagen!");
+        MeldungsFenster.Zeigen("Archivierung fehlgeschlagen!");
         return false;
       }
-      int num4 = (int) MeldungsFenster.Zeigen(string.Format("Archivierung durchgeführt."));
+      MeldungsFenster.Zeigen(string.Format("Archivierung durchgeführt."));
       return true;
     }
   }
