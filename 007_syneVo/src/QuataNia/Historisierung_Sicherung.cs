@@ -227,15 +227,15 @@ namespace QuataNia
         MeldungsFenster.Zeigen(string.Format("Bitte wählen Sie genau eine Datenquelle!"));
         return false;
       }
-      int num3 = Sonderfunktionen.SpaltenIndex(this.m_FormHaupt, "Name", true);
-      if (num3 == -1)
+      int SpaltenIndexId = Sonderfunktionen.SpaltenIndex(this.m_FormHaupt, "Name", true);
+      if (SpaltenIndexId == -1)
       {
         MeldungsFenster.Zeigen(string.Format("kann Spalte 'Name' nicht finden!"));
         return false;
       }
       // The selected row's "Name" cell is the data source to install into. Value must not be null,
       // or ToString throws.
-      this.m_Datenquelle = selectedRowCollection[0].Cells[num3].Value.ToString().Trim();
+      this.m_Datenquelle = selectedRowCollection[0].Cells[SpaltenIndexId].Value.ToString().Trim();
       this.m_MDBParaPfad = this.m_FormHaupt.m_MDBParaPfad;
       if (!this.ParaDBVerbinden())
       {
@@ -284,14 +284,14 @@ namespace QuataNia
       this.m_FormHaupt.FeldNameAusAlias(this.m_FeldAlias, ref this.m_FeldName);
       // The key column is located through the table's SchluesselFeld, not a fixed "Id".
       // InitialisiereDatensaetze locates it the same way.
-      int num2 = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, this.m_FormHaupt.m_TabellenInfo.SchluesselFeld, true);
-      if (num2 == -1)
+      int SpaltenIndexId = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, this.m_FormHaupt.m_TabellenInfo.SchluesselFeld, true);
+      if (SpaltenIndexId == -1)
       {
         MeldungsFenster.Zeigen(string.Format("kann Spalte 'Id' nicht finden!"));
         this.VerbindungenSchliessen();
         return false;
       }
-      this.m_DatensatzId = this.m_FormHaupt.m_DataGrid.Rows[this.m_FormHaupt.m_DataGrid.SelectedCells[0].RowIndex].Cells[num2].Value.ToString().Trim();
+      this.m_DatensatzId = this.m_FormHaupt.m_DataGrid.Rows[this.m_FormHaupt.m_DataGrid.SelectedCells[0].RowIndex].Cells[SpaltenIndexId].Value.ToString().Trim();
       this.m_DatenQuellenNameHist = this.m_FormHaupt.m_TabellenInfo.Datenquelle_Historisierung;
       if (!this.Init())
       {
@@ -446,8 +446,8 @@ namespace QuataNia
         return false;
       }
       string spaltenName = this.m_FormHaupt.m_TabellenInfo.SchluesselFeld;
-      int num3 = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spaltenName, true);
-      if (num3 == -1)
+      int SpaltenIndexId = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spaltenName, true);
+      if (SpaltenIndexId == -1)
       {
         MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' nicht finden!", (object) spaltenName));
         return false;
@@ -473,7 +473,7 @@ namespace QuataNia
       for (int index = 0; index < selectedRowCollection.Count; ++index)
       {
         this.FortschrittSetzen((index + 1).ToString());
-        string str = selectedRowCollection[index].Cells[num3].Value.ToString();
+        string str = selectedRowCollection[index].Cells[SpaltenIndexId].Value.ToString();
         // Key value goes into the SQL text directly. Only String-typed keys are quoted, with
         // embedded single quotes doubled, so O'Neil becomes 'O''Neil'. Every other type is written
         // unquoted.
