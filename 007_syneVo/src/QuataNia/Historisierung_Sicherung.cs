@@ -120,7 +120,7 @@ namespace QuataNia
       // One log file per instance goes into the temp directory, with a second-resolution
       // timestamp. For example, 2024-03-05 09:07:02 gives Historisierung2024-03-05_09-07-02.log.
       // Two instances created within the same second share a name.
-      this.m_LogDatei = Path.Combine(Path.GetTempPath(), string.Format("Historisierung{0}-{1:00}-{2:00}_{3:00}-{4:00}-{5:00}.log", (object) DateTime.Now.Year, (object) DateTime.Now.Month, (object) DateTime.Now.Day, (object) DateTime.Now.Hour, (object) DateTime.Now.Minute, (object) DateTime.Now.Second));
+      this.m_LogDatei = Path.Combine(Path.GetTempPath(), string.Format("Historisierung{0}-{1:00}-{2:00}_{3:00}-{4:00}-{5:00}.log", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second));
       this.m_Log = new Log(this.m_LogDatei, Log.Stufe.info);
       this.m_fgZeigeLog = false;
       this.m_fgLogAngezeigt = false;
@@ -147,7 +147,7 @@ namespace QuataNia
       }
       catch (Exception ex)
       {
-        MeldungsFenster.Zeigen(string.Format("Verbindung zur Datenbank fehlgeschlagen!\r\n\r\nAusnahme:\r\n{0}\r\n", (object) ex.ToString()));
+        MeldungsFenster.Zeigen(string.Format("Verbindung zur Datenbank fehlgeschlagen!\r\n\r\nAusnahme:\r\n{0}\r\n", ex.ToString()));
         return false;
       }
       this.m_DatenQuellenNameHist = this.m_FormHaupt.m_TabellenInfo.Datenquelle_Historisierung;
@@ -158,7 +158,7 @@ namespace QuataNia
       // field is set from the table info just before the call.
       if (!this.m_FormHaupt.DatenQuelleVerbinden(this.m_FormHaupt.m_TabellenInfo.Datenquelle_Historisierung, ref this.m_DBHist, ref this.m_DBMSHist, ref this.m_DatenQuellenNameHist))
       {
-        MeldungsFenster.Zeigen(string.Format("Verbindung mit Datenquelle '{0}' fehlgeschlagen!", (object) this.m_FormHaupt.m_TabellenInfo.Datenquelle_Historisierung));
+        MeldungsFenster.Zeigen(string.Format("Verbindung mit Datenquelle '{0}' fehlgeschlagen!", this.m_FormHaupt.m_TabellenInfo.Datenquelle_Historisierung));
         return false;
       }
       this.m_MDBParaPfad = this.m_FormHaupt.m_MDBParaPfad;
@@ -185,7 +185,7 @@ namespace QuataNia
       {
         Log m_log = this.m_Log;
         if (m_log != null)
-          m_log.Eintrag(Log.Wichtigkeit.kritisch, string.Format("Verbindungsstring ermitteln fehlgeschlagen!\r\n\r\nAusnahme:\r\n{0}\r\n", (object) ex.ToString()));
+          m_log.Eintrag(Log.Wichtigkeit.kritisch, string.Format("Verbindungsstring ermitteln fehlgeschlagen!\r\n\r\nAusnahme:\r\n{0}\r\n", ex.ToString()));
         return false;
       }
       return this.m_DBPara.Verbinden(VerbindungsString);
@@ -199,7 +199,7 @@ namespace QuataNia
         // "PasswortParameterMdb". If that entry is missing, the indexer returns null and .Value
         // throws NullReferenceException, which is caught below.
         string str = TripleDes.Decrypt(ConfigurationManager.OpenExeConfiguration(Assembly.GetExecutingAssembly().Location).AppSettings.Settings["PasswortParameterMdb"].Value);
-        return string.Format("{0};Data Source={1};Persist Security Info=False;Jet OLEDB:Database Password={2}", (object) this.m_JetProvider, (object) this.m_MDBParaPfad, (object) str);
+        return string.Format("{0};Data Source={1};Persist Security Info=False;Jet OLEDB:Database Password={2}", this.m_JetProvider, this.m_MDBParaPfad, str);
       }
       catch (NullReferenceException)
       {
@@ -316,7 +316,7 @@ namespace QuataNia
       // The dialog returns OK after a value was applied, so the main table is reloaded. Abort
       // signals a failure during the apply step.
       if (dialogResult == DialogResult.OK)
-        this.m_FormHaupt.cmTabelleNeuLaden((object) null, (EventArgs) null);
+        this.m_FormHaupt.cmTabelleNeuLaden(null, null);
       else if (dialogResult == DialogResult.Abort)
       {
         MeldungsFenster.Zeigen("Beim Übernehmen des Wertes ist ein Fehler aufgetreten!");
@@ -348,7 +348,7 @@ namespace QuataNia
       this.m_frmArchiv.Visible = false;
       DialogResult dialogResult = this.m_frmArchiv.ShowDialog();
       if (dialogResult == DialogResult.OK)
-        this.m_FormHaupt.cmTabelleNeuLaden((object) null, (EventArgs) null);
+        this.m_FormHaupt.cmTabelleNeuLaden(null, null);
       else if (dialogResult == DialogResult.Abort)
       {
         MeldungsFenster.Zeigen("Beim Wiederherstellen der Datensätze ist ein Fehler aufgetreten!");
@@ -406,7 +406,7 @@ namespace QuataNia
       this.m_frmAlleDaten.Visible = false;
       DialogResult dialogResult = this.m_frmAlleDaten.ShowDialog();
       if (dialogResult == DialogResult.OK)
-        this.m_FormHaupt.cmTabelleNeuLaden((object) null, (EventArgs) null);
+        this.m_FormHaupt.cmTabelleNeuLaden(null, null);
       else if (dialogResult == DialogResult.Abort)
       {
         MeldungsFenster.Zeigen("Beim Wiederherstellen der Datensätze ist ein Fehler aufgetreten!");
@@ -449,7 +449,7 @@ namespace QuataNia
       int SpaltenIndexId = this.SpaltenIndex(this.m_FormHaupt.m_DataGrid, spaltenName, true);
       if (SpaltenIndexId == -1)
       {
-        MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' nicht finden!", (object) spaltenName));
+        MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' nicht finden!", spaltenName));
         return false;
       }
       if (!this.Init())
@@ -458,7 +458,7 @@ namespace QuataNia
         this.VerbindungenSchliessen();
         return false;
       }
-      FeldInfo feldInfo = (FeldInfo) this.m_FormHaupt.m_MapFeldInfo[(object) this.m_FormHaupt.m_TabellenInfo.SchluesselFeld];
+      FeldInfo feldInfo = (FeldInfo) this.m_FormHaupt.m_MapFeldInfo[this.m_FormHaupt.m_TabellenInfo.SchluesselFeld];
       // The previous visibility of the progress label is saved so that every exit path, including
       // the failure paths, can restore it.
       bool visible = this.m_FormHaupt.lbProgressBar.Visible;
@@ -477,13 +477,13 @@ namespace QuataNia
         // Key value goes into the SQL text directly. Only String-typed keys are quoted, with
         // embedded single quotes doubled, so O'Neil becomes 'O''Neil'. Every other type is written
         // unquoted.
-        string sql1 = string.Format("SELECT * FROM {0} WHERE {1} = {2}", (object) this.m_FormHaupt.m_TabellenInfo.Tabelle, (object) this.m_FormHaupt.m_TabellenInfo.SchluesselFeld, feldInfo.FeldTyp != "String" ? (object) str : (object) ("'" + str.Replace("'", "''") + "'"));
+        string sql1 = string.Format("SELECT * FROM {0} WHERE {1} = {2}", this.m_FormHaupt.m_TabellenInfo.Tabelle, this.m_FormHaupt.m_TabellenInfo.SchluesselFeld, feldInfo.FeldTyp != "String" ? str : ("'" + str.Replace("'", "''") + "'"));
         Log m_log1 = this.m_Log;
         if (m_log1 != null)
-          m_log1.Eintrag(Log.Wichtigkeit.info, string.Format("      \t  Id: {0}", (object) str));
+          m_log1.Eintrag(Log.Wichtigkeit.info, string.Format("      \t  Id: {0}", str));
         if (!this.m_FormHaupt.m_DB.SQLAbfrage(sql1))
         {
-          MeldungsFenster.Zeigen(string.Format("SQL fehlgeschlagen!\r\n\r\n{0}", (object) sql1));
+          MeldungsFenster.Zeigen(string.Format("SQL fehlgeschlagen!\r\n\r\n{0}", sql1));
           if (this.m_FormHaupt.m_DB.Reader != null && !this.m_FormHaupt.m_DB.Reader.IsClosed)
             this.m_FormHaupt.m_DB.Reader.Close();
           this.m_FormHaupt.lbProgressBar.Visible = visible;
@@ -506,7 +506,7 @@ namespace QuataNia
             FeldInfo feldInfo1;
             // The lookup uses the upper-cased column name as returned by the reader. FeldInfo keys
             // must therefore be stored in upper case to be found.
-            if ((feldInfo1 = (FeldInfo) this.m_FormHaupt.m_MapFeldInfo[(object) upper]) != null)
+            if ((feldInfo1 = (FeldInfo) this.m_FormHaupt.m_MapFeldInfo[upper]) != null)
             {
               feldTyp = feldInfo1.FeldTyp;
               feldAlias = feldInfo1.FeldAlias;
@@ -527,7 +527,7 @@ namespace QuataNia
           if (!this.m_DBHist.SQLAktion(sql2))
           {
             this.m_DBHist.TransaktionAbbrechen();
-            MeldungsFenster.Zeigen(string.Format("SQL fehlgeschlagen!\r\n\r\n{0}", (object) sql2));
+            MeldungsFenster.Zeigen(string.Format("SQL fehlgeschlagen!\r\n\r\n{0}", sql2));
             this.m_FormHaupt.lbProgressBar.Visible = visible;
             this.VerbindungenSchliessen();
             return false;
@@ -542,7 +542,7 @@ namespace QuataNia
         this.EinToolStripProgressBar.Visible = false;
       if (this.EinToolStripProgressBar != null)
       {
-        MessageBox.Show(string.Format("Dauer: {0:0.0} Sekunden", (object) ((double) stopwatch.ElapsedMilliseconds / 1000.0)), "Datensätze initialisiert.", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+        MessageBox.Show(string.Format("Dauer: {0:0.0} Sekunden", ((double) stopwatch.ElapsedMilliseconds / 1000.0)), "Datensätze initialisiert.", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
       }
       else
       {
@@ -576,7 +576,7 @@ namespace QuataNia
           {
             // A missing FeldInfo for the key field aborts the whole operation before any snapshot
             // is taken.
-            if ((FeldInfo) this.m_FormHaupt.m_MapFeldInfo[(object) dataPropertyName] == null)
+            if ((FeldInfo) this.m_FormHaupt.m_MapFeldInfo[dataPropertyName] == null)
             {
               MeldungsFenster.Zeigen("Feldinfo konnte nicht gelesen werden!");
               return false;
