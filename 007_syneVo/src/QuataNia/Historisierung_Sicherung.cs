@@ -124,10 +124,10 @@ namespace QuataNia
       this.m_Log = new Log(this.m_LogDatei, Log.Stufe.info);
       this.m_fgZeigeLog = false;
       this.m_fgLogAngezeigt = false;
-      this.EinToolStripProgressBar = (ToolStripProgressBar) null;
-      this.EinToolStripLabel = (ToolStripLabel) null;
-      this.EinProgressBar = (ProgressBar) null;
-      this.EinTabellenLabel = (Label) null;
+      this.EinToolStripProgressBar = null;
+      this.EinToolStripLabel = null;
+      this.EinProgressBar = null;
+      this.EinTabellenLabel = null;
     }
 
     /// <summary>
