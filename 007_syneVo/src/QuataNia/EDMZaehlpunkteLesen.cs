@@ -315,8 +315,7 @@ namespace QuataNia
         {
             // Each & is spliced in as CHR(38), so a literal & never appears in the statement text.
             // Example: A&B becomes A' || CHR(38) ||'B inside the quotes.
-            string tmp = s.Trim().Replace("'", "''").Replace("&", "' || CHR(38) ||'");
-            return tmp;
+            return s.Trim().Replace("'", "''").Replace("&", "' || CHR(38) ||'");
         }
 
         private bool SQLsAusfuehren()
