@@ -47,7 +47,7 @@ namespace QuataNia
                 // only takes the wanted size this way, even though minimum and maximum are already
                 // fixed to it.
                 m_FormInstallation.Size = new Size(l_iBreiteFormDatenaustausch, l_iHoeheFormDatenaustausch); // Befehl ist notwendig, damit das Form auch die gewünschte Größe bekommt
-                m_FormInstallation.FormClosing += FormLeerrohrEinrichten_Close;
+                m_FormInstallation.FormClosing += FormInstallation_Close;
                 #endregion
 
                 #region Parameter
@@ -249,7 +249,7 @@ namespace QuataNia
             Beenden();
         }
 
-        private void FormLeerrohrEinrichten_Close(object sender, FormClosingEventArgs e)
+        private void FormInstallation_Close(object sender, FormClosingEventArgs e)
         {
             Beenden();
         }
@@ -435,7 +435,7 @@ namespace QuataNia
 			try
 			{
                 syneVo.DiensteAllgemein.FormPositionSchreiben(m_FormInstallation, m_FormHaupt.m_DBParaKunde);
-                m_FormInstallation.FormClosing -= FormLeerrohrEinrichten_Close;
+                m_FormInstallation.FormClosing -= FormInstallation_Close;
                 m_FormInstallation.Close();
 				// The reference is cleared after Close so later calls do not touch a disposed
 				// form; if Close throws, the field keeps the old form.

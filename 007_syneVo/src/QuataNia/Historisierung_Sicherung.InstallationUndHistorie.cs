@@ -34,7 +34,7 @@ namespace QuataNia
                 // Show.
                 m_FormInstallation.Show();
                 m_FormInstallation.Size = new Size(intFormHoehe, intFormBreite);                
-                m_FormInstallation.FormClosing += new FormClosingEventHandler(FormLeerrohrEinrichten_Close);
+                m_FormInstallation.FormClosing += new FormClosingEventHandler(FormInstallation_Close);
 
                 m_Parameter = new GroupBox();
                 m_Parameter.Text = "Parameter";
@@ -195,7 +195,7 @@ namespace QuataNia
             Beenden();
         }
 
-        private void FormLeerrohrEinrichten_Close(object sender, FormClosingEventArgs e)
+        private void FormInstallation_Close(object sender, FormClosingEventArgs e)
         {
             Beenden();
         }
@@ -393,7 +393,7 @@ namespace QuataNia
             try
             {                                
                 syneVo.DiensteAllgemein.FormPositionSchreiben(m_FormInstallation, m_FormHaupt.m_DBParaKunde);
-                m_FormInstallation.FormClosing -= FormLeerrohrEinrichten_Close;
+                m_FormInstallation.FormClosing -= FormInstallation_Close;
                 m_FormInstallation.Close();
                 m_FormInstallation = null;
             }
