@@ -365,12 +365,12 @@ ORDER BY
                         string tmp_fl = T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].FASER_LINKS;
                         string tmp_fln = T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].FASER_LINKS_NR;
                         string tmp_flz = T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].FASER_LINKS_ZUSATZ;
-                        string tmp_kle = T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].KABEL_RECHTS;
+                        string tmp_kr = T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].KABEL_RECHTS;
                         string tmp_fr = T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].FASER_RECHTS;
                         string tmp_frn = T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].FASER_RECHTS_NR;
                         string tmp_frz = T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].FASER_RECHTS_ZUSATZ;
 
-                        T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].KABEL_LINKS = tmp_kle;
+                        T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].KABEL_LINKS = tmp_kr;
                         T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].FASER_LINKS = tmp_fr;
                         T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].FASER_LINKS_NR = tmp_frn;
                         T_IMS_FERNMELDE_KNOTEN_BELEG_CHECK[i].FASER_LINKS_ZUSATZ = tmp_frz;
