@@ -30,7 +30,7 @@ WHERE
     TabellenId LIKE 'Strom > TK > Leerrohre%'
     OR
 	TabellenId = 'Haltestellen > Leerrohre'
-", new object[0]);
+");
 			List<string> liste = new System.Collections.Generic.List<string>();
 			// Statements are split on ';', so no quoted value in them may contain a semicolon;
 			// blank pieces between and after statements are dropped. The prefix is quote-escaped
@@ -75,7 +75,7 @@ FROM
 	`T_Untertabellen_Referenzen`
 WHERE
 	Id_Muttertabelle LIKE 'Strom > TK%'
-", new object[0]);
+");
 			List<string> liste = new System.Collections.Generic.List<string>();
 			// The Ids are MaxId + 1 to MaxId + 6, written as arithmetic in the SQL, e.g. MaxId 120
 			// gives 120 + 1 to 120 + 6. They collide if m_MaxIdUntertabellenReferenzen is not read
@@ -116,7 +116,7 @@ WHERE
   AND Tabelle IS NULL)
   OR
   (Struktur LIKE '10.07.40%')
-", new object[0]);
+");
 			List<string> liste = new System.Collections.Generic.List<string>();
 			// {1} is the menu structure code; each child entry extends it with ".10", ".20", ".99"
 			// and ".99.10", so the parent row must be written with the same code.
