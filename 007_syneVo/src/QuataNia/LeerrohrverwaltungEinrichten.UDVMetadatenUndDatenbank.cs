@@ -187,20 +187,20 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 		/// </summary>
 		private int HoleMaxIdUntertabellenReferenzen()
 		{
-			int num = 0;
+			int iErg = 0;
 			string sql = "SELECT MAX(Id) AS MaxId FROM T_Untertabellen_Referenzen";
 			int result;
 			if (!this.m_FormHaupt.m_DBPara.SQLAbfrage(sql))
 			{
 				this.m_FormHaupt.m_DBPara.Reader.Close();
-				result = num;
+				result = iErg;
 			}
 			else
 			{
 				if (!this.m_FormHaupt.m_DBPara.Reader.HasRows)
 				{
 					this.m_FormHaupt.m_DBPara.Reader.Close();
-					result = num;
+					result = iErg;
 				}
 				else
 				{
@@ -209,10 +209,10 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 						// MAX(Id) on an empty table gives a single NULL row, which reads as an
 						// empty string and so returns int.MinValue, not 0. Only a failed query or
 						// no row returns 0.
-						num = this.IntAusString(this.m_FormHaupt.m_DBPara.Reader["MaxId"].ToString().Trim());
+						iErg = this.IntAusString(this.m_FormHaupt.m_DBPara.Reader["MaxId"].ToString().Trim());
 					}
 					this.m_FormHaupt.m_DBPara.Reader.Close();
-					result = num;
+					result = iErg;
 				}
 			}
 			return result;
@@ -285,12 +285,12 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 			// int.MinValue marks "no value": it is returned for empty or blank input, while
 			// int.TryParse yields 0, not the marker, when the text is not a number. A null
 			// argument throws at Trim.
-			int num = int.MinValue;
+			int iErg = int.MinValue;
 			if (!string.IsNullOrEmpty(s.Trim()))
 			{
-				int.TryParse(s, out num);
+				int.TryParse(s, out iErg);
 			}
-			return num;
+			return iErg;
 		}
 		/// <summary>
 		/// Builds the connection string from provider and data source rows by replacing the
