@@ -243,14 +243,14 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 		private bool SQLsAusfuehren()
 		{
 			this.m_DB.TransaktionBeginnen();
-			foreach(string current in this.m_SQLs)
+			foreach(string sql in this.m_SQLs)
 			{
-				if (!string.IsNullOrWhiteSpace(current) && !this.m_DB.SQLAktion(current))
+				if (!string.IsNullOrWhiteSpace(sql) && !this.m_DB.SQLAktion(sql))
 				{
 					this.m_DB.TransaktionAbbrechen();
 					if (this.m_Log != null)
 					{
-						this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehlerstufe2, String.Format("SQL konnte nicht ausgeführt werden!\r\n\r\nSQL:\r\n\r\n{0}", current));
+						this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehlerstufe2, String.Format("SQL konnte nicht ausgeführt werden!\r\n\r\nSQL:\r\n\r\n{0}", sql));
 					}
 					return false;
 				}
@@ -265,14 +265,14 @@ INSERT INTO `T_Tabellen_Struktur` (`Struktur`,`Titel`,`Tabelle`,`Ausblenden`) VA
 		private bool UDVSQLsAusfuehren()
 		{
 			this.m_FormHaupt.m_DBPara.TransaktionBeginnen();
-			foreach(string current in this.m_SQLs)
+			foreach(string sql in this.m_SQLs)
 			{
-				if (!string.IsNullOrWhiteSpace(current) && !this.m_FormHaupt.m_DBPara.SQLAktion(current))
+				if (!string.IsNullOrWhiteSpace(sql) && !this.m_FormHaupt.m_DBPara.SQLAktion(sql))
 				{
 					this.m_FormHaupt.m_DBPara.TransaktionAbbrechen();
 					if (this.m_Log != null)
 					{
-						this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehlerstufe2, String.Format("SQL konnte nicht ausgeführt werden!\r\n\r\nSQL:\r\n\r\n{0}", current));
+						this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Fehlerstufe2, String.Format("SQL konnte nicht ausgeführt werden!\r\n\r\nSQL:\r\n\r\n{0}", sql));
 					}
 					return false;
 				}
