@@ -183,9 +183,8 @@ namespace QuataNia
       }
       catch (Exception ex)
       {
-        Log m_log = this.m_Log;
-        if (m_log != null)
-          m_log.Eintrag(Log.Wichtigkeit.kritisch, string.Format("Verbindungsstring ermitteln fehlgeschlagen!\r\n\r\nAusnahme:\r\n{0}\r\n", ex.ToString()));
+        if (this.m_Log != null)
+          this.m_Log.Eintrag(Log.Wichtigkeit.kritisch, string.Format("Verbindungsstring ermitteln fehlgeschlagen!\r\n\r\nAusnahme:\r\n{0}\r\n", ex.ToString()));
         return false;
       }
       return this.m_DBPara.Verbinden(VerbindungsString);
@@ -478,9 +477,8 @@ namespace QuataNia
         // embedded single quotes doubled, so O'Neil becomes 'O''Neil'. Every other type is written
         // unquoted.
         string sql1 = string.Format("SELECT * FROM {0} WHERE {1} = {2}", this.m_FormHaupt.m_TabellenInfo.Tabelle, this.m_FormHaupt.m_TabellenInfo.SchluesselFeld, feldInfo.FeldTyp != "String" ? str : ("'" + str.Replace("'", "''") + "'"));
-        Log m_log1 = this.m_Log;
-        if (m_log1 != null)
-          m_log1.Eintrag(Log.Wichtigkeit.info, string.Format("      \t  Id: {0}", str));
+        if (this.m_Log != null)
+          this.m_Log.Eintrag(Log.Wichtigkeit.info, string.Format("      \t  Id: {0}", str));
         if (!this.m_FormHaupt.m_DB.SQLAbfrage(sql1))
         {
           MeldungsFenster.Zeigen(string.Format("SQL fehlgeschlagen!\r\n\r\n{0}", sql1));
