@@ -59,7 +59,7 @@ namespace syneVo
 
         /// <summary>
         /// Aufrufparameter des Programms: Pfad der Parameter-Datenbank (ohne Angabe syneVo.mdb neben syneVo.exe) und die
-        /// Schalter, die das Hauptfenster weiteren Instanzen mitgibt (FormHaupt.25.cs): /KP Port, /MT Mastertabelle,
+        /// Schalter, die das Hauptfenster weiteren Instanzen mitgibt (FormHaupt.InstanzenUndSpaltenanordnung.cs): /KP Port, /MT Mastertabelle,
         /// /T Tabelle, /D Datensatz, /L "x,y,Breite,Höhe,maximiert", /SK Spaltenkonfiguration.
         /// </summary>
         public class Aufruf
