@@ -47,10 +47,10 @@ namespace syneVo {
       }
       // Version 9 is the newest schema this code knows. A higher stored value means the database
       // is newer than the program, and no step is attempted.
-      if (9 == nVersion) {
+      if (m_ParameterVersionKunde == nVersion) {
         return true;
       } 
-      else if (nVersion > 9) {
+      else if (nVersion > m_ParameterVersionKunde) {
         return false;
       }
       // {0} is the new version number and {1} is the current time as a remark. For example, after
@@ -387,10 +387,10 @@ WHERE
       }
       // Version 4 is the newest schema this code knows for cvDokuVwg.mdb. A higher stored value is
       // reported to the user and nothing is changed.
-      if (4 == nVersion) {
+      if (m_ParameterVersionDokuVwg == nVersion) {
         return true;
       }
-      else if (4 < nVersion) {
+      else if (m_ParameterVersionDokuVwg < nVersion) {
         MeldungsFenster.Zeigen(m_Dol.Ueb("UDV", "die Parameterversion im Programm ist kleiner als in cvDokuVwg.mdb"));
         return false;
       }
@@ -678,10 +678,10 @@ WHERE
       }
       // For the reference database, version 4 and anything above it count as success without a
       // message.
-      if (4 == nVersion) {
+      if (m_ParameterVersionReferenzDokuVwg == nVersion) {
         return true;
       }
-      else if (4 < nVersion) {
+      else if (m_ParameterVersionReferenzDokuVwg < nVersion) {
         return true;
       }
       SortedDictionary<int, IList<string>> dicUpdateSQL = new SortedDictionary<int, IList<string>>();
