@@ -386,8 +386,8 @@ namespace syneVo
 
         private object EigFen_bnFarbe_OnClick(object sender, EventArgs e)
         {
-            var lal=(CustomProperty.CustomPropertyDescriptor)sender;
-            var cp = (CustomProperty)lal.CustomProperty;
+            var ppd=(CustomProperty.CustomPropertyDescriptor)sender;
+            var cp = (CustomProperty)ppd.CustomProperty;
             string strAlterFarbwert = (string)cp.Value;
             //Hex zu color
 
