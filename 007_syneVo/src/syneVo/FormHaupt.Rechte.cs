@@ -44,17 +44,17 @@ namespace syneVo
 			bool result;
 			try
 			{
-				string value = "";
-				string value2 = "";
-				string value3 = "";
-				string value4 = "";
-				string value5 = "";
-				string text = System.Environment.UserName;
+				string tabellenEinblenden = "";
+				string tabellenAusblenden = "";
+				string tabellenSchreiben = "";
+				string tabellenLesen = "";
+				string dokuVwgSchreiben = "";
+				string anmeldeName = System.Environment.UserName;
 				if (this.m_StandardAnwender != "")
 				{
-					text = this.m_StandardAnwender;
+					anmeldeName = this.m_StandardAnwender;
 				}
-				sql = string.Format("SELECT * FROM T_Vwg_Rechte WHERE AnmeldeName = '{0}'", text.AlsTextFuerSql());
+				sql = string.Format("SELECT * FROM T_Vwg_Rechte WHERE AnmeldeName = '{0}'", anmeldeName.AlsTextFuerSql());
 				if (!this.m_DBPara.SQLAbfrage(sql))
 				{
 					result = false;
@@ -67,11 +67,11 @@ namespace syneVo
 					{
 						if (dbDataReader.Read())
 						{
-							value = dbDataReader["TabellenEinblenden"].ToString().Trim();
-							value2 = dbDataReader["TabellenAusblenden"].ToString().Trim();
-							value3 = dbDataReader["TabellenSchreiben"].ToString().Trim();
-							value4 = dbDataReader["TabellenLesen"].ToString().Trim();
-							value5 = dbDataReader["DokuVwgSchreiben"].ToString().Trim();
+							tabellenEinblenden = dbDataReader["TabellenEinblenden"].ToString().Trim();
+							tabellenAusblenden = dbDataReader["TabellenAusblenden"].ToString().Trim();
+							tabellenSchreiben = dbDataReader["TabellenSchreiben"].ToString().Trim();
+							tabellenLesen = dbDataReader["TabellenLesen"].ToString().Trim();
+							dokuVwgSchreiben = dbDataReader["DokuVwgSchreiben"].ToString().Trim();
 							StartTabelle = dbDataReader["StartTabelle"].ToString().Trim();
 							this.m_Anwender = dbDataReader["BenutzerKlarname"].ToString().Trim();
 							this.m_Bereich = dbDataReader["Bereich"].ToString().Trim();
@@ -80,7 +80,7 @@ namespace syneVo
 						}
 						else if (!this.m_fgAdmin)
 						{
-							MessageBox.Show(string.Format(this.m_Dol.Ueb("UDV", "kein Zugriffsrecht für '{0}' auf die CyraRia-Sachdatenverwaltung"), text), this.m_Dol.Ueb("UDV", "Meldung"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+							MessageBox.Show(string.Format(this.m_Dol.Ueb("UDV", "kein Zugriffsrecht für '{0}' auf die CyraRia-Sachdatenverwaltung"), anmeldeName), this.m_Dol.Ueb("UDV", "Meldung"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 							FormAdmin formAdmin = new FormAdmin();
 							formAdmin.m_FormHaupt = this;
 							bool fgAdmin = formAdmin.ShowDialog() == DialogResult.OK;
@@ -93,7 +93,7 @@ namespace syneVo
 						}
 					}
 					this.m_TabellenRechte = new List<FormHaupt.TabellenRecht>();
-					sql = string.Format("SELECT IdGuid, TabellenId, DatensaetzeAnlegen, DatensaetzeLoeschen FROM T_Vwg_Rechte_Tabellen WHERE AnmeldeName = '{0}' ORDER BY 1", text.AlsTextFuerSql());
+					sql = string.Format("SELECT IdGuid, TabellenId, DatensaetzeAnlegen, DatensaetzeLoeschen FROM T_Vwg_Rechte_Tabellen WHERE AnmeldeName = '{0}' ORDER BY 1", anmeldeName.AlsTextFuerSql());
 					if (!this.m_DBPara.SQLAbfrage(sql))
 					{
 						result = false;
@@ -120,29 +120,29 @@ namespace syneVo
 							}
 							while (this.m_DBPara.Reader.Read())
 							{
-								string text2 = this.m_DBPara.Reader["Feld"].ToString();
-								string text3 = this.m_DBPara.Reader["Editierbar"].ToString();
-								string text4 = this.m_DBPara.Reader["Sichtbar"].ToString();
+								string feld = this.m_DBPara.Reader["Feld"].ToString();
+								string editierbar = this.m_DBPara.Reader["Editierbar"].ToString();
+								string sichtbar = this.m_DBPara.Reader["Sichtbar"].ToString();
 								// The value is converted only, so a non-boolean Entfernen still
 								// throws, but it does not affect any field list.
 								Convert.ToBoolean(this.m_DBPara.Reader["Entfernen"]);
 								// Only the exact strings "Ja" and "Nein" count; any other value
 								// leaves the field in neither list, so neither rule applies to it.
-								if (text3 == "Ja")
+								if (editierbar == "Ja")
 								{
-									tabellenRecht2.m_FelderEditierbar.Add(text2);
+									tabellenRecht2.m_FelderEditierbar.Add(feld);
 								}
-								else if (text3 == "Nein")
+								else if (editierbar == "Nein")
 								{
-									tabellenRecht2.m_FelderNichtEditierbar.Add(text2);
+									tabellenRecht2.m_FelderNichtEditierbar.Add(feld);
 								}
-								if (text4 == "Ja")
+								if (sichtbar == "Ja")
 								{
-									tabellenRecht2.m_FelderSichtbar.Add(text2);
+									tabellenRecht2.m_FelderSichtbar.Add(feld);
 								}
-								else if (text4 == "Nein")
+								else if (sichtbar == "Nein")
 								{
-									tabellenRecht2.m_FelderNichtSichtbar.Add(text2);
+									tabellenRecht2.m_FelderNichtSichtbar.Add(feld);
 								}
 							}
 							this.m_DBPara.Reader.Close();
@@ -162,53 +162,53 @@ namespace syneVo
 							dbDataReader = this.m_DBPara.Reader;
 							if (dbDataReader.Read())
 							{
-								string text5 = dbDataReader["BenutzerKlarname"].ToString().Trim();
-								string text6 = dbDataReader["Bereich"].ToString().Trim();
-								this.m_Anwender = (string.IsNullOrEmpty(text5) ? this.m_Anwender : text5);
-								this.m_Bereich = (string.IsNullOrEmpty(text6) ? this.m_Bereich : text6);
+								string benutzerKlarname = dbDataReader["BenutzerKlarname"].ToString().Trim();
+								string bereich = dbDataReader["Bereich"].ToString().Trim();
+								this.m_Anwender = (string.IsNullOrEmpty(benutzerKlarname) ? this.m_Anwender : benutzerKlarname);
+								this.m_Bereich = (string.IsNullOrEmpty(bereich) ? this.m_Bereich : bereich);
 							}
 							dbDataReader.Close();
 						}
-						HashSet<string> hashSet = new HashSet<string>();
+						HashSet<string> strukturen = new HashSet<string>();
 						sql = "SELECT Struktur FROM T_Tabellen_Struktur WHERE Ausblenden = FALSE";
 						// Include patterns are OR-joined and exclude patterns AND-joined as NOT
 						// LIKE, so a table must match at least one include and none of the
 						// excludes. Admins skip both filters.
-						if (value != "" && !this.m_fgAdmin)
+						if (tabellenEinblenden != "" && !this.m_fgAdmin)
 						{
 							sql += " AND ( ";
-							string[] array = value.Split(new char[]
+							string[] muster = tabellenEinblenden.Split(new char[]
 							{
 								','
 							});
-							int num = 0;
-							foreach (string str in array)
+							int anzahl = 0;
+							foreach (string einMuster in muster)
 							{
-								if (num > 0)
+								if (anzahl > 0)
 								{
 									sql += " OR ";
 								}
-								sql = sql + " Tabelle LIKE '" + str.Trim().AlsTextFuerSql() + "'";
-								num++;
+								sql = sql + " Tabelle LIKE '" + einMuster.Trim().AlsTextFuerSql() + "'";
+								anzahl++;
 							}
 							sql += " ) ";
 						}
-						if (value2 != "" && !this.m_fgAdmin)
+						if (tabellenAusblenden != "" && !this.m_fgAdmin)
 						{
 							sql += " AND ( ";
-							string[] array2 = value2.Split(new char[]
+							string[] muster = tabellenAusblenden.Split(new char[]
 							{
 								','
 							});
-							int num2 = 0;
-							foreach (string str2 in array2)
+							int anzahl = 0;
+							foreach (string einMuster in muster)
 							{
-								if (num2 > 0)
+								if (anzahl > 0)
 								{
 									sql += " AND ";
 								}
-								sql = sql + " Tabelle NOT LIKE '" + str2.Trim().AlsTextFuerSql() + "'";
-								num2++;
+								sql = sql + " Tabelle NOT LIKE '" + einMuster.Trim().AlsTextFuerSql() + "'";
+								anzahl++;
 							}
 							sql += " ) ";
 						}
@@ -221,77 +221,77 @@ namespace syneVo
 							dbDataReader = this.m_DBPara.Reader;
 							while (dbDataReader.Read())
 							{
-								string text7 = "";
+								string pfad = "";
 								// Every prefix of a dotted structure path is collected, so "A.B.C"
 								// yields A, A.B and A.B.C; parent nodes stay reachable even if
 								// only a leaf table is permitted.
-								string[] array4 = dbDataReader["Struktur"].ToString().Trim().Split(new char[]
+								string[] pfadTeile = dbDataReader["Struktur"].ToString().Trim().Split(new char[]
 								{
 									'.'
 								});
-								for (int k = 0; k < array4.Length; k++)
+								for (int k = 0; k < pfadTeile.Length; k++)
 								{
-									string item = array4[k];
-									if (text7 != "")
+									string teil = pfadTeile[k];
+									if (pfad != "")
 									{
-										text7 += ".";
+										pfad += ".";
 									}
-									text7 += item;
-									if (!hashSet.Contains(text7))
+									pfad += teil;
+									if (!strukturen.Contains(pfad))
 									{
-										hashSet.Add(text7);
+										strukturen.Add(pfad);
 									}
 								}
 							}
 							dbDataReader.Close();
-							foreach (string text8 in hashSet)
+							foreach (string struktur in strukturen)
 							{
 								if (StrukturIds != "")
 								{
 									StrukturIds += ",";
 								}
-								StrukturIds = StrukturIds + "'" + text8 + "'";
+								StrukturIds = StrukturIds + "'" + struktur + "'";
 							}
 							sql = "SELECT Id FROM T_Sachdaten_Tabellen WHERE NurLesen=false";
-							if (value3 != "" && !this.m_fgAdmin)
+							if (tabellenSchreiben != "" && !this.m_fgAdmin)
 							{
 								sql += " AND ( ";
-								string[] array5 = value3.Split(new char[]
+								string[] muster = tabellenSchreiben.Split(new char[]
 								{
 									','
 								});
-								int num3 = 0;
-								foreach (string str3 in array5)
+								int anzahl = 0;
+								foreach (string einMuster in muster)
 								{
-									if (num3 > 0)
+									if (anzahl > 0)
 									{
 										sql += " OR ";
 									}
 									// Ids and patterns are both upper-cased so the LIKE match
 									// ignores case.
-									sql = sql + " UCASE(Id) LIKE '" + str3.ToUpper().Trim().AlsTextFuerSql() + "'";
-									num3++;
+									sql = sql + " UCASE(Id) LIKE '" + einMuster.ToUpper().Trim().AlsTextFuerSql() + "'";
+									anzahl++;
 								}
 								sql += " ) ";
 							}
 							// Tables listed as read-only are removed from the writable set; an
 							// entry in both the write and read lists ends up read-only.
-							if (value4 != "" && !this.m_fgAdmin)
+							if (tabellenLesen != "" && !this.m_fgAdmin)
 							{
 								sql += " AND NOT ( ";
-								string[] array6 = value4.Split(new char[]
+								string[] muster = tabellenLesen.Split(new char[]
 								{
 									','
 								});
-								int num4 = 0;
-								foreach (string str4 in array6)
+								int anzahl = 0;
+								foreach (string einMuster in muster)
 								{
-									if (num4 > 0)
+									if (anzahl > 0)
 									{
 										sql += " OR ";
 									}
-									sql = sql + " UCASE(Id) LIKE '" + str4.ToUpper().Trim().AlsTextFuerSql() + "'";
-									num4++;
+									sql = sql + " UCASE(Id) LIKE '" + einMuster.ToUpper().Trim().AlsTextFuerSql() + "'";
+									anzahl++;
 								}
 								sql += " ) ";
 							}
@@ -304,31 +304,31 @@ namespace syneVo
 								dbDataReader = this.m_DBPara.Reader;
 								while (dbDataReader.Read())
 								{
-									string text9 = dbDataReader["Id"].ToString().Trim();
+									string tabellenId = dbDataReader["Id"].ToString().Trim();
 									// Hashtable.Add throws on a duplicate key; the catch below
 									// then reports it and the whole rights load returns false.
-									this.m_MapTabSchreiben.Add(text9, text9);
+									this.m_MapTabSchreiben.Add(tabellenId, tabellenId);
 								}
 								dbDataReader.Close();
 								sql = "SELECT Id FROM T_Sachdaten_Tabellen WHERE 1=1 ";
 								// With no DokuVwgSchreiben list, or for an admin, the query is
 								// never run and the document-write map stays empty.
-								if (value5 != "" && !this.m_fgAdmin)
+								if (dokuVwgSchreiben != "" && !this.m_fgAdmin)
 								{
 									sql += " AND ( ";
-									string[] array7 = value5.Split(new char[]
+									string[] muster = dokuVwgSchreiben.Split(new char[]
 									{
 										','
 									});
-									int num5 = 0;
-									foreach (string str5 in array7)
+									int anzahl = 0;
+									foreach (string einMuster in muster)
 									{
-										if (num5 > 0)
+										if (anzahl > 0)
 										{
 											sql += " OR ";
 										}
-										sql = sql + " UCASE(Id) LIKE '" + str5.ToUpper().Trim().AlsTextFuerSql() + "'";
-										num5++;
+										sql = sql + " UCASE(Id) LIKE '" + einMuster.ToUpper().Trim().AlsTextFuerSql() + "'";
+										anzahl++;
 									}
 									sql += " ) ";
 									if (!this.m_DBPara.SQLAbfrage(sql))
@@ -339,8 +339,8 @@ namespace syneVo
 									dbDataReader = this.m_DBPara.Reader;
 									while (dbDataReader.Read())
 									{
-										string text10 = dbDataReader["Id"].ToString().Trim();
-										this.m_MapTabDokuVwgSchreiben.Add(text10, text10);
+										string tabellenId = dbDataReader["Id"].ToString().Trim();
+										this.m_MapTabDokuVwgSchreiben.Add(tabellenId, tabellenId);
 									}
 									dbDataReader.Close();
 								}
