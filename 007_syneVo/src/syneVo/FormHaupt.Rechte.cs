@@ -360,10 +360,10 @@ namespace syneVo
 
 		public bool HoleTabellenRechte()
 		{
-			string text = System.Environment.UserName;
+			string anmeldeName = System.Environment.UserName;
 			if (!string.IsNullOrEmpty(this.m_StandardAnwender))
 			{
-				text = this.m_StandardAnwender;
+				anmeldeName = this.m_StandardAnwender;
 			}
 			if (this.m_TabellenRechte != null)
 			{
@@ -373,7 +373,7 @@ namespace syneVo
 			{
 				this.m_TabellenRechte = new List<FormHaupt.TabellenRecht>();
 			}
-			string sql = string.Format("SELECT IdGuid, TabellenId, DatensaetzeAnlegen, DatensaetzeLoeschen FROM T_Vwg_Rechte_Tabellen WHERE AnmeldeName = '{0}' ORDER BY 1", text.AlsTextFuerSql());
+			string sql = string.Format("SELECT IdGuid, TabellenId, DatensaetzeAnlegen, DatensaetzeLoeschen FROM T_Vwg_Rechte_Tabellen WHERE AnmeldeName = '{0}' ORDER BY 1", anmeldeName.AlsTextFuerSql());
 			bool result;
 			if (!this.m_DBPara.SQLAbfrage(sql))
 			{
@@ -401,25 +401,25 @@ namespace syneVo
 					}
 					while (this.m_DBPara.Reader.Read())
 					{
-						string text2 = this.m_DBPara.Reader["Feld"].ToString();
-						string text3 = this.m_DBPara.Reader["Editierbar"].ToString();
-						string text4 = this.m_DBPara.Reader["Sichtbar"].ToString();
+						string feld = this.m_DBPara.Reader["Feld"].ToString();
+						string editierbar = this.m_DBPara.Reader["Editierbar"].ToString();
+						string sichtbar = this.m_DBPara.Reader["Sichtbar"].ToString();
 						Convert.ToBoolean(this.m_DBPara.Reader["Entfernen"]);
-						if (text3 == "Ja")
+						if (editierbar == "Ja")
 						{
-							tabellenRecht2.m_FelderEditierbar.Add(text2);
+							tabellenRecht2.m_FelderEditierbar.Add(feld);
 						}
-						else if (text3 == "Nein")
+						else if (editierbar == "Nein")
 						{
-							tabellenRecht2.m_FelderNichtEditierbar.Add(text2);
+							tabellenRecht2.m_FelderNichtEditierbar.Add(feld);
 						}
-						if (text4 == "Ja")
+						if (sichtbar == "Ja")
 						{
-							tabellenRecht2.m_FelderSichtbar.Add(text2);
+							tabellenRecht2.m_FelderSichtbar.Add(feld);
 						}
-						else if (text4 == "Nein")
+						else if (sichtbar == "Nein")
 						{
-							tabellenRecht2.m_FelderNichtSichtbar.Add(text2);
+							tabellenRecht2.m_FelderNichtSichtbar.Add(feld);
 						}
 					}
 					this.m_DBPara.Reader.Close();
@@ -449,14 +449,14 @@ namespace syneVo
 				dbDataReader = this.m_DBPara.Reader;
 				while (dbDataReader.Read())
 				{
-					string text = dbDataReader["Art"].ToString().Trim();
+					string art = dbDataReader["Art"].ToString().Trim();
 					// When suppressed, warnings are skipped entirely and only errors are
 					// evaluated.
-					if (!warnungUnterdruecken || !(text == "Warnung"))
+					if (!warnungUnterdruecken || !(art == "Warnung"))
 					{
-						string text2 = dbDataReader["Meldung"].ToString().Trim();
-						this.m_Dol.Ueb("UDV", text2);
-						string text3 = dbDataReader[string.Format("SQL{0}", this.m_fgDBMSAlternativ ? "_Alternativ" : "")].ToString().Trim();
+						string meldung = dbDataReader["Meldung"].ToString().Trim();
+						this.m_Dol.Ueb("UDV", meldung);
+						string pruefSql = dbDataReader[string.Format("SQL{0}", this.m_fgDBMSAlternativ ? "_Alternativ" : "")].ToString().Trim();
 						// Text-like keys are quoted once, unless already quoted, before they
 						// replace the ^Id placeholder, which may itself be written with or without
 						// quotes.
@@ -464,13 +464,13 @@ namespace syneVo
 						{
 							SchluesselWert = "'" + SchluesselWert.AlsTextFuerSql() + "'";
 						}
-						text3 = Regex.Replace(text3, "'?\\^Id'?", SchluesselWert);
+						pruefSql = Regex.Replace(pruefSql, "'?\\^Id'?", SchluesselWert);
 						if (!string.IsNullOrEmpty(this.m_TabellenInfo.MutterId))
 						{
-							text3 = this.ErsetzeMutterId(text3, this.m_TabellenInfo.MutterIdWert, this.m_TabellenInfo.MutterIdFeld_Typ);
+							pruefSql = this.ErsetzeMutterId(pruefSql, this.m_TabellenInfo.MutterIdWert, this.m_TabellenInfo.MutterIdFeld_Typ);
 						}
-						text3 = this.PlatzhalterErsetzen(text3);
-						if (!this.m_DB.SQLAbfrage(text3))
+						pruefSql = this.PlatzhalterErsetzen(pruefSql);
+						if (!this.m_DB.SQLAbfrage(pruefSql))
 						{
 							result = false;
 							return result;
@@ -482,14 +482,14 @@ namespace syneVo
 						bool flag = true;
 						if (this.m_DB.Reader.HasRows)
 						{
-							if (text2.IndexOf("^P") >= 0)
+							if (meldung.IndexOf("^P") >= 0)
 							{
 								this.m_DB.Reader.Read();
 								for (int i = 0; i < this.m_DB.Reader.FieldCount; i++)
 								{
 									string oldValue = string.Format("^P{0}", i + 1);
 									string newValue = this.m_DB.Reader[i].ToString().Trim();
-									text2 = text2.Replace(oldValue, newValue);
+									meldung = meldung.Replace(oldValue, newValue);
 								}
 								flag = false;
 							}
@@ -498,7 +498,7 @@ namespace syneVo
 								flag = true;
 							}
 						}
-						else if (text2.IndexOf("^P") < 0)
+						else if (meldung.IndexOf("^P") < 0)
 						{
 							flag = false;
 						}
@@ -509,9 +509,9 @@ namespace syneVo
 						this.m_DB.Reader.Close();
 						if (!flag)
 						{
-							if (text == "Fehler")
+							if (art == "Fehler")
 							{
-								MessageBox.Show(text2, this.m_Dol.Ueb("UDV", "Fehler"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+								MessageBox.Show(meldung, this.m_Dol.Ueb("UDV", "Fehler"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 								result = false;
 								return result;
 							}
@@ -522,7 +522,7 @@ namespace syneVo
 								kontext.Wert = true;
 							}
 							// The default button is No, so pressing Enter cancels the action.
-							if (MessageBox.Show(text2 + "\n\n" + this.m_Dol.Ueb("UDV", "Möchten Sie dennoch fortfahren?"), this.m_Dol.Ueb("UDV", "Warnung"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
+							if (MessageBox.Show(meldung + "\n\n" + this.m_Dol.Ueb("UDV", "Möchten Sie dennoch fortfahren?"), this.m_Dol.Ueb("UDV", "Warnung"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
 							{
 								result = false;
 								return result;
@@ -560,20 +560,20 @@ namespace syneVo
 			}
 			foreach (string input in Regex.Split(this.m_TabellenInfo.SQL_Neu_Nachbereitung, "#"))
 			{
-				string text;
+				string sql;
 				if (Regex.IsMatch(this.m_TabellenInfo.SchluesselFeld_Typ, "String|Object|Uri", RegexOptions.IgnoreCase))
 				{
 					// For text keys, ^Id with or without surrounding quotes becomes a single
 					// quoted value.
-					text = Regex.Replace(input, "'?\\^Id('|\\b)", "'" + SchluesselWertEin.AlsTextFuerSql() + "'");
+					sql = Regex.Replace(input, "'?\\^Id('|\\b)", "'" + SchluesselWertEin.AlsTextFuerSql() + "'");
 				}
 				else
 				{
-					text = Regex.Replace(input, "\\^Id\\b", SchluesselWertEin);
+					sql = Regex.Replace(input, "\\^Id\\b", SchluesselWertEin);
 				}
-				text = this.PlatzhalterErsetzen(text);
-				text = this.ErsetzeMutterId(text, this.m_TabellenInfo.MutterIdWert, this.m_TabellenInfo.MutterIdFeld_Typ);
-				if (!this.m_DB.SQLAktion(text))
+				sql = this.PlatzhalterErsetzen(sql);
+				sql = this.ErsetzeMutterId(sql, this.m_TabellenInfo.MutterIdWert, this.m_TabellenInfo.MutterIdFeld_Typ);
+				if (!this.m_DB.SQLAktion(sql))
 				{
 					return false;
 				}
@@ -587,7 +587,7 @@ namespace syneVo
 		/// </summary>
 		public string BezeichnerPfadErmitteln()
 		{
-			string text = "";
+			string pfad = "";
 			if (this.m_TabellenInfo.BezeichnerPfadFeld != "")
 			{
 				if (!this.m_MapFeldInfo.ContainsKey(this.m_TabellenInfo.BezeichnerPfadFeld))
@@ -597,15 +597,15 @@ namespace syneVo
 				}
 				FeldInfo feldInfo = this.m_MapFeldInfo[this.m_TabellenInfo.BezeichnerPfadFeld] as FeldInfo;
 				// A DBNull cell makes this cast throw; a null string returns empty.
-				text = (string)this.m_DataGridZeile[feldInfo.Name];
-				return text ?? string.Empty;
+				pfad = (string)this.m_DataGridZeile[feldInfo.Name];
+				return pfad ?? string.Empty;
 			}
 			else
 			{
-				text = string.Format("[{0}: {1}]", this.m_TabellenInfo.Bezeichner, this.m_TabellenInfo.BezeichnerWert);
+				pfad = string.Format("[{0}: {1}]", this.m_TabellenInfo.Bezeichner, this.m_TabellenInfo.BezeichnerWert);
 				if (this.BaumStruktur.SelectedNode == null)
 				{
-					return text;
+					return pfad;
 				}
 				TreeNode parent = this.BaumStruktur.SelectedNode.Parent;
 				while (parent != null)
@@ -613,17 +613,17 @@ namespace syneVo
 					BaumStrukturKnotenInfo baumStrukturKnotenInfo = parent.Tag as BaumStrukturKnotenInfo;
 					if (baumStrukturKnotenInfo.Art == 0)
 					{
-						text = "[" + baumStrukturKnotenInfo.ObjektKennung + "] > " + text;
+						pfad = "[" + baumStrukturKnotenInfo.ObjektKennung + "] > " + pfad;
 					}
 					parent = parent.Parent;
 				}
 			}
-			return text;
+			return pfad;
 		}
 
 		public string TabellenHierarchieErmitteln()
 		{
-			string text = "";
+			string hierarchie = "";
 			TreeNode treeNode = null;
 			if (this.BaumStruktur.SelectedNode != null)
 			{
@@ -634,18 +634,18 @@ namespace syneVo
 				BaumStrukturKnotenInfo baumStrukturKnotenInfo = treeNode.Tag as BaumStrukturKnotenInfo;
 				if (baumStrukturKnotenInfo.Art == 0)
 				{
-					if (string.IsNullOrEmpty(text))
+					if (string.IsNullOrEmpty(hierarchie))
 					{
-						text = "[" + baumStrukturKnotenInfo.ObjektKennungLang + "]";
+						hierarchie = "[" + baumStrukturKnotenInfo.ObjektKennungLang + "]";
 					}
 					else
 					{
-						text = "[" + baumStrukturKnotenInfo.ObjektKennungLang + "] > " + text;
+						hierarchie = "[" + baumStrukturKnotenInfo.ObjektKennungLang + "] > " + hierarchie;
 					}
 				}
 				treeNode = treeNode.Parent;
 			}
-			return text;
+			return hierarchie;
 		}
 
 		/// <summary>
@@ -895,51 +895,51 @@ namespace syneVo
 			{
 				return true;
 			}
-			string[] array = SQL.Split(new string[]
+			string[] teile = SQL.Split(new string[]
 			{
 				"^DB$"
 			}, StringSplitOptions.None);
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < teile.Length; i++)
 			{
-				if (array[i].ToUpper().Contains("$DB^".ToUpper()))
+				if (teile[i].ToUpper().Contains("$DB^".ToUpper()))
 				{
-					string[] array2 = array[i].Split(new string[]
+					string[] unterteile = teile[i].Split(new string[]
 					{
 						"$DB^"
 					}, StringSplitOptions.None);
-					for (int j = 0; j < array2.Length; j++)
+					for (int j = 0; j < unterteile.Length; j++)
 					{
-						bool flag = false;
+						bool gefunden = false;
 						foreach (FormHaupt.Datenquelle datenquelle in this.m_Datenquellen)
 						{
 							// Provider and name compare case-insensitively, but the Replace below
 							// is case-sensitive, so a marker written in different case than the
 							// configured name stays in the SQL.
-							if (!(datenquelle.m_Provider.ToUpper() != "ACCESS") && !(array2[j].ToUpper() != datenquelle.m_Name.ToUpper()))
+							if (!(datenquelle.m_Provider.ToUpper() != "ACCESS") && !(unterteile[j].ToUpper() != datenquelle.m_Name.ToUpper()))
 							{
-								flag = true;
+								gefunden = true;
 								// Relative source paths resolve against the current working
 								// directory, not the executable folder.
 								string datenbankQuelle = Path.Combine(Environment.CurrentDirectory, datenquelle.m_Datenquelle);
-								bool flag2 = false;
+								bool fgVerschluesselt = false;
 								DB db = new DB();
-								if (this.MDBVerbinden(datenbankQuelle, ref db, ref flag2))
+								if (this.MDBVerbinden(datenbankQuelle, ref db, ref fgVerschluesselt))
 								{
-									string text = "";
-									if (flag2)
+									string datenbankAngabe = "";
+									if (fgVerschluesselt)
 									{
-										text = string.Format("'' [MS Access;PWD={0};DATABASE={1}]", this.GibMdbPasswort(), datenbankQuelle);
+										datenbankAngabe = string.Format("'' [MS Access;PWD={0};DATABASE={1}]", this.GibMdbPasswort(), datenbankQuelle);
 									}
 									else
 									{
-										text = string.Format("'{0}'", datenbankQuelle);
+										datenbankAngabe = string.Format("'{0}'", datenbankQuelle);
 									}
-									SQL = SQL.Replace(string.Format("^DB${0}$DB^", datenquelle.m_Name), text);
+									SQL = SQL.Replace(string.Format("^DB${0}$DB^", datenquelle.m_Name), datenbankAngabe);
 								}
 								db.Schliessen();
 							}
 						}
-						if (flag)
+						if (gefunden)
 						{
 							break;
 						}
