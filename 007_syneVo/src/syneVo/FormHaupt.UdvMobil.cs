@@ -180,13 +180,13 @@ namespace syneVo
     /// </summary>
     private void SetzeSchluesselWert()
     {
-      string upper = string.Empty;
+      string schluesselWert = string.Empty;
       FeldInfo mapFeldInfo = this.m_MapFeldInfo[(object) this.m_TabellenInfo.SchluesselFeld] as FeldInfo;
       if (mapFeldInfo == null)
         return;
       string feldName = mapFeldInfo.FeldName;
       string feldTyp = mapFeldInfo.FeldTyp;
-      bool flag1 = false;
+      bool gefunden = false;
       foreach (PropertyGridEx.CustomProperty prop in (CollectionBase) this.EigFen.Item)
       {
         FeldInfo tag = prop.Tag as FeldInfo;
@@ -196,18 +196,18 @@ namespace syneVo
           return;
         string FeldName = "";
         this.FeldNameAusAlias(tag.Name, ref FeldName);
-        string str = prop.Value.ToString().Trim();
+        string wert = prop.Value.ToString().Trim();
         if (FeldName == feldName)
         {
-          upper = str;
-          flag1 = true;
+          schluesselWert = wert;
+          gefunden = true;
           break;
         }
       }
       // If the key field is not among the properties, m_SchluesselWert keeps its previous value.
-      if (!flag1)
+      if (!gefunden)
         return;
-      if (upper == "")
+      if (schluesselWert == "")
       {
         this.m_SchluesselWert = (object) "";
       }
@@ -216,7 +216,7 @@ namespace syneVo
         switch (feldTyp)
         {
           case "String":
-            this.m_SchluesselWert = (object) upper;
+            this.m_SchluesselWert = (object) schluesselWert;
             break;
           case "Int16":
           case "Int32":
@@ -225,7 +225,7 @@ namespace syneVo
             {
               // All integer types are stored as long. Text that does not parse leaves the previous
               // key value in place.
-              this.m_SchluesselWert = (object) long.Parse(upper);
+              this.m_SchluesselWert = (object) long.Parse(schluesselWert);
             }
             catch (System.Exception)
             {
@@ -233,10 +233,10 @@ namespace syneVo
             break;
           case "Guid":
             // Guid keys are stored as the text from Allgemein.SQLGuidListe, not as a Guid.
-            this.m_SchluesselWert = (object) Allgemein.SQLGuidListe(upper);
+            this.m_SchluesselWert = (object) Allgemein.SQLGuidListe(schluesselWert);
             break;
           default:
-            this.m_SchluesselWert = (object) upper;
+            this.m_SchluesselWert = (object) schluesselWert;
             break;
         }
       }
@@ -244,138 +244,138 @@ namespace syneVo
 
     private string AuswahlSqlErsetzeId(string sql, string idKlausel, string mutterIdKlausel)
     {
-      string sql1;
+      string sqlMutterId;
       if (string.IsNullOrEmpty(mutterIdKlausel))
       {
-        sql1 = sql.Replace("^MutterIdKlausel", "");
+        sqlMutterId = sql.Replace("^MutterIdKlausel", "");
       }
       else
       {
         string pInMutterIdKlausel = this.ErsetzeMutterId(mutterIdKlausel, this.m_TabellenInfo.MutterIdWert, this.m_TabellenInfo.MutterIdFeld_Typ);
-        sql1 = sql.Replace("^MutterIdKlausel", pInMutterIdKlausel);
+        sqlMutterId = sql.Replace("^MutterIdKlausel", pInMutterIdKlausel);
       }
       // ^MutterIdKlausel and ^IdKlausel are substituted before ^Id. Any ^Id inside the inserted
       // clauses is therefore replaced too.
-      string sql2 = sql1.Replace("^IdKlausel", idKlausel);
-      string index = this.m_SchluesselWert.ToString();
+      string sqlIdKlausel = sqlMutterId.Replace("^IdKlausel", idKlausel);
+      string idWert = this.m_SchluesselWert.ToString();
       Type type = this.m_SchluesselWert.GetType();
       if (type.Name == "String" || type.Name == "Guid")
-        index = string.Format("'{0}'", (object) index.AlsTextFuerSql());
+        idWert = string.Format("'{0}'", (object) idWert.AlsTextFuerSql());
       // The pattern also swallows quotes around the placeholder, so '^Id' and ^Id give the same
       // result. A String or Guid key is quoted, and any other key type is inserted bare. With key
       // 42, "id = '^Id'" becomes "id = 42".
-      return Regex.Replace(sql2, "'?\\^Id'?", index);
+      return Regex.Replace(sqlIdKlausel, "'?\\^Id'?", idWert);
     }
 
     private List<string> GibErzeugteDokumente()
     {
-      List<string> stringList = new List<string>();
-      string sql1 = "\r\nSELECT \r\n  wert \r\nFROM \r\n  t_vwg_info \r\nWHERE \r\n  name = 'letzte DokumentenId' ";
-      if (!this.m_DB.SQLAbfrage(sql1))
+      List<string> dateinamen = new List<string>();
+      string sqlLetzteId = "\r\nSELECT \r\n  wert \r\nFROM \r\n  t_vwg_info \r\nWHERE \r\n  name = 'letzte DokumentenId' ";
+      if (!this.m_DB.SQLAbfrage(sqlLetzteId))
       {
         MeldungsFenster.Zeigen("Konnte letzte vergebene DokumentenId nicht ermitteln");
-        return stringList;
+        return dateinamen;
       }
-      int result = 0;
-      // With no row, result stays 0 and all documents count as newly created. A value that is not
+      int letzteDokumentenId = 0;
+      // With no row, letzteDokumentenId stays 0 and all documents count as newly created. A value that is not
       // a number returns an empty list.
-      if (this.m_DB.Reader.Read() && !int.TryParse(this.m_DB.Reader["wert"].ToString(), out result))
-        return stringList;
+      if (this.m_DB.Reader.Read() && !int.TryParse(this.m_DB.Reader["wert"].ToString(), out letzteDokumentenId))
+        return dateinamen;
       this.m_DB.Reader.Close();
       // Documents with an id above the last recorded id are treated as created on the mobile
       // client.
-      string sql2 = string.Format("\r\nSELECT \r\n  dateiname \r\nFROM \r\n  t_dokumente \r\nWHERE \r\n  dokuid > {0} ", (object) result);
-      bool flag1;
+      string sqlDokumente = string.Format("\r\nSELECT \r\n  dateiname \r\nFROM \r\n  t_dokumente \r\nWHERE \r\n  dokuid > {0} ", (object) letzteDokumentenId);
+      bool abgefragt;
       // The same database, main or alternative, is used for both the query and the read loop.
       if (!this.m_fgDokuAlternativ)
-        flag1 = this.m_DBDoku.SQLAbfrage(sql2);
+        abgefragt = this.m_DBDoku.SQLAbfrage(sqlDokumente);
       else
-        flag1 = this.m_DBDokuAlternativ.SQLAbfrage(sql2);
-      if (!flag1)
-        return stringList;
+        abgefragt = this.m_DBDokuAlternativ.SQLAbfrage(sqlDokumente);
+      if (!abgefragt)
+        return dateinamen;
       if (!this.m_fgDokuAlternativ)
       {
         while (this.m_DBDoku.Reader.Read())
-          stringList.Add(this.m_DBDoku.Reader["dateiname"].ToString());
+          dateinamen.Add(this.m_DBDoku.Reader["dateiname"].ToString());
         this.m_DBDoku.Reader.Close();
       }
       else
       {
         while (this.m_DBDokuAlternativ.Reader.Read())
-          stringList.Add(this.m_DBDokuAlternativ.Reader["dateiname"].ToString());
+          dateinamen.Add(this.m_DBDokuAlternativ.Reader["dateiname"].ToString());
         this.m_DBDokuAlternativ.Reader.Close();
       }
-      return stringList;
+      return dateinamen;
     }
 
     private void btnUdvMobilRückExportieren_Click(object sender, EventArgs e)
     {
-      bool flag = false;
-      int num = 0;
+      bool schonRueckexportiert = false;
+      int anzahlAenderungen = 0;
       // An empty change log means there is nothing to export.
-      string sql1 = "SELECT count(*) FROM T_Vwg_Protokoll";
-      if (!this.m_DB.SQLAbfrage(sql1))
+      string sqlAnzahl = "SELECT count(*) FROM T_Vwg_Protokoll";
+      if (!this.m_DB.SQLAbfrage(sqlAnzahl))
         return;
       if (this.m_DB.Reader.Read())
       {
-        num = Convert.ToInt32(this.m_DB.Reader[0]);
+        anzahlAenderungen = Convert.ToInt32(this.m_DB.Reader[0]);
         this.m_DB.Reader.Close();
       }
-      if (num == 0)
+      if (anzahlAenderungen == 0)
       {
         MeldungsFenster.Zeigen("es gibt keine Änderungen in der Datenbank!");
       }
       else
       {
-        string sql2 = "SELECT * FROM T_Vwg_Info WHERE Name = 'Auftrag rückexportiert'";
-        if (this.m_DB.SQLAbfrage(sql2) && this.m_DB.Reader.Read())
-          flag = true;
+        string sqlRueckexportiert = "SELECT * FROM T_Vwg_Info WHERE Name = 'Auftrag rückexportiert'";
+        if (this.m_DB.SQLAbfrage(sqlRueckexportiert) && this.m_DB.Reader.Read())
+          schonRueckexportiert = true;
         // The default button is No, so pressing Enter aborts a repeat export.
-        if (flag && System.Windows.Forms.MessageBox.Show(string.Format("Ihre Änderungen wurden bereits rückexportiert!\n\nSie sollten nur fortfahren, wenn diese Änderungen NICHT in den Server übernommen wurden!\n\nMöchten Sie wirklich fortfahren?"), "Warnung", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button2) == DialogResult.No)
+        if (schonRueckexportiert && System.Windows.Forms.MessageBox.Show(string.Format("Ihre Änderungen wurden bereits rückexportiert!\n\nSie sollten nur fortfahren, wenn diese Änderungen NICHT in den Server übernommen wurden!\n\nMöchten Sie wirklich fortfahren?"), "Warnung", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button2) == DialogResult.No)
           return;
-        string Wert1 = "";
-        string sql3 = "SELECT Wert FROM T_Vwg_Info WHERE Name = 'Auftragsnummer'";
-        if (!this.m_DB.SQLAbfrage(sql3))
+        string auftragsnummer = "";
+        string sqlAuftragsnummer = "SELECT Wert FROM T_Vwg_Info WHERE Name = 'Auftragsnummer'";
+        if (!this.m_DB.SQLAbfrage(sqlAuftragsnummer))
           return;
         if (this.m_DB.Reader.Read())
         {
-          Wert1 = this.m_DB.Reader[0].ToString();
+          auftragsnummer = this.m_DB.Reader[0].ToString();
           this.m_DB.Reader.Close();
         }
-        string s = "";
-        if (!this.GibParAllg("mobile UDV > Auskunftssystem > ProjektPfad", ref s, true))
+        string projektPfad = "";
+        if (!this.GibParAllg("mobile UDV > Auskunftssystem > ProjektPfad", ref projektPfad, true))
           return;
         // Only the last folder name of the project path goes into the file name. "X:\Proj\Alpha"
         // gives "(Alpha)_MobileUdv_Client-Export_[Auftrag_7]" for order 7.
-        string[] strArray1 = Regex.Split(s, "\\\\");
-        string str2 = strArray1[strArray1.Length - 1];
+        string[] pfadTeile = Regex.Split(projektPfad, "\\\\");
+        string projektName = pfadTeile[pfadTeile.Length - 1];
         string FileName;
         using (SaveFileDialog saveFileDialog = new SaveFileDialog())
         {
           saveFileDialog.OverwritePrompt = true;
           saveFileDialog.RestoreDirectory = true;
-          saveFileDialog.FileName = string.Format("({0})_MobileUdv_Client-Export_[Auftrag_{1}]", (object) str2, (object) Wert1);
+          saveFileDialog.FileName = string.Format("({0})_MobileUdv_Client-Export_[Auftrag_{1}]", (object) projektName, (object) auftragsnummer);
           saveFileDialog.Title = "Wählen Sie das Zip-Archiv, in das die Daten zu exportieren sind";
-          saveFileDialog.Filter = string.Format("Zip-Archive (*.zip)|({0})_MobileUdv_Client-Export*.zip|Alle Dateien (*.*)|*.*", (object) str2);
+          saveFileDialog.Filter = string.Format("Zip-Archive (*.zip)|({0})_MobileUdv_Client-Export*.zip|Alle Dateien (*.*)|*.*", (object) projektName);
           if (saveFileDialog.ShowDialog() == DialogResult.OK)
             FileName = saveFileDialog.FileName;
           else
             return;
         }
-        using (Ionic.Zip.ZipFile zipFile1 = new Ionic.Zip.ZipFile())
+        using (Ionic.Zip.ZipFile zipDatei = new Ionic.Zip.ZipFile())
         {
           try
           {
             // Zip64 is used only when the archive size needs it.
-            zipFile1.UseZip64WhenSaving = Ionic.Zip.Zip64Option.AsNecessary;
-            zipFile1.AddFile(Path.Combine(Path.GetDirectoryName(this.m_MDBParaPfad), "cvUdv_Mobil.db3"), "");
-            zipFile1.AddFile(this.m_DokuVwgMdb, "");
+            zipDatei.UseZip64WhenSaving = Ionic.Zip.Zip64Option.AsNecessary;
+            zipDatei.AddFile(Path.Combine(Path.GetDirectoryName(this.m_MDBParaPfad), "cvUdv_Mobil.db3"), "");
+            zipDatei.AddFile(this.m_DokuVwgMdb, "");
             // Generated documents go into a "Dokumente" folder in the archive. The two database
             // files go into the root.
             foreach (string fileName in this.GibErzeugteDokumente())
-              zipFile1.AddFile(Path.Combine(this.m_DokuVwgOrdner, fileName), "Dokumente");
-            zipFile1.Comment = string.Format("Dieses Zip-Archiv wurde auf Computer '{0}' erstellt", (object) Dns.GetHostName());
-            zipFile1.Save(FileName);
+              zipDatei.AddFile(Path.Combine(this.m_DokuVwgOrdner, fileName), "Dokumente");
+            zipDatei.Comment = string.Format("Dieses Zip-Archiv wurde auf Computer '{0}' erstellt", (object) Dns.GetHostName());
+            zipDatei.Save(FileName);
           }
           catch (System.Exception ex)
           {
@@ -385,11 +385,11 @@ namespace syneVo
         }
         // The old marker is deleted before the new one is inserted, so exactly one marker row
         // stays, holding the latest export time and user.
-        string sql4 = "DELETE FROM T_Vwg_Info WHERE Name = 'Auftrag rückexportiert'";
-        if (!this.m_DB.SQLAktion(sql4))
+        string sqlMarkerLoeschen = "DELETE FROM T_Vwg_Info WHERE Name = 'Auftrag rückexportiert'";
+        if (!this.m_DB.SQLAktion(sqlMarkerLoeschen))
           return;
-        string sql5 = string.Format("INSERT INTO T_Vwg_Info ( Name, Wert ) \nVALUES( 'Auftrag rückexportiert', '{0}_{1} / {2}' )", (object) DateTime.Now.ToShortDateString(), (object) DateTime.Now.ToLongTimeString(), (object) Environment.UserName.AlsTextFuerSql());
-        if (!this.m_DB.SQLAktion(sql5))
+        string sqlMarkerEinfuegen = string.Format("INSERT INTO T_Vwg_Info ( Name, Wert ) \nVALUES( 'Auftrag rückexportiert', '{0}_{1} / {2}' )", (object) DateTime.Now.ToShortDateString(), (object) DateTime.Now.ToLongTimeString(), (object) Environment.UserName.AlsTextFuerSql());
+        if (!this.m_DB.SQLAktion(sqlMarkerEinfuegen))
           return;
         System.Windows.Forms.MessageBox.Show(string.Format("\"{0}\" erfolgreich exportiert", (object) FileName), "Mitteilung", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
       }
@@ -404,9 +404,9 @@ namespace syneVo
       this.timerUdvMobil.Stop();
       string Name = "";
       string Nummer = "";
-      string str1 = "";
-      string str2 = "";
-      string str3 = "";
+      string schluesselFeld = "";
+      string schluesselWert = "";
+      string tabId = "";
       string path = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "cvUdvMobil_Navigation.txt");
       // The navigation file holds one line "Name;Nummer". Any other field count leaves both empty,
       // and the request is dropped. The file is deleted right after reading, so a bad request is
@@ -427,11 +427,11 @@ namespace syneVo
           this.timerUdvMobil.Start();
           return;
         }
-        string[] strArray1 = Regex.Split(input, ";");
-        if (strArray1.Length == 2)
+        string[] felder = Regex.Split(input, ";");
+        if (felder.Length == 2)
         {
-          Name = strArray1[0];
-          Nummer = strArray1[1];
+          Name = felder[0];
+          Nummer = felder[1];
         }
         try
         {
@@ -453,10 +453,10 @@ namespace syneVo
       }
       else
       {
-        string[] strArray2 = Regex.Split(this.m_MDBParaPfad, "\\\\");
+        string[] pfadTeile = Regex.Split(this.m_MDBParaPfad, "\\\\");
         // Fewer than three path segments leave no project name to take. The tick is then skipped
         // and polling resumes.
-        if (strArray2.Length < 3)
+        if (pfadTeile.Length < 3)
         {
           this.timerUdvMobil.Start();
         }
@@ -465,39 +465,39 @@ namespace syneVo
           // Builds the viewer database path from m_MDBParaPfad. The second-to-last segment is the
           // project name, and the three last segments are dropped. "D:\Daten\UDV\P1\para.db3"
           // gives "D:\Daten\CyraRiaAuskunft\Projekte\P1\mdb\cvUdv.db3".
-          string str4 = strArray2[strArray2.Length - 2];
-          string str5 = "";
-          for (int index = 0; index < strArray2.Length - 3; ++index)
+          string projekt = pfadTeile[pfadTeile.Length - 2];
+          string basisPfad = "";
+          for (int index = 0; index < pfadTeile.Length - 3; ++index)
           {
-            if (str5 != "")
-              str5 += "\\";
-            str5 += strArray2[index];
+            if (basisPfad != "")
+              basisPfad += "\\";
+            basisPfad += pfadTeile[index];
           }
-          string str6 = string.Format("{0}\\CyraRiaAuskunft\\Projekte\\{1}\\mdb\\cvUdv.db3", (object) str5, (object) str4);
+          string auskunftDbPfad = string.Format("{0}\\CyraRiaAuskunft\\Projekte\\{1}\\mdb\\cvUdv.db3", (object) basisPfad, (object) projekt);
           using (DBSQLite dbSqLite = new DBSQLite())
           {
-            if (dbSqLite.Verbinden(string.Format("Data Source={0};FailIfMissing=true;Read Only=True", (object) str6)))
+            if (dbSqLite.Verbinden(string.Format("Data Source={0};FailIfMissing=true;Read Only=True", (object) auskunftDbPfad)))
             {
-              string sql1 = string.Format("SELECT * FROM [_CyraRia:T_Elemente] WHERE SDFName = '{0}' and ENum = {1}", (object) Name.AlsTextFuerSql(), (object) Nummer);
-              if (dbSqLite.SQLAbfrage(sql1) && dbSqLite.Reader.Read())
+              string sqlElement = string.Format("SELECT * FROM [_CyraRia:T_Elemente] WHERE SDFName = '{0}' and ENum = {1}", (object) Name.AlsTextFuerSql(), (object) Nummer);
+              if (dbSqLite.SQLAbfrage(sqlElement) && dbSqLite.Reader.Read())
               {
-                str3 = dbSqLite.Reader["TabId"].ToString();
-                str2 = dbSqLite.Reader["SchlüsselWert"].ToString();
+                tabId = dbSqLite.Reader["TabId"].ToString();
+                schluesselWert = dbSqLite.Reader["SchlüsselWert"].ToString();
                 dbSqLite.Reader.Close();
               }
-              string sql2 = string.Format("SELECT SchlüsselFeld FROM [_UDV:T_Sachdaten_Tabellen] WHERE Id = '{0}'", (object) str3);
-              if (dbSqLite.SQLAbfrage(sql2) && dbSqLite.Reader.Read())
+              string sqlSchluesselFeld = string.Format("SELECT SchlüsselFeld FROM [_UDV:T_Sachdaten_Tabellen] WHERE Id = '{0}'", (object) tabId);
+              if (dbSqLite.SQLAbfrage(sqlSchluesselFeld) && dbSqLite.Reader.Read())
               {
-                str1 = dbSqLite.Reader["SchlüsselFeld"].ToString();
+                schluesselFeld = dbSqLite.Reader["SchlüsselFeld"].ToString();
                 dbSqLite.Reader.Close();
               }
             }
           }
           // An empty key value means the element was not found in the viewer database. Nothing is
           // selected then.
-          if (str2 != "")
+          if (schluesselWert != "")
           {
-            if (this.DatensatzSelektierenFiltern(str3, str1, str2, false))
+            if (this.DatensatzSelektierenFiltern(tabId, schluesselFeld, schluesselWert, false))
             {
               // A minimized window is only restored. It is not pushed to the front.
               if (this.WindowState == FormWindowState.Minimized)
