@@ -36,12 +36,12 @@ namespace syneVo
       }
       else if (e.KeyCode == Keys.F5)
       {
-        this.cmTabelleNeuLaden((object) null, (EventArgs) e);
+        this.cmTabelleNeuLaden(null, e);
         e.Handled = true;
       }
       else if (e.KeyCode == Keys.F && e.Modifiers == Keys.Control)
       {
-        this.cmSuchen_Click((object) null, (EventArgs) null);
+        this.cmSuchen_Click(null, null);
         e.Handled = true;
       }
       else if (e.KeyCode == Keys.F3)
@@ -54,22 +54,22 @@ namespace syneVo
       }
       else if (e.KeyCode == Keys.R && e.Modifiers == Keys.Control && (this.bnErsetzen.Enabled || this.dataGridView1.CurrentCell?.OwningColumn.Name == this._tagManager.SpaltenName) || e.KeyCode == Keys.H && e.Modifiers == Keys.Control && (this.bnErsetzen.Enabled || this.dataGridView1.CurrentCell?.OwningColumn.Name == this._tagManager.SpaltenName))
       {
-        this.bnErsetzen_Click((object) null, (EventArgs) null);
+        this.bnErsetzen_Click(null, null);
         e.Handled = true;
       }
       else if (e.KeyCode == Keys.N && e.Modifiers == Keys.Control && this.bnDatensatzNeu.Enabled)
       {
-        this.bnDatensatzNeu_Click((object) null, (EventArgs) null);
+        this.bnDatensatzNeu_Click(null, null);
         e.Handled = true;
       }
       else if (e.KeyCode == Keys.Delete && this.bnLoeschen.Enabled && this.m_DataGrid.Focused)
       {
-        this.bnLoeschen_Click((object) null, (EventArgs) null);
+        this.bnLoeschen_Click(null, null);
         e.Handled = true;
       }
       else if (e.KeyCode == Keys.Return && e.Modifiers == Keys.Control && this.bnDatensatzOk.Enabled)
       {
-        this.bnDatensatzOk_Click((object) null, (EventArgs) null);
+        this.bnDatensatzOk_Click(null, null);
         e.Handled = true;
       }
       else if (e.KeyCode == Keys.Q && e.Modifiers == Keys.Control)
@@ -84,17 +84,17 @@ namespace syneVo
       }
       else if (e.KeyCode == Keys.M && e.Modifiers == Keys.Control)
       {
-        this.StatusLabel1EditModus_Click((object) null, (EventArgs) null);
+        this.StatusLabel1EditModus_Click(null, null);
         e.Handled = true;
       }
       else if (e.KeyCode == Keys.L && e.Modifiers == Keys.Control)
       {
-        this.cmPersEinLoeschen_Click((object) null, (EventArgs) null);
+        this.cmPersEinLoeschen_Click(null, null);
         e.Handled = true;
       }
       else if (e.KeyCode == Keys.S && e.Modifiers == Keys.Control)
       {
-        this.cmPersEinSpeichern_Click((object) null, (EventArgs) null);
+        this.cmPersEinSpeichern_Click(null, null);
         e.Handled = true;
       }
       else
@@ -124,7 +124,7 @@ namespace syneVo
       this.FeldNameAusAlias(headerText, ref FeldName);
       // The header alias is mapped back to the field name. Columns without a FeldInfo are ignored,
       // except the tag column.
-      FeldInfo mapFeldInfo = (FeldInfo) this.m_MapFeldInfo[(object) FeldName];
+      FeldInfo mapFeldInfo = (FeldInfo) this.m_MapFeldInfo[FeldName];
       if (mapFeldInfo == null)
       {
         if (!(column.Name == this._tagManager.SpaltenName))
@@ -181,7 +181,7 @@ namespace syneVo
     private void SetzeSchluesselWert()
     {
       string schluesselWert = string.Empty;
-      FeldInfo mapFeldInfo = this.m_MapFeldInfo[(object) this.m_TabellenInfo.SchluesselFeld] as FeldInfo;
+      FeldInfo mapFeldInfo = this.m_MapFeldInfo[this.m_TabellenInfo.SchluesselFeld] as FeldInfo;
       if (mapFeldInfo == null)
         return;
       string feldName = mapFeldInfo.FeldName;
@@ -209,14 +209,14 @@ namespace syneVo
         return;
       if (schluesselWert == "")
       {
-        this.m_SchluesselWert = (object) "";
+        this.m_SchluesselWert = "";
       }
       else
       {
         switch (feldTyp)
         {
           case "String":
-            this.m_SchluesselWert = (object) schluesselWert;
+            this.m_SchluesselWert = schluesselWert;
             break;
           case "Int16":
           case "Int32":
@@ -225,7 +225,7 @@ namespace syneVo
             {
               // All integer types are stored as long. Text that does not parse leaves the previous
               // key value in place.
-              this.m_SchluesselWert = (object) long.Parse(schluesselWert);
+              this.m_SchluesselWert = long.Parse(schluesselWert);
             }
             catch (System.Exception)
             {
@@ -233,10 +233,10 @@ namespace syneVo
             break;
           case "Guid":
             // Guid keys are stored as the text from Allgemein.SQLGuidListe, not as a Guid.
-            this.m_SchluesselWert = (object) Allgemein.SQLGuidListe(schluesselWert);
+            this.m_SchluesselWert = Allgemein.SQLGuidListe(schluesselWert);
             break;
           default:
-            this.m_SchluesselWert = (object) schluesselWert;
+            this.m_SchluesselWert = schluesselWert;
             break;
         }
       }
@@ -260,7 +260,7 @@ namespace syneVo
       string idWert = this.m_SchluesselWert.ToString();
       Type type = this.m_SchluesselWert.GetType();
       if (type.Name == "String" || type.Name == "Guid")
-        idWert = string.Format("'{0}'", (object) idWert.AlsTextFuerSql());
+        idWert = string.Format("'{0}'", idWert.AlsTextFuerSql());
       // The pattern also swallows quotes around the placeholder, so '^Id' and ^Id give the same
       // result. A String or Guid key is quoted, and any other key type is inserted bare. With key
       // 42, "id = '^Id'" becomes "id = 42".
@@ -284,7 +284,7 @@ namespace syneVo
       this.m_DB.Reader.Close();
       // Documents with an id above the last recorded id are treated as created on the mobile
       // client.
-      string sqlDokumente = string.Format("\r\nSELECT \r\n  dateiname \r\nFROM \r\n  t_dokumente \r\nWHERE \r\n  dokuid > {0} ", (object) letzteDokumentenId);
+      string sqlDokumente = string.Format("\r\nSELECT \r\n  dateiname \r\nFROM \r\n  t_dokumente \r\nWHERE \r\n  dokuid > {0} ", letzteDokumentenId);
       bool abgefragt;
       // The same database, main or alternative, is used for both the query and the read loop.
       if (!this.m_fgDokuAlternativ)
@@ -354,9 +354,9 @@ namespace syneVo
         {
           saveFileDialog.OverwritePrompt = true;
           saveFileDialog.RestoreDirectory = true;
-          saveFileDialog.FileName = string.Format("({0})_MobileUdv_Client-Export_[Auftrag_{1}]", (object) projektName, (object) auftragsnummer);
+          saveFileDialog.FileName = string.Format("({0})_MobileUdv_Client-Export_[Auftrag_{1}]", projektName, auftragsnummer);
           saveFileDialog.Title = "Wählen Sie das Zip-Archiv, in das die Daten zu exportieren sind";
-          saveFileDialog.Filter = string.Format("Zip-Archive (*.zip)|({0})_MobileUdv_Client-Export*.zip|Alle Dateien (*.*)|*.*", (object) projektName);
+          saveFileDialog.Filter = string.Format("Zip-Archive (*.zip)|({0})_MobileUdv_Client-Export*.zip|Alle Dateien (*.*)|*.*", projektName);
           if (saveFileDialog.ShowDialog() == DialogResult.OK)
             FileName = saveFileDialog.FileName;
           else
@@ -374,7 +374,7 @@ namespace syneVo
             // files go into the root.
             foreach (string fileName in this.GibErzeugteDokumente())
               zipDatei.AddFile(Path.Combine(this.m_DokuVwgOrdner, fileName), "Dokumente");
-            zipDatei.Comment = string.Format("Dieses Zip-Archiv wurde auf Computer '{0}' erstellt", (object) Dns.GetHostName());
+            zipDatei.Comment = string.Format("Dieses Zip-Archiv wurde auf Computer '{0}' erstellt", Dns.GetHostName());
             zipDatei.Save(FileName);
           }
           catch (System.Exception ex)
@@ -388,10 +388,10 @@ namespace syneVo
         string sqlMarkerLoeschen = "DELETE FROM T_Vwg_Info WHERE Name = 'Auftrag rückexportiert'";
         if (!this.m_DB.SQLAktion(sqlMarkerLoeschen))
           return;
-        string sqlMarkerEinfuegen = string.Format("INSERT INTO T_Vwg_Info ( Name, Wert ) \nVALUES( 'Auftrag rückexportiert', '{0}_{1} / {2}' )", (object) DateTime.Now.ToShortDateString(), (object) DateTime.Now.ToLongTimeString(), (object) Environment.UserName.AlsTextFuerSql());
+        string sqlMarkerEinfuegen = string.Format("INSERT INTO T_Vwg_Info ( Name, Wert ) \nVALUES( 'Auftrag rückexportiert', '{0}_{1} / {2}' )", DateTime.Now.ToShortDateString(), DateTime.Now.ToLongTimeString(), Environment.UserName.AlsTextFuerSql());
         if (!this.m_DB.SQLAktion(sqlMarkerEinfuegen))
           return;
-        System.Windows.Forms.MessageBox.Show(string.Format("\"{0}\" erfolgreich exportiert", (object) FileName), "Mitteilung", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+        System.Windows.Forms.MessageBox.Show(string.Format("\"{0}\" erfolgreich exportiert", FileName), "Mitteilung", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
       }
     }
 
@@ -473,19 +473,19 @@ namespace syneVo
               basisPfad += "\\";
             basisPfad += pfadTeile[index];
           }
-          string auskunftDbPfad = string.Format("{0}\\CyraRiaAuskunft\\Projekte\\{1}\\mdb\\cvUdv.db3", (object) basisPfad, (object) projekt);
+          string auskunftDbPfad = string.Format("{0}\\CyraRiaAuskunft\\Projekte\\{1}\\mdb\\cvUdv.db3", basisPfad, projekt);
           using (DBSQLite dbSqLite = new DBSQLite())
           {
-            if (dbSqLite.Verbinden(string.Format("Data Source={0};FailIfMissing=true;Read Only=True", (object) auskunftDbPfad)))
+            if (dbSqLite.Verbinden(string.Format("Data Source={0};FailIfMissing=true;Read Only=True", auskunftDbPfad)))
             {
-              string sqlElement = string.Format("SELECT * FROM [_CyraRia:T_Elemente] WHERE SDFName = '{0}' and ENum = {1}", (object) Name.AlsTextFuerSql(), (object) Nummer);
+              string sqlElement = string.Format("SELECT * FROM [_CyraRia:T_Elemente] WHERE SDFName = '{0}' and ENum = {1}", Name.AlsTextFuerSql(), Nummer);
               if (dbSqLite.SQLAbfrage(sqlElement) && dbSqLite.Reader.Read())
               {
                 tabId = dbSqLite.Reader["TabId"].ToString();
                 schluesselWert = dbSqLite.Reader["SchlüsselWert"].ToString();
                 dbSqLite.Reader.Close();
               }
-              string sqlSchluesselFeld = string.Format("SELECT SchlüsselFeld FROM [_UDV:T_Sachdaten_Tabellen] WHERE Id = '{0}'", (object) tabId);
+              string sqlSchluesselFeld = string.Format("SELECT SchlüsselFeld FROM [_UDV:T_Sachdaten_Tabellen] WHERE Id = '{0}'", tabId);
               if (dbSqLite.SQLAbfrage(sqlSchluesselFeld) && dbSqLite.Reader.Read())
               {
                 schluesselFeld = dbSqLite.Reader["SchlüsselFeld"].ToString();
@@ -711,7 +711,7 @@ namespace syneVo
 
       void SetzeFontParameter(string thema, string wert)
       {
-        DiensteAllgemein.FormParaSchreiben((Form) this, this.m_DBParaKunde, "Barrierefreiheit > " + thema, wert ?? "", string.IsNullOrEmpty(this.m_AngemeldeterAnwender) ? null : this.m_AngemeldeterAnwender);
+        DiensteAllgemein.FormParaSchreiben(this, this.m_DBParaKunde, "Barrierefreiheit > " + thema, wert ?? "", string.IsNullOrEmpty(this.m_AngemeldeterAnwender) ? null : this.m_AngemeldeterAnwender);
       }
     }
 
@@ -727,7 +727,7 @@ namespace syneVo
       if (formTextEditor.ShowDialog() != DialogResult.OK)
         return;
       // Escapes the note text before it is put into the statement.
-      string sql = string.Format("UPDATE T_Sachdaten_Tabellen SET Bemerkung = '{0}' WHERE Id = '{1}'", (object) formTextEditor.TextInhalt.AlsTextFuerSql(), (object) this.m_TabellenInfo.Id);
+      string sql = string.Format("UPDATE T_Sachdaten_Tabellen SET Bemerkung = '{0}' WHERE Id = '{1}'", formTextEditor.TextInhalt.AlsTextFuerSql(), this.m_TabellenInfo.Id);
       this.m_DBPara.SQLAktion(sql);
     }
 
@@ -776,7 +776,7 @@ namespace syneVo
       // milliseconds after scrolling stops.
       if (this.m_ScrollTimer != null)
         this.m_ScrollTimer.Stop();
-      this.m_ScrollTimer = new System.Timers.Timer((double) this.m_ScrollTimerZeit);
+      this.m_ScrollTimer = new System.Timers.Timer(this.m_ScrollTimerZeit);
       this.m_ScrollTimer.Enabled = true;
       // AutoReset false makes the timer fire only once per scroll pause.
       this.m_ScrollTimer.AutoReset = false;
