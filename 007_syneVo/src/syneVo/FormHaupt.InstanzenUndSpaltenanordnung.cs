@@ -630,8 +630,7 @@ ORDER BY
             }
             m_Spaltenanordnungen.Add(tmpAnordnung);
             // The list is re-sorted by name after every insert, so the menu order matches it.
-            List<Spaltenanordnung> liste = m_Spaltenanordnungen.OrderBy(o => o.m_Name).ToList();
-            m_Spaltenanordnungen = liste;
+            m_Spaltenanordnungen = m_Spaltenanordnungen.OrderBy(o => o.m_Name).ToList();
             SpaltenanordnungSpeichern(tmpAnordnung, null);
             var tmpSADropDowns = new List<ToolStripMenuItem>();
             foreach (ToolStripItem tmpItem in spaltenanordnungenToolStripMenuItem.DropDownItems)

@@ -176,8 +176,7 @@ CREATE TABLE `T_Allgemeine_Parameter`
 )";
 
                 // Datenbank mit der Abfrage als mybe erzeugen
-                var Ergebnis2 = MdbErstellen(cvUdv_KundePfad, _SQL);
-                if (Ergebnis2)
+                if (MdbErstellen(cvUdv_KundePfad, _SQL))
                 {
                     // Verbindung zur Parameter-MDB herstellen
                     Verbindung = Program.GibVerbindungsStringParameterMdb(Program.ProgPfad, cvUdv_KundePfad);
@@ -443,8 +442,7 @@ CREATE TABLE `T_Allgemeine_Parameter`
                 if (!Ergebnis) return;
 
                 // Getrennte SQL-Strings in neuer Gliederung
-                char[] trenn = { '#' };
-                var TSQLs = SQL.Split(trenn);
+                var TSQLs = SQL.Split('#');
                 foreach (var t in TSQLs)
                 {
                     // The statements run in order, and the first one that fails aborts the load. A

@@ -83,8 +83,7 @@ namespace syneVo
 							MessageBox.Show(string.Format(this.m_Dol.Ueb("UDV", "kein Zugriffsrecht für '{0}' auf die CyraRia-Sachdatenverwaltung"), anmeldeName), this.m_Dol.Ueb("UDV", "Meldung"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 							FormAdmin formAdmin = new FormAdmin();
 							formAdmin.m_FormHaupt = this;
-							bool fgAdmin = formAdmin.ShowDialog() == DialogResult.OK;
-							this.m_fgAdmin = fgAdmin;
+							this.m_fgAdmin = formAdmin.ShowDialog() == DialogResult.OK;
 							if (!this.m_fgAdmin)
 							{
 								result = false;
@@ -690,8 +689,7 @@ namespace syneVo
 			bool result;
 			if (string.IsNullOrEmpty(NameEin))
 			{
-				string paramName = "NameEin";
-				throw new ArgumentException(paramName);
+				throw new ArgumentException("NameEin");
 			}
 			foreach (DictionaryEntry dictionaryEntry in this.m_MapFeldInfo)
 			{
