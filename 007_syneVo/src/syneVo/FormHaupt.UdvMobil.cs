@@ -538,71 +538,71 @@ namespace syneVo
       this.GibParAllg("Kunde > Einstellungen > Standardfont", ref pWert, false);
       if (string.IsNullOrEmpty(pWert))
         pWert = "Microsoft Sans Serif";
-      float result1 = 0.0f;
+      float standardGroesse = 0.0f;
       string pWert1 = string.Empty;
       this.GibParAllg("Kunde > Einstellungen > Standardfontgröße", ref pWert1, false);
-      if (!float.TryParse(pWert1.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result1))
-        result1 = 8.25f;
-      float result = 0.0f;
+      if (!float.TryParse(pWert1.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out standardGroesse))
+        standardGroesse = 8.25f;
+      float groesse = 0.0f;
       FormUdvMobilTextGrößen udvMobilTextGrößen = new FormUdvMobilTextGrößen();
       udvMobilTextGrößen.m_FormHaupt = this;
       udvMobilTextGrößen.Font = Font;
       udvMobilTextGrößen.Standardfont = pWert;
-      udvMobilTextGrößen.Standardgroesse = result1;
-      if (float.TryParse(GibFontParameter("Fontgröße Baum Tabellen"), out result))
-        udvMobilTextGrößen.TextGroesseThemenBaum = result;
+      udvMobilTextGrößen.Standardgroesse = standardGroesse;
+      if (float.TryParse(GibFontParameter("Fontgröße Baum Tabellen"), out groesse))
+        udvMobilTextGrößen.TextGroesseThemenBaum = groesse;
       else
         udvMobilTextGrößen.TextGroesseThemenBaum = this.BaumTabellen.Font.Size;
-      string oderach = GibFontParameter("Font Baum Tabellen");
-      if (string.IsNullOrEmpty(oderach))
+      string fontThemenBaum = GibFontParameter("Font Baum Tabellen");
+      if (string.IsNullOrEmpty(fontThemenBaum))
         udvMobilTextGrößen.FontThemenBaum = this.BaumTabellen.Font.FontFamily.Name;
       else
-        udvMobilTextGrößen.FontThemenBaum = oderach;
-      if (float.TryParse(GibFontParameter("Fontgröße Datagrid"), out result))
-        udvMobilTextGrößen.TextGroesseTabelle = result;
+        udvMobilTextGrößen.FontThemenBaum = fontThemenBaum;
+      if (float.TryParse(GibFontParameter("Fontgröße Datagrid"), out groesse))
+        udvMobilTextGrößen.TextGroesseTabelle = groesse;
       else
         udvMobilTextGrößen.TextGroesseTabelle = this.dataGridView1.DefaultCellStyle.Font.Size;
-      string oderach1 = GibFontParameter("Font Datagrid");
-      if (string.IsNullOrEmpty(oderach1))
+      string fontTabelle = GibFontParameter("Font Datagrid");
+      if (string.IsNullOrEmpty(fontTabelle))
         udvMobilTextGrößen.FontTabelle = this.dataGridView1.DefaultCellStyle.Font.FontFamily.Name;
       else
-        udvMobilTextGrößen.FontTabelle = oderach1;
-      if (float.TryParse(GibFontParameter("Fontgröße Tabellenüberschrift"), out result))
-        udvMobilTextGrößen.TextGroesseTabellenueberschrift = result;
+        udvMobilTextGrößen.FontTabelle = fontTabelle;
+      if (float.TryParse(GibFontParameter("Fontgröße Tabellenüberschrift"), out groesse))
+        udvMobilTextGrößen.TextGroesseTabellenueberschrift = groesse;
       else
         udvMobilTextGrößen.TextGroesseTabellenueberschrift = this.dataGridView1.ColumnHeadersDefaultCellStyle.Font.Size;
-      string oderach2 = GibFontParameter("Font Tabellenüberschrift");
-      if (string.IsNullOrEmpty(oderach2))
+      string fontTabellenueberschrift = GibFontParameter("Font Tabellenüberschrift");
+      if (string.IsNullOrEmpty(fontTabellenueberschrift))
         udvMobilTextGrößen.FontTabellenueberschrift = this.dataGridView1.ColumnHeadersDefaultCellStyle.Font.FontFamily.Name;
       else
-        udvMobilTextGrößen.FontTabellenueberschrift = oderach2;
-      if (float.TryParse(GibFontParameter("Fontgröße Eigenschaftsfenster"), out result))
-        udvMobilTextGrößen.TextGroesseEigenschaftsFenster = result;
+        udvMobilTextGrößen.FontTabellenueberschrift = fontTabellenueberschrift;
+      if (float.TryParse(GibFontParameter("Fontgröße Eigenschaftsfenster"), out groesse))
+        udvMobilTextGrößen.TextGroesseEigenschaftsFenster = groesse;
       else
         udvMobilTextGrößen.TextGroesseEigenschaftsFenster = this.EigFen.Font.Size;
-      string oderach3 = GibFontParameter("Font Eigenschaftsfenster");
-      if (string.IsNullOrEmpty(oderach3))
+      string fontEigenschaftsfenster = GibFontParameter("Font Eigenschaftsfenster");
+      if (string.IsNullOrEmpty(fontEigenschaftsfenster))
         udvMobilTextGrößen.FontEigenschaftsfenster = this.EigFen.Font.FontFamily.Name;
       else
-        udvMobilTextGrößen.FontEigenschaftsfenster = oderach3;
-      if (float.TryParse(GibFontParameter("Fontgröße Strukturbaum"), out result))
-        udvMobilTextGrößen.TextGroesseStrukturBaum = result;
+        udvMobilTextGrößen.FontEigenschaftsfenster = fontEigenschaftsfenster;
+      if (float.TryParse(GibFontParameter("Fontgröße Strukturbaum"), out groesse))
+        udvMobilTextGrößen.TextGroesseStrukturBaum = groesse;
       else
         udvMobilTextGrößen.TextGroesseStrukturBaum = this.BaumStruktur.Font.Size;
-      string oderach4 = GibFontParameter("Font Strukturbaum");
-      if (string.IsNullOrEmpty(oderach4))
+      string fontStrukturBaum = GibFontParameter("Font Strukturbaum");
+      if (string.IsNullOrEmpty(fontStrukturBaum))
         udvMobilTextGrößen.FontStrukturBaum = this.BaumStruktur.Font.FontFamily.Name;
       else
-        udvMobilTextGrößen.FontStrukturBaum = oderach4;
-      if (float.TryParse(GibFontParameter("Fontgröße Form"), out result))
-        udvMobilTextGrößen.TextGroesseFenster = result;
+        udvMobilTextGrößen.FontStrukturBaum = fontStrukturBaum;
+      if (float.TryParse(GibFontParameter("Fontgröße Form"), out groesse))
+        udvMobilTextGrößen.TextGroesseFenster = groesse;
       else
         udvMobilTextGrößen.TextGroesseFenster = this.Font.Size;
-      string oderach5 = GibFontParameter("Font Form");
-      if (string.IsNullOrEmpty(oderach5))
+      string fontFenster = GibFontParameter("Font Form");
+      if (string.IsNullOrEmpty(fontFenster))
         udvMobilTextGrößen.FontFenster = this.Font.FontFamily.Name;
       else
-        udvMobilTextGrößen.FontFenster = oderach5;
+        udvMobilTextGrößen.FontFenster = fontFenster;
       if (udvMobilTextGrößen.ShowDialog() == DialogResult.OK)
       {
         this.SuspendLayout();
@@ -738,18 +738,18 @@ namespace syneVo
 
     private void bnFarbschemataLoeschen_Click(object sender, EventArgs e)
     {
-      bool flag = false;
+      bool vorhanden = false;
       // Clears the schemata of this table. If the table has no entry yet, an empty one is added,
       // and the grid is then refilled without colours.
       foreach (AktiveFarbschemata aktiveFarbschemata in this.m_AktiveFarbschemata)
       {
         if (aktiveFarbschemata.m_TabellenId == this.m_TabellenInfo.Id)
         {
-          flag = true;
+          vorhanden = true;
           aktiveFarbschemata.m_AktiveSchemata.Clear();
         }
       }
-      if (!flag)
+      if (!vorhanden)
       {
         AktiveFarbschemata aktiveFarbschemata = new AktiveFarbschemata();
         aktiveFarbschemata.m_TabellenId = this.m_TabellenInfo.Id;
