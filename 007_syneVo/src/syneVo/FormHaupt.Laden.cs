@@ -590,15 +590,15 @@ CREATE TABLE T_Vwg_DataGrid_Tabellenkonfiguration
                 DiensteAllgemein.FormPositionLesen(this, m_DBParaKunde);
             else
             {
-                // The expected format is exactly five comma-separated fields: window number, three
-                // integers, and then "True" or "False" for maximised. An example is
+                // The expected format is exactly five comma-separated fields: left, top, width and
+                // height as integers, and then "True" or "False" for maximised. An example is
                 // "1,0,800,600,False".
                 var positionsInfos = m_LageInfo.Split(',');
 
-                int fensterNummer = 0;
+                int links = 0;
                 int oben = 0;
-                int hoch = 0;
-                int runter = 0;
+                int breite = 0;
+                int hoehe = 0;
                 bool istMaximiert = false;
 
                 var gueltig = true;
@@ -608,16 +608,16 @@ CREATE TABLE T_Vwg_DataGrid_Tabellenkonfiguration
                     switch (i)
                     {
                         case 0:
-                            gueltig = int.TryParse(positionsInfos[i], out fensterNummer);
+                            gueltig = int.TryParse(positionsInfos[i], out links);
                             continue;
                         case 1:
                             gueltig = int.TryParse(positionsInfos[i], out oben);
                             continue;
                         case 2:
-                            gueltig = int.TryParse(positionsInfos[i], out hoch);
+                            gueltig = int.TryParse(positionsInfos[i], out breite);
                             continue;
                         case 3:
-                            gueltig = int.TryParse(positionsInfos[i], out runter);
+                            gueltig = int.TryParse(positionsInfos[i], out hoehe);
                             continue;
                         case 4:
                             gueltig = bool.TryParse(positionsInfos[i], out istMaximiert);
@@ -634,7 +634,7 @@ CREATE TABLE T_Vwg_DataGrid_Tabellenkonfiguration
 
                 if (gueltig)
                 {
-                    SYVELIO.FensterHelfer.SetzeFensterposition(fensterNummer, oben, hoch, runter, istMaximiert, 0);
+                    SYVELIO.FensterHelfer.SetzeFensterposition(links, oben, breite, hoehe, istMaximiert, 0);
                 }
                 else
                 {
