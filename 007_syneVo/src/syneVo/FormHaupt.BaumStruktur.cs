@@ -374,20 +374,20 @@ namespace syneVo
             m_BaumContextMenu = new ContextMenuStrip();
             m_BaumContextMenu.Opening += BaumContextMenu_Opening;
 
-            var TabelOef = new ToolStripMenuItem();
-            TabelOef.Image = syneVo.Properties.Resources.BuchAuf16x16;
-            TabelOef.Name = "TabelleOeffnen";
+            var tabelleOeffnenTsmi = new ToolStripMenuItem();
+            tabelleOeffnenTsmi.Image = syneVo.Properties.Resources.BuchAuf16x16;
+            tabelleOeffnenTsmi.Name = "TabelleOeffnen";
             string Bezeichnung = "";
             GibParAllg("Tabelle öffnen > Kontextmenü Eintrag", ref Bezeichnung, false);
             if (!string.IsNullOrWhiteSpace(Bezeichnung))
             {
-                TabelOef.Text = m_Dol.Ueb("UDV", Bezeichnung);
+                tabelleOeffnenTsmi.Text = m_Dol.Ueb("UDV", Bezeichnung);
             }
             else
             {
-                TabelOef.Text = m_Dol.Ueb("UDV", "Tabelle öffnen");
+                tabelleOeffnenTsmi.Text = m_Dol.Ueb("UDV", "Tabelle öffnen");
             }
-            TabelOef.Click += TabelleOeffnenToolStripMenuItem_Click;
+            tabelleOeffnenTsmi.Click += TabelleOeffnenToolStripMenuItem_Click;
 
             var verknuepfteTabelleOeffnenTsmi = new ToolStripMenuItem()
             {
@@ -410,7 +410,7 @@ namespace syneVo
             ordnerEinklappenTsmi.Name = "ordnerEinklappenTsmi";
             ordnerEinklappenTsmi.Click += ordnerEinklappenToolStripMenuItem_Click;
 
-            m_BaumContextMenu.Items.AddRange(new ToolStripMenuItem[] { TabelOef, verknuepfteTabelleOeffnenTsmi, zuFavoritenHinzufuegenTsmi, ordnerErweiternTsmi, ordnerEinklappenTsmi });
+            m_BaumContextMenu.Items.AddRange(new ToolStripMenuItem[] { tabelleOeffnenTsmi, verknuepfteTabelleOeffnenTsmi, zuFavoritenHinzufuegenTsmi, ordnerErweiternTsmi, ordnerEinklappenTsmi });
 
             BaumTabellen.ContextMenuStrip = m_BaumContextMenu;
             BaumTabellen.MouseDown -= BaumTabellen_MouseDown;

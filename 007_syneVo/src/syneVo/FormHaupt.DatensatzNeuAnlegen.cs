@@ -62,10 +62,10 @@ namespace syneVo
 
             foreach (DictionaryEntry dictionaryEntry in m_MapFeldInfo)
             {
-                FeldInfo FieldInfFormele = (FeldInfo)dictionaryEntry.Value;
-                if (FieldInfFormele.FeldAlias == sAlias)
+                FeldInfo feldInfo = (FeldInfo)dictionaryEntry.Value;
+                if (feldInfo.FeldAlias == sAlias)
                 {
-                    fgDatenAnzeigeAutomatischAktuell = FieldInfFormele.AutoRefresh;
+                    fgDatenAnzeigeAutomatischAktuell = feldInfo.AutoRefresh;
                     break;
                 }
             }
@@ -80,31 +80,31 @@ namespace syneVo
             m_DBPara.SQLAbfrage(sql);
             while (m_DBPara.Reader.Read())
             {
-                FeldHierInfo uyFeldH = new FeldHierInfo();
-                uyFeldH.Name = m_DBPara.Reader["Name"].ToString().Trim();
-                uyFeldH.FeldName = m_DBPara.Reader["FeldName"].ToString().Trim();
+                FeldHierInfo feldHier = new FeldHierInfo();
+                feldHier.Name = m_DBPara.Reader["Name"].ToString().Trim();
+                feldHier.FeldName = m_DBPara.Reader["FeldName"].ToString().Trim();
                 // Every hierarchy field must appear among the row's cells, because the dictionary
                 // indexer throws KeyNotFoundException for a field name that was not collected from
                 // m_DgvZeileInEigFen; lookup ignores case.
-                uyFeldH.FeldWert = dictFeldNameUndWert[uyFeldH.FeldName];
-                uyFeldH.SQL = m_fgDBMSAlternativ ? m_DBPara.Reader["SQL_Auswahl_Alternativ"].ToString().Trim() : m_DBPara.Reader["SQL_Auswahl"].ToString().Trim();
-                uyFeldH.ReferenzSQL = m_fgDBMSAlternativ ? m_DBPara.Reader["SQL_Referenz_Alternativ"].ToString().Trim() : m_DBPara.Reader["SQL_Referenz"].ToString().Trim();
-                uyFeldH.Stufe = Convert.ToInt16(m_DBPara.Reader["Stufe"]);
+                feldHier.FeldWert = dictFeldNameUndWert[feldHier.FeldName];
+                feldHier.SQL = m_fgDBMSAlternativ ? m_DBPara.Reader["SQL_Auswahl_Alternativ"].ToString().Trim() : m_DBPara.Reader["SQL_Auswahl"].ToString().Trim();
+                feldHier.ReferenzSQL = m_fgDBMSAlternativ ? m_DBPara.Reader["SQL_Referenz_Alternativ"].ToString().Trim() : m_DBPara.Reader["SQL_Referenz"].ToString().Trim();
+                feldHier.Stufe = Convert.ToInt16(m_DBPara.Reader["Stufe"]);
                 // ebenfalls die Weitergehenden Informationen über das Feld laden
-                FeldInfo uyFeld = (FeldInfo)m_MapFeldInfo[uyFeldH.FeldName];
-                if (uyFeld != null)
+                FeldInfo feld = (FeldInfo)m_MapFeldInfo[feldHier.FeldName];
+                if (feld != null)
                 {
-                    uyFeldH.FeldAlias = uyFeld.FeldAlias;
-                    uyFeldH.FeldBeschreibung = uyFeld.FeldBeschreibung;
+                    feldHier.FeldAlias = feld.FeldAlias;
+                    feldHier.FeldBeschreibung = feld.FeldBeschreibung;
                 }
                 // Only a level-1 entry with a reference SQL switches the whole dialog result into
                 // reference mode; the last such entry read wins for sReferenzSQL.
-                if (uyFeldH.Stufe == 1 && uyFeldH.ReferenzSQL != "")
+                if (feldHier.Stufe == 1 && feldHier.ReferenzSQL != "")
                 {
                     fgReferenzfeld = true;
-                    sReferenzSQL = uyFeldH.ReferenzSQL;
+                    sReferenzSQL = feldHier.ReferenzSQL;
                 }
-                fFeldH.m_FeldInfo.Add(uyFeldH);
+                fFeldH.m_FeldInfo.Add(feldHier);
             }
             // The reader must be closed before the dialog runs and before any further query is
             // issued on the same connection object.

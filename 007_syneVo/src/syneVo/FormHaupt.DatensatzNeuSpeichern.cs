@@ -39,12 +39,12 @@ namespace syneVo
             string[] trueValues = new[] {"ja", m_Dol.Ueb("UDV", "ja"), "Ja", m_Dol.Ueb("UDV", "Ja"), "true", "1", "-1"};
 
             // Alle Spalten der Tabelle in ein Set hängen, damit sie nicht immer wieder neu abgefragt werden müssen
-            HashSet<string> albumSpalten = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            HashSet<string> tabellenSpalten = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             List<SYVELIO.DBFeldInfo> tabellenFelder = m_DB.Felder(m_TabellenInfo.TabelleMitTrenner);
             if (tabellenFelder == null)
                 return;
             foreach (SYVELIO.DBFeldInfo info in tabellenFelder)
-                albumSpalten.Add(info.Name);
+                tabellenSpalten.Add(info.Name);
 
             List<FeldWertHist> felderMitWerten = new List<FeldWertHist>();  // Liste der Feldwerte, daraus wird der Datensatz in der Historie aufgebaut
 
@@ -92,7 +92,7 @@ namespace syneVo
                     continue;
                 }
 
-                if (albumSpalten.Contains(feldNameAndererDatensatz) || !string.IsNullOrEmpty(fi.HierSQLRef))
+                if (tabellenSpalten.Contains(feldNameAndererDatensatz) || !string.IsNullOrEmpty(fi.HierSQLRef))
                 {
                     if (fi.Referenz_SQL != "")
                     {
@@ -317,7 +317,7 @@ WHERE
                 }
             }
 
-            if (m_TabellenInfo.MutterId != "" && albumSpalten.Contains(m_TabellenInfo.MutterIdFeld))
+            if (m_TabellenInfo.MutterId != "" && tabellenSpalten.Contains(m_TabellenInfo.MutterIdFeld))
             {
                 if (sqlFelder != "") sqlFelder += ", ";
                 if (m_DBMS == DBMS.Jet)

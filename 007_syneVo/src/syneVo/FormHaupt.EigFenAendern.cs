@@ -866,14 +866,14 @@ namespace syneVo
             if( !m_fgDatensatzNeu )
             {
                 var Schluessel = "";
-                FeldInfo schluesselScheidt = ( FeldInfo ) m_MapFeldInfo[ m_TabellenInfo.SchluesselFeld ];
-                Schluessel = ( string ) m_DataGridZeile[ schluesselScheidt.Name ];
-                if( schluesselScheidt.Referenz_SQL != "" )
+                FeldInfo schluesselFeldInfo = ( FeldInfo ) m_MapFeldInfo[ m_TabellenInfo.SchluesselFeld ];
+                Schluessel = ( string ) m_DataGridZeile[ schluesselFeldInfo.Name ];
+                if( schluesselFeldInfo.Referenz_SQL != "" )
                 {
                     // Referenziertes Feld
-                    Schluessel = ReferenzFeldAufloesen( schluesselScheidt , Schluessel );
+                    Schluessel = ReferenzFeldAufloesen( schluesselFeldInfo , Schluessel );
                 }
-                if( schluesselScheidt.FeldTyp == "Guid" )
+                if( schluesselFeldInfo.FeldTyp == "Guid" )
                 {
                     Schluessel = Allgemein.SQLGuidListe( Schluessel );
                 }

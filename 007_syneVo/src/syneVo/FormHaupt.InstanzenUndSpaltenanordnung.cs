@@ -498,11 +498,11 @@ ORDER BY
                 return;
             }
 
-            BaumKnotenInfo spezi = (BaumKnotenInfo)m_GewaehlteTabelle.Tag;
+            BaumKnotenInfo knotenInfo = (BaumKnotenInfo)m_GewaehlteTabelle.Tag;
             // The selection is cleared before use, so a second click without a new right-click
             // does nothing.
             m_GewaehlteTabelle = null;
-            if (!IsNullOrWhiteSpace(spezi.Tabelle))
+            if (!IsNullOrWhiteSpace(knotenInfo.Tabelle))
             {
                 // Bei Verknüpften Tabellen unterstützt Anzeige in derselben Instanz aktuell nicht die
                 // Kommunikation zwischen Tabellen von Different Kundenverzeichnissn/UDV-Instanzen
@@ -514,18 +514,18 @@ ORDER BY
                         InitialisiereKommunikationZwischenUdvInstanzen();
                     }
 
-                    _detailTabellen.Add(spezi.Tabelle);
+                    _detailTabellen.Add(knotenInfo.Tabelle);
 
-                    string args = $@"{m_Kommandozeilenparameter} /KP {KommunikationsPort} /MT ""{m_TabellenInfo.Id}"" /T ""{spezi.Tabelle}""";
+                    string args = $@"{m_Kommandozeilenparameter} /KP {KommunikationsPort} /MT ""{m_TabellenInfo.Id}"" /T ""{knotenInfo.Tabelle}""";
 
                     using (Process p = Process.Start(m_ProgrammPfad, args))
                     {
-                        _abhaengigeUdvInstanzen[spezi.Tabelle] = p.Id;
+                        _abhaengigeUdvInstanzen[knotenInfo.Tabelle] = p.Id;
                     }
                 }
                 else
                 {
-                    string args = m_Kommandozeilenparameter + " /T \"" + spezi.Tabelle + "\"";
+                    string args = m_Kommandozeilenparameter + " /T \"" + knotenInfo.Tabelle + "\"";
                     System.Diagnostics.Process.Start(m_ProgrammPfad, args);
                 }
             }

@@ -696,14 +696,14 @@ CREATE TABLE T_Vwg_DataGrid_Tabellenkonfiguration
             {
                 dataGridView1.DefaultCellStyle.Font = new Font(zeichenkettenWert, value);
 
-                SizeF schriftGroessenPasserZumGitter3 = dataGridView1.CreateGraphics().MeasureString(
+                SizeF gemesseneGroesse = dataGridView1.CreateGraphics().MeasureString(
                     "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz",
                     dataGridView1.DefaultCellStyle.Font);
 
                 // The row height follows the measured text height of the new font plus a 9 pixel
                 // padding. For example, a 13 px text height gives 22 px rows.
                 dataGridView1.RowTemplate.Height =
-                    (int)schriftGroessenPasserZumGitter3.Height + 9;
+                    (int)gemesseneGroesse.Height + 9;
             }
             else
             {
