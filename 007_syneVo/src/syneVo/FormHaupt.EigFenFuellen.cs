@@ -360,17 +360,17 @@ namespace syneVo
                 if (oFeldInfo != null)
                     sBezeichnerFeld = oFeldInfo.Name;
                 string sBezeichnerLangFeld = "";
-                FeldInfo oFeldInfo4 = (FeldInfo)m_MapFeldInfo[m_TabellenInfo.BezeichnerLangFeld];
-                if (oFeldInfo4 != null)
-                    sBezeichnerLangFeld = oFeldInfo4.Name;
+                FeldInfo oBezeichnerLangFeldInfo = (FeldInfo)m_MapFeldInfo[m_TabellenInfo.BezeichnerLangFeld];
+                if (oBezeichnerLangFeldInfo != null)
+                    sBezeichnerLangFeld = oBezeichnerLangFeldInfo.Name;
                 string sSchluesselFeld = "";
-                FeldInfo oFeldInfo2 = (FeldInfo)m_MapFeldInfo[m_TabellenInfo.SchluesselFeld];
-                if (oFeldInfo2 != null)
-                    sSchluesselFeld = oFeldInfo2.Name;
+                FeldInfo oSchluesselFeldInfo = (FeldInfo)m_MapFeldInfo[m_TabellenInfo.SchluesselFeld];
+                if (oSchluesselFeldInfo != null)
+                    sSchluesselFeld = oSchluesselFeldInfo.Name;
                 string sDeskriptorFeld = "";
-                FeldInfo oFeldInfo3 = (FeldInfo)m_MapFeldInfo[m_TabellenInfo.DeskriptorFeld];
-                if (oFeldInfo3 != null)
-                    sDeskriptorFeld = oFeldInfo3.Name;
+                FeldInfo oDeskriptorFeldInfo = (FeldInfo)m_MapFeldInfo[m_TabellenInfo.DeskriptorFeld];
+                if (oDeskriptorFeldInfo != null)
+                    sDeskriptorFeld = oDeskriptorFeldInfo.Name;
                 foreach (DataGridViewCell dgvZelle in dgvZeile.Cells)
                 {
                     string sAliasFeldName = dgvZelle.OwningColumn.HeaderText;

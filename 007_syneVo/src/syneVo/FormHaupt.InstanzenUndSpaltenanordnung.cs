@@ -211,26 +211,26 @@ namespace syneVo
             bool mitDatensatz = !IsNullOrWhiteSpace(m_TabellenInfo.GeheZuDatensatzFeld);
 
             // m_MapFeldInfo is indexed with the configured field name. An unknown name gives null,
-            // and the later message access to finfo1.Name fails.
-            FeldInfo finfo1 = (FeldInfo) m_MapFeldInfo[m_TabellenInfo.GeheZuTabelleFeld];
-            FeldInfo finfo2 = mitDatensatz ? (FeldInfo) m_MapFeldInfo[m_TabellenInfo.GeheZuDatensatzFeld] : null;
+            // and the later message access to finfoTabelle.Name fails.
+            FeldInfo finfoTabelle = (FeldInfo) m_MapFeldInfo[m_TabellenInfo.GeheZuTabelleFeld];
+            FeldInfo finfoDatensatz = mitDatensatz ? (FeldInfo) m_MapFeldInfo[m_TabellenInfo.GeheZuDatensatzFeld] : null;
             int spalteTabelle = -1;
             int spalteDatensatz = -1;
             foreach (DataGridViewColumn spalte in m_DataGrid.Columns)
             {
-                if (finfo1 != null)
+                if (finfoTabelle != null)
                 {
                     // A column matches on the field name or on its alias. If several columns
                     // match, the last one wins until both are found.
-                    if (spalte.HeaderText == finfo1.Name || spalte.HeaderText == finfo1.FeldAlias)
+                    if (spalte.HeaderText == finfoTabelle.Name || spalte.HeaderText == finfoTabelle.FeldAlias)
                     {
                         spalteTabelle = spalte.Index;
                     }
                 }
 
-                if (finfo2 != null)
+                if (finfoDatensatz != null)
                 {
-                    if (spalte.HeaderText == finfo2.Name || spalte.HeaderText == finfo2.FeldAlias)
+                    if (spalte.HeaderText == finfoDatensatz.Name || spalte.HeaderText == finfoDatensatz.FeldAlias)
                     {
                         spalteDatensatz = spalte.Index;
                     }
@@ -248,7 +248,7 @@ namespace syneVo
 
             if (spalteTabelle == -1)
             {
-                MeldungsFenster.Zeigen(Format(m_Dol.Ueb("UDV", "kann Spalte '{0}' nicht finden!"), m_Dol.Ueb("UDV", finfo1.Name)));
+                MeldungsFenster.Zeigen(Format(m_Dol.Ueb("UDV", "kann Spalte '{0}' nicht finden!"), m_Dol.Ueb("UDV", finfoTabelle.Name)));
                 return;
             }
 
@@ -256,7 +256,7 @@ namespace syneVo
             {
                 if (spalteDatensatz == -1)
                 {
-                    MeldungsFenster.Zeigen(Format(m_Dol.Ueb("UDV", "kann Spalte '{0}' nicht finden!"), m_Dol.Ueb("UDV", finfo2.Name)));
+                    MeldungsFenster.Zeigen(Format(m_Dol.Ueb("UDV", "kann Spalte '{0}' nicht finden!"), m_Dol.Ueb("UDV", finfoDatensatz.Name)));
                     return;
                 }
 
