@@ -767,9 +767,9 @@ namespace syneVo
 				}
 				// Each '#'-separated statement creates one table; the first failure returns false
 				// without closing db.
-				foreach (string text in SQLTabErstellen.Split(new char[]{'#'}))
+				foreach (string befehl in SQLTabErstellen.Split(new char[]{'#'}))
 				{
-					if (!db.SQLAktion(text.Trim()))
+					if (!db.SQLAktion(befehl.Trim()))
 					{
 						MeldungsFenster.Zeigen(string.Format(this.m_Dol.Ueb("UDV", "Tabellen in '{0}' konnten nicht erzeugt werden!"), Pfad));
 						return false;
@@ -789,12 +789,12 @@ namespace syneVo
 			{
 				return;
 			}
-			FormHaupt.Spaltenkopfausrichtung value;
-			if (!this.m_Spaltenkopfausrichtungen.TryGetValue(this.m_TabellenInfo.Id, out value))
+			FormHaupt.Spaltenkopfausrichtung ausrichtung;
+			if (!this.m_Spaltenkopfausrichtungen.TryGetValue(this.m_TabellenInfo.Id, out ausrichtung))
 			{
 				return;
 			}
-			if (value < FormHaupt.Spaltenkopfausrichtung.VertikalLinks)
+			if (ausrichtung < FormHaupt.Spaltenkopfausrichtung.VertikalLinks)
 			{
 				return;
 			}
@@ -820,11 +820,11 @@ namespace syneVo
 				// after rotation measures across the column width.
 				e.Graphics.TranslateTransform(e.CellBounds.Left, (float)e.CellBounds.Bottom);
 				e.Graphics.RotateTransform(-90f);
-				if (value == FormHaupt.Spaltenkopfausrichtung.VertikalMittig)
+				if (ausrichtung == FormHaupt.Spaltenkopfausrichtung.VertikalMittig)
 				{
 					e.Graphics.DrawString(text_Max_laenge, e.CellStyle.Font, Brushes.Black, 5f, (float)(e.CellBounds.Width / 2 - text_size.Height / 2));
 				}
-				else if (value == FormHaupt.Spaltenkopfausrichtung.VertikalLinks)
+				else if (ausrichtung == FormHaupt.Spaltenkopfausrichtung.VertikalLinks)
 				{
 					e.Graphics.DrawString(text_Max_laenge, e.CellStyle.Font, Brushes.Black, 5f, 5f);
 				}
