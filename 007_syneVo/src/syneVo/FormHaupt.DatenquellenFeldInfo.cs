@@ -477,7 +477,7 @@ namespace syneVo
 			// substr from position 12, length 3, takes the number, e.g. "T_TEMP_UDV_007" gives 7
 			// and the result is 8. With no tables left, coalesce gives 1, so the name is
 			// T_TEMP_UDV_001.
-			SQL = string.Format("select coalesce(max(to_number(substr(table_name,12,3)))+1,1) as NrNext from user_tables where table_name like 'T_TEMP_UDV____' ");
+			SQL = "select coalesce(max(to_number(substr(table_name,12,3)))+1,1) as NrNext from user_tables where table_name like 'T_TEMP_UDV____' ";
             if (! m_DB.SQLAbfrage(SQL))
 			{
 				return false;

@@ -746,7 +746,7 @@ this.m_TabellenInfo.TabelleMitTrenner, sqlFelder, sqlWerte);
             }
             else
             {
-                DialogResult r = MessageBox.Show(string.Format("Es werden noch Excel-Exporte ausgeführt. Wenn Sie die UDV jetzt beenden werden diese Exporte abgebrochen!\r\n\r\nSind Sie sicher, dass Sie die UDV beenden möchten?"),
+                DialogResult r = MessageBox.Show("Es werden noch Excel-Exporte ausgeführt. Wenn Sie die UDV jetzt beenden werden diese Exporte abgebrochen!\r\n\r\nSind Sie sicher, dass Sie die UDV beenden möchten?",
                     @"Excel einlesen", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
                 if (r == DialogResult.Yes)
                     this.UDVSchliessen(e.CloseReason);

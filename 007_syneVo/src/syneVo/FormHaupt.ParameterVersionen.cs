@@ -27,7 +27,7 @@ namespace syneVo {
         return false;
       }
       DBParaKunde.FehlerMeldungAusgeben = true;
-      string SQL = string.Format("SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = 'Parameter > Version'");
+      string SQL = "SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = 'Parameter > Version'";
       if (!DBParaKunde.SQLAbfrage(SQL)) {
         return false;
       }

@@ -849,7 +849,7 @@ namespace syneVo
 			bool result;
 			try
 			{
-				string sql = string.Format("SELECT q.Name, q.Provider, q.Datenquelle, q.Anmeldename, q.Kennwort, q.SQLNachVerbindung FROM T_Daten_Quellen q", new object[0]);
+				string sql = "SELECT q.Name, q.Provider, q.Datenquelle, q.Anmeldename, q.Kennwort, q.SQLNachVerbindung FROM T_Daten_Quellen q";
 				if (!this.m_DBPara.SQLAbfrage(sql))
 				{
 					result = false;

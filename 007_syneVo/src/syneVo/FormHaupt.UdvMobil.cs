@@ -331,7 +331,7 @@ namespace syneVo
         if (this.m_DB.SQLAbfrage(sqlRueckexportiert) && this.m_DB.Reader.Read())
           schonRueckexportiert = true;
         // The default button is No, so pressing Enter aborts a repeat export.
-        if (schonRueckexportiert && System.Windows.Forms.MessageBox.Show(string.Format("Ihre Änderungen wurden bereits rückexportiert!\n\nSie sollten nur fortfahren, wenn diese Änderungen NICHT in den Server übernommen wurden!\n\nMöchten Sie wirklich fortfahren?"), "Warnung", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button2) == DialogResult.No)
+        if (schonRueckexportiert && System.Windows.Forms.MessageBox.Show("Ihre Änderungen wurden bereits rückexportiert!\n\nSie sollten nur fortfahren, wenn diese Änderungen NICHT in den Server übernommen wurden!\n\nMöchten Sie wirklich fortfahren?", "Warnung", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button2) == DialogResult.No)
           return;
         string auftragsnummer = "";
         string sqlAuftragsnummer = "SELECT Wert FROM T_Vwg_Info WHERE Name = 'Auftragsnummer'";
