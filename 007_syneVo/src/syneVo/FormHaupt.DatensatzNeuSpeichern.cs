@@ -512,13 +512,13 @@ this.m_TabellenInfo.TabelleMitTrenner, sqlFelder, sqlWerte);
         {
             foreach (string funktion in funktionen.Split(';').Select(f => f.Trim()))
             {
-                bool fgSonderfunktionGueltigCol1 = this.SonderfunktionVorLadenDerTabelleWiederAusfuehren(funktion);
-                if (fgSonderfunktionGueltigCol1)
+                bool fgWiederAusfuehren = this.SonderfunktionVorLadenDerTabelleWiederAusfuehren(funktion);
+                if (fgWiederAusfuehren)
                 {
                     if (m_DBParaKunde.Verbindung.State == System.Data.ConnectionState.Open)
                         DiensteAllgemein.FormParaSchreiben(this, m_DBParaKunde, $@"Letzte Laufzeit SonderfunktionVorLadenDerTabelle ""{m_TabellenInfo.Id} - {funktion}""", DateTime.Now.ToString(), null);
-                    Sonderfunktionen sf2 = new Sonderfunktionen(this, funktion, this.pbSQLite, this.lbProgressBar);
-                    if (!sf2.Ausfuehren())
+                    Sonderfunktionen sf = new Sonderfunktionen(this, funktion, this.pbSQLite, this.lbProgressBar);
+                    if (!sf.Ausfuehren())
                     {
                         SYVELIO.MeldungsFenster.Zeigen("Fehler beim Ausführen der Funktion: " + funktion);
                         return false;
@@ -536,15 +536,15 @@ this.m_TabellenInfo.TabelleMitTrenner, sqlFelder, sqlWerte);
         {
             if (this.m_DBParaKunde.Verbindung.State != System.Data.ConnectionState.Open)
                 return true;
-            string str = DiensteAllgemein.FormParaLesen(this, m_DBParaKunde, $@"Letzte Laufzeit SonderfunktionVorLadenDerTabelle ""{m_TabellenInfo?.Id} - {sonderfunktion}""", null);
-            if (!DateTime.TryParse(str, out var result))
+            string letzteLaufzeit = DiensteAllgemein.FormParaLesen(this, m_DBParaKunde, $@"Letzte Laufzeit SonderfunktionVorLadenDerTabelle ""{m_TabellenInfo?.Id} - {sonderfunktion}""", null);
+            if (!DateTime.TryParse(letzteLaufzeit, out var letzterLauf))
                 return true;
             switch (m_TabellenInfo.SonderfunktionenVorLadenDerTabelleIntervall)
             {
                 case "Einmalig nach Programmstart":
-                    return DateTime.Now.Date > result.Date;
+                    return DateTime.Now.Date > letzterLauf.Date;
                 case "Stündlich":
-                    return DateTime.Now > result.AddHours(1);
+                    return DateTime.Now > letzterLauf.AddHours(1);
                 case "Jedes mal":
                     return true;
                 default:
