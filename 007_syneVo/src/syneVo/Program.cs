@@ -10,7 +10,7 @@ namespace syneVo
 {
     /// <summary>
     /// Programmstart der UDV: syneVo.exe [Parameter-Datenbank] [/KP Port] [/MT Mastertabelle] [/T Tabelle]
-    /// [/D Datensatz] [/L "Fenster,x,y,Breite,Höhe,maximiert"] [/SK Spaltenkonfiguration]
+    /// [/D Datensatz] [/L "x,y,Breite,Höhe,maximiert"] [/SK Spaltenkonfiguration]
     /// </summary>
     public static class Program
     {
