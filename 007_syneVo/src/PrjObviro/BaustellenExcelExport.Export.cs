@@ -150,35 +150,35 @@ namespace PrjObviro
 
             // Row 1 is inserted so the generated headings move to row 2 and the data starts at row
             // 3; the loops below depend on these row numbers.
-            Range app = worksheet.Rows[1];
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
+            Range range = worksheet.Rows[1];
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(1, 1)];
-            app.Interior.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(3, 1), SYVELIO.Excel.ZellenName(3, 1)];
-            app.Activate();
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(1, 1)];
+            range.Interior.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(3, 1), SYVELIO.Excel.ZellenName(3, 1)];
+            range.Activate();
 
             // Border entfernen
-            app = worksheet.UsedRange;
-            app.Borders[XlBordersIndex.xlEdgeBottom].LineStyle = XlLineStyle.xlLineStyleNone;
-            app.Borders[XlBordersIndex.xlEdgeTop].LineStyle = XlLineStyle.xlLineStyleNone;
-            app.Borders[XlBordersIndex.xlEdgeLeft].LineStyle = XlLineStyle.xlLineStyleNone;
-            app.Borders[XlBordersIndex.xlEdgeRight].LineStyle = XlLineStyle.xlLineStyleNone;
-            app.Borders[XlBordersIndex.xlInsideHorizontal].LineStyle = XlLineStyle.xlLineStyleNone;
-            app.Borders[XlBordersIndex.xlInsideVertical].LineStyle = XlLineStyle.xlLineStyleNone;
-            app.HorizontalAlignment = XlHAlign.xlHAlignLeft;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range = worksheet.UsedRange;
+            range.Borders[XlBordersIndex.xlEdgeBottom].LineStyle = XlLineStyle.xlLineStyleNone;
+            range.Borders[XlBordersIndex.xlEdgeTop].LineStyle = XlLineStyle.xlLineStyleNone;
+            range.Borders[XlBordersIndex.xlEdgeLeft].LineStyle = XlLineStyle.xlLineStyleNone;
+            range.Borders[XlBordersIndex.xlEdgeRight].LineStyle = XlLineStyle.xlLineStyleNone;
+            range.Borders[XlBordersIndex.xlInsideHorizontal].LineStyle = XlLineStyle.xlLineStyleNone;
+            range.Borders[XlBordersIndex.xlInsideVertical].LineStyle = XlLineStyle.xlLineStyleNone;
+            range.HorizontalAlignment = XlHAlign.xlHAlignLeft;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
 
             // Hintergrund und Schrift zurücksetzen
-            app.Interior.ColorIndex = 0;
-            app.Font.Color = ColorTranslator.ToOle(Color.Black);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 9;
+            range.Interior.ColorIndex = 0;
+            range.Font.Color = ColorTranslator.ToOle(Color.Black);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 9;
 
             // Tabelle blau färben
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteTabelleVon), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteTabelleBis)];
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteTabelleVon), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteTabelleBis)];
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
 
             // Baustellen-Tabelle
             List<string> spaltenUeberschriften = new List<string>();
@@ -194,19 +194,19 @@ namespace PrjObviro
             spaltenUeberschriften.Add(spalteRandRechtsName);
 
             // Randspalten schmal machen
-            app = worksheet.Columns[spalteRandLinks];
-            app.ColumnWidth = 5;
-            app = worksheet.Columns[spalteRandRechts];
-            app.ColumnWidth = 5;
+            range = worksheet.Columns[spalteRandLinks];
+            range.ColumnWidth = 5;
+            range = worksheet.Columns[spalteRandRechts];
+            range.ColumnWidth = 5;
 
             // Die Spalten Überschriften einfügen 
             for (var i = 1; i <= spaltenUeberschriften.Count; i++)
             {
                 try
                 {
-                    app = worksheet.Range[SYVELIO.Excel.ZellenName(2, i), SYVELIO.Excel.ZellenName(2, i)];
-                    if (app == null) break;
-                    app.Value2 = spaltenUeberschriften[i - 1];
+                    range = worksheet.Range[SYVELIO.Excel.ZellenName(2, i), SYVELIO.Excel.ZellenName(2, i)];
+                    if (range == null) break;
+                    range.Value2 = spaltenUeberschriften[i - 1];
                 }
                 catch (Exception) { break; }
             }
@@ -220,9 +220,9 @@ namespace PrjObviro
             {
                 try
                 {
-                    app = worksheet.Range[SYVELIO.Excel.ZellenName(2, i), SYVELIO.Excel.ZellenName(2, i)];
-                    if (app == null) break;
-                    string headname = app.Value2.ToString();
+                    range = worksheet.Range[SYVELIO.Excel.ZellenName(2, i), SYVELIO.Excel.ZellenName(2, i)];
+                    if (range == null) break;
+                    string headname = range.Value2.ToString();
 
                     if (headname == "") break;
 
@@ -246,12 +246,12 @@ namespace PrjObviro
                     spalteNr++;
 
                     // find wanted spalte
-                    app = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteNr), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteNr)];
+                    range = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteNr), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteNr)];
                     switch (ueberschrift)
                     {
                         case "ID-Nr.":
                         case "Code":
-                            app.NumberFormat = "0";
+                            range.NumberFormat = "0";
                             break;
                         case "":
                         case "Baumaßnahme":
@@ -260,7 +260,7 @@ namespace PrjObviro
                         case "Ansprechpartner Telefon":
                         case "Dauer von":
                         case "Dauer bis":
-                            app.NumberFormat = "@";
+                            range.NumberFormat = "@";
                             break;
                         default:
                             break;
@@ -272,21 +272,21 @@ namespace PrjObviro
             // heading search found.
             for (int i = 3; i <= worksheet.UsedRange.Rows.Count; i++)
             {
-                app = worksheet.Range[SYVELIO.Excel.ZellenName(i, spalteIDNr), SYVELIO.Excel.ZellenName(i, spalteCode)];
-                app.NumberFormat = "0";
-                app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-                app.VerticalAlignment = XlVAlign.xlVAlignCenter;
+                range = worksheet.Range[SYVELIO.Excel.ZellenName(i, spalteIDNr), SYVELIO.Excel.ZellenName(i, spalteCode)];
+                range.NumberFormat = "0";
+                range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+                range.VerticalAlignment = XlVAlign.xlVAlignCenter;
             }
 
             // Jahr und KW als Text
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteJahr), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteJahr)];
-            app.NumberFormat = "@";
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteKW), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteKW)];
-            app.NumberFormat = "@";
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteJahr), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteJahr)];
+            range.NumberFormat = "@";
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteKW), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteKW)];
+            range.NumberFormat = "@";
 
             // Weiße Hintergrundfarbe auf ganzem Blatt
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, (spalteRandRechts + 1))];
-            app.Interior.Color = ColorTranslator.ToOle(Color.White);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, (spalteRandRechts + 1))];
+            range.Interior.Color = ColorTranslator.ToOle(Color.White);
 
             float symbolHoehe = 0;
             float symbolLinks = 0;
@@ -313,52 +313,52 @@ namespace PrjObviro
                         kwBlockGestartet = true;
                     }
 
-                    app = worksheet.Range[SYVELIO.Excel.ZellenName(i, spalteIDNr), SYVELIO.Excel.ZellenName(i, spalteIDNr)];
-                    app.Cells.Font.Bold = 1;
+                    range = worksheet.Range[SYVELIO.Excel.ZellenName(i, spalteIDNr), SYVELIO.Excel.ZellenName(i, spalteIDNr)];
+                    range.Cells.Font.Bold = 1;
 
                     // The block end test checks only the week of the next row, not its year; a
                     // following row with the same week number but another year keeps the block
                     // open.
                     if (Zellentext(worksheet, (i + 1), spalteKW) != KW.ToString())
                     {
-                        app = worksheet.Range[SYVELIO.Excel.ZellenName(kwBlockStart, spalteTabelleVon), SYVELIO.Excel.ZellenName(i, spalteTabelleBis)];
-                        app.Interior.Color = ColorTranslator.ToOle(Color.LightSteelBlue);
-                        app.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
+                        range = worksheet.Range[SYVELIO.Excel.ZellenName(kwBlockStart, spalteTabelleVon), SYVELIO.Excel.ZellenName(i, spalteTabelleBis)];
+                        range.Interior.Color = ColorTranslator.ToOle(Color.LightSteelBlue);
+                        range.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
 
-                        app = worksheet.Range[SYVELIO.Excel.ZellenName(kwBlockStart, spalteRandLinks), SYVELIO.Excel.ZellenName(i, spalteRandLinks)];
+                        range = worksheet.Range[SYVELIO.Excel.ZellenName(kwBlockStart, spalteRandLinks), SYVELIO.Excel.ZellenName(i, spalteRandLinks)];
                         // The margin icon height is the combined height of the block's rows, and
                         // its top is the height from row 1 to the block end minus that, so it
                         // lines up with the first block row.
-                        symbolHoehe = (float)Convert.ToDouble(app.Height);
+                        symbolHoehe = (float)Convert.ToDouble(range.Height);
 
                         // With the left margin in column 1 there is nothing to its left, so the
                         // icon starts at 0.
                         if (spalteRandLinks > 1)
                         {
-                            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(1, spalteRandLinks - 1)];
-                            symbolLinks = (float)Convert.ToDouble(app.Width);
+                            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(1, spalteRandLinks - 1)];
+                            symbolLinks = (float)Convert.ToDouble(range.Width);
                         }
                         else
                         {
                             symbolLinks = 0;
                         }
 
-                        app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks), SYVELIO.Excel.ZellenName(i, spalteRandLinks)];
-                        symbolOben = (float)Convert.ToDouble(app.Height) - symbolHoehe;
+                        range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks), SYVELIO.Excel.ZellenName(i, spalteRandLinks)];
+                        symbolOben = (float)Convert.ToDouble(range.Height) - symbolHoehe;
                         if (fgNeueBaustellenSymbol && System.IO.File.Exists(BaustellenSymbolPfad))
                         {
                             // The icon is made one point narrower than the margin column so that
                             // it does not overlap the table border.
-                            worksheet.Shapes.AddPicture(BaustellenSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, symbolLinks, symbolOben, (float)Convert.ToDouble(app.Width) - 1f, symbolHoehe);
+                            worksheet.Shapes.AddPicture(BaustellenSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, symbolLinks, symbolOben, (float)Convert.ToDouble(range.Width) - 1f, symbolHoehe);
                         }
 
-                        app = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(1, spalteRandRechts - 1)];
-                        symbolRechts = (float)Convert.ToDouble(app.Width);
+                        range = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(1, spalteRandRechts - 1)];
+                        symbolRechts = (float)Convert.ToDouble(range.Width);
 
-                        app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandRechts), SYVELIO.Excel.ZellenName(i, spalteRandRechts)];
+                        range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandRechts), SYVELIO.Excel.ZellenName(i, spalteRandRechts)];
                         if (fgNeueBaustellenSymbol && System.IO.File.Exists(BaustellenSymbolPfad))
                         {
-                            worksheet.Shapes.AddPicture(BaustellenSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, symbolRechts + 1f, symbolOben, (float)Convert.ToDouble(app.Width) - 1f, symbolHoehe);
+                            worksheet.Shapes.AddPicture(BaustellenSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, symbolRechts + 1f, symbolOben, (float)Convert.ToDouble(range.Width) - 1f, symbolHoehe);
                         }
                         kwBlockGestartet = false;
                     }
@@ -381,8 +381,8 @@ namespace PrjObviro
                             string AboutPerson = Zellentext(worksheet, i, spalteIDNr);
                             if (AboutPerson == fStat.Trim())
                             {
-                                app = worksheet.Range[SYVELIO.Excel.ZellenName(i, spalteTabelleVon), SYVELIO.Excel.ZellenName(i, spalteTabelleBis)];
-                                app.Font.Color = ColorTranslator.ToOle(Color.Red);
+                                range = worksheet.Range[SYVELIO.Excel.ZellenName(i, spalteTabelleVon), SYVELIO.Excel.ZellenName(i, spalteTabelleBis)];
+                                range.Font.Color = ColorTranslator.ToOle(Color.Red);
                             }
                         }
                     }
@@ -392,14 +392,14 @@ namespace PrjObviro
             // Telefonnummern kürzen: Vorwahlen entfernen
             for (var i = 3; i <= worksheet.UsedRange.Rows.Count; i++)
             {
-                app = worksheet.Range[SYVELIO.Excel.ZellenName(i, spalteAnsprechpartnerTelefon), SYVELIO.Excel.ZellenName(i, spalteAnsprechpartnerTelefon)];
+                range = worksheet.Range[SYVELIO.Excel.ZellenName(i, spalteAnsprechpartnerTelefon), SYVELIO.Excel.ZellenName(i, spalteAnsprechpartnerTelefon)];
                 string tel = "";
 
                 try
                 {
                     // A cell that cannot be converted leaves tel empty, and the cell is then not
                     // written back.
-                    tel = Convert.ToString(app.Value2);
+                    tel = Convert.ToString(range.Value2);
                 }
                 catch (Exception) { }
 
@@ -412,516 +412,516 @@ namespace PrjObviro
                     tel = tel.Replace("+496151", "");
                     tel = tel.Replace("0049 6151", "");
                     tel = tel.Replace("00496151", "");
-                    app.Value2 = tel;
+                    range.Value2 = tel;
                 }
             }
 
             // Jahr- und KW-Spalten leeren und löschen
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteJahr), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteJahr)];
-            app.Value2 = "";
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteKW), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteKW)];
-            app.Value2 = "";
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteJahr), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteJahr)];
+            range.Value2 = "";
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteKW), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteKW)];
+            range.Value2 = "";
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteJahr), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteKW)];
-            app.EntireColumn.Delete(Type.Missing);
-            Marshal.ReleaseComObject(app);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteJahr), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteKW)];
+            range.EntireColumn.Delete(Type.Missing);
+            Marshal.ReleaseComObject(range);
             // After the columns are deleted, row 2 with the German headings is cleared, because
             // bilingual headings are written into the rows inserted next.
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(2, 1), SYVELIO.Excel.ZellenName(2, worksheet.UsedRange.Columns.Count)];
-            app.Value2 = "";
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(2, 1), SYVELIO.Excel.ZellenName(2, worksheet.UsedRange.Columns.Count)];
+            range.Value2 = "";
 
             // Zeilen für den Tabellenkopf einfügen
-            app = worksheet.Rows[2];
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
+            range = worksheet.Rows[2];
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
 
             // Set values and style in sheet
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteIDNr), Type.Missing];
-            app.Value2 = "ID-Nr.";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteIDNr), Type.Missing];
+            range.Value2 = "ID-Nr.";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteIDNr), Type.Missing];
-            app.Value2 = "ID-No.";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteIDNr), Type.Missing];
+            range.Value2 = "ID-No.";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
             // Each heading group gets a thin frame over rows 1 to 4; the last frame around the
             // whole head is medium.
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteIDNr), SYVELIO.Excel.ZellenName(4, spalteIDNr)];
-            app.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
-            app.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlThin;
-            app.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlThin;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteIDNr), SYVELIO.Excel.ZellenName(4, spalteIDNr)];
+            range.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
+            range.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlThin;
+            range.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlThin;
 
             // set columns for code name
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteCode), Type.Missing];
-            app.Value2 = "Code";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteCode), Type.Missing];
+            range.Value2 = "Code";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteCode), Type.Missing];
-            app.Value2 = "Code";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteCode), Type.Missing];
+            range.Value2 = "Code";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteCode), SYVELIO.Excel.ZellenName(4, spalteCode)];
-            app.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
-            app.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlThin;
-            app.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlThin;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteCode), SYVELIO.Excel.ZellenName(4, spalteCode)];
+            range.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
+            range.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlThin;
+            range.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlThin;
 
             // set columns for baumassnahme
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteBaumassnahme), Type.Missing];
-            app.Value2 = "Baumaßnahme";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteBaumassnahme), Type.Missing];
+            range.Value2 = "Baumaßnahme";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteBaumassnahme), Type.Missing];
-            app.Value2 = "Project";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteBaumassnahme), Type.Missing];
+            range.Value2 = "Project";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteBaumassnahme), SYVELIO.Excel.ZellenName(4, spalteBaumassnahme)];
-            app.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
-            app.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlThin;
-            app.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlThin;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteBaumassnahme), SYVELIO.Excel.ZellenName(4, spalteBaumassnahme)];
+            range.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
+            range.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlThin;
+            range.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlThin;
 
             // set columns for ortsbezeichnung 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteOrtsbezeichnung), Type.Missing];
-            app.Value2 = "Ortsbezeichnung";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteOrtsbezeichnung), Type.Missing];
+            range.Value2 = "Ortsbezeichnung";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteOrtsbezeichnung), Type.Missing];
-            app.Value2 = "Location";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteOrtsbezeichnung), Type.Missing];
+            range.Value2 = "Location";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteOrtsbezeichnung), SYVELIO.Excel.ZellenName(4, spalteOrtsbezeichnung)];
-            app.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
-            app.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlThin;
-            app.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlThin;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteOrtsbezeichnung), SYVELIO.Excel.ZellenName(4, spalteOrtsbezeichnung)];
+            range.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
+            range.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlThin;
+            range.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlThin;
 
             // set columns for ansprechpartner
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteAnsprechpartner), SYVELIO.Excel.ZellenName(1, spalteAnsprechpartnerTelefon)];
-            app.Value2 = "Ansprechpartner";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
-            app.Merge(Type.Missing);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteAnsprechpartner), SYVELIO.Excel.ZellenName(1, spalteAnsprechpartnerTelefon)];
+            range.Value2 = "Ansprechpartner";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
+            range.Merge(Type.Missing);
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteAnsprechpartner), SYVELIO.Excel.ZellenName(2, spalteAnsprechpartnerTelefon)];
-            app.Value2 = "Contact";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
-            app.Merge(Type.Missing);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteAnsprechpartner), SYVELIO.Excel.ZellenName(2, spalteAnsprechpartnerTelefon)];
+            range.Value2 = "Contact";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
+            range.Merge(Type.Missing);
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteAnsprechpartner), Type.Missing];
-            app.Value2 = "Name";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteAnsprechpartner), Type.Missing];
+            range.Value2 = "Name";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(4, spalteAnsprechpartner), Type.Missing];
-            app.Value2 = "Name";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(4, spalteAnsprechpartner), Type.Missing];
+            range.Value2 = "Name";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteAnsprechpartnerTelefon), Type.Missing];
-            app.Value2 = "Telefon";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteAnsprechpartnerTelefon), Type.Missing];
+            range.Value2 = "Telefon";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(4, spalteAnsprechpartnerTelefon), Type.Missing];
-            app.Value2 = "Phone";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(4, spalteAnsprechpartnerTelefon), Type.Missing];
+            range.Value2 = "Phone";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteAnsprechpartner), SYVELIO.Excel.ZellenName(4, spalteAnsprechpartnerTelefon)];
-            app.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
-            app.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlThin;
-            app.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlThin;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteAnsprechpartner), SYVELIO.Excel.ZellenName(4, spalteAnsprechpartnerTelefon)];
+            range.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
+            range.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlThin;
+            range.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlThin;
 
             // set columns for start and end
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteDauerVon), SYVELIO.Excel.ZellenName(1, spalteDauerBis)];
-            app.Value2 = "Dauer";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
-            app.Merge(Type.Missing);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteDauerVon), SYVELIO.Excel.ZellenName(1, spalteDauerBis)];
+            range.Value2 = "Dauer";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
+            range.Merge(Type.Missing);
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteDauerVon), SYVELIO.Excel.ZellenName(2, spalteDauerBis)];
-            app.Value2 = "Duration";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
-            app.Merge(Type.Missing);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteDauerVon), SYVELIO.Excel.ZellenName(2, spalteDauerBis)];
+            range.Value2 = "Duration";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
+            range.Merge(Type.Missing);
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteDauerVon), Type.Missing];
-            app.Value2 = "von";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteDauerVon), Type.Missing];
+            range.Value2 = "von";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(4, spalteDauerVon), Type.Missing];
-            app.Value2 = "from";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(4, spalteDauerVon), Type.Missing];
+            range.Value2 = "from";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteDauerBis), Type.Missing];
-            app.Value2 = "bis";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteDauerBis), Type.Missing];
+            range.Value2 = "bis";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(4, spalteDauerBis), Type.Missing];
-            app.Value2 = "to";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 11;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(4, spalteDauerBis), Type.Missing];
+            range.Value2 = "to";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 11;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteDauerVon), SYVELIO.Excel.ZellenName(4, spalteDauerBis)];
-            app.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
-            app.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlThin;
-            app.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlThin;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteDauerVon), SYVELIO.Excel.ZellenName(4, spalteDauerBis)];
+            range.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThin, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
+            range.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlThin;
+            range.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlThin;
 
             // Rahmen um den gesamten Tabellenkopf
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteTabelleVon), SYVELIO.Excel.ZellenName(4, spalteTabelleBis)];
-            app.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlMedium, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
-            app.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlMedium;
-            app.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlMedium;
-            app.Interior.Color = ColorTranslator.ToOle(Color.Transparent);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteTabelleVon), SYVELIO.Excel.ZellenName(4, spalteTabelleBis)];
+            range.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlMedium, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
+            range.Borders[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlMedium;
+            range.Borders[XlBordersIndex.xlEdgeRight].Weight = XlBorderWeight.xlMedium;
+            range.Interior.Color = ColorTranslator.ToOle(Color.Transparent);
 
             // Zeilen für den Titelbereich einfügen
-            app = worksheet.Rows[1];
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
+            range = worksheet.Rows[1];
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks), SYVELIO.Excel.ZellenName(7, spalteRandRechts + 1)];
-            app.Interior.Color = ColorTranslator.ToOle(Color.White);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks), SYVELIO.Excel.ZellenName(7, spalteRandRechts + 1)];
+            range.Interior.Color = ColorTranslator.ToOle(Color.White);
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteIDNr), SYVELIO.Excel.ZellenName(2, spalteBaumassnahme)];
-            app.NumberFormat = "@";
-            app.Merge(Type.Missing);
-            app.Value2 = "Maßnahmen";
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 18;
-            app.HorizontalAlignment = XlHAlign.xlHAlignLeft;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteIDNr), SYVELIO.Excel.ZellenName(2, spalteBaumassnahme)];
+            range.NumberFormat = "@";
+            range.Merge(Type.Missing);
+            range.Value2 = "Maßnahmen";
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 18;
+            range.HorizontalAlignment = XlHAlign.xlHAlignLeft;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteIDNr), SYVELIO.Excel.ZellenName(3, spalteBaumassnahme)];
-            app.NumberFormat = "@";
-            app.Merge(Type.Missing);
-            app.Value2 = "Projects";
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 18;
-            app.HorizontalAlignment = XlHAlign.xlHAlignLeft;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteIDNr), SYVELIO.Excel.ZellenName(3, spalteBaumassnahme)];
+            range.NumberFormat = "@";
+            range.Merge(Type.Missing);
+            range.Value2 = "Projects";
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 18;
+            range.HorizontalAlignment = XlHAlign.xlHAlignLeft;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(5, spalteIDNr), SYVELIO.Excel.ZellenName(5, spalteIDNr)];
-            app.NumberFormat = "@";
-            app.Merge(Type.Missing);
-            app.Value2 = "KW:";
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 12;
-            app.HorizontalAlignment = XlHAlign.xlHAlignLeft;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(5, spalteIDNr), SYVELIO.Excel.ZellenName(5, spalteIDNr)];
+            range.NumberFormat = "@";
+            range.Merge(Type.Missing);
+            range.Value2 = "KW:";
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 12;
+            range.HorizontalAlignment = XlHAlign.xlHAlignLeft;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(5, spalteBaumassnahme), SYVELIO.Excel.ZellenName(5, spalteBaumassnahme)];
-            app.NumberFormat = "@";
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(5, spalteBaumassnahme), SYVELIO.Excel.ZellenName(5, spalteBaumassnahme)];
+            range.NumberFormat = "@";
 
             // Week label in the form week/two-digit year with the range of days. Example: week 5
             // of 2024 from 29.01. to 04.02. gives "5/24 (29.01.-04.02.)".
             string KWJahr = KW + "/" + (Datum.Year - 2000) + " (" + erstertag + "-" + lettertag + ")";
 
-            app.Value2 = KWJahr;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 12;
-            app.HorizontalAlignment = XlHAlign.xlHAlignLeft;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Value2 = KWJahr;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 12;
+            range.HorizontalAlignment = XlHAlign.xlHAlignLeft;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(6, spalteIDNr), SYVELIO.Excel.ZellenName(6, spalteIDNr)];
-            app.NumberFormat = "@";
-            app.Merge(Type.Missing);
-            app.Value2 = "CW:";
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 12;
-            app.HorizontalAlignment = XlHAlign.xlHAlignLeft;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(6, spalteIDNr), SYVELIO.Excel.ZellenName(6, spalteIDNr)];
+            range.NumberFormat = "@";
+            range.Merge(Type.Missing);
+            range.Value2 = "CW:";
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 12;
+            range.HorizontalAlignment = XlHAlign.xlHAlignLeft;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(6, spalteBaumassnahme), SYVELIO.Excel.ZellenName(6, spalteBaumassnahme)];
-            app.NumberFormat = "@";
-            app.Value2 = KWJahr;
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 12;
-            app.HorizontalAlignment = XlHAlign.xlHAlignLeft;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(6, spalteBaumassnahme), SYVELIO.Excel.ZellenName(6, spalteBaumassnahme)];
+            range.NumberFormat = "@";
+            range.Value2 = KWJahr;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 12;
+            range.HorizontalAlignment = XlHAlign.xlHAlignLeft;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(5, spalteDauerVon), SYVELIO.Excel.ZellenName(5, spalteTabelleBis)];
-            app.Merge(Type.Missing);
-            app.NumberFormat = "@";
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(5, spalteDauerVon), SYVELIO.Excel.ZellenName(5, spalteTabelleBis)];
+            range.Merge(Type.Missing);
+            range.NumberFormat = "@";
 
             // Datum.Month always lies between 1 and 12, so the last branch shows the plain number
             // only if that ever fails.
             if (Datum.Month == 1)
             {
-                app.Value2 = "Monat: Januar";
+                range.Value2 = "Monat: Januar";
             }
             else if (Datum.Month == 2)
             {
-                app.Value2 = "Monat: Februar";
+                range.Value2 = "Monat: Februar";
 
             }
             else if (Datum.Month == 3)
             {
-                app.Value2 = "Monat: März";
+                range.Value2 = "Monat: März";
             }
             else if (Datum.Month == 4)
             {
-                app.Value2 = "Monat: April";
+                range.Value2 = "Monat: April";
 
             }
             else if (Datum.Month == 5)
             {
-                app.Value2 = "Monat: Mai";
+                range.Value2 = "Monat: Mai";
 
 
             }
             else if (Datum.Month == 6)
             {
-                app.Value2 = "Monat: Juni";
+                range.Value2 = "Monat: Juni";
 
             }
             else if (Datum.Month == 7)
             {
-                app.Value2 = "Monat: Juli";
+                range.Value2 = "Monat: Juli";
 
             }
             else if (Datum.Month == 8)
             {
-                app.Value2 = "Monat: August";
+                range.Value2 = "Monat: August";
 
             }
             else if (Datum.Month == 9)
             {
-                app.Value2 = "Monat: September";
+                range.Value2 = "Monat: September";
 
             }
             else if (Datum.Month == 10)
             {
-                app.Value2 = "Monat: Oktober";
+                range.Value2 = "Monat: Oktober";
             }
             else if (Datum.Month == 11)
             {
-                app.Value2 = "Monat: November";
+                range.Value2 = "Monat: November";
             }
             else if (Datum.Month == 12)
             {
-                app.Value2 = "Monat: Dezember";
+                range.Value2 = "Monat: Dezember";
             }
             else
             {
-                app.Value2 = Datum.Month.ToString();
+                range.Value2 = Datum.Month.ToString();
             }
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 12;
-            app.HorizontalAlignment = XlHAlign.xlHAlignLeft;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 12;
+            range.HorizontalAlignment = XlHAlign.xlHAlignLeft;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(6, spalteDauerVon), SYVELIO.Excel.ZellenName(6, spalteTabelleBis)];
-            app.Merge(Type.Missing);
-            app.NumberFormat = "@";
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(6, spalteDauerVon), SYVELIO.Excel.ZellenName(6, spalteTabelleBis)];
+            range.Merge(Type.Missing);
+            range.NumberFormat = "@";
 
             if (Datum.Month == 1)
             {
-                app.Value2 = "Month: January";
+                range.Value2 = "Month: January";
             }
             else if (Datum.Month == 2)
             {
-                app.Value2 = "Month: February";
+                range.Value2 = "Month: February";
 
             }
             else if (Datum.Month == 3)
             {
-                app.Value2 = "Month: March";
+                range.Value2 = "Month: March";
             }
             else if (Datum.Month == 4)
             {
-                app.Value2 = "Month: April";
+                range.Value2 = "Month: April";
 
             }
             else if (Datum.Month == 5)
             {
-                app.Value2 = "Month: May";
+                range.Value2 = "Month: May";
 
 
             }
             else if (Datum.Month == 6)
             {
-                app.Value2 = "Month: June";
+                range.Value2 = "Month: June";
 
             }
             else if (Datum.Month == 7)
             {
-                app.Value2 = "Month: July";
+                range.Value2 = "Month: July";
 
             }
             else if (Datum.Month == 8)
             {
-                app.Value2 = "Month: August";
+                range.Value2 = "Month: August";
 
             }
             else if (Datum.Month == 9)
             {
-                app.Value2 = "Month: September";
+                range.Value2 = "Month: September";
 
             }
             else if (Datum.Month == 10)
             {
-                app.Value2 = "Month: October";
+                range.Value2 = "Month: October";
             }
             else if (Datum.Month == 11)
             {
-                app.Value2 = "Month: November";
+                range.Value2 = "Month: November";
             }
             else if (Datum.Month == 12)
             {
-                app.Value2 = "Month: December";
+                range.Value2 = "Month: December";
 
             }
             else
             {
-                app.Value2 = Datum.Month.ToString();
+                range.Value2 = Datum.Month.ToString();
             }
 
-            app.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Size = 12;
-            app.HorizontalAlignment = XlHAlign.xlHAlignLeft;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range.Font.Color = ColorTranslator.ToOle(Color.RoyalBlue);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Size = 12;
+            range.HorizontalAlignment = XlHAlign.xlHAlignLeft;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks), SYVELIO.Excel.ZellenName(1, spalteRandRechts)];
-            app.Merge(Type.Missing);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks), SYVELIO.Excel.ZellenName(1, spalteRandRechts)];
+            range.Merge(Type.Missing);
 
             // AutoFit runs after the headings are set, so the header text also counts towards the
             // widths; the minimum widths follow only after it.
-            app = worksheet.UsedRange;
-            app.Columns.AutoFit();
+            range = worksheet.UsedRange;
+            range.Columns.AutoFit();
 
             // Mindestbreiten der Spalten
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(17, spalteDauerVon), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteDauerVon)];
-            if (Convert.ToDouble(app.ColumnWidth) < 10)
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(17, spalteDauerVon), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteDauerVon)];
+            if (Convert.ToDouble(range.ColumnWidth) < 10)
             {
-                app.ColumnWidth = 10;
+                range.ColumnWidth = 10;
             }
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(17, spalteDauerBis), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteDauerBis)];
-            if (Convert.ToDouble(app.ColumnWidth) < 10)
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(17, spalteDauerBis), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteDauerBis)];
+            if (Convert.ToDouble(range.ColumnWidth) < 10)
             {
-                app.ColumnWidth = 10;
+                range.ColumnWidth = 10;
             }
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(17, spalteAnsprechpartner), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteAnsprechpartner)];
-            if (Convert.ToDouble(app.ColumnWidth) < 10)
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(17, spalteAnsprechpartner), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteAnsprechpartner)];
+            if (Convert.ToDouble(range.ColumnWidth) < 10)
             {
-                app.ColumnWidth = 20;
+                range.ColumnWidth = 20;
             }
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(17, spalteAnsprechpartnerTelefon), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteAnsprechpartnerTelefon)];
-            if (Convert.ToDouble(app.ColumnWidth) < 10)
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(17, spalteAnsprechpartnerTelefon), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteAnsprechpartnerTelefon)];
+            if (Convert.ToDouble(range.ColumnWidth) < 10)
             {
-                app.ColumnWidth = 15;
+                range.ColumnWidth = 15;
             }
 
             // Ampelsymbole in der Code-Spalte
@@ -931,11 +931,11 @@ namespace PrjObviro
             // before the code column plus half of the cell width minus half of its height, which
             // centres a square icon. Top starts below rows 1 to 8, the first data row at this
             // stage being row 9.
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(8, spalteCode - 1)];
-            ampelLinks = (float)Convert.ToDouble(app.Width);
-            ampelOben = (float)Convert.ToDouble(app.Height);
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(9, spalteCode), SYVELIO.Excel.ZellenName(9, spalteCode)];
-            ampelLinks = ampelLinks + ((float)Convert.ToDouble(app.Width) / 2f - (float)Convert.ToDouble(app.Height) / 2f);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(8, spalteCode - 1)];
+            ampelLinks = (float)Convert.ToDouble(range.Width);
+            ampelOben = (float)Convert.ToDouble(range.Height);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(9, spalteCode), SYVELIO.Excel.ZellenName(9, spalteCode)];
+            ampelLinks = ampelLinks + ((float)Convert.ToDouble(range.Width) / 2f - (float)Convert.ToDouble(range.Height) / 2f);
 
             // Code values are compared as the cell text, so only exact "1", "2" or "3" give an
             // icon; anything else, including an empty cell, gets none.
@@ -947,78 +947,78 @@ namespace PrjObviro
             // the icon stays aligned with its row even when rows are skipped.
             for (int i = 9; i <= worksheet.UsedRange.Rows.Count; i++)
             {
-                app = worksheet.Range[SYVELIO.Excel.ZellenName(i, spalteCode), SYVELIO.Excel.ZellenName(i, spalteCode)];
+                range = worksheet.Range[SYVELIO.Excel.ZellenName(i, spalteCode), SYVELIO.Excel.ZellenName(i, spalteCode)];
                 if (Zellentext(worksheet, i, spalteCode) == statusRot)
                 {
                     // Rows already shaded LightSteelBlue as new works get the shaded icon variant,
                     // so the icon background matches the highlight; this relies on the highlight
                     // being applied earlier and not overwritten since.
-                    if (Convert.ToInt32(app.Interior.Color) == Convert.ToInt32(ColorTranslator.ToOle(Color.LightSteelBlue)))
+                    if (Convert.ToInt32(range.Interior.Color) == Convert.ToInt32(ColorTranslator.ToOle(Color.LightSteelBlue)))
                     {
                         if (System.IO.File.Exists(AmpelRotSchattiertSymbolPfad))
                         {
                             // The icon is a square two points smaller than the row height and sits
                             // one point below the row top.
-                            worksheet.Shapes.AddPicture(AmpelRotSchattiertSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, ampelLinks, ampelOben + 1f, (float)Convert.ToDouble(app.Height) - 2f, (float)Convert.ToDouble(app.Height) - 2f);
+                            worksheet.Shapes.AddPicture(AmpelRotSchattiertSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, ampelLinks, ampelOben + 1f, (float)Convert.ToDouble(range.Height) - 2f, (float)Convert.ToDouble(range.Height) - 2f);
                         }
                     }
                     else if (System.IO.File.Exists(AmpelRotSymbolPfad))
                     {
-                        worksheet.Shapes.AddPicture(AmpelRotSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, ampelLinks, ampelOben + 1f, (float)Convert.ToDouble(app.Height) - 2f, (float)Convert.ToDouble(app.Height) - 2f);
+                        worksheet.Shapes.AddPicture(AmpelRotSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, ampelLinks, ampelOben + 1f, (float)Convert.ToDouble(range.Height) - 2f, (float)Convert.ToDouble(range.Height) - 2f);
                     }
                 }
                 else if (Zellentext(worksheet, i, spalteCode) == statusGelb)
                 {
-                    if (Convert.ToInt32(app.Interior.Color) == Convert.ToInt32(ColorTranslator.ToOle(Color.LightSteelBlue)))
+                    if (Convert.ToInt32(range.Interior.Color) == Convert.ToInt32(ColorTranslator.ToOle(Color.LightSteelBlue)))
                     {
                         if (System.IO.File.Exists(AmpelGelbSchattiertSymbolPfad))
                         {
-                            worksheet.Shapes.AddPicture(AmpelGelbSchattiertSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, ampelLinks, ampelOben + 1f, (float)Convert.ToDouble(app.Height) - 2f, (float)Convert.ToDouble(app.Height) - 2f);
+                            worksheet.Shapes.AddPicture(AmpelGelbSchattiertSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, ampelLinks, ampelOben + 1f, (float)Convert.ToDouble(range.Height) - 2f, (float)Convert.ToDouble(range.Height) - 2f);
                         }
                     }
                     else if (System.IO.File.Exists(AmpelGelbSymbolPfad))
                     {
-                        worksheet.Shapes.AddPicture(AmpelGelbSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, ampelLinks, ampelOben + 1f, (float)Convert.ToDouble(app.Height) - 2f, (float)Convert.ToDouble(app.Height) - 2f);
+                        worksheet.Shapes.AddPicture(AmpelGelbSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, ampelLinks, ampelOben + 1f, (float)Convert.ToDouble(range.Height) - 2f, (float)Convert.ToDouble(range.Height) - 2f);
                     }
                 }
                 else if (Zellentext(worksheet, i, spalteCode) == statusGruen)
                 {
-                    if (Convert.ToInt32(app.Interior.Color) == Convert.ToInt32(ColorTranslator.ToOle(Color.LightSteelBlue)))
+                    if (Convert.ToInt32(range.Interior.Color) == Convert.ToInt32(ColorTranslator.ToOle(Color.LightSteelBlue)))
                     {
                         if (System.IO.File.Exists(AmpelGruenSchattiertSymbolPfad))
                         {
-                            worksheet.Shapes.AddPicture(AmpelGruenSchattiertSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, ampelLinks, ampelOben + 1f, (float)Convert.ToDouble(app.Height) - 2f, (float)Convert.ToDouble(app.Height) - 2f);
+                            worksheet.Shapes.AddPicture(AmpelGruenSchattiertSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, ampelLinks, ampelOben + 1f, (float)Convert.ToDouble(range.Height) - 2f, (float)Convert.ToDouble(range.Height) - 2f);
                         }
                     }
                     else if (System.IO.File.Exists(AmpelGruenSymbolPfad))
                     {
-                        worksheet.Shapes.AddPicture(AmpelGruenSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, ampelLinks, ampelOben + 1f, (float)Convert.ToDouble(app.Height) - 2f, (float)Convert.ToDouble(app.Height) - 2f);
+                        worksheet.Shapes.AddPicture(AmpelGruenSymbolPfad, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, ampelLinks, ampelOben + 1f, (float)Convert.ToDouble(range.Height) - 2f, (float)Convert.ToDouble(range.Height) - 2f);
                     }
                 }
-                ampelOben = ampelOben + (float)Convert.ToDouble(app.Height);
+                ampelOben = ampelOben + (float)Convert.ToDouble(range.Height);
             }
 
             // Legende im Kopfbereich
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(1, spalteBaumassnahme)];
-            float legendeLinks = (float)Convert.ToDouble(app.Width);
-            float legendeOben = (float)Convert.ToDouble(app.Height);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(1, spalteBaumassnahme)];
+            float legendeLinks = (float)Convert.ToDouble(range.Width);
+            float legendeOben = (float)Convert.ToDouble(range.Height);
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteOrtsbezeichnung), SYVELIO.Excel.ZellenName(1, spalteOrtsbezeichnung)];
-            float legendeVersatz = (float)Convert.ToDouble(app.Width) / 2f;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteOrtsbezeichnung), SYVELIO.Excel.ZellenName(1, spalteOrtsbezeichnung)];
+            float legendeVersatz = (float)Convert.ToDouble(range.Width) / 2f;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteOrtsbezeichnung), SYVELIO.Excel.ZellenName(6, spalteOrtsbezeichnung)];
-            float legendeBildHoehe = (float)Convert.ToDouble(app.Height);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteOrtsbezeichnung), SYVELIO.Excel.ZellenName(6, spalteOrtsbezeichnung)];
+            float legendeBildHoehe = (float)Convert.ToDouble(range.Height);
             float legendeBildBreite = LegendeFaktor * legendeBildHoehe;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks), SYVELIO.Excel.ZellenName(1, spalteRandLinks)];
-            float logoLinks = (float)Convert.ToDouble(app.Width);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks), SYVELIO.Excel.ZellenName(1, spalteRandLinks)];
+            float logoLinks = (float)Convert.ToDouble(range.Width);
             float logoOben = 0f;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks + 1), SYVELIO.Excel.ZellenName(1, spalteRandRechts + 1)];
-            app.Merge(Type.Missing);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks + 1), SYVELIO.Excel.ZellenName(1, spalteRandRechts + 1)];
+            range.Merge(Type.Missing);
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteBaumassnahme), SYVELIO.Excel.ZellenName(1, spalteBaumassnahme)];
-            if (Convert.ToDouble(app.ColumnWidth) < 70)
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteBaumassnahme), SYVELIO.Excel.ZellenName(1, spalteBaumassnahme)];
+            if (Convert.ToDouble(range.ColumnWidth) < 70)
             {
                 legendeLinks += legendeVersatz;
             }
@@ -1029,7 +1029,7 @@ namespace PrjObviro
             }
 
             // Logo im Kopfbereich
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks + 1), SYVELIO.Excel.ZellenName(1, spalteRandRechts + 1)];
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks + 1), SYVELIO.Excel.ZellenName(1, spalteRandRechts + 1)];
             float logoRand = 0f;
 
             if (BreiteHoeheVerhaeltnisGewaehlt == 2)
@@ -1046,7 +1046,7 @@ namespace PrjObviro
             // Logo width spans the merged first row from the column after the left margin to one
             // past the right margin, minus a margin. With ratio choice 1 the margin is a fixed 1
             // point.
-            float logoBreiteGesamt = (float)Convert.ToDouble(app.Width) - logoRand;
+            float logoBreiteGesamt = (float)Convert.ToDouble(range.Width) - logoRand;
             float logoHoeheGesamt = 0f;
 
             if (BreiteHoeheVerhaeltnisGewaehlt == 2)
@@ -1079,16 +1079,16 @@ namespace PrjObviro
                 // afterwards no longer matches its earlier meaning.
                 for (int i = 1; i <= SpaltenAnfang; i++)
                 {
-                    app = worksheet.Rows[i];
-                    app.Insert(XlInsertShiftDirection.xlShiftDown);
+                    range = worksheet.Rows[i];
+                    range.Insert(XlInsertShiftDirection.xlShiftDown);
                 }
             }
             // Logo rows: the logo height is spread evenly over row 1 plus the inserted rows.
             // Example: 900 points gives two loops above, so three rows of 300 points each, keeping
             // every row under the 409-point row height limit of Excel.
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks + 1), SYVELIO.Excel.ZellenName(1 + SpaltenAnfang, spalteRandRechts)];
-            app.RowHeight = (logoHoeheGesamt / (SpaltenAnfang + 1));
-            app.Interior.Color = ColorTranslator.ToOle(Color.White);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, spalteRandLinks + 1), SYVELIO.Excel.ZellenName(1 + SpaltenAnfang, spalteRandRechts)];
+            range.RowHeight = (logoHoeheGesamt / (SpaltenAnfang + 1));
+            range.Interior.Color = ColorTranslator.ToOle(Color.White);
 
             if (BreiteHoeheVerhaeltnisGewaehlt == 2)
             {
@@ -1110,8 +1110,8 @@ namespace PrjObviro
             float fussLogoBreite = 0f;
             // The footer logo takes the width of two columns beyond the table, spalteRandRechts +
             // 5 and + 6, so it depends on the default width of those empty columns.
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count - 1, spalteRandRechts + 5), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteRandRechts + 6)];
-            fussLogoBreite = (float)Convert.ToDouble(app.Width);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count - 1, spalteRandRechts + 5), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteRandRechts + 6)];
+            fussLogoBreite = (float)Convert.ToDouble(range.Width);
 
             float overHoeheGesamt = 0f;
 
@@ -1121,18 +1121,18 @@ namespace PrjObviro
                 // the split-logo mode, where it sets the width of the extra column.
                 for (int i = 1; i <= spalteRandRechts; i++)
                 {
-                    app = worksheet.Range[SYVELIO.Excel.ZellenName(1, i), SYVELIO.Excel.ZellenName(1, i)];
+                    range = worksheet.Range[SYVELIO.Excel.ZellenName(1, i), SYVELIO.Excel.ZellenName(1, i)];
                     float hoeheAll = overHoeheGesamt;
-                    overHoeheGesamt = hoeheAll + (float)Convert.ToDouble(app.ColumnWidth);
+                    overHoeheGesamt = hoeheAll + (float)Convert.ToDouble(range.ColumnWidth);
                 }
             }
             else
             {
                 for (int i = 1; i <= (spalteRandRechts - 3); i++)
                 {
-                    app = worksheet.Range[SYVELIO.Excel.ZellenName(1, i), SYVELIO.Excel.ZellenName(1, i)];
+                    range = worksheet.Range[SYVELIO.Excel.ZellenName(1, i), SYVELIO.Excel.ZellenName(1, i)];
                     float hoeheAll = overHoeheGesamt;
-                    overHoeheGesamt = hoeheAll + (float)Convert.ToDouble(app.ColumnWidth);
+                    overHoeheGesamt = hoeheAll + (float)Convert.ToDouble(range.ColumnWidth);
                 }
             }
 
@@ -1140,8 +1140,8 @@ namespace PrjObviro
 
             if (BreiteHoeheVerhaeltnisGewaehlt == 2)
             {
-                app = worksheet.Columns[(spalteRandRechts + 1)];
-                app.ColumnWidth = breiteGesamt1;
+                range = worksheet.Columns[(spalteRandRechts + 1)];
+                range.ColumnWidth = breiteGesamt1;
             }
 
             // Logo in der Fußzeile
@@ -1157,160 +1157,160 @@ namespace PrjObviro
 
             // Four more rows are added at the top for the two title lines, pushing all content
             // down again; row 17 as the start of the data depends on this.
-            app = worksheet.Rows[1];
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
-            app.Insert(XlInsertShiftDirection.xlShiftDown);
+            range = worksheet.Rows[1];
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
+            range.Insert(XlInsertShiftDirection.xlShiftDown);
 
             // Titelbereich weiß
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(4, spalteRandRechts + 1)];
-            app.Interior.Color = ColorTranslator.ToOle(Color.White);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(4, spalteRandRechts + 1)];
+            range.Interior.Color = ColorTranslator.ToOle(Color.White);
 
             // Ueberschrift
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(2, 2), SYVELIO.Excel.ZellenName(2, 2)];
-            app.HorizontalAlignment = XlHAlign.xlHAlignLeft;
-            app.VerticalAlignment = XlVAlign.xlVAlignBottom;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(2, 2), SYVELIO.Excel.ZellenName(2, 2)];
+            range.HorizontalAlignment = XlHAlign.xlHAlignLeft;
+            range.VerticalAlignment = XlVAlign.xlVAlignBottom;
 
-            app.Value2 = "WIR BAUEN FUER SIE!";
-            app.Font.Color = ColorTranslator.ToOle(Color.DarkTurquoise);
-            app.Font.Bold = true;
-            app.Cells.Font.Name = "Verdana";
+            range.Value2 = "WIR BAUEN FUER SIE!";
+            range.Font.Color = ColorTranslator.ToOle(Color.DarkTurquoise);
+            range.Font.Bold = true;
+            range.Cells.Font.Name = "Verdana";
             // The second font name replaces the first; Verdana remains only if the named font is
             // not installed.
-            app.Cells.Font.Name = "Obviro";
+            range.Cells.Font.Name = "Obviro";
 
             // The size is fixed at 22, so the minimum check always takes the else branch.
             int ueberSchriftGroesse = 22;
 
             if (ueberSchriftGroesse < 22)
             {
-                app.Cells.Font.Size = 22;
+                range.Cells.Font.Size = 22;
             }
             else
             {
-                app.Cells.Font.Size = ueberSchriftGroesse;
+                range.Cells.Font.Size = ueberSchriftGroesse;
             }
 
             // Ueberschrift
             if (BreiteHoeheVerhaeltnisGewaehlt == 2)
             {
-                app = worksheet.Range[SYVELIO.Excel.ZellenName(2, 2), SYVELIO.Excel.ZellenName(2, spalteRandRechts)];
+                range = worksheet.Range[SYVELIO.Excel.ZellenName(2, 2), SYVELIO.Excel.ZellenName(2, spalteRandRechts)];
             }
             else
             {
-                app = worksheet.Range[SYVELIO.Excel.ZellenName(2, 2), SYVELIO.Excel.ZellenName(2, spalteRandRechts - 4)];
+                range = worksheet.Range[SYVELIO.Excel.ZellenName(2, 2), SYVELIO.Excel.ZellenName(2, spalteRandRechts - 4)];
             }
-            app.Merge(Type.Missing);
+            range.Merge(Type.Missing);
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(3, 2), SYVELIO.Excel.ZellenName(3, 2)];
-            app.HorizontalAlignment = XlHAlign.xlHAlignLeft;
-            app.VerticalAlignment = XlVAlign.xlVAlignBottom;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(3, 2), SYVELIO.Excel.ZellenName(3, 2)];
+            range.HorizontalAlignment = XlHAlign.xlHAlignLeft;
+            range.VerticalAlignment = XlVAlign.xlVAlignBottom;
 
-            app.Value2 = "WE ARE BUILDING FOR YOU!";
-            app.Font.Color = ColorTranslator.ToOle(Color.FromArgb(0, 176, 240));
-            app.Font.Bold = true;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Name = "Obviro";
+            range.Value2 = "WE ARE BUILDING FOR YOU!";
+            range.Font.Color = ColorTranslator.ToOle(Color.FromArgb(0, 176, 240));
+            range.Font.Bold = true;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Name = "Obviro";
             if (ueberSchriftGroesse < 22)
             {
-                app.Cells.Font.Size = 22;
+                range.Cells.Font.Size = 22;
             }
             else
             {
-                app.Cells.Font.Size = ueberSchriftGroesse;
+                range.Cells.Font.Size = ueberSchriftGroesse;
             }
 
             // Ueberschrift
             if (BreiteHoeheVerhaeltnisGewaehlt == 2)
             {
-                app = worksheet.Range[SYVELIO.Excel.ZellenName(3, 2), SYVELIO.Excel.ZellenName(3, spalteRandRechts)];
+                range = worksheet.Range[SYVELIO.Excel.ZellenName(3, 2), SYVELIO.Excel.ZellenName(3, spalteRandRechts)];
             }
             else
             {
-                app = worksheet.Range[SYVELIO.Excel.ZellenName(3, 2), SYVELIO.Excel.ZellenName(3, spalteRandRechts - 4)];
+                range = worksheet.Range[SYVELIO.Excel.ZellenName(3, 2), SYVELIO.Excel.ZellenName(3, spalteRandRechts - 4)];
             }
 
-            app.Merge(Type.Missing);
+            range.Merge(Type.Missing);
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteRandRechts + 1), SYVELIO.Excel.ZellenName(2, spalteRandRechts + 1)];
-            app.HorizontalAlignment = XlHAlign.xlHAlignRight;
-            app.VerticalAlignment = XlVAlign.xlVAlignBottom;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(2, spalteRandRechts + 1), SYVELIO.Excel.ZellenName(2, spalteRandRechts + 1)];
+            range.HorizontalAlignment = XlHAlign.xlHAlignRight;
+            range.VerticalAlignment = XlVAlign.xlVAlignBottom;
 
-            app.Value2 = "Uebersicht der Maßnahmen   ";
-            app.Font.Color = ColorTranslator.ToOle(Color.DarkTurquoise);
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Name = "Obviro";
+            range.Value2 = "Uebersicht der Maßnahmen   ";
+            range.Font.Color = ColorTranslator.ToOle(Color.DarkTurquoise);
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Name = "Obviro";
 
             int kurzScriptGroesse = 14;
 
             if (kurzScriptGroesse < 14)
             {
-                app.Cells.Font.Size = 14;
+                range.Cells.Font.Size = 14;
             }
             else
             {
-                app.Cells.Font.Size = kurzScriptGroesse;
+                range.Cells.Font.Size = kurzScriptGroesse;
             }
 
             // Kurzversion
             if (BreiteHoeheVerhaeltnisGewaehlt != 2)
             {
-                app = worksheet.Range[SYVELIO.Excel.ZellenName(2, (spalteRandRechts - 3)), SYVELIO.Excel.ZellenName(2, (spalteRandRechts + 1))];
-                app.Merge(Type.Missing);
+                range = worksheet.Range[SYVELIO.Excel.ZellenName(2, (spalteRandRechts - 3)), SYVELIO.Excel.ZellenName(2, (spalteRandRechts + 1))];
+                range.Merge(Type.Missing);
             }
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteRandRechts + 1), SYVELIO.Excel.ZellenName(3, spalteRandRechts + 1)];
-            app.HorizontalAlignment = XlHAlign.xlHAlignRight;
-            app.VerticalAlignment = XlVAlign.xlVAlignBottom;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(3, spalteRandRechts + 1), SYVELIO.Excel.ZellenName(3, spalteRandRechts + 1)];
+            range.HorizontalAlignment = XlHAlign.xlHAlignRight;
+            range.VerticalAlignment = XlVAlign.xlVAlignBottom;
 
-            app.Value2 = "Overview of projects   ";
-            app.Font.Color = ColorTranslator.ToOle(Color.FromArgb(0, 176, 240));
-            app.Font.Bold = false;
-            app.Cells.Font.Name = "Verdana";
-            app.Cells.Font.Name = "Obviro";
+            range.Value2 = "Overview of projects   ";
+            range.Font.Color = ColorTranslator.ToOle(Color.FromArgb(0, 176, 240));
+            range.Font.Bold = false;
+            range.Cells.Font.Name = "Verdana";
+            range.Cells.Font.Name = "Obviro";
 
             if (kurzScriptGroesse < 14)
             {
-                app.Cells.Font.Size = 14;
+                range.Cells.Font.Size = 14;
             }
             else
             {
-                app.Cells.Font.Size = kurzScriptGroesse;
+                range.Cells.Font.Size = kurzScriptGroesse;
             }
 
             // Setzen
             if (BreiteHoeheVerhaeltnisGewaehlt != 2)
             {
-                app = worksheet.Range[SYVELIO.Excel.ZellenName(3, (spalteRandRechts - 3)), SYVELIO.Excel.ZellenName(3, (spalteRandRechts + 1))];
-                app.Merge(Type.Missing);
+                range = worksheet.Range[SYVELIO.Excel.ZellenName(3, (spalteRandRechts - 3)), SYVELIO.Excel.ZellenName(3, (spalteRandRechts + 1))];
+                range.Merge(Type.Missing);
             }
 
             // The column past the right margin and one row below the used range are set to white
             // so that the outer frame encloses a white area.
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, (spalteRandRechts + 1)), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, (spalteRandRechts + 1))];
-            app.Interior.Color = ColorTranslator.ToOle(Color.White);
-            app = worksheet.Range[SYVELIO.Excel.ZellenName((worksheet.UsedRange.Rows.Count + 1), 1), SYVELIO.Excel.ZellenName((worksheet.UsedRange.Rows.Count + 1), (spalteRandRechts + 1))];
-            app.Interior.Color = ColorTranslator.ToOle(Color.White);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, (spalteRandRechts + 1)), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, (spalteRandRechts + 1))];
+            range.Interior.Color = ColorTranslator.ToOle(Color.White);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName((worksheet.UsedRange.Rows.Count + 1), 1), SYVELIO.Excel.ZellenName((worksheet.UsedRange.Rows.Count + 1), (spalteRandRechts + 1))];
+            range.Interior.Color = ColorTranslator.ToOle(Color.White);
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, (spalteRandRechts + 1))];
-            app.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThick, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
-            app.Borders[XlBordersIndex.xlEdgeBottom].Color = ColorTranslator.ToOle(Color.DarkTurquoise);
-            app.Borders[XlBordersIndex.xlEdgeLeft].Color = ColorTranslator.ToOle(Color.DarkTurquoise);
-            app.Borders[XlBordersIndex.xlEdgeRight].Color = ColorTranslator.ToOle(Color.DarkTurquoise);
-            app.Borders[XlBordersIndex.xlEdgeTop].Color = ColorTranslator.ToOle(Color.DarkTurquoise);
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, (spalteRandRechts + 1))];
+            range.BorderAround2(XlLineStyle.xlContinuous, XlBorderWeight.xlThick, XlColorIndex.xlColorIndexAutomatic, Type.Missing, Type.Missing);
+            range.Borders[XlBordersIndex.xlEdgeBottom].Color = ColorTranslator.ToOle(Color.DarkTurquoise);
+            range.Borders[XlBordersIndex.xlEdgeLeft].Color = ColorTranslator.ToOle(Color.DarkTurquoise);
+            range.Borders[XlBordersIndex.xlEdgeRight].Color = ColorTranslator.ToOle(Color.DarkTurquoise);
+            range.Borders[XlBordersIndex.xlEdgeTop].Color = ColorTranslator.ToOle(Color.DarkTurquoise);
 
             // Row 17 is where data rows start once every insert is done: two top rows, three
             // header rows, seven title rows and four heading rows above the original data.
             // Changing any insert count above moves this start row.
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(17, spalteDauerVon), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteDauerBis)];
-            app.NumberFormat = "DD.MM.YY";
-            app.HorizontalAlignment = XlHAlign.xlHAlignCenter;
-            app.VerticalAlignment = XlVAlign.xlVAlignCenter;
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(17, spalteDauerVon), SYVELIO.Excel.ZellenName(worksheet.UsedRange.Rows.Count, spalteDauerBis)];
+            range.NumberFormat = "DD.MM.YY";
+            range.HorizontalAlignment = XlHAlign.xlHAlignCenter;
+            range.VerticalAlignment = XlVAlign.xlVAlignCenter;
 
-            app = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(1, 1)];
-            app.Activate();
+            range = worksheet.Range[SYVELIO.Excel.ZellenName(1, 1), SYVELIO.Excel.ZellenName(1, 1)];
+            range.Activate();
 
             // Kopfzeile und Seitenzahl unten definieren
             if (!string.IsNullOrEmpty(KopfZeileText))
