@@ -39,8 +39,7 @@ namespace syneVo
 
 		private List<string> DBObjekte()
 		{
-			bool flag = this.m_Log != null;
-			if (flag)
+			if (this.m_Log != null)
 			{
 				this.m_Log.Eintrag(Log.Wichtigkeit.normal, "  START:\t  DB Objekte ermitteln");
 			}
@@ -49,8 +48,7 @@ namespace syneVo
 			{
 				DataRow dataRow = (DataRow)obj;
 				string text = dataRow["TABLE_NAME"].ToString();
-				bool flag2 = !string.IsNullOrWhiteSpace(text) && !list.Contains(text);
-				if (flag2)
+				if (!string.IsNullOrWhiteSpace(text) && !list.Contains(text))
 				{
 					list.Add(text);
 				}
@@ -59,14 +57,12 @@ namespace syneVo
 			{
 				DataRow dataRow2 = (DataRow)obj2;
 				string text2 = dataRow2["PROCEDURE_NAME"].ToString();
-				bool flag3 = !string.IsNullOrWhiteSpace(text2) && !list.Contains(text2);
-				if (flag3)
+				if (!string.IsNullOrWhiteSpace(text2) && !list.Contains(text2))
 				{
 					list.Add(text2);
 				}
 			}
-			bool flag4 = this.m_Log != null;
-			if (flag4)
+			if (this.m_Log != null)
 			{
 				this.m_Log.Eintrag(Log.Wichtigkeit.normal, "  ENDE: \t  DB Objekte ermitteln");
 			}
@@ -75,9 +71,8 @@ namespace syneVo
 
 		public bool RechtegruppeKopieren()
 		{
-			bool flag = this.m_FormHaupt.m_ModusAktuell != Modus.Schreiben;
 			bool result;
-			if (flag)
+			if (this.m_FormHaupt.m_ModusAktuell != Modus.Schreiben)
 			{
 				MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
 				result = true;
@@ -85,8 +80,7 @@ namespace syneVo
 			else
 			{
 				DataGridViewSelectedRowCollection selectedRows = this.m_FormHaupt.m_DataGrid.SelectedRows;
-				bool flag2 = selectedRows.Count != 1;
-				if (flag2)
+				if (selectedRows.Count != 1)
 				{
 					MeldungsFenster.Zeigen("Bitte wählen Sie genau einen Datensatz!");
 					result = false;
@@ -98,17 +92,15 @@ namespace syneVo
 					foreach (object obj in this.m_FormHaupt.m_DataGrid.Columns)
 					{
 						DataGridViewColumn dataGridViewColumn = (DataGridViewColumn)obj;
-						bool flag3 = dataGridViewColumn.HeaderText == feldInfo.Name || dataGridViewColumn.HeaderText == feldInfo.FeldAlias;
-						if (flag3)
+						if (dataGridViewColumn.HeaderText == feldInfo.Name || dataGridViewColumn.HeaderText == feldInfo.FeldAlias)
 						{
 							num = dataGridViewColumn.Index;
 							break;
 						}
 					}
-					bool flag4 = num == -1;
-					if (flag4)
+					if (num == -1)
 					{
-						MeldungsFenster.Zeigen(string.Format("kann Id Spalte nicht finden!", Array.Empty<object>()));
+						MeldungsFenster.Zeigen("kann Id Spalte nicht finden!");
 						result = false;
 					}
 					else
@@ -116,16 +108,14 @@ namespace syneVo
 						this.m_GruppenId = "{" + selectedRows[0].Cells[num].Value.ToString().ToUpper() + "}";
 						this.m_NeueId = this.HoleNeueId();
 						this.m_SQLs = new List<string>();
-						bool flag5 = !this.HoleGruppendaten();
-						if (flag5)
+						if (!this.HoleGruppendaten())
 						{
 							MeldungsFenster.Zeigen("Beim Ermitteln der Rechtegruppendaten ist ein Fehler aufgetreten!");
 							result = false;
 						}
 						else
 						{
-							bool flag6 = !this.HoleGruppennamen();
-							if (flag6)
+							if (!this.HoleGruppennamen())
 							{
 								MeldungsFenster.Zeigen("Beim Ermitteln der Rechtegruppennamen ist ein Fehler aufgetreten!");
 								result = false;
@@ -185,9 +175,8 @@ namespace syneVo
 
 		public bool RechtegruppeLoeschen()
 		{
-			bool flag = this.m_FormHaupt.m_ModusAktuell != Modus.Schreiben;
 			bool result;
-			if (flag)
+			if (this.m_FormHaupt.m_ModusAktuell != Modus.Schreiben)
 			{
 				MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
 				result = true;
@@ -195,16 +184,14 @@ namespace syneVo
 			else
 			{
 				DataGridViewSelectedRowCollection selectedRows = this.m_FormHaupt.m_DataGrid.SelectedRows;
-				bool flag2 = selectedRows.Count < 1;
-				if (flag2)
+				if (selectedRows.Count < 1)
 				{
 					MeldungsFenster.Zeigen("Bitte wählen Sie mindestens einen Datensatz!");
 					result = false;
 				}
 				else
 				{
-					bool flag3 = MessageBox.Show(string.Format("Möchten Sie die ausgewählten Datensätze wirklich löschen?", Array.Empty<object>()), "Rechtegruppen löschen", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No;
-					if (flag3)
+					if (MessageBox.Show("Möchten Sie die ausgewählten Datensätze wirklich löschen?", "Rechtegruppen löschen", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No)
 					{
 						result = false;
 					}
@@ -215,17 +202,15 @@ namespace syneVo
 						foreach (object obj in this.m_FormHaupt.m_DataGrid.Columns)
 						{
 							DataGridViewColumn dataGridViewColumn = (DataGridViewColumn)obj;
-							bool flag4 = dataGridViewColumn.HeaderText == feldInfo.Name || dataGridViewColumn.HeaderText == feldInfo.FeldAlias;
-							if (flag4)
+							if (dataGridViewColumn.HeaderText == feldInfo.Name || dataGridViewColumn.HeaderText == feldInfo.FeldAlias)
 							{
 								num = dataGridViewColumn.Index;
 								break;
 							}
 						}
-						bool flag5 = num == -1;
-						if (flag5)
+						if (num == -1)
 						{
-							MeldungsFenster.Zeigen(string.Format("kann Id Spalte nicht finden!", Array.Empty<object>()));
+							MeldungsFenster.Zeigen("kann Id Spalte nicht finden!");
 							result = false;
 						}
 						else
@@ -239,10 +224,9 @@ namespace syneVo
 								this.m_SQLs.Add(string.Format("DELETE FROM T_Rechte_Gruppen WHERE GruppenId = '{0}'", text));
 								this.m_SQLs.Add(string.Format("DELETE FROM T_Anmerkung_Gruppen_Zuweisung WHERE Ebene = 'Rechtegruppe' AND ObjektId = '{0}'", text));
 								this.m_SQLs.Add(string.Format("UPDATE T_Projekte_Benutzer SET GruppenId = NULL WHERE GruppenId = '{0}'", text));
-								bool flag6 = !this.SQLsAusfuehren();
-								if (flag6)
+								if (!this.SQLsAusfuehren())
 								{
-									MeldungsFenster.Zeigen(string.Format("Fehler beim Löschen einer Rechtegruppe!\r\nAlle Transaktionen zurückgesetzt.", Array.Empty<object>()));
+									MeldungsFenster.Zeigen("Fehler beim Löschen einer Rechtegruppe!\r\nAlle Transaktionen zurückgesetzt.");
 									result = false;
 									return result;
 								}
@@ -258,9 +242,8 @@ namespace syneVo
 
 		public bool NeuesBenutzerPasswort()
 		{
-			bool flag = this.m_FormHaupt.m_ModusAktuell != Modus.Schreiben;
 			bool result;
-			if (flag)
+			if (this.m_FormHaupt.m_ModusAktuell != Modus.Schreiben)
 			{
 				MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!");
 				result = true;
@@ -268,8 +251,7 @@ namespace syneVo
 			else
 			{
 				DataGridViewSelectedRowCollection selectedRows = this.m_FormHaupt.m_DataGrid.SelectedRows;
-				bool flag2 = selectedRows.Count != 1;
-				if (flag2)
+				if (selectedRows.Count != 1)
 				{
 					MeldungsFenster.Zeigen("Bitte wählen Sie genau einen Datensatz!");
 					result = false;
@@ -281,17 +263,15 @@ namespace syneVo
 					foreach (object obj in this.m_FormHaupt.m_DataGrid.Columns)
 					{
 						DataGridViewColumn dataGridViewColumn = (DataGridViewColumn)obj;
-						bool flag3 = dataGridViewColumn.HeaderText == feldInfo.Name || dataGridViewColumn.HeaderText == feldInfo.FeldAlias;
-						if (flag3)
+						if (dataGridViewColumn.HeaderText == feldInfo.Name || dataGridViewColumn.HeaderText == feldInfo.FeldAlias)
 						{
 							num = dataGridViewColumn.Index;
 							break;
 						}
 					}
-					bool flag4 = num == -1;
-					if (flag4)
+					if (num == -1)
 					{
-						MeldungsFenster.Zeigen(string.Format("kann Id Spalte nicht finden!", Array.Empty<object>()));
+						MeldungsFenster.Zeigen("kann Id Spalte nicht finden!");
 						result = false;
 					}
 					else
@@ -303,15 +283,14 @@ namespace syneVo
 						this.m_SQLs = new List<string>();
 						this.m_SQLs.Add(string.Format("UPDATE T_Benutzer SET PasswortTemp = '{0}' WHERE BenutzerId = '{1}'", text2.AlsTextFuerSql(), text));
 						this.m_SQLs.Add(string.Format("UPDATE T_Benutzer SET Passwort = '{0}' WHERE BenutzerId = '{1}'", text3.AlsTextFuerSql(), text));
-						bool flag5 = !this.SQLsAusfuehren();
-						if (flag5)
+						if (!this.SQLsAusfuehren())
 						{
-							MeldungsFenster.Zeigen(string.Format("Fehler beim Setzen des neuen Passwortes!\r\nAlle Transaktionen zurückgesetzt.", Array.Empty<object>()));
+							MeldungsFenster.Zeigen("Fehler beim Setzen des neuen Passwortes!\r\nAlle Transaktionen zurückgesetzt.");
 							result = false;
 						}
 						else
 						{
-							MeldungsFenster.Zeigen(string.Format("Neues Passwort gesetzt.\r\nBitte vom betreffenden Benutzer ändern lassen!", Array.Empty<object>()));
+							MeldungsFenster.Zeigen("Neues Passwort gesetzt.\r\nBitte vom betreffenden Benutzer ändern lassen!");
 							this.m_FormHaupt.cmTabelleNeuLaden(null, null);
 							result = true;
 						}
@@ -324,25 +303,22 @@ namespace syneVo
 		private bool HoleGruppendaten()
 		{
 			string text = string.Format("SELECT * FROM T_Rechte_Gruppen WHERE GruppenId = '{0}'", this.m_GruppenId);
-			bool flag = !this.m_FormHaupt.m_DB.SQLAbfrage(text);
 			bool result;
-			if (flag)
+			if (!this.m_FormHaupt.m_DB.SQLAbfrage(text))
 			{
 				this.m_FormHaupt.m_DB.Reader.Close();
 				result = false;
 			}
 			else
 			{
-				bool flag2 = !this.m_FormHaupt.m_DB.Reader.HasRows;
-				if (flag2)
+				if (!this.m_FormHaupt.m_DB.Reader.HasRows)
 				{
 					this.m_FormHaupt.m_DB.Reader.Close();
 					result = true;
 				}
 				else
 				{
-					bool flag3 = this.m_FormHaupt.m_DB.Reader.Read();
-					if (flag3)
+					if (this.m_FormHaupt.m_DB.Reader.Read())
 					{
 						string text2 = this.m_FormHaupt.m_DB.Reader["GruppenName"].ToString().Trim();
 						string text3 = this.m_FormHaupt.m_DB.Reader["Bemerkung"].ToString().Trim();
@@ -360,26 +336,23 @@ namespace syneVo
 		private string HoleNeueIdInt()
 		{
 			string text = "-1";
-			string text2 = string.Format("SELECT MAX(GruppenId) AS MaxId FROM T_Rechte_Gruppen", Array.Empty<object>());
-			bool flag = !this.m_FormHaupt.m_DB.SQLAbfrage(text2);
+			string text2 = "SELECT MAX(GruppenId) AS MaxId FROM T_Rechte_Gruppen";
 			string result;
-			if (flag)
+			if (!this.m_FormHaupt.m_DB.SQLAbfrage(text2))
 			{
 				this.m_FormHaupt.m_DB.Reader.Close();
 				result = text;
 			}
 			else
 			{
-				bool flag2 = !this.m_FormHaupt.m_DB.Reader.HasRows;
-				if (flag2)
+				if (!this.m_FormHaupt.m_DB.Reader.HasRows)
 				{
 					this.m_FormHaupt.m_DB.Reader.Close();
 					result = text;
 				}
 				else
 				{
-					bool flag3 = this.m_FormHaupt.m_DB.Reader.Read();
-					if (flag3)
+					if (this.m_FormHaupt.m_DB.Reader.Read())
 					{
 						string text3 = this.m_FormHaupt.m_DB.Reader["MaxId"].ToString().Trim();
 						long num = this.LongAusString(text3);
@@ -400,23 +373,20 @@ namespace syneVo
 
 		private bool HoleAnmerkungsgruppen()
 		{
-			bool flag = this.m_Gruppe == null;
 			bool result;
-			if (flag)
+			if (this.m_Gruppe == null)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag2 = this.m_SQLs == null;
-				if (flag2)
+				if (this.m_SQLs == null)
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag3 = this.m_AnmerkungsgruppenZuweisung != null;
-					if (flag3)
+					if (this.m_AnmerkungsgruppenZuweisung != null)
 					{
 						this.m_AnmerkungsgruppenZuweisung.Clear();
 					}
@@ -425,8 +395,7 @@ namespace syneVo
 						this.m_AnmerkungsgruppenZuweisung = new List<RechteVwg.AnmerkungsgruppenZuweisung>();
 					}
 					string text = string.Format("SELECT * FROM T_Anmerkung_Gruppen_Zuweisung WHERE Ebene = 'Rechtegruppe' AND ObjektId = '{0}'", this.m_GruppenId);
-					bool flag4 = !this.m_FormHaupt.m_DB.SQLAbfrage(text);
-					if (flag4)
+					if (!this.m_FormHaupt.m_DB.SQLAbfrage(text))
 					{
 						this.m_FormHaupt.m_DB.Reader.Close();
 						result = false;
@@ -457,23 +426,20 @@ namespace syneVo
 
 		private bool HoleGruppenrechte()
 		{
-			bool flag = this.m_Gruppe == null;
 			bool result;
-			if (flag)
+			if (this.m_Gruppe == null)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag2 = this.m_SQLs == null;
-				if (flag2)
+				if (this.m_SQLs == null)
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag3 = this.m_Rechte != null;
-					if (flag3)
+					if (this.m_Rechte != null)
 					{
 						this.m_Rechte.Clear();
 					}
@@ -482,8 +448,7 @@ namespace syneVo
 						this.m_Rechte = new List<RechteVwg.RechtegruppenRecht>();
 					}
 					string text = string.Format("SELECT * FROM T_Rechte_Gruppen_Rechte WHERE GruppenId = '{0}'", this.m_GruppenId);
-					bool flag4 = !this.m_FormHaupt.m_DB.SQLAbfrage(text);
-					if (flag4)
+					if (!this.m_FormHaupt.m_DB.SQLAbfrage(text))
 					{
 						this.m_FormHaupt.m_DB.Reader.Close();
 						result = false;
@@ -516,23 +481,20 @@ namespace syneVo
 
 		private bool HoleGruppennamen()
 		{
-			bool flag = this.m_Gruppe == null;
 			bool result;
-			if (flag)
+			if (this.m_Gruppe == null)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag2 = this.m_SQLs == null;
-				if (flag2)
+				if (this.m_SQLs == null)
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag3 = this.m_Gruppennamen != null;
-					if (flag3)
+					if (this.m_Gruppennamen != null)
 					{
 						this.m_Gruppennamen.Clear();
 					}
@@ -541,8 +503,7 @@ namespace syneVo
 						this.m_Gruppennamen = new List<string>();
 					}
 					string text = string.Format("SELECT GruppenName FROM T_Rechte_Gruppen WHERE ProjektId = '{0}'", this.m_Gruppe.m_ProjektId);
-					bool flag4 = !this.m_FormHaupt.m_DB.SQLAbfrage(text);
-					if (flag4)
+					if (!this.m_FormHaupt.m_DB.SQLAbfrage(text))
 					{
 						this.m_FormHaupt.m_DB.Reader.Close();
 						result = false;
@@ -573,26 +534,22 @@ namespace syneVo
 
 		private bool HoleAlleProjektIds(DBFactory DB)
 		{
-			bool flag = this.m_Log != null;
-			if (flag)
+			if (this.m_Log != null)
 			{
 				this.m_Log.Eintrag(Log.Wichtigkeit.normal, "  START:\t  Hole alle Projekt Ids");
 			}
-			bool flag2 = DB == null;
 			bool result;
-			if (flag2)
+			if (DB == null)
 			{
 				result = false;
 			}
 			else
 			{
 				this.m_AlleProjektIds = new List<string>();
-				string text = string.Format("SELECT ProjektId FROM T_Projekte", Array.Empty<object>());
-				bool flag3 = !DB.SQLAbfrage(text);
-				if (flag3)
+				string text = "SELECT ProjektId FROM T_Projekte";
+				if (!DB.SQLAbfrage(text))
 				{
-					bool flag4 = DB.Reader != null;
-					if (flag4)
+					if (DB.Reader != null)
 					{
 						DB.Reader.Close();
 					}
@@ -603,8 +560,7 @@ namespace syneVo
 					bool hasRows = DB.Reader.HasRows;
 					if (!hasRows)
 					{
-						bool flag5 = DB.Reader != null;
-						if (flag5)
+						if (DB.Reader != null)
 						{
 							DB.Reader.Close();
 						}
@@ -616,13 +572,11 @@ namespace syneVo
 						{
 							this.m_AlleProjektIds.Add(DB.Reader["ProjektId"].ToString().Trim());
 						}
-						bool flag6 = DB.Reader != null;
-						if (flag6)
+						if (DB.Reader != null)
 						{
 							DB.Reader.Close();
 						}
-						bool flag7 = this.m_Log != null;
-						if (flag7)
+						if (this.m_Log != null)
 						{
 							this.m_Log.Eintrag(Log.Wichtigkeit.normal, "  ENDE: \t  Hole alle Projekt Ids");
 						}
@@ -635,33 +589,29 @@ namespace syneVo
 
 		private bool HoleProjektName()
 		{
-			bool flag = string.IsNullOrEmpty(this.m_ProjektId);
 			bool result;
-			if (flag)
+			if (string.IsNullOrEmpty(this.m_ProjektId))
 			{
 				result = false;
 			}
 			else
 			{
 				string text = string.Format("SELECT ProjektName FROM T_Projekte WHERE ProjektId = '{0}'", "{" + this.m_ProjektId.ToUpper() + "}");
-				bool flag2 = !this.m_FormHaupt.m_DB.SQLAbfrage(text);
-				if (flag2)
+				if (!this.m_FormHaupt.m_DB.SQLAbfrage(text))
 				{
 					this.m_FormHaupt.m_DB.Reader.Close();
 					result = false;
 				}
 				else
 				{
-					bool flag3 = !this.m_FormHaupt.m_DB.Reader.HasRows;
-					if (flag3)
+					if (!this.m_FormHaupt.m_DB.Reader.HasRows)
 					{
 						this.m_FormHaupt.m_DB.Reader.Close();
 						result = true;
 					}
 					else
 					{
-						bool flag4 = this.m_FormHaupt.m_DB.Reader.Read();
-						if (flag4)
+						if (this.m_FormHaupt.m_DB.Reader.Read())
 						{
 							this.m_ProjektName = this.m_FormHaupt.m_DB.Reader["ProjektName"].ToString().Trim();
 						}
@@ -681,16 +631,14 @@ namespace syneVo
 
 		private bool ErzeugeGruppenSQL()
 		{
-			bool flag = this.m_Gruppe == null;
 			bool result;
-			if (flag)
+			if (this.m_Gruppe == null)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag2 = this.m_SQLs == null;
-				if (flag2)
+				if (this.m_SQLs == null)
 				{
 					result = false;
 				}
@@ -706,16 +654,14 @@ namespace syneVo
 
 		private bool ErzeugeRechteSQLs()
 		{
-			bool flag = this.m_Rechte == null;
 			bool result;
-			if (flag)
+			if (this.m_Rechte == null)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag2 = this.m_SQLs == null;
-				if (flag2)
+				if (this.m_SQLs == null)
 				{
 					result = false;
 				}
@@ -733,16 +679,14 @@ namespace syneVo
 
 		private bool ErzeugeAnmerkungsgruppenSQLs()
 		{
-			bool flag = this.m_AnmerkungsgruppenZuweisung == null;
 			bool result;
-			if (flag)
+			if (this.m_AnmerkungsgruppenZuweisung == null)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag2 = this.m_SQLs == null;
-				if (flag2)
+				if (this.m_SQLs == null)
 				{
 					result = false;
 				}
@@ -766,8 +710,7 @@ namespace syneVo
 				rng.GetBytes(zufall);
 			}
 			string text = BitConverter.ToString(zufall).Replace("-", "").ToLowerInvariant();
-			bool flag = text.Length > 8;
-			if (flag)
+			if (text.Length > 8)
 			{
 				text = text.Substring(0, 8);
 			}
@@ -784,9 +727,8 @@ namespace syneVo
 		public bool SachdatenSichtenAnlegen()
 		{
 			DataGridViewSelectedRowCollection selectedRows = this.m_FormHaupt.m_DataGrid.SelectedRows;
-			bool flag = selectedRows.Count != 1;
 			bool result;
-			if (flag)
+			if (selectedRows.Count != 1)
 			{
 				MeldungsFenster.Zeigen("Bitte wählen Sie genau einen Datensatz!");
 				result = false;
@@ -798,17 +740,15 @@ namespace syneVo
 				foreach (object obj in this.m_FormHaupt.m_DataGrid.Columns)
 				{
 					DataGridViewColumn dataGridViewColumn = (DataGridViewColumn)obj;
-					bool flag2 = dataGridViewColumn.HeaderText == feldInfo.Name || dataGridViewColumn.HeaderText == feldInfo.FeldAlias;
-					if (flag2)
+					if (dataGridViewColumn.HeaderText == feldInfo.Name || dataGridViewColumn.HeaderText == feldInfo.FeldAlias)
 					{
 						num = dataGridViewColumn.Index;
 						break;
 					}
 				}
-				bool flag3 = num == -1;
-				if (flag3)
+				if (num == -1)
 				{
-					MeldungsFenster.Zeigen(string.Format("kann Id Spalte nicht finden!", Array.Empty<object>()));
+					MeldungsFenster.Zeigen("kann Id Spalte nicht finden!");
 					result = false;
 				}
 				else
@@ -821,8 +761,7 @@ namespace syneVo
 					openFileDialog.Multiselect = false;
 					openFileDialog.Title = "Wählen Sie die cvUDV.mdb des Projekts";
 					openFileDialog.Filter = "cvUDV (cvUDV.mdb)|cvUDV.mdb";
-					bool flag4 = openFileDialog.ShowDialog() == DialogResult.OK;
-					if (flag4)
+					if (openFileDialog.ShowDialog() == DialogResult.OK)
 					{
 						text = openFileDialog.FileName;
 					}
@@ -831,10 +770,9 @@ namespace syneVo
 						result = false;
 						return result;
 					}
-					bool flag5 = false;
+					bool fgVerschluesselt = false;
 					DB db = new DB();
-					bool flag6 = !this.MDBVerbinden(text, ref db, ref flag5);
-					if (flag6)
+					if (!this.MDBVerbinden(text, ref db, ref fgVerschluesselt))
 					{
 						MeldungsFenster.Zeigen("Verbindung zur Datenbank nicht möglich!");
 						result = false;
@@ -842,57 +780,49 @@ namespace syneVo
 					else
 					{
 						db.Schliessen();
-						bool flag7 = !this.SachdatenTabellenViewErstellen(text, this.m_DB, flag5);
-						if (flag7)
+						if (!this.SachdatenTabellenViewErstellen(text, this.m_DB, fgVerschluesselt))
 						{
 							MeldungsFenster.Zeigen("Fehler beim Erstellen der Sicht!");
 							result = false;
 						}
 						else
 						{
-							bool flag8 = this.m_Log != null;
-							if (flag8)
+							if (this.m_Log != null)
 							{
-								this.m_Log.Eintrag(Log.Wichtigkeit.normal, string.Format("        \t  Sachdatentabellen View erstellen erfolgreich.", Array.Empty<object>()));
+								this.m_Log.Eintrag(Log.Wichtigkeit.normal, "        \t  Sachdatentabellen View erstellen erfolgreich.");
 							}
-							bool flag9 = !this.SachdatenTabellenProzedurNeuErstellen(this.m_DB);
-							if (flag9)
+							if (!this.SachdatenTabellenProzedurNeuErstellen(this.m_DB))
 							{
 								MeldungsFenster.Zeigen("Fehler beim Erstellen der Prozedur!");
 								result = false;
 							}
 							else
 							{
-								bool flag10 = this.m_Log != null;
-								if (flag10)
+								if (this.m_Log != null)
 								{
-									this.m_Log.Eintrag(Log.Wichtigkeit.normal, string.Format("        \t  Sachdatentabellen Prozedur erstellen erfolgreich.", Array.Empty<object>()));
+									this.m_Log.Eintrag(Log.Wichtigkeit.normal, "        \t  Sachdatentabellen Prozedur erstellen erfolgreich.");
 								}
-								bool flag11 = !this.SachdatenFeldgruppenViewErstellen(text, this.m_DB, flag5);
-								if (flag11)
+								if (!this.SachdatenFeldgruppenViewErstellen(text, this.m_DB, fgVerschluesselt))
 								{
 									MeldungsFenster.Zeigen("Fehler beim Erstellen der Sicht!");
 									result = false;
 								}
 								else
 								{
-									bool flag12 = this.m_Log != null;
-									if (flag12)
+									if (this.m_Log != null)
 									{
-										this.m_Log.Eintrag(Log.Wichtigkeit.normal, string.Format("        \t  Sachdatenfeldgruppen View erstellen erfolgreich.", Array.Empty<object>()));
+										this.m_Log.Eintrag(Log.Wichtigkeit.normal, "        \t  Sachdatenfeldgruppen View erstellen erfolgreich.");
 									}
-									bool flag13 = !this.SachdatenFeldgruppenProzedurNeuErstellen(this.m_DB);
-									if (flag13)
+									if (!this.SachdatenFeldgruppenProzedurNeuErstellen(this.m_DB))
 									{
 										MeldungsFenster.Zeigen("Fehler beim Erstellen der Prozedur!");
 										result = false;
 									}
 									else
 									{
-										bool flag14 = this.m_Log != null;
-										if (flag14)
+										if (this.m_Log != null)
 										{
-											this.m_Log.Eintrag(Log.Wichtigkeit.normal, string.Format("        \t  Sachdatenfeldgruppen Prozedur erstellen erfolgreich.", Array.Empty<object>()));
+											this.m_Log.Eintrag(Log.Wichtigkeit.normal, "        \t  Sachdatenfeldgruppen Prozedur erstellen erfolgreich.");
 										}
 										this.m_FormHaupt.cmTabelleNeuLaden(null, null);
 										MeldungsFenster.Zeigen("cvUDV.mdb erfolgreich eingebunden!");
