@@ -413,7 +413,7 @@ namespace MelreLix
                     {
                         if (this.m_Log != null)
                         {
-                            this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Warnung, string.Format("      \t   Die Spaltenkonfiguration ist fehlerhaft! Der Spaltenname in Excel kann nicht leer sein! Bitte prüfen Sie die Spalten-Parameter!", new object[0]));
+                            this.m_Log.Eintrag(SYVELIO.Log.Wichtigkeit.Warnung, "      \t   Die Spaltenkonfiguration ist fehlerhaft! Der Spaltenname in Excel kann nicht leer sein! Bitte prüfen Sie die Spalten-Parameter!");
                         }
                         this.m_FormHaupt.m_DBPara.Reader.Close();
                         return false;
