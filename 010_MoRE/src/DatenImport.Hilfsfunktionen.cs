@@ -695,7 +695,7 @@ WHERE
                   this.EinDol.Ueb(this.EinKontext, "Jahr")
                 ][i];
 
-              // Jahr kann ausnahmsweise auch als Datum formatiert sein (siehe ID #36960)
+              // Jahr kann ausnahmsweise auch als Datum formatiert sein
               if (Regex.IsMatch(anZeitpunkt, @"(\d\d\.){2}\d{4}", RegexOptions.Compiled))
               {
                 // 31.12.2016
