@@ -47,19 +47,19 @@ namespace syneVo
 			foreach (object obj in this.m_DB.Verbindung.GetSchema("TABLES").Rows)
 			{
 				DataRow dataRow = (DataRow)obj;
-				string text = dataRow["TABLE_NAME"].ToString();
-				if (!string.IsNullOrWhiteSpace(text) && !list.Contains(text))
+				string tabellenName = dataRow["TABLE_NAME"].ToString();
+				if (!string.IsNullOrWhiteSpace(tabellenName) && !list.Contains(tabellenName))
 				{
-					list.Add(text);
+					list.Add(tabellenName);
 				}
 			}
 			foreach (object obj2 in this.m_DB.Verbindung.GetSchema("PROCEDURES").Rows)
 			{
 				DataRow dataRow2 = (DataRow)obj2;
-				string text2 = dataRow2["PROCEDURE_NAME"].ToString();
-				if (!string.IsNullOrWhiteSpace(text2) && !list.Contains(text2))
+				string prozedurName = dataRow2["PROCEDURE_NAME"].ToString();
+				if (!string.IsNullOrWhiteSpace(prozedurName) && !list.Contains(prozedurName))
 				{
-					list.Add(text2);
+					list.Add(prozedurName);
 				}
 			}
 			if (this.m_Log != null)
@@ -122,12 +122,12 @@ namespace syneVo
 							}
 							else
 							{
-								int num2 = 0;
-								int num3 = 0;
-								int num4 = 20;
-								int num5 = 20;
-								int num6 = 5;
-								int num7 = 5;
+								int breite = 0;
+								int hoehe = 0;
+								int randLinks = 20;
+								int randOben = 20;
+								int abstandX = 5;
+								int abstandY = 5;
 								int width = 305;
 								this.m_frmName = new Form();
 								this.m_frmName.Name = "FormRechtegruppeKopieren";
@@ -139,31 +139,31 @@ namespace syneVo
 								this.m_frmName.Show();
 								this.m_lblName = new Label();
 								this.m_lblName.Text = "Gruppenname:";
-								this.m_lblName.Location = new Point(num4, num5);
+								this.m_lblName.Location = new Point(randLinks, randOben);
 								this.m_frmName.Controls.Add(this.m_lblName);
 								this.m_tbName = new TextBox();
 								this.m_tbName.TextChanged += this.tbName_TextChanged;
 								this.m_tbName.MaxLength = 255;
 								this.m_tbName.Width = width;
 								this.m_tbName.BackColor = Color.Red;
-								this.m_tbName.Location = new Point(num4, this.m_lblName.Location.Y + this.m_lblName.Height + num7);
+								this.m_tbName.Location = new Point(randLinks, this.m_lblName.Location.Y + this.m_lblName.Height + abstandY);
 								this.m_frmName.Controls.Add(this.m_tbName);
 								this.m_btnAbbrechen = new Button();
 								this.m_btnAbbrechen.Text = "Abbrechen";
 								this.m_btnAbbrechen.Click += this.btnAbbrechen_Click;
 								this.m_btnAbbrechen.Width = (width - 5) / 2;
-								this.m_btnAbbrechen.Location = new Point(num4, this.m_tbName.Location.Y + this.m_tbName.Height + num7);
+								this.m_btnAbbrechen.Location = new Point(randLinks, this.m_tbName.Location.Y + this.m_tbName.Height + abstandY);
 								this.m_frmName.Controls.Add(this.m_btnAbbrechen);
 								this.m_btnOK = new Button();
 								this.m_btnOK.Text = "OK";
 								this.m_btnOK.Click += this.btnOK_Click;
 								this.m_btnOK.Width = (width - 5) / 2;
-								this.m_btnOK.Location = new Point(this.m_btnAbbrechen.Location.X + this.m_btnAbbrechen.Width + num6, this.m_btnAbbrechen.Location.Y);
+								this.m_btnOK.Location = new Point(this.m_btnAbbrechen.Location.X + this.m_btnAbbrechen.Width + abstandX, this.m_btnAbbrechen.Location.Y);
 								this.m_btnOK.Enabled = false;
 								this.m_frmName.Controls.Add(this.m_btnOK);
-								num2 = num4 + this.m_tbName.Width + num4;
-								num3 = num5 + this.m_lblName.Height + num7 + this.m_tbName.Height + num7 + this.m_btnAbbrechen.Height + num5;
-								this.m_frmName.ClientSize = new Size(num2, num3);
+								breite = randLinks + this.m_tbName.Width + randLinks;
+								hoehe = randOben + this.m_lblName.Height + abstandY + this.m_tbName.Height + abstandY + this.m_btnAbbrechen.Height + randOben;
+								this.m_frmName.ClientSize = new Size(breite, hoehe);
 								result = true;
 							}
 						}
@@ -320,10 +320,10 @@ namespace syneVo
 				{
 					if (this.m_FormHaupt.m_DB.Reader.Read())
 					{
-						string text2 = this.m_FormHaupt.m_DB.Reader["GruppenName"].ToString().Trim();
-						string text3 = this.m_FormHaupt.m_DB.Reader["Bemerkung"].ToString().Trim();
-						string text4 = this.m_FormHaupt.m_DB.Reader["ProjektId"].ToString().Trim();
-						RechteVwg.Rechtegruppe gruppe = new RechteVwg.Rechtegruppe(this.m_GruppenId, text2, text3, text4);
+						string gruppenName = this.m_FormHaupt.m_DB.Reader["GruppenName"].ToString().Trim();
+						string bemerkung = this.m_FormHaupt.m_DB.Reader["Bemerkung"].ToString().Trim();
+						string projektId = this.m_FormHaupt.m_DB.Reader["ProjektId"].ToString().Trim();
+						RechteVwg.Rechtegruppe gruppe = new RechteVwg.Rechtegruppe(this.m_GruppenId, gruppenName, bemerkung, projektId);
 						this.m_Gruppe = gruppe;
 					}
 					this.m_FormHaupt.m_DB.Reader.Close();
@@ -336,9 +336,9 @@ namespace syneVo
 		private string HoleNeueIdInt()
 		{
 			string text = "-1";
-			string text2 = "SELECT MAX(GruppenId) AS MaxId FROM T_Rechte_Gruppen";
+			string sql = "SELECT MAX(GruppenId) AS MaxId FROM T_Rechte_Gruppen";
 			string result;
-			if (!this.m_FormHaupt.m_DB.SQLAbfrage(text2))
+			if (!this.m_FormHaupt.m_DB.SQLAbfrage(sql))
 			{
 				this.m_FormHaupt.m_DB.Reader.Close();
 				result = text;
@@ -354,8 +354,8 @@ namespace syneVo
 				{
 					if (this.m_FormHaupt.m_DB.Reader.Read())
 					{
-						string text3 = this.m_FormHaupt.m_DB.Reader["MaxId"].ToString().Trim();
-						long num = this.LongAusString(text3);
+						string maxId = this.m_FormHaupt.m_DB.Reader["MaxId"].ToString().Trim();
+						long num = this.LongAusString(maxId);
 						num += 1L;
 						text = num.ToString();
 					}
@@ -412,8 +412,8 @@ namespace syneVo
 						{
 							while (this.m_FormHaupt.m_DB.Reader.Read())
 							{
-								string text2 = this.m_FormHaupt.m_DB.Reader["GruppenId"].ToString().Trim();
-								this.m_AnmerkungsgruppenZuweisung.Add(new RechteVwg.AnmerkungsgruppenZuweisung(text2, this.m_GruppenId));
+								string gruppenId = this.m_FormHaupt.m_DB.Reader["GruppenId"].ToString().Trim();
+								this.m_AnmerkungsgruppenZuweisung.Add(new RechteVwg.AnmerkungsgruppenZuweisung(gruppenId, this.m_GruppenId));
 							}
 							this.m_FormHaupt.m_DB.Reader.Close();
 							result = true;
@@ -465,10 +465,10 @@ namespace syneVo
 						{
 							while (this.m_FormHaupt.m_DB.Reader.Read())
 							{
-								string text2 = this.m_FormHaupt.m_DB.Reader["RechteArt"].ToString().Trim();
-								string text3 = this.m_FormHaupt.m_DB.Reader["RechteId"].ToString().Trim();
-								string text4 = this.m_FormHaupt.m_DB.Reader["Wert"].ToString().Trim();
-								this.m_Rechte.Add(new RechteVwg.RechtegruppenRecht(this.m_GruppenId, text2, text3, text4));
+								string rechteArt = this.m_FormHaupt.m_DB.Reader["RechteArt"].ToString().Trim();
+								string rechteId = this.m_FormHaupt.m_DB.Reader["RechteId"].ToString().Trim();
+								string wert = this.m_FormHaupt.m_DB.Reader["Wert"].ToString().Trim();
+								this.m_Rechte.Add(new RechteVwg.RechtegruppenRecht(this.m_GruppenId, rechteArt, rechteId, wert));
 							}
 							this.m_FormHaupt.m_DB.Reader.Close();
 							result = true;
