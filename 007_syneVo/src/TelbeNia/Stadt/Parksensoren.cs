@@ -136,30 +136,30 @@ namespace TelbeNia.Stadt
 					// Laenge first; swapping these assignments changes every projected point.
 					parksenorenInfo.WGS84_Breite = Convert.ToDouble(dBFactory.Reader[2]);
 					parksenorenInfo.WGS84_Laenge = Convert.ToDouble(dBFactory.Reader[3]);
-					double[] array = new double[1]
+					double[] laengen = new double[1]
 					{
 						parksenorenInfo.WGS84_Laenge
 					};
-					double[] array2 = new double[1]
+					double[] breiten = new double[1]
 					{
 						parksenorenInfo.WGS84_Breite
 					};
-					double[] array3 = new double[array.Length];
+					double[] hoehen = new double[laengen.Length];
 					// ReprojectPoints expects interleaved x,y pairs, so a single point becomes
 					// {Laenge, Breite}.
-					double[] array4 = new double[2 * array.Length];
+					double[] punkte = new double[2 * laengen.Length];
 					int num = 0;
-					for (int i = 0; i <= array.Length - 1; i++)
+					for (int i = 0; i <= laengen.Length - 1; i++)
 					{
-						array4[num] = array[i];
-						array4[num + 1] = array2[i];
-						array3[i] = 0.0;
+						punkte[num] = laengen[i];
+						punkte[num + 1] = breiten[i];
+						hoehen[i] = 0.0;
 						num += 2;
 					}
-					Reproject.ReprojectPoints(array4, array3, proj, proj2, 0, array.Length);
+					Reproject.ReprojectPoints(punkte, hoehen, proj, proj2, 0, laengen.Length);
 					// Adds the zone prefix to the easting, e.g. 500000.0 becomes 32500000.0.
-					parksenorenInfo.UTM_Ost = 32000000.0 + array4[0];
-					parksenorenInfo.UTM_Nord = array4[1];
+					parksenorenInfo.UTM_Ost = 32000000.0 + punkte[0];
+					parksenorenInfo.UTM_Nord = punkte[1];
 					try
 					{
 						m_CmdInsert.Parameters["id"].Value = parksenorenInfo.Id;
