@@ -1402,8 +1402,9 @@ namespace SYVELIO
                 if (this._orcl.Abfragen["temporär"].Rows.Count > 0)
                 {
                     Ergebnis = this._orcl.Abfragen["temporär"].Rows[0][0].ToString();
-                    this._orcl.Abfragen.Remove("temporär");
                 }
+                this._orcl.Abfragen.Remove("temporär");
+                this._orcl.AbfragenDict.Remove("temporär");
                 return Ergebnis;
             }
             #endregion

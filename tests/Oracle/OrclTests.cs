@@ -164,6 +164,27 @@ namespace Tests.Oracle
             Assert.Equal(new[] { "9", "10" }, faecher);
         }
 
+        /// <summary>Einzelwert und Referenzfeld fragen unter festem Namen ab: ein zweiter Aufruf liefert seinen eigenen Wert.</summary>
+        [Fact]
+        public void EinzelwertUndReferenzfeldZweimal()
+        {
+            Datenbankfunktionen.Orcl orcl = NeueOrcl();
+            Assert.True(orcl.ScripteAusführen(new List<string>
+            {
+                "INSERT INTO T_EMAIL_CLIENT (ID, NAME) VALUES (1, 'Eingang')",
+                "INSERT INTO T_EMAIL_CLIENT (ID, NAME) VALUES (2, 'Ausgang')"
+            }));
+
+            Datenbankfunktionen.OracleFeld feld = new Datenbankfunktionen.OracleFeld("NAME", false, orcl);
+            Assert.Equal("", feld.dbHoleGenau1FeldwertAusOracle("SELECT NAME FROM T_EMAIL_CLIENT WHERE ID = 3"));
+            Assert.Equal("Eingang", feld.dbHoleGenau1FeldwertAusOracle("SELECT NAME FROM T_EMAIL_CLIENT WHERE ID = 1"));
+            Assert.Equal("Ausgang", feld.dbHoleGenau1FeldwertAusOracle("SELECT NAME FROM T_EMAIL_CLIENT WHERE ID = 2"));
+
+            string refSql = "SELECT ID AS SCHLUESSEL, NAME AS WERT FROM T_EMAIL_CLIENT";
+            Assert.Equal("Eingang", orcl.dbLöseReferenzFeldAuf("Clients", refSql, "ART", "1", orcl, null, null));
+            Assert.Equal("Ausgang", orcl.dbLöseReferenzFeldAuf("Clients", refSql, "ART", "2", orcl, null, null));
+        }
+
         [Fact]
         public void MVsAktualisierenRuftProzedurAuf()
         {
