@@ -279,6 +279,11 @@ namespace SYVELIO
                         _ausstatus.Append("FEHLER\r\ndbHoleReferenzFeldWertAusOracle_NEU\r\nReferenzfeld konnte nicht dereferenziert werden!!\nTabelle: " + NameAbfrage + "\nSpalte: " + OracleFeldName + "\n" + RefSQL + "\n" + eee);
                         return null;
                     }
+                    finally
+                    {
+                        orcl._abfragen.Remove(NameAbfrage + " > Referenzfeld: " + OracleFeldName);
+                        orcl._abfragenalsdict.Remove(NameAbfrage + " > Referenzfeld: " + OracleFeldName);
+                    }
                 }
                 return wert;
             }
