@@ -12,7 +12,7 @@ namespace SYVELIO
     using System.Data;
 
 
-    public class OpenXML_ExcelDatei : Protokollierung
+    public class OpenXML_ExcelDatei : Protokollierung, IDisposable
     {
         public Protokollierung Proto = new Protokollierung();
 
@@ -25,6 +25,8 @@ namespace SYVELIO
                 return _exceldateiinfo;
             }
         }
+
+        SpreadsheetDocument _spreadsheetdocument;
 
         WorkbookPart _workbookPart { get; set; }
 
@@ -97,15 +99,20 @@ namespace SYVELIO
 
             try
             {
-                // The document is opened for writing and never closed here, so the file stays
-                // locked while this object is in use.
-                SpreadsheetDocument spreadsheetDocument = SpreadsheetDocument.Open(ExceldateiInfo.FullName, true);
-                _workbookPart = spreadsheetDocument.WorkbookPart;
+                // The document is opened for writing and stays open, with the file locked, until
+                // Dispose writes the changes into the file and closes it.
+                _spreadsheetdocument = SpreadsheetDocument.Open(ExceldateiInfo.FullName, true);
+                _workbookPart = _spreadsheetdocument.WorkbookPart;
             }
             catch(Exception ex)
             {
                 MeldungsFenster.Zeigen("Excel-Application konnte nicht erstellt werden!\r\n" + ex);
             }
+        }
+
+        public void Dispose()
+        {
+            _spreadsheetdocument?.Dispose();
         }
 
         public bool GoTo_Worksheet(string Arbeitsblattname)

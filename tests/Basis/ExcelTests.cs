@@ -79,6 +79,35 @@ namespace Tests.Basis
             }
         }
 
+        /// <summary>Nachformatierung einer xlsx über OpenXML_ExcelDatei: die Überschrift steht danach in der Datei.</summary>
+        [Fact]
+        public void OpenXmlUeberschriftLandetInDatei()
+        {
+            string pfad = Path.Combine(Path.GetTempPath(), "openxml_" + Guid.NewGuid().ToString("N") + ".xlsx");
+            try
+            {
+                using (var mappe = new ClosedXML.Excel.XLWorkbook())
+                {
+                    mappe.AddWorksheet(Tabelle(), "Messungen");
+                    mappe.SaveAs(pfad);
+                }
+                using (var datei = new OpenXML_ExcelDatei(new FileInfo(pfad)))
+                {
+                    Assert.True(datei.GoTo_Worksheet("Messungen"));
+                    Assert.True(datei.Insert_Header("Messungen im März"));
+                }
+                using (var mappe = new ClosedXML.Excel.XLWorkbook(pfad))
+                {
+                    Assert.Equal("Messungen im März", mappe.Worksheet("Messungen").Cell(1, 1).GetString());
+                    Assert.Equal("Süd", mappe.Worksheet("Messungen").Cell(4, 1).GetString());
+                }
+            }
+            finally
+            {
+                File.Delete(pfad);
+            }
+        }
+
         /// <summary>Betrag als Text mit Komma unter deutscher Kultur wird zum Euro-Text desselben Betrags.</summary>
         [Fact]
         public void EuroTextAusKommazahlUnterDeutscherKultur()

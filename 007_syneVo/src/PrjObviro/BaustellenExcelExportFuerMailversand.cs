@@ -206,7 +206,7 @@ namespace PrjObviro
         // ==============================================================================
         private bool _nachformatierungExcelDatei()
         {
-            SYVELIO.OpenXML_ExcelDatei excelDatei = new OpenXML_ExcelDatei(new FileInfo(_dateinameundpfad_final));
+            using SYVELIO.OpenXML_ExcelDatei excelDatei = new OpenXML_ExcelDatei(new FileInfo(_dateinameundpfad_final));
 
             // Fails if no sheet carries the title, which ties this lookup to EinTabellenBlattName
             // set during export.
