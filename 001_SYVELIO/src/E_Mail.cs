@@ -973,15 +973,15 @@ namespace SYVELIO
                         Console.WriteLine("SmtpClient > host, port: " + _smtpclient.Host + ", " + _smtpclient.Port);
                         if (Allgemein.SindWirBeiSYVELIO())
                         {
-                            // SSL is used only when SindWirBeiSYVELIO is true. TLS 1.2 is set in
-                            // both cases. ServicePointManager applies to the whole process, not
-                            // just this client.
+                            // SSL and TLS 1.2 are set in both cases, so the login name and password
+                            // never go to the server in plain text. ServicePointManager applies to
+                            // the whole process, not just this client.
                             _smtpclient.EnableSsl = true;
                             System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                         }
                         else
                         {
-                            _smtpclient.EnableSsl = false;
+                            _smtpclient.EnableSsl = true;
                             System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                         }
                     }

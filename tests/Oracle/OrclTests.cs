@@ -185,6 +185,25 @@ namespace Tests.Oracle
             Assert.Equal("Ausgang", orcl.dbLöseReferenzFeldAuf("Clients", refSql, "ART", "2", orcl, null, null));
         }
 
+        /// <summary>Zugangsdaten des Mailausgangs beim Kunden aus T_EMAIL_CLIENT: der SMTP-Client meldet sich über SSL an.</summary>
+        [Fact]
+        public void MailausgangBeimKundenMitSsl()
+        {
+            Datenbankfunktionen.Orcl orcl = new Datenbankfunktionen.Orcl(Verbindungsstring) { StilleAbfrage = true };
+            Assert.True(orcl.ScripteAusführen(new List<string>
+            {
+                "CREATE TABLE T_EMAIL_CLIENT (EINAUS VARCHAR2(3), ORT VARCHAR2(20), HOST VARCHAR2(50), PORT NUMBER(5), ANMELDENAME VARCHAR2(50), " +
+                "PWD VARCHAR2(50), EIN_PROTOKOLL VARCHAR2(10), ABSENDER VARCHAR2(50), TATS_VERSCHICKEN VARCHAR2(4), TESTMODUS VARCHAR2(4))",
+                "INSERT INTO T_EMAIL_CLIENT VALUES ('AUS', 'Kunde', 'smtp.example.org', 587, 'versand', 'kennwort', NULL, 'versand@example.org', 'JA', 'NEIN')"
+            }));
+
+            E_Mail.VersandClientDaten versand = new E_Mail.VersandClientDaten(null, orcl, _benutzer);
+
+            Assert.True(versand.status);
+            Assert.Equal("smtp.example.org", versand.SmtpClient.Host);
+            Assert.True(versand.SmtpClient.EnableSsl);
+        }
+
         [Fact]
         public void MVsAktualisierenRuftProzedurAuf()
         {
