@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -11,15 +12,16 @@ namespace Tests.Hauptfenster
     /// <summary>
     /// Editoren des Datensatzfensters (Schaltfläche "..." einer Eigenschaft, im Schreibmodus), gespeichert über die Änderung
     /// im Datensatzfenster: der Kalender speichert den gewählten Tag, auch wenn die Kultur den Monat vorn schreibt; die
-    /// Mehrfachauswahl liest und schreibt die Werte mit ";" wie das Mehrfachauswahl-Feld des Grids
+    /// Mehrfachauswahl liest und schreibt die Werte mit ";" wie das Mehrfachauswahl-Feld des Grids; nach Vorschlägen aus einer
+    /// abweichenden Datenquelle, deren Abfrage fehlschlägt, ist wieder die Datenquelle der Tabelle verbunden
     /// </summary>
     public class EigenschaftsfensterTests : Hauptfenster
     {
-        private void Anlegen()
+        private void Anlegen(string zusatzSql = "")
         {
             Starten("UPDATE T_Sachdaten_Tabellen SET SQL = 'SELECT id, name, einwohner, gegruendet, partner FROM orte' WHERE Id = 'Orte';\n" +
                     Feld("Orte", "gegruendet", "DateTime", 4, "Gegründet") + Feld("Orte", "partner", "String", 5, "Partner") +
-                    "UPDATE T_Sachdaten_Felder SET Steuerelement = 'Eingabefeld_Mehrfachauswahl', Auswahl_SQL = 'SELECT name AS Wert FROM orte ORDER BY name' WHERE FeldName = 'partner';\n",
+                    "UPDATE T_Sachdaten_Felder SET Steuerelement = 'Eingabefeld_Mehrfachauswahl', Auswahl_SQL = 'SELECT name AS Wert FROM orte ORDER BY name' WHERE FeldName = 'partner';\n" + zusatzSql,
                     "ALTER TABLE orte ADD COLUMN gegruendet DATETIME; ALTER TABLE orte ADD COLUMN partner TEXT; UPDATE orte SET partner = 'Bonn; Celle' WHERE id = 1;");
             Taste(Keys.Control | Keys.M);
         }
@@ -80,6 +82,25 @@ namespace Tests.Hauptfenster
             Assert.Equal(new[] { "Bonn", "Celle" }, angehakt);
             Assert.Equal("Aachen; Bonn; Celle", Gespeichert("partner"));
             Assert.Empty(Meldungen);
+        }
+
+        [Fact]
+        public void VorschlaegeAusAndererDatenquelleOhneTrefferLassenDieTabelleVerbunden()
+        {
+            // die abweichende Datenquelle hat keine Tabelle orte: die Vorschlagsabfrage schlägt fehl
+            Anlegen("INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('AndereQuelle', 'SQLite', '" + Path.Combine(Ordner, "andere.db3") + "');\n" +
+                    "UPDATE T_Sachdaten_Felder SET Steuerelement = 'Eingabefeld_Vorschläge', Auswahl_SQL = 'SELECT name, name FROM orte', AbweichendeDatenquelle = 'AndereQuelle' WHERE FeldName = 'partner';\n");
+            Bearbeiten("Partner");
+            Assert.Contains(Meldungen, m => m.StartsWith("Fehler bei SQL-Abfrage") && m.Contains("FROM orte"));
+
+            // danach speichert der Kalender wieder in die Tabelle Orte
+            Bei<syneVo.FormKalender>(k =>
+            {
+                Privat<MonthCalendar>(k, "Kalender").SetDate(new DateTime(2024, 3, 11));
+                Privat<Button>(k, "bnOK").PerformClick();
+            });
+            Bearbeiten("Gegründet");
+            Assert.Equal("2024-03-11 00:00:00", Gespeichert("gegruendet"));
         }
     }
 }

@@ -136,6 +136,10 @@ namespace syneVo
                 string sSQL;
                 SortedList oWerteListe = new SortedList();
                 List<string> oSpaltenNamenListe = new List<string>();
+                // The current data source is remembered before the connection is switched, so
+                // the field may query another database. That source is reconnected in the finally
+                // block, also after a failed query or an exception.
+                string sAktuelleDatenquelle = m_TabellenInfo.DatenQuelle;
                 SYVELIO.WarteMausZeiger wMauscursor = new SYVELIO.WarteMausZeiger(this);
                 try
                 {
@@ -148,11 +152,6 @@ namespace syneVo
                         sSQL = ErsetzeMutterId(sSQL, m_TabellenInfo.MutterIdWert, m_TabellenInfo.MutterIdFeld_Typ);
 
 
-                    // The current data source is remembered before the connection is switched, so
-                    // the field may query another database. That source is reconnected only on the
-                    // successful path. An early return or an exception leaves m_DB on the other
-                    // source.
-                    string sAktuelleDatenquelle = m_TabellenInfo.DatenQuelle;
                     if (!string.IsNullOrWhiteSpace(oFeldInfo.AbweichendeDatenquelle))
                         DatenQuelleVerbinden(oFeldInfo.AbweichendeDatenquelle);
 
@@ -193,9 +192,6 @@ namespace syneVo
                         oWerteListe.Add(sSchluessel, sBezeichner);
                     }
                     dbReader.Close();
-
-                    if (!string.IsNullOrWhiteSpace(oFeldInfo.AbweichendeDatenquelle))
-                        DatenQuelleVerbinden(sAktuelleDatenquelle);
                 }
                 catch (Exception ex)
                 {
@@ -204,6 +200,8 @@ namespace syneVo
                 }
                 finally
                 {
+                    if (!string.IsNullOrWhiteSpace(oFeldInfo.AbweichendeDatenquelle))
+                        DatenQuelleVerbinden(sAktuelleDatenquelle);
                     if (wMauscursor != null)
                         ((IDisposable)wMauscursor).Dispose();
                 }
