@@ -391,21 +391,21 @@ namespace PrjObviro
                 return false;
             }
 
-            // Verbindung mit der Datenquelle des Hauptprojektes herstellen
-            if (!DatenQuelleVerbinden(m_DatenQuellenName))
-            {                
-                if (m_Log != null)
-                    m_Log.Eintrag(Log.Wichtigkeit.Fehler, string.Format("      \t  Verbindung mit Datenquelle des Hauptprojektes fehlgeschlagen!"));
-                if (m_Log != null)
-                    m_Log.Schliessen();
-                return false;
-            }
-
             // Parameter holen
             if (!ParameterHolen())
             {                
                 if (m_Log != null)
                     m_Log.Eintrag(Log.Wichtigkeit.Fehler, string.Format("      \t  Parameter holen fehlgeschlagen!"));
+                if (m_Log != null)
+                    m_Log.Schliessen();
+                return false;
+            }
+
+            // Verbindung mit der Datenquelle des Hauptprojektes herstellen
+            if (!DatenQuelleVerbinden(m_DatenQuellenName))
+            {                
+                if (m_Log != null)
+                    m_Log.Eintrag(Log.Wichtigkeit.Fehler, string.Format("      \t  Verbindung mit Datenquelle des Hauptprojektes fehlgeschlagen!"));
                 if (m_Log != null)
                     m_Log.Schliessen();
                 return false;
@@ -674,8 +674,8 @@ namespace PrjObviro
 
             // Datenquelle 
             string Datenquelle = "";
-            // A configured data source name replaces the default, but the connection was already
-            // opened in Init with the earlier name, so it takes effect only for later connections.
+            // A configured data source name replaces the default; Init reads the parameters
+            // before it connects, so the connection uses this name.
             GibParAllg("Störstellenbeseitigung > PDF > Datenquelle", ref Datenquelle, false);
             if (!string.IsNullOrWhiteSpace(Datenquelle))
                 m_DatenQuellenName = Datenquelle;
