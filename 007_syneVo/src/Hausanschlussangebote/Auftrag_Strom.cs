@@ -17,8 +17,8 @@ namespace Hausanschlussangebote
         /// <summary>
         /// Fills the electricity work-order sheet: the connection cost block, then separate blocks
         /// for disconnection, transfer device and Hakasten, each only when it has data, then
-        /// replaces placeholders and superscripts "mm2". If strom has no id the sheet is deleted,
-        /// yet placeholder replacement still runs afterwards by sheet name.
+        /// replaces placeholders and superscripts "mm2". If strom has no id the sheet is deleted
+        /// and nothing more is done.
         /// </summary>
         public static void SchreibeAuftrag_Strom(Worksheet xlws, SYVELIO.ExcelDatei xlsdat, int omTB, Gewerk strom, Dictionary<string, string> Platzhalter, Projekt projekt, Kontakte konstrom, int angi)
         {
@@ -36,7 +36,7 @@ namespace Hausanschlussangebote
 
             //-----------------------
             // S TROM AP
-            if (Allgemein.NVL_Extrascharf(strom.id) == "") { xlws.Delete(); } else  //  Ist das Objekt leer? Dann Arbeitsblatt löschen
+            if (Allgemein.NVL_Extrascharf(strom.id) == "") { xlws.Delete(); return; } else  //  Ist das Objekt leer? Dann Arbeitsblatt löschen
             {
 
                 #region Strom
