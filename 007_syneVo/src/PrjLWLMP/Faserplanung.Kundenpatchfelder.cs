@@ -553,17 +553,16 @@ ORDER BY
       }
       else
       {
-        // Picks the smallest type whose slot count covers the demand: type 0 is taken only on an
-        // exact match, type i when demand lies in (slots of i-1, slots of i]. Example with types
-        // 6, 12, 24 and demand 10: type 0 is skipped, 10 is in (6, 12], so 12 slots are used.
+        // Picks the smallest type whose slot count covers the demand: type 0 is taken when the
+        // demand is at most its slot count, type i when demand lies in (slots of i-1, slots of i].
+        // Example with types 6, 12, 24 and demand 10: type 0 is skipped, 10 is in (6, 12], so 12
+        // slots are used.
         for (int i = 0; i < this.m_KundenPatchfeldTypen.Count; i++)
         {
           if (i == 0)
           {
-            if (abnehmer.m_MasterplanFaserbedarf != this.m_KundenPatchfeldTypen[i].m_AnzahlSteckplaetze)
+            if (abnehmer.m_MasterplanFaserbedarf > this.m_KundenPatchfeldTypen[i].m_AnzahlSteckplaetze)
             {
-              // A demand below the first type's slot count matches no range, so the defaults set
-              // above (one slot, configured maker, model and slot type) stay in effect.
               continue;
             }
             AnzahlSteckplaetze = this.m_KundenPatchfeldTypen[i].m_AnzahlSteckplaetze;
