@@ -1219,6 +1219,9 @@ WHERE
 
         pb.Maximum = AbnInfoList_.Count;
 
+        // Everything the run writes stays in one transaction, committed or rolled back below.
+        m_FormHaupt.m_DB.TransaktionBeginnen();
+
         foreach ( AbnehmerInfo Abn in AbnInfoListSorted_ )
         {
           pb.Value ++;
@@ -1227,7 +1230,7 @@ WHERE
           fg = AbnehmerBerechnen ( Abn.ENum );
 
           // The first failing subscriber stops the run. The final commit and grid refresh below
-          // happen only when all succeed.
+          // happen only when all succeed; otherwise everything written in this run is rolled back.
           if( !fg )
             break;
         }
@@ -1246,6 +1249,8 @@ WHERE
                           MessageBoxButtons.OK,
                           MessageBoxIcon.Information);
       }
+      else
+        m_FormHaupt.m_DB.TransaktionAbbrechen();
 
       return fg;
     }
@@ -2702,8 +2707,8 @@ ORDER BY
 
     private bool SteckplatzVerbindungSchreiben( string SteckplatzVonIdEin, string SteckplatzNachIdEin )
     {
-      // Each connection is written in both directions, from-to and to-from. The transaction is
-      // ended right after these two rows.
+      // Each connection is written in both directions, from-to and to-from. Both rows stay in the
+      // run's transaction (TransaktionBeginnen keeps a running one) and are committed with it.
       m_FormHaupt.m_DB.TransaktionBeginnen();
 
       for( int i = 0; i < 2; i++ )
@@ -2724,8 +2729,6 @@ ORDER BY
           return false;
         }
       }
-
-      m_FormHaupt.m_DB.TransaktionBeenden();
 
       return true;
     }
