@@ -164,6 +164,26 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void AnstehendeArbeitenHabenJedesFeldEinmal()
+        {
+            string parameter;
+            using (syneVo.FormHaupt form = Datenquellen(out parameter))
+            {
+                Einrichten(form, f =>
+                {
+                    Steuerelemente(f).OfType<TextBox>().Single(t => t.Text == "").Text = "30";
+                    Klicken(f, "OK");
+                });
+
+                // das Hauptfenster liest die Felder einer Tabelle nach ihrem Namen ein
+                Assert.Empty(AccessZeilen(parameter, "SELECT FeldName FROM T_Sachdaten_Felder WHERE TabellenId = 'Instandhaltung > anstehende Arbeiten' GROUP BY FeldName HAVING COUNT(*) > 1"));
+                Assert.True(form.FeldInfoLesen("Instandhaltung > anstehende Arbeiten"));
+                Assert.Empty(Meldungen);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void AusspielungLiegtUnterDemSkripteKnopf()
         {
             string parameter;
