@@ -198,8 +198,8 @@ SELECT
   k.Nummer as KabelNr, 
   kf.Nummer || '' ('' || CU_DoppelAderNummer(kf.Nummer) || '')'' as FaserNr,
 
-  CASE WHEN dv.VERLAUF_IN_KABELRICHTUNG = 1 THEN kv.nummer || '' - '' || kv.name ELSE kn.nummer || '' - '' || kn.name END as KnotenVon,
-  CASE WHEN dv.VERLAUF_IN_KABELRICHTUNG = 1 THEN kn.nummer || '' - '' || kn.name ELSE kv.nummer || '' - '' || kv.name END as KnotenNach,
+  kv.nummer || '' - '' || kv.name as KnotenVon,
+  kn.nummer || '' - '' || kn.name as KnotenNach,
 
   k.Typ as KabelTyp, 
   k.Laenge as KabelLen,
