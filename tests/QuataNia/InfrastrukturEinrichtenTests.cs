@@ -247,6 +247,19 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void LWLSpleissExportZeigtDieKassettenfaser()
+        {
+            using (syneVo.FormHaupt form = LWLNetz("K"))
+            {
+                OracleSql("UPDATE T_LWL_RANGIER_STECKPLAETZE SET NR_KASSETTE = 2, NR_KASSETTE_FASER = 5 WHERE NUMMER = 1");
+                // das SQL des Spleißmodul-Exports, wie der Export es für das Feld F1 einsetzt: Kassette und Kassettenfaser
+                string sql = AccessZeilen(_parameter, "SELECT Wert FROM T_Allgemeine_Parameter WHERE Name = 'Excel-Export > Spleißmodule > SQL'").Single()[0];
+                Assert.Contains("2|5", OracleZeilen(sql.Replace("^MutterId", "'F1'")).Select(z => z[5] + "|" + z[6]));
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void IMSMigrationenLegenDieUnterdiensteInDerEinrichtungAn()
         {
             // IMS-Knoten A und B mit je einem Kupfer- und LWL-Kabel; am Anschluss 3 von A liegen "MUX 1" und "Kunde X"
@@ -341,6 +354,26 @@ namespace Tests.QuataNia
                 Oeffnen(form, "Telekomm > Kupfer > Dienste > Fasern", "D1");
                 Assert.Equal(new[] { "1", "2" }, OracleZeilen("SELECT NUMMER FROM T_CU_DIENSTE_FASERN ORDER BY NUMMER").Select(z => z[0]));
                 Assert.Empty(Meldungen);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void KupferVerfolgungGegenDieKabelrichtungZeigtIhreRichtung()
+        {
+            using (syneVo.FormHaupt form = KupferNachLWL())
+            {
+                // Kabel 1 liegt von Knoten 1 nach Knoten 2, die Ader des Dienstes läuft es von 2 nach 1
+                OracleSql("INSERT INTO T_CU_KNOTEN (ID_GUID, NUMMER, NAME) VALUES ('K1', 1, 'Zentrale'), ('K2', 2, 'Kunde')");
+                OracleSql("INSERT INTO T_CU_KABEL (ID_GUID, NUMMER, ID_KNOTEN_VON, ID_KNOTEN_NACH, ANZ_FASERN) VALUES ('C1', 1, 'K1', 'K2', 1)");
+                OracleSql("INSERT INTO T_CU_KABEL_FASERN (ID_GUID, NUMMER, ID_KABEL) VALUES ('C1-1', 1, 'C1')");
+                OracleSql("INSERT INTO T_CU_DIENSTE (ID_GUID, NUMMER, NAME) VALUES ('D1', 1, 'Kunde A')");
+                OracleSql("INSERT INTO T_CU_DIENSTE_FASERN (ID_GUID, NUMMER, ID_DIENST) VALUES ('DF1', 1, 'D1')");
+                OracleSql("INSERT INTO T_CU_DIENSTE_VERFOLGEN (ID_KABEL_FASER, ID_DIENST_FASER, SCHRITT, VERLAUF_IN_KABELRICHTUNG) VALUES ('C1-1', 'DF1', 1, 0)");
+                Oeffnen(form, "Telekomm > Kupfer > Dienste > Fasern > Kabelfasern", "DF1");
+
+                System.Data.DataRow schritt = ((System.Data.DataView)form.m_DataGrid.DataSource).Table.Rows.Cast<System.Data.DataRow>().Single();
+                Assert.Equal("2 - Kunde|1 - Zentrale", schritt["KNOTENVON"] + "|" + schritt["KNOTENNACH"]);
                 form.Close();
             }
         }
