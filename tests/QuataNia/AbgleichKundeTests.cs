@@ -89,5 +89,21 @@ namespace Tests.QuataNia
                 form.Close();
             }
         }
+
+        [Fact]
+        public void GewaehlterAbgleichOhneZeileAendertNichts()
+        {
+            using (syneVo.FormHaupt form = Anlegen(true))
+            {
+                // die gewählte Zeile ist inzwischen unter einer anderen Id gespeichert
+                global::JetOleDb.JetDatenbank.SkriptAusfuehren(_parameter, "UPDATE T_Vwg_Abgleich_Kunde SET ID_GUID = '{5F2E1D4B}';\n");
+
+                Assert.True(Sonderfunktion(form, "Abgleich Kunde"));
+
+                Assert.Equal(new[] { "Ada" }, Kontakte());
+                Assert.Equal("", Stand());
+                form.Close();
+            }
+        }
     }
 }

@@ -439,7 +439,7 @@ namespace QuataNia
             {
                 if (m_Log != null) { m_Log.Eintrag(Log.Wichtigkeit.gering, $"        \t  SQL liefert keine Werte:\r\n\r\n{sql}\r\n"); }
                 if (m_DBPara.Reader != null) if (!m_DBPara.Reader.IsClosed) m_DBPara.Reader.Close();
-                return true;
+                return false;
             }
 
             if (m_DBPara.Reader.Read())
