@@ -768,25 +768,36 @@ ORDER BY
         // diese ist aber nur auszuwerten, wenn der Bestandswert nicht '' ist
         if (Omd.Validierung != "" && WertBestandEin.Trim() != "")
         {
-          // Validierung is an SQL condition in which ^W stands for the escaped input. It is
-          // inserted without quotes, so text checks must quote ^W themselves. For example, "^W
-          // between 0 and 100" with input 50 runs "SELECT 1 WHERE 50 between 0 and 100". No row
-          // means the value is rejected.
-          SQL = string.Format("SELECT 1 WHERE {0}", Omd.Validierung.Replace("^W", SQLText(WertSzenarioEin)));
+          // Validierung is an SQL condition in which ^W stands for the input. The input goes in
+          // as a parameter: a quoted '^W' as text, a bare ^W as a number where the input is one,
+          // else as text. For example, "^W between 0 and 100" with input 50 runs "SELECT 1 WHERE
+          // @W between 0 and 100" with @W = 50. No row means the value is rejected.
+          SQL = string.Format("SELECT 1 WHERE {0}", Omd.Validierung.Replace("'^W'", "@WText").Replace("^W", "@W"));
 
-          if (!m_DbSIR3S.SQLAbfrage(SQL))
+          object Treffer;
+          try
           {
-            AusStatus = m_DbSIR3S.AusStatus;
+            using (SQLiteCommand Befehl = new SQLiteCommand(SQL, m_DbSIR3S.Verbindung))
+            {
+              long WertGanzzahl;
+              double WertZahl;
+              Befehl.Parameters.AddWithValue("@WText", WertSzenarioEin);
+              Befehl.Parameters.AddWithValue("@W", long.TryParse(WertSzenarioEin, out WertGanzzahl) ? (object)WertGanzzahl
+                : double.TryParse(WertSzenarioEin, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out WertZahl) ? (object)WertZahl : WertSzenarioEin);
+              Treffer = Befehl.ExecuteScalar();
+            }
+          }
+          catch (Exception ex)
+          {
+            AusStatus = string.Format("Fehler bei SQL-Abfrage: {0}\n\n{1}", ex.Message, SQL);
             return false;
           }
 
-          if (!m_DbSIR3S.Reader.Read())
+          if (Treffer == null)
           {
             AusStatus = string.Format("eingegebener Wert: {0} unzulässig für Spalte {1}", WertSzenarioEin, Omd.Spalte);
             return false;
           }
-
-          m_DbSIR3S.Reader.Close();
 
         }
 

@@ -658,20 +658,34 @@ massnahme.DGS_Id
 
             if (metadatum.Validierung != "" && WertBestandEin.Trim() != "")
             {
-                SzenarioMassnahmenSQL = string.Format("SELECT 1 WHERE {0}", metadatum.Validierung.Replace("^W", SQLWert(WertSzenarioEin)));
+                // ^W is the input as a parameter: a quoted '^W' as text, a bare ^W as a number
+                // where the input is one, else as text.
+                SzenarioMassnahmenSQL = string.Format("SELECT 1 WHERE {0}", metadatum.Validierung.Replace("'^W'", "@WText").Replace("^W", "@W"));
 
-                if (!m_DbSzenarien.SQLAbfrage(SzenarioMassnahmenSQL))
+                object Treffer;
+                try
                 {
-                    AusStatus = m_DbSzenarien.AusStatus;
+                    using (System.Data.SQLite.SQLiteCommand Befehl = new System.Data.SQLite.SQLiteCommand(SzenarioMassnahmenSQL, m_DbSzenarien.Verbindung))
+                    {
+                        long WertGanzzahl;
+                        double WertZahl;
+                        Befehl.Parameters.AddWithValue("@WText", WertSzenarioEin);
+                        Befehl.Parameters.AddWithValue("@W", long.TryParse(WertSzenarioEin, out WertGanzzahl) ? (object)WertGanzzahl
+                            : double.TryParse(WertSzenarioEin, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out WertZahl) ? (object)WertZahl : WertSzenarioEin);
+                        Treffer = Befehl.ExecuteScalar();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    AusStatus = string.Format("Fehler bei SQL-Abfrage: {0}\n\n{1}", ex.Message, SzenarioMassnahmenSQL);
                     return false;
                 }
 
-                if ( ! m_DbSzenarien.Reader.Read())
+                if (Treffer == null)
                 {
                     AusStatus = string.Format("eingegebener Wert: {0} unzulässig für Spalte: {1}", WertSzenarioEin, metadatum.Spalte_Alias);
                     return false;
                 }
-                m_DbSzenarien.Reader.Close();
             }
 
 
