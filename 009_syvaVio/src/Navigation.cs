@@ -1615,6 +1615,9 @@ ORDER BY
 	{
 		
 		bool fg;
+		// Init replaces a start coordinate by its snapped node; the check for start and
+		// destination on the same edge below needs the coordinate itself.
+		string KnotenVonEin = EinKnotenVon;
 
 		fg = Init();
 		if ( !fg ) return fg;
@@ -1647,14 +1650,14 @@ ORDER BY
 		string[] oKnotenNach = EinKnotenNach.Split( ',' );
 
           bool fgUeberspringen = false;
-          if ( Regex.IsMatch( EinKnotenVon, @"^Koordinate",RegexOptions.IgnoreCase)
+          if ( Regex.IsMatch( KnotenVonEin, @"^Koordinate",RegexOptions.IgnoreCase)
           && Regex.IsMatch( oKnotenNach[ 0 ], @"^Koordinate",RegexOptions.IgnoreCase) )
           {
                KantenUmkreisInfo KInfo1 = null, KInfo2 = null;
                Komplex ZStandpunkt1 = new Komplex(), ZStandpunkt2 = new Komplex();
                bool fgGleich = false;
 
-               fg = NächsteKanteSuchen( EinKnotenVon, out ZStandpunkt1, out KInfo1 );
+               fg = NächsteKanteSuchen( KnotenVonEin, out ZStandpunkt1, out KInfo1 );
                if ( fg && KInfo1.NaechsterKantenPunktInKante )
                {
                     fg = NächsteKanteSuchen( oKnotenNach[0], out ZStandpunkt2, out KInfo2 );
@@ -1665,8 +1668,6 @@ ORDER BY
 
                if ( fgGleich  )
                {
-                    fgUeberspringen = true;
-
                     string Anweisung = @"
 SELECT DISTINCT
  p1.kante_enum,
@@ -1680,7 +1681,6 @@ FROM
 
 WHERE
  p1.kante_enum = :kanten_enum
- )
  
 ORDER BY
  1, 2";
@@ -1713,13 +1713,21 @@ ORDER BY
                       || ( KInfo1.einbahnig == true && s2 > s1 ) )
                     {
 
+                         fgUeberspringen = true;
                          PfadGesamt = new PfadInfo();
-                         if ( KInfo1.einbahnig == false && s2 < s1 ) bpGeometrie.m_PunktFeld.Reverse();
+                         PfadGesamt.PunktListe = new List<Komplex>();
+                         if ( KInfo1.einbahnig == false && s2 < s1 )
+                         {
+                              // Stations are measured along the reversed points from here on.
+                              bpGeometrie.m_PunktFeld.Reverse();
+                              bpGeometrie.Station( ZStandpunkt1, out s1, out ds );
+                              bpGeometrie.Station( ZStandpunkt2, out s2, out ds );
+                         }
 
                          PfadGesamt.PunktListe.Add( ZStandpunkt1 );
                          foreach ( Komplex KPunkt in bpGeometrie.m_PunktFeld )
                          {
-                              bpGeometrie.Station( ZStandpunkt2, out s3, out ds );
+                              bpGeometrie.Station( KPunkt, out s3, out ds );
                               if ( s3 > s1 && s3 < s2 )
                                    PfadGesamt.PunktListe.Add( KPunkt );
                          }

@@ -201,5 +201,37 @@ namespace Tests.syvaVio
                 }
             }
         }
+
+        /// <summary>
+        /// Navigation: Start und Ziel als Koordinaten auf derselben Kante (Knoten 10 (0,0) über (50,0) nach
+        /// Knoten 11 (50,50)); der Weg läuft auf der Kante von einem zum anderen, nicht über ihre Endknoten.
+        /// </summary>
+        [Theory]
+        [InlineData("KoordinateWerk 20 1", "KoordinateWerk 51 30")]
+        [InlineData("KoordinateWerk 51 30", "KoordinateWerk 20 1")]
+        public void NavigationAufDerselbenKanteBleibtAufDerKante(string von, string nach)
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string udv = ordner.Datei("cvUdv.db3");
+                TestOrdner.Sql(udv,
+                    "CREATE TABLE [Navigation > Verwaltung > Kanten] ([ENum Kante] INTEGER, Netz TEXT, gesperrt TEXT, [in Betriebsfläche] TEXT, [Länge] REAL, Gewicht REAL, [ENum Knoten von] INTEGER, [ENum Knoten nach] INTEGER, einbahnig TEXT, XMIN REAL, XMAX REAL, YMIN REAL, YMAX REAL)",
+                    "INSERT INTO [Navigation > Verwaltung > Kanten] VALUES (1, 'PKW', 'nein', 'nein', 100, 1, 10, 11, 'nein', 0, 50, 0, 50)",
+                    "CREATE TABLE [Navigation > Verwaltung > Kanten > Punkte] (KANTE_ENUM INTEGER, KNOTEN_ENUM INTEGER, knoten_LfdNr INTEGER, Rechtswert REAL, Hochwert REAL)",
+                    "INSERT INTO [Navigation > Verwaltung > Kanten > Punkte] VALUES (1, 10, 1, 0, 0), (1, NULL, 2, 50, 0), (1, 11, 3, 50, 50)",
+                    "CREATE TABLE [Verwaltung > Fachschalen > Allgemeines > Parameter] (Thema TEXT, Name TEXT, Wert TEXT)");
+
+                using (var nav = new global::syvaVio.Navigation())
+                {
+                    nav.EinUdvDb3Pfad = udv;
+                    nav.EinKantenNetz = global::syvaVio.Navigation.eKantenNetz.PKW;
+                    nav.EinKnotenVon = von;
+                    nav.EinKnotenNach = nach;
+                    Assert.True(nav.Ausfuehren(), nav.AusStatus);
+                    // (20,1) - (50,0) - (51,30): zweimal gut 30 m statt 100 m über einen Endknoten
+                    Assert.Equal(2 * System.Math.Sqrt(901), nav.AusLaenge, 6);
+                }
+            }
+        }
     }
 }
