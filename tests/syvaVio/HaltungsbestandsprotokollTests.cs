@@ -124,5 +124,38 @@ namespace Tests.syvaVio
                 Assert.True(zweites.IndexOf("Schacht oben: S-11") < zweites.IndexOf("Schacht unten: S-12"));
             }
         }
+
+        [Fact]
+        public void SpuelungZweimalAmSelbenTagWirdEinmalEingetragen()
+        {
+            var kultur = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (var ordner = new TestOrdner())
+                {
+                    string db = ordner.Datei("Kanal.db3");
+                    TestOrdner.Sql(db,
+                        "CREATE TABLE V_Grafik_Haltungen_AKTIV (ENUM INTEGER, Nummer TEXT)",
+                        "INSERT INTO V_Grafik_Haltungen_AKTIV VALUES (4711, 'H-4711'), (4712, 'H-4712')",
+                        "CREATE TABLE T_SI_HALTUNG_WARTUNGEN_MOBIL (Haltungsnummer TEXT, Art TEXT, Datum TEXT, Durchfuehrung_von TEXT, id_guid TEXT)");
+
+                    using (var spuelung = new global::syvaVio.RennoLix.Spülung_mobil.SpülungEintragen())
+                        Assert.True(spuelung.Ausführen(db, "4711"), spuelung.AusStatus);
+                    using (var spuelung = new global::syvaVio.RennoLix.Spülung_mobil.SpülungEintragen())
+                    {
+                        Assert.True(spuelung.Ausführen(db, "4711.2,4712"), spuelung.AusStatus);
+                        Assert.Equal("ok: 1 Wartungen eingetragen", spuelung.AusStatus);
+                    }
+
+                    Assert.Equal("H-4711,H-4712", TestOrdner.Wert(db,
+                        "SELECT group_concat(Haltungsnummer, ',') FROM (SELECT Haltungsnummer FROM T_SI_HALTUNG_WARTUNGEN_MOBIL ORDER BY Haltungsnummer)"));
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = kultur;
+            }
+        }
     }
 }

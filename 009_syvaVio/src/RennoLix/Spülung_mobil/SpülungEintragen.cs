@@ -117,7 +117,7 @@ FROM
 WHERE
  ENUM IN ( {2} )
  
- /* nicht eintragen, wenn Haltungsnummer und Datum schon vorhanden
+ /* nicht eintragen, wenn Haltungsnummer und Datum schon vorhanden */
  AND NOT EXISTS
  (
   SELECT
