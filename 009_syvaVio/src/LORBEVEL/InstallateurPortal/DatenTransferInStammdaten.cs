@@ -866,6 +866,10 @@ GridRegistrationType = {einspeiserArt} aber PowerGenerationSource ist unbekannt.
                                 // Rollback hinsichtlich Netzanmeldung und "Anlage exists in LORBEVEL DB."
                                 transactionStart?.Rollback(savepointName);
 
+                                AusStatus = "Fehler beim Übertragen in die Stammdaten: " + ex.Message;
+                                _protokollCommand.Parameters["status"].Value = AusStatus + "\n" + ex.StackTrace;
+                                statusGesetzt = true;
+
                                 /*
                                  * Insert-Statement auf der inneren Connection verhindert einen Rollback 
                                  * des Dummy-Inserts auf der äußeren Connection!
@@ -883,10 +887,6 @@ WHERE
                                 // The same command still holds the id_guid parameter with the
                                 // generated guid, so exactly the dummy row is removed.
                                 bkCommandDummyMitId.ExecuteNonQuery();
-
-                                AusStatus = "Fehler beim Übertragen in die Stammdaten: " + ex.Message;
-                                _protokollCommand.Parameters["status"].Value = AusStatus + "\n" + ex.StackTrace;
-                                statusGesetzt = true;
                             }
                             finally
                             {
