@@ -84,6 +84,28 @@ INSERT INTO uebersetzung.t_uebersetzungen (tabelle, spalte, ars, sprache_de, spr
         }
 
         [Fact]
+        public void GescheiterteUebersetzungSchaltetTriggerWiederAn()
+        {
+            using (var pg = Datenbank())
+            {
+                // "composite sample" passt nicht in die Spalte: das Übersetzungsscript scheitert
+                pg.Sql(Daten + @"
+ALTER TABLE metadaten.t_auswahlfelder ALTER COLUMN wert TYPE varchar(12);
+INSERT INTO uebersetzung.t_uebersetzungen (tabelle, spalte, ars, sprache_de, sprache_eng) VALUES
+  ('metadaten.t_auswahlfelder','wert','Auswahlfeld','Stichprobe','grab sample'),
+  ('metadaten.t_auswahlfelder','wert','Auswahlfeld','Mischprobe','composite sample');");
+                string ordner = Kundenordner(pg);
+
+                Umstellen(ordner, "_eng", 1);
+
+                Assert.Equal("_de", pg.Wert("SELECT aktuelle_sprache FROM uebersetzung.t_aktuelle_sprache"));
+                Assert.Equal("Stichprobe", pg.Wert("SELECT wert FROM metadaten.t_auswahlfelder WHERE schluessel = 'S'"));
+                Assert.Equal("O", pg.Wert("SELECT tgenabled::text FROM pg_trigger WHERE tgname = 'tr_auswahlfelder'"));
+                Directory.Delete(Path.GetDirectoryName(ordner), true);
+            }
+        }
+
+        [Fact]
         public void FehlendeUebersetzungVerhindertUmstellung()
         {
             using (var pg = Datenbank())

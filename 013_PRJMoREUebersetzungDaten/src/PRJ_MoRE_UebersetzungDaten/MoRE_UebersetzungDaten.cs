@@ -415,6 +415,8 @@ namespace PRJ_MoRE_UebersetzungDaten
                                                                  postgress.Meldungsliste.Last(),
                         true, true, 2));
                 InfoBoxVorbereitung.InfoText_aktualisieren(dmmy_sender, dmmy_e, "Übersetzung der Datenbank NICHT erfolgreich!!");
+                postgress.VerbWiederöffnen(MDB);
+                postgress.ScripteAusführen(postgress.AbfragenDict["Triggerattribute"].Values.Select(Eintrag => "ALTER TABLE " + Eintrag["schema"] + "." + Eintrag["tabelle"] + " enable TRIGGER " + Eintrag["trigger_name"] + ";").ToList());
                 postgress.Schreibe();
                 return false;
             }
