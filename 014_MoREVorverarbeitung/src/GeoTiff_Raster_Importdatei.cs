@@ -197,9 +197,10 @@ namespace MoRE.Vorverarbeitung
 
 				CPLErr computeStatistics;
 
-				computeStatistics = _dataset.GetRasterBand(1).GetStatistics(1, 0, out datasetmin, out datasetmax, out meanele, out stddev);
+				computeStatistics = band.GetStatistics(1, 0, out datasetmin, out datasetmax, out meanele, out stddev);
 				TagHinzufügenWennRückgabewertVorhanden(meanele, 1, "Mittelwert", bandname);
 
+				dataset.Clear();
 				dataset.Add("min Wert", datasetmin.ToString());
 				dataset.Add("max Wert", datasetmax.ToString());
 				dataset.Add("mean Wert", meanele.ToString());

@@ -194,6 +194,22 @@ INSERT INTO vv_daten.t_datenpakete_tags (id_guid, id_upper, objekttyp, ebene, p1
         }
 
         [Fact]
+        public void GeoTiffMitZweiBaendernSchreibtBeideBaender()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                // Band 1 mit den Werten 1..6, Band 2 überall 10
+                string ordner = HoeheErstanalysieren(pg, @"ST_AddBand(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 5600000, 100, -100, 0, 0, 25832), '32BF'::text, 1, -9999),
+       1, 1, 1, ARRAY[[1,2,3],[4,5,6]]::double precision[][]), '32BF'::text, 10, -9999)");
+
+                var mittelwerte = pg.Zeilen($@"SELECT d.p1name, k.p1wert FROM vv_daten.t_datenpakete_tags k JOIN vv_daten.t_datenpakete_tags d ON k.id_upper = d.id_guid
+                                              WHERE d.id_upper = '{Id}' AND k.p1name = 'Mittelwert' ORDER BY d.p1name");
+                Assert.Equal(new[] { "Band 1", "Band 2" }, mittelwerte.Select(z => Convert.ToString(z[0])).ToArray());
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
         public void ZuruecksetzenLoeschtGesamteUnterstrukturDerRasterdatei()
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
