@@ -129,10 +129,10 @@ namespace MoRE.Vorverarbeitung
                     // safe to run.
                     if (!_leseparas(id_guid_imppaket, "Raster"))
                     {
-                        Dbpg.Meldungsliste.AddRange(Dbpg.Meldungsliste);
+                        Dbpg.Meldungsliste.AddRange(MDB.Meldungsliste);
                         return false;
                     }
-                    Dbpg.Meldungsliste.AddRange(Dbpg.Meldungsliste);
+                    Dbpg.Meldungsliste.AddRange(MDB.Meldungsliste);
                     Dictionary<string, OracleFeld> score = new Dictionary<string, OracleFeld>();
                     Dbpg.Meldungsliste.Add(new Ereignis("Ü2", "Ergebnis der Abfrage der Importpaketdetails"));
                     // Only the first result row is used. Every column is wrapped in an OracleFeld

@@ -389,6 +389,28 @@ INSERT INTO vv_daten.t_datenpakete_tags (id_guid, id_upper, objekttyp, ebene, p1
         }
 
         [Fact]
+        public void RasterSubsetMitUnbekannterAchseProtokolliertJedeMeldungEinmal()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ordner = HoeheErstanalysieren(pg);
+                // die Achsen der Datei heißen X und Y: die Auflösung des Importpakets lässt sich nicht lesen
+                pg.Sql($"INSERT INTO vv_daten.t_importpakete (id_guid, id_upper, bezeichner, rechtsachsename, hochachsename) VALUES ('ip-1', '{Id}', 'Hoehe', 'R', 'H')");
+
+                Assert.False(Vorverarbeiten(ordner, "r", vorverarbeitung =>
+                {
+                    vorverarbeitung.Instanziiere(Id, "ImportdateiErzeugeSubsets_Raster");
+                    return vorverarbeitung.ImportDateiR.ErzeugeSubsets(Id, "ip-1", "", vorverarbeitung.TiffExportPfadAufPGServer, vorverarbeitung.TiffKopienPfadLokal);
+                }));
+
+                string protokoll = File.ReadAllText(Path.Combine(ordner, "ImportdateiErzeugeSubsets_Raster.txt"));
+                Assert.Contains("Auflösung Rechts- und/oder Hochachse konnte nicht gelesen werden", protokoll);
+                Assert.Equal(2, protokoll.Split(new[] { "Script Importpaketdetails" }, StringSplitOptions.None).Length);
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
         public void RasterSubsetOhneProjektionswechselBehaeltDieZellwerte()
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
