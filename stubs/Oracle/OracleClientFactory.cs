@@ -35,6 +35,11 @@ namespace Oracle.ManagedDataAccess.Client
         {
             return new OracleParameter();
         }
+
+        public override DbConnectionStringBuilder CreateConnectionStringBuilder()
+        {
+            return new OracleConnectionStringBuilder("");
+        }
     }
 
     public sealed class OracleConnectionStringBuilder : DbConnectionStringBuilder
