@@ -501,7 +501,7 @@ namespace SYVELIO
 
         #region Abfragen
 
-        public bool SQLAbfrage(string SQL)
+        public bool SQLAbfrage(string SQL, params SQLiteParameter[] Parameter)
         {
             try
             {
@@ -519,6 +519,7 @@ namespace SYVELIO
                 using (SQLiteCommand oCommand = m_Verbindung.CreateCommand())
                 {
                     oCommand.CommandText = SQL;
+                    oCommand.Parameters.AddRange(Parameter);
                     // When no transaction is open, this is null and the statement runs in
                     // autocommit mode.
                     oCommand.Transaction = m_Transaktion;

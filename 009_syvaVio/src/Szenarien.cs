@@ -774,30 +774,22 @@ ORDER BY
           // @W between 0 and 100" with @W = 50. No row means the value is rejected.
           SQL = string.Format("SELECT 1 WHERE {0}", Omd.Validierung.Replace("'^W'", "@WText").Replace("^W", "@W"));
 
-          object Treffer;
-          try
+          long WertGanzzahl;
+          double WertZahl;
+          if (!m_DbSIR3S.SQLAbfrage(SQL, new SQLiteParameter("@WText", (object)WertSzenarioEin), new SQLiteParameter("@W", long.TryParse(WertSzenarioEin, out WertGanzzahl) ? (object)WertGanzzahl
+            : double.TryParse(WertSzenarioEin, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out WertZahl) ? (object)WertZahl : WertSzenarioEin)))
           {
-            using (SQLiteCommand Befehl = new SQLiteCommand(SQL, m_DbSIR3S.Verbindung))
-            {
-              long WertGanzzahl;
-              double WertZahl;
-              Befehl.Parameters.AddWithValue("@WText", WertSzenarioEin);
-              Befehl.Parameters.AddWithValue("@W", long.TryParse(WertSzenarioEin, out WertGanzzahl) ? (object)WertGanzzahl
-                : double.TryParse(WertSzenarioEin, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out WertZahl) ? (object)WertZahl : WertSzenarioEin);
-              Treffer = Befehl.ExecuteScalar();
-            }
-          }
-          catch (Exception ex)
-          {
-            AusStatus = string.Format("Fehler bei SQL-Abfrage: {0}\n\n{1}", ex.Message, SQL);
+            AusStatus = m_DbSIR3S.AusStatus;
             return false;
           }
 
-          if (Treffer == null)
+          if (!m_DbSIR3S.Reader.Read())
           {
             AusStatus = string.Format("eingegebener Wert: {0} unzulässig für Spalte {1}", WertSzenarioEin, Omd.Spalte);
             return false;
           }
+
+          m_DbSIR3S.Reader.Close();
 
         }
 

@@ -662,30 +662,21 @@ massnahme.DGS_Id
                 // where the input is one, else as text.
                 SzenarioMassnahmenSQL = string.Format("SELECT 1 WHERE {0}", metadatum.Validierung.Replace("'^W'", "@WText").Replace("^W", "@W"));
 
-                object Treffer;
-                try
+                long WertGanzzahl;
+                double WertZahl;
+                if (!m_DbSzenarien.SQLAbfrage(SzenarioMassnahmenSQL, new System.Data.SQLite.SQLiteParameter("@WText", (object)WertSzenarioEin), new System.Data.SQLite.SQLiteParameter("@W", long.TryParse(WertSzenarioEin, out WertGanzzahl) ? (object)WertGanzzahl
+                    : double.TryParse(WertSzenarioEin, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out WertZahl) ? (object)WertZahl : WertSzenarioEin)))
                 {
-                    using (System.Data.SQLite.SQLiteCommand Befehl = new System.Data.SQLite.SQLiteCommand(SzenarioMassnahmenSQL, m_DbSzenarien.Verbindung))
-                    {
-                        long WertGanzzahl;
-                        double WertZahl;
-                        Befehl.Parameters.AddWithValue("@WText", WertSzenarioEin);
-                        Befehl.Parameters.AddWithValue("@W", long.TryParse(WertSzenarioEin, out WertGanzzahl) ? (object)WertGanzzahl
-                            : double.TryParse(WertSzenarioEin, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out WertZahl) ? (object)WertZahl : WertSzenarioEin);
-                        Treffer = Befehl.ExecuteScalar();
-                    }
-                }
-                catch (Exception ex)
-                {
-                    AusStatus = string.Format("Fehler bei SQL-Abfrage: {0}\n\n{1}", ex.Message, SzenarioMassnahmenSQL);
+                    AusStatus = m_DbSzenarien.AusStatus;
                     return false;
                 }
 
-                if (Treffer == null)
+                if ( ! m_DbSzenarien.Reader.Read())
                 {
                     AusStatus = string.Format("eingegebener Wert: {0} unzulässig für Spalte: {1}", WertSzenarioEin, metadatum.Spalte_Alias);
                     return false;
                 }
+                m_DbSzenarien.Reader.Close();
             }
 
 
