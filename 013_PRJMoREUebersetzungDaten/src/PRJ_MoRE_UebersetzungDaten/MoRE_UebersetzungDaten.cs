@@ -403,6 +403,12 @@ namespace PRJ_MoRE_UebersetzungDaten
             }
             scriptlist.Add("UPDATE UEBERSETZUNG.T_AKTUELLE_SPRACHE SET AKTUELLE_SPRACHE = '" + (uepar.sprache_nach ?? "").Replace("'", "''") + "'");
 
+            List<String> triggerenablelist = new List<String>();
+            foreach (var Eintrag in postgress.AbfragenDict["Triggerattribute"].Values)
+            {
+                triggerenablelist.Add("ALTER TABLE " + Eintrag["schema"] + "." + Eintrag["tabelle"] + " enable TRIGGER " + Eintrag["trigger_name"] + ";"); 
+            }
+
             postgress.ScripteAusführen(scriptlist);
             if (!postgress.Status )
             {
@@ -416,7 +422,7 @@ namespace PRJ_MoRE_UebersetzungDaten
                         true, true, 2));
                 InfoBoxVorbereitung.InfoText_aktualisieren(dmmy_sender, dmmy_e, "Übersetzung der Datenbank NICHT erfolgreich!!");
                 postgress.VerbWiederöffnen(MDB);
-                postgress.ScripteAusführen(postgress.AbfragenDict["Triggerattribute"].Values.Select(Eintrag => "ALTER TABLE " + Eintrag["schema"] + "." + Eintrag["tabelle"] + " enable TRIGGER " + Eintrag["trigger_name"] + ";").ToList());
+                postgress.ScripteAusführen(triggerenablelist);
                 postgress.Schreibe();
                 return false;
             }
@@ -426,12 +432,6 @@ namespace PRJ_MoRE_UebersetzungDaten
             #region Trigger_wieder_einkompilieren (Ist auch mit leerer Liste ausführbar)
 
             InfoBoxVorbereitung.InfoText_aktualisieren(dmmy_sender, dmmy_e, "Trigger werden wieder aktiviert...");
-            List<String> triggerenablelist = new List<String>();
-            foreach (var Eintrag in postgress.AbfragenDict["Triggerattribute"].Values)
-            {
-                triggerenablelist.Add("ALTER TABLE " + Eintrag["schema"] + "." + Eintrag["tabelle"] + " enable TRIGGER " + Eintrag["trigger_name"] + ";"); 
-            }
-
             postgress.ScripteAusführen(triggerenablelist);
 
             if (!postgress.Status )
