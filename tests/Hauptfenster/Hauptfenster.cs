@@ -133,7 +133,7 @@ namespace Tests.Hauptfenster
             });
         }
 
-        protected static string SchemaSkript(string skript = "syneVo.sql")
+        internal static string SchemaSkript(string skript = "syneVo.sql")
         {
             for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
             {

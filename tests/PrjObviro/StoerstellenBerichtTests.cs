@@ -24,16 +24,6 @@ namespace Tests.PrjObviro
             try { Directory.Delete(_ordner, true); } catch (IOException) { }
         }
 
-        private static string SchemaSkript()
-        {
-            for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
-            {
-                string pfad = Path.Combine(d.FullName, "007_syneVo", "Datenbank", "syneVo.sql");
-                if (File.Exists(pfad)) return File.ReadAllText(pfad);
-            }
-            throw new FileNotFoundException("007_syneVo/Datenbank/syneVo.sql");
-        }
-
         [Fact]
         public void InitVerbindetDieDatenquelleAusDemParameter()
         {
@@ -52,7 +42,7 @@ namespace Tests.PrjObviro
 
             // Die Datenquelle heißt beim Kunden anders als die Vorgabe "Obviro_Sachinfo.NET"
             string parameter = Path.Combine(_ordner, "syneVo.mdb");
-            global::JetOleDb.JetDatenbank.SkriptAusfuehren(parameter, SchemaSkript() +
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(parameter, global::Tests.Hauptfenster.Hauptfenster.SchemaSkript() +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('Sachinfo', 'SQLite', '" + sachdaten + "');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', '" + doku + "');\n" +
                 "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', '" + Path.Combine(_ordner, "Dokumente") + "');\n" +
