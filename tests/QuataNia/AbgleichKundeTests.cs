@@ -91,6 +91,27 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void NachEinemNichtAktivenAbgleichBekommtDerNaechsteSeinenEigenenStand()
+        {
+            using (syneVo.FormHaupt form = Anlegen(true))
+            {
+                // ein zweiter, nicht aktiver Abgleich; beide gewählt, der zuletzt gewählte (nicht aktive) läuft zuerst
+                global::JetOleDb.JetDatenbank.SkriptAusfuehren(_parameter, "INSERT INTO T_Vwg_Abgleich_Kunde (ID_GUID, THEMA, TABELLE, FELDER, RICHTUNG, VOLLSTAENDIG, AKTIV) VALUES ('{5F2E1D4B}', 'Test', 'T_KONTAKTE', 'NR', 'Kunde->SYVELIO', FALSE, FALSE);\n");
+                form.cmTabelleNeuLaden(null, null);
+                int index = form.m_DataGrid.Columns.Cast<System.Windows.Forms.DataGridViewColumn>().First(c => c.HeaderText == "Id").Index;
+                form.m_DataGrid.ClearSelection();
+                foreach (string id in new[] { "{4E1D0C3A}", "{5F2E1D4B}" })
+                    form.m_DataGrid.Rows.Cast<System.Windows.Forms.DataGridViewRow>().First(z => !z.IsNewRow && System.Convert.ToString(z.Cells[index].Value) == id).Selected = true;
+
+                Assert.True(Sonderfunktion(form, "Abgleich Kunde"));
+
+                Assert.Equal(new[] { "Ada", "Bert" }, Kontakte());
+                Assert.Equal(new[] { "{4E1D0C3A}|OK", "{5F2E1D4B}|Warnung" }, AccessZeilen(_parameter, "SELECT ID_GUID, STATUS FROM T_Vwg_Abgleich_Kunde ORDER BY ID_GUID").Select(z => string.Join("|", z)));
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void GewaehlterAbgleichOhneZeileAendertNichts()
         {
             using (syneVo.FormHaupt form = Anlegen(true))

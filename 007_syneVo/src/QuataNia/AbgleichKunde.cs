@@ -105,9 +105,8 @@ namespace QuataNia
 
             m_MDBParaPfad = m_FormHaupt.m_MDBParaPfad;
 
-            // These flags are never reset inside one instance. Once a job sets
-            // m_FehlerAufgetreten, every later job in the same run is also stored with status
-            // Fehler.
+            // AbgleichDurchfuehren resets these flags at the start of each job, so each job is
+            // stored with its own status.
             m_FehlerAufgetreten = false;
         }
 
@@ -339,9 +338,9 @@ namespace QuataNia
 
         /// <summary>
         /// Runs the jobs one by one, in this order: load the configuration, check AKTIV, connect,
-        /// copy. A failing step logs, sets the flags, writes the job log and moves on to the next
-        /// Id. The method returns true even if every job failed, so callers see failures only
-        /// through the flags and the run log.
+        /// copy. Each job starts with cleared flags. A failing step logs, sets the flags, writes the
+        /// job log and moves on to the next Id. The method returns true even if every job failed,
+        /// so callers see failures only through the stored job status and the run log.
         /// </summary>
         private bool AbgleichDurchfuehren(List<string> AbgleichIds)
         {
@@ -353,6 +352,8 @@ namespace QuataNia
                 // SchreibeLog.
                 m_LogDatei = Path.Combine(Path.GetTempPath(), $"AbgleichKunde_{DateTime.Now.Year}-{DateTime.Now.Month:00}-{DateTime.Now.Day:00}_{DateTime.Now.Hour:00}-{DateTime.Now.Minute:00}-{DateTime.Now.Second:00}.log");
                 m_Log = new SYVELIO.Log(m_LogDatei, SYVELIO.Log.Stufe.sHoch);
+                m_FehlerAufgetreten = false;
+                m_WarnungAufgetreten = false;
 
                 if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.keine, $"  ------\t------------------");
                 if (m_Log != null) m_Log.Eintrag(Log.Wichtigkeit.keine, $"  START:\t- ABGLEICH KUNDE -");
