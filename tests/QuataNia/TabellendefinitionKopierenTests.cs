@@ -78,6 +78,22 @@ namespace Tests.QuataNia
         }
 
         [Fact]
+        public void ErsetzungMitPunktGiltNurFuerDenGetipptenText()
+        {
+            using (syneVo.FormHaupt form = Anlegen())
+            {
+                Assert.True(Sonderfunktion(form, "UDV: Tabellendefinition kopieren"));
+                Meldungen.Clear();
+                // "Orts." kommt in keinem Text vor: der Punkt steht für sich, nicht für ein beliebiges Zeichen
+                Kopieren("Orte2", "Orts.", "Stadt");
+
+                Assert.True(Meldungen.Count == 0, string.Join(" | ", Meldungen));
+                Assert.Equal(new[] { "Orte|SELECT id, name FROM orte|id|id", "Orte|SELECT id, name FROM orte|name|Ortsname" }, Definition("Orte2"));
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void VorhandeneIdWirdGemeldet()
         {
             using (syneVo.FormHaupt form = Anlegen())

@@ -1035,13 +1035,13 @@ ORDER BY
         private string Ersetzung(string Wert, string ErsetzenVon, string ErsetzenMit, string SpaltenTyp)
         {
             string sRueck = Wert;
-            // This checks the field m_ErsetzungVon, not the parameter. The pattern is a regular
-            // expression, ignores case and applies only to string columns.
+            // This checks the field m_ErsetzungVon, not the parameter. The search text is taken
+            // literally, ignores case and applies only to string columns.
             if (SpaltenTyp == "System.String" && !String.IsNullOrWhiteSpace(m_ErsetzungVon))
             {
-                // Characters such as "." or "(" in the search text act as regex metacharacters,
-                // and "$1" in the replacement refers to a group.
-                sRueck = System.Text.RegularExpressions.Regex.Replace(Wert, ErsetzenVon, ErsetzenMit, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                // Escaping keeps characters such as "." or "(" in the search text and "$" in the
+                // replacement as typed.
+                sRueck = System.Text.RegularExpressions.Regex.Replace(Wert, System.Text.RegularExpressions.Regex.Escape(ErsetzenVon), ErsetzenMit.Replace("$", "$$"), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
             }
 
