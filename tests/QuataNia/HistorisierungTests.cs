@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -20,7 +22,7 @@ namespace Tests.QuataNia
         /// <summary>
         /// Tabelle "Orte" in einer SQLite-Datei; Historie, Archiv und Schnappschüsse in einer zweiten.
         /// </summary>
-        private syneVo.FormHaupt Anlegen(bool mitArchiv)
+        private syneVo.FormHaupt Anlegen(bool mitArchiv, string zusatz = "")
         {
             _orte = System.IO.Path.Combine(Ordner, "orte.db3");
             Sql(_orte, "CREATE TABLE orte (id INTEGER PRIMARY KEY, name TEXT, einwohner INTEGER); " +
@@ -28,7 +30,7 @@ namespace Tests.QuataNia
             _hist = System.IO.Path.Combine(Ordner, "hist.db3");
             Sql(_hist, "CREATE TABLE T_HIST (" + Spalten + "); CREATE TABLE T_ARCHIV (" + Spalten + "); CREATE TABLE T_SCHNAPP (" + Spalten + ");");
 
-            string parameter = ParameterDatenbank(
+            string parameter = ParameterDatenbank(zusatz +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('OrteQuelle', 'SQLite', '" + _orte + "');\n" +
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('HistQuelle', 'SQLite', '" + _hist + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId, " +
@@ -97,6 +99,69 @@ namespace Tests.QuataNia
                 Assert.Contains(Zeilen(_hist, "SELECT AKTION FROM T_HIST WHERE ID_DATENSATZ = '4'"), z => z[0] == "Wiederherstellung");
                 form.Close();
             }
+        }
+
+        [Fact]
+        public void DokumenteGleichenNamensWerdenGespeichert()
+        {
+            // zwei Dokumente zu Bonn aus verschiedenen Ordnern, beide heißen plan.pdf
+            string dokuVwg = System.IO.Path.Combine(Ordner, "Parameter", "DokuVwg.mdb");
+            string ziel = System.IO.Path.Combine(Ordner, "Ziel");
+            System.IO.Directory.CreateDirectory(ziel);
+            foreach (string unterordner in new[] { "a", "b" })
+            {
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Ordner, unterordner));
+                System.IO.File.WriteAllText(System.IO.Path.Combine(Ordner, unterordner, "plan.pdf"), "Plan " + unterordner);
+            }
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(dokuVwg,
+                "CREATE TABLE T_Dokumente (DokuId COUNTER PRIMARY KEY, Ordner TEXT(255), Bezeichnung TEXT(255), DateiName TEXT(255), ErstelltAm DATETIME, ErfasstAm DATETIME, " +
+                "ErfasstVon TEXT(255), Bemerkung MEMO, DateiPfadOri MEMO, UDVTabId TEXT(255), UDVBezeichnerPfad MEMO, Aufnahmedatum DATETIME);\n" +
+                "INSERT INTO T_Dokumente (Bezeichnung, DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('Plan a', '" + System.IO.Path.Combine(Ordner, "a", "plan.pdf") + "', 'Orte', '[Bonn]');\n" +
+                "INSERT INTO T_Dokumente (Bezeichnung, DateiName, UDVTabId, UDVBezeichnerPfad) VALUES ('Plan b', '" + System.IO.Path.Combine(Ordner, "b", "plan.pdf") + "', 'Orte', '[Bonn]');\n");
+            using (syneVo.FormHaupt form = Anlegen(true,
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > MdbPfad', '" + dokuVwg + "');\n" +
+                "INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('DokuVwg > OrdnerDokumente', '" + Ordner + "');\n"))
+            {
+                Waehle(form, "id", "2");
+                Historisierung(form, "Datensatzschnappschuss erstellen");
+                Meldungen.Clear();
+
+                // im Schnappschussfenster den Schnappschuss wählen, "Dokumente speichern" drücken, den Zielordner wählen
+                Action<Form> ordnerWaehlen = null;
+                ordnerWaehlen = g =>
+                {
+                    var owner = g.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic);
+                    if (!(owner?.GetValue(g) is FolderBrowserDialog dialog))
+                    {
+                        DialogBedienen = ordnerWaehlen;
+                        return;
+                    }
+                    dialog.SelectedPath = ziel;
+                    g.DialogResult = DialogResult.OK;
+                };
+                DialogBedienen = f =>
+                {
+                    var raster = Alle(f).OfType<DataGridView>().Single();
+                    raster.ClearSelection();
+                    raster.Rows[0].Selected = true;
+                    // rechts neben dem Knopf der Dokumentenverwaltung, nur sichtbar, wenn es Dokumente gibt
+                    Button speichern = f.Controls.OfType<Button>().Where(b => b.BackgroundImage != null && b.Text == "").OrderBy(b => b.Left).Last();
+                    Assert.True(speichern.Visible);
+                    DialogBedienen = ordnerWaehlen;
+                    // erst nach diesem Handler drücken: den Ordnerdialog bedient derselbe Zeitgeber
+                    f.BeginInvoke((Action)(() => { speichern.PerformClick(); f.Close(); }));
+                };
+                Historisierung(form, "Schnappschüsse");
+
+                Assert.Equal(new[] { "Dokumente gespeichert." }, Meldungen);
+                Assert.Single(System.IO.Directory.GetFiles(ziel, "Dokumente_*.zip"));
+                form.Close();
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Alle(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(Alle(k)));
         }
 
         [Fact]

@@ -164,10 +164,9 @@ namespace QuataNia
 
                         try
                         {
-                            // Without an overwrite flag, Copy throws if the target exists, for
-                            // example when two documents share a name in one folder or when a
-                            // branch is exported twice. That ends the export at this document.
-                            System.IO.File.Copy(sourceFile, destinationFile);
+                            // An existing target is overwritten, for example when a branch is
+                            // exported twice or two documents share a name in one folder.
+                            System.IO.File.Copy(sourceFile, destinationFile, true);
                         }
                         catch (Exception e)
                         {
@@ -181,10 +180,10 @@ namespace QuataNia
                     else
                     {
                         // The entry keeps the source file name inside the zipFullPath folder.
-                        // AddFile throws if the same entry is added twice.
+                        // UpdateFile replaces an entry of the same name instead of throwing.
                         try
                         {
-                            zip.AddFile(sourceFile, zipFullPath);
+                            zip.UpdateFile(sourceFile, zipFullPath);
                         }
                         catch (Exception e)
                         {
