@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.Data.SQLite;
 using System.IO;
@@ -41,6 +42,22 @@ namespace Tests.Hauptfenster
                 Assert.Equal(new[] { "Nummer|2", "Name|Bonn", "Einwohner|330000" },
                     Enumerable.Range(5, 3).Select(z => blatt.Cell(z, 1).GetString() + "|" + blatt.Cell(z, 2).GetString()));
             }
+        }
+
+        [Fact]
+        public void ErweiterterExcelExportSchliesstSeinFensterNachDemExport()
+        {
+            Starten("INSERT INTO T_Allgemeine_Parameter (Name, Wert) VALUES ('Erweiterter Excel-Export > Aktivieren', '1');\n");
+            Form.m_DataGrid.Rows[1].Selected = true;
+            Klick("bnExcel");
+            Form export = Application.OpenForms.Cast<Form>().Single(f => f.Name == "frmErweiterterExcelExport");
+
+            // der Export läuft in einer eigenen Aufgabe und schließt am Ende sein Fenster
+            Schaltflaeche(export, "Export");
+            for (DateTime bis = DateTime.Now.AddSeconds(20); !export.IsDisposed && DateTime.Now < bis;) Application.DoEvents();
+            Assert.True(export.IsDisposed);
+            Assert.Equal(0, Form.m_AnzahlExcelExports);
+            Assert.Empty(Meldungen);
         }
 
         [Fact]

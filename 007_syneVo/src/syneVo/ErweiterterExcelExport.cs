@@ -647,16 +647,20 @@ namespace syneVo
 
             // The counter on the main form is shared across all open export windows. It is
             // incremented here and must be decremented on every return path so the window titles
-            // stay accurate.
-            m_FormHaupt.m_AnzahlExcelExports++;
-            if (m_FormHaupt.m_AnzahlExcelExports != 0)
+            // stay accurate. This runs on a worker task, so the form's controls and the counter are
+            // changed on the form's thread.
+            m_frmExport.Invoke(new MethodInvoker(() =>
             {
-                m_frmExport.Text = (string.Format("Erweiterter Excel-Export ({0})", m_FormHaupt.m_AnzahlExcelExports));
-            }
-            else
-            {
-                m_frmExport.Text = (string.Format("Erweiterter Excel-Export"));
-            }
+                m_FormHaupt.m_AnzahlExcelExports++;
+                if (m_FormHaupt.m_AnzahlExcelExports != 0)
+                {
+                    m_frmExport.Text = (string.Format("Erweiterter Excel-Export ({0})", m_FormHaupt.m_AnzahlExcelExports));
+                }
+                else
+                {
+                    m_frmExport.Text = (string.Format("Erweiterter Excel-Export"));
+                }
+            }));
 
             // This limit check runs before Excel is started. Too much data ends the run with no
             // workbook being opened.
@@ -674,20 +678,23 @@ namespace syneVo
                 {
                     SetzeText(m_lblStatus, "Status:", TextMode.Set);
                 }
-                m_btnOK.Enabled = true;
-                m_btnDSBestimmen.Enabled = true;
-                m_tvStruktur.Enabled = true;
-                m_FormHaupt.m_AnzahlExcelExports--;
-                if (m_FormHaupt.m_AnzahlExcelExports != 0)
+                m_frmExport.Invoke(new MethodInvoker(() =>
                 {
-                    m_frmExport.Text = (string.Format("Erweiterter Excel-Export ({0})", m_FormHaupt.m_AnzahlExcelExports));
-                }
-                else
-                {
-                    m_frmExport.Text = (string.Format("Erweiterter Excel-Export"));
-                }
-                m_fgExport = false;
-                m_fgAbbrechen = true;
+                    m_btnOK.Enabled = true;
+                    m_btnDSBestimmen.Enabled = true;
+                    m_tvStruktur.Enabled = true;
+                    m_FormHaupt.m_AnzahlExcelExports--;
+                    if (m_FormHaupt.m_AnzahlExcelExports != 0)
+                    {
+                        m_frmExport.Text = (string.Format("Erweiterter Excel-Export ({0})", m_FormHaupt.m_AnzahlExcelExports));
+                    }
+                    else
+                    {
+                        m_frmExport.Text = (string.Format("Erweiterter Excel-Export"));
+                    }
+                    m_fgExport = false;
+                    m_fgAbbrechen = true;
+                }));
                 if (m_Log != null) { m_Log.Schliessen(); }
                 if (m_Log != null) { m_Log = null; }
                 return;
@@ -699,19 +706,22 @@ namespace syneVo
             {
                 DataSetZuruecksetzen();
                 SetzeText(m_lblStatus, "Status:", TextMode.Set);
-                m_btnOK.Enabled = true;
-                m_btnDSBestimmen.Enabled = true;
-                m_tvStruktur.Enabled = true;
-                m_FormHaupt.m_AnzahlExcelExports--;
-                if (m_FormHaupt.m_AnzahlExcelExports != 0)
+                m_frmExport.Invoke(new MethodInvoker(() =>
                 {
-                    m_frmExport.Text = (string.Format("Erweiterter Excel-Export ({0})", m_FormHaupt.m_AnzahlExcelExports));
-                }
-                else
-                {
-                    m_frmExport.Text = (string.Format("Erweiterter Excel-Export"));
-                }
-                m_fgAbbrechen = true;
+                    m_btnOK.Enabled = true;
+                    m_btnDSBestimmen.Enabled = true;
+                    m_tvStruktur.Enabled = true;
+                    m_FormHaupt.m_AnzahlExcelExports--;
+                    if (m_FormHaupt.m_AnzahlExcelExports != 0)
+                    {
+                        m_frmExport.Text = (string.Format("Erweiterter Excel-Export ({0})", m_FormHaupt.m_AnzahlExcelExports));
+                    }
+                    else
+                    {
+                        m_frmExport.Text = (string.Format("Erweiterter Excel-Export"));
+                    }
+                    m_fgAbbrechen = true;
+                }));
                 if (m_Log != null) { m_Log.Schliessen(); }
                 if (m_Log != null) { m_Log = null; }
                 return;
@@ -861,7 +871,7 @@ namespace syneVo
             xla.Visible = true;
             // If the export form is minimised, Excel is also left minimised so it does not jump
             // into view.
-            if (m_frmExport.WindowState == FormWindowState.Minimized)
+            if ((FormWindowState)m_frmExport.Invoke(new Func<FormWindowState>(() => m_frmExport.WindowState)) == FormWindowState.Minimized)
             {
                 xla.ActiveWindow.WindowState = XlWindowState.xlMinimized;
             }
@@ -873,22 +883,25 @@ namespace syneVo
                 xla.ActiveWindow.WindowState = XlWindowState.xlMaximized;
             }
 
-            m_FormHaupt.m_AnzahlExcelExports--;
-            if (m_FormHaupt.m_AnzahlExcelExports != 0)
+            m_frmExport.Invoke(new MethodInvoker(() =>
             {
-                m_frmExport.Text = (string.Format("Erweiterter Excel-Export ({0})", m_FormHaupt.m_AnzahlExcelExports));
-            }
-            else
-            {
-                m_frmExport.Text = (string.Format("Erweiterter Excel-Export"));
-            }
+                m_FormHaupt.m_AnzahlExcelExports--;
+                if (m_FormHaupt.m_AnzahlExcelExports != 0)
+                {
+                    m_frmExport.Text = (string.Format("Erweiterter Excel-Export ({0})", m_FormHaupt.m_AnzahlExcelExports));
+                }
+                else
+                {
+                    m_frmExport.Text = (string.Format("Erweiterter Excel-Export"));
+                }
+            }));
 
             ExcelObjektFreigeben(range);
             ExcelObjektFreigeben(ws);
 
             try
             {
-                m_frmExport.Close();
+                m_frmExport.Invoke(new MethodInvoker(m_frmExport.Close));
                 m_frmExport = null;
             }
             catch (Exception Ex)
@@ -1000,16 +1013,20 @@ namespace syneVo
         private void AnzahlDaten()
         {
             // Counting also takes a slot in the shared export counter while it runs, and releases
-            // it before returning.
-            m_FormHaupt.m_AnzahlExcelExports++;
-            if (m_FormHaupt.m_AnzahlExcelExports != 0)
+            // it before returning. Like the export it runs on a worker task, so the form's controls
+            // and the counter are changed on the form's thread.
+            m_frmExport.Invoke(new MethodInvoker(() =>
             {
-                m_frmExport.Text = (string.Format("Erweiterter Excel-Export ({0})", m_FormHaupt.m_AnzahlExcelExports));
-            }
-            else
-            {
-                m_frmExport.Text = (string.Format("Erweiterter Excel-Export"));
-            }
+                m_FormHaupt.m_AnzahlExcelExports++;
+                if (m_FormHaupt.m_AnzahlExcelExports != 0)
+                {
+                    m_frmExport.Text = (string.Format("Erweiterter Excel-Export ({0})", m_FormHaupt.m_AnzahlExcelExports));
+                }
+                else
+                {
+                    m_frmExport.Text = (string.Format("Erweiterter Excel-Export"));
+                }
+            }));
             if (!BestimmeAnzahlDaten())
             {
                 SetzeText(m_lblStatus, "Status: Zuviele Daten!", TextMode.Set);
@@ -1021,23 +1038,26 @@ namespace syneVo
                 SetzeText(m_lblStatus, "Status:", TextMode.Set);
                 DataSetZuruecksetzen();
             }
-            m_btnOK.Enabled = true;
-            m_btnDSBestimmen.Enabled = true;
-            m_btnAbbrechen.Enabled = false;
-            m_tvStruktur.Enabled = true;
-            // The buttons and flags are always restored, whether counting succeeded, failed the
-            // limit, or was cancelled.
-            m_fgExport = false;
-            m_fgAbbrechen = true;
-            m_FormHaupt.m_AnzahlExcelExports--;
-            if (m_FormHaupt.m_AnzahlExcelExports != 0)
+            m_frmExport.Invoke(new MethodInvoker(() =>
             {
-                m_frmExport.Text = (string.Format("Erweiterter Excel-Export ({0})", m_FormHaupt.m_AnzahlExcelExports));
-            }
-            else
-            {
-                m_frmExport.Text = (string.Format("Erweiterter Excel-Export"));
-            }
+                m_btnOK.Enabled = true;
+                m_btnDSBestimmen.Enabled = true;
+                m_btnAbbrechen.Enabled = false;
+                m_tvStruktur.Enabled = true;
+                // The buttons and flags are always restored, whether counting succeeded, failed the
+                // limit, or was cancelled.
+                m_fgExport = false;
+                m_fgAbbrechen = true;
+                m_FormHaupt.m_AnzahlExcelExports--;
+                if (m_FormHaupt.m_AnzahlExcelExports != 0)
+                {
+                    m_frmExport.Text = (string.Format("Erweiterter Excel-Export ({0})", m_FormHaupt.m_AnzahlExcelExports));
+                }
+                else
+                {
+                    m_frmExport.Text = (string.Format("Erweiterter Excel-Export"));
+                }
+            }));
             return;
         }
 
@@ -2558,10 +2578,12 @@ ORDER BY
         }
 
         /// <summary>
-        /// Sets or appends a label's text.
+        /// Sets or appends a label's text. Called from the worker task, the change is passed to
+        /// the label's own thread.
         /// </summary>
         private void SetzeText(Label Label, string Text, TextMode Modus)
         {
+            if (Label.InvokeRequired) { Label.Invoke(new MethodInvoker(() => SetzeText(Label, Text, Modus))); return; }
             if (Modus == TextMode.Set) { Label.Text = Text; }
             else if (Modus == TextMode.Append) { Label.Text += Text; }
         }
