@@ -105,6 +105,7 @@ namespace TelbeNia.Stadt
 				// old set rather than adding to it.
 				if (!m_DB.SQLAktion("TRUNCATE TABLE t_stadt_parksensoren"))
 				{
+					m_DB.TransaktionAbbrechen();
 					return false;
 				}
 				ProjectionInfo proj = ProjectionInfo.FromProj4String(m_Par_Proj4_WGS84);
@@ -118,6 +119,7 @@ namespace TelbeNia.Stadt
 				if (!dBFactory.Verbinden("System.Data.OleDb", sQLString))
 				{
 					MeldungsFenster.Zeigen("kann '" + fileName + "' nicht öffnen");
+					m_DB.TransaktionAbbrechen();
 					return false;
 				}
 				// The table name is fixed, so the selected file only takes effect if it is named
@@ -125,6 +127,7 @@ namespace TelbeNia.Stadt
 				string sQLString2 = "\r\n\tSELECT\r\n\t Id, Anbieter, x, y\r\n\tFROM\r\n\t Parksensoren\r\n\t";
 				if (!dBFactory.SQLAbfrage(sQLString2))
 				{
+					m_DB.TransaktionAbbrechen();
 					return false;
 				}
 				while (dBFactory.Reader.Read())
@@ -173,6 +176,7 @@ namespace TelbeNia.Stadt
 					catch (Exception ex)
 					{
 						MeldungsFenster.Zeigen(ex);
+						m_DB.TransaktionAbbrechen();
 						return false;
 					}
 				}
