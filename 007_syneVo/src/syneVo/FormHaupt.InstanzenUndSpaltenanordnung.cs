@@ -729,18 +729,12 @@ ORDER BY
 
             // SpaltenanordnungKopie Methode steht einer Referenzierung der bereitts geladenen Filteranordnungen entgegen,
             // daher werden Anordnungen aus der erneut geladenen Liste referenziert
+            bool anordnungReferenziert = false;
+            // With no current layout there is none to find again, so the loop can stop as soon as
+            // the new one is found.
+            bool aktuelleFilteranordnungReferenziert = aktuelleFilteranordnung == null;
             foreach (Spaltenanordnung anordnung in m_Spaltenanordnungen)
             {
-                bool anordnungReferenziert = false;
-                bool aktuelleFilteranordnungReferenziert = false;
-
-                // This flag is set again on every pass, so with no current layout the loop can
-                // stop as soon as the new one is found.
-                if (aktuelleFilteranordnung != null)
-                {
-                    aktuelleFilteranordnungReferenziert = true;
-                }
-
                 if (anordnung.m_Name == tmpAnordnung.m_Name)
                 {
                     tmpAnordnung = anordnung;
