@@ -2194,7 +2194,7 @@ namespace SYVELIO
                 }
                 finally
                 {
-                    dr.Close();
+                    dr?.Close();
                 }
             }
 
