@@ -143,7 +143,7 @@ namespace Tests.LWL
                 Parameter("Excel-Export > Spleißmodule > SQL",
                     "SELECT 'POP' AS Ziel, 3 AS Kabel, 1 AS Buendel, 'rot' AS Buendelfarbe, s.NUMMER AS Faser, 1 AS Kassette, s.NUMMER AS Kassettenfaser, 'S' || s.NUMMER AS Spleiss, " +
                     "s.NUMMER + 12 AS Faser_rechts, 2 AS Buendel_rechts, 'grün' AS Buendelfarbe_rechts, 4 AS Kabel_rechts, 'Verteiler' AS Ziel_rechts, 'Kunde Ost' AS Dienst, " +
-                    "'M 17' AS Knoten, 'Muffe Nord' AS Name, 'Hamm' AS Ort " +
+                    "'M 17' AS Knoten, 'Hamm' AS Ort, 'Muffe Nord' AS Name " +
                     "FROM T_LWL_RANGIER_STECKPLAETZE s WHERE s.ID_RANGIER_FELD = ^MutterId ORDER BY s.NUMMER") +
                 Parameter("Excel-Export > Spleißmodule > Pfad", ausgabe), "");
 
@@ -167,6 +167,9 @@ namespace Tests.LWL
                 Assert.True(zeilen.Count == 11, string.Join("\n", zeilen));
                 Assert.StartsWith("Übersicht Spleißkassetten|", zeilen[0]);
                 Assert.StartsWith("Knoten:|M 17|", zeilen[1]);
+                // Knoten, Ort und Name in der Reihenfolge der Abfrage aus LWLInfrastrukturEinrichten
+                Assert.StartsWith("Ort:|Hamm|", zeilen[2]);
+                Assert.StartsWith("Name:|Muffe Nord|", zeilen[3]);
                 Assert.Equal("POP|3|1|rot|1|1|1|S1|13|2|grün|4|Verteiler|Kunde Ost", zeilen[7]);
                 Assert.Contains("|S4|16|", zeilen[10]);
 

@@ -1653,7 +1653,7 @@ namespace PrjCalvaRia
 
 
             // IndexMax is the first column after the regular data. Without splitters and without
-            // Status it is 15, so Knoten, Name and Ort are read from columns 15, 16 and 17 further
+            // Status it is 15, so Knoten, Ort and Name are read from columns 15, 16 and 17 further
             // down.
             int IndexMax = m_fgSplitter ? 16 : 15;
 
@@ -1704,7 +1704,7 @@ namespace PrjCalvaRia
 
 
             // An optional Bemerkungen column is detected only by its header text in row 1. If it
-            // is present, the three trailing Knoten/Name/Ort columns start one column later.
+            // is present, the three trailing Knoten/Ort/Name columns start one column later.
             String BemerkungenText = Zellentext(xlWS, 1, Bemerkungen);
 
             bool fgBemerkungen = false;
@@ -1791,9 +1791,9 @@ namespace PrjCalvaRia
 
             string Knoten = Zellentext(xlWS, 3, IndexMax);
 
-            string Name = Zellentext(xlWS, 3, IndexMax + 1);
+            string Name = Zellentext(xlWS, 3, IndexMax + 2);
 
-            string Ort = Zellentext(xlWS, 3, IndexMax + 2);
+            string Ort = Zellentext(xlWS, 3, IndexMax + 1);
 
 
 
