@@ -69,8 +69,8 @@ WHERE
       else
       {
         // In a configured status query the "^BenutzerSachinfo" placeholder is filled with the
-        // planning user, not the Sachinfo user used by the built-in query.
-        SQL = this.m_SQLStatusPlanung.Replace("^BenutzerSachinfo", this.m_BenutzerLWLMPPlanung);
+        // Sachinfo user, the same one the built-in query uses.
+        SQL = this.m_SQLStatusPlanung.Replace("^BenutzerSachinfo", this.m_BenutzerSachinfo);
         SQL = SQL.Replace("^IdPlanung", MaskiereSqlText(this.m_IdPlanung));
       }
 
