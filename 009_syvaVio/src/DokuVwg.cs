@@ -270,7 +270,8 @@ ORDER BY
             ? m_DbCvUdv.Reader["verschluesselt"].ToString() == "True"
             : false;
         // Every level of a nested folder is registered. "A\B\C" adds "A", "A\B" and "A\B\C". Only
-        // the full path gets the row's encryption flag; the levels above it get false.
+        // the full path gets the row's encryption flag; a level above it is added with false and
+        // keeps the flag of its own row.
         string[] teile = myOrdner.Split('\\');
         string bezeichnung = "";
         for (int i = 0; i < teile.Length; i++)
@@ -279,9 +280,12 @@ ORDER BY
           if (bezeichnung != "")
             bezeichnung += "\\";
           bezeichnung += teil;
-          // The indexer overwrites existing keys, so for a folder reached by several rows the last
-          // row read decides its flag.
-          alleOrdner[bezeichnung] = i == teile.Length - 1 ? istVerschlüsselt : false;
+          // The indexer overwrites existing keys, so for a folder with several rows of its own the
+          // last row read decides its flag.
+          if (i == teile.Length - 1)
+            alleOrdner[bezeichnung] = istVerschlüsselt;
+          else if (!alleOrdner.ContainsKey(bezeichnung))
+            alleOrdner.Add(bezeichnung, false);
         }
       }
 
