@@ -434,13 +434,21 @@ ORDER BY 1", SQLName(FeldNameEin), SQLName(TabIdAnalyseEin), Where);
 				}
 				 
 				// MutterId is the id of the mother table, and its SchlüsselFeld (translated to the
-				// alias below) is the column the link column is matched against.
+				// alias below) is the column the link column is matched against. A sub-table
+				// referenced under the analysis table takes the analysis table as its mother.
 				string TabWerteMutterId = ""; 
-				SQL = string.Format(@"SELECT MutterId
+				SQL = string.Format(@"SELECT MutterId, 2
                                        FROM 
                                         [_UDV:T_Sachdaten_Tabellen] t
                                        WHERE 
-                                         Id = '{0}'", SQLText(TabIdWerteEin) );
+                                         Id = '{0}'
+                                      UNION
+                                      SELECT Id_Muttertabelle, 1
+                                       FROM 
+                                        [_UDV:T_Untertabellen_Referenzen]
+                                       WHERE 
+                                         Id_Untertabelle = '{0}' AND Id_Muttertabelle = '{1}'
+                                      ORDER BY 2", SQLText(TabIdWerteEin), SQLText(TabIdAnalyseEin) );
 				if (m_DBSQLite.SQLAbfrage(SQL) == false)
 				{
 					AusStatus = m_DBSQLite.AusStatus;
@@ -472,6 +480,43 @@ ORDER BY 1", SQLName(FeldNameEin), SQLName(TabIdAnalyseEin), Where);
 				}
 
 				TabWerteMutterSchl = FeldAlias(TabWerteMutterId, TabWerteMutterSchl);
+
+				// The analysis filter Where holds fields of the analysis table. Below a mother that is
+				// not the analysis table, it is reached through the mothers up to the analysis table.
+				string KetteTabId = TabWerteMutterId;
+				string KetteAnfang = "";
+				string KetteEnde = "";
+				while (KetteTabId != "" && KetteTabId != TabIdAnalyseEin)
+				{
+					SQL = string.Format(@"SELECT m.Id, t.MutterIdFeld, m.SchlüsselFeld
+                                       FROM 
+                                        [_UDV:T_Sachdaten_Tabellen] t
+                                         JOIN [_UDV:T_Sachdaten_Tabellen] m
+                                          ON m.Id = t.MutterId
+                                           OR m.Id IN ( SELECT Id_Muttertabelle FROM [_UDV:T_Untertabellen_Referenzen] WHERE Id_Untertabelle = t.Id AND Id_Muttertabelle = '{1}' )
+                                       WHERE 
+                                         t.Id = '{0}'
+                                       ORDER BY m.Id = '{1}' DESC", SQLText(KetteTabId), SQLText(TabIdAnalyseEin));
+					if (m_DBSQLite.SQLAbfrage(SQL) == false)
+					{
+						AusStatus = m_DBSQLite.AusStatus;
+						return null;
+					}
+					string KetteMutterId = "";
+					string KetteMutterIdFeld = "";
+					string KetteMutterSchl = "";
+					if (m_DBSQLite.Reader.Read())
+					{
+						KetteMutterId = m_DBSQLite.Reader[0].ToString();
+						KetteMutterIdFeld = m_DBSQLite.Reader[1].ToString();
+						KetteMutterSchl = m_DBSQLite.Reader[2].ToString();
+						m_DBSQLite.Reader.Close();
+					}
+					KetteAnfang += string.Format("[{0}] in ( SELECT [{1}] FROM [{2}] udv WHERE ", SQLName(FeldAlias(KetteTabId, KetteMutterIdFeld)), SQLName(FeldAlias(KetteMutterId, KetteMutterSchl)), SQLName(KetteMutterId));
+					KetteEnde += " )";
+					KetteTabId = KetteMutterId;
+				}
+				Where = KetteAnfang + Where + KetteEnde;
 				 
 				// Keeps value-table rows whose link column is among the key values of the mother
 				// table that pass the analysis filter, then applies the value-field filter. Each

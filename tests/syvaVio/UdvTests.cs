@@ -87,6 +87,34 @@ namespace Tests.syvaVio
         }
 
         [Fact]
+        public void WertelisteDerEnkeltabelleMitFilterDerAnalysetabelle()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("cvUdv.db3");
+                UdvDb.Anlegen(db);
+                // Fotos (03_03) der Schäden (03_02); Schaden 13 gehört zur Haltung H-101 aus PE
+                TestOrdner.Sql(db,
+                    @"INSERT INTO [_UDV:T_Sachdaten_Tabellen] (Id, DatenQuelle, MutterId, MutterIdFeld, [SchlüsselFeld], Tabelle, DALSAREX_SQLiteExport)
+                      VALUES ('03_03','Kanal','03_02','SCH_ID','FOTO_ID','T_FOTO',1)",
+                    @"INSERT INTO [_UDV:T_Sachdaten_Felder] VALUES ('03_03','FOTO_ID','Foto-Id','Int32','Allgemein',1,0),
+                      ('03_03','SCH_ID','Schaden-Id','Int32','Allgemein',2,1), ('03_03','DATEI','Datei','String','Allgemein',3,1)",
+                    "INSERT INTO [03_02] VALUES (13,2,'BAB',5.0,300,4)",
+                    "CREATE TABLE [03_03] ([Foto-Id] INTEGER, [Schaden-Id] INTEGER, Datei TEXT)",
+                    "INSERT INTO [03_03] VALUES (100,10,'a.jpg'), (101,12,'a.jpg'), (102,13,'b.jpg')");
+
+                using (var filter = new UDVFilter())
+                {
+                    filter.EinSQLitePfad = db;
+                    var werte = filter.WerteListeAusgeben("03_01", "03_03", "Datei", new List<FilterBedingung> { new FilterBedingung("03_01", "Material", "gleich", "PVC") });
+                    Assert.True(werte != null, filter.AusStatus);
+                    // nur die Fotos der Schäden an PVC-Haltungen
+                    Assert.Equal(new[] { "a.jpg:2" }, werte.Select(w => w.Wert + ":" + w.Anzahl).ToArray());
+                }
+            }
+        }
+
+        [Fact]
         public void SachdatenDerUntertabelleOhneAusgeblendeteFeldgruppe()
         {
             using (var ordner = new TestOrdner())

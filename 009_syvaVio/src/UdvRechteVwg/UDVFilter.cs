@@ -371,14 +371,22 @@ ORDER BY 1";
 					}
 				}
 
-				// TabId d. Mutter w. Schlüsselfeld d. Mutter merken
+				// TabId d. Mutter w. Schlüsselfeld d. Mutter merken; eine unter der Analysetabelle
+				// referenzierte Untertabelle hat die Analysetabelle als Mutter
 				string MutterId = "";
 
-				SQL = $@"SELECT MutterId
+				SQL = $@"SELECT MutterId, 2
 	                                       FROM 
 	                                        [_UDV:T_Sachdaten_Tabellen] t
 	                                       WHERE 
-	                                         Id = '{SqlWert( TabIdWerteEin )}'";
+	                                         Id = '{SqlWert( TabIdWerteEin )}'
+	                                      UNION
+	                                      SELECT Id_Muttertabelle, 1
+	                                       FROM 
+	                                        [_UDV:T_Untertabellen_Referenzen]
+	                                       WHERE 
+	                                         Id_Untertabelle = '{SqlWert( TabIdWerteEin )}' AND Id_Muttertabelle = '{SqlWert( TabIdAnalyseEin )}'
+	                                      ORDER BY 2";
 
 				if ( !m_DBSQLite.SQLAbfrage( SQL ) )
 				{
@@ -415,6 +423,49 @@ ORDER BY 1";
 				}
 
 				SchluesselidxFeld = FeldAlias( MutterId, SchluesselidxFeld );
+
+				// Der Filter der Analysetabelle gilt über die Mütter bis zur Analysetabelle
+				string KetteTabId = MutterId;
+				string KetteAnfang = "";
+				string KetteEnde = "";
+
+				while ( KetteTabId != "" && KetteTabId != TabIdAnalyseEin )
+				{
+					SQL = $@"SELECT m.Id, t.MutterIdFeld, m.SchlüsselFeld
+	                                       FROM 
+	                                        [_UDV:T_Sachdaten_Tabellen] t
+	                                         JOIN [_UDV:T_Sachdaten_Tabellen] m
+	                                          ON m.Id = t.MutterId
+	                                           OR m.Id IN ( SELECT Id_Muttertabelle FROM [_UDV:T_Untertabellen_Referenzen] WHERE Id_Untertabelle = t.Id AND Id_Muttertabelle = '{SqlWert( TabIdAnalyseEin )}' )
+	                                       WHERE 
+	                                         t.Id = '{SqlWert( KetteTabId )}'
+	                                       ORDER BY m.Id = '{SqlWert( TabIdAnalyseEin )}' DESC";
+
+					if ( !m_DBSQLite.SQLAbfrage( SQL ) )
+					{
+						AusStatus = m_DBSQLite.AusStatus;
+
+						return null;
+					}
+
+					string KetteMutterId = "";
+					string KetteMutterIdFeld = "";
+					string KetteMutterSchl = "";
+
+					if ( m_DBSQLite.Reader.Read() )
+					{
+						KetteMutterId = m_DBSQLite.Reader[0].ToString();
+						KetteMutterIdFeld = m_DBSQLite.Reader[1].ToString();
+						KetteMutterSchl = m_DBSQLite.Reader[2].ToString();
+						m_DBSQLite.Reader.Close();
+					}
+
+					KetteAnfang += $"[{SqlName( FeldAlias( KetteTabId, KetteMutterIdFeld ) )}] in ( SELECT [{SqlName( FeldAlias( KetteMutterId, KetteMutterSchl ) )}] FROM [{SqlName( KetteMutterId )}] udv WHERE ";
+					KetteEnde += " )";
+					KetteTabId = KetteMutterId;
+				}
+
+				SQLFilter = KetteAnfang + SQLFilter + KetteEnde;
 
 				// Abfrage bilden
 				SQL = $@"SELECT [{SqlName( FeldNameEin )}] as Wert, count(*) as Anzahl 
