@@ -126,6 +126,24 @@ namespace Tests.syvaVio
         }
 
         [Fact]
+        public void HaltungOhneDarzustellendeZustaendeGibtKeinProtokoll()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("Kanal.db3");
+                DatenbankAnlegen(db, 3);
+                TestOrdner.Sql(db, "UPDATE T_Zustaende SET DARSTELLEN = '0' WHERE ID_HALTUNGSINSPEKTION = 'INSP-2'");
+                string pdfOrdner = ordner.Pfad + Path.DirectorySeparatorChar;
+
+                var sqlite = new Haltungsbestandsprotokoll.SQLite();
+                Assert.True(sqlite.Protokollerstellen(db, ordner.Datei("Protokoll.txt"), pdfOrdner, new List<string> { "4711", "4712" }, "Standard"));
+
+                // H-4712 hat keinen darzustellenden Zustand: nur das Protokoll zu H-4711 bleibt
+                Assert.Equal(new[] { "Bestandsgrafik_H_4711__03_05_2021_v1.pdf" }, sqlite.pdfDateiListe.ToArray());
+            }
+        }
+
+        [Fact]
         public void SpuelungZweimalAmSelbenTagWirdEinmalEingetragen()
         {
             var kultur = System.Threading.Thread.CurrentThread.CurrentCulture;

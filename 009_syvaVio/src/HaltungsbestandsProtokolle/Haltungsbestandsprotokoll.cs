@@ -205,6 +205,8 @@ namespace syvaVio.HaltungsbestandsProtokolle
             List<FileInfo> pdfPfadUndNamesUndNamesListe = new List<FileInfo>();
             MeldungslistePdfIntern = new List<Ereignis>();
 
+            // Documents for which Schreiben wrote no PDF (Status_Extern = false) are not merged.
+            ausgabedokumente = ausgabedokumente.Where(x => x.Status_Extern).ToList();
 
             //Prüfe ob ein Eintrag vorhanden ist
             if (ausgabedokumente.Count == 0 || !File.Exists(ausgabedokumente.First().PdfDatei.FullName)) {
