@@ -144,6 +144,51 @@ namespace Tests.syvaVio
         }
 
         [Fact]
+        public void LagesymboleStehenNurAufDerSeiteIhrerZeile()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("Kanal.db3");
+                DatenbankAnlegen(db, 80);
+                // alle Zustände darzustellen und mit derselben Lage: jedes Lagesymbol besteht aus gleich vielen Kurvenstücken
+                TestOrdner.Sql(db, "UPDATE T_Zustaende SET HZ006_POSITION_VON = '3', DARSTELLEN = '1'");
+                string pdfOrdner = ordner.Pfad + Path.DirectorySeparatorChar;
+
+                var sqlite = new Haltungsbestandsprotokoll.SQLite();
+                Assert.True(sqlite.Protokollerstellen(db, ordner.Datei("Protokoll.txt"), pdfOrdner, new List<string> { "4711" }, "Standard"));
+                string pdf = ordner.Datei(sqlite.pdfDateiListe[0]);
+
+                PdfDocument gelesen = PdfReader.Open(pdf, PdfDocumentOpenMode.Import);
+                Assert.Equal(2, gelesen.PageCount);
+                string[] seiten = Pdf.Text(pdf).Split('\f');
+                int[] zeilen = new int[2], kurven = new int[2];
+                for (int p = 0; p < 2; p++)
+                {
+                    zeilen[p] = System.Text.RegularExpressions.Regex.Matches(seiten[p], "BCA|BAB|BDE").Count;
+                    var stuecke = new List<PdfSharp.Pdf.Content.Objects.COperator>();
+                    Kurven(PdfSharp.Pdf.Content.ContentReader.ReadContent(gelesen.Pages[p]), stuecke);
+                    kurven[p] = stuecke.Count;
+                }
+                // 80 Zustände auf zwei Seiten, je Zeile ein Symbol
+                Assert.Equal(80, zeilen[0] + zeilen[1]);
+                Assert.NotEqual(zeilen[0], zeilen[1]);
+                Assert.True(kurven[1] > 0);
+                Assert.Equal(kurven[0] * zeilen[1], kurven[1] * zeilen[0]);
+            }
+        }
+
+        private static void Kurven(PdfSharp.Pdf.Content.Objects.CSequence folge, List<PdfSharp.Pdf.Content.Objects.COperator> kurven)
+        {
+            foreach (PdfSharp.Pdf.Content.Objects.CObject o in folge)
+            {
+                if (o is PdfSharp.Pdf.Content.Objects.COperator op && op.OpCode.Name == "c")
+                    kurven.Add(op);
+                else if (o is PdfSharp.Pdf.Content.Objects.CSequence unter)
+                    Kurven(unter, kurven);
+            }
+        }
+
+        [Fact]
         public void SpuelungZweimalAmSelbenTagWirdEinmalEingetragen()
         {
             var kultur = System.Threading.Thread.CurrentThread.CurrentCulture;

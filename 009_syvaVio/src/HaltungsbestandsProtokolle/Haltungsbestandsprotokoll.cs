@@ -1029,7 +1029,7 @@ namespace syvaVio.HaltungsbestandsProtokolle
                     // none is found, no position symbols are drawn on this page.
                     if (SubsetZustände.Select(x => x.Value.Spalten.Where(y => y.Value.IstGrafikspalte_LageAmUmfang == true)).First().Count() > 0) //prüft, ob eine Symbolspalte vorhanden ist (wenn mehrere Seiten vorhanden sind, dann kann es passieren, dass in einem Subset keine Symbolspalte vorhanden ist.)
                     {
-                        ZeichnePositionsSymbole(LayoutVorlage,vonZ, vonZ + hilfstabelle.Rows.Count - 1);
+                        ZeichnePositionsSymbole(LayoutVorlage,vonZ, vonZ + _maxAnzahlZeilen);
                     }
                     return in_out_rest;
      
@@ -1089,7 +1089,8 @@ namespace syvaVio.HaltungsbestandsProtokolle
 
                             foreach (KeyValuePair<string, HaltungUndInspektion.Spalte> kp in zustand.Spalten)
                             {
-                                      if (kp.Value.IstGrafikspalte_LageAmUmfang == true) //Grafikspalte gefunden
+                                      // Only the rows of this page (von..bis) get a symbol.
+                                      if (kp.Value.IstGrafikspalte_LageAmUmfang == true && AnzahlZeilenGeschrieben >= von && AnzahlZeilenGeschrieben <= bis) //Grafikspalte gefunden
                                 {
                                     double symbol_position_x = Tabelle_Layout.PosSpaltenPosition + Tabelle_Layout.PosSpaltenBreite / 2 - symbol_symbolhöhe / 2 + Tabelle_Layout.MigraTable.Borders.Width.Point;
 
