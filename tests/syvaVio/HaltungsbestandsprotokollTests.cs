@@ -177,6 +177,40 @@ namespace Tests.syvaVio
             }
         }
 
+        [Fact]
+        public void LagesymbolStehtUnterDerTabellenueberschrift()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("Kanal.db3");
+                DatenbankAnlegen(db, 3);
+                string pdfOrdner = ordner.Pfad + Path.DirectorySeparatorChar;
+
+                var sqlite = new Haltungsbestandsprotokoll.SQLite();
+                Assert.True(sqlite.Protokollerstellen(db, ordner.Datei("Protokoll.txt"), pdfOrdner, new List<string> { "4711" }, "Standard"));
+                string pdf = ordner.Datei(sqlite.pdfDateiListe[0]);
+
+                // Unterkante der Überschrift "Lage" (von oben gemessen, pdftotext -bbox)
+                var start = new System.Diagnostics.ProcessStartInfo("pdftotext", "-bbox \"" + pdf + "\" -") { RedirectStandardOutput = true, UseShellExecute = false };
+                string bbox;
+                using (var p = System.Diagnostics.Process.Start(start)) { bbox = p.StandardOutput.ReadToEnd(); p.WaitForExit(); }
+                double ueberschriftUnten = double.Parse(System.Text.RegularExpressions.Regex.Match(bbox, "yMax=\"([0-9.]+)\">Lage<").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+
+                // die Kurven der Lagesymbole (PDF-Koordinaten von unten) liegen alle unter der Überschrift
+                PdfDocument gelesen = PdfReader.Open(pdf, PdfDocumentOpenMode.Import);
+                double hoehe = gelesen.Pages[0].Height.Point;
+                var kurven = new List<PdfSharp.Pdf.Content.Objects.COperator>();
+                Kurven(PdfSharp.Pdf.Content.ContentReader.ReadContent(gelesen.Pages[0]), kurven);
+                Assert.NotEmpty(kurven);
+                foreach (var c in kurven)
+                    for (int i = 1; i < 6; i += 2)
+                        Assert.True(hoehe - Zahl(c.Operands[i]) >= ueberschriftUnten, "Symbol über der Tabelle: " + (hoehe - Zahl(c.Operands[i])));
+            }
+        }
+
+        private static double Zahl(PdfSharp.Pdf.Content.Objects.CObject o) =>
+            o is PdfSharp.Pdf.Content.Objects.CReal r ? r.Value : ((PdfSharp.Pdf.Content.Objects.CInteger)o).Value;
+
         private static void Kurven(PdfSharp.Pdf.Content.Objects.CSequence folge, List<PdfSharp.Pdf.Content.Objects.COperator> kurven)
         {
             foreach (PdfSharp.Pdf.Content.Objects.CObject o in folge)

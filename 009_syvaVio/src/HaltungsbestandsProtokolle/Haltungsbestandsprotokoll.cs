@@ -1083,7 +1083,9 @@ namespace syvaVio.HaltungsbestandsProtokolle
                         foreach (HaltungUndInspektion.Zustand zustand in SubsetZustände.Values)
                         {
                             zz = 0;
-                            ZustandsPosY = zustand.LaufendeStationsPosition_Y;
+                            // LaufendeStationsPosition_Y is the lower edge of the row, measured from the
+                            // top of the table, which is drawn at the top of the drawing area.
+                            ZustandsPosY = grafik.ÄußererZeichenbereich.Top + zustand.LaufendeStationsPosition_Y - zustand.MigraZeilenHöhe;
                             XPen pen = new XPen(XColors.Red, 1.1);
 
 
