@@ -178,6 +178,38 @@ namespace Tests.syvaVio
         }
 
         [Fact]
+        public void NichtDargestellterZustandVerschiebtKeineLagesymbole()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("Kanal.db3");
+                DatenbankAnlegen(db, 80);
+                // Z2 bleibt nicht darzustellen; alle mit derselben Lage
+                TestOrdner.Sql(db, "UPDATE T_Zustaende SET HZ006_POSITION_VON = '3'");
+                string pdfOrdner = ordner.Pfad + Path.DirectorySeparatorChar;
+
+                var sqlite = new Haltungsbestandsprotokoll.SQLite();
+                Assert.True(sqlite.Protokollerstellen(db, ordner.Datei("Protokoll.txt"), pdfOrdner, new List<string> { "4711" }, "Standard"));
+                string pdf = ordner.Datei(sqlite.pdfDateiListe[0]);
+
+                PdfDocument gelesen = PdfReader.Open(pdf, PdfDocumentOpenMode.Import);
+                Assert.Equal(2, gelesen.PageCount);
+                string[] seiten = Pdf.Text(pdf).Split('\f');
+                int[] zeilen = new int[2], kurven = new int[2];
+                for (int p = 0; p < 2; p++)
+                {
+                    zeilen[p] = System.Text.RegularExpressions.Regex.Matches(seiten[p], "BCA|BAB|BDE").Count;
+                    var stuecke = new List<PdfSharp.Pdf.Content.Objects.COperator>();
+                    Kurven(PdfSharp.Pdf.Content.ContentReader.ReadContent(gelesen.Pages[p]), stuecke);
+                    kurven[p] = stuecke.Count;
+                }
+                // 79 Zustände auf zwei Seiten, je Zeile ein Symbol auf der Seite der Zeile
+                Assert.Equal(79, zeilen[0] + zeilen[1]);
+                Assert.Equal(kurven[0] * zeilen[1], kurven[1] * zeilen[0]);
+            }
+        }
+
+        [Fact]
         public void LagesymbolStehtUnterDerTabellenueberschrift()
         {
             using (var ordner = new TestOrdner())

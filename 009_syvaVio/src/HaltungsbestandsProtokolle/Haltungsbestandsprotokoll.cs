@@ -63,6 +63,9 @@ namespace syvaVio.HaltungsbestandsProtokolle
                                                                                 select x).ToList();
             foreach (HaltungUndInspektion.Zustand z in SubSetDarzustellenderZustände)
                 haltung.Zustände.Remove(z.ID_GUID);
+            // Copied so that the spare row added later by TabelleEinfügen comes last and does not
+            // take the place of a removed condition.
+            haltung.Zustände = haltung.Zustände.ToDictionary(x => x.Key, x => x.Value);
 
             Meldungsliste.Add(new Ereignis(false, "Stationen nach dem Entfernen der nicht anzuzeigenden Stationen:\r\n" + haltung.Zustände.Count.ToString(), false, true, 1));
 
