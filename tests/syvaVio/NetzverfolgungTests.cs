@@ -112,9 +112,31 @@ namespace Tests.syvaVio
                     pfad.EinSDFLesen = sdf;
                     pfad.EinSDFErgebnis = ordner.Datei("Ergebnis.sdf");
                     pfad.EinSQLiteErgebnis = ordner.Datei("Ergebnis.db3");
-                    // genau 20 frei reicht nicht: verlangt sind mehr als 20
-                    Assert.False(pfad.Ausführen("101", "104", 20));
+                    // 21 frei verlangt, kein Kabel hat mehr als 20
+                    Assert.False(pfad.Ausführen("101", "104", 21));
                     Assert.Equal("keine Verbindung mit gesuchter Faseranzahl gefunden!", pfad.AusStatus);
+                }
+            }
+        }
+
+        [Fact]
+        public void OptimalerPfadNimmtKabelMitGenauDerVerlangtenFaseranzahl()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string udv = ordner.Datei("cvUdv.db3"), sdf = ordner.Datei("LWL.sdf");
+                NetzAnlegen(ordner, udv, sdf);
+
+                using (var pfad = new OptimalerPfad(FdoDienste.FdoProvider.SDF))
+                {
+                    pfad.EinUdvDb3Pfad = udv;
+                    pfad.EinSDFLesen = sdf;
+                    pfad.EinSDFErgebnis = ordner.Datei("Ergebnis.sdf");
+                    pfad.EinSQLiteErgebnis = ordner.Datei("Ergebnis.db3");
+                    // 20 ist die Mindestanzahl: A-B und B-D mit genau 20 freien Fasern reichen
+                    Assert.True(pfad.Ausführen("101", "104", 20), pfad.AusStatus);
+                    Assert.Equal("K-AB,K-BD", TestOrdner.Wert(pfad.EinSQLiteErgebnis,
+                        "SELECT group_concat(Kabelnummer, ',') FROM (SELECT Kabelnummer FROM T_Ergebnis_Strecke ORDER BY [lfde.Nr])"));
                 }
             }
         }

@@ -166,8 +166,8 @@ WHERE
          List<Kante> Kanten = new List<Kante>();
          Dictionary<string, Knoten> KnotenListe = new Dictionary<string, Knoten>();
 
-         // The comparison is strict. With 12 requested, a cable with exactly 12 free fibres does
-         // not enter the graph.
+         // AnzahlFasernFreiEin is the minimum. With 12 requested, a cable with exactly 12 free
+         // fibres enters the graph.
          sSQL =
 @"
 SELECT 
@@ -176,7 +176,7 @@ FROM
  [Telekomm > Verwaltung > Auskunftssystem > optimale Strecke > LWL > Kabel]
  
 WHERE
- ANZ_FASERN_FREI > {0}
+ ANZ_FASERN_FREI >= {0}
 ";
 
          sSQL = string.Format( sSQL, AnzahlFasernFreiEin );
