@@ -255,5 +255,48 @@ namespace Tests.syvaVio
                 }
             }
         }
+
+        /// <summary>
+        /// Störstellensuche Fernmelde: ein Kabel (Segment 201) von (0,0) nach (200,0); die Störstelle in
+        /// 30 m Entfernung liegt 30 m vom Anfang, nicht bei 30 % der Länge (60 m).
+        /// </summary>
+        [Fact]
+        public void StoerstelleNachEntfernungLiegtInDieserEntfernungVomAnfang()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string udv = ordner.Datei("cvUdv.db3"), sdf = ordner.Datei("TK.sdf");
+                TestOrdner.Sql(udv,
+                    "CREATE TABLE [_UDV:T_Allgemeine_Parameter] (Name TEXT, Wert TEXT)",
+                    "INSERT INTO [_UDV:T_Allgemeine_Parameter] VALUES ('Störstellensuche > Fernmelde > Leitungssegmente', 'SELECT 201')");
+                using (var fdo = new FdoDienste(FdoDienste.FdoProvider.SDF))
+                {
+                    Assert.True(fdo.SDFErzeugen(sdf), fdo.AusStatus);
+                    Assert.True(fdo.SchreibePolylinie("Polylinie", new ArrayList { new Punkt(0, 0), new Punkt(200, 0) }, new FdoProp { ENum = "201", Thema = "Fernmelde" }), fdo.AusStatus);
+                }
+
+                using (var st = new global::syvaVio.TK_StörstellenSuchen.Berechnung(FdoDienste.FdoProvider.SDF))
+                {
+                    st.EinSQLitePfad = udv;
+                    st.EinSDFLesen = sdf;
+                    st.EinSDFErgebnis = ordner.Datei("Ergebnis.sdf");
+                    Assert.True(st.Ausfuehren("12", 30, global::syvaVio.TK_StörstellenSuchen.Berechnung.WertTyp.Entfernung), st.AusStatus);
+
+                    IConnection verb = FeatureAccessManager.GetConnectionManager().CreateConnection("OSGeo.SDF");
+                    verb.ConnectionString = "File=" + st.EinSDFErgebnis + ";ReadOnly=TRUE";
+                    verb.Open();
+                    var sel = (ISelect)verb.CreateCommand(CommandType.CommandType_Select);
+                    sel.SetFeatureClassName("CyraRia:Symbol");
+                    double? x = null;
+                    using (IFeatureReader r = sel.Execute())
+                        while (r.ReadNext())
+                            if (r.GetString("Thema") == "InLaufrichtung_Störstelle_Symbol")
+                                x = ((OSGeo.FDO.Geometry.IPoint)new OSGeo.FDO.Geometry.FgfGeometryFactory().CreateGeometryFromFgf(r.GetGeometry("Geometrie"))).Position.X;
+                    verb.Close();
+                    Assert.Equal(30, x.Value, 6);
+                }
+            }
+        }
+
     }
 }

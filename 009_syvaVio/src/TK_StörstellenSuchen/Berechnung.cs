@@ -309,9 +309,9 @@ namespace syvaVio.TK_StörstellenSuchen
         return false;
       }
 
-      // WertEin is a percentage of the joined length. With a length of 850 and WertEin 20,
-      // WkLaenge is 170.
-      double WkLaenge = ErstesLtg.Laenge() * WertEin / 100.0;
+      // WertEin is a percentage of the joined length, or with WertTyp.Entfernung the distance
+      // itself. With a length of 850 and WertEin 20 in percent, WkLaenge is 170.
+      double WkLaenge = (WertTypEin == WertTyp.Entfernung) ? WertEin : ErstesLtg.Laenge() * WertEin / 100.0;
       // AusFenster collects the extent of the whole joined line for the caller.
       foreach(Komplex K in ErstesLtg.PFeld) AusFenster.NeuerPunkt(K);
 
