@@ -1920,7 +1920,7 @@ ORDER BY
 
 				/* - wird von .Net eigentlich nicht berücksichtigt!
 				     liegen die Winkel jedoch zwischen 0..Pi und -Pi...0 dann sinds absurde Abweichungskantenentfernungen */
-				if ( Abw > Math.PI ) Abw -= ( Math.PI );
+				if ( Abw > Math.PI ) Abw = ( 2.0 * Math.PI ) - Abw;
 					// This runs for every point; it is not part of the if above. It converts
 					// radians to gon, with 200 gon equal to pi.
 					Abw *= ( 200.0 / ( Math.PI ) );

@@ -298,5 +298,19 @@ namespace Tests.syvaVio
             }
         }
 
+        /// <summary>
+        /// Trasse glätten: eine fast gerade Trasse nach Osten (die Richtungen zurück liegen bei +-pi) verliert
+        /// ihren Zwischenpunkt wie jede andere gerade Trasse.
+        /// </summary>
+        [Fact]
+        public void TrasseNachOstenVerliertGeradenZwischenpunkt()
+        {
+            using (var nav = new global::syvaVio.Navigation())
+            {
+                var punkte = new List<Komplex> { new Komplex(0, 0), new Komplex(50, 0.1), new Komplex(100, 0) };
+                Assert.True(nav.TrasseGlaetten(punkte, out var geglaettet));
+                Assert.Equal(new[] { 0.0, 100.0 }, geglaettet.Select(k => k.P.x).ToArray());
+            }
+        }
     }
 }
