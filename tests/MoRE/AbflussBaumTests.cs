@@ -41,6 +41,45 @@ namespace Tests.MoRE
         }
 
         [Fact]
+        public void FehlgeschlagenesSchreibenDerOberliegerLaesstDieAltenErgebnisseStehen()
+        {
+            // SQLite-Datenbank mit den Tabellen, die die Gesamtfläche liest und schreibt; die alte Gesamtfläche 1 von 3 steht schon darin
+            string datei = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "more_oberlieger_" + Guid.NewGuid().ToString("N") + ".db3");
+            var db = new SYVELIO.DBFactory();
+            Assert.True(db.Verbinden("System.Data.SQLite", "Data Source=" + datei), db.AusStatus);
+            // 1 und 2 fließen in 3, 3 in 4; die Gesamtfläche 60 von 4 verletzt die Prüfregel der Ergebnistabelle
+            foreach (string sql in new[] {
+                "CREATE TABLE \"eingangsdaten.t_variablen_flaeche\" (id_flaeche INTEGER, id_var INTEGER, wert DOUBLE)",
+                "CREATE TABLE \"eingangsdaten.t_variablen_flaeche_zeit\" (id_flaeche INTEGER, id_var INTEGER, jahr INTEGER, wert DOUBLE)",
+                "CREATE TABLE \"metadaten.t_variablen_gesamt\" (id INTEGER, name TEXT)",
+                "CREATE TABLE \"ergebnisse.t_abfluss_baum\" (schritt INTEGER, nschleife INTEGER, id_von INTEGER, id_nach INTEGER, split_modus INTEGER)",
+                "CREATE TABLE \"ergebnisse.t_gesamtflaeche_oberlieger\" (id_flaeche INTEGER, flaeche DOUBLE CHECK (flaeche < 50))",
+                "INSERT INTO \"metadaten.t_variablen_gesamt\" VALUES (1, 'BI_A')",
+                "INSERT INTO \"eingangsdaten.t_variablen_flaeche\" VALUES (1,1,10),(2,1,20),(3,1,30),(4,1,40)",
+                "INSERT INTO \"ergebnisse.t_abfluss_baum\" VALUES (1,1,1,3,0),(2,1,2,3,0),(3,2,3,4,0)",
+                "INSERT INTO \"ergebnisse.t_gesamtflaeche_oberlieger\" VALUES (3, 1)" })
+                Assert.True(db.SQLAktion(sql), db.AusStatus);
+            db.Dispose();
+
+            var obl = new global::MoRE.Rechenkern.Oberlieger();
+            obl.EinDbProvider = "System.Data.SQLite";
+            obl.EinSQLVerbindungsString = "Data Source=" + datei;
+            Assert.False(obl.GesamtflächeRechnen());
+            obl.Dispose();
+
+            db = new SYVELIO.DBFactory();
+            Assert.True(db.Verbinden("System.Data.SQLite", "Data Source=" + datei), db.AusStatus);
+            Assert.True(db.SQLAbfrage("SELECT id_flaeche || ':' || flaeche FROM \"ergebnisse.t_gesamtflaeche_oberlieger\""), db.AusStatus);
+            var zeilen = new System.Collections.Generic.List<string>();
+            while (db.Reader.Read())
+                zeilen.Add(Convert.ToString(db.Reader[0]));
+            db.Reader.Close();
+            db.Dispose();
+            System.IO.File.Delete(datei);
+            Assert.Equal(new[] { "3:1.0" }, zeilen);
+        }
+
+        [Fact]
         public void ZirkelbezugWirdErkannt()
         {
             using (var db = new PgDatenbank("010_MoRE/sql/more_schema.sql"))

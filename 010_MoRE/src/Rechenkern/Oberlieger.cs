@@ -251,6 +251,7 @@ ORDER BY
         catch (Exception ex)
         {
           AusStatus = ex.Message + " " + ex.StackTrace;
+          m_DB.TransaktionAbbrechen();
           return false;
         }
       }
