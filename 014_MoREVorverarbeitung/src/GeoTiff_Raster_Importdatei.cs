@@ -511,7 +511,8 @@ namespace MoRE.Vorverarbeitung
 					Console.WriteLine("Zielsystem (proj4-Text): " + nach);
 
 				string[] warpoptions = new string[] { "-s_srs", pp, "-t_srs", nach };
-				VV.GdalWarp(tiffdatei_transformiert[1].FullName, gdalwarp_transformiert[0].FullName, warpoptions, null);
+				if (!VV.GdalWarp(tiffdatei_transformiert[1].FullName, gdalwarp_transformiert[0].FullName, warpoptions, null))
+					return false;
 
 			}
 			else File.Copy(tiffdatei_transformiert[1].FullName, gdalwarp_transformiert[0].FullName, true);
@@ -570,10 +571,10 @@ namespace MoRE.Vorverarbeitung
 			}
 			// open
 			Dataset geodatenset_file = Gdal.Open(gdalwarp_transformiert[0].FullName, Access.GA_ReadOnly);
-			if (_dataset == null)
+			if (geodatenset_file == null)
 			{
-				Console.WriteLine($"Can't open \r\n{Datei.FullName}");
-				Environment.Exit(-1);
+				Console.WriteLine($"Can't open \r\n{gdalwarp_transformiert[0].FullName}");
+				return false;
 			}
 			Dictionary<string, string> metadatenDct = new Dictionary<string, string>();
 			// fetch srs and geotransform

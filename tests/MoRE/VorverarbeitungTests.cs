@@ -425,6 +425,31 @@ INSERT INTO vv_daten.t_datenpakete_tags (id_guid, id_upper, objekttyp, ebene, p1
         }
 
         [Fact]
+        public void RasterSubsetMitUnbekanntemZielsystemWirdAlsFehlerGemeldet()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                // Zielsystem 25823 (verdrehtes 25832) steht nicht in spatial_ref_sys: der Projektionswechsel schreibt keine Datei
+                string ordner = HoeheErstanalysieren(pg);
+                pg.Sql($@"UPDATE vv_daten.t_imp_dateien SET srid = 25832;
+INSERT INTO vv_daten.t_geobereiche VALUES ('geo-1', 'Testgebiet', 'tg', 499990, 500310, 5599790, 5600010);
+INSERT INTO vv_daten.t_variablenbereiche VALUES ('vb-1', 'Höhe', 'hoehe', '');
+INSERT INTO vv_daten.t_variablenbereiche_variablen (id_guid, id_upper, name, bezeichner, einheit_original, einheit_neu) VALUES ('var-1', 'vb-1', 'Band 1', 'Höhe', 'm', 'm');
+INSERT INTO vv_daten.t_importpakete (id_guid, id_upper, bezeichner, id_guid_geobereich, raumbereich, srid_ziel, rechtsachsename, hochachsename,
+  von_rechts_index, bis_rechts_index, von_hoch_index, bis_hoch_index, raum_resampling_methode, id_guid_variablenbereich)
+  VALUES ('ip-1', '{Id}', 'Hoehe Testgebiet', 'geo-1', 'gesamt', 25823, 'X', 'Y', 0, 2, 1, 2, 'NearestNeighbour', 'vb-1')");
+
+                Assert.False(Vorverarbeiten(ordner, "r", vorverarbeitung =>
+                {
+                    vorverarbeitung.Instanziiere(Id, "ImportdateiErzeugeSubsets_Raster");
+                    return vorverarbeitung.ImportDateiR.ErzeugeSubsets(Id, "ip-1", "", vorverarbeitung.TiffExportPfadAufPGServer, vorverarbeitung.TiffKopienPfadLokal);
+                }));
+                Assert.Equal(0L, pg.Wert("SELECT count(*) FROM vv_daten.t_datenpakete_abfolge WHERE id_upper = 'ip-1'"));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
         public void RasterSubsetAusMehrerenStreifenBehaeltDieZellwerte()
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
