@@ -583,7 +583,7 @@ namespace MoRE.Vorverarbeitung
 			#endregion
 
 			#region test tiff Data double Werte auslesen
-			Band band1 = geodatenset_file.GetRasterBand(1);
+			Band band1 = geodatenset_file.GetRasterBand(layerindex);
 
 			int xsizeGetRasterBand = geodatenset_file.RasterXSize;
 			int ysizeGetRasterBand = geodatenset_file.RasterYSize;
@@ -636,7 +636,7 @@ namespace MoRE.Vorverarbeitung
 				int i = 0;
 				string script = "";
 				List<string> Scripts = new List<string>();
-				foreach (Raster_Datenpaket.Triple tri in Koowert_tripleliste.First().Value)
+				foreach (Raster_Datenpaket.Triple tri in gesamt)
 				{
 					script = "INSERT INTO " + final_dp.PGGeometrieTabelle.NameKomplett +
 						 " (wert,geom,id_guid) VALUES(" + tri.DWert.ToString().Replace(',', '.') + ",ST_GeomFromText('POINT(" +
