@@ -573,8 +573,8 @@ namespace MoRE.Vorverarbeitung
 			Dataset geodatenset_file = Gdal.Open(gdalwarp_transformiert[0].FullName, Access.GA_ReadOnly);
 			if (geodatenset_file == null)
 			{
-				Console.WriteLine($"Can't open \r\n{gdalwarp_transformiert[0].FullName}");
-				return false;
+				Console.WriteLine($"Can't open \r\n{Datei.FullName}");
+				Environment.Exit(-1);
 			}
 			Dictionary<string, string> metadatenDct = new Dictionary<string, string>();
 			// fetch srs and geotransform
