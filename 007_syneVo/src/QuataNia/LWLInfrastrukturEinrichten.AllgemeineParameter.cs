@@ -389,12 +389,12 @@ FROM
     
   
 WHERE
- Anz_Fasern_Frei > :Anz_Fasern_Frei','Platzhalter: :Anz_Fasern_Frei')
+ Anz_Fasern_Frei >= :Anz_Fasern_Frei','Platzhalter: :Anz_Fasern_Frei')
 
 ", m_DBTabellenPraefix);
 
             // Free fibers per cable are total minus fibers in service minus defective fibers. For
-            // example, 24 - 5 - 2 = 17. Only cables with more free fibers than :Anz_Fasern_Frei
+            // example, 24 - 5 - 2 = 17. Only cables with at least :Anz_Fasern_Frei free fibers
             // are returned. A cable without a node at one end still appears, because the node
             // joins are LEFT JOINs. In that case the node number is null.
             lstSQLStatements.Add(strSQLDummy);
