@@ -141,7 +141,7 @@ namespace Tests.QuataNia
                 };
                 DialogBedienen = f =>
                 {
-                    var raster = Alle(f).OfType<DataGridView>().Single();
+                    var raster = Fenster.Steuerelemente(f).OfType<DataGridView>().Single();
                     raster.ClearSelection();
                     raster.Rows[0].Selected = true;
                     // rechts neben dem Knopf der Dokumentenverwaltung, nur sichtbar, wenn es Dokumente gibt
@@ -157,11 +157,6 @@ namespace Tests.QuataNia
                 Assert.Single(System.IO.Directory.GetFiles(ziel, "Dokumente_*.zip"));
                 form.Close();
             }
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> Alle(Control c)
-        {
-            return c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(Alle(k)));
         }
 
         [Fact]
