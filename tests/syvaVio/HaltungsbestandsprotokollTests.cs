@@ -156,19 +156,7 @@ namespace Tests.syvaVio
 
                 var sqlite = new Haltungsbestandsprotokoll.SQLite();
                 Assert.True(sqlite.Protokollerstellen(db, ordner.Datei("Protokoll.txt"), pdfOrdner, new List<string> { "4711" }, "Standard"));
-                string pdf = ordner.Datei(sqlite.pdfDateiListe[0]);
-
-                PdfDocument gelesen = PdfReader.Open(pdf, PdfDocumentOpenMode.Import);
-                Assert.Equal(2, gelesen.PageCount);
-                string[] seiten = Pdf.Text(pdf).Split('\f');
-                int[] zeilen = new int[2], kurven = new int[2];
-                for (int p = 0; p < 2; p++)
-                {
-                    zeilen[p] = System.Text.RegularExpressions.Regex.Matches(seiten[p], "BCA|BAB|BDE").Count;
-                    var stuecke = new List<PdfSharp.Pdf.Content.Objects.COperator>();
-                    Kurven(PdfSharp.Pdf.Content.ContentReader.ReadContent(gelesen.Pages[p]), stuecke);
-                    kurven[p] = stuecke.Count;
-                }
+                ZeilenUndKurvenJeSeite(ordner.Datei(sqlite.pdfDateiListe[0]), out int[] zeilen, out int[] kurven);
                 // 80 Zustände auf zwei Seiten, je Zeile ein Symbol
                 Assert.Equal(80, zeilen[0] + zeilen[1]);
                 Assert.NotEqual(zeilen[0], zeilen[1]);
@@ -190,19 +178,7 @@ namespace Tests.syvaVio
 
                 var sqlite = new Haltungsbestandsprotokoll.SQLite();
                 Assert.True(sqlite.Protokollerstellen(db, ordner.Datei("Protokoll.txt"), pdfOrdner, new List<string> { "4711" }, "Standard"));
-                string pdf = ordner.Datei(sqlite.pdfDateiListe[0]);
-
-                PdfDocument gelesen = PdfReader.Open(pdf, PdfDocumentOpenMode.Import);
-                Assert.Equal(2, gelesen.PageCount);
-                string[] seiten = Pdf.Text(pdf).Split('\f');
-                int[] zeilen = new int[2], kurven = new int[2];
-                for (int p = 0; p < 2; p++)
-                {
-                    zeilen[p] = System.Text.RegularExpressions.Regex.Matches(seiten[p], "BCA|BAB|BDE").Count;
-                    var stuecke = new List<PdfSharp.Pdf.Content.Objects.COperator>();
-                    Kurven(PdfSharp.Pdf.Content.ContentReader.ReadContent(gelesen.Pages[p]), stuecke);
-                    kurven[p] = stuecke.Count;
-                }
+                ZeilenUndKurvenJeSeite(ordner.Datei(sqlite.pdfDateiListe[0]), out int[] zeilen, out int[] kurven);
                 // 79 Zustände auf zwei Seiten, je Zeile ein Symbol auf der Seite der Zeile
                 Assert.Equal(79, zeilen[0] + zeilen[1]);
                 Assert.Equal(kurven[0] * zeilen[1], kurven[1] * zeilen[0]);
@@ -237,6 +213,23 @@ namespace Tests.syvaVio
                 foreach (var c in kurven)
                     for (int i = 1; i < 6; i += 2)
                         Assert.True(hoehe - Zahl(c.Operands[i]) >= ueberschriftUnten, "Symbol über der Tabelle: " + (hoehe - Zahl(c.Operands[i])));
+            }
+        }
+
+        /// <summary>Je Seite eines zweiseitigen Protokolls: Zeilen mit Zustandskürzel und Kurvenstücke der Lagesymbole</summary>
+        private static void ZeilenUndKurvenJeSeite(string pdf, out int[] zeilen, out int[] kurven)
+        {
+            PdfDocument gelesen = PdfReader.Open(pdf, PdfDocumentOpenMode.Import);
+            Assert.Equal(2, gelesen.PageCount);
+            string[] seiten = Pdf.Text(pdf).Split('\f');
+            zeilen = new int[2];
+            kurven = new int[2];
+            for (int p = 0; p < 2; p++)
+            {
+                zeilen[p] = System.Text.RegularExpressions.Regex.Matches(seiten[p], "BCA|BAB|BDE").Count;
+                var stuecke = new List<PdfSharp.Pdf.Content.Objects.COperator>();
+                Kurven(PdfSharp.Pdf.Content.ContentReader.ReadContent(gelesen.Pages[p]), stuecke);
+                kurven[p] = stuecke.Count;
             }
         }
 
