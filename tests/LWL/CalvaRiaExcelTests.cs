@@ -176,5 +176,47 @@ namespace Tests.LWL
                 form.Close();
             }
         }
+
+        [Fact]
+        public void SpleissmodulExcelExportOhneExportpfadAufDenDesktop()
+        {
+            // Pfad-Parameter leer, keine Dokumentenverwaltung, zwei Spleißmodule gewählt: wie ohne Parameter Meldung und Desktop
+            string desktop = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
+            Directory.CreateDirectory(desktop);
+            string[] vorher = Directory.GetFiles(desktop);
+            Sql("CREATE TABLE T_LWL_RANGIER_FELDER (ID_GUID VARCHAR2(50), NAME VARCHAR2(255));\n" +
+                "CREATE TABLE T_LWL_RANGIER_STECKPLAETZE (ID_RANGIER_FELD VARCHAR2(50), NUMMER NUMBER);\n" +
+                "INSERT INTO T_LWL_RANGIER_FELDER VALUES ('S1', 'Spleißmodul 1');\n" +
+                "INSERT INTO T_LWL_RANGIER_FELDER VALUES ('S2', 'Spleißmodul 2');\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('S1', 1);\n" +
+                "INSERT INTO T_LWL_RANGIER_STECKPLAETZE VALUES ('S2', 1)");
+            string parameter = RangierfelderAnlegen(
+                Parameter("Excel-Export > Spleißmodule > SQL",
+                    "SELECT 'POP' AS Ziel, 3 AS Kabel, 1 AS Buendel, 'rot' AS Buendelfarbe, s.NUMMER AS Faser, 1 AS Kassette, s.NUMMER AS Kassettenfaser, 'S' || s.NUMMER AS Spleiss, " +
+                    "s.NUMMER + 12 AS Faser_rechts, 2 AS Buendel_rechts, 'grün' AS Buendelfarbe_rechts, 4 AS Kabel_rechts, 'Verteiler' AS Ziel_rechts, 'Kunde Ost' AS Dienst, " +
+                    "s.ID_RANGIER_FELD AS Knoten, 'Desktoptest' AS Ort, 'Muffe Nord' AS Name " +
+                    "FROM T_LWL_RANGIER_STECKPLAETZE s WHERE s.ID_RANGIER_FELD = ^MutterId ORDER BY s.NUMMER") +
+                Parameter("Excel-Export > Spleißmodule > Pfad", ""), "");
+
+            using (syneVo.FormHaupt form = Hauptfenster(parameter, "Rangierfelder"))
+            {
+                try
+                {
+                    Waehle(form, "ID_GUID", "S1", "S2");
+                    Assert.True(Sonderfunktion(form, "CalvaRia Spleißmodul Excel Export"), string.Join(" | ", _meldungen));
+                    Assert.Equal(new[] { "Der Exportpfad existiert nicht, der Export wird auf dem Desktop gespeichert!\r\nBitte prüfen Sie den allgemeinen Parameter:\r\n\r\nExcel-Export > Spleißmodule > Pfad",
+                        "Spleißübersichten erstellt." }, _meldungen);
+                    Assert.Equal(new[] { "(S1)_(Desktoptest).xls", "(S2)_(Desktoptest).xls" },
+                        Directory.GetFiles(desktop).Except(vorher).Select(d => d.Substring(d.IndexOf("_(Spleißkassette)_") + 18)).OrderBy(d => d));
+                }
+                finally
+                {
+                    foreach (string datei in Directory.GetFiles(desktop).Except(vorher).Where(d => d.Contains("_(Desktoptest)")))
+                        File.Delete(datei);
+                }
+
+                form.Close();
+            }
+        }
     }
 }

@@ -707,7 +707,9 @@ namespace PrjCalvaRia
 
                 {
 
-                    return "";
+                    SYVELIO.MeldungsFenster.Zeigen(String.Format("Der Exportpfad existiert nicht, der Export wird auf dem Desktop gespeichert!\r\nBitte prüfen Sie den allgemeinen Parameter:\r\n\r\n{0}", "Excel-Export > Spleißmodule > Pfad"));
+
+                    return System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
                 }
 
