@@ -36,9 +36,9 @@ namespace Tests.QuataNia
         /// </summary>
         private syneVo.FormHaupt Anlegen(bool aktiv)
         {
-            const string Kontakte = "CREATE TABLE T_KONTAKTE (NR LONG PRIMARY KEY, NAME TEXT(50));\nINSERT INTO T_KONTAKTE VALUES (1, 'Ada');\n";
+            const string Kontakte = "CREATE TABLE T_KONTAKTE (NR LONG PRIMARY KEY, NAME TEXT(50), GUTHABEN DOUBLE);\nINSERT INTO T_KONTAKTE VALUES (1, 'Ada', 1.5);\n";
             global::JetOleDb.JetDatenbank.SkriptAusfuehren(_udv, Kontakte);
-            global::JetOleDb.JetDatenbank.SkriptAusfuehren(_kunde, Kontakte + "INSERT INTO T_KONTAKTE VALUES (2, 'Bert');\n");
+            global::JetOleDb.JetDatenbank.SkriptAusfuehren(_kunde, Kontakte + "INSERT INTO T_KONTAKTE VALUES (2, 'Bert', 2.5);\n");
 
             _parameter = Path.Combine(Ordner, "Parameter", "syneVo.mdb");
             ParameterDatenbank(
@@ -74,6 +74,28 @@ namespace Tests.QuataNia
                 Assert.Equal(new[] { "Ada", "Bert" }, Kontakte());
                 Assert.Equal("OK", Stand());
                 form.Close();
+            }
+        }
+
+        [Fact]
+        public void ZahlMitDezimalkommaWirdUebernommen()
+        {
+            var kultur = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (syneVo.FormHaupt form = Anlegen(true))
+                {
+                    Assert.True(Sonderfunktion(form, "Abgleich Kunde"));
+
+                    Assert.Equal(new[] { "Ada|1.5", "Bert|2.5" }, AccessZeilen(_udv, "SELECT NAME, GUTHABEN FROM T_KONTAKTE ORDER BY NR").Select(z => string.Join("|", z)));
+                    Assert.Equal("OK", Stand());
+                    form.Close();
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = kultur;
             }
         }
 

@@ -556,7 +556,9 @@ namespace QuataNia
                             string AkSpaltenTyp;
                             string AkSpaltenName;
 
-                            AkWert = rQuell.ItemArray[i].ToString();
+                            // Numbers in the invariant culture (1.5, not 1,5) stay one value in the
+                            // list; dates keep the current culture for CDATE.
+                            AkWert = rQuell.ItemArray[i] is DateTime ? rQuell.ItemArray[i].ToString() : Convert.ToString(rQuell.ItemArray[i], System.Globalization.CultureInfo.InvariantCulture);
                             AkSpaltenTyp = dtQuell.Columns[i].DataType.ToString();
                             AkSpaltenName = dtQuell.Columns[i].ColumnName;
 
@@ -651,7 +653,7 @@ namespace QuataNia
         /// <summary>
         /// Strings and GUIDs are quoted with doubled single quotes, so O'Neil becomes 'O''Neil'.
         /// DateTime is wrapped in CDATE around its ToString text. Every other type is inserted as
-        /// its ToString text without quotes.
+        /// its text without quotes.
         /// </summary>
         private string SQLWert(string Wert, string SpaltenTyp)
         {
