@@ -22,7 +22,7 @@ namespace Tests.QuataNia
         /// <summary>
         /// Tabelle "Orte" in einer SQLite-Datei; Historie, Archiv und Schnappschüsse in einer zweiten.
         /// </summary>
-        private syneVo.FormHaupt Anlegen(bool mitArchiv, string zusatz = "")
+        private syneVo.FormHaupt Anlegen(bool mitArchiv, string zusatz = "", string sql = "SELECT id, name, einwohner FROM orte", string namensAlias = null)
         {
             _orte = System.IO.Path.Combine(Ordner, "orte.db3");
             Sql(_orte, "CREATE TABLE orte (id INTEGER PRIMARY KEY, name TEXT, einwohner INTEGER); " +
@@ -35,9 +35,9 @@ namespace Tests.QuataNia
                 "INSERT INTO T_Daten_Quellen (Name, Provider, Datenquelle) VALUES ('HistQuelle', 'SQLite', '" + _hist + "');\n" +
                 "INSERT INTO T_Sachdaten_Tabellen (Id, Titel, Bezeichner, Datenquelle, Tabelle, SQL, SchlüsselFeld, BezeichnerFeld, NurLesen, MutterId, " +
                 "Historisierung_aktiv, Datenquelle_Historisierung, Tabelle_Historisierung, Tabelle_Archivierung, Tabelle_Schnappschuss) " +
-                "VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', 'SELECT id, name, einwohner FROM orte', 'id', 'name', FALSE, '', TRUE, 'HistQuelle', 'T_HIST', " +
+                "VALUES ('Orte', 'Orte', 'Ort', 'OrteQuelle', 'orte', '" + sql + "', 'id', 'name', FALSE, '', TRUE, 'HistQuelle', 'T_HIST', " +
                 (mitArchiv ? "'T_ARCHIV'" : "NULL") + ", 'T_SCHNAPP');\n" +
-                Feld("Orte", "id", "Int64", 1) + Feld("Orte", "name", "String", 2) + Feld("Orte", "einwohner", "Int64", 3) + Struktur("Orte"));
+                Feld("Orte", "id", "Int64", 1) + Feld("Orte", "name", "String", 2, namensAlias) + Feld("Orte", "einwohner", "Int64", 3) + Struktur("Orte"));
             return Hauptfenster(parameter, "Orte");
         }
 
@@ -66,6 +66,21 @@ namespace Tests.QuataNia
                 Assert.Equal(new[] { "ID", "NAME", "EINWOHNER" }, schnappschuss.Select(z => z[0]));
                 Assert.Equal(new[] { "2", "Bonn", "330000" }, schnappschuss.Select(z => z[1]));
                 Assert.All(schnappschuss, z => Assert.Equal(new[] { "2", "Bonn", "Schnappschuss" }, z.Skip(2)));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void InitialisierenNimmtDieSchluesselspalte()
+        {
+            // vor der Spalte id steht eine, deren Überschrift "Id" enthält
+            using (syneVo.FormHaupt form = Anlegen(true, "", "SELECT name, id, einwohner FROM orte", "Ortsname (Ident)"))
+            {
+                Schreibmodus(form);
+                Waehle(form, "id", "2");
+                Historisierung(form, "Datensätze initialisieren");
+                Assert.Equal(new[] { "2|ID|2", "2|NAME|Bonn", "2|EINWOHNER|330000" },
+                    Zeilen(_hist, "SELECT ID_DATENSATZ, FELD, WERT FROM T_HIST ORDER BY FELD_INDEX").Select(z => string.Join("|", z)));
                 form.Close();
             }
         }

@@ -728,16 +728,15 @@ WHERE
 
             foreach (DataGridViewColumn dgvc in dgv.Columns)
             {
-                // The name is used as a regular expression that may match anywhere in the text,
-                // ignoring case. Example: "Id" also matches a column headed "TabellenId", and
-                // whichever column comes first wins. Regex characters in the name keep their
-                // special meaning.
-                if (Regex.IsMatch(dgvc.HeaderText, SpaltenName + "|" + m_FormHaupt.m_Dol.Ueb("UDV", SpaltenName), RegexOptions.IgnoreCase))
+                // The whole text must equal the name or its translation, ignoring case; regex
+                // characters in the name are taken literally. Example: "Id" does not match a column
+                // headed "TabellenId".
+                if (Regex.IsMatch(dgvc.HeaderText, "^" + Regex.Escape(SpaltenName) + "$|^" + Regex.Escape(m_FormHaupt.m_Dol.Ueb("UDV", SpaltenName)) + "$", RegexOptions.IgnoreCase))
                 {
                     Index = dgvc.Index;
                     break;
                 }
-                if (Regex.IsMatch(dgvc.DataPropertyName, SpaltenName + "|" + m_FormHaupt.m_Dol.Ueb("UDV", SpaltenName), RegexOptions.IgnoreCase))
+                if (Regex.IsMatch(dgvc.DataPropertyName, "^" + Regex.Escape(SpaltenName) + "$|^" + Regex.Escape(m_FormHaupt.m_Dol.Ueb("UDV", SpaltenName)) + "$", RegexOptions.IgnoreCase))
                 {
                     Index = dgvc.Index;
                     break;
