@@ -23,10 +23,10 @@ namespace CyraRia
     public class CyraRiaApp
     {
         /// <summary>
-        /// This is set only by cvMgdSparteSetzen. UDVStarten builds the database path from it, so
-        /// that command must run first.
+        /// Starts as the working directory when the add-in is loaded, like CyraRiaAPI.m_AktDir;
+        /// cvMgdSparteSetzen sets it again. UDVStarten builds the database path from it.
         /// </summary>
-        public static string m_AktDir;
+        public static string m_AktDir = Environment.CurrentDirectory;
 
         private static string CyraRiaOrdner
         {

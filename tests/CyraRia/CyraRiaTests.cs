@@ -207,6 +207,40 @@ namespace Tests.CyraRia
         }
 
         [Fact]
+        public void UDVStartenVorSparteSetzenNimmtDenArbeitsordner()
+        {
+            // frisch geladener Zusatz (eigene AppDomain) in AutoCAD, das im Projektordner läuft; Sparte noch nicht gesetzt
+            string vorher = Environment.CurrentDirectory;
+            AppDomain domaene = AppDomain.CreateDomain("AutoCAD", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                Environment.CurrentDirectory = _u.Ordner;
+                domaene.DoCallBack(UDVStartenImNeuGeladenenZusatz);
+                Assert.Equal(Path.Combine(_u.Ordner, "cvUdv", "cvUdv.mdb"), domaene.GetData("Pfad"));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = vorher;
+                AppDomain.Unload(domaene);
+            }
+        }
+
+        private static void UDVStartenImNeuGeladenenZusatz()
+        {
+            AcadApp.DocumentManager.MdiActiveDocument = new Document();
+            using (var uhr = new Timer { Interval = 100 })
+            {
+                // Meldungsfenster (erster Start im Ordner) schließen
+                uhr.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic) != null).ToList().ForEach(f => f.Close());
+                uhr.Start();
+                CyraRiaApp.cvMgdUDVStarten();
+                Application.DoEvents();
+            }
+            AppDomain.CurrentDomain.SetData("Pfad", UDV.m_MDBParaPfad);
+            UDV.Close();
+        }
+
+        [Fact]
         public void AuswaehlenWaehltDatensatzUndMarkiertElement()
         {
             ObjectId k1 = Kabel("K-1");
