@@ -132,7 +132,7 @@ namespace SYVELIO
                 }
                 catch (Exception ex)
                 {
-                    MeldungsFenster.Zeigen("\n1. Fehler beim Öffnen von Datenquelle " + OhneKennwort(con.ConnectionString) + ":\n " + ex.Message + "!!");
+                    MeldungsFenster.Zeigen("\n1. Fehler beim Öffnen von Datenquelle " + OhneKennwort(con.ConnectionString) + ":\n " + ex.Message + "!!", StilleAbfrage);
                     con.Open();
                     return con;
                 }
