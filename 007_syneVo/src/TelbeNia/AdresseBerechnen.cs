@@ -1012,10 +1012,9 @@ namespace TelbeNia
                         // house number followed by the literal text "Zusatz".
                         s = s.Replace("^HausNrZusatz", z.m_HausnummerZusatz);
                         s = s.Replace("^HausNr", z.m_Hausnummer);
-                        // The rounded distance is inserted with the current culture's ToString. In
-                        // a German locale 12.35 becomes "12,35", so the template must handle that,
-                        // for example by quoting the placeholder.
-                        s = s.Replace("^Abstand", z.m_Abstand.ToString());
+                        // The rounded distance is inserted as an SQL number with "." in every
+                        // locale, so an unquoted placeholder stays one value.
+                        s = s.Replace("^Abstand", SQLAusDouble(z.m_Abstand));
 
                         m_UpdateSQLs.Add(s);
                     }
