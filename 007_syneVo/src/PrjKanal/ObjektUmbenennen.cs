@@ -308,92 +308,103 @@ namespace PrjKanal
     /// <returns>erfolg</returns>
     public bool Ausfuehren(string ObjektTypEin)
     {
-      // Verbindungen aufbauen
-      if (!Init()) { return false; }
-
-      // pruefen ob Schreibmodus aktiv ist
-      if (m_FormHaupt.m_ModusAktuell != syneVo.Modus.Schreiben) 
-      { 
-        SYVELIO.MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!"); 
-        return true; 
-      }
-
-      DataGridViewSelectedRowCollection Zeilen = m_FormHaupt.m_DataGrid.SelectedRows;
-      // Exactly one row is required because the old number and ENum come from the first selected
-      // row.
-      if (Zeilen.Count != 1)
+      try
       {
-        SYVELIO.MeldungsFenster.Zeigen(string.Format("Bitte wählen Sie genau einen Datensatz!"));
-        return false; 
-      }
+        // Verbindungen aufbauen
+        if (!Init()) { return false; }
+
+        // pruefen ob Schreibmodus aktiv ist
+        if (m_FormHaupt.m_ModusAktuell != syneVo.Modus.Schreiben) 
+        { 
+          SYVELIO.MeldungsFenster.Zeigen("Funktion ist nur im Schreibmodus ausführbar!"); 
+          return true; 
+        }
+
+        DataGridViewSelectedRowCollection Zeilen = m_FormHaupt.m_DataGrid.SelectedRows;
+        // Exactly one row is required because the old number and ENum come from the first selected
+        // row.
+        if (Zeilen.Count != 1)
+        {
+          SYVELIO.MeldungsFenster.Zeigen(string.Format("Bitte wählen Sie genau einen Datensatz!"));
+          return false; 
+        }
 
 
-      string NummerSpalte = "";
+        string NummerSpalte = "";
 
-      switch (ObjektTypEin)
-      {
-        case "Schacht":
-          NummerSpalte = "Schachtnummer";
-          break;
+        switch (ObjektTypEin)
+        {
+          case "Schacht":
+            NummerSpalte = "Schachtnummer";
+            break;
 
-        case "Leitungspunkt":
-          // Leitungspunkte and Leitungen both keep their number in the grid column "Nummer".
-          NummerSpalte = "Nummer";
-          break;
+          case "Leitungspunkt":
+            // Leitungspunkte and Leitungen both keep their number in the grid column "Nummer".
+            NummerSpalte = "Nummer";
+            break;
 
-        case "Haltung":
-          NummerSpalte = "Haltungsnummer";
-          break;
+          case "Haltung":
+            NummerSpalte = "Haltungsnummer";
+            break;
 
-        case "Leitung":
-          NummerSpalte = "Nummer";
-          break;
+          case "Leitung":
+            NummerSpalte = "Nummer";
+            break;
 
-        default:
-          SYVELIO.MeldungsFenster.Zeigen(string.Format("Objekttyp: {0} unbekannt", ObjektTypEin));
-          return false;
-      }
+          default:
+            SYVELIO.MeldungsFenster.Zeigen(string.Format("Objekttyp: {0} unbekannt", ObjektTypEin));
+            return false;
+        }
 
-      //dg spalte fuer nummer
-      int SpalteNummer = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, NummerSpalte, true);
-      if (SpalteNummer == -1) 
-      { 
-        SYVELIO.MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' nicht finden!", NummerSpalte)); 
-        return false; 
-      }
-
-
-      //aktuelle nummer
-      string NummerAlt = Zeilen[0].Cells[SpalteNummer].Value.ToString().Trim();
-      if (NummerAlt == "") { SYVELIO.MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' ist leer!", NummerSpalte)); return false; }
+        //dg spalte fuer nummer
+        int SpalteNummer = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, NummerSpalte, true);
+        if (SpalteNummer == -1) 
+        { 
+          SYVELIO.MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' nicht finden!", NummerSpalte)); 
+          return false; 
+        }
 
 
-      //dg spalte für enum
-      string SpalteENumName = "ENum";
-      int SpalteENum = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, SpalteENumName, true);
-      if (SpalteENum == -1) 
-      { 
-        SYVELIO.MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' nicht finden!", SpalteENumName)); 
-        return false; 
-      }
-
-      string ENum = Zeilen[0].Cells[SpalteENum].Value.ToString().Trim();
-      if (ENum == "") 
-      { 
-        SYVELIO.MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' ist leer!", SpalteENumName)); 
-        return false; 
-      }
+        //aktuelle nummer
+        string NummerAlt = Zeilen[0].Cells[SpalteNummer].Value.ToString().Trim();
+        if (NummerAlt == "") { SYVELIO.MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' ist leer!", NummerSpalte)); return false; }
 
 
-      //nummer aus dialog holen
+        //dg spalte für enum
+        string SpalteENumName = "ENum";
+        int SpalteENum = syneVo.Sonderfunktionen.SpaltenIndex(m_FormHaupt, SpalteENumName, true);
+        if (SpalteENum == -1) 
+        { 
+          SYVELIO.MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' nicht finden!", SpalteENumName)); 
+          return false; 
+        }
 
-      syneVo.FormPrjKanalUmbenennen Dialog = new syneVo.FormPrjKanalUmbenennen(ObjektTypEin, NummerAlt, m_FormHaupt);
-      if (Dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK) return false;
+        string ENum = Zeilen[0].Cells[SpalteENum].Value.ToString().Trim();
+        if (ENum == "") 
+        { 
+          SYVELIO.MeldungsFenster.Zeigen(string.Format("kann Spalte '{0}' ist leer!", SpalteENumName)); 
+          return false; 
+        }
 
-      // Throws if ENum is not an integer.
-      bool Ergebnis = Umbenennen(ObjektTypEin, Convert.ToInt32( ENum ), NummerAlt, Dialog.AusNummerNeu, true);
+
+        //nummer aus dialog holen
+
+        syneVo.FormPrjKanalUmbenennen Dialog = new syneVo.FormPrjKanalUmbenennen(ObjektTypEin, NummerAlt, m_FormHaupt);
+        if (Dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK) return false;
+
+        // Throws if ENum is not an integer.
+        bool Ergebnis = Umbenennen(ObjektTypEin, Convert.ToInt32( ENum ), NummerAlt, Dialog.AusNummerNeu, true);
       
-      return Ergebnis;
+        return Ergebnis;
+      }
+      finally
+      {
+        // Was nicht bestätigt wurde, wird verworfen; die drei Verbindungen werden geschlossen.
+        if (m_DB != null) { m_DB.Dispose(); }
+        m_DbDokuVwg.TransaktionAbbrechen();
+        m_DbDokuVwg.Dispose();
+        m_DbPara.Dispose();
+      }
     }
 
     /// <summary>
@@ -676,7 +687,10 @@ namespace PrjKanal
             == DialogResult.Yes) 
           {
             // The recursive call reuses the open connections, adds to the same change log and asks
-            // again; its result is ignored.
+            // again; its result is ignored. The commit above ended both transactions, so they are
+            // begun again and its changes wait for its own confirmation.
+            m_DB.TransaktionBeginnen();
+            m_DbDokuVwg.TransaktionBeginnen();
             Umbenennen("Leitung", Convert.ToInt32(FreundNum), NummerAltEin, NummerNeuEin, false);          
           }
         }
