@@ -299,6 +299,40 @@ namespace Tests.syvaVio
         }
 
         /// <summary>
+        /// Varianten: schaltbare Einbauteile der Fernwärme, das Gewerk so geschrieben, wie es die Beschreibung
+        /// nennt („fernwaerme“); die FW-Tabellen werden gelesen und die Schieber nach ihrem Zustand eingefärbt.
+        /// </summary>
+        [Fact]
+        public void SchaltbareEinbauteileDerFernwaermeOhneUmlaut()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string udv = ordner.Datei("cvUdv.db3"), sdf = ordner.Datei("ABC_FW.sdf");
+                TestOrdner.Sql(udv,
+                    "CREATE TABLE [_UDV:T_Sachdaten_Tabellen] (Id TEXT, DALSAREX_SDFName TEXT)",
+                    "INSERT INTO [_UDV:T_Sachdaten_Tabellen] VALUES ('07_01','ABC_FW.SDF')",
+                    "CREATE TABLE [Netzlogik > T_FW_Elemente] (enum INTEGER, Typ TEXT, T1 TEXT)",
+                    "INSERT INTO [Netzlogik > T_FW_Elemente] VALUES (301,'SY','Schieber_auf'), (302,'SY','Schieber_zu')",
+                    "CREATE TABLE [Netzlogik > T_FW_SymbolPara] (BlockName TEXT, Leitungstyp TEXT, Zustand TEXT, Gewerk TEXT)",
+                    "INSERT INTO [Netzlogik > T_FW_SymbolPara] VALUES ('Schieber_auf','VL','auf','FERNWAERME'), ('Schieber_zu','VL','zu','FERNWAERME')",
+                    "CREATE TABLE [Netzlogik > T_Parameter] (Gewerk TEXT, Name TEXT, Wert TEXT)",
+                    "INSERT INTO [Netzlogik > T_Parameter] VALUES ('FERNWAERME','Anschlussleitungen','^HA')");
+                using (var fdo = new FdoDienste(FdoDienste.FdoProvider.SDF))
+                {
+                    Assert.True(fdo.SDFErzeugen(sdf), fdo.AusStatus);
+                    Assert.True(fdo.SchreibeText("Symbol", new Punkt(0, 0), new FdoProp { ENum = "301", Thema = "Schieber" }), fdo.AusStatus);
+                    Assert.True(fdo.SchreibeText("Symbol", new Punkt(10, 0), new FdoProp { ENum = "302", Thema = "Schieber" }), fdo.AusStatus);
+                }
+
+                using (var v = new Netzverfolgung.Varianten(FdoDienste.FdoProvider.SDF))
+                {
+                    Assert.True(v.SchaltbareEinbauteileZeichnen(udv, sdf, ordner.Datei("Ergebnis.sdf"), "fernwaerme", "V1", "Anwender"), v.AusStatus);
+                    Assert.Equal(new[] { "Schaltzustand unverändert > fließt", "Schaltzustand unverändert > fließt nicht" }, v.AusThemen);
+                }
+            }
+        }
+
+        /// <summary>
         /// Trasse glätten: eine fast gerade Trasse nach Osten (die Richtungen zurück liegen bei +-pi) verliert
         /// ihren Zwischenpunkt wie jede andere gerade Trasse.
         /// </summary>

@@ -363,9 +363,10 @@ namespace syvaVio.Netzverfolgung
             foreach (var v in gewerk)
             {
                 // The sector's Gewerk is used as a regex pattern against the caller's name,
-                // case-insensitive, and the first match wins. Gas and Wasser both resolve to
-                // Sparte GW, so they share the GW tables.
-                if (Regex.IsMatch(EinGewerk, v.Gewerk, RegexOptions.IgnoreCase))
+                // case-insensitive, and the first match wins; "ä" also matches "ae", so
+                // "fernwaerme" finds Fernwärme. Gas and Wasser both resolve to Sparte GW, so they
+                // share the GW tables.
+                if (Regex.IsMatch(EinGewerk, v.Gewerk.Replace("ä", "(ä|ae)"), RegexOptions.IgnoreCase))
                 {
                     sparte = v.Sparte;
                     break;
