@@ -520,9 +520,8 @@ ORDER BY
                }
             else if (FType == "DateTime" && FWert != "")
                {
-               // Each value must be DD.MM.YYYY with at least ten characters, or Substring throws.
-               // Items must follow the comma without a space, because positions are not trimmed:
-               // day at 0-1, month at 3-4, year at 6-9.
+               // Each value is D.M.YYYY, with or without leading zeros; spaces around an item and
+               // a time part after the date are ignored: " 1.2.2020 10:00" gives 2020-02-01.
                string[] Vals = System.Text.RegularExpressions.Regex.Split(FWert, ",");
                FWert = "";
                foreach (string V in Vals)
@@ -530,7 +529,8 @@ ORDER BY
                   if (FWert != "")
                      FWert += ", ";
 
-                  FWert += string.Format("strftime( '%Y-%m-%d', '{0}' )", SQLText(V.Substring(6,4) + "-" + V.Substring(3,2) + "-" + V.Substring(0,2)));
+                  string[] T = V.Trim().Split('.', ' ');
+                  FWert += string.Format("strftime( '%Y-%m-%d', '{0}' )", SQLText(T[2] + "-" + T[1].PadLeft(2, '0') + "-" + T[0].PadLeft(2, '0')));
                   }
                // Both sides become YYYY-MM-DD text, so any time part in the column is ignored.
                FeldName = "strftime( '%Y-%m-%d', " + FeldName + ")";

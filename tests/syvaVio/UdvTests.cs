@@ -87,6 +87,34 @@ namespace Tests.syvaVio
         }
 
         [Fact]
+        public void FilterDefinitionNimmtDatumOhneFuehrendeNullenUndListeMitLeerzeichen()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("cvUdv.db3");
+                UdvDb.Anlegen(db);
+                TestOrdner.Sql(db,
+                    "INSERT INTO [_UDV:T_Sachdaten_Felder] VALUES ('03_01','INSPEKTION','Inspektion','DateTime','Allgemein',6,1)",
+                    "ALTER TABLE [03_01] ADD COLUMN Inspektion TEXT",
+                    "UPDATE [03_01] SET Inspektion = CASE Id WHEN 1 THEN '2020-02-01 00:00:00' WHEN 2 THEN '2021-03-05 00:00:00' WHEN 3 THEN '2019-12-24 00:00:00' ELSE '2018-01-02 00:00:00' END");
+
+                using (var fd = new FilterDefinition())
+                {
+                    fd.EinSQLitePfad = db;
+                    fd.EinTabellenId = "03_01";
+                    // (Inspektion gleich 1.2.2020) ODER (Inspektion enthalten in 05.03.2021, 24.12.2019)
+                    fd.EinFilterBedingungen = new List<FilterBedingung>
+                    {
+                        new FilterBedingung("03_01", "Inspektion", "gleich", "1.2.2020"),
+                        new FilterBedingung("", "", "vereinigen", ""),
+                        new FilterBedingung("03_01", "Inspektion", "enthalten in", "05.03.2021, 24.12.2019"),
+                    };
+                    Assert.Equal(new long[] { 1, 2, 3 }, Ids(db, fd.GibSQL()));
+                }
+            }
+        }
+
+        [Fact]
         public void WertelisteDerEnkeltabelleMitFilterDerAnalysetabelle()
         {
             using (var ordner = new TestOrdner())
