@@ -227,6 +227,12 @@ namespace syvaVio.LORBEVEL.SAP
                             return false;
                         }
                         eqaus = ReaderEQs(DbOra.Reader, Protokoll, out Protokoll);
+                        if (eqaus == null)
+                        {
+                            AusStatus = "Fehler beim Lesen der Equipments.";
+                            EQslesenProtokoll = Protokoll.ToString();
+                            return false;
+                        }
                         if (eqaus.Count == 0)
                         {
                             AusStatus = "Seit dem letzen EQ-Export gab es keine Veränderungen; Abfrage gab 0 Equipments zurück.";
@@ -276,7 +282,7 @@ namespace syvaVio.LORBEVEL.SAP
                 {
                     _eqslesenProtokoll.Append("\r\nFehler in EQsLesen > ReaderEQs\r\n---------------------------\r\n");
                     _eqslesenProtokoll.Append(ex);
-                    return Equipments;
+                    return null;
                 }
             }
             #region IDispose-Krams
