@@ -84,6 +84,22 @@ namespace Tests.syvaVio
         }
 
         [Fact]
+        public void UnbekannterParametersatzGibtFalseUndLogeintrag()
+        {
+            using (var ordner = new TestOrdner())
+            {
+                string db = ordner.Datei("Kanal.db3");
+                DatenbankAnlegen(db, 3);
+                string pdfOrdner = ordner.Pfad + Path.DirectorySeparatorChar;
+
+                var sqlite = new Haltungsbestandsprotokoll.SQLite();
+                Assert.False(sqlite.Protokollerstellen(db, ordner.Datei("Protokoll.txt"), pdfOrdner, new List<string> { "4711" }, "Sonder"));
+                Assert.Contains("Parametersatz 'Sonder' nicht gefunden", File.ReadAllText(ordner.Datei("Protokoll.txt")));
+                Assert.Empty(sqlite.pdfDateiListe);
+            }
+        }
+
+        [Fact]
         public void SpalteMitUngeladenemZustandsattributGibtLeerenText()
         {
             using (var ordner = new TestOrdner())

@@ -1791,8 +1791,13 @@ namespace syvaVio.HaltungsbestandsProtokolle
                 EinSqlite.Abfrage("ParaSatz",
                     "SELECT * FROM \"RennoLix > Verwaltung > Haltungsbestandsprotokolle\" WHERE NAME = '" + SqlText(ParametersatzName) + "'",
                     "Name");
+                if (!EinSqlite.AbfragenDict.ContainsKey("ParaSatz"))
+                {
+                    haltungsbestandsprotokoll.ParameterSatz.Meldungsliste.Add(new Ereignis(true, "Parametersatz '" + ParametersatzName + "' nicht gefunden", true, true, 1));
+                    Abbruchprüfung(gesamtprotokoll, haltungsbestandsprotokoll.ParameterSatz.Meldungsliste, false);
+                    return false;
+                }
 
-                // This throws when no parameter set with this name exists.
                 string ID_GUID_PARASATZ = EinSqlite.AbfragenDict["ParaSatz"][ParametersatzName]["ID_GUID"];
                 EinSqlite.Abfrage("Kopfattribute",
                     "SELECT * FROM \"RennoLix > Verwaltung > Haltungsbestandsprotokolle > Kopfattribute\" WHERE ID_PARA = '" + SqlText(ID_GUID_PARASATZ) + "'",
