@@ -240,6 +240,18 @@ namespace syvaVio
                     m_DbUdvSQLite.Dispose();
                 }
 
+                // Verbindungen zu UDV.mdb, Parameter.mdb und Oracle schließen
+                if (m_DbUdvPara != null)
+                {
+                    m_DbUdvPara.Dispose();
+                }
+                if (m_DbParameter != null)
+                {
+                    m_DbParameter.Dispose();
+                }
+                m_DbOraSachinfo.Dispose();
+                m_DbOraGrafik.Dispose();
+
                 // garbace collection
                 GC.Collect();
             }
@@ -252,6 +264,7 @@ namespace syvaVio
         public void Dispose()
         {
             Schliessen();
+            GC.SuppressFinalize(this);
         }
 
         ~WebUDV()
