@@ -52,11 +52,19 @@ namespace MoRE.Vorverarbeitung
 				Console.WriteLine("Can't get driver.");
 			}
 			// open
-			_dataset = Gdal.Open(Datei.FullName, Access.GA_ReadOnly);
+			try
+			{
+				_dataset = Gdal.Open(Datei.FullName, Access.GA_ReadOnly);
+			}
+			catch (Exception ex)
+			{
+				SYVELIO.MeldungsFenster.Zeigen("GeoTiff-Datei " + Datei.FullName + "\r\nkonnte nicht geöffnet werden\r\n\r\n" + ex);
+				return null;
+			}
 			if (_dataset == null)
 			{
 				Console.WriteLine($"Can't open \r\n{Datei.FullName}");
-				Environment.Exit(-1);
+				return null;
 			}
 			Dictionary<string, string> metadatenDct = new Dictionary<string, string>();
 			// fetch srs and geotransform

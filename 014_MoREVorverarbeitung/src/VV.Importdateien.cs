@@ -584,6 +584,8 @@ namespace MoRE.Vorverarbeitung
                     // bis auf weiteres zu nutzen
                     Scripte.Clear();
                     meldungen = Tiffdatei.Öffnen();
+                    if (meldungen == null)
+                        return false;
                                         
 
                     Scripte_Sicherung_manuelleEinträge();

@@ -330,6 +330,22 @@ INSERT INTO vv_daten.t_datenpakete_tags (id_guid, id_upper, objekttyp, ebene, p1
         }
 
         [Fact]
+        public void UnlesbareGeoTiffDateiWirdAbgelehnt()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ordner = Arbeitsordner(pg);
+                // eine Datei mit der Endung .tif, die GDAL nicht öffnen kann
+                File.WriteAllText(Path.Combine(ordner, "hoehe.tif"), "keine GeoTIFF-Datei");
+                pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Höhe', '{ordner}', 'hoehe.tif', 'r', '{ordner}')");
+
+                Assert.False(Erstanalyse(ordner));
+                Assert.Equal(0L, pg.Wert("SELECT count(*) FROM vv_daten.t_datenpakete_tags"));
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
         public void KanalbezeichnungLiestDieDimensionenDerRasterdatei()
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
