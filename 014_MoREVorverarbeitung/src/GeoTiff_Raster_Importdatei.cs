@@ -136,7 +136,7 @@ namespace MoRE.Vorverarbeitung
 					hochwert.ToString());
 				l2.Add("INSERT INTO vv_daten.t_kanaele (id_guid, id_upper, wert, index) VALUES ('" +
 					System.Guid.NewGuid().ToString() + "','" + X_guid + "'," +
-					rechtswert.ToString() + "," + row.ToString() + ");");
+					rechtswert.ToString().Replace(',', '.') + "," + row.ToString() + ");");
 			}
 			rechtswert = 0;
 			hochwert = 0;
@@ -153,7 +153,7 @@ namespace MoRE.Vorverarbeitung
 						hochwert.ToString());
 					l2.Add("INSERT INTO vv_daten.t_kanaele (id_guid, id_upper, wert, index) VALUES ('" +
 						System.Guid.NewGuid().ToString() + "','" + Y_guid + "'," +
-						hochwert.ToString() + "," + index.ToString() + ");");
+						hochwert.ToString().Replace(',', '.') + "," + index.ToString() + ");");
 					index -= 1;
 				}
 				yy = -yy;
@@ -170,7 +170,7 @@ namespace MoRE.Vorverarbeitung
 						hochwert.ToString());
 					l2.Add("INSERT INTO vv_daten.t_kanaele (id_guid, id_upper, wert, index) VALUES ('" +
 						System.Guid.NewGuid().ToString() + "','" + Y_guid + "'," +
-						hochwert.ToString() + "," + index.ToString() + ");");
+						hochwert.ToString().Replace(',', '.') + "," + index.ToString() + ");");
 					index += 1;
 				}
 			}

@@ -210,6 +210,31 @@ INSERT INTO vv_daten.t_datenpakete_tags (id_guid, id_upper, objekttyp, ebene, p1
         }
 
         [Fact]
+        public void GeoTiffErstanalyseMitDezimalkommaSchreibtDieKanaele()
+        {
+            var kultur = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+                {
+                    // Ursprung bei Rechtswert 500000,5: die Rechtswerte der Spalten haben eine Nachkommastelle
+                    string ordner = HoeheErstanalysieren(pg, @"ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000.5, 5600000, 100, -100, 0, 0, 25832), '32BF'::text, 1, -9999),
+       1, 1, 1, ARRAY[[1,2,3],[4,5,6]]::double precision[][])");
+
+                    var rechtswerte = pg.Zeilen("SELECT k.wert FROM vv_daten.t_kanaele k JOIN vv_daten.t_datenpakete_tags d ON k.id_upper = d.id_guid WHERE d.p1name = 'X' ORDER BY k.index")
+                                        .Select(z => Convert.ToDouble(z[0])).ToArray();
+                    Assert.Equal(new[] { 500000.5, 500100.5, 500200.5 }, rechtswerte);
+                    Directory.Delete(ordner, true);
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = kultur;
+            }
+        }
+
+        [Fact]
         public void ZuruecksetzenLoeschtGesamteUnterstrukturDerRasterdatei()
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
