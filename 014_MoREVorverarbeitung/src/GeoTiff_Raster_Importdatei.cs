@@ -341,7 +341,7 @@ namespace MoRE.Vorverarbeitung
 					Prot.Meldungsliste.Add(new SYVELIO.Protokollierung.Ereignis(true, m));
 					return false;
 				}
-				if (!SubsetsDatenfestschreiben(_dataset, layerindex, wand.IdentketteOhneLeerzeichen, ImportPaket.rechtsachsename, ImportPaket.hochachsename, this.TiffExportPfad_pgServer, out suche))
+				if (!SubsetsDatenfestschreiben(_dataset, layerindex, variableTemp, wand.IdentketteOhneLeerzeichen, ImportPaket.rechtsachsename, ImportPaket.hochachsename, this.TiffExportPfad_pgServer, out suche))
 				{
 					Prot.Meldungsliste.AddRange(Dbpg.Meldungsliste);
 
@@ -354,7 +354,7 @@ namespace MoRE.Vorverarbeitung
 			return true;
 		}
 
-		private bool SubsetsDatenfestschreiben(Dataset _dataset, int layerindex, string IdentketteOhneLeerzeichen, string RDimName, string HDimName, string tiffExportPfad_pgServer, out Allgemein.ErfolgUndMeldungen erfolgUndMeldungen)
+		private bool SubsetsDatenfestschreiben(Dataset _dataset, int layerindex, Variable variable, string IdentketteOhneLeerzeichen, string RDimName, string HDimName, string tiffExportPfad_pgServer, out Allgemein.ErfolgUndMeldungen erfolgUndMeldungen)
 		{
 
 			#region Vorbereitungen
@@ -726,8 +726,6 @@ namespace MoRE.Vorverarbeitung
 				exportFile = new FileInfo(TiffExportPfad_pgServer + @"VV_" + t + datacap + ".tiff");
 				FileInfo[] rechnung_transformiert;
 				rechnung_transformiert = erzeugetiffdateipfad(t, datacap, exportFile);
-
-				Variable variable = ImportPaket.Variablenbereich_Raster.VariablenDesBereichs.First().Value;
 
 				if (SYVELIO.Allgemein.NVL(variable.Formel, "") == "")
 				{

@@ -519,6 +519,34 @@ INSERT INTO vv_daten.t_importpakete (id_guid, id_upper, bezeichner, id_guid_geob
         }
 
         [Fact]
+        public void RasterSubsetZweierBaenderRechnetJedesBandMitDerFormelSeinerVariable()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                // Band 1 mit den Werten 1..6 und der Formel WERT*2, Band 2 überall 10 und der Formel WERT+1
+                string ordner = HoeheErstanalysieren(pg, @"ST_AddBand(ST_SetValues(ST_AddBand(ST_MakeEmptyRaster(3, 2, 500000, 5600000, 100, -100, 0, 0, 25832), '32BF'::text, 1, -9999),
+       1, 1, 1, ARRAY[[1,2,3],[4,5,6]]::double precision[][]), '32BF'::text, 10, -9999)");
+                pg.Sql($@"UPDATE vv_daten.t_imp_dateien SET srid = 25832;
+INSERT INTO vv_daten.t_geobereiche VALUES ('geo-1', 'Testgebiet', 'tg', 499990, 500310, 5599790, 5600010);
+INSERT INTO vv_daten.t_variablenbereiche VALUES ('vb-1', 'Höhe', 'hoehe', '');
+INSERT INTO vv_daten.t_variablenbereiche_variablen (id_guid, id_upper, name, bezeichner, formel, einheit_original, einheit_neu) VALUES ('var-1', 'vb-1', 'Band 1', 'Höhe', 'WERT*2', 'm', 'm'), ('var-2', 'vb-1', 'Band 2', 'Höhe 2', 'WERT+1', 'm', 'm');
+INSERT INTO vv_daten.t_importpakete (id_guid, id_upper, bezeichner, id_guid_geobereich, raumbereich, srid_ziel, rechtsachsename, hochachsename,
+  von_rechts_index, bis_rechts_index, von_hoch_index, bis_hoch_index, raum_resampling_methode, id_guid_variablenbereich)
+  VALUES ('ip-1', '{Id}', 'Hoehe Testgebiet', 'geo-1', 'gesamt', 25832, 'X', 'Y', 0, 2, 1, 2, 'NearestNeighbour', 'vb-1')");
+
+                Assert.True(Vorverarbeiten(ordner, "r", vorverarbeitung =>
+                {
+                    vorverarbeitung.Instanziiere(Id, "ImportdateiErzeugeSubsets_Raster");
+                    return vorverarbeitung.ImportDateiR.ErzeugeSubsets(Id, "ip-1", "", vorverarbeitung.TiffExportPfadAufPGServer, vorverarbeitung.TiffKopienPfadLokal);
+                }));
+                var werte = pg.Zeilen("SELECT id_guid FROM vv_daten.t_datenpakete_abfolge WHERE id_upper = 'ip-1'")
+                              .Select(z => string.Join(" ", Rasterwerte(pg, Convert.ToString(z[0])))).OrderBy(w => w).ToArray();
+                Assert.Equal(new[] { "11 11", "2 4" }, werte);
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
         public void RasterSubsetAusMehrerenStreifenBehaeltDieZellwerte()
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
