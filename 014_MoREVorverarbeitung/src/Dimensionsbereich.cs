@@ -89,9 +89,9 @@ namespace MoRE.Vorverarbeitung
             {
                 case "Double[]":
                     Wertarray_gesamt = nc.GetData<double[]>(ScDatVariable.Name);
-                    // Only double, float, short and int variables are read; any other type leaves
-                    // Wertarray_gesamt unchanged, so on a first read it stays null and the count
-                    // below throws.
+                    // Double, float, short, int, byte, sbyte and long variables are read; any other
+                    // type leaves Wertarray_gesamt unchanged, so on a first read it stays null and
+                    // the count below throws.
                     break;
                 case "Single[]":
                     float[] wertearray_temp_single = nc.GetData<float[]>(ScDatVariable.Name);
@@ -104,6 +104,15 @@ namespace MoRE.Vorverarbeitung
                 case "Int32[]":
                     int[] wertearray_temp_int = nc.GetData<int[]>(ScDatVariable.Name);
                     Wertarray_gesamt = Array.ConvertAll(wertearray_temp_int, new Converter<int, double>(Allgemein.KonvertierungDatentypen.Int322Double));
+                    break;
+                case "Byte[]":
+                    Wertarray_gesamt = Array.ConvertAll(nc.GetData<byte[]>(ScDatVariable.Name), new Converter<byte, double>(Convert.ToDouble));
+                    break;
+                case "SByte[]":
+                    Wertarray_gesamt = Array.ConvertAll(nc.GetData<sbyte[]>(ScDatVariable.Name), new Converter<sbyte, double>(Convert.ToDouble));
+                    break;
+                case "Int64[]":
+                    Wertarray_gesamt = Array.ConvertAll(nc.GetData<long[]>(ScDatVariable.Name), new Converter<long, double>(Convert.ToDouble));
                     break;
                 default:
                     break;

@@ -287,6 +287,26 @@ INSERT INTO vv_daten.t_datenpakete_tags (id_guid, id_upper, objekttyp, ebene, p1
         }
 
         [Fact]
+        public void NetCdfErstanalyseLiestKoordinatenvariablenVomTypInt64()
+        {
+            using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
+            {
+                string ordner = Arbeitsordner(pg);
+                // die Rechtswerte der Spalten als ganze Zahlen (int64)
+                NetCdfDatei.Schreiben(Path.Combine(ordner, "nitrat.nc"), "nitrat", "mg/l", 500050, 5599950, 100, -100, 3, 2,
+                                      new double[] { 1, 2, 3, 4, 5, 6 }, rechtswerteInt64: true);
+                pg.Sql($"INSERT INTO vv_daten.t_imp_dateien (id_guid, name, pfad, dateiname, rasterodervektor, ausgabepfad) VALUES ('{Id}', 'Nitrat', '{ordner}', 'nitrat.nc', 'r', '{ordner}')");
+
+                Assert.True(Erstanalyse(ordner));
+
+                var rechtswerte = pg.Zeilen("SELECT k.wert FROM vv_daten.t_kanaele k JOIN vv_daten.t_datenpakete_tags d ON k.id_upper = d.id_guid WHERE d.p1name = 'x' ORDER BY k.index")
+                                    .Select(z => Convert.ToDouble(z[0])).ToArray();
+                Assert.Equal(new double[] { 500050, 500150, 500250 }, rechtswerte);
+                Directory.Delete(ordner, true);
+            }
+        }
+
+        [Fact]
         public void ShapedateiErstanalyseSchreibtGeometrienNachPostGIS()
         {
             using (var pg = new PgDatenbank("014_MoREVorverarbeitung/sql/vv_schema.sql"))
