@@ -402,6 +402,7 @@ namespace MoRE.Vorverarbeitung
 			try
 			{
 				dataset = Gdal.wrapper_GDALTranslate(exportFile.FullName, _dataset, work_options, null, null);
+				dataset.Dispose();
 			}
 			catch (Exception exc)
 			{
