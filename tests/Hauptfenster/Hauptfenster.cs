@@ -69,6 +69,7 @@ namespace Tests.Hauptfenster
             _timer.ForEach(t => t.Dispose());
             Form?.Dispose();
             SQLiteConnection.ClearAllPools();
+            Npgsql.NpgsqlConnection.ClearAllPools();
             try { Directory.Delete(Ordner, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
             try { Directory.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SYVELIO Systemhaus", _kunde), true); }
             catch (IOException) { }

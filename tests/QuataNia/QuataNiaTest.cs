@@ -64,6 +64,8 @@ namespace Tests.QuataNia
             _fensterFaenger.Dispose();
             if (_oracleBenutzer != null)
                 OracleSql("DROP SCHEMA " + _oracleBenutzer + " CASCADE");
+            // freie Verbindungen des Oracle-Ersatzes schließen, sonst sammeln sie sich über alle Tests am Server
+            Npgsql.NpgsqlConnection.ClearAllPools();
             try { Directory.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SYVELIO Systemhaus", _kunde), true); }
             catch (IOException) { }
             try { Directory.Delete(Ordner, true); } catch (IOException) { }
